@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
     public class GoalDiagramSelectStateMachine : Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine
     {
         [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseDoubleClick)]
-        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewDoubleClick(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
+        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse DoubleClick(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             // The "as" cast yields null for any other event type, so this handler relies on being
             // registered only for double-click events.
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams;
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
         }
 
         [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseLeftButtonDown)]
-        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewLeftButtonDown(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
+        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse LeftButtonDown(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams;
             if (eventParams.ViewModel is GoalDiagramSimpleViewModel) {
                 // The window model is searched on the clicked view model or its owners; a null

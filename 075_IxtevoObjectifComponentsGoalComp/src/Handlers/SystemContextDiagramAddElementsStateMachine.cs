@@ -13,7 +13,7 @@ using static Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine;
 namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 {
     /// <summary>
-    /// Handles double-clicks on a system context diagram: it opens a filtered selection dialog and
+    /// Handles clicks on a system context diagram: it opens a filtered selection dialog and
     /// places the chosen model elements as nodes at the clicked point.
     /// </summary>
     [AddHandlerDiagramContext( SystemContextDiagramWindowModel.ThisFullName)]
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
 
         private SemanticPoint InsertPosition { get; set; }
 
-        [SemanticEventHandlerAttribute(SemanticEvents.MouseDoubleClick)]
+        [SemanticEventHandlerAttribute(SemanticEvents.MouseLeftButtonDown)]
         public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             // This is a plain "as" cast, so parameters of any other type give null and the next

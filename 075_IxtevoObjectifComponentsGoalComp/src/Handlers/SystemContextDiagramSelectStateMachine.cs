@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
     public class SystemContextDiagramSelectStateMachine : Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine
     {
         [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseDoubleClick)]
-        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewDoubleClick(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
+        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse DoubleClick(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             // The cast yields null for other event types; the handler relies on being bound only
             // to double-click.
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams;
@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
         }
 
         [SemanticEventHandler(Ixtevo.RiaFramework.RiaViewModel.Handler.SemanticEvents.MouseLeftButtonDown)]
-        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse PreviewLeftButtonDown(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
+        public override Ixtevo.RiaFramework.RiaViewModel.Handler.HandlerResponse LeftButtonDown(Ixtevo.RiaFramework.RiaViewModel.Handler.BaseSemanticStateMachine.BaseSemanticEventParams semanticEventParams) {
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewLeftButtonDownEventParams;
             if (eventParams.ViewModel is SystemContextDiagramSimpleViewModel) {
                 // The query walks from the clicked view model up through its owners; a null result

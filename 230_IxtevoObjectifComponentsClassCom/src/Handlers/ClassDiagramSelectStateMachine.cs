@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
     {
         /// <inheritdoc />
         [SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
-        public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
+        public override HandlerResponse DoubleClick(BaseSemanticEventParams semanticEventParams)
         {
             SelectStateMachine.PreviewDoubleClickEventParams eventParams = semanticEventParams as SelectStateMachine.PreviewDoubleClickEventParams;
 
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 
         /// <inheritdoc />
         [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
-        public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
+        public override HandlerResponse LeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
             SelectStateMachine.PreviewLeftButtonDownEventParams eventParams = semanticEventParams as SelectStateMachine.PreviewLeftButtonDownEventParams;
 

@@ -21,7 +21,9 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
 
       switch (semanticEvent)
       {
+        // MouseMove reaches the machine's Move, which starts the drag.
         case SemanticEvents.PreviewMouseMove:
+        case SemanticEvents.MouseMove:
           eventParams = CreateMouseMoveParams(sender, e);
           break;
         case SemanticEvents.DragOver:

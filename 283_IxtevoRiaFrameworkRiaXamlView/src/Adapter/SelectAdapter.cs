@@ -25,6 +25,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
             switch (semanticEvent)
             {
                 case SemanticEvents.PreviewMouseLeftButtonDown:
+                case SemanticEvents.MouseLeftButtonDown:
                     parmas = CreatePreviewLeftButtonDownParams(sender, e);
                     break;
                 case SemanticEvents.PreviewMouseLeftButtonUp:

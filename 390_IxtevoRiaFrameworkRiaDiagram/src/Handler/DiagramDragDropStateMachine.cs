@@ -464,7 +464,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         /// <summary>
         /// Will remove nodesAndLinksToInsert from the diagram
         /// </summary>
-        private void RemoveTemporaryViewModels(DiagramViewModelType diagramViewModel, List<ViewModel> nodesAndLinksToInsert)
+        public void RemoveTemporaryViewModels(DiagramViewModelType diagramViewModel, List<ViewModel> nodesAndLinksToInsert)
         {
             foreach (var viewModel in nodesAndLinksToInsert)
             {

@@ -35,7 +35,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 		/// </summary>
 		private int _waypointIndex;
 
-		[SemanticEventHandler(SemanticEvents.MouseDoubleClick)]
+		[SemanticEventHandler(SemanticEvents.PreviewMouseDoubleClick)]
 		public override HandlerResponse PreviewDoubleClick(BaseSemanticEventParams semanticEventParams)
 		{
 			var previewMouseDoubleClickEventParams = semanticEventParams as PreviewMouseDoubleClickEventParams;
