@@ -3,7 +3,7 @@ using System.Windows.Controls;
 namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineXaml.Resources.Views;
 
 /// <summary>
-/// The guideline pane: its chapters, each shown by GuidelinePane's chapter template.
+/// The guideline pane: its chapters in GuidelineControl, each shown by GuidelinePane's chapter template.
 /// </summary>
 public partial class GuidelinePaneView : UserControl
 {
