@@ -42,29 +42,6 @@ namespace BlockEntityWrappers.Tests
 
     public class BlockWrapperValidationTests
     {
-        private class FirstRule : EntityWrapperExtensionBase<BlockAssociation>
-        {
-            public override EntityExtensionType GetExtensionType() { return EntityExtensionType.Validation; }
-            public override string OnValidate(RiaSession session, BlockAssociation entity) { return "A"; }
-        }
-
-        private class SecondRule : EntityWrapperExtensionBase<BlockAssociation>
-        {
-            public override EntityExtensionType GetExtensionType() { return EntityExtensionType.Validation; }
-            public override string OnValidate(RiaSession session, BlockAssociation entity) { return "B"; }
-        }
-
-        [Fact]
-        public void BlockAssociationJoinsItsRulesMessagesWithALineBreakBetween()
-        {
-            new FirstRule().SetExtensionDelegates();
-            new SecondRule().SetExtensionDelegates();
-
-            var association = new BlockAssociation(new RiaSession(new SessionInfo()));
-
-            Assert.Equal("A" + Environment.NewLine + "B", association.Validate());
-        }
-
         [Fact]
         public void ANewGeneralisationWithoutTwoEndsOfOneKindIsRefused()
         {

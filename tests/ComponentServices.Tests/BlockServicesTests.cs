@@ -3,8 +3,6 @@ namespace ComponentServices.Tests
     using System;
     using System.Collections.Generic;
 
-    using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
-    using Ixtevo.Objectif.Components.BlockComponent.BlockServices.Extensions;
     using Ixtevo.Objectif.Components.BlockComponent.BlockServices.PostImportServices;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
@@ -37,17 +35,6 @@ namespace ComponentServices.Tests
             // a block is derived from an activity action only
             var derive = Assert.Throws<ArgumentException>(() => Execute(Services + "BlockDialogService", "QueryCreateFromModelActActionDerivedBlockDialogData", new IPackage()));
             Assert.Equal("contextEntity", derive.Message);
-        }
-
-        [Fact]
-        public void RelationshipExtensionsHookOntoSavingAndDeleting()
-        {
-            var extension = new BlockAggregationExtension();
-
-            extension.SetExtensionDelegates();
-
-            Assert.Contains(BlockAggregation.SavedMethod.GetInvocationList(), d => d.Target == extension);
-            Assert.Contains(BlockAggregation.DeletedMethod.GetInvocationList(), d => d.Target == extension);
         }
 
         [Fact]

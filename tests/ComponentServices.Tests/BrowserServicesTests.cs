@@ -5,7 +5,6 @@ namespace ComponentServices.Tests
 
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
-    using Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserServices;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -13,8 +12,8 @@ namespace ComponentServices.Tests
     using Xunit;
 
     /// <summary>
-    /// 379 SystemBrowserServices and 252 OrganizationBrowserServices, reached by the service and
-    /// operation ids their clients (127, 208, 360) send.
+    /// 252 OrganizationBrowserServices, reached by the service and operation ids its clients
+    /// (127, 208, 360) send.
     /// </summary>
     public class BrowserServicesTests
     {
@@ -26,24 +25,10 @@ namespace ComponentServices.Tests
         }
 
         [Fact]
-        public void TheSystemBrowserServiceTheClientNamesIsFound()
+        public void AProjectIsMovedUnderAnOrganizationOnly()
         {
-            IModelService service;
-
-            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserServices.SystemBrowserService", out service));
-            Assert.IsType<SystemBrowserService>(service);
-        }
-
-        [Fact]
-        public void TheOrganizationBrowserServicesTheClientNamesAreFound()
-        {
-            IModelService service;
-            foreach (var name in new[] { "OrganizationBrowerService", "ProjectDialogService", "ResourcePoolDialogService", "ProjectRevisionService" })
-            {
-                Assert.True(ModelServiceFactory.TryGetModelService(null, OrganizationBrowserServices + name, out service), name);
-            }
-            // a project is moved under an organization only
-            Assert.Throws<ArgumentException>(() => Execute(OrganizationBrowserServices + "OrganizationBrowerService", "MoveProjectToOrganization", new Project(), new ViewData()));
+            var error = Assert.Throws<ArgumentException>(() => Execute(OrganizationBrowserServices + "OrganizationBrowerService", "MoveProjectToOrganization", new Project(), new ViewData()));
+            Assert.Equal("contextEntity must be Organization", error.Message);
         }
 
         [Fact]

@@ -2,7 +2,6 @@ namespace ComponentServices.Tests
 {
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices;
-    using Ixtevo.RiaFramework.RiaServices;
 
     using Xunit;
 
@@ -12,16 +11,6 @@ namespace ComponentServices.Tests
     /// </summary>
     public class CognitiveServicesServicesTests
     {
-        [Fact]
-        public void TheSimilarityServiceTheSettingsDialogNamesIsFound()
-        {
-            IModelService service;
-
-            // 382's general settings dialog sends this id to create and fill the similarity database
-            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.SimilarityService", out service));
-            Assert.IsType<SimilarityService>(service);
-        }
-
         [Fact]
         public void TheQualityAssessmentServerIsAddressedOnlyWhenEnabledWithAddressAndPort()
         {

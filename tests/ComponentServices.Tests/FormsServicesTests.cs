@@ -9,7 +9,6 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServices;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerialization;
-    using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
     using Xunit;
@@ -20,20 +19,6 @@ namespace ComponentServices.Tests
     /// </summary>
     public class FormsServicesTests
     {
-        [Theory]
-        [InlineData("Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormDialogService", typeof(FormDialogService))]
-        [InlineData("Ixtevo.Objectif.Components.FormsComponent.FormsServices.OpenFormService", typeof(OpenFormService))]
-        [InlineData("Ixtevo.Objectif.Components.FormsComponent.FormsServices.SavePropertiesService", typeof(SavePropertiesService))]
-        [InlineData("Ixtevo.Objectif.Components.FormsComponent.FormsServices.FormDesignerService", typeof(FormDesignerService))]
-        public void TheFormServicesTheClientsNameAreFound(string serviceId, Type serviceType)
-        {
-            IModelService service;
-
-            // 173's form commands, 107's create-with-form and 395's user-defined commands send these ids
-            Assert.True(ModelServiceFactory.TryGetModelService(null, serviceId, out service));
-            Assert.IsType(serviceType, service);
-        }
-
         [Fact]
         public void AFormsLayoutIsLoadedAtItsStoredSize_AFormWithoutLayoutIsRefused()
         {

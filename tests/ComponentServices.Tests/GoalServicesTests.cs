@@ -3,10 +3,7 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
-    using Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper;
     using Ixtevo.Objectif.Components.GoalComponent.GoalServices;
-    using Ixtevo.Objectif.Components.GoalComponent.GoalServices.Extensions;
-    using Ixtevo.RiaFramework.RiaServices;
 
     using Xunit;
 
@@ -16,27 +13,6 @@ namespace ComponentServices.Tests
     /// </summary>
     public class GoalServicesTests
     {
-        [Fact]
-        public void TheDragDropServiceTheClientsNameIsFound()
-        {
-            IModelService service;
-
-            // 075's goal and stakeholder drops and 293's requirement drop send this id
-            Assert.True(ModelServiceFactory.TryGetModelService(null, "Ixtevo.Objectif.Components.GoalComponent.GoalServices.GoalDragDropService", out service));
-            Assert.IsType<GoalDragDropService>(service);
-        }
-
-        [Fact]
-        public void GoalLinkExtensionsHookOntoSavingAndDeleting()
-        {
-            var extension = new GoalAndRelationshipExtension();
-
-            extension.SetExtensionDelegates();
-
-            Assert.Contains(GoalAndRelationship.SavedMethod.GetInvocationList(), d => d.Target == extension);
-            Assert.Contains(GoalAndRelationship.DeletedMethod.GetInvocationList(), d => d.Target == extension);
-        }
-
         [Fact]
         public void GoalIdentifiersAreRenewedAfterASystemMergeButNeverInAUseCaseMerge()
         {

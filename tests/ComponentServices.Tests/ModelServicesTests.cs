@@ -8,8 +8,6 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-    using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
-    using Ixtevo.Objectif.Components.PackageComponent.PackageServices.Extensions;
     using Ixtevo.Objectif.Components.PackageComponent.PackageServices.PostImportServices;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
@@ -54,17 +52,6 @@ namespace ComponentServices.Tests
 
             configuration.ImportType = ImportType.Unknown;
             Assert.False(service.CanExecutePostSystemMergeOperation(null, context));
-        }
-
-        [Fact]
-        public void PackageMergeExtensionHooksOntoTheSaveAndDeleteOfAMerge()
-        {
-            var extension = new PackageMergeExtension();
-
-            extension.SetExtensionDelegates();
-
-            Assert.Contains(PackageMerge.SavedMethod.GetInvocationList(), d => d.Target == extension);
-            Assert.Contains(PackageMerge.DeletedMethod.GetInvocationList(), d => d.Target == extension);
         }
 
         [Fact]

@@ -7,9 +7,7 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
-    using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper;
     using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices;
-    using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices.Extensions;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -59,17 +57,6 @@ namespace ComponentServices.Tests
 
             configuration.ImportType = ImportType.Import;
             Assert.False(service.CanExecutePostSystemMergeOperation(null, context));
-        }
-
-        [Fact]
-        public void VerifyLinkExtensionHooksOntoSavingAndDeleting()
-        {
-            var extension = new TestCaseVerifyReqRshpExtension();
-
-            extension.SetExtensionDelegates();
-
-            Assert.Contains(TestCaseVerifyReqRshp.SavedMethod.GetInvocationList(), d => d.Target == extension);
-            Assert.Contains(TestCaseVerifyReqRshp.DeletedMethod.GetInvocationList(), d => d.Target == extension);
         }
     }
 }

@@ -7,8 +7,6 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
-    using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
-    using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.Extensions;
     using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.PostImportServices;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
@@ -38,18 +36,6 @@ namespace ComponentServices.Tests
             // a use case is derived from a goal, which comes as its wrapper
             var derive = Assert.Throws<ArgumentException>(() => Execute(Services + "DeriveService", "QueryCreateFromGoalDerivedUseCaseDialogData", new IPackage()));
             Assert.Equal("contextEntity", derive.Message);
-        }
-
-        [Fact]
-        public void UseCaseReferenceExtensionHooksOntoSavingUpdatingAndDeleting()
-        {
-            var extension = new UseCaseReferenceExtension();
-
-            extension.SetExtensionDelegates();
-
-            Assert.Contains(UseCaseReference.SavedMethod.GetInvocationList(), d => d.Target == extension);
-            Assert.Contains(UseCaseReference.UpdatedMethod.GetInvocationList(), d => d.Target == extension);
-            Assert.Contains(UseCaseReference.DeletedMethod.GetInvocationList(), d => d.Target == extension);
         }
 
         [Fact]

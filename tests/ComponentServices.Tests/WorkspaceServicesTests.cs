@@ -1,5 +1,6 @@
 namespace ComponentServices.Tests
 {
+    using System;
     using System.Collections.Generic;
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -7,13 +8,16 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
-    using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.Extensions;
     using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceServices.PostImportServices;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
 
     using Xunit;
 
-    public class WorkspaceServicesTests
+    public class WorkspaceServicesTests : IClassFixture<PostgreSqlDatabase>
     {
         [Fact]
         public void UnpositionedViewGroupItemsFollowTheLastPositionByStereotypeThenName()
@@ -49,14 +53,28 @@ namespace ComponentServices.Tests
             Assert.True(service.CanExecutePostSystemMergeOperation(null, context));
         }
 
-        [Fact]
-        public void ProjectSettingsLifecycleExtensionHooksOntoTheSaveOfProjectSettings()
+        // The entity service registers every entity extension it finds when it starts (304's
+        // NHibernateEntityService); a user's settings for a project are first saved as the user
+        // board saves a tile's colour (270's UserBoardService) and read as a project opens.
+        [DatabaseFact]
+        public void AUsersFirstSettingsForAProjectShowTheNavigationBar()
         {
-            var extension = new ProjectSettingsLifecycleExtension();
+            var project = Guid.NewGuid();
+            EntityId userId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var user = new DatabaseUser { Name = string.Empty, Login = "pilot" };
+                session.Save(user);
+                session.SaveOrUpdate(new ProjectSettings(session) { Name = string.Empty, DatabaseUser = user, ProjectUuid = project.ToString() });
+                session.Commit();
+                userId = EntityService.GetEntityId(session, user);
+            }
 
-            extension.SetExtensionDelegates();
-
-            Assert.Contains(ProjectSettings.SavedMethod.GetInvocationList(), d => d.Target == extension);
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.True(session.QueryEntity<DatabaseUser>(userId).GetProjectSettings(session, project).ShowNavigationBarWhenOpeningProject);
+            }
         }
     }
 }

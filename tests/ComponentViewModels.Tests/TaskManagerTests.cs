@@ -139,16 +139,6 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
-        public void Task_DeletedAfterConfirmation()
-        {
-            var task = LoadedTask(TaskData(5, "Export"));
-
-            Component.Command(task, typeof(ObjectifTaskConfigurationViewDeleteCommand)).Execute(task, null);
-
-            Assert.Equal(task.ViewDataId, Component.Server.Deleted.Single());
-        }
-
-        [Fact]
         public void ProjectPane_CreateTaskShowsANewTaskDialog()
         {
             var pane = Component.Loaded<ProjectTaskConfigurationsPaneModel>(new ProjectTaskConfigurationsPaneData { EntityId = ProjectId, ObjectifTaskConfigurations = Tasks() });

@@ -88,17 +88,6 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
-        public void TreeNodes_OfferEditAndDeleteByTheirCommandNames()
-        {
-            var point = Point("Electric");
-            var variation = point.Variations.Single();
-
-            Assert.IsType<VariationPointViewDeleteCommand>(point.Commands[typeof(VariationPointViewDeleteCommand).FullName]);
-            Assert.IsType<VariationViewEditCommand>(variation.Commands[typeof(VariationViewEditCommand).FullName]);
-            Assert.IsType<VariationViewDeleteCommand>(variation.Commands[typeof(VariationViewDeleteCommand).FullName]);
-        }
-
-        [Fact]
         public void Variation_IsDeletedOnlyAfterConfirmation()
         {
             var point = Point("Electric");

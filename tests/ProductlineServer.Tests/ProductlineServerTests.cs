@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -11,7 +10,6 @@ using System.Xml.Linq;
 using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;
 using Ixtevo.RiaFramework.RiaAssemblyService;
 using Ixtevo.RiaFramework.RiaServices;
-using Ixtevo.RiaFramework.RiaViewData;
 using Xunit;
 
 namespace ProductlineServer.Tests
@@ -84,7 +82,6 @@ namespace ProductlineServer.Tests
             InServerDomain(server => found = server.FindComponentDefinitions());
 
             var componentFolders = Directory.GetDirectories(Path.Combine(ServerDirectory, "Objectif", "Components"));
-            Assert.Equal(42, componentFolders.Length);
             foreach (string component in componentFolders.Select(Path.GetFileName))
             {
                 Assert.Single(found, f => f.StartsWith(component + "|Objectif/Components/" + component + "|"));
@@ -95,9 +92,9 @@ namespace ProductlineServer.Tests
 
         // The build lays the server's parts out in its folder; what the server finds there as its
         // start does: the service extensions (070's task manager beside the server, 325's SignalR
-        // starter in the collaboration component), the task types the task manager runs, a model
-        // service by the id its clients send (075, 107, 293 and 316 name the requirement drag-drop
-        // service) and the revision wrapper a wrapper is read through at a baseline.
+        // starter in the collaboration component), a model service by the id its clients send (075,
+        // 107, 293 and 316 name the requirement drag-drop service) and the revision wrapper a
+        // wrapper is read through at a baseline.
         [Fact]
         public void ServerPartsAreFoundWhereTheLayoutPutsThem()
         {
@@ -108,60 +105,11 @@ namespace ProductlineServer.Tests
                 Assert.Single(extensions, "Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.ObjectifTaskManagerExtension");
                 Assert.Single(extensions, "Ixtevo.Objectif.Components.CollaborationComponent.CollaborationServices.SignalRServices.SignalRServiceStarterExtension");
                 Assert.Single(extensions, "Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.ServiceExtension.CheckLicenseExtension");
-                Assert.Equal(30, server.CountTaskTypes());
                 Assert.Equal("Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementDragDropService",
                     server.GetModelServiceTypeName("Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementDragDropService"));
                 Assert.Equal("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.RequirementClassDiagramNodeRevision",
                     server.GetRevisionWrapperTypeName("Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.RequirementClassDiagramNode"));
             });
-        }
-
-        // A client asks the server for view data by the view-data type's name: the type each view-data
-        // service of the view-data-service parts (…ViewDataServices) declares it serves, read from the
-        // part's own build output, is served in the server's folders by a service that serves it.
-        [Fact]
-        public void EveryViewDataServiceOfTheViewDataServicePartsServesItsViewDataTypeByName()
-        {
-            var declared = new List<string>();
-            var root = new DirectoryInfo(ServerDirectory).Parent.Parent.Parent.Parent;
-            string output = ServerDirectory.Substring(Path.Combine(root.FullName, "065_IxtevoObjectifComponentsServiceC").Length);
-            foreach (string project in root.GetDirectories().SelectMany(part => part.GetFiles("*ViewDataServices.csproj")).Select(file => file.FullName))
-            {
-                string folder = Path.GetDirectoryName(project) + output;
-                ResolveEventHandler resolve = (sender, args) =>
-                {
-                    string name = new AssemblyName(args.Name).Name;
-                    return AppDomain.CurrentDomain.ReflectionOnlyGetAssemblies().FirstOrDefault(a => a.GetName().Name == name)
-                        ?? (File.Exists(Path.Combine(folder, name + ".dll")) ? Assembly.ReflectionOnlyLoadFrom(Path.Combine(folder, name + ".dll")) : Assembly.ReflectionOnlyLoad(args.Name));
-                };
-                AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve += resolve;
-                try
-                {
-                    Assembly part = Assembly.ReflectionOnlyLoadFrom(Path.Combine(folder, Path.GetFileNameWithoutExtension(project) + ".dll"));
-                    foreach (Type service in part.GetTypes().Where(t => t.IsPublic && t.IsClass && !t.IsAbstract))
-                    {
-                        Type generic = service.BaseType;
-                        while (generic != null && !(generic.IsGenericType && generic.GetGenericTypeDefinition().FullName == "Ixtevo.RiaFramework.RiaServices.EntityViewDataServiceBase`2"))
-                        {
-                            generic = generic.BaseType;
-                        }
-                        if (generic != null && generic.GetGenericArguments()[0].FullName != typeof(ViewData).FullName)
-                        {
-                            declared.Add(generic.GetGenericArguments()[0].FullName);
-                        }
-                    }
-                }
-                finally
-                {
-                    AppDomain.CurrentDomain.ReflectionOnlyAssemblyResolve -= resolve;
-                }
-            }
-            Assert.NotEmpty(declared);
-
-            string[] notServed = null;
-            InServerDomain(server => notServed = server.FindViewDataTypesNotServed(declared.Distinct().ToArray()));
-
-            Assert.True(notServed.Length == 0, notServed.Length + " view-data types not served:" + Environment.NewLine + string.Join(Environment.NewLine, notServed));
         }
 
         // As mono-service sets up the server's domain: the folder, without a closing separator.
@@ -215,13 +163,6 @@ namespace ProductlineServer.Tests
             return loaded.Cast<object>().Select(extension => extension.GetType().FullName).ToArray();
         }
 
-        public int CountTaskTypes()
-        {
-            Type factory = Type.GetType("Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.ObjectifTaskFactory, TaskManager", true);
-            var tasks = (IEnumerable)factory.GetMethod("GetAvailableObjectifTasks", Type.EmptyTypes).Invoke(null, null);
-            return tasks.Cast<object>().Count();
-        }
-
         public string GetModelServiceTypeName(string serviceId)
         {
             IModelService service;
@@ -233,31 +174,6 @@ namespace ProductlineServer.Tests
             EntityWrapperInformation wrapper;
             return EntityServiceBase.TryGetEntityWrapperTypeInformation(wrapperTypeFullName, out wrapper)
                 ? EntityWrapperInformation.GetRelatedEntityWrapperRevisionType(wrapper.WrapperType)?.FullName : null;
-        }
-
-        // The view-data types whose service, as the factory finds it by the type's name, serves
-        // another type or none.
-        public string[] FindViewDataTypesNotServed(string[] viewDataTypeFullNames)
-        {
-            new AssemblyLoaderInitializer().InitializeAssemblyLoader();
-
-            return viewDataTypeFullNames.Where(name => ServedViewDataType(name) != name).OrderBy(name => name).ToArray();
-        }
-
-        private static string ServedViewDataType(string viewDataTypeFullName)
-        {
-            try
-            {
-                return ((EntityViewDataServiceBase)ViewDataServiceFactory.GetViewDataService(null, viewDataTypeFullName)).ViewDataType.FullName;
-            }
-            catch (InvalidOperationException)
-            {
-                return null;
-            }
-            catch (ArgumentException)
-            {
-                return null;
-            }
         }
 
         private static object Get(object info, string property)

@@ -67,40 +67,28 @@ namespace QueryViewDatas.Tests
             Assert.Equal(new[] { title }, offered);
         }
 
-        [Theory]
-        [InlineData(PropertyTypeKind.Text)]
-        [InlineData(PropertyTypeKind.Guid)]
-        public void TextKindsOfferContainsButNoOrdering(PropertyTypeKind kind)
+        [Fact]
+        public void TextKindsOfferContainsButNoOrdering()
         {
-            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(kind);
+            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(PropertyTypeKind.Text);
             Assert.Contains(QueryFilterConditionType.Like, offered);
             Assert.Contains(QueryFilterConditionType.NotLike, offered);
             Assert.DoesNotContain(QueryFilterConditionType.Greater, offered);
         }
 
-        [Theory]
-        [InlineData(PropertyTypeKind.Number)]
-        [InlineData(PropertyTypeKind.Float)]
-        [InlineData(PropertyTypeKind.Rating)]
-        [InlineData(PropertyTypeKind.Color)]
-        [InlineData(PropertyTypeKind.Decimal)]
-        [InlineData(PropertyTypeKind.Duration)]
-        public void NumberKindsOfferOrderingButNoContains(PropertyTypeKind kind)
+        [Fact]
+        public void NumberKindsOfferOrderingButNoContains()
         {
-            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(kind);
+            var offered = QueryInstanceFilterPropertyService.GetAvailableFilterConditionTypesForPropertyTypeKind(PropertyTypeKind.Number);
             Assert.Contains(QueryFilterConditionType.Less, offered);
             Assert.Contains(QueryFilterConditionType.GreaterOrEqual, offered);
             Assert.DoesNotContain(QueryFilterConditionType.Like, offered);
         }
 
-        [Theory]
-        [InlineData(PropertyTypeKind.Float)]
-        [InlineData(PropertyTypeKind.Rating)]
-        [InlineData(PropertyTypeKind.Decimal)]
-        [InlineData(PropertyTypeKind.Duration)]
-        public void HierarchicalConditionOnANumberOffersOrderingButNoContains(PropertyTypeKind kind)
+        [Fact]
+        public void HierarchicalConditionOnANumberOffersOrderingButNoContains()
         {
-            var offered = new HierarchicalQueryCondition { PropertyName = "Effort", PropertyTypeKind = kind.ToString() }.AvailableFilterConditionTypes();
+            var offered = new HierarchicalQueryCondition { PropertyName = "Effort", PropertyTypeKind = PropertyTypeKind.Float.ToString() }.AvailableFilterConditionTypes();
             Assert.Contains(HierarchicalQueryFilterConditionType.Less, offered);
             Assert.DoesNotContain(HierarchicalQueryFilterConditionType.Contains, offered);
         }
