@@ -2,8 +2,6 @@ namespace BackstageServices.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.Data;
-    using System.IO;
     using System.Linq;
 
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers;
@@ -11,12 +9,12 @@ namespace BackstageServices.Tests
     using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCommon;
+    using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement;
     using Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-    using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
-    using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Encryption;
+    using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -28,10 +26,11 @@ namespace BackstageServices.Tests
     /// <summary>
     /// A database as the server creates it (065's DatabaseActionsRunner.RunCreateDatabaseActions):
     /// the schema with its schema row, the shipped template (065's Templates folder, laid out
-    /// beside the test as beside the server) imported, then 105's definitions step, which imports
-    /// the global stereotypes of every StereotypeDefinitionReader it finds (here the parts in the
-    /// test's folder). The jobs after it run on what it holds: the client's log-on
-    /// (InitUserBoard) and creating a first project from the template's template project.
+    /// beside the test as beside the server) imported by 385's TemplateActions, then 105's
+    /// definitions step, which imports the global stereotypes of every StereotypeDefinitionReader
+    /// it finds (here the parts in the test's folder). The jobs after it run on what it holds: the
+    /// client's log-on (InitUserBoard) and creating a first project from the template's template
+    /// project.
     /// </summary>
     public class DatabaseCreationTests : IClassFixture<PostgreSqlDatabase>
     {
@@ -49,19 +48,11 @@ namespace BackstageServices.Tests
                 session.Commit();
             }
 
-            // 385's TemplateActions.ImportXmi's steps with no template named (it logs through 058's
-            // localization, a WPF part kept out of this folder): the first Templates\*.sxmi, read
-            // through the product's stream in one serializable transaction.
-            FileInfo template = new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Templates")).GetFiles("*.sxmi").First();
-            using (var session = new RiaSession(new SessionInfo()))
-            {
-                session.BeginTransaction(IsolationLevel.Serializable);
-                using (var stream = new ExportImportEncryptedStream(template.FullName, ExportImportEncryptedStream.TransformType.Decrypt))
-                {
-                    new EntitiesExportImport().CreateDatabaseFromXmiStream(stream, session);
-                }
-                session.Commit();
-            }
+            // 385's TemplateActions.ImportXmi with no template named: the first Templates\*.sxmi. It
+            // logs through 058's localization manager, which the server sets up as it starts
+            // (065's ServiceRunner), and connects with the connection string alone.
+            LocalizationManager.Instance = new LocalizationManager();
+            TemplateActions.ImportXmi(PostgreSqlDatabase.ConnectionString, "objectif", null);
             ProductDataGenerator.GenerateStereotypeDefinitions();
 
             // An administrator as 385's CoreUserActions.AddDatabaseUser adds them last (it looks

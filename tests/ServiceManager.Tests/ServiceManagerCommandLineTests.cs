@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Reflection;
-using System.Xml.Linq;
+using Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer;
 using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
 using Xunit;
 
@@ -34,28 +34,18 @@ namespace ServiceManager.Tests
         }
 
         /// <summary>
-        /// A service configuration as the server keeps it: the database, the service host's base
-        /// address and the settings.
+        /// A service configuration as ServiceManager's create writes it (065's AdministrationService),
+        /// in the folder the server reads.
         /// </summary>
-        private static string WriteConfiguration(string serviceIdentifier, string folder = null, string baseAddress = "http://localhost:7000/Demo")
+        private static string WriteConfiguration(string serviceIdentifier, string baseAddress = "http://localhost:7000/Demo")
         {
-            folder = folder ?? EndpointInformationService.GetServiceConfigurationsPath();
-            Directory.CreateDirectory(folder);
-            XNamespace nh = "urn:nhibernate-configuration-2.2";
-            var file = Path.Combine(folder, serviceIdentifier + ".config");
-            new XElement("configuration",
-                new XElement(nh + "hibernate-configuration",
-                    new XElement(nh + "session-factory",
-                        new XElement(nh + "property", new XAttribute("name", "connection.connection_string"), "Data Source=.;Initial Catalog=Demo;Integrated Security=True"))),
-                new XElement("system.serviceModel",
-                    new XElement("services",
-                        new XElement("service", new XAttribute("name", "Ixtevo.RiaFramework.RiaWebService.RiaWebService"),
-                            new XElement("host",
-                                new XElement("baseAddresses",
-                                    new XElement("add", new XAttribute("baseAddress", baseAddress))))))),
-                new XElement("appSettings",
-                    new XElement("add", new XAttribute("key", "Autostart"), new XAttribute("value", "True")))).Save(file);
-            return file;
+            AdministrationService.CreateWindowsIdentificationWebServiceConfiguration(new EndpointInformation
+            {
+                ServiceIdentifier = serviceIdentifier,
+                BaseAddress = baseAddress,
+                ConnectionString = "Data Source=.;Initial Catalog=Demo;Integrated Security=True"
+            }, AdministrationService.DbCreationMode.None, string.Empty);
+            return Path.Combine(EndpointInformationService.GetServiceConfigurationsPath(), serviceIdentifier + ".config");
         }
 
         private static string NewServiceIdentifier() => "ServiceManagerTest" + Guid.NewGuid().ToString("N");
@@ -109,7 +99,7 @@ namespace ServiceManager.Tests
         {
             string serviceIdentifier = NewServiceIdentifier();
             string file = WriteConfiguration(serviceIdentifier);
-            string otherFile = WriteConfiguration(NewServiceIdentifier(), Path.GetTempPath(), "http://localhost:7001/Other");
+            string otherFile = WriteConfiguration(NewServiceIdentifier(), "http://localhost:7001/Other");
             try
             {
                 Run("/reconfigure", serviceIdentifier, "-Config:" + otherFile);

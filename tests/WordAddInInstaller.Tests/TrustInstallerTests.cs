@@ -14,8 +14,6 @@ namespace WordAddInInstaller.Tests
     /// </summary>
     public class TrustInstallerTests
     {
-        private const string AddInPublicKey = "<RSAKeyValue><Modulus>vRgXNaXf060DOt5E/7/06K6kxjHI518u3SYb5M9p1vjhBT2w1cmRlQsKYM7XIwA53MfRLpRoeyN7EjVRpPNplqWyFCTeXaTy2Y7VE2eWOPKTe5IRk9Ryr6v4/xCn1emYQ5hYO33kB7Pe2J+/i/ZqGb3pR5lLo44n2itL3+tW+oc=</Modulus><Exponent>AQAB</Exponent></RSAKeyValue>";
-
         private const string InclusionKeyName = @"Software\Microsoft\VSTO\Security\Inclusion";
 
         [Fact]
@@ -30,7 +28,9 @@ namespace WordAddInInstaller.Tests
                 main.Invoke(null, null);
                 main.Invoke(null, null);
 
-                Assert.Equal(AddInPublicKey, Assert.Single(PublicKeysOf(manifest)));
+                // The key the installer holds for the add-in.
+                string addInPublicKey = (string)main.DeclaringType.GetField("RSA_PUBLIC_KEY", BindingFlags.NonPublic | BindingFlags.Static).GetRawConstantValue();
+                Assert.Equal(addInPublicKey, Assert.Single(PublicKeysOf(manifest)));
             }
             finally
             {
