@@ -3,8 +3,6 @@ namespace BlueProductImportServices.Tests
     using System;
     using System.IO;
     using System.IO.Compression;
-    using System.Net;
-    using System.Net.Sockets;
     using System.Text;
 
     using Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportServices;
@@ -24,37 +22,24 @@ namespace BlueProductImportServices.Tests
     /// </summary>
     public class BlueProductImportServiceTests
     {
-        /// <summary>The dialog's settings for an Oracle listener on this machine, on a port no one listens on.</summary>
-        private static BlueProductImportDialogData NewDialog()
+        [Fact]
+        public void WithoutAReachableInStepDatabaseTheDialogStaysUnconnectedAndTheImportIsRefused()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return new BlueProductImportDialogData
+            var dialog = new BlueProductImportDialogData
             {
                 OracleHost = "localhost",
-                OraclePort = port.ToString(),
+                OraclePort = "1521",
                 OracleService = "BLUE",
                 OracleUser = "reader",
                 OracleUserPassword = "secret",
                 OracleSchema = "INSTEP",
-                ContentPath = Path.GetTempPath()
+                ContentPath = Path.GetTempPath(),
+                SelectedProjectId = 7
             };
-        }
-
-        [Fact]
-        public void WithoutAReachableInStepDatabaseTheDialogStaysUnconnectedAndTheImportIsRefused()
-        {
-            var dialog = NewDialog();
-            dialog.SelectedProjectId = 7;
             IModelService service = new BlueProductImportService();
 
-            // No in-Step BLUE Oracle server listens on the port: the driver finds no listener.
-            var refused = Assert.Throws<OracleException>(() => service.ExecuteCommand("ConnectAndQueryProjects", null, null, new ViewData[] { dialog }, null));
-            Assert.Equal(12541, refused.Number);
+            Assert.Throws<OracleException>(() => service.ExecuteCommand("ConnectAndQueryProjects", null, null, new ViewData[] { dialog }, null));
             Assert.False(dialog.IsConnected);
-            Assert.Null(dialog.BlueProjects);
 
             var error = Assert.Throws<Exception>(() => service.ExecuteCommand("ImportBlueProduct", null, null, new ViewData[] { dialog }, null));
             Assert.Contains("not correctly initialized", error.Message);

@@ -5,6 +5,7 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.PatternComponent.PatternServices.PostImportServices;
+    using Ixtevo.Objectif.Components.PatternComponent.PatternViewDatas;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
@@ -25,7 +26,8 @@ namespace ComponentServices.Tests
             var activity = new Activity { ActivityKind = ActivityKind.Activity };
 
             Assert.Null(ModelServiceFactory.ExecuteCommand(null, PatternDialogServiceId, "QueryAvailablePatterns", reference, new ViewData[0]));
-            Assert.NotNull(ModelServiceFactory.ExecuteCommand(null, PatternDialogServiceId, "QueryAvailablePatterns", activity, new ViewData[0]));
+            var offered = Assert.IsType<QueryAvailablePatternsResultViewData>(ModelServiceFactory.ExecuteCommand(null, PatternDialogServiceId, "QueryAvailablePatterns", activity, new ViewData[0]));
+            Assert.Empty(offered.EntitiesWithPatterns.Items);
         }
 
         [Fact]

@@ -30,11 +30,12 @@ namespace ProductlineServer.Tests
             {
                 var serviceHost = (ServiceHostDomain)serviceDomain.CreateInstanceFromAndUnwrap(typeof(ServiceHostDomain).Assembly.Location, typeof(ServiceHostDomain).FullName);
 
-                serviceHost.InitWebServiceHost();
+                // Mono has no WPF: RiaWebServiceHost.Init stops at its localization manager's WPF
+                // Application.
+                Assert.StartsWith("PresentationFramework,", serviceHost.InitWebServiceHost());
                 Assert.True(serviceHost.RevisionsAreCreated());
 
-                // Mono has no WPF: RiaWebServiceHost.Init stops at its localization manager's WPF
-                // Application, before its last step, the server's component initializer, runs here.
+                // Init's last step, the server's component initializer, runs here.
                 serviceDomain.DoCallBack(ComponentInitializer.InitializeComponents);
                 // 009's MailNotificationInitializer, in the server's folder, saw the configuration's
                 // mail server and started the mail digest thread, which set up the digest timer.
@@ -73,17 +74,19 @@ namespace ProductlineServer.Tests
     {
         /// <summary>
         /// ProductlineService's InitWebServiceHost on a new host, once the domain's assembly loader
-        /// is set up as ProductlineService does it; under Mono, Init stops at a missing WPF assembly.
+        /// is set up as ProductlineService does it: the name of the assembly it stopped at missing.
         /// </summary>
-        public void InitWebServiceHost()
+        public string InitWebServiceHost()
         {
             new AssemblyLoaderInitializer().InitializeAssemblyLoader();
             try
             {
                 typeof(ProductlineService).GetMethod("InitWebServiceHost", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new RiaWebServiceHost() });
+                return null;
             }
             catch (TargetInvocationException exception) when (exception.InnerException is FileNotFoundException)
             {
+                return ((FileNotFoundException)exception.InnerException).FileName;
             }
         }
 

@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
 using System.Text;
+using System.Xml.Linq;
 using Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.ServiceExtension;
 using Ixtevo.Objectif.Components.ServiceComponent.SystemUtils;
 using Xunit;
@@ -22,21 +25,25 @@ namespace ServiceManager.Tests
             if (!CertService.TryGetFullyQualifiedDomainName(out string host))
                 host = Environment.MachineName;
             var before = Thumbprints(host);
+            string configuration = ConfigurationWithMetaDataAt(out string address);
+            AppDomain server = AppDomain.CreateDomain("AwsEc2ServiceExtensionTest", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = configuration });
 
             using (var metaData = new HttpListener())
             {
-                metaData.Prefixes.Add("http://localhost:18411/");
+                metaData.Prefixes.Add(address);
                 metaData.Start();
                 metaData.BeginGetContext(Serve, metaData);
                 try
                 {
-                    new AwsEc2ServiceExtension().OnServerStartUp();
+                    server.DoCallBack(StartUp);
 
                     Assert.True(CertService.DoesValidCertExist(host));
                     Assert.NotEmpty(Thumbprints(host).Except(before));
                 }
                 finally
                 {
+                    AppDomain.Unload(server);
+                    File.Delete(configuration);
                     metaData.Stop();
                     foreach (var store in new[] { new X509Store(StoreLocation.LocalMachine), new X509Store(StoreName.Root, StoreLocation.LocalMachine) })
                     {
@@ -47,6 +54,28 @@ namespace ServiceManager.Tests
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The test's settings with the metadata address at a port free on this machine, for the
+        /// server's domain.
+        /// </summary>
+        private static string ConfigurationWithMetaDataAt(out string address)
+        {
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            address = "http://localhost:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            XDocument configuration = XDocument.Load(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+            configuration.Root.Element("appSettings").Add(new XElement("add", new XAttribute("key", "AwsEc2InstanceMetaDataAddress"), new XAttribute("value", address)));
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".config");
+            configuration.Save(file);
+            return file;
+        }
+
+        private static void StartUp()
+        {
+            new AwsEc2ServiceExtension().OnServerStartUp();
         }
 
         private static string[] Thumbprints(string host)

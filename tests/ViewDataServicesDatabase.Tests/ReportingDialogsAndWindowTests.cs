@@ -9,6 +9,7 @@ namespace ViewDataServicesDatabase.Tests
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices;
+    using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardCalculation;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas;
     using Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDatas.Configuration;
     using Ixtevo.RiaFramework.RiaAssemblyService;
@@ -109,7 +110,8 @@ namespace ViewDataServicesDatabase.Tests
             var shownChart = Assert.Single(shown.DashBoardCharts.Items);
             Assert.Equal("Requirements per state", shownChart.Name);
             Assert.Equal("g1", shownChart.GroupId);
-            Assert.NotNull(shownChart.Calculation);
+            // The calculation the chart's item type names, described for the client.
+            Assert.Equal(typeof(DashBoardStereoTypePerStateCalculation).FullName, shownChart.Calculation.CalculationFullTypeName);
             var group = Assert.Single(shown.DashBoardGroups.Items);
             Assert.Equal("Requirements", group.Name);
             Assert.Equal(2, group.GroupSize);
