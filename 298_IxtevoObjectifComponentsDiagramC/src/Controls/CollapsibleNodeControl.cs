@@ -22,13 +22,9 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
 
         #region Dependency properties
 
-        /// <summary>
-        /// The registered name carries a "Property" suffix that differs from the CLR property name,
-        /// so bindings and XAML must use the registered name, not "CollapsedHeight".
-        /// </summary>
-        public static readonly DependencyProperty CollapsedHeightProperty = DependencyProperty.Register("CollapsedHeightProperty", typeof(double), typeof(CollapsibleNodeControl));
+        public static readonly DependencyProperty CollapsedHeightProperty = DependencyProperty.Register("CollapsedHeight", typeof(double), typeof(CollapsibleNodeControl));
 
-        public static readonly DependencyProperty IsExpandedProperty = DependencyProperty.Register("IsExpandedProperty", typeof(bool), typeof(CollapsibleNodeControl));
+        public static readonly DependencyProperty IsExpandedProperty = DependencyProperty.Register("IsExpanded", typeof(bool), typeof(CollapsibleNodeControl));
 
         /// <summary>
         /// Changing the view model copies CollapsedHeight into it, so the collapsed height must be
