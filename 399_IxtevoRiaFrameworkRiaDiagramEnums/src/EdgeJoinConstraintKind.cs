@@ -3,7 +3,9 @@ namespace Ixtevo.RiaFramework.RiaDiagramEnums
     /// <summary>
     /// Which joins a diagram allows when an edge is drawn onto another edge (see
     /// AddEdgeStateMachine): None allows no join, JoinTowardsSource / JoinTowardsTarget only joins
-    /// that run that way, Unrestricted both.
+    /// that run that way, Unrestricted both. The tools' own names stand for the kind their links
+    /// take: a tool whose links share their source with a link drawn before (it splits edges
+    /// towards a target node) joins towards the source, any other joins none.
     /// </summary>
     public enum EdgeJoinConstraintKind
     {
@@ -11,18 +13,6 @@ namespace Ixtevo.RiaFramework.RiaDiagramEnums
         Unrestricted,
         JoinTowardsSource,
         JoinTowardsTarget,
-        OnlyLeftToRight,
-        CreateNoInvertingEdge,
-        FreePorts,
-        AnyRegion,
-        UnaryEdgeJoinConstraint,
-        OnePerDiagram,
-        NodeToNode,
-        Vertical,
-        Source,
-        StrongSource,
-        Association,
-        Aggregation,
 
         NoConstraint = Unrestricted,
         NO_JOIN = None,
@@ -30,5 +20,17 @@ namespace Ixtevo.RiaFramework.RiaDiagramEnums
         DefaultJoin = None,
         Any = Unrestricted,
         ALL = Unrestricted,
+        OnlyLeftToRight = None,
+        CreateNoInvertingEdge = None,
+        FreePorts = None,
+        AnyRegion = None,
+        OnePerDiagram = None,
+        NodeToNode = None,
+        Source = None,
+        StrongSource = None,
+        Association = None,
+        UnaryEdgeJoinConstraint = JoinTowardsSource,
+        Vertical = JoinTowardsSource,
+        Aggregation = JoinTowardsSource,
     }
 }

@@ -87,5 +87,45 @@ namespace ComponentViewModels.Tests
             Assert.Equal(220, waypoints.First().X);
             Assert.Equal(400, waypoints.Last().X);
         }
+
+        /// <summary>
+        /// A tool whose join kind has a name of its own (CreateNoInvertingEdge, which joins no edges):
+        /// the link drawn from an actor to a persona reaches the server's insert.
+        /// </summary>
+        [Fact]
+        public void RepresentsTool_StoresTheLinkDrawnFromAnActorToAPersona()
+        {
+            ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+            const string Entities = "Ixtevo.Objectif.Components.EntityComponent.Entities.";
+            var diagram = Component.Loaded<UseCaseDiagramWindowModel>(new UseCaseDiagramWindowData
+            {
+                EntityId = new EntityId(Entities + "UseCaseDiagram", "3", 1),
+                ActorNodes = new ViewDataCollection<UseCaseDiagramActorNodeViewData>(new List<UseCaseDiagramActorNodeViewData> { new UseCaseDiagramActorNodeViewData
+                {
+                    EntityId = new EntityId(Entities + "UseCaseDiagramActorNode", "4", 1), X = 100, Y = 100, Width = 60, Height = 80,
+                    Actor = new ActorNodeActorViewData { EntityId = new EntityId(Entities + "Actor", "40", 1) { ElementAccessKind = AccessKind.Create }, ActorName = "Actor" }
+                } }),
+                PersonaNodes = new ViewDataCollection<PersonaNodeViewData>(new List<PersonaNodeViewData> { new PersonaNodeViewData
+                {
+                    EntityId = new EntityId(Entities + "PersonaNode", "5", 1), X = 400, Y = 100, Width = 120, Height = 60,
+                    Persona = new PersonaNodePersonaViewData { EntityId = new EntityId(Entities + "Persona", "50", 1) { ElementAccessKind = AccessKind.Write }, PersonaName = "Persona" }
+                } })
+            });
+            var actor = diagram.Nodes.OfType<UseCaseDiagramActorNodeViewModel>().Single();
+            var persona = diagram.Nodes.OfType<PersonaNodeViewModel>().Single();
+            var tool = diagram.AvailableMasterSMs.OfType<AddRepresentsLinkStateMachine>().Single();
+            ((IDiagramAddEdgeStateMachine)tool).Init(diagram);
+            ((IDiagramAddEdgeStateMachine)tool).SetPotentialClickTargets();
+
+            tool.Enter(new BaseAddEdgeStateMachine.EnterEventParams { ViewModel = actor });
+            tool.PreviewLeftButtonDown(new BaseAddEdgeStateMachine.LeftButtonDownEventParams { ViewModel = actor });
+            tool.Leave(new BaseAddEdgeStateMachine.LeaveEventParams { ViewModel = actor });
+            tool.Enter(new BaseAddEdgeStateMachine.EnterEventParams { ViewModel = persona });
+            tool.PreviewLeftButtonDown(new BaseAddEdgeStateMachine.LeftButtonDownEventParams { ViewModel = persona });
+
+            var link = Assert.IsType<RepresentsLinkViewData>(Component.Server.Inserted.Single());
+            Assert.Equal(actor.EntityId, link.SourceNodeId);
+            Assert.Equal(persona.EntityId, link.TargetNodeId);
+        }
     }
 }
