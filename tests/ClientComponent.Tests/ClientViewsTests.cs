@@ -139,9 +139,6 @@ namespace ClientComponent.Tests
             // The handlers that fit no view the client has (issue 52.5: no view is written for them).
             var fitNoView = new[]
             {
-                "Ixtevo.RiaFramework.RiaDiagram.Handler.CompartmentResizeStateMachine", // resizes the compartments its CompartmentNames name: no node template names compartments
-                "Ixtevo.RiaFramework.RiaDiagram.Handler.NodeCompartmentsBackgroundStateMachine", // a node's compartments' background, which no node template has
-                "Ixtevo.RiaFramework.RiaDiagram.Handler.VariableCompartmentResizeStateMachine", // as CompartmentResizeStateMachine, for an ICompartmentViewModel's named compartments
                 "Ixtevo.RiaFramework.RiaViewModel.Handler.KeyboardStateMachine", // empty (only the base's Escape cancel), with no adapter of its own
                 // The diagram select machines open a browser's diagram entry (double-click) or a diagram-reference node's simple view
                 // (left press): the browser trees draw every entry with one template and no view draws a …DiagramSimpleViewModel; in a
