@@ -140,18 +140,6 @@ namespace ClientComponent.Tests
             var fitNoView = new[]
             {
                 "Ixtevo.RiaFramework.RiaViewModel.Handler.KeyboardStateMachine", // empty (only the base's Escape cancel), with no adapter of its own
-                // The diagram select machines open a browser's diagram entry (double-click) or a diagram-reference node's simple view
-                // (left press): the browser trees draw every entry with one template and no view draws a …DiagramSimpleViewModel; in a
-                // diagram window nothing shows either, and all but the block ones answer Handled for every press.
-                "Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Handlers.PackageDiagramSelectStateMachine", // PackageDiagramViewModel, PackageDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers.BlockDiagramSelectStateMachine", // BlockDiagramViewModel, BlockDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers.InternalBlockDiagramSelectStateMachine", // InternalBlockDiagramViewModel, InternalBlockDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers.GoalDiagramSelectStateMachine", // GoalDiagramViewModel, GoalDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers.SystemContextDiagramSelectStateMachine", // SystemContextDiagramViewModel, SystemContextDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewModels.Handlers.ActivityDiagramSelectStateMachine", // ActivityDiagramViewModel, ActivityDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers.ClassDiagramSelectStateMachine", // ClassDiagramViewModel, ClassDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.Handlers.RequirementsDiagramSelectStateMachine", // RequirementsDiagramViewModel, RequirementsDiagramSimpleViewModel
-                "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers.UseCaseDiagramSelectStateMachine", // UseCaseDiagramViewModel, UseCaseDiagramSimpleViewModel
             };
             // The elements' types, x:Static members' types (by name) and the dictionaries' type keys (298's adapters are keyed by their machine).
             var bamls = Layout.Modules.SelectMany(m => Bamls(m).Values).ToList();
