@@ -76,5 +76,15 @@ namespace ComponentViewModels.Tests
             Assert.Equal("3", Assert.IsType<SelectTargetAndStereoTypeDialogData>(sent[0]).SelectedTargetId.Id);
             Assert.Equal(new[] { "5", "6" }, sent.Skip(1).Select(input => input.EntityId.Id));
         }
+
+        [Fact]
+        public void PressAndMoveOnTheTreesScrollBar_PassTheDragMachineOnToTheScrollBar()
+        {
+            var machine = new ExtendableDragDropStateMachine();
+
+            // 283's event manager stops a press at Handled; this answer lets it go on to the scroll bar.
+            Assert.Equal(HandlerResponse.HandledAndProcessEvents, machine.PreviewLeftButtonDown(new ViewPreviewLeftButtonDownEventParams { IsScrolling = true }));
+            Assert.Equal(HandlerResponse.HandledAndProcessEvents, machine.PreviewMove(new ViewMouseMoveEventParams { IsScrolling = true }));
+        }
     }
 }

@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         /// Handles the <see cref="ViewModelEventNames.PreviewLeftButtonDown"/> event.
         /// </summary>
         /// <param name="semanticEventParams">Event args.</param>
-        /// <returns><see cref="HandlerResponse.PartiallyHandled"/> if <see cref="ViewPreviewLeftButtonDownEventParams.IsScrolling"/> or the base implementation's response.</returns>
+        /// <returns><see cref="HandlerResponse.HandledAndProcessEvents"/> if <see cref="ViewPreviewLeftButtonDownEventParams.IsScrolling"/> or the base implementation's response.</returns>
         [SemanticEventHandler(SemanticEvents.PreviewMouseLeftButtonDown)]
         public override HandlerResponse PreviewLeftButtonDown(BaseSemanticEventParams semanticEventParams)
         {
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // is skipped here, so IsReadyForDragging is not set by this press.
             if (((ViewPreviewLeftButtonDownEventParams)semanticEventParams).IsScrolling)
             {
-                return HandlerResponse.Handled;
+                return HandlerResponse.HandledAndProcessEvents;
             }
 
             return base.PreviewLeftButtonDown(semanticEventParams);
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             // partially handled.
             if (args.IsScrolling)
             {
-                return HandlerResponse.Handled;
+                return HandlerResponse.HandledAndProcessEvents;
             }
 
             var currentPoint = args.SemanticPoint;

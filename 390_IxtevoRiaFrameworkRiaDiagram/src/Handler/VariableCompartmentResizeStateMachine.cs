@@ -83,7 +83,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
             _isReady = true;
 
-            return HandlerResponse.Handled | HandlerResponse.Cancel;
+            return HandlerResponse.Handled;
         }
 
         [SemanticEventHandler(SemanticEvents.MouseMove)]
@@ -337,7 +337,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             }
 
             _isReady = false;
-            return HandlerResponse.Handled | HandlerResponse.Cancel | HandlerResponse.HandledAndProcessEvents;
+            return HandlerResponse.HandledAndProcessEvents;
         }
 
         public void PersistDiagramElements(ViewModel contextViewModel)
