@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// Goal diagram view model
     /// </summary>
     [ViewModel(typeof(GoalDiagramViewData)),
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All)]
     public class GoalDiagramViewModel : ValidatingViewModel
     {
         /// <summary>

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// Goal declaration
     /// </summary>
     [ViewModel(typeof(GoalNodeViewData)),
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All)]
     public class GoalNodeViewModel : GraphNodeViewModel
     {
         private long _zIndex;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// Requirements diagram view model, the tree entry of a requirements diagram.
     /// </summary>
     [ViewModel(typeof(RequirementsDiagramViewData)),
-     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None)]
+     ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All)]
     public class RequirementsDiagramViewModel : ValidatingViewModel
     {
         public override CommandExtensionKind ValidCommandExtensionKinds

@@ -1,10 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using RiaFramework.Client.Tests;
@@ -48,6 +51,18 @@ namespace ComponentViewModels.Tests
             var browser = (SystemContextViewModel)Component.Panes.CallsOf("OpenBrowserPane").Single()[0];
             Assert.True(browser.Packages.Single(p => p.EntityId.Id == "7").IsSelected);
             Assert.False(browser.Packages.Single(p => p.EntityId.Id == "8").IsSelected);
+        }
+
+        [Fact]
+        public void GoalDiagramEntry_OffersItsOpenCommandAsTheDefaultADoubleClickRuns()
+        {
+            var diagram = Component.Loaded<GoalDiagramViewModel>(new GoalDiagramViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram", "4", 1) { ElementAccessKind = AccessKind.All }
+            });
+
+            // 107's DefaultCommandOnDoubleClickStateMachine asks so, through CommandService's generic commands.
+            Assert.IsType<GoalDiagramCommandsOpenCommand>(diagram.GetDefaultCommand(ClientKind.Client, false));
         }
     }
 }
