@@ -722,7 +722,9 @@ namespace Infragistics.Windows.DataPresenter
         {
             Record = record;
             DataPresenter = dataPresenter;
-            DataContext = (record as DataRecord)?.DataItem;
+            // The presenter and its cells carry the record: the double-click and drop adapters and the row
+            // templates read the item as DataRecord.DataItem.
+            DataContext = record;
         }
 
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
