@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 	/// </summary>
 	public partial class FormControlResources
 	{
-		private static void StateWithPositionGridViewColumnCellTemplate_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+		private void StateWithPositionGridViewColumnCellTemplate_OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e)
 		{
 			QueryStateSelectionMenuOpeningEventHandler(sender, e, null);
 		}
