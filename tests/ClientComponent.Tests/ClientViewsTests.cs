@@ -35,23 +35,7 @@ namespace ClientComponent.Tests
             var modules = Layout.Modules;
             var problems = new List<string>();
 
-            // App's resources (App.xaml), the dictionaries App.SetMandatoryXamlResources merges (its files' and
-            // pack URIs' strings, in order), then each component assembly's ResourceExtension (but Localization) with its ResourcePath.
-            var app = modules.First(m => m.Assembly.Name.Name == "ProductlineClient");
-            var strings = app.GetTypes().Single(t => t.Name == "App").Methods.Single(m => m.Name == "SetMandatoryXamlResources").Body.Instructions.Select(x => x.Operand as string).Where(x => x != null).ToList();
-            var dictionaries = new[] { (Module: app, Path: "App.xaml") }.ToList();
-            dictionaries.AddRange(strings.Where(x => !x.StartsWith("pack:")).Zip(strings.Where(x => x.StartsWith("pack:")), (file, uri) =>
-                (components.FirstOrDefault(c => c.File == Path.Combine(client, file.Replace('\\', '/'))).Module, uri.Substring(uri.IndexOf(";component/", StringComparison.OrdinalIgnoreCase) + 11))));
-            foreach (var (file, module) in components)
-            {
-                foreach (var attribute in module.Assembly.CustomAttributes.Where(a => a.AttributeType.Name == "ResourceExtensionAttribute" && (int)a.ConstructorArguments[0].Value != 2))
-                {
-                    var named = attribute.Properties.ToDictionary(p => p.Name, p => p.Argument.Value as string);
-                    if (named.TryGetValue("ResourcePath", out string path) && !string.IsNullOrEmpty(path)) dictionaries.Add((module, path));
-                    if (named.TryGetValue("ResourceInitializerFullName", out string initializer) && module.GetType(initializer)?.Interfaces.Any(i => i.InterfaceType.Name == "IResourceInitializer") != true)
-                        problems.Add($"{module.Name}: the resource initializer {initializer} is no IResourceInitializer of the assembly, the load throws");
-                }
-            }
+            var dictionaries = ApplicationDictionaries(problems);
             // The client loads one assembly of a name (ResourceLoaderBase, XamlResourceLoader, /{assembly};component/ URIs).
             foreach (var shared in components.GroupBy(c => c.Module.Assembly.Name.Name).Where(g => g.Count() > 1))
                 problems.Add($"{shared.Key}: {shared.Count()} component assemblies share the name, the client loads one of them ({string.Join(", ", shared.Select(c => c.File.Substring(client.Length)))})");
@@ -200,6 +184,89 @@ namespace ClientComponent.Tests
             Assert.True(problems.Count == 0, $"{problems.Count} controls without their default style:\n" + string.Join("\n", problems.Distinct()));
         }
 
+        /// <summary>
+        /// The grids, the forms and the project plan look their templates and styles up by key, with
+        /// Application.Current.TryFindResource or a view's, cell's or grid's TryFindResource, whose own elements hold none
+        /// of them: each key must stand in a dictionary the client merges into the application's resources (or in one
+        /// such a dictionary merges). A missing one leaves a cell, a form control or the Gantt chart empty or unstyled;
+        /// the Gantt grid's type can't even initialise without its row focus brush.
+        /// </summary>
+        [Fact]
+        public void EveryTemplateAndStyleTheGridsAndFormsLookUpByKeyStandsInTheApplicationResources()
+        {
+            var keys = new HashSet<string>(Merged(ApplicationDictionaries(new List<string>()), Layout.Modules).Where(d => d.Baml != null).SelectMany(d => ReadKeys(d.Baml)));
+            var lookedUp = new[]
+            {
+                // 221's ExtendedGanttChartDataGrid (its row focus brush, its time scales) and cell selectors (GanttCellStyleSelector, the filter row)
+                "Brushes.MediumGrayTwoAlpha50ColorBrush", "GanttChartScales.Years", "GanttChartScales.Quarters", "GanttChartScales.Months", "GanttChartScales.Weeks", "GanttChartScales.Days",
+                "ReadOnlyIfHasChildActivitiesAndNotManuallyScheduledGanttCellStyle", "PercentageDoneGanttCellStyle", "SchedulingKindGanttCellStyle", "ReadOnlyIfNotEditableCellStyle",
+                "EmptyColumnFilterTemplate", "ColumnFilterTemplate",
+                // 274's Gantt cell selectors (CellReadOnlyDataTemplateSelector, CellEditorDataTemplateSelector) and DataGridUnboundColumn's style selectors
+                "StateTypeNameTemplate", "CurrentStateIconConverterTemplate", "CurrentStateIconConverterDiffTemplate", "CurrentStateNameEditTemplate", "StereoTypeIdConverterTemplate",
+                "DurationInTicksWithConverterTemplate", "DurationInTicksWithConverterDiffTemplate", "DurationInTicksWithConverterEditorTemplate", "DurationInTicksWithConverterEditorDiffTemplate",
+                "WorkloadInResourceTicksWithConverterTemplate", "WorkloadInResourceTicksWithConverterDiffTemplate", "WorkloadInResourceTicksWithConverterEditorTemplate", "WorkloadInResourceTicksWithConverterEditorDiffTemplate",
+                "FixedPlannedWorkloadInTicksWithConverterTemplate", "FixedPlannedWorkloadInTicksWithConverterDiffTemplate", "FixedPlannedWorkloadInTicksWithConverterEditorTemplate", "FixedPlannedWorkloadInTicksWithConverterEditorDiffTemplate",
+                "WorkloadFromRequirementsWithConverterTemplate", "WorkloadFromRequirementsWithConverterDiffTemplate", "WorkloadFromRequirementsWithConverterEditorTemplate", "WorkloadFromRequirementsWithConverterEditorDiffTemplate",
+                "GanttPercentageDoneTemplate", "GanttPercentageDoneDiffTemplate", "GanttPercentageDoneEditorTemplate", "GanttPercentageDoneEditorDiffTemplate", "GanttCostsTemplate", "GanttCostsDiffTemplate",
+                "GanttIsCriticalPathTemplate", "GanttIsCriticalPathDiffTemplate", "GanttIsStartedTemplate", "GanttIsStartedDiffTemplate", "GanttIsFinishedTemplate", "GanttIsFinishedDiffTemplate",
+                "GanttHasViolatedStartTemplate", "GanttHasViolatedStartDiffTemplate", "GanttHasViolatedEndTemplate", "GanttHasViolatedEndDiffTemplate",
+                "WorkloadUnitTemplate", "WorkloadUnitDiffTemplate", "DurationUnitTemplate", "DurationUnitDiffTemplate",
+                "DefaultTextBlockStyle", "DefaultTextBlockStyleForNumericValues", "DefaultTextBoxStyle", "DefaultTextBoxStyleForNumericValues", "DefaultXamComboEditorStyle",
+                "DefaultXamDateTimeEditorStyle", "DefaultCheckBoxCellStyle", "DefaultRtfDisplayStyle", "DefaultDataGridHeaderTemplate",
+                // 274's XamGrid cells (XamGridCellControlFactory, the cell style and group-by selectors, XamUnboundColumnsAdministrator's filter row)
+                "DefaultXamGridTextBlockDisplayStyle", "DefaultXamGridTextBoxDisplayStyle", "DefaultXamGridRtfDisplayStyle", "DefaultNumericRightAlignedCellStyle",
+                "DefaultNumericRightAlignedTextBoxCellStyle", "DefaultDateCellStyle", "DefaultDateTimeCellStyle", "DefaultXamDateEditorStyle", "CellControlStyle", "GroupByItemTemplate",
+                "FilterRowCellTextBoxEditorTemplate",
+                // 068's ControlFactory and its converters (forms), 221's activity resources form control
+                "FormControlReferenceContentStyle", "FormControlReferringElementsContentStyle", "FormControlReferencesContentStyle", "FormDesignerStateControlTemplate",
+                "FormControlVariationsContentStyle", "FormControlHistoryContentStyle", "FormControlCheckedListBoxListViewGridViewStyle", "TestCaseStepsControlTemplate",
+                "FormControlGroupBoxStyle", "FormControlOpenGroupBoxStyle", "DefaultXamTimeEditorStyle", "DefaultXamDateEditorWithValidationStyle",
+                "DefaultXamDateTimeEditorWithValidationStyle", "ActivityDialogActivityResourcesTemplate",
+                // 111's backlog views and 221's user story board
+                "BacklogActionColumnButtonStyle", "BacklogActionColumnButtonContentTemplate", "FillColumnCellTemplate", "UserStoryBoardActionColumnButtonContentTemplate",
+                // 221's time recording and its reporting view
+                "ActivityColumnHeaderStyle", "UnselectableCellStyle", "ActionColumnButtonStyle", "ActionColumnButtonContentTemplate", "SummaryColumnCellTemplate",
+                "NameWithStereoTypeIconTimeRecordingTemplate", "DateColumnSummaryStyle", "CostCenterRowStyle", "CostCenterActionColumnStyle", "SummarySummaryColumnStyle",
+                "EmptySummaryColumnStyle", "ActivitySummaryColumnStyle",
+                // 382's presence recording
+                "EmployeePresenceCellStyle", "EmployeePresenceEditableCellStyle", "EmployeePresenceActionCellStyle", "ActualWorkingTimeColumnCellTemplate", "OvertimeColumnCellTemplate",
+                "DateColumnCellTemplate", "EmployeePresenceColumnHeaderStyle", "DateColumnStyle", "EmployeePresenceTimeFromDisplay", "EmployeePresenceTimeToDisplay",
+                "EmployeePresenceBreakDisplay", "OvertimeSummaryColumnStyle", "ActualWorkingTimeSummaryColumnStyle", "ActionSummaryColumnStyle", "EmployeePresenceSummaryColumnStyle",
+                // 269's query grid
+                "XamCheckEditorStyle",
+            };
+            var missing = lookedUp.Where(k => !keys.Contains(k)).ToList();
+            Assert.True(missing.Count == 0, $"{missing.Count} of {lookedUp.Length} keys stand in no dictionary of the application's resources:\n" + string.Join("\n", missing));
+        }
+
+        /// <summary>
+        /// The dictionaries the client merges into the application's resources: App's own (App.xaml), those
+        /// App.SetMandatoryXamlResources merges (its files' and pack URIs' strings, in order), then each component
+        /// assembly's ResourceExtension (but Localization) with its ResourcePath; a resource initializer the load can't
+        /// run is a problem.
+        /// </summary>
+        private static List<(ModuleDefinition Module, string Path)> ApplicationDictionaries(List<string> problems)
+        {
+            string client = Layout.Client;
+            var components = Layout.Components;
+            var app = Layout.Modules.First(m => m.Assembly.Name.Name == "ProductlineClient");
+            var strings = app.GetTypes().Single(t => t.Name == "App").Methods.Single(m => m.Name == "SetMandatoryXamlResources").Body.Instructions.Select(x => x.Operand as string).Where(x => x != null).ToList();
+            var dictionaries = new[] { (Module: app, Path: "App.xaml") }.ToList();
+            dictionaries.AddRange(strings.Where(x => !x.StartsWith("pack:")).Zip(strings.Where(x => x.StartsWith("pack:")), (file, uri) =>
+                (components.FirstOrDefault(c => c.File == Path.Combine(client, file.Replace('\\', '/'))).Module, uri.Substring(uri.IndexOf(";component/", StringComparison.OrdinalIgnoreCase) + 11))));
+            foreach (var (file, module) in components)
+            {
+                foreach (var attribute in module.Assembly.CustomAttributes.Where(a => a.AttributeType.Name == "ResourceExtensionAttribute" && (int)a.ConstructorArguments[0].Value != 2))
+                {
+                    var named = attribute.Properties.ToDictionary(p => p.Name, p => p.Argument.Value as string);
+                    if (named.TryGetValue("ResourcePath", out string path) && !string.IsNullOrEmpty(path)) dictionaries.Add((module, path));
+                    if (named.TryGetValue("ResourceInitializerFullName", out string initializer) && module.GetType(initializer)?.Interfaces.Any(i => i.InterfaceType.Name == "IResourceInitializer") != true)
+                        problems.Add($"{module.Name}: the resource initializer {initializer} is no IResourceInitializer of the assembly, the load throws");
+                }
+            }
+            return dictionaries;
+        }
+
         /// <summary>A type and its bases.</summary>
         private static IEnumerable<TypeDefinition> Chain(TypeDefinition type)
         {
@@ -225,6 +292,12 @@ namespace ClientComponent.Tests
                     queue.Enqueue(component < 0
                         ? (module, new Uri(new Uri("pack://part/" + baml), source).AbsolutePath)
                         : (modules.FirstOrDefault(m => m.Assembly.Name.Name == source.Substring(0, component).Split('/').Last()), source.Substring(component + 11)));
+                }
+                // A dictionary of a code-behind class merged as an instance: its constructor loads the XAML its InitializeComponent names.
+                foreach (var type in data == null ? new TypeDefinition[0] : ReadTree(data).Values.Select(n => n.TypeName == null ? null : modules.Select(m => m.GetType(n.TypeName)).FirstOrDefault(t => t != null)).Where(t => t?.BaseType?.FullName == "System.Windows.ResourceDictionary"))
+                {
+                    string uri = type.Methods.FirstOrDefault(m => m.Name == "InitializeComponent" && m.HasBody)?.Body.Instructions.Select(x => x.Operand as string).FirstOrDefault(o => o?.Contains(";component/") == true);
+                    if (uri != null) queue.Enqueue((type.Module, uri.Substring(uri.IndexOf(";component/") + 11)));
                 }
             }
         }
@@ -475,6 +548,38 @@ namespace ClientComponent.Tests
                 string known = element == -739 ? Window : element == -100 || element == -254 || element == -706 ? Element : $"WPF's known type {-element}";
                 yield return (types[key.Type].Type, element < 0 ? (null, known) : types[element], null, key.Position);
             }
+        }
+
+        /// <summary>
+        /// A dictionary's own resource keys (x:Key="…" as written, x:Key="{x:Static prefix:Type.Member}" as Type.Member),
+        /// read from its BAML records as <see cref="ReadDictionary"/> reads its type keys.
+        /// </summary>
+        private static IEnumerable<string> ReadKeys(byte[] baml)
+        {
+            var strings = new Dictionary<short, string>();
+            var keys = new List<string>();
+            var reader = new BinaryReader(new MemoryStream(baml));
+            var stream = reader.BaseStream;
+            stream.Position = (reader.ReadInt32() + 3) / 4 * 4 + 16;
+            int keyDepth = 0, keyType = 0;
+            long deferredEnd = -1;
+            bool inKeys = false;
+            while (stream.Position < stream.Length)
+            {
+                long position = stream.Position, end = Record(reader, out int type);
+                if (inKeys && keyDepth == 0 && !new[] { 38, 39, 40, 48, 50, 53, 54, 55, 56 }.Contains(type)) inKeys = false;
+                switch (type)
+                {
+                    case 32: short id = reader.ReadInt16(); strings[id] = reader.ReadString(); break;
+                    case 37: int content = reader.ReadInt32(); if (position >= deferredEnd) { inKeys = true; deferredEnd = end + content; } break;
+                    case 38: if (inKeys && keyDepth == 0) keys.Add(strings[reader.ReadInt16()]); break;
+                    case 40: case 48: if (inKeys && keyDepth++ == 0) keyType = reader.ReadInt16(); break; // a key element (-602: x:Static), a static resource of the keys
+                    case 41: case 49: if (inKeys) keyDepth--; break;
+                    case 16: if (inKeys && keyDepth == 1 && keyType == -602) keys.Add(reader.ReadString().Split(':').Last()); break;
+                }
+                stream.Position = end;
+            }
+            return keys;
         }
     }
 }
