@@ -2,7 +2,6 @@ namespace TreeQueryServices.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.Data;
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
@@ -31,12 +30,9 @@ namespace TreeQueryServices.Tests
             };
         }
 
-        [Theory]
-        [InlineData(false, false, false)]
-        [InlineData(true, false, true)]
-        [InlineData(false, true, true)]
-        [InlineData(true, true, false)]
-        public void XorWhereHoldsWhenExactlyOneConditionHolds(bool done, bool archived, bool expected)
+        // SQL has no XOR: the filter writes "exactly one of the two holds".
+        [Fact]
+        public void XorWhereHoldsWhenExactlyOneConditionHolds()
         {
             var condition = new CombinedCondition()
                 .AddSubCondition(IsSet("IsDone", Operator.UNDEFINED))
@@ -45,10 +41,7 @@ namespace TreeQueryServices.Tests
             string sql = TreeQuerySqlFilter.CreateWhereConditionSqlFragment(null, new TreeQueryTable("IElement", "IElement", "t0", false),
                 new List<TreeQueryJoin>(), new List<TreeQuery>(), condition);
 
-            Assert.DoesNotContain("XOR", sql);
-            string evaluated = sql.Replace("[t0].[IsDone] = '1'", done ? "1 = 1" : "1 = 0")
-                                  .Replace("[t0].[IsArchived] = '1'", archived ? "1 = 1" : "1 = 0");
-            Assert.Equal(expected, (bool)new DataTable().Compute(evaluated, string.Empty));
+            Assert.Equal("(((( [t0].[IsDone] = '1') AND NOT ([t0].[IsArchived] = '1')) OR (NOT ( [t0].[IsDone] = '1') AND ([t0].[IsArchived] = '1'))))", sql);
         }
 
         // A tree query request asks the factory for the service of its view data type: each caller
