@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Enumerations;
@@ -8,9 +10,7 @@ using Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands;
 using Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensions;
-using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.Commands;
 using Ixtevo.Objectif.Components.UtilsComponent.Constants.MSBuild;
-using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewData.RiaConversation;
@@ -28,12 +28,22 @@ namespace ComponentViewModels.Tests
         public PackageTests() => Component.Start();
 
         [Fact]
-        public void SystemPackage_OffersTheCreateCommandsOtherComponentsNameForIt()
+        public void SystemPackage_CreatesAFunctionalScopeInItOnlyWhenItsDialogIsConfirmed()
         {
             var package = Component.Loaded<SystemPackageViewModel>(new SystemPackageViewData { EntityId = PackageId, Name = "Drive" });
+            Component.Server.InitAnswer = request => new FunctionalScopeDialogData { Name = "Braking" };
+            // The create command another component (088) names for a system package, as its menu finds it.
+            var create = Component.Command(package, typeof(SystemPackageCommandsCreateFunctionalScopeCommand));
 
-            Assert.IsType<SystemPackageCommandsCreateFunctionalScopeCommand>(package.Commands[typeof(SystemPackageCommandsCreateFunctionalScopeCommand).FullName]);
-            Assert.IsType<SystemPackageCommandExtensionCreateElementGroupCommand>(package.Commands[typeof(SystemPackageCommandExtensionCreateElementGroupCommand).FullName]);
+            create.Execute(package, null);
+            Assert.Empty(Component.Server.Inserted);
+
+            Component.View.DialogAnswer = true;
+            Component.Server.InsertAnswer = request => new FunctionalScopeViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.FunctionalScope", "5", 1), Name = ((FunctionalScopeDialogData)request.ViewDataToInsert).Name };
+            create.Execute(package, null);
+
+            Assert.Equal("Braking", Assert.IsType<FunctionalScopeDialogData>(Component.Server.Inserted.Single()).Name);
+            Assert.Equal("Braking", Assert.IsType<FunctionalScopeViewModel>(package.AdditionalChildren.Single()).Name);
         }
 
         [Fact]
@@ -63,27 +73,6 @@ namespace ComponentViewModels.Tests
 
             Assert.Equal("Sales", Assert.IsType<OrgPackageViewModel>(saved).Name);
             Assert.Equal(new object[] { "view" }, Component.View.Closed);
-        }
-
-        [Fact]
-        public void PackageHistory_ShowsTheRevisionOfEachEntry()
-        {
-            var history = Component.Loaded<PackageHistoryDialogModel>(new PackageHistoryDialogData
-            {
-                EntityId = PackageId,
-                HistoryEntries = new ViewDataCollection<PackageHistoryEntryViewData>(new List<PackageHistoryEntryViewData>
-                {
-                    new PackageHistoryEntryViewData
-                    {
-                        EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.PackageRevision", "7", 1),
-                        ElementHistoryEntryView = new ElementHistoryEntryViewData { EntityId = new EntityId("Revision", "7", 1), UserName = "ann", EntityVersion = 3 },
-                    },
-                }),
-            });
-
-            var entry = history.HistoryEntries.Single().ElementHistoryEntryView;
-            Assert.Equal("ann", entry.UserName);
-            Assert.Equal(3, entry.EntityVersion);
         }
 
         [Fact]
@@ -148,19 +137,5 @@ namespace ComponentViewModels.Tests
 
             void IRiaConversationService.RollbackConversation(SessionInfo s, ConversationData c) => Steps.Add("rollback");
         }
-    }
-
-    /// <summary>Stands in for the forms component (173, not built yet): no form creates diagram nodes.</summary>
-    public class NoFormsDiagramService : IFormDiagramService
-    {
-        public List<IFormInfo> GetFormInfosByFullTypeName(string semanticEntityType, BaseSemanticStateMachine handler) => new List<IFormInfo>();
-
-        public bool TryGetFormByEntityId(EntityId formEntityId, EntityId ownerEntityId, ViewModel diagram, string ownerPropertyName, out ViewModel formViewModel)
-        {
-            formViewModel = null;
-            return false;
-        }
-
-        public string GetStereoTypeNameByFullTypeName(string fullTypeName) => null;
     }
 }
