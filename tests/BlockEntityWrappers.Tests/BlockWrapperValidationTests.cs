@@ -1,47 +1,19 @@
 namespace BlockEntityWrappers.Tests
 {
     using System;
-    using System.Data;
+    using System.Runtime.Serialization;
 
     using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
     using Ixtevo.RiaFramework.RiaServices;
-    using Ixtevo.RiaFramework.RiaViewData;
 
     using Xunit;
 
-    /// <summary>Stands for the persistence session (the real one needs a database); nothing here is stored.</summary>
-    public class NoPersistenceSession : SessionBase
-    {
-        private readonly Guid _id = Guid.NewGuid();
-
-        public NoPersistenceSession(RiaSession riaSession, bool readOnly) { }
-
-        public override Guid GetSessionId() => _id;
-        public override Guid SessionId => _id;
-        public override void BeginTransaction(IsolationLevel isolationLevel) { }
-        public override void Commit() { }
-        public override void Rollback() { }
-        public override void CloseTransaction() { }
-        public override void Flush() { }
-        public override void Clear() { }
-        public override bool IsTransactionActive => false;
-        public override bool TransactionWasRolledBack => false;
-        public override bool TransactionWasCommitted => false;
-        public override void Save(object obj) { }
-        public override void Update(object obj) { }
-        public override void SaveOrUpdate(object obj) { }
-        public override void Delete(object obj) { }
-        public override T Get<T>(object id) => default(T);
-        public override void Reconnect() { }
-        public override bool LocksDB => false;
-        protected override bool RequestDbLock() => false;
-        protected override void ReleaseDbLock() { }
-        protected override void DisposeManagedResources() { }
-        protected override void DisposeUnmanagedResources() { }
-    }
-
     public class BlockWrapperValidationTests
     {
+        // The wrapper only hands its session to the rules; a constructed session would open the
+        // database session this part's references bring along.
+        private static RiaSession Session() => (RiaSession)FormatterServices.GetUninitializedObject(typeof(RiaSession));
+
         private class FirstRule : EntityWrapperExtensionBase<BlockAssociation>
         {
             public override EntityExtensionType GetExtensionType() { return EntityExtensionType.Validation; }
@@ -60,7 +32,7 @@ namespace BlockEntityWrappers.Tests
             new FirstRule().SetExtensionDelegates();
             new SecondRule().SetExtensionDelegates();
 
-            var association = new BlockAssociation(new RiaSession(new SessionInfo()));
+            var association = new BlockAssociation(Session());
 
             Assert.Equal("A" + Environment.NewLine + "B", association.Validate());
         }
@@ -70,7 +42,7 @@ namespace BlockEntityWrappers.Tests
         {
             new GeneralisationRelationshipValidationExtension().SetExtensionDelegates();
 
-            var generalisation = new GeneralisationRelationship(new RiaSession(new SessionInfo()));
+            var generalisation = new GeneralisationRelationship(Session());
 
             Assert.Equal("_MESSAGE_|GeneralisationRelationshipValidationExtension_Exceptions_GeneralisationNA", generalisation.Validate());
         }
