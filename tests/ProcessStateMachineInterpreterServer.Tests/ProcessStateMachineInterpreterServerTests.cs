@@ -2,132 +2,91 @@ namespace ProcessStateMachineInterpreterServer.Tests
 {
     using System;
     using System.Collections.Generic;
-    using System.Data;
     using System.Linq;
     using System.Reflection;
+    using System.Runtime.Serialization;
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterCommon.Configuration;
     using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineInterpreterServer;
-    using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
+    using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineServices.Actions;
+    using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineServices.Guards;
+    using Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.StateMachines.Actions;
+    using Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
     using Xunit;
 
-    /// <summary>Stands for the persistence session (the real one needs a database); nothing here is stored.</summary>
-    public class NoPersistenceSession : SessionBase
-    {
-        private readonly Guid _id = Guid.NewGuid();
-
-        public NoPersistenceSession(RiaSession riaSession, bool readOnly) { }
-
-        public override Guid GetSessionId() => _id;
-        public override Guid SessionId => _id;
-        public override void BeginTransaction(IsolationLevel isolationLevel) { }
-        public override void Commit() { }
-        public override void Rollback() { }
-        public override void CloseTransaction() { }
-        public override void Flush() { }
-        public override void Clear() { }
-        public override bool IsTransactionActive => false;
-        public override bool TransactionWasRolledBack => false;
-        public override bool TransactionWasCommitted => false;
-        public override void Save(object obj) { }
-        public override void Update(object obj) { }
-        public override void SaveOrUpdate(object obj) { }
-        public override void Delete(object obj) { }
-        public override T Get<T>(object id) => default(T);
-        public override void Reconnect() { }
-        public override bool LocksDB => false;
-        protected override bool RequestDbLock() => false;
-        protected override void ReleaseDbLock() { }
-        protected override void DisposeManagedResources() { }
-        protected override void DisposeUnmanagedResources() { }
-    }
-
-    /// <summary>A guard plug-in that never lets a transition pass.</summary>
-    public class RefusingGuard : IGuard
-    {
-        public string Name => "Refusing";
-        public string ErrorMessage => "Review is not finished.";
-        public bool IsValid(RiaSession session, IStateMachine stateMachine, IEnumerable<IStereoType> contextStereoTypes) => true;
-        public ViewData GetGuard(RiaSession session, IStateMachine stateMachine, IEnumerable<IStereoType> contextStereoTypes) => null;
-        public bool Evaluate(RiaSession session, IElement contextElement, ConfigurationType guardConfiguration) => false;
-    }
-
-    /// <summary>An action plug-in that records how it was run and asks to run when the operation completes.</summary>
-    public class RecordingAction : BaseAction
-    {
-        public static readonly List<InvokeType> Executed = new List<InvokeType>();
-        public override bool DispatchToOnBeforeOperationCompletedEventIfEntryOrStateAction => true;
-        public override bool IsValid(RiaSession session, IStateMachine stateMachine, IEnumerable<IStereoType> contextStereoTypes) => true;
-        public override ViewData GetAction(RiaSession session, IStateMachine stateMachine) => new ProcessConfigurationTypeData { FullTypeName = GetType().FullName };
-        public override void ExecuteAction(RiaSession session, IElement contextElement, ITransitionType transition, IStateMachineAction actionEntity, ConfigurationType actionConfiguration, InvokeType invokeType) => Executed.Add(invokeType);
-    }
-
-    /// <summary>An action plug-in that no state machine accepts any more.</summary>
-    public class RejectedAction : BaseAction
-    {
-        public override bool IsValid(RiaSession session, IStateMachine stateMachine, IEnumerable<IStereoType> contextStereoTypes) => false;
-        public override ViewData GetAction(RiaSession session, IStateMachine stateMachine) => new ProcessConfigurationTypeData { FullTypeName = GetType().FullName };
-        public override void ExecuteAction(RiaSession session, IElement contextElement, ITransitionType transition, IStateMachineAction actionEntity, ConfigurationType actionConfiguration, InvokeType invokeType) { }
-    }
-
+    /// <summary>
+    /// The interpreter with the guards and actions the process state machine (041) and requirement
+    /// (104) components ship, found by the type names the states and transitions store.
+    /// </summary>
     public class ProcessStateMachineInterpreterServerTests
     {
         private static readonly string NoConfiguration = new ConfigurationType().SerializeToXml();
 
+        // The interpreter only hands the session on along these paths; a constructed one would open
+        // the database session.
+        private static RiaSession Session() => (RiaSession)FormatterServices.GetUninitializedObject(typeof(RiaSession));
+
         [Fact]
         public void EventWhoseGuardRefusesLeavesTheElementInItsStateAndReportsTheGuardsMessage()
         {
-            var machine = new IStateMachine { Name = "Review process" };
+            var organization = new Organization { Name = "Ixtevo" };
+            var machine = new IStateMachine { Name = "Review process", Owner = organization };
             var draft = new IState { Name = "Draft", StateMachine = machine };
             var reviewed = new IState { Name = "Reviewed", StateMachine = machine };
             var submit = new ITransitionType { StateMachine = machine, SourceState = draft, TargetState = reviewed, EventType = new IEventType { Name = "Submit" } };
-            submit.AddItemToGuards(new IStateMachineGuard { FullTypeName = typeof(RefusingGuard).FullName, XmlConfiguration = NoConfiguration });
-            var element = new IElement { Name = "Login", CurrentState = draft };
+            submit.AddItemToGuards(new IStateMachineGuard { FullTypeName = typeof(ProjectUserGuard).FullName, XmlConfiguration = NoConfiguration });
+            // Outside any project no project user can pass the project group guard.
+            var element = new IElement { Name = "Login", Owner = organization, CurrentState = draft };
 
-            var refusal = Assert.Throws<Exception>(() => StateHandler.ChangeState(new RiaSession(new SessionInfo()), element, new EntityId(typeof(IEventType), submit.EventType.Id.ToString(), 0)));
+            var refusal = Assert.Throws<Exception>(() => StateHandler.ChangeState(Session(), element, new EntityId(typeof(IEventType), submit.EventType.Id.ToString(), 0)));
 
-            Assert.Equal("Review is not finished.", refusal.Message);
+            Assert.Equal("_MESSAGE_|ProjectUserGuard_ErrorMessage", refusal.Message);
             Assert.Same(draft, element.CurrentState);
         }
 
         [Fact]
         public void EntryActionRunsAtOnceAndDispatchingStateActionWhenTheOperationCompletes()
         {
-            var draft = new IState { Name = "Draft", StateMachine = new IStateMachine() };
-            draft.AddItemToActions(new IStateMachineAction { FullTypeName = typeof(RecordingAction).FullName, XmlConfiguration = NoConfiguration, InvokeType = InvokeType.EntryStateAction });
-            draft.AddItemToActions(new IStateMachineAction { FullTypeName = typeof(RecordingAction).FullName, XmlConfiguration = NoConfiguration, InvokeType = InvokeType.StateAction });
-            var element = new IElement { Name = "Login", CurrentState = draft };
-            var session = new RiaSession(new SessionInfo());
-            RecordingAction.Executed.Clear();
+            // The extension server is on, and the action names no extension: running it fails.
+            CurrentEndpoint.CurrentEndpointInformation = new EndpointInformation { IsExtensionServerEnabled = true };
+            var entry = new IState { Name = "Draft", StateMachine = new IStateMachine() };
+            entry.AddItemToActions(new IStateMachineAction { FullTypeName = typeof(RunExtensionAction).FullName, XmlConfiguration = NoConfiguration, InvokeType = InvokeType.EntryStateAction });
+            var state = new IState { Name = "Draft", StateMachine = new IStateMachine() };
+            state.AddItemToActions(new IStateMachineAction { FullTypeName = typeof(RunExtensionAction).FullName, XmlConfiguration = NoConfiguration, InvokeType = InvokeType.StateAction });
+            var session = Session();
 
-            ActionHandler.ExecuteActions(session, element, null, InvokeType.EntryStateAction);
-            ActionHandler.ExecuteActions(session, element, null, InvokeType.StateAction);
-            Assert.Equal(new List<InvokeType> { InvokeType.EntryStateAction }, RecordingAction.Executed);
+            var atOnce = Assert.Throws<InvalidOperationException>(() => ActionHandler.ExecuteActions(session, new IElement { CurrentState = entry }, null, InvokeType.EntryStateAction));
+            Assert.StartsWith("The extension to be executed could not be found.", atOnce.Message);
+            ActionHandler.ExecuteActions(session, new IElement { CurrentState = state }, null, InvokeType.StateAction);
 
             // what the server does when the request's operation has run
-            typeof(RiaSession).GetMethod("InvokeBeforeOperationCompleted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(session, null);
-            Assert.Equal(new List<InvokeType> { InvokeType.EntryStateAction, InvokeType.StateAction }, RecordingAction.Executed);
+            var completed = Assert.Throws<TargetInvocationException>(() => typeof(RiaSession).GetMethod("InvokeBeforeOperationCompleted", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(session, null));
+            Assert.Equal(atOnce.Message, Assert.IsType<InvalidOperationException>(completed.InnerException).Message);
         }
 
         [Fact]
         public void ActionNoLongerAcceptedIsOfferedOnlyWhereAStateStillUsesIt()
         {
-            var unused = new IStateMachine { Name = "Unused" };
+            // Assigning the active user needs a requirement's state machine in a project.
+            string assignUser = typeof(AssignActiveUserAsReqAssociatedUserAction).FullName;
+            var organization = new Organization { Name = "Ixtevo" };
+            var unused = new IStateMachine { Name = "Unused", Owner = organization };
             new IState { Name = "Draft", StateMachine = unused };
-            var used = new IStateMachine { Name = "Used" };
+            var used = new IStateMachine { Name = "Used", Owner = organization };
             var draft = new IState { Name = "Draft", StateMachine = used };
-            draft.AddItemToActions(new IStateMachineAction { FullTypeName = typeof(RejectedAction).FullName, XmlConfiguration = NoConfiguration, InvokeType = InvokeType.StateAction });
-            var session = new RiaSession(new SessionInfo());
+            draft.AddItemToActions(new IStateMachineAction { FullTypeName = assignUser, XmlConfiguration = NoConfiguration, InvokeType = InvokeType.StateAction });
+            var session = Session();
 
-            Func<IStateMachine, IEnumerable<string>> offered = machine => ActionFactory.QueryAvailableActions(session, machine).Items.Select(a => a.FullTypeName).OrderBy(n => n);
+            Func<IStateMachine, IEnumerable<string>> offered = machine => ActionFactory.QueryAvailableActions(session, machine).Items.Select(a => a.FullTypeName);
 
-            Assert.Equal(new[] { typeof(RecordingAction).FullName }, offered(unused));
-            Assert.Equal(new[] { typeof(RecordingAction).FullName, typeof(RejectedAction).FullName }.OrderBy(n => n), offered(used));
+            Assert.DoesNotContain(assignUser, offered(unused));
+            Assert.Contains(assignUser, offered(used));
+            Assert.Contains(typeof(CreateRevisionAction).FullName, offered(unused));
         }
     }
 }
