@@ -1,0 +1,61 @@
+namespace ComponentServices.Tests
+{
+    using System.Linq;
+
+    using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
+    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+    using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
+    using Ixtevo.RiaFramework.RiaDiagramServices;
+    using Ixtevo.RiaFramework.RiaServices;
+    using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
+
+    using Xunit;
+
+    /// <summary>
+    /// An element created through a form on a diagram: 151's OpenFormService hands it to 345's
+    /// RiaDiagramService, which runs the diagram's add-node extension and the element type's
+    /// create-node extension that 053's block component ships (on 359's bases), on a database
+    /// whose global stereotypes the definitions step gave.
+    /// </summary>
+    public class DiagramNodeTests : IClassFixture<PostgreSqlDatabase>
+    {
+        [DatabaseFact]
+        public void ABlockCreatedOnABlockDiagramGetsABlockNodeThereWhereTheFormPlacedIt()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            EntityId diagramId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Apollo", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)) };
+                var package = new IPackage { Name = "Design", Owner = project, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(IPackage)) };
+                var diagram = new BlockDiagram(session) { Name = "Drive train", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(BlockDiagram)) };
+                diagram.Instance.Owner = package;
+                var block = new Block(session) { Name = "Engine", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Block)) };
+                block.Instance.Owner = package;
+                session.Save(project);
+                session.Save(package);
+                session.Save(diagram);
+                session.Save(block);
+
+                RiaDiagramService.ExecuteAddNodeToDiagram(session, block.Instance, diagram, new FormNodeViewData { X = 40, Y = 60, Width = 120, Height = 80 });
+                session.Commit();
+                diagramId = EntityService.GetEntityId(session, diagram);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var node = session.QueryEntity<BlockDiagram>(diagramId).BlockNodes.Single();
+                Assert.Equal("Engine", node.Block.Name);
+                Assert.Equal(40, node.Instance.X);
+                Assert.Equal(60, node.Instance.Y);
+                Assert.Equal(120, node.Instance.Width);
+            }
+        }
+    }
+}
