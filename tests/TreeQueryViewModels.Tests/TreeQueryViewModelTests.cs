@@ -4,6 +4,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
+using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDatas.Enums;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
@@ -17,21 +19,6 @@ using Xunit;
 
 namespace TreeQueryViewModels.Tests
 {
-    /// <summary>A row of a tree query grid, as the grid's view models carry their column values.</summary>
-    [ViewModel(typeof(ViewData))]
-    public class RowViewModel : ViewModel
-    {
-        public string Name { get; set; }
-    }
-
-    /// <summary>A tree query grid: its rows sit in SubElements.</summary>
-    [ViewModel(typeof(ViewData))]
-    public class GridViewModel : ViewModel
-    {
-        public ObservableCompositeList SubElements { get; } = new ObservableCompositeList();
-        protected override void CopyFromViewData(ViewData viewData) { }
-    }
-
     public class TreeQueryViewModelTests
     {
         public TreeQueryViewModelTests()
@@ -118,15 +105,20 @@ namespace TreeQueryViewModels.Tests
         [Fact]
         public void SortingByAColumn_OrdersTheRows()
         {
-            var grid = new GridViewModel();
-            grid.SubElements.AddList(new List<RowViewModel>
+            DirectoryProductTreeViewData Folder(string name) => new DirectoryProductTreeViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct", name, 1), Name = name };
+
+            // A product tree as the server sends it, its name column sorted downwards.
+            var products = ViewModelFactory.GetOrCreate<ProductHierarchyViewModel>(null, new ProductHierarchyViewData
             {
-                new RowViewModel { Name = "Beta" }, new RowViewModel { Name = "Alpha" }, new RowViewModel { Name = "Gamma" }
+                EntityId = new EntityId("Project", "3", 1),
+                DirectoryProducts = new ViewDataCollection<DirectoryProductTreeViewData>(new List<DirectoryProductTreeViewData> { Folder("Beta"), Folder("Alpha"), Folder("Gamma") }),
+                GridColumns = new ViewDataCollection<GridColumnViewData>(new List<GridColumnViewData>
+                {
+                    new GridColumnViewData { Key = "Name", TreeQueryPropertyTypeKind = TreeQueryPropertyTypeKind.Text, SortIndex = 0, SortOrder = SortOrderKind.DESCENDING }
+                }),
             });
 
-            grid.SortSubElements(new[] { Column("Name", TreeQueryPropertyTypeKind.Text, 0, SortOrderKind.DESCENDING) });
-
-            Assert.Equal(new[] { "Gamma", "Beta", "Alpha" }, grid.SubElements.Cast<RowViewModel>().Select(r => r.Name));
+            Assert.Equal(new[] { "Gamma", "Beta", "Alpha" }, products.SubElements.Cast<DirectoryProductTreeViewModel>().Select(r => r.Name));
         }
 
         [Fact]
@@ -160,7 +152,7 @@ namespace TreeQueryViewModels.Tests
         public void OpeningAViewThatIsOpenAlready_ReturnsThatViewWithoutAskingAgain()
         {
             var viewType = ViewModelFactory.GetOrCreate<CustomizedViewTypeViewModel>(null, new CustomizedViewTypeViewData { EntityId = ViewTypeId });
-            var openView = ViewModelFactory.GetOrCreate<GridViewModel>(null, new ViewData { EntityId = new EntityId("Project", "3", 1), QueryId = ViewTypeId });
+            var openView = ViewModelFactory.GetOrCreate<ProductHierarchyViewModel>(null, new ProductHierarchyViewData { EntityId = new EntityId("Project", "3", 1), QueryId = ViewTypeId });
 
             var shown = new CustomizedViewTypeCommandsOpenCommand { DevianceContextEntityId = ViewTypeId }.Execute(viewType, false);
 
