@@ -8,6 +8,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinit
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewServiceDefinition;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorBase;
 using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewModels.Services;
+using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
+using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -15,12 +17,6 @@ using Xunit;
 
 namespace LinkConnectorBase.Tests
 {
-    [ViewModel(typeof(ViewData))]
-    public class ProjectViewModel : ViewModel
-    {
-        public string Name { get; set; }
-    }
-
     /// <summary>
     /// "Create link file" on an element: the client writes the link for the element in the open
     /// project, and LinkConnector reads it from the file.
@@ -49,9 +45,10 @@ namespace LinkConnectorBase.Tests
             })), false);
             ViewModelService.SetViewModelServiceInstance(viewModelService);
             ViewModelFactory.SetViewModelFactoyInstance(new RiaViewModelFactory());
+            ViewModelService.SetViewService(Stand<IViewService>.With(("Dispatch", a => ((Delegate)a[0]).DynamicInvoke((object[])a[1]))));
 
-            var project = new ProjectViewModel { Name = "Apollo" };
-            project.Init(Project, null);
+            // The open project as the workspace holds it.
+            var project = ViewModelFactory.GetOrCreate<ProjectViewModel>(null, new ProjectViewData { EntityId = Project, Name = "Apollo" });
             WorkspaceService.SetWorkspaceServiceInstance(Stand<IWorkspaceService>.With(("GetActiveProject", a => project)));
             var application = Stand<IApplication>.With(
                 ("get_ConnectedEndpointBaseAddress", a => Server),
