@@ -38,13 +38,16 @@ namespace BlockEntityWrappers.Tests
         }
 
         [Fact]
-        public void ANewGeneralisationWithoutTwoEndsOfOneKindIsRefused()
+        public void ANewGeneralisationWithoutTwoEndsOfOneKindIsRefused_UnlessItsSessionSkipsNotifications()
         {
             new GeneralisationRelationshipValidationExtension().SetExtensionDelegates();
+            var session = Session();
 
-            var generalisation = new GeneralisationRelationship(Session());
+            Assert.Equal("_MESSAGE_|GeneralisationRelationshipValidationExtension_Exceptions_GeneralisationNA", new GeneralisationRelationship(session).Validate());
 
-            Assert.Equal("_MESSAGE_|GeneralisationRelationshipValidationExtension_Exceptions_GeneralisationNA", generalisation.Validate());
+            // As the database tools' revision clean-up (385) runs: the extensions' hooks stay silent.
+            session.Mode |= RiaSessionMode.SkipNotifications;
+            Assert.Equal(string.Empty, new GeneralisationRelationship(session).Validate());
         }
     }
 }
