@@ -1,5 +1,6 @@
 namespace RiaServices.Tests
 {
+    using System.Diagnostics;
     using System.Linq;
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -12,54 +13,71 @@ namespace RiaServices.Tests
 
     using Xunit;
 
-    public class NameStartsWith : PredicateBase<IElement>
-    {
-        public override bool Invoke(RiaSession session, IElement element, string propertyName, string param)
-        {
-            return element.Name.StartsWith(param);
-        }
-    }
-
-    [PredicateConfiguration(useCache: true)]
-    public class NameStartsWithCounted : PredicateBase<IElement>
-    {
-        public static int Calls;
-
-        public override bool Invoke(RiaSession session, IElement element, string propertyName, string param)
-        {
-            Calls++;
-            return element.Name.StartsWith(param);
-        }
-    }
-
+    /// <summary>The filters of a request, with the predicates the core component (029) ships.</summary>
     [Collection("persistence")]
     public class FilterServiceTests
     {
         [DatabaseFact]
         public void APredicateThatUsesTheCacheIsAskedOnceASessionForEachElement()
         {
-            var filter = new[] { new Filter("f") { Condition = new PredicateCondition { PredicateType = "NameStartsWithCounted", Param = "a" } } };
-            var items = new[] { "a1", "b1" }.Select(n => new IElement { Name = n }).ToList();
-            using (var session = new RiaSession(new SessionInfo()))
+            // The predicate traces each time it is asked.
+            var asked = new Asked();
+            var filter = new[] { new Filter("f") { Condition = new PredicateCondition { PredicateType = "ElementContainsAnyHierarchicalIdInHierarchy", Param = "" } } };
+            var items = new[] { new IElement { Name = "a1" } }.ToList();
+            Trace.Listeners.Add(asked);
+            try
             {
-                FilterService.GetItems(session, items, "Children", filter);
-                Assert.Equal(new[] { "a1" }, FilterService.GetItems(session, items, "Children", filter).Select(i => i.Name));
+                using (var session = new RiaSession(new SessionInfo()))
+                {
+                    FilterService.GetItems(session, items, "Children", filter);
+                    Assert.Single(FilterService.GetItems(session, items, "Children", filter));
+                    Assert.Equal(1, asked.Count);
+                }
+                using (var session = new RiaSession(new SessionInfo()))
+                {
+                    FilterService.GetItems(session, items, "Children", filter);
+                }
+                Assert.Equal(2, asked.Count);
             }
-            Assert.Equal(2, NameStartsWithCounted.Calls);
+            finally
+            {
+                Trace.Listeners.Remove(asked);
+            }
         }
 
-        [Fact]
+        private sealed class Asked : TraceListener
+        {
+            public int Count;
+
+            public override void Write(string message)
+            {
+            }
+
+            public override void WriteLine(string message)
+            {
+                if (message.StartsWith("Invoke ElementContainsAnyHierarchicalIdInHierarchy"))
+                {
+                    Count++;
+                }
+            }
+        }
+
+        [DatabaseFact]
         public void TheItemsOfTheFilteredRoleMustMeetTheCombinedPredicateConditions()
         {
             var condition = new CombinedCondition();
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "NameStartsWith", Param = "a" });
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "NameStartsWith", Param = "b", CombinationOperatorToPreviousCondition = Operator.OR });
-            condition.AddSubCondition(new PredicateCondition { PredicateType = "NameStartsWith", Param = "ax", Negate = true, CombinationOperatorToPreviousCondition = Operator.AND });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "StartsWith", PropertyName = "Name", Param = "a" });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "StartsWith", PropertyName = "Name", Param = "b", CombinationOperatorToPreviousCondition = Operator.OR });
+            condition.AddSubCondition(new PredicateCondition { PredicateType = "StartsWith", PropertyName = "Name", Param = "ax", Negate = true, CombinationOperatorToPreviousCondition = Operator.AND });
             var filter = new[] { new Filter("f") { CollectionName = "Children", Condition = condition } };
-            var items = new[] { "a1", "ax1", "b1", "c1" }.Select(n => new IElement { Name = n }).ToList();
+            var organization = new Organization { Name = "Ixtevo" };
+            var items = new[] { "a1", "ax1", "b1", "c1" }.Select(n => new IElement { Name = n, Owner = organization }).ToList();
 
-            Assert.Equal(new[] { "a1", "b1" }, FilterService.GetItems(null, items, "Children", filter).Select(i => i.Name));
-            Assert.Equal(4, FilterService.GetItems(null, items, "Other", filter).Count());
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal(new[] { "a1", "b1" }, FilterService.GetItems(session, items, "Children", filter).Select(i => i.Name));
+                Assert.Equal(4, FilterService.GetItems(session, items, "Other", filter).Count());
+            }
         }
     }
 }

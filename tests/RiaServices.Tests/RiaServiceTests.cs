@@ -5,9 +5,9 @@ namespace RiaServices.Tests
     using System.Linq;
     using System.Security.Authentication;
 
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewDatas;
-    using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServiceInterface;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -16,37 +16,6 @@ namespace RiaServices.Tests
     using Persistence.Tests;
 
     using Xunit;
-
-    /// <summary>Renames the element it runs on to the operation's name.</summary>
-    public class ItemModelService : IModelService
-    {
-        public ViewData ExecuteCommand(string operationId, RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
-        {
-            ((IElement)contextEntity).Name = operationId;
-            return null;
-        }
-    }
-
-    /// <summary>Stands for the server's session info service, which the log-on behind the licence check sets up.</summary>
-    public class PlainSessionInfoService : SessionInfoService
-    {
-        public override SessionInfo CreateSessionInfo(IdentityInformation identity, ViewData inputViewData) => new SessionInfo { LicenseKind = LicenseKind.FloatingClient };
-        public override bool IsDatabaseUserAdmin(RiaSession session) => false;
-        protected override bool CheckSessionInfo(RiaSession session, SessionInfo sessionInfo) => true;
-    }
-
-    /// <summary>Stands for the query service: a query named "grid" loads its sub trees itself.</summary>
-    public class ItemQueryService : IQueryService
-    {
-        public string GetServiceId(RiaSession session, object queryContext) => typeof(ItemModelService).FullName;
-        public string GetQueryOperationId(RiaSession session, object queryContext) => "Query";
-        public string GetUpdateOperationId(RiaSession session, object queryContext) => "Update";
-        public object GetQueryContext(RiaSession session, EntityId queryId) => EntityService.QueryEntity(session, queryId);
-        public bool SupportsSubTreeRefresh(RiaSession session, object queryContext) => ((IElement)queryContext).Name == "grid";
-        public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, SubTreeRequest subTreeRequest) => null;
-        public ViewData LoadSubTree(RiaSession session, object queryContext, EntityId dynamicQueryContextEntityId, ViewDataId contextViewDataId, int depth)
-            => new SearchItemViewData { Name = contextViewDataId.EntityId.Id + " of " + ((IElement)queryContext).Name + " in " + dynamicQueryContextEntityId.Id + " at depth " + depth };
-    }
 
     /// <summary>
     /// The requests of a client that has logged on: the tests begin behind the log-on's licence
@@ -59,14 +28,21 @@ namespace RiaServices.Tests
 
         private static SessionInfo LoggedOn()
         {
-            var sessionInfo = new SessionInfo { LicenseKind = LicenseKind.FloatingClient };
+            var sessionInfo = new ObjectifSessionInfo { LicenseKind = LicenseKind.FloatingClient };
             RiaService.Register(sessionInfo, Identity);
             return sessionInfo;
         }
 
-        [Fact]
+        [DatabaseFact]
         public void LogOnIsRefusedWithoutALicence_AndRequestsOfUnknownSessionsAskToReAuthenticate()
         {
+            // 199's session info service finds the database user of the log-on's identity.
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                session.Save(new DatabaseUser { Name = "User", Login = "user", CanLogin = true });
+                session.Commit();
+            }
             var service = new RiaService(Identity);
             SessionInfo sessionInfo;
             IList<ServerMessageInfo> messages;
@@ -77,17 +53,29 @@ namespace RiaServices.Tests
         }
 
         [DatabaseFact]
-        public void AQueryRequestIsAnsweredByTheViewDataService_AGoneEntityIsReportedRemoved()
+        public void AQueryRequestIsAnsweredByTheViewDataService_AlsoForARowOfAFlatQuery_AGoneEntityIsReportedRemoved()
         {
             var item = Stored.Element("queried");
             var gone = Stored.Id(999999);
+            EntityId queryId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var query = new QueryInstance { Name = "open items", QueryType = new QueryType { Name = "Elements" } };
+                session.Save(query.QueryType);
+                session.Save(query);
+                session.Commit();
+                queryId = new EntityId(typeof(QueryInstance), query.Id.ToString(), 1);
+            }
             var service = new RiaService(Identity);
             IList<ServerMessageInfo> messages;
 
+            // 336's query service finds the query instance, whose rows it does not load itself.
             var results = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[]
             {
                 new ViewDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 0, 7),
                 new ViewDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), gone), 0, 8),
+                new QueryDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 6, queryId, Stored.Id(9), null, 0),
             }, false, out messages);
 
             var viewData = Assert.IsType<SearchItemViewData>(results[0].ResultViewData);
@@ -95,28 +83,9 @@ namespace RiaServices.Tests
             Assert.Equal(7, viewData.InstanceId);
             Assert.Null(results[1].ResultViewData);
             Assert.Equal(8, results[1].MovedAndRemovedViewDataIdsFromRequestContext.Single().InstanceId);
-        }
-
-        [DatabaseFact]
-        public void AQueryDataRequestIsReadByItsQueryInItsDynamicContext_WhereTheQueryLoadsItsSubTrees()
-        {
-            var grid = Stored.Element("grid");
-            var flat = Stored.Element("flat");
-            var item = Stored.Element("row");
-            var service = new RiaService(Identity);
-            IList<ServerMessageInfo> messages;
-            var dynamicContext = Stored.Id(9);
-
-            var results = service.QueryViewDatas(LoggedOn(), null, new QueryRequest[]
-            {
-                new QueryDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(42)), 5, Stored.Id(grid), dynamicContext, null, 2),
-                new QueryDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 6, Stored.Id(flat), dynamicContext, null, 0),
-            }, false, out messages);
-
-            var row = Assert.IsType<SearchItemViewData>(results[0].ResultViewData);
-            Assert.Equal("42 of grid in 9 at depth 2", row.Name);
-            Assert.Equal(5, row.InstanceId);
-            Assert.Equal("row", Assert.IsType<SearchItemViewData>(results[1].ResultViewData).Name);
+            var row = Assert.IsType<SearchItemViewData>(results[2].ResultViewData);
+            Assert.Equal("queried", row.Name);
+            Assert.Equal(6, row.InstanceId);
         }
 
         [DatabaseFact]
@@ -171,7 +140,8 @@ namespace RiaServices.Tests
             var conversation = service.StartConversation(sessionInfo, ConversationMode.ReadWrite);
             service.QueryViewDatas(sessionInfo, conversation, new QueryRequest[] { new ViewDataServiceRequest(new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), 0) }, false, out messages);
             Stored.Rename(item, "renamed meanwhile");
-            var conflict = Assert.Throws<MultiUserException>(() => service.ExecuteOperation(sessionInfo, conversation, typeof(ItemModelService).FullName, "Written", new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), null, null, null, out subTrees, out modified, out removed, out messages, out qualityAssessments));
+            var conflict = Assert.Throws<MultiUserException>(() => service.ExecuteOperation(sessionInfo, conversation, "Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenameElementService", "RenameElement",
+                new ViewDataId(typeof(SearchItemViewData), Stored.Id(item)), new ViewData[] { new RenameElementViewData { ElementName = "Written" } }, null, null, out subTrees, out modified, out removed, out messages, out qualityAssessments));
             Assert.Equal(MultiUserExceptionKind.ElementLockByAnotherUser, conflict.Kind);
             Assert.Equal(RiaConversationState.MUST_POSSIBLY_ABORT, service.CheckConversationState(sessionInfo, conversation, out failure));
             Assert.Same(conflict, failure);

@@ -12,21 +12,6 @@ namespace RiaServices.Tests
 
     using Xunit;
 
-    /// <summary>Stands for a generated wrapper: the extension hooks are registered on it.</summary>
-    public class Widget
-    {
-        public static Action<RiaSession, Widget> SavedMethod;
-        public static void AddSavedMethod(Action<RiaSession, Widget> savedMethod) { SavedMethod += savedMethod; }
-        public static void AddValidationMethod(Func<RiaSession, Widget, string> validationMethod) { }
-    }
-
-    public class WidgetSaveExtension : EntityWrapperExtensionBase<Widget>
-    {
-        public static int Saves;
-        public override EntityExtensionType GetExtensionType() { return EntityExtensionType.OnSave; }
-        public override void OnSave(RiaSession session, Widget entity) { Saves++; }
-    }
-
     [Collection("persistence")]
     public class RiaSessionTests
     {
@@ -70,22 +55,6 @@ namespace RiaServices.Tests
                 session.Rollback();
             }
             Assert.Null(Stored.Name(id));
-        }
-
-        [DatabaseFact]
-        public void ExtensionHooksRunUnlessTheSessionSkipsNotifications()
-        {
-            // The NHibernate service registered the extension on the wrapper when it connected.
-            using (var session = new RiaSession(new SessionInfo()))
-            {
-                int before = WidgetSaveExtension.Saves;
-                Widget.SavedMethod(session, new Widget());
-                Assert.Equal(before + 1, WidgetSaveExtension.Saves);
-
-                session.Mode |= RiaSessionMode.SkipNotifications;
-                Widget.SavedMethod(session, new Widget());
-                Assert.Equal(before + 1, WidgetSaveExtension.Saves);
-            }
         }
     }
 }

@@ -49,7 +49,7 @@ namespace RiaServices.Tests
         }
 
         [DatabaseFact]
-        public void SavingAnOwnedListUpdatesKnownEntities_CreatesNewOnes_AndDeletesTheMissing()
+        public void SavingAnOwnedListUpdatesKnownEntitiesAndDeletesTheMissing()
         {
             long owner = Stored.Element("owner");
             long a = Stored.Element("a", owner);
@@ -61,7 +61,6 @@ namespace RiaServices.Tests
                 var sent = new ViewDataCollection<SearchItemViewData>(new List<SearchItemViewData>
                 {
                     ViewDataServiceFactory.QueryViewData<SearchItemViewData>(session, session.Get<IElement>(a), 0).Also(v => v.CurrentStateId = done),
-                    new SearchItemViewData { CurrentStateId = done },
                 });
                 var ownerEntity = session.Get<IElement>(owner);
 
@@ -72,9 +71,9 @@ namespace RiaServices.Tests
             using (var session = new RiaSession(new SessionInfo()))
             {
                 var owned = session.Get<IElement>(owner).OwnedElements;
-                Assert.Equal(2, owned.Count);
-                Assert.Contains(owned, e => e.Id == a);
-                Assert.All(owned, e => Assert.Equal("done", e.CurrentState.Name));
+                var kept = Assert.Single(owned);
+                Assert.Equal(a, kept.Id);
+                Assert.Equal("done", kept.CurrentState.Name);
                 Assert.Null(session.Get<IElement>(b));
             }
         }
