@@ -78,8 +78,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView
             // A dialog window is a root of its own: the state machines its views list reach the
             // event manager attached to it, as they reach the main window's (a dialog that
             // attaches its own, like 257's conflict browser, keeps it).
-            if (Adapter.EventManager.GetEventManager(window) == null)
-                Adapter.EventManager.SetEventManager(window, new Adapter.EventManager());
+            Adapter.EventManager.AttachEventManagerIfNone(window);
             // The machines of a dialog's root (its save on Ctrl+S), unless the window lists its own.
             if (window.ReadLocalValue(Adapter.EventManager.StateMachineCollectionProperty) == DependencyProperty.UnsetValue
                 && Application.Current.TryFindResource("DialogWindowStateMachines") is System.Collections.ArrayList stateMachines)

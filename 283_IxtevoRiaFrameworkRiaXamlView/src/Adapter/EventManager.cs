@@ -220,6 +220,15 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Adapter
         }
 
         /// <summary>
+        /// Attaches an EventManager to a root of its own (a dialog or floating pane window) that has none yet.
+        /// </summary>
+        public static void AttachEventManagerIfNone(FrameworkElement element)
+        {
+            if (GetEventManager(element) == null)
+                SetEventManager(element, new EventManager());
+        }
+
+        /// <summary>
         /// get the EventMager from any DependencyObject
         /// </summary>
         /// <param name="element"></param>

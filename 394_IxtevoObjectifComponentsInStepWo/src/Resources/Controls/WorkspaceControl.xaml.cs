@@ -25,8 +25,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceXam
 			((Infragistics.Windows.Controls.ToolWindow)e.Window).UseOSNonClientArea = false;
 			// A floating pane's window is a root of its own, as the dialogs 283's ViewService opens: the
 			// state machines its views list reach the event manager attached to it.
-			if (Ixtevo.RiaFramework.RiaXamlView.Adapter.EventManager.GetEventManager(e.Window) == null)
-				Ixtevo.RiaFramework.RiaXamlView.Adapter.EventManager.SetEventManager(e.Window, new Ixtevo.RiaFramework.RiaXamlView.Adapter.EventManager());
+			Ixtevo.RiaFramework.RiaXamlView.Adapter.EventManager.AttachEventManagerIfNone(e.Window);
 		}
 	}
 }
