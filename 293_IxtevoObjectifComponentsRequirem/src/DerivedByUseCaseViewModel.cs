@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// view data.
     /// </summary>
     [ViewModel(typeof(global::Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.DerivedByUseCaseViewData))]
-    [ViewModelCommandSettings(RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.All, RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.None, RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class DerivedByUseCaseViewModel : ValidatingViewModel
     {
         #region Storage

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// and all setters are internal.
     /// </summary>
     [ViewModel(typeof(global::Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.DerivedRequirementViewData))]
-    [ViewModelCommandSettings(RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.All, RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.None, RiaFramework.RiaViewModel.SupportedExtendedViewModelCommandKind.Generic)]
     public class DerivedRequirementViewModel : ViewModel
     {
         #region Storage

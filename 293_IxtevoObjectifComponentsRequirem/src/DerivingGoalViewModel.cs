@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// hierarchy run Validate, and the name and both ids are written back.
     /// </summary>
     [ViewModel(typeof(global::Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.DerivingGoalViewData))]
-    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.All, SupportedExtendedViewModelCommandKind.Generic)]
+    [ViewModelCommandSettings(SupportedExtendedViewModelCommandKind.None, SupportedExtendedViewModelCommandKind.Generic)]
     public class DerivingGoalViewModel : ValidatingViewModel
     {
         #region Storage

@@ -7,6 +7,8 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
+using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
@@ -63,6 +65,20 @@ namespace ComponentViewModels.Tests
 
             // 107's DefaultCommandOnDoubleClickStateMachine asks so, through CommandService's generic commands.
             Assert.IsType<GoalDiagramCommandsOpenCommand>(diagram.GetDefaultCommand(ClientKind.Client, false));
+        }
+
+        [Fact]
+        public void DerivingGoalLink_OffersGenericCommandsOnlyInRevisions()
+        {
+            var link = Component.Loaded<DerivingGoalViewModel>(new DerivingGoalViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.GoalDerivedReqRshp", "6", 1) { ElementAccessKind = AccessKind.All }
+            });
+
+            // The row's context menu (089's ContextMenuExtension) asks these, and CommandService its generic commands.
+            Assert.False(link.ShowDynamicCommands);
+            Assert.False(link.ShowGenericEntityCommands);
+            Assert.True(link.ShowGenericEntityRevisionCommands);
         }
     }
 }
