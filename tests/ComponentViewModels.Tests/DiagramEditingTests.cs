@@ -1,5 +1,8 @@
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
+using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
@@ -126,6 +129,28 @@ namespace ComponentViewModels.Tests
             var link = Assert.IsType<RepresentsLinkViewData>(Component.Server.Inserted.Single());
             Assert.Equal(actor.EntityId, link.SourceNodeId);
             Assert.Equal(persona.EntityId, link.TargetNodeId);
+        }
+
+        /// <summary>
+        /// A press on a class node's compartment divider, with the machine 351's class node template gives it: the
+        /// event manager stops there, so the node control's ResizeMoveNodeStateMachine arms no move.
+        /// </summary>
+        [Fact]
+        public void ClassNodeDividerPress_StaysWithTheDivider()
+        {
+            const string Entities = "Ixtevo.Objectif.Components.EntityComponent.Entities.";
+            var diagram = Component.Loaded<ClassDiagramWindowModel>(new ClassDiagramWindowData
+            {
+                EntityId = new EntityId(Entities + "ClassDiagram", "3", 1) { ElementAccessKind = AccessKind.Write },
+                ClassNodes = new ViewDataCollection<ClassDiagramClassNodeViewData>(new List<ClassDiagramClassNodeViewData> { new ClassDiagramClassNodeViewData
+                {
+                    EntityId = new EntityId(Entities + "ClassDiagramClassNode", "4", 1) { ElementAccessKind = AccessKind.Write },
+                    X = 100, Y = 100, Width = 120, Height = 120, IsExpanded = true
+                } })
+            });
+            var divider = new CompartmentResizeStateMachine { SliderIndex = 0, CompartmentNames = new ArrayList { "ClassAttributes", "ClassOperations" } };
+
+            Assert.Equal(HandlerResponse.Handled, divider.LeftButtonDown(new CompartmentResizeStateMachine.LeftButtonDownEventParams { ViewModel = diagram.Nodes.Single(), PositionY = 160 }));
         }
     }
 }

@@ -97,7 +97,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     /// </summary>
     /// <param name="baseEventParams">The semantic event params.</param>
     /// <returns>
-    /// HandlerResponse.HandledAndProcessEvents if the resizing was prepared, HandlerResponse.Unhandled otherwise
+    /// HandlerResponse.Handled if the resizing was prepared, HandlerResponse.Unhandled otherwise
     /// </returns>
     [SemanticEventHandler(SemanticEvents.MouseLeftButtonDown)]
     public override HandlerResponse LeftButtonDown(BaseSemanticEventParams baseEventParams)
@@ -122,7 +122,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       // CompartmentNames must be set before the drag starts.
       _numberOfCompartments = CompartmentNames.Count;
 
-      return HandlerResponse.HandledAndProcessEvents;
+      return HandlerResponse.Handled;
     }
 
     #endregion
