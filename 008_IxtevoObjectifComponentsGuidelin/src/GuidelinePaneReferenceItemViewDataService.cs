@@ -21,9 +21,9 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDataService
 	{
 		protected override void CopyFromEntity(RiaSession session, GuidelinePaneReferenceItemViewData resultViewData, object parentEntity, GuidelineReferenceItem sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null && sourceEntity.Element != null)
+			if (sourceEntity != null && sourceEntity.Element != null && sourceEntity.Element.StereoType != null)
 			{
-				// The hierarchy call runs without a stereotype null check, though the check below
+				// The hierarchy is only read when the element has a stereotype, as the check below
 				// allows for a null stereotype.
 				resultViewData.StereoTypeHierarchy = sourceEntity.Element.StereoType.GetStereoTypeHierarchy(session);
 			}
