@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 						{
 							new Receiver(elementNotificationToNotify.DatabaseUserToNotify, desiredLanguage)
 						},
-						sender.FullName, sender.EMail);
+						sender != null ? sender.FullName : null, sender != null ? sender.EMail : null);
 					SessionOutbox.SendMails(session, receiverMailRequests);
 				}
 			}
