@@ -772,7 +772,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
         isCurrentWeekDayWorkingDay = DateTime.Today.DayOfWeek != DayOfWeek.Saturday && DateTime.Today.DayOfWeek != DayOfWeek.Sunday;
         
         // Calculate working day end time from the available working time
-        workingDayEndTime = GenerateDate(workingDayStartTime.Hour + TimeSpan.FromTicks(calendar.AvailableWorkingTime).Hours, workingDayStartTime.Minute + TimeSpan.FromTicks(calendar.AvailableWorkingTime).Minutes, false);
+        workingDayEndTime = workingDayStartTime.AddHours(TimeSpan.FromTicks(calendar.AvailableWorkingTime).Hours).AddMinutes(TimeSpan.FromTicks(calendar.AvailableWorkingTime).Minutes);
 
         // Find weekday data of the calendar
         lastWorkingdayOfWeek = calendar.WorkingWeekdays.Last().Weekday;
