@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 var allReviewCommentRships = review.ReviewComments;
                 // Reviewers without a linked database user or full name are left out; the rest are
                 // joined, e.g. "A, B".
-                var savedReviewers = allReviewCommentRships.Select(r => r.Reviewer).Where(r => r.User != null && r.User.DatabaseUser != null && !String.IsNullOrEmpty(r.User.DatabaseUser.FullName));
+                var savedReviewers = allReviewCommentRships.Select(r => r.Reviewer).Where(r => r != null && r.User != null && r.User.DatabaseUser != null && !String.IsNullOrEmpty(r.User.DatabaseUser.FullName));
                 var nameArray = savedReviewers.Select(r => r.User.DatabaseUser.FullName);
                 reviewerNames = String.Join(", ", nameArray);
             }
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
             if (elementToReview != null)
             {
                 var elementToReviewWrapper = EntityService.QueryEntity(session, EntityService.GetEntityId(session, elementToReview));
-                var identifierProperty = elementToReviewWrapper.GetType().GetProperty("Identifier");
+                var identifierProperty = elementToReviewWrapper?.GetType().GetProperty("Identifier");
                 if (identifierProperty != null)
                 {
                     elementToreviewIdentifier = identifierProperty.GetValue(elementToReviewWrapper) as string;
