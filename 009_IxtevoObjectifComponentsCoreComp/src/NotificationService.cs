@@ -100,9 +100,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                                 return;
                             }
                             MailRequest mailRequest;
-                            // Dequeues the head of the queue, which need not be the request that
-                            // passed the filter, so a request still in its wait can be sent early.
-                            _requests.TryDequeue(out mailRequest);
+                            // Requests ahead of the one that passed the filter are moved to the end
+                            // of the queue until that request is taken.
+                            while (_requests.TryDequeue(out mailRequest) && !ReferenceEquals(mailRequest, request))
+                            {
+                                _requests.Enqueue(mailRequest);
+                            }
                             worker.RunWorkerAsync(mailRequest);
                         })
                     );
