@@ -68,13 +68,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 			_bodyConfiguration = String.IsNullOrEmpty(bodyConfiguration) ? "<MAIL_PLACEHOLDER_DEFAULT>" : bodyConfiguration;
 			_desiredLanguage = receiver.Language;
 			
-			// With no sender, an address with empty parts is used so later reads of
-			// _sender.Address never hit null; GenerateDefaultBody then skips the reply link
-			// because the address is empty.
-			_sender = sender ?? new MailAddress(
-				string.Empty,
-				string.Empty
-				);
+			// With no sender, _sender stays null; later reads of _sender.Address check for null,
+			// and GenerateDefaultBody then skips the reply link because there is no address.
+			_sender = sender;
 			_receiverAdress = receiver.MailAddress;
 			_webServiceUrl = receiver.WebServiceUrl;
 			_currentUserDisplayName = currentUserDisplayName;
@@ -165,7 +161,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
             else
             {
                 _placeholderContentMapping["<MAIL_PLACEHOLDER_REPLYLINK>"] =
-                    GenerateReplyLink(_desiredLanguage, _sender.Address, _currentUserEmail, _generatedSubject);
+                    GenerateReplyLink(_desiredLanguage, _sender != null ? _sender.Address : String.Empty, _currentUserEmail, _generatedSubject);
             }
 		}
 
@@ -341,7 +337,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
 		    // Links are added only to user notifications, and only when links are enabled.
 		    if (_notificationKind == NotificationKind.Mail && !_createWithoutLinks)
 		    {
-		        if (!String.IsNullOrEmpty(_sender.Address))
+		        if (_sender != null && !String.IsNullOrEmpty(_sender.Address))
 		        {
 		            body = body + GenerateReplyLink(_desiredLanguage, _sender.Address, _currentUserEmail, _generatedSubject) + "<br>";
 		        }
