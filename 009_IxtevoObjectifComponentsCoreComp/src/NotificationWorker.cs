@@ -219,6 +219,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                             // failure goes to the outer catch and counts as failed.
                             smtpClient.Send(mail);
                         }
+                        finally
+                        {
+                            // The attachments belong to the request and are sent again on a retry,
+                            // so they are detached before the message is disposed.
+                            mail.Attachments.Clear();
+                        }
                     }
                    
                 }
