@@ -126,8 +126,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
         }
 
         /// <summary>
-        /// Any ElementChanged or StateChanged mail replaces any earlier one of either kind,
-        /// whatever element or receivers. Otherwise reasons, element (version ignored) and receiver
+        /// An ElementChanged or StateChanged mail replaces an earlier one of either kind for the
+        /// same element (version ignored) and receiver set. Otherwise reasons, element (version ignored) and receiver
         /// set must all match.
         /// </summary>
         private bool IsReplacingMail(MailRequest previousMail, MailRequest newMail)
@@ -138,7 +138,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 if (newMail.ReasonForSendingNotification == ReasonForSendingNotification.ElementChanged ||
                     newMail.ReasonForSendingNotification == ReasonForSendingNotification.StateChanged)
                 {
-                    return true;
+                    return previousMail.ContextElementId != null && previousMail.ContextElementId.EqualsIgnoreVersion(newMail.ContextElementId)
+                        && previousMail.Receivers.Except(newMail.Receivers).Any() == false && newMail.Receivers.Except(previousMail.Receivers).Any() == false;
                 }
             }
 
@@ -188,7 +189,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 if (newNotification.ReasonForSending == ReasonForSendingNotification.ElementChanged ||
                     newNotification.ReasonForSending == ReasonForSendingNotification.StateChanged)
                 {
-                    return true;
+                    return (previousNotification.ChangedElementId == null || newNotification.ChangedElementId == null || previousNotification.ChangedElementId.EqualsIgnoreVersion(newNotification.ChangedElementId))
+                        && previousNotification.Receiver == newNotification.Receiver;
                 }
             }
 
