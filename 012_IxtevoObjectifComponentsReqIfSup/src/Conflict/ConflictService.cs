@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
         {
             // Both sides empty counts as equal. Exactly one side empty counts as different,
             // without parsing.
-            bool containsSourceAtts = editableSourceAtts.Any();
+            bool containsSourceAtts = editableSourceAtts != null && editableSourceAtts.Any();
             bool containsTargetAtts = !string.IsNullOrEmpty(editableAttsString);
 
             if (!containsSourceAtts && !containsTargetAtts)
@@ -718,12 +718,12 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 attributes.Add("Description", relationGroup.Desc);
             }
 
-            // For relation groups the stereotype is always looked up by uuid. This differs from
-            // the other element kinds, which use the mapping's new name when the mapping is new.
+            // As for the other element kinds, the stereotype is looked up by uuid only for an
+            // existing mapping. A new mapping uses the mapping's new name.
             if (!AreEqual(entity.StereoType.Uuid, mapping.StereotypeUuid))
             {
-                IStereoType stereotype = ReqIfExportImport.GetStereotypeByUuid(session, mapping.StereotypeUuid);
-                attributes.Add("StereoType", stereotype.Name);
+                IStereoType stereotype = mapping.IsNew ? null : ReqIfExportImport.GetStereotypeByUuid(session, mapping.StereotypeUuid);
+                attributes.Add("StereoType", mapping.IsNew ? mapping.NewName : stereotype.Name);
             }
 
             foreach (KeyValuePair<string, string> attribute in CalculateConflictedAttributes(entity, entity.Instance, entity.Name, relationGroup, mapping))
