@@ -153,6 +153,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         RelationGroup = relationGroupEntity,
                         Specification = sourceSpecification
                     };
+                    session.Save(oldSourceSpecReference);
                 }
 
                 if (oldTargetSpecReference == null)
@@ -174,6 +175,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         RelationGroup = relationGroupEntity,
                         Specification = targetSpecification,
                     };
+                    session.Save(oldTargetSpecReference);
                 }
 
                 // These checks come after the null-reference branches, which already throw when
