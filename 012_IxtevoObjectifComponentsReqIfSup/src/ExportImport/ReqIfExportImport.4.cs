@@ -264,8 +264,9 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 
             AttributeValue attributeValue = ReqIfAttributeHelper.FindAttributeValue(attributeValues, currentStateMapping.AttributeDefinitionIdentifier);
             AttributeValueEnumeration stateAttributeValue = attributeValue as AttributeValueEnumeration;
-            // The initial state is also used when the value is absent or is not an enumeration.
-            if (stateAttributeValue == null)
+            // The initial state is also used when the value is absent, is not an enumeration or
+            // selects no enumeration value.
+            if (stateAttributeValue == null || !stateAttributeValue.Values.Any())
             {
                 entity.CurrentState = targetMachine.GetInitialState();
                 return;
