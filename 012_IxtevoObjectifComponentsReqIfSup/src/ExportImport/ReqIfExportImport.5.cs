@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         if (child != null)
                         {
                             string pngPath = Path.Combine(ImportContext.ExtractedArchiveDirectory, child.Attribute("data").Value);
-                            if (File.Exists(pngPath))
+                            if (File.Exists(pngPath) && IsInsideExtractedArchive(pngPath))
                             {
                                 string imgDataEncoded = Convert.ToBase64String(File.ReadAllBytes(pngPath));
                                 imageValue = new XElement("img",
@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             objectData = objectData.Replace(Path.DirectorySeparatorChar, '/');
 
             var filePath = Path.Combine(ImportContext.ExtractedArchiveDirectory, objectData);
-            if (!File.Exists(filePath))
+            if (!File.Exists(filePath) || !IsInsideExtractedArchive(filePath))
             {
                 LogError(string.Format("File '{0}' could not be found in reqif archive.", objectData));
                 return null;
@@ -377,6 +377,15 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             }
             
             return createdFileProduct;
+        }
+
+        private bool IsInsideExtractedArchive(string path)
+        {
+            // A plain .reqif file has no extracted archive, so no object file lies inside one.
+            if (string.IsNullOrEmpty(ImportContext.ExtractedArchiveDirectory)) { return false; }
+
+            var rootPath = Path.GetFullPath(ImportContext.ExtractedArchiveDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+            return Path.GetFullPath(path).StartsWith(rootPath, StringComparison.OrdinalIgnoreCase);
         }
 
         private DirectoryProduct GetOrCreateDirectoryHierarchy(DirectoryProduct directoryProduct, string objectData)
