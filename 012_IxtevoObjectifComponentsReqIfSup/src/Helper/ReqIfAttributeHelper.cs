@@ -622,7 +622,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             }
             // An unmapped ReqIF enum value leaves the property unchanged but still returns true. A
             // mapped UUID that no sorted value matches sets the enum value to null.
-            var enumValueMapping = attributeMapping.EnumValueMappings.Items.FirstOrDefault(cur => cur.EnumValueIdentifier == firstValue.Identifier);
+            var enumValueMapping = attributeMapping.EnumValueMappings == null ? null : attributeMapping.EnumValueMappings.Items.FirstOrDefault(cur => cur.EnumValueIdentifier == firstValue.Identifier);
             if (enumValueMapping != null)
             {
                property.ValueAsEnumValue = propertyType.GetSortedValues().FirstOrDefault(cur => AreEqual(cur.Uuid, enumValueMapping.EnumPropertyTypeValueUuid));
