@@ -47,10 +47,18 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 // Attempt to get a prefix for the xhtml namespace.
                 string xhtmlPrefix = xel.GetPrefixOfNamespace("http://www.w3.org/1999/xhtml");
                 if (!string.IsNullOrEmpty(xhtmlPrefix)) {
-                    // Only the xmlns:prefix declaration on the root is removed. Elements and
-                    // attributes already in the xhtml namespace keep it, so ToString still writes
-                    // a declaration for them where it is needed.
+                    // The xmlns:prefix declaration on the root is removed here. Attributes already
+                    // in the xhtml namespace keep it, so ToString still writes a declaration for them.
                     xel.Attribute(XNamespace.Xmlns + xhtmlPrefix).Remove();
+                }
+
+                // Take elements out of the xhtml namespace and drop its remaining declarations.
+                foreach (var element in xel.DescendantsAndSelf().Where(cur => cur.Name.NamespaceName == "http://www.w3.org/1999/xhtml").ToList()) {
+                    element.Name = element.Name.LocalName;
+                }
+
+                foreach (var attribute in xel.DescendantsAndSelf().Attributes().Where(cur => cur.IsNamespaceDeclaration && cur.Value == "http://www.w3.org/1999/xhtml").ToList()) {
+                    attribute.Remove();
                 }
 
                 return xel.ToString();
@@ -118,9 +126,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                     // direct body child. In that case the original text is returned.
                     xel = xel.Elements().FirstOrDefault(e => e.Name.LocalName.ToLower() == "body");
                     if (xel != null) {
-                        // Text nodes are not counted. A body holding one p plus loose text still
-                        // takes the single-child path, and that text is dropped.
-                        if (xel.Elements().Count() == 1) {
+                        // The single-child path is only taken when the body holds no loose text.
+                        if (xel.Elements().Count() == 1 && !xel.Nodes().OfType<XText>().Any(t => !string.IsNullOrWhiteSpace(t.Value))) {
                             var child = xel.Elements().First();
                             switch (child.Name.LocalName.ToLower()) {
                                 case "div":
@@ -131,11 +138,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         }
 
                         // The wrapper div has no namespace, while the moved children keep theirs.
-                        // Add copies elements that already have a parent, so the body is left
+                        // Add copies nodes that already have a parent, so the body is left
                         // unchanged.
                         var result = new XElement("div");
-                        foreach (var element in xel.Elements()) {
-                            result.Add(element);
+                        foreach (var node in xel.Nodes()) {
+                            result.Add(node);
                         }
 
                         return result.ToString();
