@@ -1350,7 +1350,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 {
                     Name = string.Empty,
                     StateMachineDiagram = stateMachineDiagram,
-                    StereoType = _Session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineDiagram)),
+                    StereoType = _Session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineInitialNode)),
                     PseudoState = initialStateElement
                 };
                 _Session.Save(initialStateNode);
@@ -1382,9 +1382,23 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                     StateMachineDiagram = stateMachineDiagram,
                     TargetStateNode = firstStateNode
                 };
-                // initialStateNode is only assigned when the initial state was created in this
-                // call; an existing initial state without outgoing transitions reaches this line
-                // with it still null.
+                // For an existing initial state its diagram node is looked up on the diagram, and
+                // created there when it is missing.
+                if (initialStateNode == null)
+                {
+                    initialStateNode = stateMachineDiagram.StateMachineInitialNodes.OfType<ProcessStateMachineInitialNode>().FirstOrDefault(cur => cur.PseudoState == initialStateElement);
+                }
+                if (initialStateNode == null)
+                {
+                    initialStateNode = new ProcessStateMachineInitialNode(_Session)
+                    {
+                        Name = string.Empty,
+                        StateMachineDiagram = stateMachineDiagram,
+                        StereoType = _Session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineInitialNode)),
+                        PseudoState = initialStateElement
+                    };
+                    _Session.Save(initialStateNode);
+                }
                 transitionLink.Instance.Source = initialStateNode.Instance;
                 transitionLink.Instance.WaypointsAsString = BuildTransitionWaypoints(initialStateNode, firstStateNode);
                 _Session.Save(transitionLink);
