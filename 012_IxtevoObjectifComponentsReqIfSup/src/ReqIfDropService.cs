@@ -232,8 +232,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices
         throw new Exception(String.Format("_MESSAGE_|{0}_{1}_{2}|{3}", "ReqIfSupportComponent", "Exceptions", "SpecHierarchyNotEditable", contextSpecHierarchy.ParentSpecHierarchy.Name));
       }
 
-      contextSpecHierarchy.Instance.AssertWriteAccessKind(session);
-      IElement context = contextSpecHierarchy.Instance.GetElementContext(session);
+      contextSpecHierarchy.Instance.Parent.AssertWriteAccessKind(session);
+      IElement context = contextSpecHierarchy.Instance.Parent.GetElementContext(session);
       IStereoType specHierarchyStereoType = session.GetGlobalStereoTypeByType(typeof(SpecHierarchy));
       context.AssertStereoTypeHasCreateAccessKind(session, specHierarchyStereoType);
 
@@ -325,7 +325,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices
           else
           {
             // Positions are normalised first, as in the above case.
-            SortService.EnsureChildrenHavePositionsAndCorrectPositions(session, contextSpecHierarchy, null, false);
+            SortService.CorrectChildPositions(session, contextSpecHierarchy.Instance.Owner.OwnedElements);
 
             var targetPosition = (contextSpecHierarchy.Instance).GetPosition();
             var oldPosition = draggedSpecHierarchy.Instance.GetPosition();
