@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             AddIdentifiableSetters(elementKey);
             AddSubElementSetter(elementKey, "SPEC-ATTRIBUTES", o => ((RelationGroupType)o).SpecAttributes);
 
-            elementKey = CreateElement("RELATION-GROUP-TYPE", typeof(IEnumerable<AttributeDefinition>), "SPEC-ATTRIBUTES");
+            elementKey = CreateSubElement("RELATION-GROUP-TYPE", typeof(IEnumerable<AttributeDefinition>));
             AddSubElementsSetter(elementKey, o => (IEnumerable)o);
 
             elementKey = CreateElement(typeof(SpecObjectType), "SPEC-OBJECT-TYPE");
