@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             {
                 using (var writer = XmlWriter.Create(ms))
                 {
-                    if (!Export(writer, element)) { return null; }
+                    if (!Export(writer, element) || writer.WriteState == WriteState.Start) { return null; }
                     writer.Flush();
                     ms.Seek(0, SeekOrigin.Begin);
                     return XElement.Load(ms);
