@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 
         public void Import(string path)
         {
-            using (var fs = new FileStream(path, FileMode.Open))
+            using (var fs = new FileStream(path, FileMode.Open, FileAccess.Read))
             {
                 Import(fs);
             }
@@ -133,6 +133,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                         {
                             var importedObject = ImportObject(xmlReader);
                             HandleObjectImported(importedObject);
+                            finishObject = true;
                             if (CancelImport) { return; }
                         }
                     } while (finishObject || xmlReader.Read());
@@ -413,7 +414,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
         protected virtual double ParseDouble(string v)
         {
             double outValue;
-            if (Double.TryParse(v, System.Globalization.NumberStyles.Any, CultureInfo.InvariantCulture, out outValue))
+            if (Double.TryParse(v, System.Globalization.NumberStyles.Any & ~System.Globalization.NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out outValue))
             {
                 return outValue;
             }
