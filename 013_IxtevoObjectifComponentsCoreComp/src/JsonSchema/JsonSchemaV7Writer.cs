@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.JsonSchema
                 return schema;
             }
 
-            // Type is emitted even when null, and it must not be null for the comparison below.
+            // Type is emitted even when null.
             schema["type"] = property.Type;
 
             if (!string.IsNullOrWhiteSpace(property.Description))
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.JsonSchema
             GenerateMetaProperties(schema, property.MetaProperties);
 
             // An array with no ItemDefinition falls through to SubProperties.
-            if (property.Type.Equals(JsonSchemaSimpleTypes.Array.ToString(), System.StringComparison.OrdinalIgnoreCase) && property.ItemDefinition != null)
+            if (string.Equals(property.Type, JsonSchemaSimpleTypes.Array.ToString(), System.StringComparison.OrdinalIgnoreCase) && property.ItemDefinition != null)
             {
                 schema["isSubset"] = property.IsSubset;
                 schema["items"] = GenerateProperty(property.ItemDefinition);
