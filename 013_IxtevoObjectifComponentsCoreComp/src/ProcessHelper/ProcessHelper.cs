@@ -16,9 +16,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.ProcessHelper
 
         public static bool KillProcessListeningOnPort(int port)
         {
-            // Only the first netstat row whose local port matches is used, so a process that
-            // merely has an outgoing connection from that port can be the one stopped.
-            var process = GetAllProcesses().FirstOrDefault(p => p?.Port == port);
+            // Only a TCP row whose local port matches and whose foreign end is unset (a listening
+            // socket) is used, so a process that merely has a connection from that port is not stopped.
+            var process = GetAllProcesses().FirstOrDefault(p => p?.Port == port && p.Protocol == "TCP"
+                && p.ForeignAddress != null && p.ForeignAddress.EndsWith(":0"));
 
             if (process != null)
             {
@@ -43,9 +44,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.ProcessHelper
 
         public static int GetProcessIdListeningOnPort(int port)
         {
-            // Returns 0 when no row matches, and also when netstat failed, since GetAllProcesses
-            // then yields an empty list.
-            var process = GetAllProcesses().FirstOrDefault(p => p?.Port == port);
+            // Returns 0 when no listening TCP row matches (the same rows KillProcessListeningOnPort
+            // uses), and also when netstat failed, since GetAllProcesses then yields an empty list.
+            var process = GetAllProcesses().FirstOrDefault(p => p?.Port == port && p.Protocol == "TCP"
+                && p.ForeignAddress != null && p.ForeignAddress.EndsWith(":0"));
 
             if (process != null)
             {
@@ -115,6 +117,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.ProcessHelper
                                     Protocol = splitLine[0],
                                     // Port - local address
                                     Port = int.Parse(splitLine[1].Split(':').Last()),
+                                    // Foreign address
+                                    ForeignAddress = splitLine[2],
                                     //PID - Process ID
                                     PID = int.Parse(splitLine[splitLineCount - 1]),
                                 });
@@ -150,5 +154,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.ProcessHelper
         /// Process lifecycle protocol
         /// </summary>
         public string Protocol { get; set; }
+
+        /// <summary>
+        /// Foreign address of the socket
+        /// </summary>
+        public string ForeignAddress { get; set; }
     }
 }
