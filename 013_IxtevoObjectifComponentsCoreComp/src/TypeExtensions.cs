@@ -17,10 +17,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon
         /// <returns>Returns a boolean indicating the checking result.</returns>
         public static bool IsGenericList(this Type type)
         {
-            // GetGenericTypeDefinition is an open type such as List<>, and IsAssignableFrom
-            // between open definitions holds almost only for the identical type. In practice this
-            // is true for IList<T> itself and false for List<T>.
-            return (type != null && type.IsGenericType && typeof(IList<>).IsAssignableFrom(type.GetGenericTypeDefinition()));
+            // The open definitions of the type and of its interfaces are compared with IList<>,
+            // so this is true for IList<T> itself and for types such as List<T>.
+            return (type != null && type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(IList<>) || type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))));
         }
 
         /// <summary>
@@ -30,9 +29,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon
         /// <returns>Returns a boolean indicating the checking result.</returns>
         public static bool IsGenericEnumerable(this Type type)
         {
-            // The same open-definition comparison applies here, so in practice only IEnumerable<T>
-            // itself gives true.
-            return (type != null && type.IsGenericType && typeof(IEnumerable<>).IsAssignableFrom(type.GetGenericTypeDefinition()));
+            // The same open-definition comparison applies here, so IEnumerable<T> itself and
+            // generic types implementing it give true.
+            return (type != null && type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(IEnumerable<>) || type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))));
         }
 
         /// <summary>
