@@ -25,6 +25,8 @@ namespace CERTENROLLLib {
     [System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface IX500DistinguishedName {
         
+        void _VtblGap1_1();
+        
         /// <summary>
         /// DispId and the BStr marshalling must match the COM method. A caller passing only the
         /// name gets XCN_CERT_NAME_STR_NONE.
