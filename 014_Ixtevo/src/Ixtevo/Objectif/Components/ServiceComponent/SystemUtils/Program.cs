@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Security.Principal;
+using System.Text;
 
 namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
 {
@@ -150,7 +151,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
                         //Neustarten mit Rechten
                         ProcessStartInfo psi = new ProcessStartInfo(Assembly.GetExecutingAssembly().Location)
                         {
-                            Arguments = string.Join(" ", args),
+                            Arguments = string.Join(" ", Array.ConvertAll(args, QuoteArgument)),
                             UseShellExecute = true,
                             Verb = "runas"
                         };
@@ -162,6 +163,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
                         // printed.
                         Console.WriteLine(ex.Message);
                     }
+
+                    return;
                 }
             }
 
@@ -201,6 +204,36 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
                 // Kept last, so every other requested change is done before the restart.
                 MachineService.RebootMachine();
             }
+        }
+
+        private static string QuoteArgument(string arg)
+        {
+            StringBuilder sb = new StringBuilder("\"");
+            int backslashes = 0;
+            foreach (char c in arg)
+            {
+                if (c == '\\')
+                {
+                    backslashes++;
+                    continue;
+                }
+
+                if (c == '"')
+                {
+                    sb.Append('\\', backslashes * 2 + 1);
+                }
+                else
+                {
+                    sb.Append('\\', backslashes);
+                }
+
+                sb.Append(c);
+                backslashes = 0;
+            }
+
+            sb.Append('\\', backslashes * 2);
+            sb.Append('"');
+            return sb.ToString();
         }
     }
 }
