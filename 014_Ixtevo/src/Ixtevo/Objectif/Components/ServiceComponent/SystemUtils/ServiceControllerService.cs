@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
             for (byte b = 0; b <= 30; b += 1)
             {
                 Thread.Sleep(100);
-                // Status is cached by ServiceController and is not refreshed here, so the loop may
-                // only see the state as it was first read.
+                // Status is cached by ServiceController, so it is refreshed before each check.
+                serviceController.Refresh();
                 if (serviceController.Status == ServiceControllerStatus.Running || serviceController.Status == ServiceControllerStatus.Stopped)
                 {
                     break;
