@@ -120,7 +120,12 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
                             serviceController.Start();
                             try
                             {
-                                serviceController.WaitForStatus(ServiceControllerStatus.Running);
+                                serviceController.Refresh();
+                                while (serviceController.Status != ServiceControllerStatus.Running && serviceController.Status != ServiceControllerStatus.Stopped)
+                                {
+                                    System.Threading.Thread.Sleep(250);
+                                    serviceController.Refresh();
+                                }
                             }
                             catch
                             {
