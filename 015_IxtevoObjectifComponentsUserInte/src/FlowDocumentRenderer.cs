@@ -119,7 +119,15 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControlsCommon
 					foreach ( Inline inline in (block as Paragraph).Inlines )
 					{
 						childAction( inline, param );
+						if ( inline is Span )
+						{
+							DoOnInlineCollection( (inline as Span).Inlines, param, childAction );
+						}
 					}
+				}
+				if ( block is Section )
+				{
+					DoOnBlockCollection( (block as Section).Blocks, param, childAction );
 				}
 				if ( block is Table )
 				{
@@ -140,6 +148,18 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControlsCommon
 					{
 						DoOnBlockCollection( item.Blocks, param, childAction );
 					}
+				}
+			}
+		}
+
+		private static void DoOnInlineCollection<T>( IEnumerable<Inline> inlines, T param, Action<TextElement, T> childAction )
+		{
+			foreach ( Inline inline in inlines )
+			{
+				childAction( inline, param );
+				if ( inline is Span )
+				{
+					DoOnInlineCollection( (inline as Span).Inlines, param, childAction );
 				}
 			}
 		}
