@@ -29,6 +29,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       // Zero is treated as an unset revision point rather than a valid id.
       if (revisionPointId == 0L)
         throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
+      if (wrapper.Instance == null)
+        return (ClassDiagramReferenceRevision) null;
       IDomainDependencyRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
       // The subtype name must match the full wrapper type name exactly, so renaming or moving the
       // wrapper class silently stops all matches.
