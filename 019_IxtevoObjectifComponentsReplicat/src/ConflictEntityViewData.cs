@@ -106,6 +106,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas
         /// <summary>
         /// Gets or sets the mixed entityId (concatenated by the entityIds of all its owners with the entity id)
         /// </summary>
+        [DataMember]
         public string HierarchicalOwnerEntityId { get; set; }
 
         /// <summary>
