@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 // A wrapper is unwrapped and dispatched again on the inner entity; any other
                 // parent type, or an unmatched wrapped one, yields null.
-                instance = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                instance = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return instance;
         }
