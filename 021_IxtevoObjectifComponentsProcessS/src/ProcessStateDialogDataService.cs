@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
             // New states are numbered one past the highest existing Position, so they sort after
             // every state already in the machine; with positions 1, 2 and 5 the new state gets 6.
-            long maxPosition = ownerStateMachine.States.OfType<IState>().Select(s => s.Position).Max();
+            long maxPosition = ownerStateMachine.States.OfType<IState>().Select(s => (long?) s.Position).Max() ?? 0;
             newEntity.Position = maxPosition + 1;
 
             return newEntity;
