@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override ProcessStateMachineFinalNode CreateEntity(RiaSession session, Object parentEntity, ProcessStateMachineFinalNodeViewData sourceViewData)
 		{
-			var result = base.CreateEntity(session, parentEntity);
+			var result = CreateEntity(session, parentEntity);
 			// Final nodes get a fixed default name, unlike initial nodes, which start empty.
 			result.Name = "FinalNode";
 			result.StereoType = session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineFinalNode));
