@@ -46,8 +46,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         protected override void CopyToEntity(RiaSession session, PseudoState targetEntity, ProcessStateMachineInitialNodeSemanticViewData sourceViewData)
         {
             // Saving fails if the machine already points to a different initial state. Re-saving
-            // the same one passes. This assumes StateMachine is set, otherwise it throws.
-            if (targetEntity.StateMachine.InitialState != null && targetEntity.StateMachine.InitialState != targetEntity)
+            // the same one passes. A pseudo-state without a StateMachine skips this check.
+            if (targetEntity.StateMachine != null && targetEntity.StateMachine.InitialState != null && targetEntity.StateMachine.InitialState != targetEntity)
             {
                 throw new ArgumentException("There can be only one InitialState in each StateMachine.");
             }
@@ -57,9 +57,12 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 sourceViewData.PseudoStateName = "InitialState";
             }
-            // The machine is linked and saved before the pseudo-state's own fields are written.
-            targetEntity.StateMachine.InitialState = targetEntity;
-            session.SaveOrUpdate(targetEntity.StateMachine);
+            // If present, the machine is linked and saved before the pseudo-state's own fields are written.
+            if (targetEntity.StateMachine != null)
+            {
+                targetEntity.StateMachine.InitialState = targetEntity;
+                session.SaveOrUpdate(targetEntity.StateMachine);
+            }
 
             targetEntity.Name = sourceViewData.PseudoStateName;
 
@@ -97,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                newEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return newEntity;
         }
