@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override ProcessStateMachineInitialNode CreateEntity(RiaSession session, Object parentEntity, ProcessStateMachineInitialNodeViewData sourceViewData)
 		{
-			var result = base.CreateEntity(session, parentEntity);
+			var result = CreateEntity(session, parentEntity);
 			// Initial nodes start with an empty name, unlike final nodes.
 			result.Name = String.Empty;
 			result.StereoType = session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineInitialNode));
