@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// <param name="sourceViewData">The view data to be copied from.</param>
         protected override ITransitionType CreateEntity(RiaSession session, object parentEntity, ProcessStateMachineTransitionLinkSemanticViewData sourceViewData)
         {
-            ITransitionType entity = base.CreateEntity(session, parentEntity);
+            ITransitionType entity = CreateEntity(session, parentEntity);
             // A new transition always gets the global stereotype registered for the transition
             // type, whatever the view data holds.
             entity.StereoType = session.GetGlobalStereoTypeByType(typeof(ITransitionType));
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // A wrapper is unwrapped and dispatched again on the inner entity; any other
                 // parent type yields null, which the three-argument CreateEntity then
                 // dereferences.
-                instance = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                instance = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return instance;
