@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         protected override ProcessStateMachineTransitionLink CreateEntity(RiaSession session, object parentEntity, ProcessStateMachineTransitionLinkViewData sourceViewData)
         {
-            var entity = base.CreateEntity(session, parentEntity);
+            var entity = CreateEntity(session, parentEntity);
             // New links start with an empty name, unlike state nodes, which get a default name.
             entity.Name = string.Empty;
 
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         /// <summary>
         /// The parent may be a diagram, a plain element, or a wrapper, which is unwrapped and
-        /// passed back through the base. Any other parent gives null, and a null parent throws at
+        /// passed back through this method. Any other parent gives null, and a null parent throws at
         /// the GetType call.
         /// </summary>
         protected override ProcessStateMachineTransitionLink CreateEntity(RiaSession session, object parentEntity)
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return entity;
 		}
