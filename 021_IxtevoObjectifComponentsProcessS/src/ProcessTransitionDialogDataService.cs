@@ -125,7 +125,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			{
 				// An event without an id is matched by name among the state machine's events
 				// before a new one is inserted, so the same name is not created twice.
-				Ixtevo.Objectif.Components.EntityComponent.Entities.IEventType existingEvent = targetEntity.StateMachine.Events.FirstOrDefault(e => e.Name == sourceViewData.Event.Name);
+				IStateMachine stateMachine = targetEntity.StateMachine ?? EntityService.QueryEntity<IStateMachine>(session, sourceViewData.StateMachineId);
+				Ixtevo.Objectif.Components.EntityComponent.Entities.IEventType existingEvent = stateMachine != null ? stateMachine.Events.FirstOrDefault(e => e.Name == sourceViewData.Event.Name) : null;
 				if (existingEvent != null)
 				{
 					targetEntity.EventType = existingEvent;
