@@ -278,7 +278,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryRiaServices
                     .List<CustomizedViewTypeContext>()
                     .Where(
                         ctx =>
-                        !ctx.Hierarchical || IsValidSource(ctx, contextElement) ||
+                        !ctx.Hierarchical && ctx.ContextElement == contextElement ||
+                        IsValidSource(ctx, contextElement) ||
                         IsValidTarget(ctx, contextElement)).Select(
                             context => GetRootCustomizedViewType(context.CustomizedViewType));
 
