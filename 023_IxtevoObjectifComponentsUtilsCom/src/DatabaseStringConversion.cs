@@ -119,9 +119,9 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
                 localDate = CreateVbTime(dateTime.Hour, dateTime.Minute, dateTime.Second);
             }
 
-            // No format provider is passed, so the current culture's calendar and digits are used,
-            // while the separators stay literal.
-            return localDate.ToString("dd\\.MM\\.yyyy HH\\:mm\\:ss");
+            // The database format provider is passed, so the de-DE calendar is used, while the
+            // separators stay literal.
+            return localDate.ToString("dd\\.MM\\.yyyy HH\\:mm\\:ss", DatabaseDateInfo);
         }
 
         /// <summary>
