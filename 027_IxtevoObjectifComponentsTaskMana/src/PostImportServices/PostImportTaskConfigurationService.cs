@@ -15,14 +15,16 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerServices.Po
     {
         public override bool CanExecutePostSystemCreationOperation(RiaSession session, ImportContextBase importContextBase)
         {
-            // Every import type in this switch declines creation processing; only types not listed
-            // reach true.
+            // Migrate, Merge and Retarget imports decline creation processing; Create and types not
+            // listed reach true.
             switch (importContextBase.Configuration.ImportType)
             {
                 case ImportType.Migrate:
                 case ImportType.Merge:
-                case ImportType.Create:
                     return false;
+
+                case ImportType.Create:
+                    return true;
 
                 case ImportType.Retarget:
                     return false;
