@@ -27,8 +27,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates
 			// above.
 			if (ids.Count() == 0) return true;
 
-			// Contains is a plain substring test, so "1" also matches "12,".
-			return ids.Any(id => stereotype.HierarchicalSuperStereotypeId.Contains(id));
+			// Whole comma-separated ids are compared, so "1" does not match "12,".
+			var hierarchyIds = stereotype.HierarchicalSuperStereotypeId.Split(',');
+			return ids.Any(id => hierarchyIds.Contains(id));
 		}
 	}
 }
