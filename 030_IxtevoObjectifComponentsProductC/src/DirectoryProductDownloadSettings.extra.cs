@@ -14,10 +14,11 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers {
         /// Called whenever the instance LifeCycle type is updated to allow performing additional tasks.
         /// </summary>
         public override void EntityLifecycleUpdated() {
-            // The delegate is read twice; a concurrent Remove between the check and the call could
-            // leave it null, which would throw.
-            if (EntityLifecycleUpdatedMethod != null) {
-                EntityLifecycleUpdatedMethod(RiaSession, this);
+            // The delegate is read once into a local, so a concurrent Remove cannot make it null
+            // between the check and the call.
+            var entityLifecycleUpdatedMethod = EntityLifecycleUpdatedMethod;
+            if (entityLifecycleUpdatedMethod != null) {
+                entityLifecycleUpdatedMethod(RiaSession, this);
             }
         }
 
