@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
                 // Invoked on a live SourceFile the id is not a RevisionEntityId, so the history is
                 // shown without any highlight.
-                if (!(DevianceContextEntityId is RevisionEntityId rId))
+                if (model == null || !(DevianceContextEntityId is RevisionEntityId rId))
                 {
                     return model;
                 }
