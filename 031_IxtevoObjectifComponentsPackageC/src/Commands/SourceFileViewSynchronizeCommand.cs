@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 				List<ViewModel> viewModelsToRefresh = GetViewModelsToRefresh(contextViewModel);
 
 				returnValue = (CodeFileInfoModel) ViewModelService.ExecuteOperation(ModelServiceId, OperationId,
-					contextViewModel, syntaxTreeViewModel, viewModelsToRefresh, execute_async);
+					contextViewModel, codeFileInfoModel, viewModelsToRefresh, execute_async);
 			}
 			else
 				throw (new System.Exception(string.Format("{0}: Code could not be parsed.", path)));
@@ -104,9 +104,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 			if (!File.Exists(path))
 				Directory.CreateDirectory(Path.GetDirectoryName(path));
 
-			// Writes back with the code page returned by the service rather than the one read
-			// locally.
-			CmdUtil.WriteTextFileToFileSystem(path, sourceText, (int) returnValue.CodePage);
+			// Writes back with the code page read locally so the file keeps its encoding.
+			CmdUtil.WriteTextFileToFileSystem(path, sourceText, codePage);
 		}
 
 		/// <summary>
