@@ -377,11 +377,16 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
             data.DiagramDescription = DiagramDescription;
             data.DiagramContextName = DiagramContextName;
             data.DiagramContextId = DiagramContextId;
+            data.DiagramContextLabelPosition = DiagramContextLabelPosition;
+            data.StereoTypeHierarchy = StereoTypeHierarchy;
+            data.RevisionDateTime = RevisionDateTime;
             data.PackageImportLinks = _packageImportLinks.GetViewDataCollection<PackageImportLinkViewData>();
             data.PackageNodes = _packageNodes.GetViewDataCollection<PackageNodeViewData>();
             data.PackageMergeLinks = _packageMergeLinks.GetViewDataCollection<PackageMergeLinkViewData>();
             data.PackageContainmentLinks = _packageContainmentLinks.GetViewDataCollection<PackageContainmentLinkViewData>();
             data.ChildReqPackageDiagramNodes = _childReqPackageDiagramNodes.GetViewDataCollection<RequirementPackageDiagramNodeViewData>();
+            data.AdditionalNodes = _additionalNodes.GetViewDataCollection<ViewData>();
+            data.AdditionalEdges = _additionalEdges.GetViewDataCollection<ViewData>();
         }
 
         #region PackageMergeLinks
