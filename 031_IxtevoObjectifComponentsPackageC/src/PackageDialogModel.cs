@@ -202,6 +202,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 		    packageViewData.Color = Color;
             packageViewData.Path = Path;
             packageViewData.IsRelativePath = IsRelativePath;
+            packageViewData.RelativePath = RelativePath;
 		    packageViewData.PackageSortKind = PackageSortKind;
             packageViewData.SolutionDirectoryName = SolutionDirectoryName;
 		    packageViewData.SolutionDirectoryId = SolutionDirectoryId;
@@ -215,7 +216,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 			// if the path is relative, clear the path
             if (IsRelativePath)
             {
-                Path = null;
+                packageViewData.Path = null;
             }
 			
             // If stereotype is not source library stereotype then unset the SolutionDirectoryId.
