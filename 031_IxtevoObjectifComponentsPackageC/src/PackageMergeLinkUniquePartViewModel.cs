@@ -352,6 +352,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
             packageMergeLinkUniquePartViewData.UniqueLabelY= UniqueLabelY;
             packageMergeLinkUniquePartViewData.UniqueLabelAnchor= UniqueLabelAnchor;
             packageMergeLinkUniquePartViewData.UniqueNodeId= UniqueNodeId;
+            packageMergeLinkUniquePartViewData.StereoTypeId= StereoTypeId;
             packageMergeLinkUniquePartViewData.PackageMerge = PackageMerge != null ? PackageMerge.GetViewData<PackageViewDatas.PackageMergeLinkUniqueSemanticViewData>() : null;
         }
 
