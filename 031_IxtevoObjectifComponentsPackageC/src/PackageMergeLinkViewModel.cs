@@ -829,6 +829,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 		    // Child view models are turned back into their view data. A missing child writes null.
 		    myViewData.TopmostMergeSharedPart = this.TopmostMergeSharedPart != null ? this.TopmostMergeSharedPart.GetViewData<PackageMergeLinkSharedPartViewData>() : null;
 		    myViewData.PackageMerge = this.PackageMerge != null ? this.PackageMerge.GetViewData<PackageMergeLinkSingleSemanticViewData>() : null;
+		    myViewData.LinkEdgeLabelView = this.LinkEdgeLabelView != null ? this.LinkEdgeLabelView.GetViewData<DiagramComponent.DiagramViewDatas.LinkEdgeLabelViewData>() : null;
 		    myViewData.SourceNodeIntermediaryId = this.SourceNodeIntermediaryId;
 		    myViewData.TargetNodeIntermediaryId = this.TargetNodeIntermediaryId;
         }
