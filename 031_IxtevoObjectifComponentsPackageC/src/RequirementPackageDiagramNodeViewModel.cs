@@ -361,8 +361,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
         }
 
         /// <summary>
-        /// Stereotype name, id and custom color, and both child view models, are read from view
-        /// data but never written back here.
+        /// Stereotype name and id, and both child view models, are read from view data but never
+        /// written back here.
         /// </summary>
         protected override void CopyToViewData( ViewData viewData )
         {
@@ -379,6 +379,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 
             castedRequirementPackageDiagramNodeViewData.IntermediaryId = IntermediaryId;
             castedRequirementPackageDiagramNodeViewData.CreationSemanticElementId = CreationSemanticElementId;
+            castedRequirementPackageDiagramNodeViewData.StereoTypeCustomColor = StereoTypeCustomColor;
         }
 
         /// <summary>
