@@ -160,8 +160,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
                 return _body ?? _customAttributes;
             }
 
-            // A write goes to each backing field that is currently non-null, so when both are set,
-            // both receive the value. When both are null, the value is dropped.
+            // A write goes to Body when it is non-null, otherwise to CustomAttributes when that is
+            // non-null. When both are null, the value is dropped.
             set
             {
                 if (_body != null)
@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
                     }
                 }
 
-                if (_customAttributes != null)
+                else if (_customAttributes != null)
                 {
                     if (_customAttributes != value)
                     {
