@@ -82,9 +82,10 @@ public class SourceFileDialogModel : global::Ixtevo.RiaFramework.RiaViewModel.Va
             if((this._oldElement != null)) {
                 this._oldElement.PropertyChanged -= Internal_PropertyChanged;
             }
-            // Assumes Element is non-null at this point; setting Element to null raises "Element"
-            // too, so this would throw.
-            this.Element.PropertyChanged += Internal_PropertyChanged;
+            // Setting Element to null raises "Element" too, so there may be nothing to subscribe to.
+            if((this.Element != null)) {
+                this.Element.PropertyChanged += Internal_PropertyChanged;
+            }
             this._oldElement = this.Element;
             // The new element's extension property has to be found again; the old subscription is
             // dropped first.
@@ -111,7 +112,7 @@ public class SourceFileDialogModel : global::Ixtevo.RiaFramework.RiaViewModel.Va
         }
         // Picks the first user property whose type name is "Extension"; if none exists, the old
         // subscription is gone and nothing replaces it.
-        UserPropertyViewModel extProperty = this.Element.AllUserProperties.OfType<UserPropertyViewModel>().FirstOrDefault(p => (p.PropertyTypeName == "Extension"));
+        UserPropertyViewModel extProperty = (this.Element != null) ? this.Element.AllUserProperties.OfType<UserPropertyViewModel>().FirstOrDefault(p => (p.PropertyTypeName == "Extension")) : null;
         if((extProperty != null)) {
             extProperty.PropertyChanged += Internal_PropertyChanged;
             this._oldPropertyType = extProperty;
@@ -265,10 +266,10 @@ public class SourceFileDialogModel : global::Ixtevo.RiaFramework.RiaViewModel.Va
     /// </summary>
     public string Extension {
         // Computed from the element's "Extension" user property; empty string when none exists.
-        // Throws when Element is null.
+        // Empty string when Element is null.
         get {
             string extension = string.Empty;
-            IList<UserPropertyViewModel> propertyList = Element.AllUserProperties.OfType<UserPropertyViewModel>().ToList();
+            IList<UserPropertyViewModel> propertyList = (Element != null) ? Element.AllUserProperties.OfType<UserPropertyViewModel>().ToList() : new List<UserPropertyViewModel>();
             if(propertyList.Any(p => (p.PropertyTypeName == "Extension"))) {
                 extension += propertyList.Where(p => (p.PropertyTypeName == "Extension")).FirstOrDefault().ValueAsString;
             }
