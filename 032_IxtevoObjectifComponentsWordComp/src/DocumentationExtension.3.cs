@@ -140,13 +140,14 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             }
 
             // Move builder to the end of the document.
+            Node originalLastNode = childDocumentLastNode;
             if (!CanMoveToNode(childDocumentLastNode))
                 childDocumentLastNode = TryGetNextPreOrderNodeToMoveTo(textDocument, childDocumentLastNode);
 
-            // When the forward search finds nothing the node is already null, so the backward
-            // search starts from null and also returns null; the builder move then receives null.
+            // When the forward search finds nothing, the backward search starts again from the
+            // original last node.
             if (childDocumentLastNode == null)
-                childDocumentLastNode = TryGetPreviousPreOrderNodeToMoveTo(textDocument, childDocumentLastNode);
+                childDocumentLastNode = TryGetPreviousPreOrderNodeToMoveTo(textDocument, originalLastNode);
 
             builder.MoveTo(childDocumentLastNode);
         }
@@ -212,11 +213,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             }
 
             // Move builder to the end of the document.
+            Node originalLastNode = childDocumentLastNode;
             if (!CanMoveToNode(childDocumentLastNode))
                 childDocumentLastNode = TryGetNextPreOrderNodeToMoveTo(textDocument, childDocumentLastNode);
 
             if (childDocumentLastNode == null)
-                childDocumentLastNode = TryGetPreviousPreOrderNodeToMoveTo(textDocument, childDocumentLastNode);
+                childDocumentLastNode = TryGetPreviousPreOrderNodeToMoveTo(textDocument, originalLastNode);
 
             builder.MoveTo(childDocumentLastNode);
         }
