@@ -61,9 +61,9 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             if (resultBytes == null)
             {
                 // If the context is neither a wrapper over an IElement nor an IElement itself,
-                // this cast gives null and the GetProperty call fails.
+                // this cast gives null and no property is read.
                 IProperty property = (contextElement is IDomainEntityWrapper ? (((IDomainEntityWrapper)contextElement).GetInstance()) as IElement : contextElement as IElement)
-                    .GetProperty(propertyName, session.GetContextOrDefault());
+                    ?.GetProperty(propertyName, session.GetContextOrDefault());
                 if (property != null)
                 {
                     // special case for xps or vss images which are handles as byte[] inside the property
