@@ -157,11 +157,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 
                 var row = queryGrid.Rows.Items[rowNumber];
 
-                var columnCount = queryGrid.Columns.Items.Count(c => c.Key != "Details");
+                var parentColumns = queryGrid.Columns.Items.Where(c => c.Key != "Details").ToList();
+                var columnCount = parentColumns.Count;
 
                 for (var columnIndex = 0; columnIndex < columnCount; columnIndex++)
                 {
-                    var column = queryGrid.Columns.Items[columnIndex];
+                    var column = parentColumns[columnIndex];
                     // Parent cells open a vertical merge only when more than one detail row
                     // follows. With exactly one detail row, nothing is merged.
                     var hasDetailRow = hasDetailsColumn && row.DetailGridRows.Items.Count > 1;
