@@ -583,8 +583,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             }
 
             // The temp file is deleted on both the success path and the error path. The value
-            // returned is the result of that cleanup.
-            resultViewModel = (DocumentContentViewData)DeleteDocumentTempFile(session, contextEntity, inputViewData, filter);
+            // returned is the result of that cleanup, unless the import itself reported an error.
+            var cleanupResult = (DocumentContentViewData)DeleteDocumentTempFile(session, contextEntity, inputViewData, filter);
+            if (string.IsNullOrWhiteSpace(resultViewModel.ErrorMessage))
+            {
+                resultViewModel = cleanupResult;
+            }
 
             return resultViewModel;
         }
@@ -939,6 +943,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
         private static string GetContentFromTemplate(RiaSession session, Document documentEntity)
         {
             var context = session.GetContextOrDefault();
+            if (documentEntity.ContextStereoType == null)
+            {
+                return "";
+            }
             var documentTemplate = GetDocumentTemplateFromStereotype(context, documentEntity.ContextStereoType);
 
             // With no description template for the context stereotype, the comparison text is
@@ -947,7 +955,11 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             {
                 return "";
             }
-            var templateContent = new DocumentFactory().LoadTextDocument(WORDDOCUMENT.GetBaseTemplateFileFullName()).UnderlyingDocument.Range.Text.Replace("\r", "").Replace("\f", "").Replace(" ", "");
+            string templateContent;
+            using (Stream templateContentStream = documentTemplate.GetTemplateContentFileStream(FileAccess.Read))
+            {
+                templateContent = new DocumentFactory().LoadTextDocument(templateContentStream).UnderlyingDocument.Range.Text.Replace("\r", "").Replace("\f", "").Replace(" ", "");
+            }
             return templateContent;
         }
 
