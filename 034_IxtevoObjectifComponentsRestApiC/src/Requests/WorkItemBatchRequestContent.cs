@@ -6,8 +6,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.AzureDevOpsInterface.Reque
 {
   /// <summary>
   /// Body of a work item batch read. StringEnumConverter writes the enum members by name, so
-  /// WorkItemExpand and ErrorPolicy go out as text rather than numbers. Both are value types and
-  /// are always written, defaulting to the first member, All and Fail.
+  /// WorkItemExpand and ErrorPolicy go out as text rather than numbers. Both are value types,
+  /// defaulting to the first member, All and Fail. ErrorPolicy is always written; WorkItemExpand
+  /// is written only when Fields is not set.
   /// </summary>
   public class WorkItemBatchRequestContent
   {
@@ -15,6 +16,12 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.AzureDevOpsInterface.Reque
     [JsonProperty("$expand")]
     [JsonConverter(typeof(StringEnumConverter))]
     public WorkItemExpand WorkItemExpand { get; set; }
+
+    // The service does not accept $expand together with fields.
+    public bool ShouldSerializeWorkItemExpand()
+    {
+      return Fields == null;
+    }
 
     //
     // Optional
