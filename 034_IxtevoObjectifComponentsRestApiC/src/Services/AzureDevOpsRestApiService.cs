@@ -67,6 +67,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.AzureDevOpsInterface.Servi
 
             if (!url.Contains("https://"))
             {
+                if (url.StartsWith("http://", StringComparison.OrdinalIgnoreCase))
+                {
+                    url = url.Substring("http://".Length);
+                }
+
                 url = "https://" + url;
             }
 
