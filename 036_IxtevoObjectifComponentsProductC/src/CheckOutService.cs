@@ -496,8 +496,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             // The returned values are read directly from the file's current check-out fields.
             return new QueryCurrentCheckOutUserData
             {
-                CheckOutUserId = session.GetEntityId(fileProduct.CheckOutUser),
-                CheckOutUserFullName = fileProduct.CheckOutUser.FullName,
+                CheckOutUserId = fileProduct.CheckOutUser != null ? session.GetEntityId(fileProduct.CheckOutUser) : null,
+                CheckOutUserFullName = fileProduct.CheckOutUser != null ? fileProduct.CheckOutUser.FullName : null,
                 CheckOutPath = fileProduct.CheckOutPath,
                 CheckOutComputer = fileProduct.CheckOutComputer,
                 CheckOutDate = fileProduct.CheckOutDate
