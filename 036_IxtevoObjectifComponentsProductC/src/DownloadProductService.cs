@@ -382,7 +382,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
 					if (recursive)
 					{
 						var checkoutTemporaryWorkingFolder = overideWorkingFolderPath;
-						if (checkoutInfo != null)
+						if (checkoutInfo != null && checkoutTemporaryWorkingFolder != null)
 							checkoutTemporaryWorkingFolder = Path.Combine(checkoutTemporaryWorkingFolder, subDirectoryProduct.Name);
 
 						// Built whether or not checkout is on; it only matters for locked-file
