@@ -457,11 +457,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices.ExcelImpor
                 if (value is Enum)
                 {
                     string translatedValue = value.GetType().Name + "_" + value;
-                    // Enum values overwrite index, so a following non-enum value continues from
-                    // that number; e.g. enum 5 then a string gives the string key 5, which Add
-                    // rejects as a duplicate.
+                    // Enum values overwrite index, so a following non-enum value continues after
+                    // that number; e.g. enum 5 then a string gives the string key 6.
                     index = (int)value; // the key should be the stereoTypeValue from the DB here (see also tbl_Stereotype.XmiID)
-                    propertyValues.Add(index, translatedValue);
+                    propertyValues.Add(index++, translatedValue);
                 }
                 else
                 {
