@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             {
                 CompareDirectorySetting = new CompareDirectorySettings(session);
                 CompareDirectorySetting.Name = string.Empty;
-                CompareDirectorySetting.StereoType = session.GetGlobalStereoTypeByType(typeof(DirectoryProductDownloadSettings));
+                CompareDirectorySetting.StereoType = session.GetGlobalStereoTypeByType(typeof(CompareDirectorySettings));
                 CompareDirectorySetting.ProjectUser = currentUser;
                 CompareDirectorySetting.AllColumnsVisible = inputViewData.AllColumnsVisible;
                 CompareDirectorySetting.IsFilteringUnchangedProducts = inputViewData.IsFilteringUnchangedProducts;
