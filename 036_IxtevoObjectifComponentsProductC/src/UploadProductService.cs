@@ -449,7 +449,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 DirectoryProduct directoryProduct = existingDirectory ?? CreateDirectoryProduct(session, databaseUser, directoryProductStereoType, directoryProductInitialState, parentEntity, subDirectory);
                 session.SaveOrUpdate(directoryProduct);
 
-                if (directoryProductInitialState != null)
+                if (existingDirectory == null && directoryProductInitialState != null)
                 {
                     InitActionsForInitialState(session, directoryProduct);
                 }
@@ -885,7 +885,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 // Remove number in parenthesis if excists Filename(1) => Filename
                 if (newFileName.Length != match.Groups[1].Length + 2)
                 {
-                    newFileName.Remove(match.Groups[1].Index - 2, match.Groups[1].Length + 3);
+                    int removeStart = match.Index > 0 && newFileName[match.Index - 1] == ' ' ? match.Index - 1 : match.Index;
+                    newFileName.Remove(removeStart, match.Index + match.Length - removeStart);
                 }
                 else
                 {
