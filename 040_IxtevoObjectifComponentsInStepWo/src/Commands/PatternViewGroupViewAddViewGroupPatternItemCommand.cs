@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// including when the user cancels or the operation throws.
     /// </summary>
     [CommandPosition(1800)]
-    [CommandRequiredAccessRight(AccessKind.None)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class PatternViewGroupViewAddViewGroupPatternItemCommand : ViewModelCommand<PatternViewGroupViewModel>
     {
         public override void Execute(PatternViewGroupViewModel contextViewModel, Object contextView)
