@@ -176,7 +176,8 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             // The filters are computed before the preload info is built, because GetFilters also
             // yields the id that the browser preloads and later expands. Despite the out name,
             // this id is the pattern, not the top package.
-            var filters = GetFilters(contextViewModel, out topMostPackageEntityId).ToList();
+            var filterSequence = GetFilters(contextViewModel, out topMostPackageEntityId);
+            var filters = filterSequence == null ? null : filterSequence.ToList();
             arguments.Add(new QueryBrowserInfoModel
             {
                 PreLoadedEntityId = topMostPackageEntityId,
@@ -233,7 +234,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
                 };
             }
 
-            // Callers must accept null here: InitDialog calls ToList on this result.
+            // Callers must accept null here; InitDialog passes it on as no filter.
             return null;
         }
 
@@ -297,8 +298,8 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
             while (viewModel != null)
             {
-                // Throws if any view model on the way up has a null EntityId.
-                if (viewModel.EntityId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern")
+                // A view model on the way up with a null EntityId is skipped.
+                if (viewModel.EntityId != null && viewModel.EntityId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern")
                 {
                     patternEntityId = viewModel.EntityId;
                     break;
