@@ -30,12 +30,12 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
         public override bool IsDroppableAbove(ViewModel dragViewModel, ViewGroupViewModel targetViewModel, DragDropType dropType)
         {
-            return dragViewModel is ViewGroupViewModel && IsPublicViewGroup(new ViewGroupViewModel());
+            return dragViewModel is ViewGroupViewModel && IsPublicViewGroup(dragViewModel as ViewGroupViewModel);
         }
 
         public override bool IsDroppableBelow(ViewModel dragViewModel, ViewGroupViewModel targetViewModel, DragDropType dropType)
         {
-            return dragViewModel is ViewGroupViewModel && IsPublicViewGroup(new ViewGroupViewModel());
+            return dragViewModel is ViewGroupViewModel && IsPublicViewGroup(dragViewModel as ViewGroupViewModel);
         }
 
         /// <summary>
