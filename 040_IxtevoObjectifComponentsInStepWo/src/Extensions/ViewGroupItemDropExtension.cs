@@ -65,9 +65,9 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
             string serviceId;
             string operationId;
-            // The service is chosen from the original target's parent, not from the resolved drop
-            // target. For a wrapped item this reads the wrapper's parent chain one level lower.
-            GetServiceAndOperationIds(targetViewModel, isDropAbove, out serviceId, out operationId);
+            // The service is chosen from the resolved drop target's parent, so a wrapped item
+            // reads the wrapper's parent.
+            GetServiceAndOperationIds(dropTargetViewModel, isDropAbove, out serviceId, out operationId);
 
             // The resolved target is passed, so an item inside a reference wrapper is positioned
             // against the wrapper.
