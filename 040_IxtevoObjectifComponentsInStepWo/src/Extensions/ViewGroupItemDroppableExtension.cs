@@ -49,6 +49,15 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
                 return false;
             }
 
+            // An item cannot be placed next to one of its own descendants.
+            for (ViewModel ancestor = targetViewModel.ParentViewModel; ancestor != null; ancestor = ancestor.ParentViewModel)
+            {
+                if (ancestor == dragViewModel)
+                {
+                    return false;
+                }
+            }
+
             if (!IsValidTargetModel(targetViewModel))
             {
                 return false;
