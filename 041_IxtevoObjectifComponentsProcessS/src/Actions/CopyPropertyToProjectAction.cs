@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             catch (Exception exception)
             {
-                // to nothing
+                _logger.Error("Copying the property value to the project failed.", exception);
             }
         }
     }
@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             catch (Exception exception)
             {
-                // to nothing
+                _logger.Error("Copying the property value from the project failed.", exception);
             }
         }
     }
