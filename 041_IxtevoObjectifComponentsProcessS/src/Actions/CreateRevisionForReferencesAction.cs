@@ -112,7 +112,14 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 					instance = (value as IDomainEntityWrapper).GetInstance() as IElement;
 				}
 
-				CreateRevision(session, instance, invokeType);
+				if (value is IElement || !(value is IDomainEntityWrapper))
+				{
+					CreateRevisionOnElementCollection(session, new[] { instance }, firstNavigationStereoType, secondNavigationProperty, secondNavigationStereoType, invokeType);
+				}
+				else
+				{
+					CreateRevisionOnWrapperCollection(session, objectInstance, new[] { (IDomainEntityWrapper)value }, attributeName, firstNavigationStereoType, secondNavigationProperty, secondNavigationStereoType, invokeType);
+				}
 				return;
 			}
 
