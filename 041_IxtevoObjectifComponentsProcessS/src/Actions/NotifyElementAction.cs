@@ -207,7 +207,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                         {
                             throw new Exception(string.Format("Unable to navigate from {0} to {1}", firstNavigation.GetType().FullName, secondNavigationProperty));
                         }
-                        StateHandler.ChangeState(session, secondNavigation, eventName);
+                        if (CanChangeState(secondNavigation, secondNavigationStereoType))
+                        {
+                            StateHandler.ChangeState(session, secondNavigation, eventName);
+                        }
                     }
                 }
                 else
