@@ -298,8 +298,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // Walks the group and every nested member group, with Distinct so a group reached
             // twice adds its members only once, then keeps only direct user members. The current
             // session user is dropped, so the sender never notifies themselves. A user in two
-            // nested groups can still appear twice, since Distinct runs on groups, not users.
-            return projectGroup.WithChildren(pg => pg.ChildProjectGroupMembers.Select(member => member.MemberProjectGroup).Where(cpg => cpg != null)).Distinct().SelectMany(pg => pg.ChildProjectGroupMembers).Where(member => member.MemberProjectUser != null).Select(member => member.MemberProjectUser.User.DatabaseUser).Where(dbu => dbu.Id != session.GetDatabaseUser().Id);
+            // nested groups is returned only once, grouped by user id.
+            return projectGroup.WithChildren(pg => pg.ChildProjectGroupMembers.Select(member => member.MemberProjectGroup).Where(cpg => cpg != null)).Distinct().SelectMany(pg => pg.ChildProjectGroupMembers).Where(member => member.MemberProjectUser != null).Select(member => member.MemberProjectUser.User.DatabaseUser).Where(dbu => dbu.Id != session.GetDatabaseUser().Id).GroupBy(dbu => dbu.Id).Select(g => g.First());
         }
     }
 }
