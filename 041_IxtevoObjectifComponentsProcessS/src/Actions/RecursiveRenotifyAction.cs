@@ -45,11 +45,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             try
             {
                 var contextElement = ((IElement)stateMachine).GetElementContext(session);
-                foreach (var stereoType in stateMachine.StereoTypeBehaviours.Select(behaviour => behaviour.StereoType))
-                {
-                    var eventData = StateMachineParameterDataHelper.GetDistinctAggregatedEventData(session, contextElement, new IStereoType[] { stereoType });
-                    processData.StaticParameterList.Add(eventData);
-                }
+                var stereoTypes = stateMachine.StereoTypeBehaviours.Select(behaviour => (IStereoType)behaviour.StereoType).ToArray();
+                var eventData = StateMachineParameterDataHelper.GetDistinctAggregatedEventData(session, contextElement, stereoTypes);
+                processData.StaticParameterList.Add(eventData);
             }
             catch (Exception)
             {
