@@ -1252,7 +1252,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 return false;
             }
 
-            wrapperInstance = EntityService.GetWrapperInstance(session, contextWrapperType.FullName, domainElement);
+            wrapperInstance = EntityService.GetWrapperInstance(session, contextWrapperType.FullName, domainEntity);
             if (wrapperInstance == null)
             {
                 return false;
