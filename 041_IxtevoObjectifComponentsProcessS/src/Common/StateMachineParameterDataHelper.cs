@@ -1,6 +1,7 @@
 namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineServices.Common
 {
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using System.Linq;
@@ -20,10 +21,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// <summary>
         /// Process-wide cache from a type full name to a stereotype Id. It is shared across
         /// sessions, so only the Id is stored and the entity is re-queried in each caller's
-        /// session. Plain Dictionary access is not synchronized.
+        /// session. A concurrent dictionary keeps access safe across sessions.
         /// </summary>
         private static IDictionary<string, long> _stereotypeByObjectifFullTypeName =
-            new Dictionary<string, long>();
+            new ConcurrentDictionary<string, long>();
 
         private const string PARAMETER_CONTEXTENTITY = "ContextEntity";
         private const string PARAMETER_NAVIGATIONPATH = "NavigationPath";
@@ -244,7 +245,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             foreach (var stereoType in contextStereoTypes)
             {
                 // Stereotypes whose Objectif type cannot be resolved are skipped without notice.
-                if (stereoType.TryGetObjectifTypeType(out type))
+                if (stereoType != null && stereoType.TryGetObjectifTypeType(out type))
                 {
                     var locInfo = GetLocalizationKeyInfo(publicPropertyInfo, stereoType);
                     AddElementOrWrapperProperty(context, publicPropertyInfo.Name, GetFullTypeName(type), stereoType, navigationPathData, true, new List<LocalizationKeyInfo>() { locInfo });
