@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         private static bool CheckStateOnElementCollection(IEnumerable<IElement> valueAsIElementCollection, IStereoType firstNavigationStereoType, string secondNavigationProperty, IStereoType secondNavigationStereoType, bool all)
         {
             // Items that are not valid for the first stereotype are dropped before counting, so an
-            // empty filtered set passes in both modes under the first branch.
+            // empty filtered set passes only in "all" mode.
             var elements = valueAsIElementCollection.Where(e => StateGuardHelper.IsValidInContext(e, firstNavigationStereoType));
             if (string.IsNullOrEmpty(secondNavigationProperty))
             {
@@ -189,9 +189,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     }
                 }
             }
-            // With a second hop, reaching the end means true in both modes, so "at least one" also
-            // passes when no element matched or the set was empty.
-            return true;
+            // With a second hop, reaching the end means "all" passes and "at least one" fails,
+            // including when no element matched or the set was empty.
+            return all;
         }
 
         private static bool CheckStateOnWrapperCollection(object contextObject, object valueAsObject, string firstNavigationProperty, IStereoType firstNavigationStereoType, string secondNavigationProperty, IStereoType secondNavigationStereoType, bool all)
@@ -212,6 +212,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     if (secondProperty != null)
                     {
                         var valueAsObject2 = secondProperty.GetValue(value, null);
+                        // A null target is skipped like on the element-collection path.
+                        if (valueAsObject2 == null)
+                        {
+                            continue;
+                        }
 
                         IElement elementToInspect = null;
                         if (valueAsObject2 is IDomainEntityWrapper)
@@ -256,9 +261,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 }
             }
 
-            // Like the element-collection case, falling through returns true even in "at least
-            // one" mode.
-            return true;
+            // Like the element-collection case, falling through returns true only in "all"
+            // mode.
+            return all;
         }
 
         private static bool CheckState(IElement element, IStereoType filterStereoType)
