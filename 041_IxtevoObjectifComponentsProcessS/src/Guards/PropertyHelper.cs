@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             var largeTextFormatAttribute = Ixtevo.RiaFramework.RiaEntityAttributes.LargeTextFormatAttribute.GetFromType(propertyInfo);
             return EvaluateStringValue((string)realValue, expectedValue, parameter, largeTextFormatAttribute != null && largeTextFormatAttribute.Format == LargeTextFormat.RTF.ToString());
           case ConfigurationParameterValueKind.Number:
-            return EvaluateLongValue((long?)realValue, expectedValue, parameter);
+            return EvaluateLongValue(realValue == null ? (long?)null : Convert.ToInt64(realValue), expectedValue, parameter);
           case ConfigurationParameterValueKind.Double:
             return EvaluateDoubleValue((double?)realValue, expectedValue, parameter);
           case ConfigurationParameterValueKind.Date:
@@ -548,8 +548,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       if (propertyType == typeof(string)) {
         return true;
       }
-      // Both int and long map to Long; the evaluator casts the boxed value to long?, which throws
-      // for a boxed int and is swallowed, so int properties pass every guard.
+      // Both int and long map to Long; the evaluator converts the boxed value to long, so int
+      // properties are compared like long ones.
       if (propertyType == typeof(int) || propertyType == typeof(long)) {
         valueKind = ConfigurationParameterValueKind.Number;
         return true;
