@@ -311,8 +311,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 					else if (objectOnWhichToTest is IElement)
 						navigatedList = objectOnWhichToTest as IElement;
 
-					// A present but null or non-element target throws, whereas the
-					// element-collection path skips it.
+					// A null target is skipped like on the element-collection path; a present
+					// non-element target throws, whereas the element-collection path skips it.
+					if (objectOnWhichToTest == null)
+						continue;
 					if (navigatedList == null)
 						throw new Exception(string.Format("Unable to navigate from {0} to {1}", obj.GetType().FullName, secondNavigationProperty));
 
