@@ -111,8 +111,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     toBaseType = propertyInfo.PropertyType;
                 }
             }
-            else if (methodInfo != null && methodInfo.ReturnType.IsGenericType)
+            else if (methodInfo != null)
             {
+                if (!methodInfo.ReturnType.IsGenericType)
+                {
+                    return methodInfo.ReturnType;
+                }
+
                 toBaseType = methodInfo.ReturnType;
             }
 
