@@ -155,9 +155,14 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.Communicat
 
         public static void TryToReconnect(WebException we, RiaSession session, RemoteProject remoteProject)
         {
-            // Throws when the exception carries no HTTP response, for example a connection
-            // failure.
-            CurrentHttpStatusCode = ((HttpWebResponse)we.Response).StatusCode;
+            // Returns without a new login when the exception carries no HTTP response, for
+            // example a connection failure.
+            var response = we.Response as HttpWebResponse;
+            if (response == null)
+            {
+                return;
+            }
+            CurrentHttpStatusCode = response.StatusCode;
             if (CurrentHttpStatusCode == HttpStatusCode.Unauthorized)
             {
                 TryToReconnect(session, remoteProject);
