@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.Communicat
         public static object Put(string baseaddress, string requestBody, string endpointName, Type resultType)
         {
             string rawResult = InternalPut(baseaddress, requestBody, endpointName);
-            return JsonConvert.DeserializeObject(rawResult, resultType);
+            return JsonConvert.DeserializeObject(rawResult, resultType, DefaultSettings);
         }
 
         /// <summary>
