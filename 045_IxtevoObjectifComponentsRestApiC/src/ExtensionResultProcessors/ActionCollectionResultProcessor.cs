@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
                 {
                     throw new NotSupportedException("_MESSAGE_|ExtensionService_Exceptions_PartialExecutionResultCannotBeProcessed");
                 }
-                processor.ProcessResult(session, contextEntity, file.ActionType, extension, fileResult, remoteService);
+                processor.ProcessResult(session, contextEntity, extension, fileResult, remoteService);
             }
 
             if (messages.Any())
