@@ -268,8 +268,15 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     private string ZipDirectoryProductAndEncodeBase64(DirectoryProduct directoryProduct)
     {
       string tempFileName = Path.GetTempFileName();
-      this.ZipDirectoryProduct(directoryProduct, tempFileName);
-      return Convert.ToBase64String(File.ReadAllBytes(tempFileName));
+      try
+      {
+        this.ZipDirectoryProduct(directoryProduct, tempFileName);
+        return Convert.ToBase64String(File.ReadAllBytes(tempFileName));
+      }
+      finally
+      {
+        File.Delete(tempFileName);
+      }
     }
 
     private FileStream ZipDirectoryProductAndRead(DirectoryProduct directoryProduct)
