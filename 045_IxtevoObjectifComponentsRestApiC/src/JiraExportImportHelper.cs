@@ -638,7 +638,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
         /// </summary>
         public static void UpdateOrCreateStringProperty(RiaSession session, Requirement req, IStereoType issueStereoType, string key, string value)
         {
-            if (GetOrCreateStringPropertyType(session, key, issueStereoType, out IPropertyType propertyType))
+            GetOrCreateStringPropertyType(session, key, issueStereoType, out IPropertyType propertyType);
             {
                 // Properties are matched by property type, so there is at most one update per type
                 // here. The first match wins.
