@@ -87,10 +87,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
 				  session.Flush();
 				  session.Commit();
 			   }
-			   catch (System.Exception)
+			   catch (System.Exception e)
 			   {
-				  // Exceptions reaching here are not added to ExportExceptions; the transaction is
+				  // Exceptions reaching here are added to ExportExceptions; the transaction is
 				  // rolled back and the next configuration is processed.
+				  AddExportException(e);
 				  session.Rollback();
 				  continue;
 			   }
@@ -751,7 +752,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
 			   ValueAsString = value,
 			};
 		 }
-		 if (ipropertyType == null)
+		 if (ReferenceEquals(iproperty.PropertyType, ipropertyType))
 		 {
 			requirement.AddItemToAllProperties(iproperty);
 			session.SaveOrUpdate(ipropertyType);
