@@ -28,20 +28,26 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     public class JiraImporter
     {
         private static readonly ILog _logger = LogManager.GetLogger(typeof(JiraImporter));
+        [ThreadStatic]
         private static List<JiraStatus> _jiraStatusList;
         
         /// <summary>
-        /// These flags are static, so constructing another JiraImporter changes the behaviour of
-        /// every instance.
+        /// These flags are kept per thread and are set from the instance at the start of each
+        /// import.
         /// </summary>
+        [ThreadStatic]
         private static bool _onlyUpdateExistingRequirements;
+        [ThreadStatic]
         private static bool _removeDeletedIssues;
+
+        private readonly bool _instanceOnlyUpdateExistingRequirements;
+        private readonly bool _instanceRemoveDeletedIssues;
 
         public JiraImporter(bool onlyUpdateExistingRequirements, bool removeDeletedIssues)
         {
             _jiraStatusList = new List<JiraStatus>();
-            _onlyUpdateExistingRequirements = onlyUpdateExistingRequirements;
-            _removeDeletedIssues = removeDeletedIssues;
+            _instanceOnlyUpdateExistingRequirements = onlyUpdateExistingRequirements;
+            _instanceRemoveDeletedIssues = removeDeletedIssues;
         }
 
         /// <summary>
@@ -69,6 +75,10 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             var targetPackages = GetTargetPackages(restApiConfigurationsForeachJiraProject);
 
             var issueImportResult = new IssueImportResult();
+
+            _jiraStatusList = new List<JiraStatus>();
+            _onlyUpdateExistingRequirements = _instanceOnlyUpdateExistingRequirements;
+            _removeDeletedIssues = _instanceRemoveDeletedIssues;
 
             try
             {
@@ -296,8 +306,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
             // ignored.
             SetRequirementDependencies(session, importedRequirements);
 
-            // CreateOrUpdateRequirement removes every element it matched by IssueId from
-            // existingIssueElements when removal is enabled. Whatever is left had no incoming
+            // CreateOrUpdateRequirement removes every element it matched by IssueId or adopted by
+            // name from existingIssueElements when removal is enabled. Whatever is left had no incoming
             // issue. It is deleted only when it has an IssueId, is not external and is not flagged
             // as a duplicate.
             if (_removeDeletedIssues)
@@ -418,8 +428,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
 
             Requirement requirement;
 
-            // A match by IssueId is taken out of the removal candidates only when removal is
-            // enabled. In every other case the list stays intact.
+            // A match by IssueId, or a requirement adopted by name below, is taken out of the
+            // removal candidates only when removal is enabled. In every other case the list stays intact.
             if (existingIssueElementsrequirementById.TryGetValue(issue.Id, out requirement) &&
                 issueImportContex.RemoveDeletedIssues)
             {
@@ -442,6 +452,10 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                     if (string.Equals(summary, existingIssueElement.Name))
                     {
                         requirement = existingIssueElement;
+                        if (issueImportContex.RemoveDeletedIssues)
+                        {
+                            existingIssueElements.Remove(existingIssueElement);
+                        }
                         existingIssueElement.StereoType = requirementStereotype;
                         AddAdditionalInformationAsProperties(session, requirement, issue, requirementStereotype);
                         return;
