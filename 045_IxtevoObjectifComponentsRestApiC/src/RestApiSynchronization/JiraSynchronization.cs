@@ -47,6 +47,7 @@ public class JiraSynchronization(
     private const string DESCRIPTION_FILENAME_FORMAT = "Description_orig_{0}.pdf";
     private JiraRestApi? _jiraRestApiService;
     private JiraCreateMeta? _jiraCreateItemCreateMeta;
+    private string? _jiraCreateItemCreateMetaProjectId;
     private Dictionary<string, IEnumerable<JiraIssueTypeWithStatus>> _issueTypeWithStatusByProject = new();
 
     private Dictionary<long, List<AdfMediaInfo>> _requirementsWithAdfMediaInfos = new();
@@ -278,12 +279,12 @@ public class JiraSynchronization(
     }
 
     /// <summary>
-    /// The create metadata is cached on the first call for whichever project id is passed; later
-    /// calls with another project id get the same cached result.
+    /// The create metadata is cached for the last project id passed; a call with another project
+    /// id fetches it again.
     /// </summary>
     private JiraCreateMeta GetJiraCreateMeta(string restApiProjectId)
     {
-        if (this._jiraCreateItemCreateMeta == null)
+        if (this._jiraCreateItemCreateMeta == null || this._jiraCreateItemCreateMetaProjectId != restApiProjectId)
         {
             if (this._jiraRestApiService!.IsCloud)
             {
@@ -296,6 +297,7 @@ public class JiraSynchronization(
             {
                 this._jiraCreateItemCreateMeta = this._jiraRestApiService.Issue.GetCreateMetaForOnPremise(restApiProjectId);
             }
+            this._jiraCreateItemCreateMetaProjectId = restApiProjectId;
         }
 
         return this._jiraCreateItemCreateMeta;
@@ -987,7 +989,7 @@ public class JiraSynchronization(
 
         string[] newIssueLinks = !string.IsNullOrEmpty(issueLinks) ? issueLinks.Split(';') : [];
 
-        foreach (var dependsRship in requirement.DependsReqRships)
+        foreach (var dependsRship in requirement.DependsReqRships.ToList())
         {
             string serverRequirementIssueId;
 
@@ -1001,8 +1003,7 @@ public class JiraSynchronization(
                 {
                     if (!newIssueLinks.Any(link => link.StartsWith($"{serverRequirementIssueId}|")))
                     {
-                        // Removing from DependsReqRships while the foreach walks it changes the
-                        // collection being enumerated.
+                        // The foreach walks a snapshot, so removing from DependsReqRships is safe.
                         requirement.DependsReqRships.Remove(dependsRship);
                         session.Delete(dependsRship);
                     }
@@ -1092,11 +1093,12 @@ public class JiraSynchronization(
                 {
                     currentIssue = this._jiraRestApiService!.Issue.GetIssue(currentIssueId);
                 }
-                catch
+                catch (Exception ex)
                 {
-                    // A failed fetch of one issue ends link synchronization for all remaining
-                    // requirements, not just this one.
-                    return;
+                    // A failed fetch of one issue skips link synchronization for this requirement
+                    // only.
+                    _logger.Error($"Could not query issue {currentIssueId} from Jira.", ex);
+                    continue;
                 }
 
                 if (currentIssue?.Fields == null || !currentIssue.Fields.ContainsKey("issuelinks"))
