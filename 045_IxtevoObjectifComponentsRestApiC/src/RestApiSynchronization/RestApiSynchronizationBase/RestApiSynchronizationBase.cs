@@ -515,7 +515,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.RestApiSyn
                         // held on sub-stereotypes over to it.
                         GetOrCreateRestApiReqIdPropertyType(innerSession, configuration.Project);
 
-                        if (!TryInitRestService(configuration)) { return; }
+                        if (!TryInitRestService(configuration)) { innerSession.Rollback(); continue; }
 
                         CheckLogin(configuration);
                         CheckProjectAccess(configuration, restApiConfigurationData);
