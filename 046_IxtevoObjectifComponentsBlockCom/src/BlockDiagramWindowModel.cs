@@ -460,6 +460,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             windowData.PackageId = PackageId;
             windowData.DiagramContextName = DiagramContextName;
             windowData.DiagramContextId = DiagramContextId;
+            windowData.DiagramContextLabelPosition = DiagramContextLabelPosition;
             windowData.BlockNodes = _blockNodes.GetViewDataCollection<BlockNodeViewData>();
             windowData.BlockAggregationLinks = _blockAggregationLinks.GetViewDataCollection<BlockAggregationLinkViewData>();
             windowData.BlockInterfaceNodes = _blockInterfaceNodes.GetViewDataCollection<BlockInterfaceNodeViewData>();
