@@ -483,9 +483,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         protected override void CopyToViewData(ViewData viewData)
         {
             BlockNodeViewData data = (BlockNodeViewData) viewData;
-            // NumberOfVisibleCompartments is not written back here, although CopyFromViewData
-            // reads it.
+            // NumberOfVisibleCompartments is written back here, matching CopyFromViewData.
             data.ZIndex = ZIndex;
+            data.NumberOfVisibleCompartments = NumberOfVisibleCompartments;
             data.RelativeCompartmentHeightsAsString = RelativeCompartmentHeightsAsString;
             data.Width = Width;
             data.X = X;
