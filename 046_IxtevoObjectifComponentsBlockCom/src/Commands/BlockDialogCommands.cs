@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     public override void Execute(BlockDialogModel contextViewModel, object contextView)
     {
       // Get local path of the directory
-      string path = System.Environment.ExpandEnvironmentVariables(ViewModelService.QueryViewModel<GetDirectoryProductViewModel>(contextViewModel.SourceCodeDirectoryId, 0).CurrentUserWorkingFolderPath);
+      string path = System.Environment.ExpandEnvironmentVariables(ViewModelService.QueryViewModel<GetDirectoryProductViewModel>(contextViewModel.SourceCodeDirectoryId, 0).CurrentUserWorkingFolderPath ?? string.Empty);
 
       // If we don't have a local path, create a temp
       if (string.IsNullOrWhiteSpace(path))
