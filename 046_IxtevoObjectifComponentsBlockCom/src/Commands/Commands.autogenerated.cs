@@ -417,7 +417,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
       var dialogModel = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, diagramViewModel, diagramViewModel, serviceParameters) as BlockViewModels.ShowBlockElementsDialogModel;
 
       // Find OwnerViewModel propertyInfo
-      this.SetOwnerViewModelPropertyOnDialog(diagramViewModel, dialogModel);
+      if (dialogModel != null)
+        this.SetOwnerViewModelPropertyOnDialog(diagramViewModel, dialogModel);
 
       return dialogModel;
     }
