@@ -171,7 +171,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             var normalMargin = calcData.SubNodeSize.Height / 2;
             var currentIndex = 0;
 
-            // Needs at least one starting slot; with none, indexing the first slot throws.
+            // Needs at least one starting slot; with none, the top side's initial slot is used.
+            if (emptyPositions.Count == 0 && calcData.SubNodeCount > 0)
+            {
+                var initialTop = calcData.GetInitialSubNodePosition(Direction.Top);
+                emptyPositions.Add(new DirectedSemanticPoint(initialTop.X, initialTop.Y, Direction.Top));
+            }
             while (emptyPositions.Count < calcData.SubNodeCount)
             {
                 var x = emptyPositions[currentIndex].X;
@@ -205,6 +210,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                         var rightUpperCorner = calcData.GetInitialSubNodePosition(Direction.Bottom);
                         x = rightUpperCorner.X + normalMargin;
                         y = rightUpperCorner.Y;
+                        defaultSide = Direction.Bottom;
                     }
                 }
                 else if (defaultSide == Direction.Right)
@@ -215,6 +221,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                         var rightLowerCorner = calcData.GetInitialSubNodePosition(Direction.Left);
                         x = rightLowerCorner.X + normalMargin;
                         y = rightLowerCorner.Y;
+                        defaultSide = Direction.Left;
                     }
                 }
                 else if (defaultSide == Direction.Left)
@@ -225,6 +232,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                         var leftLowerCorner = calcData.GetInitialSubNodePosition(Direction.Top);
                         x = leftLowerCorner.X;
                         y = leftLowerCorner.Y + normalMargin;
+                        defaultSide = Direction.Top;
                     }
                 }
                 else if (defaultSide == Direction.Bottom)
@@ -235,6 +243,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                         var leftUpperCorner = calcData.GetInitialSubNodePosition(Direction.Right);
                         x = leftUpperCorner.X;
                         y = leftUpperCorner.Y + normalMargin;
+                        defaultSide = Direction.Right;
                     }
                 }
                 var semanticPoint = new DirectedSemanticPoint(x, y, defaultSide);
