@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             FlowPropertyHistoryDialogModel historyDialogViewModel = base.QueryViewModelToProceed(contextViewModel);
 
             // Only a revision id triggers highlighting; any other id returns the dialog unchanged.
-            if (!(this.DevianceContextEntityId is RevisionEntityId revisionEntityId))
+            if (historyDialogViewModel == null || !(this.DevianceContextEntityId is RevisionEntityId revisionEntityId))
             {
                 return historyDialogViewModel;
             }
