@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             PortHistoryDialogModel historyDialogViewModel = base.QueryViewModelToProceed(contextViewModel);
 
             // A plain element id falls through here with no highlighting.
-            if (!(this.DevianceContextEntityId is RevisionEntityId revisionEntityId))
+            if (historyDialogViewModel == null || !(this.DevianceContextEntityId is RevisionEntityId revisionEntityId))
             {
                 return historyDialogViewModel;
             }
