@@ -173,6 +173,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
                 // This is a call from a node dialog
                 WpfViewService.PaneService.ChangeWindowDataContext(nodeDialogModel, newNodeDialog);
                 WpfViewService.PaneService.FocusFirstElement(newNodeDialog);
+
+                // In node-dialog-save-and-new mode the old node dialog is still in factory and might come back (if Escape is pressed)
+                ViewModelFactory.RemoveViewModelInstanceFromFactory(nodeDialogModel, true);
             }
             else
             {
