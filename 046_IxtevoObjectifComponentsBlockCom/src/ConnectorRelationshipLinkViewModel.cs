@@ -666,6 +666,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             data.ConnectorRelationship = this.ConnectorRelationship is null ? null : this.ConnectorRelationship.GetViewData<ConnectorRelationshipLinkSemanticViewData>(); ;
             data.SourceNodeIntermediaryId = this.SourceNodeIntermediaryId;
             data.TargetNodeIntermediaryId = this.TargetNodeIntermediaryId;
+            data.LinkEdgeLabelView = this.LinkEdgeLabelView is null ? null : this.LinkEdgeLabelView.GetViewData<global::Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas.LinkEdgeLabelViewData>();
         }
 
         /// <summary>
