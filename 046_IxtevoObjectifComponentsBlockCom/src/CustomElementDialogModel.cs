@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		}
 
 		/// <summary>
-		/// SourceCodeName, TabPositionSettings, IsReadOnly and CanOpenSourceCode are not copied
+		/// SourceCodeName, IsReadOnly and CanOpenSourceCode are not copied
 		/// back into the view data.
 		/// </summary>
 		protected override void CopyToViewData(ViewData viewData)
@@ -327,6 +327,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 			data.Name = Name;
 			data.TagName = TagName;
 			data.SourceCodeId = SourceCodeId;
+			data.TabPositionSettings = TabPositionSettings;
 			data.Element = Element != null ? Element.GetViewData<Components.CoreComponent.CoreViewDatas.ElementStateViewData>() : null;
 			data.DialogSettings = DialogSettings != null ? DialogSettings.GetViewData<Components.CoreComponent.CoreViewDatas.DialogSettingsViewData>() : null;
 		}
