@@ -116,8 +116,18 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
             return ((InternalBlockDiagramWindowModel)diagram).ConnectorRelationshipLinks
                 .Any(link =>
                      link.ConnectorRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                     && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                     && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                     && LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode)
+                     && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
+        }
+
+        private static bool LinkEndMatches(EntityId linkNodeId, object linkNodeIntermediaryId, GraphNodeViewModel node)
+        {
+            if (node.EntityId != null)
+            {
+                return linkNodeId != null && linkNodeId.EqualsIgnoreVersion(node.EntityId);
+            }
+
+            return linkNodeId == null && Equals(linkNodeIntermediaryId, node.IntermediaryId);
         }
 
         private IEnumerable<GraphNodeViewModel> FindFlowPortContextNodes(
