@@ -82,6 +82,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                     // current when listeners react.
                     this.Validate();
                     FirePropertyChanged("IsCoverageComplete");
+                    FirePropertyChanged("Coverage");
                 }
             }
         }
@@ -101,6 +102,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                     this._isOverlapping = value;
                     this.Validate();
                     FirePropertyChanged("IsOverlapping");
+                    FirePropertyChanged("Overlap");
                 }
             }
         }
