@@ -123,7 +123,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             //we have to override the Outcome of ExecuteOperation  with an cast (help methode = SetOwnerViewModelPropertyOnDialog)
             var dialog = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, diagramViewModel, diagramViewModel, queryParameters, false) as ShowBlockElementsDialogModel;
 
-            SetOwnerViewModelPropertyOnDialog(diagramViewModel, dialog);
+            if (dialog != null)
+            {
+                SetOwnerViewModelPropertyOnDialog(diagramViewModel, dialog);
+            }
             return dialog;
         }
 
