@@ -38,12 +38,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
         public PartNodeSimpleViewModel()
         {
-            // VisibleHeight has no backing field, so a change to IsExpanded or Height must raise a
-            // notification for it here. CollapsedHeight is not in the check, so changing it while
-            // the node is collapsed does not refresh VisibleHeight.
+            // VisibleHeight has no backing field, so a change to IsExpanded, Height or CollapsedHeight
+            // must raise a notification for it here.
             this.PropertyChanged += (sender, e) =>
             {
-                if (e.PropertyName == nameof(IsExpanded) || e.PropertyName == nameof(Height))
+                if (e.PropertyName == nameof(IsExpanded) || e.PropertyName == nameof(Height) || e.PropertyName == nameof(CollapsedHeight))
                 {
                     this.FirePropertyChanged(nameof(VisibleHeight));
                 }
