@@ -296,9 +296,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
             // Count > 0 guarantees that an empty list reads as unchecked (false) and never as
             // all-checked, since All on an empty sequence is true.
-            bool allEntriesSelected = Entries.Count > 0 && Entries.All(e => e.IsSelected);
-            // Both tests look at every entry, whether or not it is visible. A hidden entry that is
-            // selected therefore leaves the box in the mixed state.
+            var visibleEntries = Entries.Where(e => e.IsVisibleInList).ToList();
+            bool allEntriesSelected = visibleEntries.Count > 0 && visibleEntries.All(e => e.IsSelected);
+            // The all-selected test looks only at entries shown in the list, matching select-all.
+            // The none-selected test looks at every entry, so a hidden selected entry leaves the
+            // box in the mixed state when no visible entry is selected.
             bool noEntriesSelected = Entries.All(e => !e.IsSelected);
 
             if (allEntriesSelected)
