@@ -5,6 +5,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
+using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 
 namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 {
@@ -489,6 +490,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             standardPortUsesLinkViewData.StandardPortUsesRelationship = StandardPortUsesRelationship != null ? StandardPortUsesRelationship.GetViewData<StandardPortUsesLinkSemanticViewData>() : null;
             standardPortUsesLinkViewData.SourceNodeIntermediaryId = SourceNodeIntermediaryId;
             standardPortUsesLinkViewData.TargetNodeIntermediaryId = TargetNodeIntermediaryId;
+            standardPortUsesLinkViewData.LinkEdgeLabelView = LinkEdgeLabelView != null ? LinkEdgeLabelView.GetViewData<LinkEdgeLabelViewData>() : null;
         }
         #endregion
 
