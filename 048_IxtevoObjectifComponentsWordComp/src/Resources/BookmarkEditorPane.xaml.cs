@@ -512,8 +512,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml.Resources {
                     LostConnection = false;
                 }
 
+                TabItem selectedTab = this.tcBookmarkEditor.SelectedItem as TabItem;
+                if (selectedTab != null && selectedTab.DataContext is BookmarkEditorViewModel)
+                {
+                    BookmarkEditor = (BookmarkEditorViewModel)selectedTab.DataContext;
+                }
                 SetBookmarkEditor(backupBookmarkEditor, backupBookmarkEditor.BookmarkID);
-                BookmarkEditor = backupBookmarkEditor;
             }
             else
             {
