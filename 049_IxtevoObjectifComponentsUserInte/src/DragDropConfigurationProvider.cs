@@ -100,9 +100,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration
 
                 foreach (XmlNode configurationItem in node.ChildNodes)
                 {
-                    // This is a shallow import, so only the child element and its attributes are
-                    // copied and not its descendants.
-                    XmlNode targetCommandNode = targetDocument.ImportNode(configurationItem, false);
+                    // This is a deep import, so the child element is copied together with its
+                    // attributes and descendants.
+                    XmlNode targetCommandNode = targetDocument.ImportNode(configurationItem, true);
                     targetNode.AppendChild(targetCommandNode);
                 }
             }
