@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration
 						else
 						{
 							XmlNode targetCommandNode;
-							EnsureNodeExists(targetDocument, parentNode, xmlNode, "ContextMenuCommand", "Name", deepCommandNodeImport, out targetCommandNode);
+							EnsureNodeExists(targetDocument, parentNode, xmlNode, nodeType, "Name", deepCommandNodeImport, out targetCommandNode);
 						}
 					}
 				}
