@@ -295,7 +295,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 						{
 							var parentPackage = backlogContext.ContextElement as IPackage;
 
-							contextElements.AddRange(parentPackage.WithChildren((IPackage p) => p.Packages));
+							if (parentPackage != null)
+								contextElements.AddRange(parentPackage.WithChildren((IPackage p) => p.Packages));
 
 							var stereotypeFilterCollection = backlogContext.IsSource ? sourceStereoTypeIds : targetStereoTypeIds;
 
@@ -338,8 +339,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 					}
 
 					// Without any configured context element, the first child row alone becomes
-					// the backlog; this throws when there are no child rows.
-					if (!childViewTypeCustomizedViewType.ContextElements.Any())
+					// the backlog; with no child rows there is no backlog.
+					if (!childViewTypeCustomizedViewType.ContextElements.Any() && childResults.Any())
 					{
 						viewDatas.Add(childResults.First());
 					}
