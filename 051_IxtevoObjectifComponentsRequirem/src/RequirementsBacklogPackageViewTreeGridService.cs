@@ -468,11 +468,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 viewDatas.Add(viewData);
             }
 
-            // The root customized view type is looked up before the null check on
-            // customizedViewType. Its source and target stereotypes restrict the hierarchical
-            // child packages below.
-            var stereotype = TreeQueryService.GetRootCustomizedViewType(customizedViewType).SourceContextElementStereoType;
-            var targetStereotype = TreeQueryService.GetRootCustomizedViewType(customizedViewType).TargetContextElementStereoType;
+            // Without a customized view type there are no stereotypes; otherwise the source and
+            // target stereotypes of its root restrict the hierarchical child packages below.
+            var stereotype = customizedViewType == null ? null : TreeQueryService.GetRootCustomizedViewType(customizedViewType).SourceContextElementStereoType;
+            var targetStereotype = customizedViewType == null ? null : TreeQueryService.GetRootCustomizedViewType(customizedViewType).TargetContextElementStereoType;
 
             foreach (RequirementsBacklogPackageViewData viewData in viewDatas.OfType<RequirementsBacklogPackageViewData>())
             {
@@ -483,7 +482,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 viewData.ProjectName = context.Name;
                 
                 // load available forms for create
-                if (!customizedViewType.ContextElements.Any())
+                if (customizedViewType != null && !customizedViewType.ContextElements.Any())
                 {
                     IEnumerable<Form> availableFormsForCreate = this.GetAvailableFormsForCreate(session, contextPackage);
                     viewData.AvailableFormsForCreate = ViewDataServiceFactory.QueryViewDataCollection<RequirementsBacklogAvailableFormViewData>(session, availableFormsForCreate);
@@ -673,6 +672,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 defaultBacklog.Position = package.ElementPosition != null ? package.ElementPosition.Position : 32767;
                 defaultBacklog.PlannedWorkload = package.ActivityRealizePackageRships.Sum(rShip => rShip.Activity.SchedulingKind == ActivitySchedulingKind.AutomaticScheduling ? rShip.Activity.Workload : rShip.Activity.FixedPlannedWorkload);
                 defaultBacklog.AccumulatedWorkload = accumulatedWorkloadCalculator.CalculateAccumulatedWorkload(session, package);
+                if (!packagesPerHierarchy.ContainsKey(package))
+                {
+                    packagesPerHierarchy.Add(package, null);
+                }
             }
 
             GetAssignedVariations(session, packageBacklogs, packagesPerHierarchy);
