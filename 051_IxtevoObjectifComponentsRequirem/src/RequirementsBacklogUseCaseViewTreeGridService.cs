@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // instead of throwing.
                 viewData.RelativeRank = (long)((row[queryResult.BuiltInPropertyQueryResultAliases["RelativeRank"]] as long?) ?? 0);
                 viewData.ElementRankId = queryResult.GetResultEntityId(row, "ElementRankId", "ElementRank");
-                viewData.IsFixed = (bool)row[queryResult.BuiltInPropertyQueryResultAliases["IsFixed"]];
+                viewData.IsFixed = (bool)((row[queryResult.BuiltInPropertyQueryResultAliases["IsFixed"]] as bool?) ?? false);
                 viewData.TimeStamp = (DateTime)row[queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]];
 
                 // These are the values of columns that are not built-in properties, kept alongside
