@@ -243,7 +243,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 								if (customizedViewTypeContext.Hierarchical)
 								{
 									var parent = customizedViewTypeContext.ContextElement as IPackage;
-									viewTypeContextPackages.AddRange(parent.WithChildren(p => p.Packages));
+									if (parent != null)
+										viewTypeContextPackages.AddRange(parent.WithChildren(p => p.Packages));
 
 									// The filter only applies to hierarchical context elements; a
 									// non-hierarchical context element is taken as is, whatever
@@ -287,9 +288,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 							}
 
 							// With no context elements at all, the loop above adds nothing, so the
-							// first child view data is used instead. First() throws if the
+							// first child view data is used instead. Nothing is added if the
 							// sub-query returned no rows.
-							if (!customizedChildView.ContextElements.Any())
+							if (!customizedChildView.ContextElements.Any() && childViewDatas.Any())
 							{
 								result.Add(childViewDatas.First());
 							}
