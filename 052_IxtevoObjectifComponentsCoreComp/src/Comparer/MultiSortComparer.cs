@@ -56,8 +56,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer
                 else if (piY is IComparable)
                 {
                     // When only y's value is comparable, the result is taken from y's side and is
-                    // not negated, so it has the opposite sign of x.CompareTo(y).
-                    result = ((IComparable)piY).CompareTo(piX);
+                    // negated, so it has the same sign as x.CompareTo(y).
+                    result = -Math.Sign(((IComparable)piY).CompareTo(piX));
                 }
 
                 if (result != 0)
