@@ -52,9 +52,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer
                 return ResultBasedOnDirection(1);
             }
 
-            // A property value of null makes ToString throw here.
-            var x = _propertyInfo.GetValue(xIn, null).ToString().ToLower();
-            var y = _propertyInfo.GetValue(yIn, null).ToString().ToLower();
+            // A property value of null, or a missing property, is treated as an empty value.
+            var x = _propertyInfo?.GetValue(xIn, null)?.ToString().ToLower();
+            var y = _propertyInfo?.GetValue(yIn, null)?.ToString().ToLower();
+
+            if (string.IsNullOrEmpty(x) && string.IsNullOrEmpty(y))
+            {
+                return 0;
+            }
 
             if (string.IsNullOrEmpty(x))
             {
