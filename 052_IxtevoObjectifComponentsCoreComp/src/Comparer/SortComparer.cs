@@ -60,6 +60,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer
                 return DateTime.Compare((DateTime)x, (DateTime)y);
             }
 
+            if (type == typeof(int) || type == typeof(double) || type == typeof(decimal))
+            {
+                return ((IComparable)x).CompareTo(y);
+            }
+
             IComparer current = new NaturalSortComparer();
             return current.Compare(x, y);
         }
