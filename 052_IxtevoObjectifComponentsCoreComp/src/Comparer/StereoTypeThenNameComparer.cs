@@ -40,8 +40,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer
 
         private static bool TryGetStereotypeName(object item, out string stereotypeName)
         {
-            // The property spellings are tried in a fixed order. A null item throws here, and so
-            // does a null Stereotype value further down.
+            // The property spellings are tried in a fixed order. A null item throws here.
             PropertyInfo property = item.GetType().GetProperty("StereotypeName");
             if (property != null)
             {
@@ -60,7 +59,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer
             if (property != null)
             {
                 object stereotypeValue = property.GetValue(item, null);
-                PropertyInfo stereotypeProperty = stereotypeValue.GetType().GetProperty("Name");
+                PropertyInfo stereotypeProperty = stereotypeValue?.GetType().GetProperty("Name");
                 if (stereotypeProperty != null)
                 {
                     stereotypeName = (string)stereotypeProperty.GetValue(stereotypeValue, null);
@@ -72,7 +71,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Comparer
             if (property != null)
             {
                 object stereotypeValue = property.GetValue(item, null);
-                PropertyInfo stereotypeProperty = stereotypeValue.GetType().GetProperty("Name");
+                PropertyInfo stereotypeProperty = stereotypeValue?.GetType().GetProperty("Name");
                 if (stereotypeProperty != null)
                 {
                     stereotypeName = (string)stereotypeProperty.GetValue(stereotypeValue, null);
