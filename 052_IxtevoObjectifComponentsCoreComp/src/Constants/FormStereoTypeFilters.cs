@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Constants
             "DependsRelationship",
             "DomainDependency",
             "ExtendsRelationship",
-            "Generalization",
+            "Generalisation",
             "UseCaseGeneralization",
             "UsesRelationship"
         };
