@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
             else if (currentContextEntity is SignalProperty)
             {
                 Signal signal = (currentContextEntity as SignalProperty).Signal;
-                diagramsToMerge = FindDiagramsToMerge(session, inputViewDatas, signal);
+                FindDiagramsToMerge(session, inputViewDatas, infoViewData, signal, diagramsToMerge);
             }
 
             return diagramsToMerge;
@@ -163,9 +163,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
             {
                 var diagramId = EntityService.GetEntityId(session, diagram);
                 IDomainEntityWrapper diagramWrapper = EntityService.GetWrapperInstance(session, ((IDiagramElement)diagram.Instance).SubtypeName);
-                // If no service matches the diagram's wrapper type this is null, and reading
-                // ViewDataType on the next lines throws.
+                // If no service matches the diagram's wrapper type this is null, and the
+                // diagram is skipped.
                 IEntityViewDataService entityViewDataService = entityViewDataServices.FirstOrDefault(vds => vds.EntityType.IsAssignableFrom(diagramWrapper.GetType()));
+                if (entityViewDataService == null)
+                {
+                    continue;
+                }
                 ResultDiagramViewData resultDiagram =
                     new ResultDiagramViewData
                         {
