@@ -1504,11 +1504,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
 			entity.Identifier = IdentifierGeneration.GenerateIdentifier(session, stereoType, entity.CastToIElement(), true);
 
 			// The new block is both ParentBlock and Block of the relationship. The stereotype is
-			// looked up by the name "GoalDerivedUseCaseRshp".
+			// looked up by the relationship's own type.
 			var blockRshp = new ActivityActionDerivedBlockRshp(session)
 			{
 				Name = string.Empty,
-				StereoType = session.GetGlobalStereoTypeByName("GoalDerivedUseCaseRshp"),
+				StereoType = session.GetGlobalStereoTypeByType(typeof(ActivityActionDerivedBlockRshp)),
 				ParentBlock = entity,
 				ModelActivityAction = modelActivityElement,
 				Block = entity
