@@ -155,15 +155,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
 
                     if (fromAggregationOrFromRefProperty)
                     {
-                        // Unlike the outgoing branch, both checks run. When the source block has a
-                        // container and a reference property, the reference property overwrites
-                        // the other-element fields set from the aggregation.
+                        // As in the outgoing branch, container aggregation wins. The reference
+                        // property is used only when the source block has no containers.
                         if (itemFlow.SourceBlock.Containers.Count > 0)
                         {
                             SetBlockAggregationEntryData(session, itemFlow.SourceBlock.Containers.First(), showNodeContextEntryViewData, viewDataTypeInformation);
                         }
-
-                        if (itemFlow.SourceBlock.ReferenceProperties.Count > 0)
+                        else if (itemFlow.SourceBlock.ReferenceProperties.Count > 0)
                         {
                             SetReferencePropertyEntryData(session, itemFlow.SourceBlock.ReferenceProperties.First(), showNodeContextEntryViewData, viewDataTypeInformation);
                         }
