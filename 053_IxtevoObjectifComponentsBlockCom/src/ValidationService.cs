@@ -650,15 +650,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
             IEnumerable<FlowProperty> flowProperties = session.QueryEntity<FlowSpecification>(session.GetEntityId(nonAtomicPort.Type)).FlowProperties.Where(cur => cur.Type.Id == atomicPort.Type.Id);
 
             bool isInout = atomicPort.In && atomicPort.Out;
-            // The flag is true when a fitting property exists, not when one is missing. A property
-            // fits if its direction equals the atomic port's direction. Otherwise, for internal
-            // connections it fits when it is Inout, and for external connections when it is not
-            // Inout.
+            // The flag is true when a fitting property exists, not when one is missing. For internal
+            // connections a property fits if its direction equals the atomic port's direction or it
+            // is Inout. For external connections it fits if its direction differs from the atomic
+            // port's direction, which includes Inout.
             bool isInvalidSpecification = flowProperties.Count() > 0 && directionAtomicPort == FlowDirectionKind.Inout ||
                                           flowProperties.Any(fpInner =>
                                           {
                                               FlowDirectionKind directionNonAtomicPortInner = GetDirection(fpInner, nonAtomicPort.IsConjugated);
-                                              if (directionAtomicPort == directionNonAtomicPortInner)
+                                              if (portsAreInternal && directionAtomicPort == directionNonAtomicPortInner)
                                               {
                                                   return true;
                                               }
@@ -671,7 +671,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
                                               }
                                               else
                                               {
-                                                  if (directionNonAtomicPortInner != FlowDirectionKind.Inout)
+                                                  if (directionNonAtomicPortInner != directionAtomicPort)
                                                   {
                                                       return true;
                                                   }
