@@ -108,9 +108,9 @@ namespace Ixtevo.RiaFramework.RiaFilter
                 }
             }
 
-            // Only the first child node is read as the condition; if it is whitespace or a
-            // comment, no condition is set.
-            if (ConditionBase.TryGetCondition(filterAsXml.FirstChild, out var condition))
+            // Only the first child element is read as the condition; whitespace and comment
+            // nodes are skipped.
+            if (ConditionBase.TryGetCondition(filterAsXml.ChildNodes.OfType<XmlElement>().FirstOrDefault(), out var condition))
             {
                 filter.Condition = condition;
             }
