@@ -70,14 +70,12 @@ namespace Ixtevo.RiaFramework.RiaFilter
                 conditionElement.SetAttribute(NEGATE, Negate.ToString());
             }
 
-            // Param must be a single well-formed XML fragment; only its first node is read and
-            // appended.
+            // Param is written back as the inner markup of a Param element, the way it is read.
             if (Param != null)
             {
-                // The node belongs to a separate XmlDocument; AppendChild into another document
-                // normally throws unless the node is imported first.
-                XmlNode child = new XmlDocument().ReadNode(new XmlTextReader(new StringReader(Param)));
-                conditionElement.AppendChild(child);
+                var paramElement = document.CreateElement(PARAM);
+                paramElement.InnerXml = Param;
+                conditionElement.AppendChild(paramElement);
             }
 
             if (parentElement == null)
