@@ -97,8 +97,8 @@ namespace Ixtevo.RiaFramework.RiaFilter
 
             // write the parameters
             XmlElement xmlUserQueryParam = document.CreateElement(PARAM);
-            // Only NavigationPath is written, without a '|' part.
-            xmlUserQueryParam.SetAttribute(NAVIGATION_PATH, NavigationPath);
+            // NavigationPath is written, followed by "|PropertyName" when a property name is set.
+            xmlUserQueryParam.SetAttribute(NAVIGATION_PATH, string.IsNullOrEmpty(PropertyName) ? NavigationPath : NavigationPath + "|" + PropertyName);
             xmlUserQueryParam.InnerText = Param;
             xmlUserQueryCondition.AppendChild(xmlUserQueryParam);
 
