@@ -107,8 +107,8 @@ namespace Ixtevo.RiaFramework.RiaFilter
 
             // write the parameters
             XmlElement xmlUserQueryParam = document.CreateElement(PARAM);
-            // Only NavigationPath is written here, without a '|' part.
-            xmlUserQueryParam.SetAttribute(NAVIGATION_PATH, this.NavigationPath);
+            // NavigationPath is written, followed by "|PropertyName" when a property name is set.
+            xmlUserQueryParam.SetAttribute(NAVIGATION_PATH, string.IsNullOrEmpty(this.PropertyName) ? this.NavigationPath : this.NavigationPath + "|" + this.PropertyName);
             xmlUserQueryParam.InnerText = this.Param;
             xmlUserQueryCondition.AppendChild(xmlUserQueryParam);
 
