@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
+using System.Threading;
 
 namespace Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface.Communication
 {
@@ -78,9 +79,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface.
 
           _logger.Info( $"Sending HTTP request with multipart/form-data content containing {multipartContent.Count()} files. Timeout is set to {(long)timeout.TotalMilliseconds} milliseconds." );
           HttpResponseMessage response = null;
-          // If the wait runs out, response stays null and an empty string is returned rather than
-          // an error being raised.
-          _client.PostAsync( url, multipartContent ).ContinueWith( res => response = res.Result ).Wait( timeout );
+          // If the wait runs out, the request is cancelled and an error is raised.
+          using ( var cancellation = new CancellationTokenSource( timeout ) )
+          {
+            response = _client.PostAsync( url, multipartContent, cancellation.Token ).Result;
+          }
           _logger.Info( $"Sending HTTP request completed. {(response != null ? "Response" : "No response")} received." );
 
           if ( response != null )
