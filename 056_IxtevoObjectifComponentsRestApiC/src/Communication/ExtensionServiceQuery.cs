@@ -161,10 +161,22 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface.
 			{
 				using (var httpErrorResponse = (HttpWebResponse)response)
 				{
-					// The error body must be JSON in the error response shape; otherwise
-					// deserialization throws instead of the request exception.
+					// The error body is expected as JSON in the error response shape; otherwise
+					// the plain web exception message is used.
 					string responseData = new StreamReader(httpErrorResponse.GetResponseStream()).ReadToEnd();
-					var errorResponse = _serializer.Deserialize<ExtensionErrorResponse>(responseData);
+					ExtensionErrorResponse errorResponse = null;
+					try
+					{
+						errorResponse = _serializer.Deserialize<ExtensionErrorResponse>(responseData);
+					}
+					catch (Exception parseException)
+					{
+						_logger.Error("Error message of HTTP request could not be parsed.", parseException);
+					}
+					if (errorResponse == null)
+					{
+						throw new ExtensionServiceRequestException(httpErrorResponse.StatusCode, wex.Message, wex);
+					}
 					var innerException = CreateExceptionFromErrorResponse(errorResponse, wex);
 					var errorMessage = errorResponse.Message;
 
