@@ -440,14 +440,13 @@ namespace Ixtevo.RiaFramework.RiaWebServiceClient
                         _riaServiceClient = new RiaWebServiceReference.RiaWebServiceClient(_endpointConfigurationName);
                     else
                         _riaServiceClient = new RiaWebServiceReference.RiaWebServiceClient();
+                    _riaServiceClient.Endpoint.EndpointBehaviors.Add(new MaxFaultSizeBehavior(1024000));
 
                     if (_endpointUri != null)
                     {
-                        // This rebuild uses a plain EndpointAddress without the SPN or DNS
-                        // identity that BuildEndpointAddress adds, and it adds no
-                        // MaxFaultSizeBehavior, so a channel recreated here is not configured the
-                        // same as one made by Connect.
-                        EndpointAddress endpointAddress = new EndpointAddress(_endpointUri);
+                        // This rebuild uses the same endpoint identity and fault size as Connect,
+                        // so a channel recreated here is configured the same as one made there.
+                        EndpointAddress endpointAddress = BuildEndpointAddress(_endpointUri, _authenticationType);
                         _riaServiceClient.Endpoint.Address = endpointAddress;
                     }
 
@@ -456,6 +455,8 @@ namespace Ixtevo.RiaFramework.RiaWebServiceClient
                     // process identity provide.
                     if (_usingCustomCredentials)
                         SetClientCredentials(_authenticationType, _loginCredentials);
+                    else
+                        _riaServiceClient.ClientCredentials.Windows.AllowedImpersonationLevel = System.Security.Principal.TokenImpersonationLevel.Impersonation;
 
                     _riaServiceClient.Open();
                     _logger.Info("RIAServices connection opened.");
