@@ -86,6 +86,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
                 {
                     LogUiLanguageChanged(Thread.CurrentThread.CurrentUICulture.IetfLanguageTag, value.IetfLanguageTag);
                     Thread.CurrentThread.CurrentUICulture = value;
+                    _bestMatchingCulture = null;
                     LoadLocalizationResourcesFromKnowComponents();
                     RaiseCultureChanged();
                 }
@@ -168,7 +169,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
 
         /// <summary>
         /// An exact match is returned without caching, so it is recomputed on each read. A
-        /// fallback, once cached, is kept even after later culture changes. Example: current
+        /// fallback, once cached, is kept until CurrentCulture is changed. Example: current
         /// "de-AT" picks the first available name starting with "de", otherwise "de-DE".
         /// </summary>
         public virtual CultureInfo BestMatchingCulture
