@@ -23,13 +23,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization
             get
             {
                 // Reads the "|"-separated setting, such as "de-DE|en-US", on every access. The
-                // cultures are created lazily, so an invalid name throws when enumerated, outside
-                // this try. A missing setting yields en-US only.
+                // cultures are created inside this try, so an invalid name falls back as well.
+                // A missing setting yields en-US only.
                 try
                 {
                     AppSettingsReader reader = new AppSettingsReader();
                     _integratedLanguages = (string)reader.GetValue(INTEGRATED_LANGUAGES, typeof(string));
-                    return _integratedLanguages.Split(Convert.ToChar("|")).Select(language => new CultureInfo(language));
+                    return _integratedLanguages.Split(Convert.ToChar("|")).Select(language => new CultureInfo(language)).ToList();
                 }
                 catch
                 {
