@@ -559,11 +559,11 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewM
 			    if(dragViewModel.OwnerEntityId != null)
 			    {
 			        //Kein Drag&Drop vom Parent auf Child und umgekehrt
-                    dragViewModel.OwnerEntityId.EqualsIgnoreVersion(targetViewModel.EntityId);
-			        return false; 
+                    if (dragViewModel.OwnerEntityId.EqualsIgnoreVersion(targetViewModel.EntityId))
+			            return false; 
 			    }
 			
-			return false;
+			return true;
 		}
 		
 	}
@@ -648,6 +648,11 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchViewM
 	            // Do NOT call the base implementation it does not handle asynchronous operations correctly!
 	            e.Result = ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, contextViewModel,
 	                new List<ViewModel>() {contextViewModel}, new List<ViewModel>(), false) as SearchResultViewModel;
+	            if (_backgroundWorker.CancellationPending)
+	            {
+	                e.Cancel = true;
+	                searchViewModel.IsSearchInProgress = false;
+	            }
 	        }
 	        catch (Exception ex)
 	        {
