@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         {
           // The group memberships go first, then the project user, then the organization user, so
           // that no child is left pointing at a parent that has already been removed.
-          foreach (var projectGroupMember in projectUser.MemberOfGroup)
+          foreach (var projectGroupMember in projectUser.MemberOfGroup.ToList())
           {
             projectGroupMember.Remove();
           }
