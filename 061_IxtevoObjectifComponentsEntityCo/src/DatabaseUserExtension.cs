@@ -333,7 +333,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             }
 
             // Case 1 : The user is member of the organization
-            if (dbUser.GetUser(organization) != null)
+            if (dbUser.GetUser(organization) != null && !dbUser.GetUser(organization).IsDisabled)
             {
                 return true;
             }
