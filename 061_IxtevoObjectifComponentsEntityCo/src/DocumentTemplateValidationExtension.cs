@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
                 // Duplicate checks compare names case-insensitively and skip the template itself
                 // by Id, so saving an unchanged template does not flag itself.
-                if (documentTemplate.Package != null)
+                if (documentTemplate.Package != null && documentTemplate.Name != null)
                 {
                     // check if the package contains another document template with the same name
                     if (documentTemplate.Package.DocumentTemplates.Any(dt => dt.Id != documentTemplate.Id && dt.Name.ToLower().Equals(documentTemplate.Name.ToLower())))
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 }
 
                 // check if parent template already has a child with the same name
-                if (documentTemplate.ParentTemplate != null &&
+                if (documentTemplate.ParentTemplate != null && documentTemplate.Name != null &&
                     documentTemplate.ParentTemplate.ChildTemplates.Any(dt => dt.Id != documentTemplate.Id && dt.Name.ToLower().Equals(documentTemplate.Name.ToLower())))
                 {
                     // Note the argument order here: template name first, then the parent name,
@@ -63,9 +63,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     result += string.Format("_MESSAGE_|DocumentTemplateValidationExtension_DocumentTemplateAlreadyHasChildDocumentWithName|{0}|{1}", documentTemplate.Name, documentTemplate.ParentTemplate.Name);
                 }
 
-                // This dereferences Name directly, so a null name reaches this line even after the
-                // empty-name message was added.
-                if (documentTemplate.Name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) != -1)
+                // A null name is skipped here, since the empty-name message was already added.
+                if (documentTemplate.Name != null && documentTemplate.Name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) != -1)
                 {
                     result += string.Format("_MESSAGE_|CoreComponent_Validation_NameContainsInvalidCharacters|{0}", documentTemplate.Name);
                 }
