@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
                 // Siblings are matched by lowercased name and a different Id, so the document
                 // never collides with itself.
-                if (document.Package != null)
+                if (document.Package != null && document.Name != null)
                 {
                     // check if the package contains another document with the same name
                     if (document.Package.ContainedDocuments.Any(d => d.Id != document.Id && d.Name.ToLower().Equals(document.Name.ToLower())))
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                 }
 
                 // check if parent document already has a child with the same name
-                if (document.ParentDocument != null &&
+                if (document.ParentDocument != null && document.Name != null &&
                     document.ParentDocument.ChildDocuments.Any(d => d.Id != document.Id && d.Name.ToLower().Equals(document.Name.ToLower())))
                 {
                     // Arguments here are parent name first, then document name, which is the
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
                 // Names with characters invalid in file names are rejected, since a name may end
                 // up in a file path.
-                if (document.Name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) != -1)
+                if (document.Name != null && document.Name.IndexOfAny(System.IO.Path.GetInvalidFileNameChars()) != -1)
                 {
                     result += string.Format("_MESSAGE_|CoreComponent_Validation_NameContainsInvalidCharacters|{0}", document.Name);
                 }
