@@ -48,11 +48,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
         private static bool CheckForCyclesInElementGroup(ElementGroup group, ElementGroup firstGroup, ref IList<ElementGroup> alreadyVisitedGroups)
         {
-            // Reaching the starting group means the new item closes a loop. Meeting a group that
-            // was already visited is also reported as a cycle.
-            if (alreadyVisitedGroups.Contains(group) || group == firstGroup)
+            // Reaching the starting group means the new item closes a loop. A group that was
+            // already visited has been searched already, so it is not expanded again.
+            if (group == firstGroup)
             {
                 return true;
+            }
+
+            if (alreadyVisitedGroups.Contains(group))
+            {
+                return false;
             }
 
             alreadyVisitedGroups.Add(group);
