@@ -688,9 +688,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             IEnumeration newEnum = new IEnumeration();
             newEnum.Owner = cls;
             newEnum.Name = semanticName;
-            // The enumeration gets the "Delegate" target stereotype, and it is not saved to the
+            // The enumeration gets the "Enumeration" target stereotype, and it is not saved to the
             // session here.
-            newEnum.SetTargetStereoType(session, "Delegate");
+            newEnum.SetTargetStereoType(session, "Enumeration");
             newEnum.SetDeclaration(session, signature);
 
             return newEnum;
