@@ -25,9 +25,9 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDataService
 	{
 		protected override void CopyFromEntity(RiaSession session, GuidelineReferenceItemViewData resultViewData, object parentEntity, GuidelineReferenceItem sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null && sourceEntity.Element != null)
+			if (sourceEntity != null && sourceEntity.Element != null && sourceEntity.Element.StereoType != null)
 			{
-				// Assumes the element always has a stereotype; a null StereoType here would throw.
+				// The hierarchy is only read when the element has a stereotype.
 				resultViewData.StereoTypeHierarchy = sourceEntity.Element.StereoType.GetStereoTypeHierarchy(session);
 			}
 			if (sourceEntity != null)
