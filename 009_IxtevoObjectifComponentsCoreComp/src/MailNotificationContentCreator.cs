@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailNotificationService
                 // no longer exists.
                 if (generateLinkAttachmentsForSharedElements && reasonForSendingNotification != ReasonForSendingNotification.ElementDeleted)
                 {
-                    attachments = GetAttachmentInfos(session, contextElement, receiver, session.GetDatabaseUser()).ToList()
+                    attachments = GetAttachmentInfos(session, contextElement, receiver, session.GetDatabaseUserOrDefault()).ToList()
                         .Select(ai => new Attachment(new MemoryStream(ai.AttachmentContent), ai.AttachmentName));
                 }
                 // Attachments is a lazy Select over a materialized list, so each enumeration of it
