@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                newEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return newEntity;

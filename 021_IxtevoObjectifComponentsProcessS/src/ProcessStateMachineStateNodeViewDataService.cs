@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 	    protected override ProcessStateMachineStateNode CreateEntity(RiaSession session, object parentEntity, ProcessStateMachineStateNodeViewData sourceViewData)
 	    {
-	        ProcessStateMachineStateNode entity = base.CreateEntity(session, parentEntity);
+	        ProcessStateMachineStateNode entity = CreateEntity(session, parentEntity);
 	        // New nodes get a fixed default name.
 	        entity.Name = "StateMachineStateNode";
 
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         /// <summary>
         /// The parent may be a diagram, a plain element, or a wrapper, which is unwrapped and
-        /// passed back through the base. Any other parent gives null, and a null parent throws at
+        /// passed back through this method. Any other parent gives null, and a null parent throws at
         /// the GetType call.
         /// </summary>
         protected override ProcessStateMachineStateNode CreateEntity(RiaSession session, object parentEntity)
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return entity;
 		}
