@@ -315,9 +315,9 @@ public class PropertyGuard : IGuard
             return false;
         }
 
-        // Casts such as (long?)value require the boxed value to be exactly that type; an int or a
-        // float boxed as object throws InvalidCastException, which lands in the catch below and
-        // makes the guard fail.
+        // Casts such as (double?)value require the boxed value to be exactly that type; another
+        // type throws InvalidCastException, which lands in the catch below and makes the guard
+        // fail. Numbers are converted to long, so int properties compare like long ones.
         try
         {
             switch (propertyContext)
@@ -342,7 +342,7 @@ public class PropertyGuard : IGuard
                         return PropertyHelper.EvaluateStringValue((string)value, expectedValue, evaluationInfo.Operator, isBigString);
                     }
                 case ConfigurationParameterValueKind.Number:
-                    return PropertyHelper.EvaluateLongValue((long?)value, expectedValue, evaluationInfo.Operator);
+                    return PropertyHelper.EvaluateLongValue(value == null ? (long?)null : Convert.ToInt64(value), expectedValue, evaluationInfo.Operator);
                 case ConfigurationParameterValueKind.Double:
                     return PropertyHelper.EvaluateDoubleValue((double?)value, expectedValue, evaluationInfo.Operator);
                 case ConfigurationParameterValueKind.DateTime:
