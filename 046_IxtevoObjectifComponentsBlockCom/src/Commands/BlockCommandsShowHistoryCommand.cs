@@ -30,9 +30,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         public override global::Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.BlockHistoryDialogModel QueryViewModelToProceed(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel)
         {
             var blockHistory = base.QueryViewModelToProceed(contextViewModel);
-            // Assumes the base query returns a non-null history when the context is a revision;
-            // otherwise HistoryEntries would throw.
-            if (DevianceContextEntityId is not RevisionEntityId revisionId)
+            // A missing history, or a context that is not a revision, is returned without highlighting.
+            if (blockHistory == null || DevianceContextEntityId is not RevisionEntityId revisionId)
             {
                 return blockHistory;
             }

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             var revisionEntityId = DevianceContextEntityId as RiaFramework.RiaViewData.RevisionEntityId;
             // Without a revision there is no reference point, so the history is returned without a
             // highlight.
-            if (revisionEntityId == null)
+            if (blockDiagramHistoryDialogModel == null || revisionEntityId == null)
                 return blockDiagramHistoryDialogModel;
 
             // The projection is lazy; the entries are enumerated when the highlight service walks

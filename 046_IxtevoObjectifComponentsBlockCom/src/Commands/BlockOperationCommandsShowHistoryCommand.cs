@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             BlockOperationHistoryDialogModel historyDialogViewModel = base.QueryViewModelToProceed(contextViewModel);
 
             // Any non-revision id returns the dialog without highlighting.
-            if (!(this.DevianceContextEntityId is RevisionEntityId revisionEntityId))
+            if (historyDialogViewModel == null || !(this.DevianceContextEntityId is RevisionEntityId revisionEntityId))
             {
                 return historyDialogViewModel;
             }

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
          var viewModel = base.QueryViewModelToProceed(contextViewModel);
 
          var idToHighlight = this.DevianceContextEntityId as RevisionEntityId;
-         if (idToHighlight == null)
+         if (viewModel == null || idToHighlight == null)
          {
             return viewModel;
          }

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             // revision; otherwise the cast gives null.
             var revisionEntityId = DevianceContextEntityId as RiaFramework.RiaViewData.RevisionEntityId;
             // No highlight without a revision reference point.
-            if (revisionEntityId == null)
+            if (blockDiagramHistoryDialogModel == null || revisionEntityId == null)
                 return blockDiagramHistoryDialogModel;
 
             // Lazy projection, evaluated when the highlight service enumerates it.
