@@ -51,7 +51,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             var ret = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, resultViewModels: null) as ShowBlockElementsDialogModel;
 
-            SetOwnerViewModelPropertyOnDialog(contextViewModel, ret);
+            if (ret != null)
+            {
+                SetOwnerViewModelPropertyOnDialog(contextViewModel, ret);
+            }
 
             return ret;
         }
@@ -238,7 +241,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             int detectZone = 0;
 
             // Each new slot is derived from the slot at detectZone, including slots added by this
-            // loop. This needs at least one slot already found, or the indexer throws.
+            // loop. With no slot found, the right side's initial slot is used as the first one.
+            if (emptyPositions.Count == 0 && calcData.SubNodeCount > 0)
+            {
+                emptyPositions.Add(calcData.GetInitialSubNodePosition(Direction.Right));
+            }
+
             while (emptyPositions.Count < calcData.SubNodeCount)
             {
                 double posX = emptyPositions[detectZone].X;

@@ -41,7 +41,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             var result = ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel) as ShowBlockElementsDialogModel;
             // The dialog gets its owner set only if its runtime type exposes an OwnerViewModel
             // property; otherwise nothing happens.
-            SetOwnerViewModelPropertyOnDialog(contextViewModel, result);
+            if (result != null)
+            {
+                SetOwnerViewModelPropertyOnDialog(contextViewModel, result);
+            }
             return result;
         }
 

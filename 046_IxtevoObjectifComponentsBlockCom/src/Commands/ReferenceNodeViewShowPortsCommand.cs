@@ -44,7 +44,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
           contextViewModel,
           resultViewModels: null) as ShowBlockElementsDialogModel;
 
-      SetOwnerViewModelPropertyOnDialog(contextViewModel, dialogModel);
+      if (dialogModel != null)
+        SetOwnerViewModelPropertyOnDialog(contextViewModel, dialogModel);
 
       return dialogModel;
     }
