@@ -82,9 +82,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
 
 		private bool BlockAggregationLinkExists(DiagramViewModel diagram, EntityId relationshipEntityId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
 		{
-			// A match needs the same relationship and both endpoints by entity id ignoring
-			// version; links attached by intermediary id only are not matched.
-			return ((BlockDiagramWindowModel)diagram).BlockAggregationLinks.Any(link => (link.BlockAggregation.EntityId.EqualsIgnoreVersion(relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)));
+			// A match needs the same relationship and both endpoints, by entity id ignoring
+			// version, or by intermediary id for a node that has no entity id.
+			return ((BlockDiagramWindowModel)diagram).BlockAggregationLinks.Any(link => (link.BlockAggregation.EntityId.EqualsIgnoreVersion(relationshipEntityId) && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId)) && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId))));
 		}
 	}
 }

@@ -102,15 +102,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
 
         /// <summary>
         /// Matches ignore entity versions, so an older or newer version of the same association or
-        /// node still counts as an existing link. Links to unpersisted nodes compare by EntityId
-        /// only.
+        /// node still counts as an existing link. Links to unpersisted nodes compare by their
+        /// intermediary id.
         /// </summary>
         private bool BlockAssociationLinkExists(DiagramViewModel diagram, EntityId relationshipEntityId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
         {
             return ((BlockDiagramWindowModel)diagram).BlockAssociationLinks
                 .Any(link => link.BlockAssociation.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                    && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
+                    && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
         }
     }
 }

@@ -166,14 +166,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
             if (diagram is BlockDiagramWindowModel context)
             {
                 return context.StandardPortUsesLinks.Any(link => link.StandardPortUsesRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                   && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                   && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                   && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
+                   && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
             }
             else if (diagram is InternalBlockDiagramWindowModel internalContext)
             {
                 return internalContext.StandardPortUsesLinks.Any(link => link.StandardPortUsesRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                   && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                   && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                   && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
+                   && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
             }
 
             return false;
