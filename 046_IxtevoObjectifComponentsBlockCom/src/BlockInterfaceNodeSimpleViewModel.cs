@@ -30,10 +30,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		public BlockInterfaceNodeSimpleViewModel()
 		{
 			// VisibleHeight is computed, so it is announced again whenever one of its inputs
-			// changes. A change to CollapsedHeight alone does not refresh it.
+			// changes.
 			PropertyChanged += (sender, e) =>
 			{
-				if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height")
+				if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height" || e.PropertyName == "CollapsedHeight")
 				{
 					FirePropertyChanged("VisibleHeight");
 				}

@@ -29,11 +29,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		public BlockNodeSimpleViewModel()
 		{
 			// VisibleHeight is computed, so it is announced again whenever one of its inputs
-			// changes. CollapsedHeight is not one of those inputs, so changing it does not refresh
-			// VisibleHeight.
+			// changes.
 			PropertyChanged += (sender, e) =>
 			                   {
-				                   if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height")
+				                   if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height" || e.PropertyName == "CollapsedHeight")
 				                   {
 					                   FirePropertyChanged("VisibleHeight");
 				                   }

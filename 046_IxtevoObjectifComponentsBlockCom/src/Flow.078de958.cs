@@ -258,11 +258,12 @@ public class FlowSpecificationNodeSimpleViewModel : ViewModel
     /// </summary>
     public FlowSpecificationNodeSimpleViewModel() : base()
     {
-        // VisibleHeight depends on IsExpanded and Height and has no setter, so its change is
-        // forwarded here; without it, expanding or resizing would not update bound heights.
+        // VisibleHeight depends on IsExpanded, Height and CollapsedHeight and has no setter, so its
+        // change is forwarded here; without it, expanding or resizing would not update bound
+        // heights.
         this.PropertyChanged += (sender, e) =>
         {
-            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height")
+            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height" || e.PropertyName == "CollapsedHeight")
             {
                 FirePropertyChanged("VisibleHeight");
             }

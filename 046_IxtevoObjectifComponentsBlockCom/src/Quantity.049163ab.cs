@@ -256,11 +256,12 @@ public class QuantityKindNodeSimpleViewModel : ViewModel
     /// </summary>
     public QuantityKindNodeSimpleViewModel() : base()
     {
-        // VisibleHeight is derived, so its change is forwarded here when IsExpanded or Height
-        // changes; otherwise bindings keep the old height after a toggle or resize.
+        // VisibleHeight is derived, so its change is forwarded here when IsExpanded, Height or
+        // CollapsedHeight changes; otherwise bindings keep the old height after a toggle or
+        // resize.
         this.PropertyChanged += (sender, e) =>
         {
-            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height")
+            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height" || e.PropertyName == "CollapsedHeight")
             {
                 FirePropertyChanged("VisibleHeight");
             }

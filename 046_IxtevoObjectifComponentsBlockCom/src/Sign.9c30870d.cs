@@ -264,7 +264,7 @@ public class SignalNodeSimpleViewModel : ViewModel
         // resizing.
         this.PropertyChanged += (sender, e) =>
         {
-            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height")
+            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height" || e.PropertyName == "CollapsedHeight")
             {
                 FirePropertyChanged("VisibleHeight");
             }

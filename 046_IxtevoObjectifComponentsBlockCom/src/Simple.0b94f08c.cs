@@ -257,11 +257,11 @@ public class BlockValueTypeNodeSimpleViewModel : ViewModel
     /// </summary>
     public BlockValueTypeNodeSimpleViewModel() : base()
     {
-        // VisibleHeight has no field of its own, so its change is raised whenever IsExpanded or
-        // Height changes, or bound views would show an out-of-date height.
+        // VisibleHeight has no field of its own, so its change is raised whenever IsExpanded,
+        // Height or CollapsedHeight changes, or bound views would show an out-of-date height.
         this.PropertyChanged += (sender, e) =>
         {
-            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height")
+            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height" || e.PropertyName == "CollapsedHeight")
             {
                 FirePropertyChanged("VisibleHeight");
             }

@@ -258,11 +258,11 @@ public class UnitNodeSimpleViewModel : ViewModel
     /// </summary>
     public UnitNodeSimpleViewModel() : base()
     {
-        // VisibleHeight is computed, so its change must be raised here when IsExpanded or Height
-        // changes; otherwise bound views keep a stale height.
+        // VisibleHeight is computed, so its change must be raised here when IsExpanded, Height or
+        // CollapsedHeight changes; otherwise bound views keep a stale height.
         this.PropertyChanged += (sender, e) =>
         {
-            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height")
+            if (e.PropertyName == "IsExpanded" || e.PropertyName == "Height" || e.PropertyName == "CollapsedHeight")
             {
                 FirePropertyChanged("VisibleHeight");
             }
