@@ -377,10 +377,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                             var childElements = new List<IElement>();
                             if (contextElement.Hierarchical)
                             {
-                                // This cast assumes a hierarchical context element under the
-                                // RequirementsBacklogs role is an IPackage.
+                                // A hierarchical context element that is not a package adds no
+                                // packages.
                                 var hierarchicalContextElement = contextElement.ContextElement as IPackage;
-                                childElements.AddRange(hierarchicalContextElement.WithChildren(p => p.Packages));
+                                if (hierarchicalContextElement != null)
+                                    childElements.AddRange(hierarchicalContextElement.WithChildren(p => p.Packages));
 
                                 var stereotypeFilterCollection = contextElement.IsSource ? sourceStereotypeIds : targetStereotypeIds;
                                 if (stereotypeFilterCollection != null)
@@ -416,9 +417,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                             }
                         }
                         // With no context elements configured, the first package view data of the
-                        // sub query stands in as the only backlog. First() throws if the sub query
-                        // returned no rows.
-                        if (!childCustomizedViewType.ContextElements.Any())
+                        // sub query stands in as the only backlog. Nothing is added if the sub
+                        // query returned no rows.
+                        if (!childCustomizedViewType.ContextElements.Any() && childPackageViewDatas.Any())
                         {
                             viewDatas.Add(childPackageViewDatas.First());
                         }
