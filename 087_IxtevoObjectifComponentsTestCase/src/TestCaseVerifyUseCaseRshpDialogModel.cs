@@ -145,13 +145,14 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels {
         }
 
         /// <summary>
-        /// IsReadOnly and TabPositionSettings are not copied out. Only the note, name and element
-        /// return to the view data.
+        /// IsReadOnly is not copied out. Only the note, name, tab positions and element return to
+        /// the view data.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData) {
             var typedViewData = (TestCaseVerifyUseCaseRshpDialogData)viewData;
             typedViewData.Note = Note;
             typedViewData.Name = Name;
+            typedViewData.TabPositionSettings = TabPositionSettings;
             typedViewData.Element = Element == null
                 ? null
                 : Element.GetViewData<ElementViewData>();

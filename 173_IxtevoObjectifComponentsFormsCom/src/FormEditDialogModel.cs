@@ -689,9 +689,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             FormEditDialogData formEditDialogData = (FormEditDialogData)viewData;
 
             formEditDialogData.Name = Name;
-            // ContextStereoTypeHierarchy is written in UpdateViewDataFromDialog;
-            // TabPositionSettings is not written back here.
+            // ContextStereoTypeHierarchy is written in UpdateViewDataFromDialog.
             formEditDialogData.ContextStereoTypeId = ContextStereoTypeId;
+            formEditDialogData.TabPositionSettings = TabPositionSettings;
             formEditDialogData.IsDefault = IsDefault;
             formEditDialogData.EditCommandIsTopLevelCommandInContextMenu = EditCommandIsTopLevelCommandInContextMenu;
             formEditDialogData.CreateCommandIsTopLevelCommandInContextMenu =
