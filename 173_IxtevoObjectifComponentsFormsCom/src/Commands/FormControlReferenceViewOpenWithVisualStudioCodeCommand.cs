@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             GetDirectoryProductViewModel dirInfo = ViewModelService.QueryViewModel<GetDirectoryProductViewModel>(targetEntityId);
             // Environment variables in the stored working folder are expanded, so a path like
             // %TEMP%\work resolves to the current user's temp folder.
-            workingFolderPath = System.Environment.ExpandEnvironmentVariables(dirInfo.CurrentUserWorkingFolderPath);
+            workingFolderPath = System.Environment.ExpandEnvironmentVariables(dirInfo.CurrentUserWorkingFolderPath ?? string.Empty);
             // An empty or whitespace working folder falls back to a fresh folder under the temp
             // path, named by a 32-character GUID without hyphens, so each call gets its own
             // folder.
