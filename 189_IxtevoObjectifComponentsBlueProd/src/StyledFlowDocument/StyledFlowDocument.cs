@@ -193,7 +193,15 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                     foreach (var inline in (block as Paragraph).Inlines)
                     {
                         childAction(inline, param);
+                        if (inline is Span)
+                        {
+                            DoOnInlineCollection((inline as Span).Inlines, param, childAction);
+                        }
                     }
+                }
+                if (block is Section)
+                {
+                    DoOnBlockCollection((block as Section).Blocks, param, childAction);
                 }
                 if (block is Table)
                 {
@@ -214,6 +222,21 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                     {
                         DoOnBlockCollection(item.Blocks, param, childAction);
                     }
+                }
+            }
+        }
+
+        private static void DoOnInlineCollection<T>(
+            IEnumerable<Inline> inlines,
+            T param,
+            Action<TextElement, T> childAction)
+        {
+            foreach (var inline in inlines)
+            {
+                childAction(inline, param);
+                if (inline is Span)
+                {
+                    DoOnInlineCollection((inline as Span).Inlines, param, childAction);
                 }
             }
         }
