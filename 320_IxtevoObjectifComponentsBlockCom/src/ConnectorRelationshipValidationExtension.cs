@@ -244,14 +244,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             {
                 FlowDirectionKind nonAtomicFlowDirectionKind = GetDirection(fpInner, nonAtomicPort.IsConjugated);
 
-                if (directionAtomicPort == nonAtomicFlowDirectionKind)
+                if (portsAreInternal && directionAtomicPort == nonAtomicFlowDirectionKind)
                 {
                     return true;
                 }
 
                 // Internal connectors also accept an inout property on the specification side.
-                // External connectors accept any property that is not inout, so with no inout
-                // property involved every same-typed property passes.
+                // External connectors accept any property whose direction differs from the atomic
+                // port's, which includes an inout property.
                 if(portsAreInternal)
                 {
                     if(nonAtomicFlowDirectionKind == FlowDirectionKind.Inout)
@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 else
                 {
-                    if (nonAtomicFlowDirectionKind != FlowDirectionKind.Inout)
+                    if (nonAtomicFlowDirectionKind != directionAtomicPort)
                     {
                         return true;
                     }
