@@ -982,11 +982,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 // An empty "()" group matches with no digits, and int.Parse then throws.
                 newCounter = int.Parse(match.Groups[1].Value) + 1;
 
-                // Removes the counter with its brackets and the character before them, assumed to
-                // be a space, when other text is left; a name made only of "(n)" is cleared.
+                // Removes the counter with its brackets and a space directly before them, when
+                // other text is left; a name made only of "(n)" is cleared.
                 if (sb.Length != match.Groups[1].Length + "()".Length)
                 {
-                    sb.Remove(match.Groups[1].Index - 2, match.Groups[1].Length + 3);
+                    int removeStart = match.Index > 0 && sb[match.Index - 1] == ' ' ? match.Index - 1 : match.Index;
+                    sb.Remove(removeStart, match.Index + match.Length - removeStart);
                 }
                 else
                 {

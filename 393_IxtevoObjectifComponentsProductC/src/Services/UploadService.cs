@@ -1255,12 +1255,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                 }
                 else
                 {
-                    // Removes " (n)" together with the space in front of it: the start index is
-                    // two before the digits and the length is the digits plus three. Example:
-                    // "report (3)" becomes "report", and the counter becomes 4. This assumes a
-                    // space directly precedes "(". A name such as "a(3)b" loses characters that do
-                    // not belong to the counter.
-                    newFileName.Remove(match.Groups[1].Index - 2, match.Groups[1].Length + 3);
+                    // Removes "(n)" together with a space directly in front of it. Example:
+                    // "report (3)" becomes "report", and the counter becomes 4.
+                    int removeStart = match.Index > 0 && newFileName[match.Index - 1] == ' ' ? match.Index - 1 : match.Index;
+                    newFileName.Remove(removeStart, match.Index + match.Length - removeStart);
                 }
             }
             else
