@@ -109,8 +109,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     {
                         var diagramWrapper = EntityService.GetWrapperInstance(session, diagram.SubtypeName);
                         // FirstOrDefault yields null when no requested diagram type fits this
-                        // wrapper, and the next statement reads ViewDataType from it.
+                        // wrapper, and the diagram is skipped.
                         var diagramViewDataService = diagramViewDataServices.FirstOrDefault(vds => vds.EntityType.IsAssignableFrom(diagramWrapper.GetType()));
+                        if (diagramViewDataService == null)
+                        {
+                            continue;
+                        }
                         var resultDiagram = new ResultDiagramViewData()
                                                 {
                                                     Name = diagram.Name,
