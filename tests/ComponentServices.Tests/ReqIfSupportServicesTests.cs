@@ -86,6 +86,18 @@ namespace ComponentServices.Tests
         }
 
         [Fact]
+        public void SpecObjectsDirectlyFollowingEachOtherAreAllRead()
+        {
+            var document = Document.Replace("</SPEC-OBJECT></SPEC-OBJECTS>",
+                "</SPEC-OBJECT><SPEC-OBJECT IDENTIFIER=\"r2\" LONG-NAME=\"Hold\">" +
+                "<TYPE><SPEC-OBJECT-TYPE-REF>t-req</SPEC-OBJECT-TYPE-REF></TYPE></SPEC-OBJECT></SPEC-OBJECTS>");
+
+            var importer = Read(new MemoryStream(Encoding.UTF8.GetBytes(document)));
+
+            Assert.Equal(new[] { "Hold", "Stop" }, importer.GetImportedObjects<SpecObject>().Select(o => o.LongName).OrderBy(n => n));
+        }
+
+        [Fact]
         public void AWrittenSpecObjectIsReadBackWithItsTypeAndValue()
         {
             var datatype = new DatatypeDefinitionString { Identifier = "dt-text", LongName = "Text", MaxLength = 80 };

@@ -76,6 +76,18 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void SourceFileCode_AnEditedBodyKeepsTheFilesCustomAttributes()
+        {
+            var dialog = Component.Loaded<SourceFileCodeDialogModel>(new SourceFileCodeDialogData { Name = "Engine", Body = "int speed;", CustomAttributes = "[Serializable]" });
+
+            dialog.Text = "int speed = 0;";
+
+            var sent = dialog.GetViewData<SourceFileCodeDialogData>();
+            Assert.Equal("int speed = 0;", sent.Body);
+            Assert.Equal("[Serializable]", sent.CustomAttributes);
+        }
+
+        [Fact]
         public void PackageDiagram_LinksAContainedPackageFromItsParentWhicheverEndTheContextIs()
         {
             var diagram = Component.Loaded<PackageDiagramWindowModel>(new PackageDiagramWindowData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.PackageDiagram", "2", 1) });

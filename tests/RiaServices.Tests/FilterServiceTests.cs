@@ -79,5 +79,24 @@ namespace RiaServices.Tests
                 Assert.Equal(4, FilterService.GetItems(session, items, "Other", filter).Count());
             }
         }
+
+        [Fact]
+        public void AnIndentedListOfFiltersKeepsTheConditionOfEachFilter()
+        {
+            var sent = new Filter("f") { Condition = new PredicateCondition { PredicateType = "StartsWith", PropertyName = "Name", Param = "a" } };
+            var indented = System.Xml.Linq.XDocument.Parse(Filter.SerializeFiltersToXml(new[] { sent })).ToString();
+
+            var received = Assert.Single(RiaService.GetFilter(new[] { indented }));
+            Assert.Equal(sent.ToXml(), received.ToXml());
+        }
+
+        [Fact]
+        public void ASqlConditionReachesTheServerWithItsParameter()
+        {
+            var sent = new Filter("f") { Condition = new SqlCondition { Type = "Builder", Param = "<Param ConditionContextEntityTypeName=\"IElement\">a &lt; b</Param>" } };
+
+            var received = Assert.Single(RiaService.GetFilter(new[] { sent.ToXml() }));
+            Assert.Equal(((SqlCondition)sent.Condition).Param, Assert.IsType<SqlCondition>(received.Condition).Param);
+        }
     }
 }
