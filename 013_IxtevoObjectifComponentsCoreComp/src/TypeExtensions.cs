@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon
         {
             // The open definitions of the type and of its interfaces are compared with IList<>,
             // so this is true for IList<T> itself and for types such as List<T>.
-            return (type != null && type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(IList<>) || type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IList<>))));
+            return IsOrImplementsGeneric(type, typeof(IList<>));
         }
 
         /// <summary>
@@ -31,7 +31,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon
         {
             // The same open-definition comparison applies here, so IEnumerable<T> itself and
             // generic types implementing it give true.
-            return (type != null && type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(IEnumerable<>) || type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(IEnumerable<>))));
+            return IsOrImplementsGeneric(type, typeof(IEnumerable<>));
+        }
+
+        private static bool IsOrImplementsGeneric(Type type, Type openDefinition)
+        {
+            return (type != null && type.IsGenericType && (type.GetGenericTypeDefinition() == openDefinition || type.GetInterfaces().Any(i => i.IsGenericType && i.GetGenericTypeDefinition() == openDefinition)));
         }
 
         /// <summary>

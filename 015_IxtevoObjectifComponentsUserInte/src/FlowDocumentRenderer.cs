@@ -116,14 +116,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControlsCommon
 
 				if ( block is Paragraph )
 				{
-					foreach ( Inline inline in (block as Paragraph).Inlines )
-					{
-						childAction( inline, param );
-						if ( inline is Span )
-						{
-							DoOnInlineCollection( (inline as Span).Inlines, param, childAction );
-						}
-					}
+					DoOnInlineCollection( (block as Paragraph).Inlines, param, childAction );
 				}
 				if ( block is Section )
 				{

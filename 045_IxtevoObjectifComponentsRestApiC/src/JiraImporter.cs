@@ -76,7 +76,6 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
 
             var issueImportResult = new IssueImportResult();
 
-            _jiraStatusList = new List<JiraStatus>();
             _onlyUpdateExistingRequirements = _instanceOnlyUpdateExistingRequirements;
             _removeDeletedIssues = _instanceRemoveDeletedIssues;
 

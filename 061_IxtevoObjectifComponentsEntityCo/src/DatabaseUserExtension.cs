@@ -333,7 +333,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             }
 
             // Case 1 : The user is member of the organization
-            if (dbUser.GetUser(organization) != null && !dbUser.GetUser(organization).IsDisabled)
+            var user = dbUser.GetUser(organization);
+            if (user != null && !user.IsDisabled)
             {
                 return true;
             }

@@ -128,6 +128,20 @@ namespace Ixtevo.RiaFramework.RiaDiagram
         }
 
         /// <summary>
+        /// Whether one end of an existing link is the given node: by entity id ignoring version, or,
+        /// for a node that has no entity id yet, by intermediary id on a link end without one.
+        /// </summary>
+        protected static bool LinkEndMatches(EntityId linkNodeId, string linkNodeIntermediaryId, GraphNodeViewModel node)
+        {
+            if (node.EntityId != null)
+            {
+                return linkNodeId != null && linkNodeId.EqualsIgnoreVersion(node.EntityId);
+            }
+
+            return linkNodeId == null && linkNodeIntermediaryId == node.IntermediaryId;
+        }
+
+        /// <summary>
         /// Implementations receive contextNode and both ids, and they return the nodes that the
         /// relationship connects to in the diagram.
         /// </summary>

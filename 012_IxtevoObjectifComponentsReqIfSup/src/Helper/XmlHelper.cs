@@ -44,15 +44,9 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             try {
                 var xel = XElement.Parse(xml);
 
-                // Attempt to get a prefix for the xhtml namespace.
-                string xhtmlPrefix = xel.GetPrefixOfNamespace("http://www.w3.org/1999/xhtml");
-                if (!string.IsNullOrEmpty(xhtmlPrefix)) {
-                    // The xmlns:prefix declaration on the root is removed here. Attributes already
-                    // in the xhtml namespace keep it, so ToString still writes a declaration for them.
-                    xel.Attribute(XNamespace.Xmlns + xhtmlPrefix).Remove();
-                }
-
-                // Take elements out of the xhtml namespace and drop its remaining declarations.
+                // Take elements out of the xhtml namespace and drop its declarations, the root's
+                // included. Attributes already in the xhtml namespace keep it, so ToString still
+                // writes a declaration for them.
                 foreach (var element in xel.DescendantsAndSelf().Where(cur => cur.Name.NamespaceName == "http://www.w3.org/1999/xhtml").ToList()) {
                     element.Name = element.Name.LocalName;
                 }

@@ -1346,14 +1346,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 stateMachine.InitialState = initialStateElement;
                 _Session.SaveOrUpdate(stateMachine);
 
-                initialStateNode = new ProcessStateMachineInitialNode(_Session)
-                {
-                    Name = string.Empty,
-                    StateMachineDiagram = stateMachineDiagram,
-                    StereoType = _Session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineInitialNode)),
-                    PseudoState = initialStateElement
-                };
-                _Session.Save(initialStateNode);
+                initialStateNode = CreateInitialStateNode(stateMachineDiagram, initialStateElement);
             }
 
             // Runs for existing initial states too, so a state machine whose initial state lost
@@ -1390,14 +1383,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                 }
                 if (initialStateNode == null)
                 {
-                    initialStateNode = new ProcessStateMachineInitialNode(_Session)
-                    {
-                        Name = string.Empty,
-                        StateMachineDiagram = stateMachineDiagram,
-                        StereoType = _Session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineInitialNode)),
-                        PseudoState = initialStateElement
-                    };
-                    _Session.Save(initialStateNode);
+                    initialStateNode = CreateInitialStateNode(stateMachineDiagram, initialStateElement);
                 }
                 transitionLink.Instance.Source = initialStateNode.Instance;
                 transitionLink.Instance.WaypointsAsString = BuildTransitionWaypoints(initialStateNode, firstStateNode);
@@ -1410,6 +1396,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
         /// the first state, then down to its top edge. Example: initial node at (0,0) and state at
         /// (200,100) give "16,8 250,8 250,100".
         /// </summary>
+        private ProcessStateMachineInitialNode CreateInitialStateNode(ProcessStateMachineDiagram stateMachineDiagram, PseudoState initialStateElement)
+        {
+            var initialStateNode = new ProcessStateMachineInitialNode(_Session)
+            {
+                Name = string.Empty,
+                StateMachineDiagram = stateMachineDiagram,
+                StereoType = _Session.GetGlobalStereoTypeByType(typeof(ProcessStateMachineInitialNode)),
+                PseudoState = initialStateElement
+            };
+            _Session.Save(initialStateNode);
+            return initialStateNode;
+        }
+
         private string BuildTransitionWaypoints(ProcessStateMachineInitialNode initialStateNode, ProcessStateMachineStateNode firstStateNode)
         {
             // The offsets 16 and 8 treat the initial node as 32 by 16 pixels; 50 is half the width

@@ -16,10 +16,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.ProcessHelper
 
         public static bool KillProcessListeningOnPort(int port)
         {
-            // Only a TCP row whose local port matches and whose foreign end is unset (a listening
-            // socket) is used, so a process that merely has a connection from that port is not stopped.
-            var process = GetAllProcesses().FirstOrDefault(p => p?.Port == port && p.Protocol == "TCP"
-                && p.ForeignAddress != null && p.ForeignAddress.EndsWith(":0"));
+            var process = GetListeningProcess(port);
 
             if (process != null)
             {
@@ -44,10 +41,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.ProcessHelper
 
         public static int GetProcessIdListeningOnPort(int port)
         {
-            // Returns 0 when no listening TCP row matches (the same rows KillProcessListeningOnPort
-            // uses), and also when netstat failed, since GetAllProcesses then yields an empty list.
-            var process = GetAllProcesses().FirstOrDefault(p => p?.Port == port && p.Protocol == "TCP"
-                && p.ForeignAddress != null && p.ForeignAddress.EndsWith(":0"));
+            // Returns 0 when no listening row matches, and also when netstat failed, since
+            // GetAllProcesses then yields an empty list.
+            var process = GetListeningProcess(port);
 
             if (process != null)
             {
@@ -61,6 +57,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreCommon.ProcessHelper
                 }
             }
             return 0;
+        }
+
+        /// <summary>
+        /// Only a TCP row whose local port matches and whose foreign end is unset (a listening
+        /// socket) is used, so a process that merely has a connection from that port is not taken.
+        /// </summary>
+        private static ProcessInfo GetListeningProcess(int port)
+        {
+            return GetAllProcesses().FirstOrDefault(p => p?.Port == port && p.Protocol == "TCP"
+                && p.ForeignAddress != null && p.ForeignAddress.EndsWith(":0"));
         }
 
         /// <summary>

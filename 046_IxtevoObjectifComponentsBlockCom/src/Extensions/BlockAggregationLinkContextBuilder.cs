@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
 		{
 			// A match needs the same relationship and both endpoints, by entity id ignoring
 			// version, or by intermediary id for a node that has no entity id.
-			return ((BlockDiagramWindowModel)diagram).BlockAggregationLinks.Any(link => (link.BlockAggregation.EntityId.EqualsIgnoreVersion(relationshipEntityId) && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId)) && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId))));
+			return ((BlockDiagramWindowModel)diagram).BlockAggregationLinks.Any(link => (link.BlockAggregation.EntityId.EqualsIgnoreVersion(relationshipEntityId) && LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode) && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode)));
 		}
 	}
 }

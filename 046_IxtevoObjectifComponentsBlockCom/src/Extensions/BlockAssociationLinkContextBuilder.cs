@@ -109,8 +109,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
         {
             return ((BlockDiagramWindowModel)diagram).BlockAssociationLinks
                 .Any(link => link.BlockAssociation.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
-                    && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
+                    && LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode)
+                    && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
         }
     }
 }

@@ -120,16 +120,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
                      && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
         }
 
-        private static bool LinkEndMatches(EntityId linkNodeId, object linkNodeIntermediaryId, GraphNodeViewModel node)
-        {
-            if (node.EntityId != null)
-            {
-                return linkNodeId != null && linkNodeId.EqualsIgnoreVersion(node.EntityId);
-            }
-
-            return linkNodeId == null && Equals(linkNodeIntermediaryId, node.IntermediaryId);
-        }
-
         private IEnumerable<GraphNodeViewModel> FindFlowPortContextNodes(
             InternalBlockDiagramWindowModel diagram,
             EntityId relationshipId,

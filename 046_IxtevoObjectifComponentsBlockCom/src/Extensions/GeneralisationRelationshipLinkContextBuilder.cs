@@ -205,14 +205,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
                 // match, ignoring version. An existing link in the opposite direction does not
                 // count.
                 return blockDiagram.GeneralisationRelationshipLinks.Any(link => link.GeneralisationRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId) &&
-                   (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId)) &&
-                   (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
+                   LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode) &&
+                   LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
             }
             else if (diagram is InternalBlockDiagramWindowModel internalBlockDiagram)
             {
                 return internalBlockDiagram.GeneralisationRelationshipLinks.Any(link => link.GeneralisationRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId) &&
-                   (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId)) &&
-                   (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
+                   LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode) &&
+                   LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
             }
 
             return false;

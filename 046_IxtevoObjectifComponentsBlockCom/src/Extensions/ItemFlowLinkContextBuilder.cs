@@ -203,15 +203,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
             {
                 return ((BlockDiagramWindowModel)diagram).ItemFlowRelationshipLinks
                     .Any(link => link.ItemFlowRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                        && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
-                        && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
+                        && LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode)
+                        && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
             }
             else if (diagram is InternalBlockDiagramWindowModel)
             {
                 return ((InternalBlockDiagramWindowModel)diagram).ItemFlowRelationshipLinks
                 .Any(link => link.ItemFlowRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
-                    && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
+                    && LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode)
+                    && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
             }
 
             return false;

@@ -180,14 +180,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
             if (diagram is BlockDiagramWindowModel context)
             {
                 return context.StandardPortRealizesLinks.Any(link => link.StandardPortRealizesRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                   && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
-                   && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
+                   && LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode)
+                   && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
             }
             else if (diagram is InternalBlockDiagramWindowModel internalContext)
             {
                 return internalContext.StandardPortRealizesLinks.Any(link => link.StandardPortRealizesRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                   && (sourceNode.EntityId != null ? link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) : link.SourceNodeId == null && Equals(link.SourceNodeIntermediaryId, sourceNode.IntermediaryId))
-                   && (targetNode.EntityId != null ? link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId) : link.TargetNodeId == null && Equals(link.TargetNodeIntermediaryId, targetNode.IntermediaryId)));
+                   && LinkEndMatches(link.SourceNodeId, link.SourceNodeIntermediaryId, sourceNode)
+                   && LinkEndMatches(link.TargetNodeId, link.TargetNodeIntermediaryId, targetNode));
             }
 
             return false;

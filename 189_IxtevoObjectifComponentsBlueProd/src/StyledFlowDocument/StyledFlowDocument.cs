@@ -190,14 +190,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 
                 if (block is Paragraph)
                 {
-                    foreach (var inline in (block as Paragraph).Inlines)
-                    {
-                        childAction(inline, param);
-                        if (inline is Span)
-                        {
-                            DoOnInlineCollection((inline as Span).Inlines, param, childAction);
-                        }
-                    }
+                    DoOnInlineCollection((block as Paragraph).Inlines, param, childAction);
                 }
                 if (block is Section)
                 {
