@@ -54,11 +54,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             }
 
             // Both conditions are required: a PIM stereotype, or one derived from it, and an
-            // AssignedLanguage exactly equal to LANGUAGE.MODELING. This overload does not use
+            // AssignedLanguage that starts with LANGUAGE.MODELING. This overload does not use
             // pimStereoType beyond its null check.
             bool hasPimStereotype = package.StereoType.IsStereotypeOrSubStereotypeOf(STEREOTYPE.PIM);
-            bool hasModelingLanguage = package.AssignedLanguage != null &&
-                                       package.AssignedLanguage == LANGUAGE.MODELING;
+            bool hasModelingLanguage = HasModelingLanguage(package);
 
             return hasPimStereotype && hasModelingLanguage;
         }
