@@ -23,9 +23,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             var viewDataResponse = "";
             var parentPattern = patternComposition.ParentAsPattern;
             var childPattern = patternComposition.ChildPattern;
-            // The search starts from the parent's own parents, so a child equal to the parent
-            // itself is not caught by this check.
-            if (IsChildPatternOf(childPattern, parentPattern.ParentPatternCompositions.Select(c => c.ParentAsPattern)))
+            // The parent itself is compared first, then the search continues through the
+            // parent's own parents.
+            if (parentPattern == childPattern || IsChildPatternOf(childPattern, parentPattern.ParentPatternCompositions.Select(c => c.ParentAsPattern)))
             {
                 viewDataResponse = "_MESSAGE_|Entity_PatternComposition_Validation_RecursiveRelationshipIsNotAllowed";
             }
