@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
           IEnumerable<IElement> recommendedRequirements)
         {
             DatabaseUser databaseUser = session.GetDatabaseUserOrDefault();
-            if (databaseUser == null)
+            if (databaseUser == null || contextFileProduct == null)
             {
                 SetDefaultDirectoryProductCheckInSettings( ref resultViewData );
                 return;
