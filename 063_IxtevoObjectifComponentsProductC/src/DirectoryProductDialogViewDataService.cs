@@ -129,9 +129,9 @@ public class DirectoryProductDialogViewDataService
     protected override void CopyToEntity(RiaSession session, DirectoryProduct targetEntity,
         DirectoryProductDialogViewData sourceViewData)
     {
-        // The creation date is overwritten with the current UTC time on every copy, updates
-        // included.
-        targetEntity.CreationDate = DateTime.UtcNow;
+        // The creation date is set to the current UTC time only when the entity has none yet.
+        if (targetEntity.CreationDate == default(DateTime))
+            targetEntity.CreationDate = DateTime.UtcNow;
 
         // DialogSettings
         SettingsServices.UpdateDialogSettings(session, sourceViewData.DialogSettings, sourceViewData.GetType());
