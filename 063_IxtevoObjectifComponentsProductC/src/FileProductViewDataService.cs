@@ -200,10 +200,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				// A wrapper parent is unwrapped and creation goes to the base class with the
-				// wrapped instance. No branch matches null, and a null parent throws at GetType();
+				// A wrapper parent is unwrapped and creation runs again with the wrapped
+				// instance. No branch matches null, and a null parent throws at GetType();
 				// a parent of any other type returns null.
-				result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 
 			return result;
