@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
         fileProduct = new FileProduct();
         obj.AddItemToOwnedElements(fileProduct);
       }
-      else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+      else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
       {
         fileProduct = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
       }
