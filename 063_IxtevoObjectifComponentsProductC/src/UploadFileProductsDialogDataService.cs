@@ -26,7 +26,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
       
       // The service is addressed by its full type name as a string, so renaming that class breaks
       // this call at runtime.
-      resultViewData = (UploadFileProductsDialogData)ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.ProductComponent.ProductServices.UploadProductService", "InitUploadProductsDialog", null, new List<ViewData>() , filter);
+      var commandResult = (UploadFileProductsDialogData)ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.ProductComponent.ProductServices.UploadProductService", "InitUploadProductsDialog", null, new List<ViewData>() , filter);
+      if (commandResult != null)
+      {
+        resultViewData.Files = commandResult.Files;
+        resultViewData.OrganizationsOrProjects = commandResult.OrganizationsOrProjects;
+        resultViewData.SelectedDirectoryId = commandResult.SelectedDirectoryId;
+      }
     }
   }
 }
