@@ -50,8 +50,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
       EndpointInformation newEndpointInformation, DbCreationMode dbCreationMode,
       string templateFileName)
     {
-      // Every failure, including the argument checks below, is caught and only logged, so a caller
-      // cannot tell whether the configuration file was written.
+      // Every failure, including the argument checks below, is logged and passed on to the caller.
       try
       {
         if (newEndpointInformation == null)
@@ -90,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
           Directory.CreateDirectory(serviceConfigurationPath);
         }
         // FileMode.CreateNew throws if a configuration with this service identifier already
-        // exists, and the catch below only logs it, so an existing file is never overwritten here.
+        // exists, so an existing file is never overwritten here.
         using (
             var fs =
                 new FileStream(
@@ -105,6 +104,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
       catch (Exception x)
       {
         _logger.Error($"Failed to create service configuration. {x.Message}", x);
+        throw;
       }
     }
 
