@@ -124,8 +124,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
           throw new ArgumentNullException("databaseName");
         }
 
-        // This domain is never unloaded, so each import leaves one AppDomain behind, and the
-        // CannotUnloadAppDomainException handler below is never reached.
+        // This domain is unloaded once the import finishes; a failed unload is only logged by the
+        // CannotUnloadAppDomainException handler below.
         var appDomain = BuildAppDomain();
         InitializeAssemblyLoader(appDomain);
         var actionsRunner = BuildDatabaseActionsRunnerInstance(appDomain);
@@ -134,6 +134,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
         actionsRunner.ImportProjectFromXmi(databaseConnectionString,
           templateFileName,
           projectName, projectShortName, projectKind, moveProjectToPresent);
+        AppDomain.Unload(appDomain);
       }
       catch (CannotUnloadAppDomainException e)
       {
@@ -162,13 +163,14 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
           throw new ArgumentNullException("databaseName");
         }
 
-        // As with the import, this domain is not unloaded after the move.
+        // As with the import, this domain is unloaded after the move.
         var appDomain = BuildAppDomain();
         InitializeAssemblyLoader(appDomain);
         var actionsRunner = BuildDatabaseActionsRunnerInstance(appDomain);
         InitRevisionHandling(actionsRunner);
         var databaseConnectionString = connectionInfo.GetConnectionString(databaseName);
         actionsRunner.MoveProjectToDate(databaseConnectionString, projectName, date);
+        AppDomain.Unload(appDomain);
       }
       catch (CannotUnloadAppDomainException e)
       {
