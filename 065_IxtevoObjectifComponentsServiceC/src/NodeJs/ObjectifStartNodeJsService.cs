@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.NodeJs
                 if (!string.IsNullOrEmpty(ObjectifNodeService.NodeJsInstallPath))
                 {
                     process.StartInfo.WorkingDirectory = ObjectifNodeService.NodeJsInstallPath;
-                    process.StartInfo.Arguments = Path.Combine(targetPath, filePath);
+                    process.StartInfo.Arguments = $"\"{Path.Combine(targetPath, filePath)}\"";
                 }
                 else
                 {
@@ -216,8 +216,10 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.NodeJs
                         {
                             return;
                         }
-                        // Removing the port key from hosts is what stops the restart loop.
-                        if (!hosts.ContainsKey(serverPort))
+                        // Removing the port key from hosts, or recording another process for it,
+                        // is what stops the restart loop.
+                        Process tracked;
+                        if (!hosts.TryGetValue(serverPort, out tracked) || tracked != exitedProcess)
                         {
                             return;
                         }
@@ -234,7 +236,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer.NodeJs
                         // the wait.
                         Thread.Sleep(TimeSpan.FromSeconds(10));
 
-                        if (!hosts.ContainsKey(serverPort))
+                        if (!hosts.TryGetValue(serverPort, out tracked) || tracked != exitedProcess)
                         {
                             return;
                         }
