@@ -327,6 +327,18 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
                 // ignore
             }
 
+            try
+            {
+                if (_userCredentialServiceHost != null)
+                {
+                    _userCredentialServiceHost.Close();
+                }
+            }
+            catch
+            {
+                // ignore
+            }
+
             _logger.Info("Service host closed.");
             // log4net is shut down last so that the closing message is still written.
             LogManager.Shutdown();
