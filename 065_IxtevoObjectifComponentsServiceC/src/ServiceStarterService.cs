@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
 {
     /// <summary>
     /// With ConcurrencyMode.Multiple calls may run in parallel, and the static subscriber list is
-    /// shared by all instances; nothing shown locks it.
+    /// shared by all instances, so every access to it locks the list.
     /// </summary>
     [ServiceBehavior(ConcurrencyMode = ConcurrencyMode.Multiple, IncludeExceptionDetailInFaults = true)]
     internal class ServiceStarterService : IServiceStarterDuplexService, IServiceStarterService
@@ -68,9 +68,12 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
                 // gives false instead of a fault.
                 IServiceStarterServiceCallback callback = OperationContext.Current.GetCallbackChannel<IServiceStarterServiceCallback>();
                 // Contains keeps a client that subscribes twice from being notified twice.
-                if (!_subscribers.Contains(callback))
+                lock (_subscribers)
                 {
-                    _subscribers.Add(callback);
+                    if (!_subscribers.Contains(callback))
+                    {
+                        _subscribers.Add(callback);
+                    }
                 }
                 return true;
             }
@@ -85,9 +88,12 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
             try
             {
                 IServiceStarterServiceCallback callback = OperationContext.Current.GetCallbackChannel<IServiceStarterServiceCallback>();
-                if (_subscribers.Contains(callback))
+                lock (_subscribers)
                 {
-                    _subscribers.Remove(callback);
+                    if (_subscribers.Contains(callback))
+                    {
+                        _subscribers.Remove(callback);
+                    }
                 }
                 return true;
             }
@@ -110,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
                 RemoveCallbacksOfClosedConnections();
                 // ToList takes a snapshot, and each call gets its own try, so one failing client
                 // does not stop the others from being notified.
-                _subscribers.Where(s => ((ICommunicationObject)s).State == CommunicationState.Opened).ToList().ForEach(callback =>
+                GetOpenSubscribers().ForEach(callback =>
                 {
                     try { callback.OnServiceStarted(serviceIdentifier); }
                     catch { /* There is not much we can do */ }
@@ -129,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
         public static void OnServiceStopped(string serviceIdentifier)
         {
             RemoveCallbacksOfClosedConnections();
-            _subscribers.Where(s => ((ICommunicationObject)s).State == CommunicationState.Opened).ToList().ForEach(callback =>
+            GetOpenSubscribers().ForEach(callback =>
             {
                 try { callback.OnServiceStopped(serviceIdentifier); }
                 catch { /* There is not much we can do */ }
@@ -139,7 +145,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
         public static void OnServiceException(string serviceIdentifier, string exceptionMessage)
         {
             RemoveCallbacksOfClosedConnections();
-            _subscribers.Where(s => ((ICommunicationObject)s).State == CommunicationState.Opened).ToList().ForEach(callback =>
+            GetOpenSubscribers().ForEach(callback =>
             {
                 try { callback.OnServiceException(serviceIdentifier, exceptionMessage); }
                 catch { /* There is not much we can do */ }
@@ -153,13 +159,24 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
         private static void RemoveCallbacksOfClosedConnections()
         {
             // Clean up callbacks from dead connections
-            _subscribers.RemoveAll(cb =>
+            lock (_subscribers)
             {
-                ICommunicationObject commObject = (ICommunicationObject)cb;
-                return (commObject.State == CommunicationState.Faulted
-                        || commObject.State == CommunicationState.Closing
-                        || commObject.State == CommunicationState.Closed);
-            });
+                _subscribers.RemoveAll(cb =>
+                {
+                    ICommunicationObject commObject = (ICommunicationObject)cb;
+                    return (commObject.State == CommunicationState.Faulted
+                            || commObject.State == CommunicationState.Closing
+                            || commObject.State == CommunicationState.Closed);
+                });
+            }
+        }
+
+        private static List<IServiceStarterServiceCallback> GetOpenSubscribers()
+        {
+            lock (_subscribers)
+            {
+                return _subscribers.Where(s => ((ICommunicationObject)s).State == CommunicationState.Opened).ToList();
+            }
         }
 
         public bool StartNodeJsForCollaboration(PlainObjectDataServices.EndpointInformation endpointInformation)
