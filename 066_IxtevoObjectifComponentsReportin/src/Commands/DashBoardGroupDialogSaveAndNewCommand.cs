@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Saves the group, then reuses the same window for a fresh group dialog.
     /// </summary>
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.None)]
+    [CommandRequiredAccessRight(AccessKind.Write | AccessKind.Create)]
     public class DashBoardGroupDialogSaveAndNewCommand : ViewModelCommand<DashBoardGroupDialogModel>
     {
         public override void Execute(DashBoardGroupDialogModel contextViewModel, object contextView)
