@@ -776,7 +776,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
         {
             var filters = new List<Filter>
             {
-                this.ActivityFilter, this.NoPackagesFilter
+                this.ActivityFilter
             };
 
             DashBoardCommandContextElementService.AddTemplateFilters(filters, true);
