@@ -189,11 +189,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                 if (dashBoardItemChartViewModel.ContextElementId != null && dashBoardItemChartViewModel.ContextElementId.HasAccessKind(RiaFramework.RiaAccessScopes.AccessKind.Read))
                     _dashBoardItems.Add(dashBoardItemChartViewModel);
             }
-            // View items are added with no context-element or read-access check, unlike KPIs and
-            // charts.
+            // View items without a context element are kept; one whose context element the user
+            // may not read is left out.
             foreach (var dashBoardItemViewViewModel in dashBoardWindowModel.DashBoardViews.Where(c => c.GroupId==GroupId))
             {
-                _dashBoardItems.Add(dashBoardItemViewViewModel);
+                if (dashBoardItemViewViewModel.ContextElementId == null || dashBoardItemViewViewModel.ContextElementId.HasAccessKind(RiaFramework.RiaAccessScopes.AccessKind.Read))
+                    _dashBoardItems.Add(dashBoardItemViewViewModel);
             }
         }
 
