@@ -126,14 +126,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                 if (_dashBoardItemTypeName != value)
                 {
                     _dashBoardItemTypeName = value;
-                    // OnDashboardItemTypeChanged runs before _dashBoardItemType is looked up
-                    // below, so anything it reads through DashBoardItemType still sees the
-                    // previous type object while the new name is already set.
-                    OnDashboardItemTypeChanged();
+                    // _dashBoardItemType is looked up before OnDashboardItemTypeChanged runs, so
+                    // anything it reads through DashBoardItemType sees the type for the new name.
 
                     // FirstOrDefault leaves _dashBoardItemType null when no available type has
                     // this name, for example while the list is still empty during loading.
                     _dashBoardItemType = AvailableDashBoardItemTypes.FirstOrDefault(type => type.Name == _dashBoardItemTypeName);
+                    OnDashboardItemTypeChanged();
                     FirePropertyChanged("DashBoardItemType");
                     FirePropertyChanged("DashBoardItemDetailedType");
                     Validate();
@@ -157,10 +156,10 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                 if (_dashBoardItemType != value)
                 {
                     _dashBoardItemType = value;
-                    // Throws when value is null, because Name is read before any check. The field
+                    // A null value clears the name. The field
                     // is already set, so assigning DashBoardItemTypeName then only refreshes the
                     // name and its dependants.
-                    DashBoardItemTypeName = value.Name;
+                    DashBoardItemTypeName = value?.Name;
                     FirePropertyChanged("DashBoardItemType");
                 }
             }
@@ -542,7 +541,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             _availableDashBoardItemTypes.CopyFromViewDataCollection(this, vd.AvailableDashBoardItemTypes);
 
             // This is the first point where the type list is populated, so the lookup can succeed;
-            // if the name is not found, null is assigned and the setter does nothing.
+            // if the name is not found, null is assigned and any previously selected type is cleared.
             DashBoardItemType = AvailableDashBoardItemTypes.FirstOrDefault(type => type.Name == DashBoardItemTypeName);
 
             UpdateContextKind();
