@@ -148,6 +148,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 			data.Position = Position;
 			data.FileProductName = FileProductName;
 			data.FileProductId = FileProductId;
+			data.ContextName = ContextName;
 		}
 
 		/// <summary>
