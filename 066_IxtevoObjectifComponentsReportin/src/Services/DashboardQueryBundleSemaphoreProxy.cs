@@ -69,8 +69,14 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 		private static void LoadBundleWithBlockingMechanismn(DashBoardWindowModel windowModel, DashBoardQueryBundleViewModel bundleToLoad)
 		{
 			BlockBundle(bundleToLoad, windowModel.EntityId);
-			LoadBundle(bundleToLoad);
-			ReleaseBundle(bundleToLoad);
+			try
+			{
+				LoadBundle(bundleToLoad);
+			}
+			finally
+			{
+				ReleaseBundle(bundleToLoad);
+			}
 		}
 
 		private static void BlockBundle(DashBoardQueryBundleViewModel dashboardQueryBundle, EntityId dashboardId)
