@@ -114,10 +114,13 @@ public class FormListViewReorderColumnBehavior : Behavior<ListView>
 		if (((GridView)AssociatedObject.View).Columns.Count == 0)
 			return;
 
-		// Numbers columns in their present order, so a column's index when this runs becomes its
-		// original position, e.g. the third column gets 2.
+		// Numbers columns in their declared order: columns already numbered keep their relative
+		// order and new ones follow, so on the first run the third column gets 2.
 		var columnPosition = 0;
-		foreach (var column in ((GridView)AssociatedObject.View).Columns)
+		var declaredOrder = ((GridView)AssociatedObject.View).Columns
+			.OrderBy(column => column.ReadLocalValue(ColumnOriginalPositionProperty) == DependencyProperty.UnsetValue ? long.MaxValue : GetColumnOriginalPosition(column))
+			.ToList();
+		foreach (var column in declaredOrder)
 		{
 			SetColumnOriginalPosition(column, columnPosition);
 			columnPosition++;
