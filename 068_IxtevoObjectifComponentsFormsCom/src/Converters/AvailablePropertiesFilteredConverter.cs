@@ -76,6 +76,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 
 			view.Filter = item =>
 							{
+								// a new pass over the source starts with its first item
+								if (ReferenceEquals(item, view.SourceCollection.Cast<object>().FirstOrDefault()))
+									filteredProperties.Clear();
+
 								var property = item as FormDesignerAvailableProperty;
 								if (property == null)
 									return true;
