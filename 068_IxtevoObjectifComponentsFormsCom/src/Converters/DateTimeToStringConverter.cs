@@ -40,9 +40,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
         return Binding.DoNothing;
       }
 
-      if( (bool)values[1] )
+      // A Local-kind value, such as a parsed string with a zone designator, is already local;
+      // ConvertTime would throw for it, because the source zone given is UTC.
+      if( (bool)values[1] && dateTime != DateTime.MinValue && dateTime.Kind != DateTimeKind.Local )
       {
-        // ConvertTime throws if the value's Kind is Local, because the source zone given is UTC.
         dateTime = TimeZoneInfo.ConvertTime( dateTime, TimeZoneInfo.Utc, TimeZoneInfo.Local );
       }
 
