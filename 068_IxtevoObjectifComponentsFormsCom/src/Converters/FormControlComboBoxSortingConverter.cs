@@ -3,6 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows.Data;
 
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
@@ -76,13 +77,21 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 			// before the refresh and put back afterwards.
 			if (comboBox != null)
 			{
-				comboBox.PropertyChanged += (sender, e) =>
+				if (refreshHandlers.TryGetValue(comboBox, out PropertyChangedEventHandler oldHandler))
+				{
+					comboBox.PropertyChanged -= oldHandler;
+					refreshHandlers.Remove(comboBox);
+				}
+
+				PropertyChangedEventHandler handler = (sender, e) =>
 				{
 					if (IsTargetPropertyChanged(e))
 					{
 						TransferSelectedValueAfterRefresh(collView, comboBox);
 					}
 				};
+				comboBox.PropertyChanged += handler;
+				refreshHandlers.Add(comboBox, handler);
 			}
 
 			// Without a combo box or a stereotype selection, every item passes the filter.
@@ -145,6 +154,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 		/// Static, so the guard is shared across every combo box that uses this converter.
 		/// </summary>
 		private static bool busyHandlingChangedEvent = false;
+
+		/// <summary>
+		/// The refresh handler currently subscribed on each combo box view model.
+		/// </summary>
+		private static readonly ConditionalWeakTable<FormControlComboBoxViewModel, PropertyChangedEventHandler> refreshHandlers =
+			new ConditionalWeakTable<FormControlComboBoxViewModel, PropertyChangedEventHandler>();
 
 		#endregion
 	}
