@@ -47,9 +47,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             double input;
-            // ConvertBack parses the incoming value as a string, so a double arriving here fails
-            // and yields UnsetValue.
-            if (double.TryParse(value as string, NumberStyles.Any, CultureInfo.InvariantCulture.NumberFormat, out input) == false)
+            // ConvertBack takes a double as it is and otherwise parses the incoming value as a
+            // string; anything else yields UnsetValue.
+            if (value is double)
+            {
+                input = (double)value;
+            }
+            else if (double.TryParse(value as string, NumberStyles.Any, CultureInfo.InvariantCulture.NumberFormat, out input) == false)
             {
                 Trace.TraceError("MultiplyDoubleConverter: invalid value");
                 return DependencyProperty.UnsetValue;
