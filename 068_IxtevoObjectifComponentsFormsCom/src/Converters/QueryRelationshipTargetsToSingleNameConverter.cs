@@ -38,9 +38,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 			if (targetsOrSources == null)
 				return string.Empty;
 
-			// SingleOrDefault throws if there is more than one element. A null collection gives an
+			// Only the first element's name is shown when there is more than one. A null collection gives an
 			// empty string, while an empty collection gives null.
-			var singleOrDefault = targetsOrSources.SingleOrDefault();
+			var singleOrDefault = targetsOrSources.FirstOrDefault();
 			if (singleOrDefault == null)
 				return null;
 
