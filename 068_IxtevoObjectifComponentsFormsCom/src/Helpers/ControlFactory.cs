@@ -113,10 +113,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             object minValue        = Application.Current.TryFindResource(UiCore.Constants.MinDateConstant);
             object maxValue        = Application.Current.TryFindResource(UiCore.Constants.MaxDateConstant);
 
-            // A missing resource leaves the bound at default(DateTime), which is the lower bound
-            // the comparisons below work against.
+            // A missing resource leaves the minimum at default(DateTime) and the maximum at
+            // DateTime.MaxValue, the widest range the comparisons below work against.
             MinDateConstant        = minValue is DateTime ? (DateTime)minValue : default(DateTime);
-            MaxDateConstant        = maxValue is DateTime ? (DateTime)maxValue : default(DateTime);
+            MaxDateConstant        = maxValue is DateTime ? (DateTime)maxValue : DateTime.MaxValue;
 
             object formControlImageIconTemplate = Application.Current.TryFindResource("Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.FormControlImageViewModelPropertyPaneIcon");
             FormControlImageIconTemplate        = formControlImageIconTemplate is DataTemplate ? (DataTemplate)formControlImageIconTemplate : new DataTemplate();
