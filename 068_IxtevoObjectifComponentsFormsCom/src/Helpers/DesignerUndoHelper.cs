@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             }
 
             // The oldest step is dropped so that at most 50 are kept.
-            if (_undoSteps.Count == MaxStoredLayoutCount)
+            if (_undoSteps.Count == MaxStoredLayoutCount && _currentLayoutIndex == _undoSteps.Count - 1)
             {
                 _undoSteps.RemoveAt(0);
             }
