@@ -136,7 +136,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                             else
                             {
                                 tabItem.Content = newTabContents;
-                                newTabContents.IsVisibleChanged += ContainedWpfGridOnIsVisibleChanged;
+                                if (isReadOnly)
+                                    newTabContents.IsVisibleChanged += ContainedReadOnlyWpfGridOnIsVisibleChanged;
+                                else
+                                    newTabContents.IsVisibleChanged += ContainedWpfGridOnIsVisibleChanged;
                             }
                             if (!isDesignerContext)
                             {
@@ -260,13 +263,22 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             if (!(wpfGrid.DataContext is FormControlPanelViewModel contained))
                 return;
 
-            // Always built as non-designer and not read-only, whatever flags the form was created
-            // with.
+            // Built as non-designer and not read-only. Read-only forms use
+            // ContainedReadOnlyWpfGridOnIsVisibleChanged instead.
             Generate(contained.TopMostViewModel, contained, wpfGrid, false, false);
 
             // Unsubscribes after building so showing the page again does not add its controls a
             // second time.
             wpfGrid.IsVisibleChanged -= ContainedWpfGridOnIsVisibleChanged;
+        }
+
+        private static void ContainedReadOnlyWpfGridOnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
+        {
+            if (!(sender is Grid wpfGrid) || !wpfGrid.IsVisible || !(wpfGrid.DataContext is FormControlPanelViewModel contained))
+                return;
+
+            Generate(contained.TopMostViewModel, contained, wpfGrid, false, true);
+            wpfGrid.IsVisibleChanged -= ContainedReadOnlyWpfGridOnIsVisibleChanged;
         }
 
         /// <summary>
