@@ -28,12 +28,18 @@ public class ImprovedComboBox : ComboBox
     /// </summary>
     protected object? LastSelectedItem;
 
+    private bool isUpdatingItems;
+
     public ImprovedComboBox()
     {
         // Keeps ImprovedSelectedItem, and so LastSelectedItem, in step with selections made in the
         // list.
         this.SelectionChanged += ( s, e ) =>
                                  {
+                                     if ( this.isUpdatingItems )
+                                     {
+                                         return;
+                                     }
                                      this.ImprovedSelectedItem = this.SelectedItem;
                                  };
     }
@@ -60,7 +66,15 @@ public class ImprovedComboBox : ComboBox
     protected override void OnItemsChanged( NotifyCollectionChangedEventArgs e )
     {
         this.OnPreItemsChangedEvent( new EventArgs() );
-        base.OnItemsChanged( e );
+        this.isUpdatingItems = true;
+        try
+        {
+            base.OnItemsChanged( e );
+        }
+        finally
+        {
+            this.isUpdatingItems = false;
+        }
         // Restore only when the base cleared the selection and the previous item is still present.
         if ( this.SelectedIndex == -1 && this.LastSelectedItem != null && this.Items.Contains( this.LastSelectedItem ) )
         {
