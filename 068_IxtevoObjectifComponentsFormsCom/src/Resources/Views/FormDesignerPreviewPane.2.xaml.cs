@@ -386,11 +386,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                 return;
             }
 
-            // The guard only returns when there is more than one selected control and the number
-            // of tab controls is not one, so a single selected control that is not a tab control
-            // still passes; First() below then throws.
-            if (_selectedFormControls.Count != 1 &&
-                _selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1)
+            // The guard returns when there is more than one selected control and the number of
+            // tab controls is not one, or when no tab control is selected at all.
+            if ((_selectedFormControls.Count != 1 &&
+                _selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1) ||
+                !_selectedFormControls.OfType<FormControlTabControlViewModel>().Any())
             {
                 return;
             }
@@ -469,9 +469,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
             }
 
             // This is the same guard as in CreateTabPageForSelectedTabControl, with the same
-            // behaviour when a single selected control is not a tab control.
-            if (_selectedFormControls.Count != 1 &&
-                _selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1)
+            // behaviour when no tab control is selected.
+            if ((_selectedFormControls.Count != 1 &&
+                _selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1) ||
+                !_selectedFormControls.OfType<FormControlTabControlViewModel>().Any())
             {
                 return;
             }
