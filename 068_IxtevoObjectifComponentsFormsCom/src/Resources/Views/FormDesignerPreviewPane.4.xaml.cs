@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                         var foundParent = false;
                         // Tries the clicked panel first and then climbs to each enclosing grid
                         // until one accepts the generated content. If no parent is found the
-                        // variables keep their values and the same panel is tried again.
+                        // loop stops without inserting.
                         while (!foundParent)
                         {
                             if (wpfGrid == null || designerPanel == null)
@@ -354,6 +354,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                                 {
                                     designerPanel = tempParent.Value.DesignerControl as FormControlPanelViewModel;
                                     wpfGrid = tempParent.Value.WpfControl as Grid;
+                                }
+                                else
+                                {
+                                    break;
                                 }
                             }
                         }
