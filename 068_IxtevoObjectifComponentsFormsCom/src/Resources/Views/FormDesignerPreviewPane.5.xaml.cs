@@ -324,12 +324,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 
                             RebuildPanel(panelGrid, controlAsPanel);
                             // A panel left empty after its own rebuild is dropped from both the
-                            // view model and the grid. The unwrap loop below still runs for it
-                            // with the removed grid.
+                            // view model and the grid. The unwrap loop below is skipped for it.
                             if (controlAsPanel.Controls.Count == 0)
                             {
                                 designerPanel.RemoveAtContent(designerPanel.FindIndexContent(formElement => formElement == controlAsPanel));
                                 wpfGrid.Children.Remove(panelGrid);
+                                return;
                             }
                             // Unwrap while the child panel holds a single element or runs in the
                             // same direction as its parent, since such a panel adds no layout.
