@@ -127,6 +127,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
             // The first selected element inside the lowest-indexed panel becomes the anchor. The
             // other selected elements are placed behind it.
             var firstControlInParent = formControlPanelViewModel.Controls.First(control => _selectedFormControls.Contains(control));
+            indexOfFirstSelectedControl = formControlPanelViewModel.Controls.IndexOf(firstControlInParent);
 
             // Moving the anchor to position 0 of the selection, and its panel to position 0 of the
             // parent list below, keeps both lists aligned by index. The two moves must stay
