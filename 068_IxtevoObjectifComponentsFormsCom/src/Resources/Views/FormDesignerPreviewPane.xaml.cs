@@ -102,6 +102,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 
 		private bool _contentFirstTimeLoading = true;
 
+		private bool _isCultureChangedAttached;
+
 		private readonly List<Border> _controlSelectionBorders = new List<Border>();
 
 		public bool IsExperimentalFeaturesEnabled
@@ -464,11 +466,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 			FormMainContentControl.Content = newDesignerGrid;
 
 			// Label bindings depend on the current culture and must be refreshed when it changes.
-			LocalizationManager.Instance.CultureChanged += (_, _) =>
-				{
-					// Bindable label properties must be updated when the culture changes!
-					((FormControlViewModel)_layout).FireBindablePropertiesChanged();
-				};
+			// The handler is attached once per pane and always reads the current layout.
+			if (!_isCultureChangedAttached)
+			{
+				_isCultureChangedAttached = true;
+				LocalizationManager.Instance.CultureChanged += (_, _) =>
+					{
+						// Bindable label properties must be updated when the culture changes!
+						((FormControlViewModel)_layout).FireBindablePropertiesChanged();
+					};
+			}
 
 			// Only the initial setup records an undo step here. Replacements record their own step
 			// afterwards, which avoids a duplicate entry.
