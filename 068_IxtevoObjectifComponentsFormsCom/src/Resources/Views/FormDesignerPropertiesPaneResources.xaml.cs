@@ -354,16 +354,43 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 				return;
 
 			// The source is refreshed after a culture change, which relists the localized property
-			// names. This handler, too, is never removed.
-			LocalizationManager.Instance.CultureChanged += (sender2, e2) =>
+			// names. The box leaves the refresh list when it unloads.
+			comboBox.Unloaded -= CultureDependentEditor_Unloaded;
+			comboBox.Unloaded += CultureDependentEditor_Unloaded;
+			if (!_cultureBindingComboBoxes.Contains(comboBox))
+				_cultureBindingComboBoxes.Add(comboBox);
+			SubscribeCultureChanged();
+		}
+
+		private readonly List<ComboBox> _cultureBindingComboBoxes = new List<ComboBox>();
+		private readonly List<XamDateTimeEditor> _cultureDateTimeEditors = new List<XamDateTimeEditor>();
+
+		private void SubscribeCultureChanged()
+		{
+			LocalizationManager.Instance.CultureChanged -= LocalizationManager_CultureChanged;
+			LocalizationManager.Instance.CultureChanged += LocalizationManager_CultureChanged;
+		}
+
+		private void CultureDependentEditor_Unloaded(object sender, RoutedEventArgs e)
+		{
+			_cultureBindingComboBoxes.Remove(sender as ComboBox);
+			_cultureDateTimeEditors.Remove(sender as XamDateTimeEditor);
+			if (_cultureBindingComboBoxes.Count == 0 && _cultureDateTimeEditors.Count == 0)
+				LocalizationManager.Instance.CultureChanged -= LocalizationManager_CultureChanged;
+		}
+
+		private void LocalizationManager_CultureChanged(object sender, EventArgs e)
+		{
+			foreach (var comboBox in _cultureBindingComboBoxes.ToList())
 			{
 				// update ItemsSource because we changed the localization
 				var bindingExpression = BindingOperations.GetBindingExpression(comboBox, ComboBox.ItemsSourceProperty);
-				if (bindingExpression == null)
-					return;
+				if (bindingExpression != null)
+					bindingExpression.UpdateTarget();
+			}
 
-				bindingExpression.UpdateTarget();
-			};
+			foreach (var dateTimeBox in _cultureDateTimeEditors.ToList())
+				dateTimeBox.FormatProvider = System.Threading.Thread.CurrentThread.CurrentCulture;
 		}
 
 		private void BindingComboBox_TextChanged(object sender, TextChangedEventArgs e)
@@ -484,8 +511,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 				return;
 
 			// The format is refreshed after a culture change so dates show in the new culture.
-			// This subscription is never removed.
-			LocalizationManager.Instance.CultureChanged += (i, j) => { dateTimeBox.FormatProvider = System.Threading.Thread.CurrentThread.CurrentCulture; };
+			// The editor leaves the refresh list when it unloads.
+			dateTimeBox.Unloaded -= CultureDependentEditor_Unloaded;
+			dateTimeBox.Unloaded += CultureDependentEditor_Unloaded;
+			if (!_cultureDateTimeEditors.Contains(dateTimeBox))
+				_cultureDateTimeEditors.Add(dateTimeBox);
+			SubscribeCultureChanged();
 
 			RedirectValueBindings(dateTimeBox, ValueEditor.ValueProperty, BindingMode.TwoWay);
 		}
