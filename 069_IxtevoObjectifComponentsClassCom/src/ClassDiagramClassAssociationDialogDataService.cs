@@ -135,8 +135,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 
             // This must run before the association's links are queried. It replaces each
             // intermediary id with the entity id of the newly inserted item, so the queries in the
-            // lines that follow see real ids. It reads both FirstClass and SecondClass, so neither
-            // may be null here.
+            // lines that follow see real ids. A null FirstClass or SecondClass is skipped there.
             InsertIntermediaryAttributesAndMapEntityIds(sourceViewData, session);
 
             SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
@@ -232,45 +231,51 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             // the same intermediary id yield one insert and one entity id.
             var intermediaryIdLookup = new Dictionary<string, EntityId>();
 
-            foreach (var attribute in sourceViewData.FirstClass.Attributes.Items)
+            if (sourceViewData.FirstClass != null)
             {
-                // Only the first item carrying a given intermediary id is inserted and given an
-                // entity id. Later items with the same id keep whatever EntityId they already had.
-                if (attribute.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(attribute.IntermediaryId))
+                foreach (var attribute in sourceViewData.FirstClass.Attributes.Items)
                 {
-                    var newEntityId = ViewDataServiceFactory.InsertViewData(session, attribute);
-                    attribute.EntityId = newEntityId;
-                    intermediaryIdLookup.Add(attribute.IntermediaryId, newEntityId);
+                    // Only the first item carrying a given intermediary id is inserted and given an
+                    // entity id. Later items with the same id keep whatever EntityId they already had.
+                    if (attribute.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(attribute.IntermediaryId))
+                    {
+                        var newEntityId = ViewDataServiceFactory.InsertViewData(session, attribute);
+                        attribute.EntityId = newEntityId;
+                        intermediaryIdLookup.Add(attribute.IntermediaryId, newEntityId);
+                    }
+                }
+
+                foreach (var property in sourceViewData.FirstClass.ClassProperties.Items)
+                {
+                    if (property.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(property.IntermediaryId))
+                    {
+                        var newEntityId = ViewDataServiceFactory.InsertViewData(session, property);
+                        property.EntityId = newEntityId;
+                        intermediaryIdLookup.Add(property.IntermediaryId, newEntityId);
+                    }
                 }
             }
 
-            foreach (var property in sourceViewData.FirstClass.ClassProperties.Items)
+            if (sourceViewData.SecondClass != null)
             {
-                if (property.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(property.IntermediaryId))
+                foreach (var attribute in sourceViewData.SecondClass.Attributes.Items)
                 {
-                    var newEntityId = ViewDataServiceFactory.InsertViewData(session, property);
-                    property.EntityId = newEntityId;
-                    intermediaryIdLookup.Add(property.IntermediaryId, newEntityId);
+                    if (attribute.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(attribute.IntermediaryId))
+                    {
+                        var newEntityId = ViewDataServiceFactory.InsertViewData(session, attribute);
+                        attribute.EntityId = newEntityId;
+                        intermediaryIdLookup.Add(attribute.IntermediaryId, newEntityId);
+                    }
                 }
-            }
 
-            foreach (var attribute in sourceViewData.SecondClass.Attributes.Items)
-            {
-                if (attribute.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(attribute.IntermediaryId))
+                foreach (var property in sourceViewData.SecondClass.ClassProperties.Items)
                 {
-                    var newEntityId = ViewDataServiceFactory.InsertViewData(session, attribute);
-                    attribute.EntityId = newEntityId;
-                    intermediaryIdLookup.Add(attribute.IntermediaryId, newEntityId);
-                }
-            }
-
-            foreach (var property in sourceViewData.SecondClass.ClassProperties.Items)
-            {
-                if (property.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(property.IntermediaryId))
-                {
-                    var newEntityId = ViewDataServiceFactory.InsertViewData(session, property);
-                    property.EntityId = newEntityId;
-                    intermediaryIdLookup.Add(property.IntermediaryId, newEntityId);
+                    if (property.IntermediaryId != null && !intermediaryIdLookup.ContainsKey(property.IntermediaryId))
+                    {
+                        var newEntityId = ViewDataServiceFactory.InsertViewData(session, property);
+                        property.EntityId = newEntityId;
+                        intermediaryIdLookup.Add(property.IntermediaryId, newEntityId);
+                    }
                 }
             }
 
