@@ -211,9 +211,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                     nameof(ClassDiagramWindowData.AdditionalEdges), sourceEntity, filter);
             }
 
-            // Unlike the other steps, this dereferences sourceEntity without a null check, so a
-            // null revision throws here instead of producing empty view data.
-            resultViewData.RevisionDateTime = sourceEntity.Instance.GetRevisionTimeOrDefault(session);
+            // The revision time is set only when a revision is given.
+            if (sourceEntity != null)
+            {
+                resultViewData.RevisionDateTime = sourceEntity.Instance.GetRevisionTimeOrDefault(session);
+            }
 
             if (sourceEntity?.Instance?.StereoType != null)
             {
