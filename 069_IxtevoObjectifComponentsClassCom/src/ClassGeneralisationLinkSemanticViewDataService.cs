@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 result = new IGeneralisation();
                 parentElement.AddItemToOwnedElements(result);
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 // A wrapper is unwrapped and handed to the base creation, so the branches above
                 // are not reapplied to the inner instance.
