@@ -64,9 +64,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         {
            if (sourceEntity != null)
            {
-              // This assumes an existing value always has a parent. A null Parent throws here
-              // before the later null check.
-              resultViewData.AssignedLanguage = sourceEntity.Parent.GetAssignedLanguage();
+              // An existing value without a parent keeps the default language here.
+              if (sourceEntity.Parent != null)
+              {
+                 resultViewData.AssignedLanguage = sourceEntity.Parent.GetAssignedLanguage();
+              }
            }
            else if (parentEntity != null)
            {
