@@ -36,9 +36,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 // feeds the detailed ClassDiagram view data below.
                 classDiagramViewData = EntityService.QueryEntity<ClassDiagram>(session, EntityService.GetEntityId(session, sourceEntity.Instance.SemanticElement));
 
-                // sourceEntity.ClassDiagram is dereferenced here without a null check, even though
-                // the block below does check it.
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.ClassDiagram.Instance, session);
+                // sourceEntity.ClassDiagram is checked for null here, as the block below
+                // also checks it.
+                if (sourceEntity.ClassDiagram != null)
+                    resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.ClassDiagram.Instance, session);
             }
 
             if (sourceEntity != null)
