@@ -304,9 +304,12 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
             }
             try
             {
-                // Join returns false on timeout without throwing, so the Abort path runs only when
-                // Join itself throws; the reference is cleared either way.
-                TaskRunningThread.Join(KillProcessTimeOut);
+                // A Join timeout is raised as an exception so the Abort path below runs; the
+                // reference is cleared either way.
+                if (!TaskRunningThread.Join(KillProcessTimeOut))
+                {
+                    throw new TimeoutException(string.Format("Task thread <{0}> did not finish within {1}.", TaskRunningThread.Name, KillProcessTimeOut));
+                }
             }
             catch (Exception ex)
             {
