@@ -314,10 +314,11 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 											{
 												continue;
 											}
-											// Start's day is not clamped here, so a Start of 29
-											// February throws in non-leap years. The outer catch
-											// then caps the wait at one minute.
-											if (new DateTime(dateTimeNow.Year, taskConfig.Start.Month, taskConfig.Start.Day, taskConfig.Start.Hour, taskConfig.Start.Minute, 0) > dateTimeNow)
+											// Start's day is clamped to the length of its month in
+											// the current year, so a Start of 29 February is due on
+											// 28 February in non-leap years.
+											var dayOfStartMonth = Math.Min(taskConfig.Start.Day, DateTime.DaysInMonth(dateTimeNow.Year, taskConfig.Start.Month));
+											if (new DateTime(dateTimeNow.Year, taskConfig.Start.Month, dayOfStartMonth, taskConfig.Start.Hour, taskConfig.Start.Minute, 0) > dateTimeNow)
 											{
 												continue;
 											}
@@ -620,9 +621,9 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager
 					return nextDateTime.AddMonths(1);
 
 				case TaskInterval.EveryYear:
-					// This throws when Start is 29 February and the current year is not a leap
-					// year.
-					nextDateTime = new DateTime(dateTimeNow.Year, taskConfig.Start.Month, taskConfig.Start.Day, taskConfig.Start.Hour, taskConfig.Start.Minute, 0);
+					// The day is clamped to the length of Start's month in the current year.
+					var dayOfStartMonth = Math.Min(taskConfig.Start.Day, DateTime.DaysInMonth(dateTimeNow.Year, taskConfig.Start.Month));
+					nextDateTime = new DateTime(dateTimeNow.Year, taskConfig.Start.Month, dayOfStartMonth, taskConfig.Start.Hour, taskConfig.Start.Minute, 0);
 					if (nextDateTime.Date == dateTimeNow.Date && nextDateTime > dateTimeNow)
 					{
 						return nextDateTime;
