@@ -9,12 +9,15 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 
 namespace Ixtevo.Objectif.Components.CoreComponent.MailboxService
 {
     public class ImapMailReceiveClient : MailReceiveClient
     {
         private readonly ImapClient _client;
+
+        private readonly ConditionalWeakTable<MailInfo, Folder> _mailFolders = new ConditionalWeakTable<MailInfo, Folder>();
 
         public ImapMailReceiveClient(string address, string username, string password, bool useSsl, int port = 993, bool skipSslVerification = false)
         {
@@ -134,7 +137,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailboxService
             return GetMailsFromFolderSince(SearchNamedFolder(folderPath), date, filterUids).ToList();
         }
 
-        private static IEnumerable<MailInfo> GetMailsFromFolder(Folder folder, IEnumerable<string> filterUids)
+        private IEnumerable<MailInfo> GetMailsFromFolder(Folder folder, IEnumerable<string> filterUids)
         {
             if (folder != null)
             {
@@ -147,12 +150,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailboxService
                 IEnumerable<Message> messages = folder.Messages.Where(message => !filterUids.Contains(message.UId.ToString(CultureInfo.InvariantCulture)));
                 foreach (var mailObject in GetMailObjectsFromMessages(messages).ToList())
                 {
+                    _mailFolders.Add(mailObject, folder);
                     yield return mailObject;
                 }
             }
         }
 
-        private static IEnumerable<MailInfo> GetMailsFromFolderSince(Folder folder, DateTime date, IEnumerable<string> filterUids)
+        private IEnumerable<MailInfo> GetMailsFromFolderSince(Folder folder, DateTime date, IEnumerable<string> filterUids)
         {
             if (folder != null)
             {
@@ -168,6 +172,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailboxService
 
                 foreach (var mailObject in GetMailObjectsFromMessages(messages).ToList())
                 {
+                    _mailFolders.Add(mailObject, folder);
                     yield return mailObject;
                 }
             }
@@ -296,7 +301,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.MailboxService
 
         public override bool DeleteMailFromServer(MailInfo mail)
         {
-            Folder folder = _client.Folders.All;
+            Folder folder;
+            if (!_mailFolders.TryGetValue(mail, out folder))
+            {
+                folder = _client.Folders.All;
+            }
 
             if (folder == null)
             {
