@@ -278,24 +278,24 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             {
                 // The same visited list is passed down, so every level of the walk shares one
                 // record of what has been seen.
-                visitedStereoTypes.AddRange(CreateStereoTypeDataDeep(session, stereoType.SuperStereotype, visitedStereoTypes));
+                CreateStereoTypeDataDeep(session, stereoType.SuperStereotype, visitedStereoTypes);
             }
 
             if (stereoType.RshipSourceStereoType != null)
             {
-                visitedStereoTypes.AddRange(CreateStereoTypeDataDeep(session, stereoType.RshipSourceStereoType, visitedStereoTypes));
+                CreateStereoTypeDataDeep(session, stereoType.RshipSourceStereoType, visitedStereoTypes);
             }
 
             if (stereoType.RshipTargetStereotype != null)
             {
-                visitedStereoTypes.AddRange(CreateStereoTypeDataDeep(session, stereoType.RshipTargetStereotype, visitedStereoTypes));
+                CreateStereoTypeDataDeep(session, stereoType.RshipTargetStereotype, visitedStereoTypes);
             }
 
             if (stereoType.ParentElementStereoTypeAggregations != null)
             {
                 foreach (var aggregation in stereoType.ParentElementStereoTypeAggregations)
                 {
-                    visitedStereoTypes.AddRange(CreateStereoTypeDataDeep(session, aggregation.ParentElementStereoType, visitedStereoTypes));
+                    CreateStereoTypeDataDeep(session, aggregation.ParentElementStereoType, visitedStereoTypes);
                 }
             }
 
