@@ -202,9 +202,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                         {
                             throw new Exception($"PropertyType.Type is '{specifiedType}' but property is not of type '{typeof(IEnumPropertyType).FullName}'");
                         }
-                        // First throws when no enum value has the default's name, which includes
-                        // the case where the default is null or not a string.
-                        defaultPropertyValue.ValueAsEnumValue = enumPropertyType.Values.First(v => (v.Name == userDefinedPropertyData.DefaultValue as string));
+                        // The default stays unset when no enum value has the default's name, which
+                        // includes the case where the default is null or not a string.
+                        defaultPropertyValue.ValueAsEnumValue = enumPropertyType.Values.FirstOrDefault(v => (v.Name == userDefinedPropertyData.DefaultValue as string));
                         break;
 
                     case PropertyTypeType.PTT_NUMERICPROPERTY:
