@@ -393,7 +393,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                     PropertyName = importingProperty.Name,
                     ContextStereoTypeName = contextStereoType.Name,
                     ContextStereoTypeHierarchy = contextStereoType.GetStereoTypeHierarchy(session),
-                    Message = $"_MESSAGE_|ExtensionImportConflict_AcceptedStereoTypeIsDifferent|{FormatStereoTypeHierarchy(existingPropertyType.AcceptedStereoType.GetStereoTypeHierarchy(session))}|{FormatStereoTypeHierarchy(importingProperty.AcceptedStereoTypeHierarchy)}"
+                    Message = $"_MESSAGE_|ExtensionImportConflict_AcceptedStereoTypeIsDifferent|{FormatStereoTypeHierarchy(existingPropertyType.AcceptedStereoType.GetStereoTypeHierarchy(session))}|{FormatStereoTypeHierarchy(importingProperty.AcceptedStereoTypeHierarchy ?? string.Empty)}"
                 };
             }
 
