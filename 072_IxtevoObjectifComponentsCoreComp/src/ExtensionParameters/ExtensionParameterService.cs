@@ -59,22 +59,21 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         /// </summary>
         public static IEnumerable<IExtensionParameterProvider> GetParameterProviders()
         {
-            foreach (var providerTypeInfo in KnownParameterProvidersInfos)
+            lock (KnownParameterProvidersLockObject)
             {
-                // The lookup happens outside the lock, so two threads may both construct a
-                // provider; the later assignment wins and only one instance stays in the
-                // dictionary.
-                if (!KnownParameterProvidersByFullName.ContainsKey(providerTypeInfo.Type.FullName))
+                foreach (var providerTypeInfo in KnownParameterProvidersInfos)
                 {
-                    lock (KnownParameterProvidersLockObject)
+                    // The lookup and creation happen under the lock, so each provider type is
+                    // constructed only once.
+                    if (!KnownParameterProvidersByFullName.ContainsKey(providerTypeInfo.Type.FullName))
                     {
                         KnownParameterProvidersByFullName[providerTypeInfo.Type.FullName] =
                             (IExtensionParameterProvider) providerTypeInfo.InvokeDefaultConstructor();
                     }
                 }
-            }
 
-            return KnownParameterProvidersByFullName.Values;
+                return KnownParameterProvidersByFullName.Values.ToList();
+            }
         }
 
         public static IEnumerable<AvailableExtensionParameterInfo> GetBuiltInParameters()
