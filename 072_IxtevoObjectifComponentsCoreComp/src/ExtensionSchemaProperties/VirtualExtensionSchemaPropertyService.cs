@@ -64,17 +64,24 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             // Create or get type instance
             foreach (var virtualPropertyInfo in KnownVirtualPropertyInfos)
             {
-                // The check runs outside the lock, so two threads can both construct an instance;
-                // the last write wins. Instances are keyed by full type name.
-                if (!KnownVirtualPropertiesByFullName.ContainsKey(virtualPropertyInfo.Type.FullName))
+                // The check runs inside the lock, so each type is constructed only once.
+                // Instances are keyed by full type name.
+                lock (KnownVirtualSchemaPropertiesLockObject)
                 {
-                    lock (KnownVirtualSchemaPropertiesLockObject)
-                    KnownVirtualPropertiesByFullName[virtualPropertyInfo.Type.FullName] = (IVirtualExtensionSchemaProperty) virtualPropertyInfo.InvokeDefaultConstructor();
+                    if (!KnownVirtualPropertiesByFullName.ContainsKey(virtualPropertyInfo.Type.FullName))
+                    {
+                        KnownVirtualPropertiesByFullName[virtualPropertyInfo.Type.FullName] = (IVirtualExtensionSchemaProperty) virtualPropertyInfo.InvokeDefaultConstructor();
+                    }
                 }
             }
 
             // Get all supported properties for the given owner type
-            return KnownVirtualPropertiesByFullName.Values.Where(propertyInstance => propertyInstance.IsAvailableForType(propertyOwnerType));
+            List<IVirtualExtensionSchemaProperty> knownProperties;
+            lock (KnownVirtualSchemaPropertiesLockObject)
+            {
+                knownProperties = KnownVirtualPropertiesByFullName.Values.ToList();
+            }
+            return knownProperties.Where(propertyInstance => propertyInstance.IsAvailableForType(propertyOwnerType));
         }
     }
 }
