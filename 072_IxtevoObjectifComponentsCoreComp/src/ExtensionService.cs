@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
         {
             var elementsWithExtensionsViewData = new ElementsWithExtensionsViewData();
 
-            var availableExtensionsPerStereotype = new Dictionary<long, IList<Extension>>();
+            var availableExtensionsPerStereotype = new Dictionary<Tuple<Project, long>, IList<Extension>>();
 
             var resultList = new List<ElementWithExtensionsViewData>();
 
@@ -341,17 +341,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
 
                 IList<Extension> availableExtensions;
 
-                if (!availableExtensionsPerStereotype.TryGetValue(element.StereoType.Id, out availableExtensions))
+                var contextElement = session.GetContextOrDefault(element) as Project;
+                if (contextElement == null)
                 {
-                    var contextElement = session.GetContextOrDefault(element) as Project;
-                    if (contextElement == null)
-                    {
-                        continue;
-                    }
+                    continue;
+                }
 
+                var cacheKey = Tuple.Create(contextElement, element.StereoType.Id);
+                if (!availableExtensionsPerStereotype.TryGetValue(cacheKey, out availableExtensions))
+                {
                     availableExtensions =
                         QueryAvailableExtensions(session, contextElement, element.StereoType).ToList();
-                    availableExtensionsPerStereotype[element.StereoType.Id] = availableExtensions;
+                    availableExtensionsPerStereotype[cacheKey] = availableExtensions;
                 }
 
                 var elementWithExtensionsView = CompileResult(element, availableExtensions);
