@@ -108,13 +108,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 {
                     var enumeration = propertyValue as IEnumerable;
                     
-                    // The item schema comes from the property's own ItemDefinition, not from
-                    // actualSchemaDefinition. The item's referenced schema wins over its inline
+                    // The item schema comes from the ItemDefinition of actualSchemaDefinition. The
+                    // item's referenced schema wins over its inline
                     // sub-properties.
                     var itemSchemaDefinition =
-                        schemaProperty.ItemDefinition.ReferencedSchema != null
-                            ? schemaProperty.ItemDefinition.ReferencedSchema.SubProperties
-                            : schemaProperty.ItemDefinition.SubProperties;
+                        actualSchemaDefinition.ItemDefinition.ReferencedSchema != null
+                            ? actualSchemaDefinition.ItemDefinition.ReferencedSchema.SubProperties
+                            : actualSchemaDefinition.ItemDefinition.SubProperties;
                     
                     // A value that is not IEnumerable, or items without sub-properties, contribute
                     // nothing and raise no error.
