@@ -170,21 +170,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 // Apply json to target's property.
                 if (jsonProperty.IsOfEnumerableType())
                 {
-                    valueHasBeenUpdated = ProcessEnumerableProperty(target, jsonValue, jsonProperty, propertyResolverInfo);
+                    valueHasBeenUpdated = ProcessEnumerableProperty(target, jsonValue, jsonProperty, propertyResolverInfo) || valueHasBeenUpdated;
                 }
                 else if (jsonProperty.IsOfObjectType())
                 {
-                    valueHasBeenUpdated = ProcessObjectProperty(target, jsonValue, jsonProperty, propertyResolverInfo);
+                    valueHasBeenUpdated = ProcessObjectProperty(target, jsonValue, jsonProperty, propertyResolverInfo) || valueHasBeenUpdated;
                 }
                 else
                 {
-                    valueHasBeenUpdated = ProcessProperty(target, jsonValue, jsonValueExists, jsonProperty, propertyResolverInfo);
+                    valueHasBeenUpdated = ProcessProperty(target, jsonValue, jsonValueExists, jsonProperty, propertyResolverInfo) || valueHasBeenUpdated;
                 }
             }
 
-            // Only the result of the last processed property is checked, because
-            // valueHasBeenUpdated is overwritten on each iteration. Earlier updates do not add the
-            // target when the final property returns false.
+            // The target is recorded when any processed property reported an update.
             if (valueHasBeenUpdated)
             {
                 _modifiedEntities.Add(target);
@@ -231,8 +229,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             }
 
             // A null JSON value is accepted and handled as an empty array downstream. Any other
-            // non-enumerable value is rejected.
-            if (jsonValue != null && !(jsonValue is IEnumerable))
+            // non-enumerable value, or a string, is rejected.
+            if (jsonValue != null && (!(jsonValue is IEnumerable) || jsonValue is string))
             {
                 throw ValidationExtensions.GetValidationException(SchemaValidationError_PropertyIsNotArrayInJson_LocalizationKey, propertyResolverInfo.ResolvedPropertyKey, propertyResolverInfo.TargetType.FullName);
             }
@@ -528,7 +526,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             var mainEntityId = isWrappingMetaCollection ? ownerEntityScope.EntityIdOrTempId : propertyEntityScope.EntityIdOrTempId;
             var dependingEntityId = isWrappingMetaCollection ? propertyEntityScope.EntityIdOrTempId : ownerEntityScope.EntityIdOrTempId;
             _extensionEntityHandler.RegisterDependency(dependingEntityId, mainEntityId, assignObjectEntityAction, isRequiredDependency);
-            ApplyJsonToEntity(schemaPropertyKey.ArtifactPropertyStereoType, true, targetPropertyValue, jsonValueAsDictionary, subProperties.ToList(),
+            ApplyJsonToEntity(schemaPropertyKey.ArtifactPropertyStereoType, true, targetPropertyValue, jsonValueAsDictionary, subPropertiesList,
                 l => l.OnObjectUpdating(_extensionEntityHandler, targetPropertyValue),
                 l => l.OnObjectUpdated(_extensionEntityHandler, targetPropertyValue));
             _extensionEntityHandler.EndEntityScope();
