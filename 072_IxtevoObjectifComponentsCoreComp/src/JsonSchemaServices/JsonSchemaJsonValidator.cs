@@ -36,9 +36,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
                 var schemaPropertyIdentifier = GetSchemaPropertyIdentifier(schemaProperty);
                 var propertyValue = GetJsonValue(parsedJson, schemaProperty);
 
-                // Properties whose type isn't a known simple type are skipped entirely, including
-                // their required check.
-                if (!Enum.TryParse(schemaProperty.Type, true, out JsonSchemaSimpleTypes schemaPropertyType))
+                // Optional properties whose own or referenced type isn't a known simple type are
+                // skipped entirely.
+                if (!Enum.TryParse((schemaProperty.ReferencedSchema ?? schemaProperty).Type, true, out JsonSchemaSimpleTypes schemaPropertyType) && !schemaProperty.IsRequired)
                 {
                     continue;
                 }
