@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         public IEnumerable<JsonSchemaProperty> Prioritize(RiaSession session, object propertyOwner, IEnumerable<JsonSchemaProperty> jsonSchemaProperties)
         {
             var orderedProperties = GetOrderedProperties(session, propertyOwner, jsonSchemaProperties.ToList());
-            return orderedProperties.Where(prop => prop != null);
+            return orderedProperties.Where(prop => prop != null).ToList();
         }
 
         /// <summary>
