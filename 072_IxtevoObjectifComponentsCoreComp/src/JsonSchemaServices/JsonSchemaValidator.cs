@@ -155,17 +155,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         {
             foreach (var schemaProperty in jsonSchemaProperties)
             {
-                if (string.IsNullOrEmpty(schemaProperty.Id))
+                if (!string.IsNullOrEmpty(schemaProperty.Id))
                 {
-                    continue;
-                }
+                    if (usedSchemaIds.Contains(schemaProperty.Id))
+                    {
+                        throw new JsonSchemaValidationException($"_MESSAGE_|JsonSchemaValidation_SchemaIdAlreadyInUse|{schemaProperty.Id}");
+                    }
 
-                if (usedSchemaIds.Contains(schemaProperty.Id))
-                {
-                    throw new JsonSchemaValidationException($"_MESSAGE_|JsonSchemaValidation_SchemaIdAlreadyInUse|{schemaProperty.Id}");
+                    usedSchemaIds.Add(schemaProperty.Id);
                 }
-
-                usedSchemaIds.Add(schemaProperty.Id);
 
                 if (schemaProperty.SubProperties != null && schemaProperty.SubProperties.Any())
                 {
