@@ -46,9 +46,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
     /// </summary>
     public Object CreateItemForEnumerableProperty(Object propertyOwner, String propertyName, Type propertyType)
     {
-      if (!IsValidTypeForRelationship(propertyType))
+      Type itemType = propertyType.IsGenericType ? propertyType.GetGenericArguments()[0] : propertyType;
+      if (!IsValidTypeForRelationship(itemType))
         return null;
-      return _factory.CreateInstanceOfType(propertyType);
+      return _factory.CreateInstanceOfType(itemType);
     }
 
     public void AddItemsToEnumerableProperty(Object propertyOwner, String propertyName, IEnumerable<Object> propertyValue, IEnumerable<Object> itemsToAdd)
