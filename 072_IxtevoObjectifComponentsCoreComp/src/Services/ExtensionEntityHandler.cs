@@ -63,9 +63,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
       public ExtensionEntityPersistenceContext EnterPersistentEntityScope(object entity)
       {
          entity.AssertEntityType();
-         // May return null when the type has no long Id, and may return a fresh new-entity id when
-         // Id is 0.
-         var entityId = CreatePersistentEntityId(entity);
+         // Uses a fresh new-entity id when the type has no long Id or when Id is 0.
+         var entityId = CreatePersistentEntityId(entity) ?? CreateNewEntityId();
          return InternalEnterEntityScope(entityId, entity, isEntityPersistent: true);
       }
 
