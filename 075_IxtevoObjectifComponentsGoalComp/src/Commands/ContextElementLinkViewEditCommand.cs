@@ -41,7 +41,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 			base.SetupDialog( contextViewModel, dialogModel );
 			// Without write access the dialog and its semantic element open read-only.
 			dialogModel.IsReadOnly = dialogModel != null && !dialogModel.HasWriteAccessKind;
-			dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+			if ( dialogModel.SemanticElement != null )
+				dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
 		}
 
 	}
