@@ -43,9 +43,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
          var goalHistory = base.QueryViewModelToProceed(contextViewModel);
 
             // if we're in revision context, highlight the latest revision
-            if (!(DevianceContextEntityId is RiaFramework.RiaViewData.RevisionEntityId devianceRevision))
+            if (goalHistory == null || !(DevianceContextEntityId is RiaFramework.RiaViewData.RevisionEntityId devianceRevision))
             {
-                // For a plain entity id, the history is shown without any highlighted entry.
+                // For a plain entity id or a missing history, the history is returned without any highlighted entry.
                 return goalHistory;
             }
 
