@@ -32,7 +32,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
             dialogModel.IsReadOnly = dialogModel != null && !dialogModel.HasWriteAccessKind;
             // The semantic element gets its own read-only flag from its own write access,
             // independent of the dialog's flag.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }
