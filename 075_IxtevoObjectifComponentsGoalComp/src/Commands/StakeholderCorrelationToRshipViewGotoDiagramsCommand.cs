@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// Lists the diagrams that contain the linked stakeholder and opens the one the user picks.
     /// </summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight(AccessKind.Create)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class StakeholderCorrelationToRshipViewGotoDiagramsCommand : ViewModelCommand<StakeholderCorrelationToRshipViewModel>
     {
         public override void Execute(StakeholderCorrelationToRshipViewModel contextViewModel, object contextView)
