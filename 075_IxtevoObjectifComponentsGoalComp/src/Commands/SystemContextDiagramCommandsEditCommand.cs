@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     {
         /// <summary>
         /// This is set during the base execute through UpdateDialogModel and is read after it
-        /// returns. It stays set across later runs of the same command instance.
+        /// returns. It is cleared at the start of each run of the command.
         /// </summary>
         private SystemContextDiagramDialogModel _dialogModel;
         #region Implementations of IViewModelCommand
@@ -47,6 +47,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
+            _dialogModel = null;
             base.Execute(contextViewModel, contextView);
             // Only when the user asked to open the diagram; a null model means the dialog never
             // reached UpdateDialogModel, for example when cancelled.
