@@ -83,7 +83,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             GraphNodeViewModel targetNode)
         {
             return goalDiagram.GoalConflictLinks.Any(link => link.GoalConflictRelationship.EntityId.EqualsIgnoreVersion(relationshipId)
+                                                     && link.SourceNodeId != null
                                                      && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                                                     && link.TargetNodeId != null
                                                      && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
