@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             // common node, a plain link by its source node. Matching compares Id directly, not
             // EqualsIgnoreVersion, and only the first match is extended, so a source never gets a
             // second separate or link through this path.
-            var existingOrLink = goalDiagram.GoalOrLinks.Where(a => (a.IsMultiEdge ? a.CommonGoalNodeId : a.SourceNodeId).Id == sourceGoalNode.Id).FirstOrDefault();
+            var existingOrLink = goalDiagram.GoalOrLinks.Where(a => (a.IsMultiEdge ? a.CommonGoalNodeId : a.SourceNodeId) != null && (a.IsMultiEdge ? a.CommonGoalNodeId : a.SourceNodeId).Id == sourceGoalNode.Id).FirstOrDefault();
 
             // The relationship is only referenced by the link, so it is marked query-only; it is
             // built once and shared by whichever of the three paths runs.
