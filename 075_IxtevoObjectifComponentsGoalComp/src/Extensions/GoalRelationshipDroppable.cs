@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
         {
             // Use case targets need their own functional scope right; every other target uses the
             // base check.
-            if (castedTargetViewModel.IsEntity(UseCaseEntityTypeName) || castedTargetViewModel.IsViewModel(UseCaseNodeViewTypeName) || castedTargetViewModel.IsEntity(UseCaseEntityTypeName))
+            if (castedTargetViewModel.IsEntity(UseCaseEntityTypeName) || castedTargetViewModel.IsViewModel(UseCaseNodeViewTypeName) || castedTargetViewModel.IsEntity(UseCaseReferenceEntityTypeName))
             {
                 return DragDropElementExtensions.HasFunctionScopeRightToCreateGoalDerivedUseCaseRshp();
             }
