@@ -436,6 +436,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
             data.DiagramDescription = this.DiagramDescription;
             data.DiagramContextName = this.DiagramContextName;
             data.DiagramContextId = this.DiagramContextId;
+            data.DiagramContextLabelPosition = this.DiagramContextLabelPosition;
 
             // Copy child collections
             data.GoalNodes = this._goalNodes.GetViewDataCollection<GoalNodeViewData>();
