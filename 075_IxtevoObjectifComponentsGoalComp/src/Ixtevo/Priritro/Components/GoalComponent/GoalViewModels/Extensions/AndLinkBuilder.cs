@@ -161,7 +161,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
 			// A multi link is matched on its common node, and a plain link on its source node. The
 			// comparison uses Id only. If several links match, only the first one is extended.
 			GoalAndLinkViewModel andLinkViewModel = goalDiagram.GoalAndLinks.Where(
-				a => (a.IsMultiEdge ? a.CommonGoalNodeId : a.SourceNodeId).Id == sourceGoalNode.Id).FirstOrDefault();
+				a => (a.IsMultiEdge ? a.CommonGoalNodeId : a.SourceNodeId) != null &&
+					(a.IsMultiEdge ? a.CommonGoalNodeId : a.SourceNodeId).Id == sourceGoalNode.Id).FirstOrDefault();
 
 			GoalAndRelationshipViewModel viewModel = new GoalAndRelationshipViewModel();
 			viewModel.Init(semantidElementId, null);
