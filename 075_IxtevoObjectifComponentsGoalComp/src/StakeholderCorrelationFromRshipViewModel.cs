@@ -105,9 +105,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // Dereferences CorrelationFromStakeholder without a check, so a deviance command with
-            // no source stakeholder throws a NullReferenceException.
-            yield return CorrelationFromStakeholder.EntityId;
+            // Yields the source stakeholder's id, or nothing when there is no source stakeholder.
+            if (CorrelationFromStakeholder != null)
+            {
+                yield return CorrelationFromStakeholder.EntityId;
+            }
         }
     }
 }
