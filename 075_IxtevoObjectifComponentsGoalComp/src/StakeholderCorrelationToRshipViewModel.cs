@@ -106,9 +106,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // Dereferences CorrelationToStakeholder without a check, so a deviance command on an
-            // unlinked row throws a NullReferenceException.
-            yield return CorrelationToStakeholder.EntityId;
+            // Yields nothing when no target stakeholder is linked.
+            if (CorrelationToStakeholder != null)
+            {
+                yield return CorrelationToStakeholder.EntityId;
+            }
         }
     }
 }
