@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels;
+using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.RiaFramework.RiaDiagram;
 using Ixtevo.RiaFramework.RiaDiagramEnums;
@@ -690,7 +691,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         /// <param name="viewData"><see cref="StakeholderReqInterstLinkViewData"/> to copy to.</param>
         protected override void CopyToViewData(ViewData viewData)
         {
-            // StereoTypeName and LinkEdgeLabelView are not written here, so they do not round-trip
+            // StereoTypeName is not written here, so it does not round-trip
             // through this method.
             StakeholderReqInterstLinkViewData StakeholderReqInterstLinkViewData = (StakeholderReqInterstLinkViewData)viewData;
 
@@ -713,6 +714,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
             StakeholderReqInterstLinkViewData.TargetNodeId = TargetNodeId;
             // Serialises the relationship child as its own view data. A null child becomes null.
             StakeholderReqInterstLinkViewData.StakeholderReqInterestRelationship = StakeholderReqInterestRelationship != null ? StakeholderReqInterestRelationship.GetViewData<StakeholderReqInterestRelationshipViewData>() : null;
+            StakeholderReqInterstLinkViewData.LinkEdgeLabelView = LinkEdgeLabelView != null ? LinkEdgeLabelView.GetViewData<LinkEdgeLabelViewData>() : null;
             StakeholderReqInterstLinkViewData.SourceNodeIntermediaryId = SourceNodeIntermediaryId;
             StakeholderReqInterstLinkViewData.TargetNodeIntermediaryId = TargetNodeIntermediaryId;
         }
