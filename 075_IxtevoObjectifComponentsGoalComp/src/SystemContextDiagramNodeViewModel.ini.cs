@@ -656,7 +656,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            yield return SystemContextDiagram.EntityId;
+            if (SystemContextDiagram != null)
+                yield return SystemContextDiagram.EntityId;
         }
 
         private long? _stereoTypeCustomColor;
