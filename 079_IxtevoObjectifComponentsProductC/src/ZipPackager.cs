@@ -252,11 +252,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductCommon
         {
             if (!_disposed)
             {
-                // Runs from the finalizer too, where closing the package touches other managed
-                // objects.
-                CloseZipPackage();
+                // Closing the package touches other managed objects, so it only happens on
+                // explicit disposal and never from the finalizer.
                 if (disposing)
+                {
+                    CloseZipPackage();
                     GC.SuppressFinalize(this);
+                }
                 _disposed = true;
             }
         }
@@ -358,7 +360,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductCommon
             {
                 using (var partStream = part.GetStream())
                 {
-                    var fullPath = HttpUtility.UrlDecode(part.Uri.ToString());
+                    var fullPath = HttpUtility.UrlDecode(part.Uri.ToString().Replace("+", "%2B"));
                     var partialPath = new StringBuilder();
 
                     var splitPath = fullPath.Split('/');
