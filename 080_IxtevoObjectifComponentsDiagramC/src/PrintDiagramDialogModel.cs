@@ -1422,14 +1422,14 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 			if (isPrintGlueBorder)
 			{
 				var totalWidth = (diagramLeftOffset + diagramWidth) + (columns - 1) * this.GlueBorderWidth;
-				while (totalWidth > columns * (this._extentWidth - 2 * this.CropBoxWidth))
+				while (this.GetNumberOfPageColumns(totalWidth) > columns)
 				{
 					columns++;
 					totalWidth = (diagramLeftOffset + diagramWidth) + (columns - 1) * this.GlueBorderWidth;
 				}
 				// The final count is worked out again from the widened total through
-				// GetNumberOfPageColumns. In landscape that divides by the extent height, while
-				// the loop above always uses the extent width. For 1200 and 560 per page the
+				// GetNumberOfPageColumns, which uses the same per-page width as the loop above.
+				// For 1200 and 560 per page the
 				// result is 3.
 				_numberOfPageColumns = Math.Max(1, this.GetNumberOfPageColumns(totalWidth));
 			}
@@ -1453,7 +1453,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 			if (isPrintGlueBorder)
 			{
 				var totalHeight = (diagramTopOffset + diagramHeight) + (rows - 1) * this.GlueBorderHeight;
-				while (totalHeight > rows * (this._extentHeight - 2 * this.CropBoxWidth))
+				while (this.GetNumberOfPageRows(totalHeight) > rows)
 				{
 					rows++;
 					totalHeight = (diagramTopOffset + diagramHeight) + (rows - 1) * this.GlueBorderHeight;
@@ -1496,7 +1496,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 		/// This is the total width available to the diagram across all page columns after crop
 		/// boxes, minus one glue border per join when glue borders are on. Example in portrait: 2
 		/// columns × 560 = 1120, less 1 × 50 glue, gives 1070. The landscape branch builds its
-		/// value from the extent height and the row count for the glue.
+		/// value from the extent height and the column count for the glue.
 		/// </summary>
 		private double GetOverallPrintableWidth()
 		{
@@ -1515,7 +1515,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 			else
 			{
 				var totalPageHeight = _numberOfPageColumns * (this._extentHeight - 2 * this.CropBoxWidth);
-				var undoneHeight = this.GlueBorderHeight * (this._numberOfPageRows - 1);
+				var undoneHeight = this.GlueBorderWidth * (this._numberOfPageColumns - 1);
 				if (!this._isPrintGlueBorder)
 				{
 					return totalPageHeight;
@@ -1545,7 +1545,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 			else
 			{
 				var totalPageWidth = _numberOfPageRows * (this._extentWidth - 2 * this.CropBoxWidth);
-				var undoneWidth = this.GlueBorderWidth * (this._numberOfPageColumns - 1);
+				var undoneWidth = this.GlueBorderHeight * (this._numberOfPageRows - 1);
 				if (!this._isPrintGlueBorder)
 				{
 					return totalPageWidth;
