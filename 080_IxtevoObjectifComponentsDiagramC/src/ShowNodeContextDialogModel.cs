@@ -213,9 +213,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
                 _linkContextNodeViewModel = value;
                 // Opening the dialog for a link context always switches to hiding existing
                 // entries. It then preselects every entry that remains visible.
-                // CheckVisibleEntries relies on IsVisible having already been updated by the
-                // IsHideExistingContextEntries setter.
+                // CheckVisibleEntries relies on IsVisible having already been recomputed for the
+                // new link context node.
                 IsHideExistingContextEntries = true;
+                UpdateEntriesVisibility();
+                UncheckInvisibleEntries();
                 CheckVisibleEntries();
                 FirePropertyChanged(nameof(LinkContextNodeViewModel));
                 FirePropertyChanged(nameof(IsShowContextLinksDialog));
