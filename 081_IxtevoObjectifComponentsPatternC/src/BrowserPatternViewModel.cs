@@ -563,8 +563,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
         private void UpdateConfigurationAndSelectionProperties()
         {
             // This resolves to null when the top-most view model is not a pattern selection
-            // dialog. The null is passed on unchanged.
+            // dialog. There is then no context element to check against, so nothing is updated.
             var selectPatternDialogModel = TopMostViewModel as ISelectPatternDialogModel;
+            if (selectPatternDialogModel == null)
+            {
+                return;
+            }
 
             UpdateConfigurationAndSelectionProperties(selectPatternDialogModel);
         }
