@@ -14,8 +14,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     public class PatternSettingDialogSaveCommand : ViewModelCommand<PatternSettingDialogModel>, IAsyncViewModelCommand
     {
         /// <summary>
-        /// On success the view is closed here, and closed again by the continuation in
-        /// BeginExecute, which also runs after a failure.
+        /// On success the view is closed here; BeginExecute runs only the operation in the
+        /// background and closes the view in its continuation, which also runs after a failure.
         /// </summary>
         public override void Execute(PatternSettingDialogModel contextViewModel, object contextView)
         {
@@ -29,7 +29,11 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
         public void BeginExecute(ViewModel contextViewModel, object contextView)
         {
             IsWorking = true;
-            var task = Task.Factory.StartNew(() => Execute((PatternSettingDialogModel)contextViewModel, contextView));
+            var task = Task.Factory.StartNew(() =>
+            {
+                ViewModelFactory.RemoveViewModelInstanceFromFactory((PatternSettingDialogModel)contextViewModel);
+                ApplyPatternService.ExecuteApplyPatternOperation((PatternSettingDialogModel)contextViewModel);
+            });
             // Runs on the UI context; the dialog is closed and marked clean even when applying
             // failed, after the errors have been processed.
             task.ContinueWith(t =>
