@@ -166,6 +166,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 				targetEntity.LastAccessDate = sourceViewData.LastAccessDate;
 			}
 			targetEntity.IsNavigationPinned = sourceViewData.IsNavigationPinned;
+			targetEntity.ShowNavigationBarWhenOpeningProject = sourceViewData.ShowNavigationBarWhenOpeningProject;
+			targetEntity.DontLoadLayoutSettingsWhenOpeningProject = sourceViewData.DontLoadLayoutSettingsWhenOpeningProject;
 			// The settings entity is saved before its owned profile settings list is saved.
 			session.SaveOrUpdate(targetEntity);
 			ViewDataServiceFactory.SaveOwnedEntityList<ProfileSettings, ProfileSettingsViewData>(session, targetEntity, targetEntity.ProfileSettings, sourceViewData.ProfileSettings);
