@@ -259,6 +259,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 
         private static void PreparePropertyTypeDefaultPropertyViewDataForUpdate(RiaSession session, IProperty targetEntity, PropertyTypeDefaultPropertyViewData sourceViewData)
         {
+            if (ReferenceEquals(targetEntity.PropertyTypeWhereIAmDefault, null))
+            {
+                return;
+            }
+
             switch (targetEntity.PropertyTypeWhereIAmDefault.Type)
             {
                 case PropertyTypeType.PTT_BOOLEANPROPERTY:
