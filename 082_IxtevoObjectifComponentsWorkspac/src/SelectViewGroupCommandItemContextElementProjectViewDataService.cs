@@ -58,10 +58,10 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 restApiConfigurations = ViewDataServiceFactory.LoadExtendingEntities<SelectViewGroupCommandItemContextElementProjectViewData>(session, "RestApiConfigurations", sourceEntity, filter, childCounts);
             }
 
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
             {
-                // Unlike StereoTypeId below, this line has no null check, so a project without a
-                // stereotype throws here.
+                // Like StereoTypeId below, the hierarchy is set only when the project has a
+                // stereotype.
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
 
