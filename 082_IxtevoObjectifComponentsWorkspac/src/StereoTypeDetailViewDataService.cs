@@ -616,13 +616,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
         }
 
         /// <summary>
-        /// Throws when two property types share a name but have different entity ids.
+        /// Throws when two property types share a name but have different entity ids, or are two
+        /// distinct new items without an entity id.
         /// </summary>
         private static void CheckDuplicatePropertyTypes(StereoTypeDetailViewData sourceViewData)
         {
             foreach (var ptlhs in sourceViewData.PropertyTypes.Items)
             {
-                if (sourceViewData.PropertyTypes.Items.Any(ptrhs => ptlhs.EntityId != ptrhs.EntityId && ptlhs.Name == ptrhs.Name))
+                if (sourceViewData.PropertyTypes.Items.Any(ptrhs => !ReferenceEquals(ptlhs, ptrhs) && (ptlhs.EntityId == null || ptlhs.EntityId != ptrhs.EntityId) && ptlhs.Name == ptrhs.Name))
                 {
                     throw new Exception($"_MESSAGE_|Workspace_StereotypeDetailViewDataService_Exceptions_PropertyTypesWithSameName|{sourceViewData.Name}|{ptlhs.Name}");
                 }
@@ -633,7 +634,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
         {
             foreach (var ptlhs in sourceViewData.StaticProperties.Items)
             {
-                if (sourceViewData.StaticProperties.Items.Any(ptrhs => ptlhs.EntityId != ptrhs.EntityId && ptlhs.Name == ptrhs.Name))
+                if (sourceViewData.StaticProperties.Items.Any(ptrhs => !ReferenceEquals(ptlhs, ptrhs) && (ptlhs.EntityId == null || ptlhs.EntityId != ptrhs.EntityId) && ptlhs.Name == ptrhs.Name))
                 {
                     throw new Exception($"_MESSAGE_|Workspace_StereotypeDetailViewDataService_Exceptions_StaticPropertiesWithSameName|{sourceViewData.Name}|{ptlhs.Name}");
                 }
