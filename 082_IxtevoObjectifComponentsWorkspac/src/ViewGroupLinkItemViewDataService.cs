@@ -113,6 +113,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             targetEntity.Link = sourceViewData.Link;
             targetEntity.Instance.Name = sourceViewData.Name;
 
+            var targetStereoTypeId = targetEntity.Instance.StereoType == null ? null : EntityService.GetEntityId(session, targetEntity.Instance.StereoType);
+
+            if (sourceViewData.StereoTypeId != null && !sourceViewData.StereoTypeId.EqualsIgnoreVersion(targetStereoTypeId))
+            {
+                targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            }
+
             // The id is read after the position may have been created above, so a freshly created
             // position counts as the current one.
             var targetElementId = targetEntity.Instance.ElementPosition == null ? null : EntityService.GetEntityId(session, targetEntity.Instance.ElementPosition);
