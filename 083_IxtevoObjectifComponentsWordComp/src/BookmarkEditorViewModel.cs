@@ -38,6 +38,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
                 {
                     _bookmarkID = value ?? string.Empty;
                     NotifyPropertyChanged(nameof(BookmarkID));
+                    Validate();
                 }
             }
         }
