@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 
                 // Predicates are returned only for a known collection. Without one the list is
                 // empty, even when common predicates exist.
-                if (WordService.ContextInfo != null && WordService.ContextInfo.PublicCollections.TryGetValue(CollectionName, out PropertyOrCollectionInfo collection))
+                if (WordService.ContextInfo != null && CollectionName != null && WordService.ContextInfo.PublicCollections.TryGetValue(CollectionName, out PropertyOrCollectionInfo collection))
                 {
                     if (WordService.TryGetElementContextInfo(collection.TypeAsString, out ElementContextInfo elementContext))
                     {
@@ -132,6 +132,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
             {
                 var properties = new Dictionary<string, string>();
                 if (WordService.ContextInfo == null
+                    || CollectionName == null
                     || !WordService.ContextInfo.PublicCollections.TryGetValue(CollectionName, out PropertyOrCollectionInfo collection)
                     || !WordService.TryGetElementContextInfo(collection.TypeAsString, out ElementContextInfo elementContext))
                 {
@@ -159,7 +160,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
                     return new Dictionary<string, string>();
                 }
 
-                if (!WordService.ContextInfo.PublicCollections.TryGetValue(CollectionName, out PropertyOrCollectionInfo collection)
+                if (WordService.ContextInfo == null
+                    || !WordService.ContextInfo.PublicCollections.TryGetValue(CollectionName, out PropertyOrCollectionInfo collection)
                     || !WordService.TryGetElementContextInfo(collection.TypeAsString, out ElementContextInfo elementContext))
                 {
                     return new Dictionary<string, string>();
@@ -282,7 +284,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
                     new XElement(OfficeCoreConstants.OFFICEDOCUMENT.XML_TAG_TEMPLATE_ID, DocumentTemplate.Key),
                     new XElement(OfficeCoreConstants.OFFICEDOCUMENT.XML_TAG_TEMPLATE_NAME, DocumentTemplate.Value),
                     new XElement(OfficeCoreConstants.OFFICEDOCUMENT.XML_TAG_COLLECTION_NAME, CollectionName),
-                    new XElement(OfficeCoreConstants.OFFICEDOCUMENT.XML_TAG_COLLECTION_RETURN_TYPE_NAME, _publicCollections.FirstOrDefault(k => k.Key == CollectionName).Value.Value),
+                    new XElement(OfficeCoreConstants.OFFICEDOCUMENT.XML_TAG_COLLECTION_RETURN_TYPE_NAME, _publicCollections.FirstOrDefault(k => k.Key == CollectionName).Value?.Value),
                     new XElement(OfficeCoreConstants.OFFICEDOCUMENT.XML_TAG_COLLECTION_EXPRESSION_PART_2, CollectionExpressionPart2),
                     new XElement(OfficeCoreConstants.OFFICEDOCUMENT.XML_TAG_COLLECTION_SORT_EXPRESSION, SortExpression)
                 );
