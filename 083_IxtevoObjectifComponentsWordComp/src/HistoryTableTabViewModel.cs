@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 		}
 
 		/// <summary>
-		/// Raises no change notification and does not rerun Validate.
+		/// Raises no change notification; validity is recomputed on every change.
 		/// </summary>
 		public TableStyle SelectedTableStyle
 		{
@@ -159,6 +159,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 			set
 			{
 				this._selectedTableStyle = value;
+				this.Validate();
 			}
 		}
 
@@ -214,8 +215,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 				return null;
 			}
 			// Initializer order matters: BookmarkID and MaxBookmarkNameLength are set before
-			// HistoryTableId, because its setter runs Validate. The style is set last, after that
-			// Validate has already run.
+			// HistoryTableId, because its setter runs Validate. The style is set last, and its
+			// setter runs Validate again.
 			return new HistoryTableTabViewModel
 			{
 				BookmarkID = (bookmarkName ?? string.Empty),
