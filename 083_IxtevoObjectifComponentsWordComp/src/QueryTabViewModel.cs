@@ -42,9 +42,9 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
 
         public override XElement ToXml()
         {
-            // Assumes QueryId matches an entry in AvailableQueries; with no match this is null.
+            // With no entry in AvailableQueries matching QueryId this is null and the hierarchical kind is written.
             QueryViewModel stereotypeItem = AvailableQueries.FirstOrDefault(qi => qi.Id == QueryId);
-            if (stereotypeItem.StereoTypeName == "QueryInstance")
+            if (stereotypeItem?.StereoTypeName == "QueryInstance")
             {
                 return new XElement(OFFICEDOCUMENT.XML_TAG_BOOKMARK_ROOT,
                     new XAttribute(OFFICEDOCUMENT.XML_ATTRIBUTE_BOOKMARK_KIND, OFFICEDOCUMENT.BOOKMARK_KIND_QUERY_INSTANCE),
