@@ -41,10 +41,11 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
             Instance.OfficeDocumentInfo = ofDocumentInfo;
 
             Instance.OfficeServiceClient = new OfficeServiceClient();
-            // On failure the document info and client are already replaced while IsInitialized
-            // keeps its previous value.
+            // On failure the document info and client are already replaced and IsInitialized
+            // is reset to false.
             if (!Instance.OfficeServiceClient.Init(ofDocumentInfo))
             {
+                Instance._isInitialized = false;
                 return false;
             }
 
@@ -56,6 +57,10 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddinViewModels
                 // it for null.
                 Instance.DocumentContextInfo =
                     ServiceClient.GetDocumentContextInfo(DocumentInfo.EntityId, DocumentInfo.ContextStereoTypeName);
+            }
+            else
+            {
+                Instance.DocumentContextInfo = null;
             }
 
             Instance._isInitialized = true;
