@@ -80,6 +80,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                 // edits are reloaded.
                 ViewModelService.RefreshViewModel(contextViewModel, int.MaxValue);
             } catch {
+                throw;
             } finally {
                 // Runs even if the unlock fails; the panes outside the document content host close
                 // and the document pane stays.
