@@ -35,10 +35,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         protected override void SetupDialog(TestCaseVerifyReqLinkViewModel contextViewModel, TestCaseVerifyReqLinkDialogModel dialogModel)
         {
             base.SetupDialog(contextViewModel, dialogModel);
-            // SemanticElement is dereferenced on the left before the null test on the right, so
-            // the null guard does not protect this assignment; read-only follows missing write
-            // access.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            // The assignment only applies when a SemanticElement is linked; read-only follows
+            // missing write access.
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }
