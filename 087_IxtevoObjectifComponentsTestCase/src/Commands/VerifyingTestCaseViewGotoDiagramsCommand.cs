@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         {
             // Only a confirmed dialog that actually opened a diagram passes the choice back to the
             // parent.
-            if (dialogResult == DialogResult.Yes
+            if ((dialogResult == DialogResult.Yes || dialogResult == DialogResult.OK)
                 && viewModelToShow.LastOpenedDiagram != null)
             {
                 // The property is looked up by reflection, so any parent type with a
