@@ -36,9 +36,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
                 return false;
             }
 
-            // Copies are always allowed here; a move also needs the verify relationship to be
-            // creatable from the test case to the target.
-            return dropType != DragDropType.Move || dragViewModel.EntityId.CanCreateRelationship(targetViewModel.EntityId, "TestCaseVerifyReqRshp");
+            // A move needs the verify relationship to be creatable from the dragged link, a copy
+            // from its source test case, to the target.
+            return (dropType == DragDropType.Move ? dragViewModel.EntityId : dragViewModel.SourceTestCaseId).CanCreateRelationship(targetViewModel.EntityId, "TestCaseVerifyReqRshp");
         }
 
         private static bool IsRequirementSliceViewModel(ViewModel targetViewModel, out Type targetViewModelType)
