@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 					{
 						// Reached from false, where this sets true, so clicking an unchecked box
 						// selects all.
-						if (!_allElementsAreChecked == false) value = true;
+						if (_allElementsAreChecked == false) value = true;
 					}
 
 					_allElementsAreChecked = value;
