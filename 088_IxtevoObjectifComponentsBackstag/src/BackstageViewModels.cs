@@ -271,10 +271,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 }
             }
 
-            // Child observation is set up here only for project packages already present; existing
-            // backlogs get only the direct Observe above, while backlogs and packages added later
-            // go through OnNewItemsAdded.
-            foreach (var createValueStreamsDialogPackageViewModel in _projectPackages)
+            // Child observation is set up here for backlogs and project packages already present,
+            // while backlogs and packages added later go through OnNewItemsAdded.
+            foreach (var createValueStreamsDialogPackageViewModel in _projectBacklogs.Concat(_projectPackages))
             {
                 createValueStreamsDialogPackageViewModel.ObserveChildPackages(viewModelToNotify, action, propertyNamesToObserve);
             }
@@ -504,6 +503,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             data.CurrentStateIcon = CurrentStateIcon;
             data.CurrentStateName = CurrentStateName;
             data.CurrentStateId = CurrentStateId;
+            data.StereoTypeHierarchy = StereoTypeHierarchy;
             data.ProjectStatus = ProjectStatus;
         }
 
