@@ -26,14 +26,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			{
 				contextViewModel
 			}) as CreateProjectViewModel;
-			// If the model is missing or creation is not allowed, the wait cursor is not reset
-			// here.
+			// If the model is missing or creation is not allowed, the wait cursor is reset
+			// without showing the view.
 			if (createProjectViewModel != null && CreateProjectOrOrganizationDialogExtension.AssertCanCreateProject(createProjectViewModel, associatedOperationsShown: false))
 			{
 				// The service's selected organization is preselected and its branch expanded
 				// before the view is displayed.
 				CreateProjectOrOrganizationDialogExtension.PreselectAndExpandOrganization(createProjectViewModel.Organizations, createProjectViewModel.SelectedOrganizationId);
 				ApplicationService.Backstage.BackstageContent = createProjectViewModel;
+				ViewModelService.CursorService.ResetOverrideCursor();
+			}
+			else
+			{
 				ViewModelService.CursorService.ResetOverrideCursor();
 			}
 		}
