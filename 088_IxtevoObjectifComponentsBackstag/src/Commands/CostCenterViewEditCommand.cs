@@ -7,7 +7,7 @@ using Ixtevo.RiaFramework.RiaViewModel.Commands;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(AccessKind.Delete)]
+	[CommandRequiredAccessRight(AccessKind.Write)]
 	[DefaultCommand]
 	public class CostCenterViewEditCommand : UpdateViewWithDialogCmd<CostCenterViewModel, CostCenterDialogModel>
 	{
