@@ -38,12 +38,16 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			IEnumerable<ViewModel> enumerable = Enumerable.Empty<ViewModel>();
 			IEnumerable<ViewModel> enumerable2 = Enumerable.Empty<ViewModel>();
 			CreateOrganizationViewModel dialogQueryResult = (CreateOrganizationViewModel)ViewModelService.ExecuteOperation(CreateOrganizationService, GetCreateOrganizationDialog, contextViewModel, enumerable, enumerable2);
-			// The model is cached only when organization creation is allowed. The model is still
-			// returned when it is not allowed, and Execute then shows it.
+			// The model is cached only when organization creation is allowed. When it is not
+			// allowed, null is returned and Execute shows nothing.
 			if (dialogQueryResult != null && CreateProjectOrOrganizationDialogExtension.AssertCanCreateOrganization(dialogQueryResult, true, true))
 			{
 				CreateProjectOrOrganizationDialogExtension.PreselectAndExpandOrganization(dialogQueryResult.Organizations, dialogQueryResult.SelectedOrganizationId);
 				ViewModelCache.CacheViewModel(dialogQueryResult);
+			}
+			else if (dialogQueryResult != null)
+			{
+				return null;
 			}
 			return dialogQueryResult;
 		}
