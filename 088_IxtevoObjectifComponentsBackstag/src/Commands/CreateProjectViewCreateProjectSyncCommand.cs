@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             }
             #endregion
 
-            // This flag is set before the operation and is not reset on any path in this method.
+            // This flag is set before the operation and is reset once the operation returns or fails.
             contextViewModel.IsCreationInProgress = true;
             var createdViewModels = new List<ViewModel>();
             EntityId projectId;
@@ -85,12 +85,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             }
             catch (Exception)
             {
+                contextViewModel.IsCreationInProgress = false;
                 // Any failure in the service is reported as a creation failure for the given name
                 // and ends the command, so the workspace is not refreshed.
                 OutputProvider.Instance.AddMessage(
                     (string)LocalizationService.Localize("CreateProjectViewModel_JalvonorBoxMessage_CreationFailed"), contextViewModel.Name);
                 return;
             }
+
+            contextViewModel.IsCreationInProgress = false;
 
             if (projectId != null)
             {
@@ -101,7 +104,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // Only a created entity of the project type opens a project workspace; other entity
             // types are only pinned and shown in the refreshed workspace.
-            if (projectId.EntityTypeId == PROJECT_FULL_NAME)
+            if (projectId != null && projectId.EntityTypeId == PROJECT_FULL_NAME)
             {
                 WorkspaceService.OpenProjectWorkspace(projectId);
             }
