@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Enums;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
@@ -215,9 +216,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             try
             {
                 string destinationFilePath = TempFileService.GetTempFilePath();
-                // The stream opens XMIContent as a path when it is set and falls back to
+                // The stream reads the XMIContent text when it is set and falls back to the file at
                 // XMIFilePath otherwise; an empty or null XMIContent selects the file path.
-                using (FileStream fileStream = new FileStream(string.IsNullOrEmpty(originalPayload) ? projectToCreate.XMIFilePath : originalPayload, FileMode.Open, FileAccess.Read))
+                using (Stream fileStream = string.IsNullOrEmpty(originalPayload)
+                    ? (Stream)new FileStream(projectToCreate.XMIFilePath, FileMode.Open, FileAccess.Read)
+                    : new MemoryStream(Encoding.UTF8.GetBytes(originalPayload)))
                 {
                     // The file is uploaded to a temp path first, and the operation is then handed
                     // that temp path instead of the local one.
