@@ -38,8 +38,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             ViewModelService.CursorService.ResetOverrideCursor();
          }
          // If the create-project service returned nothing or refused creation, viewModelToProceed
-         // is null here and is passed on to ShowView as is.
-         ShowView(contextViewModel, viewModelToProceed, contextView);
+         // is null here and no dialog is shown.
+         if (viewModelToProceed != null)
+         {
+            ShowView(contextViewModel, viewModelToProceed, contextView);
+         }
       }
 
       public override CreateValueStreamsDialogCreateProjectDialogModel QueryViewModelToProceed(CreateValueStreamsDialogValueStreamViewModel contextViewModel)
