@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 {
                     // This blocks only while a different entry is connecting. Executing the
                     // already selected entry again falls through to the checks below.
-                    if (model.SelectedEndpoint.IsConnecting)
+                    if (model.SelectedEndpoint != null && model.SelectedEndpoint.IsConnecting)
                     {
                         _logger.Warn("Client is already connecting to another endpoint.");
                         // avoid to authenticate and to start connecting to another database 
