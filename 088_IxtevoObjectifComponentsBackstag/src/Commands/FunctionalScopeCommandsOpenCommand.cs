@@ -45,6 +45,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             this.SetupViewModelToProceed(viewModelToProceed, cultureInfo?.IetfLanguageTag);
 
+            viewModelToProceed.IsLoading = false;
+            viewModelToProceed.ResetIsDirtyRecursive();
+
+            if (this.InformAboutNewStereoTypesIfNecessary(viewModelToProceed))
+            {
+                viewModelToProceed.IsDirty = true;
+            }
+
             // Step 06 - Show view
             ShowView(viewModelToProceed);
         }
