@@ -59,9 +59,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
     public override void Execute(ProjectUsersViewModel contextViewModel, object contextView)
     {
+      var groupCountBefore = contextViewModel.ProjectGroups.Count();
       base.Execute(contextViewModel, contextView);
-      // Assumes the base execute appended the new group last and that the list is not empty.
-      // Last() throws on an empty list.
+      // Assumes the base execute appended the new group last. Selection changes only when a
+      // group was actually added.
+      if (contextViewModel.ProjectGroups.Count() <= groupCountBefore)
+        return;
       contextViewModel.SelectedProjectGroup = contextViewModel.ProjectGroups.Last();
       contextViewModel.SelectedItem = contextViewModel.SelectedProjectGroup;
     }
