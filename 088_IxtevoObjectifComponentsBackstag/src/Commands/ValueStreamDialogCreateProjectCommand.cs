@@ -95,6 +95,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 if (createProjectViewModel == null
                     || !createProjectViewModel.AssertCanCreateProject(true, true))
                 {
+                    ViewModelService.CursorService.ResetOverrideCursor();
                     return null;
                 }
 
