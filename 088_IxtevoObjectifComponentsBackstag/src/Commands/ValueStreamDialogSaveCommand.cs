@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.RiaFramework.RiaAccessScopes;
@@ -117,9 +118,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             try
             {
                 string destinationFilePath = TempFileService.GetTempFilePath();
-                // XMIContent is used as the file path when it is set; otherwise the stored
-                // XMIFilePath is opened.
-                using (FileStream fileStream = new FileStream(string.IsNullOrEmpty(originalPayload) ? ProjectToCreate.XMIFilePath : originalPayload, FileMode.Open, FileAccess.Read))
+                // The XMIContent text is read when it is set; otherwise the file at XMIFilePath is
+                // opened.
+                using (Stream fileStream = string.IsNullOrEmpty(originalPayload)
+                    ? (Stream)new FileStream(ProjectToCreate.XMIFilePath, FileMode.Open, FileAccess.Read)
+                    : new MemoryStream(Encoding.UTF8.GetBytes(originalPayload)))
                 {
                     ViewModelService.PutLargeData(fileStream, destinationFilePath, conversation);
                 }
