@@ -620,10 +620,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 return false;
 
             // The selected parent is allowed when its owner path begins with the admin path. For
-            // example, admin "1.4" allows "1.4" and "1.4.7" but not "1.5". This is a plain prefix
-            // test with no separator check, so "1.4" also matches "1.40". StartsWith without a
-            // comparison argument compares using the current culture.
-            return selectedOrganization.HierarchicalOwnerId.StartsWith(adminOrgHierarchicalId);
+            // example, admin ",1,4," allows ",1,4," and ",1,4,7," but not ",1,5,". Both paths end
+            // with a separator, so ",1,4," does not match ",1,40,". The comparison is ordinal.
+            return selectedOrganization.HierarchicalOwnerId.StartsWith(adminOrgHierarchicalId, StringComparison.Ordinal);
         }
 
         public void RemoveItemFromAllAvailableGeographicalRegions(GeographicalRegionViewModel item)
@@ -974,7 +973,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // the empty or template option is also set. This way the view data never asks for a
             // migration the dialog did not show.
             if (!IsInMigrationFromOtherSystemMode)
-                IsMigrationFromOtherSystem = false;
+                createOrganizationViewData.IsMigrationFromOtherSystem = false;
         }
     }
 }
