@@ -177,13 +177,13 @@ _projectsToCreate.Remove(item);
         public bool IsProjectCreationInProgress
         {
             get { return _isProjectCreationInProgress; }
-            // Stores the value but raises no change notice, so bindings do not refresh when it
-            // changes.
+            // Stores the value and raises a change notice, so bindings refresh when it changes.
             set
             {
                 if (_isProjectCreationInProgress != value)
                 {
                     _isProjectCreationInProgress = value;
+                    FirePropertyChanged(nameof(IsProjectCreationInProgress));
                 }
             }
         }
@@ -193,13 +193,13 @@ _projectsToCreate.Remove(item);
         public bool IsProjectCreationStarted
         {
             get { return _isProjectCreationStarted; }
-            // Raises a change notice for IsConfirmed, not for IsProjectCreationStarted itself.
+            // Raises a change notice for IsProjectCreationStarted itself.
             set
             {
                 if (_isProjectCreationStarted != value)
                 {
                     _isProjectCreationStarted = value;
-                    FirePropertyChanged(nameof(IsConfirmed));
+                    FirePropertyChanged(nameof(IsProjectCreationStarted));
                 }
             }
         }
