@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       string searchTerm,
       UserCreationContext userCreationContext)
     {
-      if (_workingTask != null)
+      if (_workingTask != null && !_workingTask.IsCompleted)
         return _workingTask;
       return IsWorking ? FromResult<object>((object) null) : (_workingTask = Task.Factory.StartNew((Action) (() =>
       {
