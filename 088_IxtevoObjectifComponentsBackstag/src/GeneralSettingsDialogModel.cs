@@ -528,8 +528,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         }
 
         public bool SelfAndChildrenAreValid => this.AllAvailableGeographicalRegions.All(ar => ar.SelfAndChildrenAreValid)
-                                               && this.BackstageContentSettings.SelfAndChildrenAreValid
-                                               && this.PasswordSettingsView.SelfAndChildrenAreValid;
+                                               && (this.BackstageContentSettings?.SelfAndChildrenAreValid ?? true)
+                                               && (this.PasswordSettingsView?.SelfAndChildrenAreValid ?? true);
 
         /// <summary>
         /// Pushes dialog validation down before reading the base result, so the answer covers the
