@@ -154,12 +154,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
             if (dateParseSuccess)
             {
                 // an event reaching into the following year ends on the last day of the start year; the rest is kept for a second entry
-                if (endDate.Year > workingDayViewModel.StartDate.Year && workingDayViewModel.StartDate != DateTime.MinValue)
+                if (endDate.AddDays(-1).Year > workingDayViewModel.StartDate.Year && workingDayViewModel.StartDate != DateTime.MinValue)
                 {
                     // Example: 20241225 to 20250103 gives 25.12.2024 to 31.12.2024 here, with
-                    // 01.01.2025 to 03.01.2025 kept for a second entry.
+                    // 01.01.2025 to 02.01.2025 kept for a second entry.
                     workingDayViewModel.EndDate = new DateTime(workingDayViewModel.StartDate.Year, 12, 31);
-                    yearOverloadEndDate = new DateTime(endDate.Year, endDate.Month, endDate.Day);
+                    yearOverloadEndDate = endDate.AddDays(-1);
                     yearOverloadStartDate = new DateTime(endDate.Year, 1, 1);
                     yearOverload = true;
                 }
@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
                     // stays a one-day event.
                     if (endDate.AddDays(-1) > workingDayViewModel.StartDate)
                     {
-                        workingDayViewModel.EndDate = endDate;
+                        workingDayViewModel.EndDate = endDate.AddDays(-1);
                     }
                 }
             }
@@ -191,8 +191,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
             {
                 // fill in the days of the following year as a new workingDayViewModel if workingday spans over two years (e.g. 25.12.-03.01.)
                 var workingDayViewModelForOverload = new WorkingDayViewModel();
-                // The second entry gets no WorkingType; it takes only the dates and the
+                // The second entry takes the dates, the WorkingType and the
                 // description of the first one.
+                workingDayViewModelForOverload.WorkingType = iCalWorkingTypeViewModel;
                 workingDayViewModelForOverload.StartDate = yearOverloadStartDate;
                 workingDayViewModelForOverload.EndDate = yearOverloadEndDate;
                 workingDayViewModelForOverload.Description = workingDayViewModel.Description;
