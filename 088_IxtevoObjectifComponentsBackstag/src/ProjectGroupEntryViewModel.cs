@@ -257,14 +257,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         }
         
         /// <summary>
-        /// IsRoleGroup is read from the view data but is not written back here, so a change made in
-        /// this view model does not reach the view data.
+        /// Writes the flags, including IsRoleGroup, the name and all four collections back to the
+        /// view data.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData)
         {
             ProjectGroupEntryViewData entryViewData = (ProjectGroupEntryViewData)viewData;
             entryViewData.IsDisabled = IsDisabled;
             entryViewData.IsProjectAdministrator = IsProjectAdministrator;
+            entryViewData.IsRoleGroup = IsRoleGroup;
             entryViewData.Name = Name;
             entryViewData.ProjectGroupMemberUsers = _projectGroupMemberUsers.GetViewDataCollection<ProjectGroupMemberUserViewData>();
             entryViewData.ProjectGroupMemberGroups = _projectGroupMemberGroups.GetViewDataCollection<ProjectGroupMemberGroupViewData>();
