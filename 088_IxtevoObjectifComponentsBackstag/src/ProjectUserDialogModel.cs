@@ -105,10 +105,10 @@ public class ProjectUserDialogModel : ValidatingViewModel, IViewModelWithHourlyR
             if (_selectedHourlyRate != null)
             {
                 return base.IsValid && _projectGroupMembers.All(m => m.SelfAndChildrenAreValid)
-                               && _user.SelfAndChildrenAreValid && _selectedHourlyRate.SelfAndChildrenAreValid;
+                               && (_user == null || _user.SelfAndChildrenAreValid) && _selectedHourlyRate.SelfAndChildrenAreValid;
             }
             return base.IsValid && _projectGroupMembers.All(m => m.SelfAndChildrenAreValid)
-                           && _user.SelfAndChildrenAreValid;
+                           && (_user == null || _user.SelfAndChildrenAreValid);
         }
     }
 
