@@ -272,15 +272,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
       #endregion
       /// <summary>
-      /// Reads _databaseUser without a null check, so a user loaded without a database account
-      /// throws here.
+      /// Reads _databaseUser with a null check, so a user loaded without a database account
+      /// relies on its own validity only.
       /// </summary>
       public bool SelfAndChildrenAreValid
       {
          get
          {
             return base.IsValid &&
-                   _databaseUser.SelfAndChildrenAreValid;
+                   (_databaseUser == null || _databaseUser.SelfAndChildrenAreValid);
          }
       }
 
