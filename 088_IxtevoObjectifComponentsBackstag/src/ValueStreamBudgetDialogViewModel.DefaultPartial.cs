@@ -144,6 +144,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         protected override void CopyFromViewData(ViewData viewData)
         {
             var castedViewData = (ValueStreamBudgetDialogViewData)viewData;
+            _canExecuteBudgetSelectionAction = false;
             
             Name = castedViewData.Name;
 					// GetOrCreate can return an existing view model for the same view data rather
@@ -393,12 +394,16 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 					doesIdenticalProjectBudgetExist = false;
 				}
 			}
+			else if (this.ValueStreamProject == null || this.ValueStreamProject.Budgets == null)
+			{
+				IsTotalBudgetSelected = false;
+			}
 			else
 			{
 				IsTotalBudgetSelected = false;
 
-				// If ValueStreamProject is null here, this throws. The tick branch guards against
-				// null; this untick branch does not.
+				// ValueStreamProject is not null here; the branch above handles a missing
+				// project.
 				foreach (ValueStreamBudgetDialogProjectBudgetViewModel projectBudget in this.ValueStreamProject.Budgets)
 				{
 					if (((projectBudget.ValidFrom <= valueStreamBudget.ValidFrom || projectBudget.ValidFrom == null) &&
@@ -742,11 +747,17 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 		}
 
         /// <summary>
-        /// If ValueStreamProject is null, both branches throw.
+        /// With no project the box is forced off.
         /// </summary>
         private void UpdateTotalProjectBudgetSelection()
         {
             if (!_canExecuteBudgetSelectionAction) return;
+
+            if (ValueStreamProject == null || ValueStreamProject.Budgets == null)
+            {
+                IsTotalProjectBudgetSelected = false;
+                return;
+            }
 
 
 
