@@ -235,6 +235,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             }
 
 			SetValidationError( "ValidTo", errorMessage );
+			FirePropertyChanged( "ErrorMessage" );
 		}
 
 		private void ValidateHasIntervalOverlap()
