@@ -227,8 +227,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             }, "ValidFrom", "ValidTo");
             _budgets.Observe(this, (sender, e) =>
             {
-                // The sum is refreshed only when a Budget amount changes, not on add or remove, so
-                // a removed budget's amount stays in BudgetSum until another amount is edited.
+                // The sum is refreshed when a Budget amount changes and, through Observe, when a
+                // budget is added or removed.
                 BudgetSum = _budgets.Sum(c => c.Budget);
             }, nameof(ValueStreamBudgetViewModel.Budget));
 
