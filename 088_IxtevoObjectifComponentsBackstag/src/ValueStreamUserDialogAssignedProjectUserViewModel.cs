@@ -184,6 +184,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
 			data.DatabaseUserFullName = DatabaseUserFullName;
 			data.DatabaseUserId = DatabaseUserId;
+			data.UserId = UserId;
 			data.ProjectUserAvailabilities = ProjectUserAvailabilities is null ? null : ProjectUserAvailabilities.GetViewData<ProjectUserAvailabilitiesViewData>();
 		}
 
