@@ -288,6 +288,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
         public static bool IsUserAvailableInRequestedProjectInterval(ValueStreamUserDialogAvailableUserViewModel user, DateTime projectStartDate, DateTime projectEndDate)
         {
+            if (user.UserAvailabilities == null)
+                return false;
+
             return CalendarForRequestIntervalExists(user.UserAvailabilities.Calendars, projectStartDate, projectEndDate);
         }
 
