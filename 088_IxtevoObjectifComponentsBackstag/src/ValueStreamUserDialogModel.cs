@@ -568,6 +568,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 		    data.ValueStreamProjectName = ValueStreamProjectName;
 		    data.ValueStreamProjectId = ValueStreamProjectId;
 		    data.Name = Name;
+		    data.WorkingTimeUnit = WorkingTimeUnit;
+		    data.ProjectEndDate = ProjectEndDate;
+		    data.ProjectStartDate = ProjectStartDate;
+		    data.PortfolioName = PortfolioName;
+		    data.PortfolioId = PortfolioId;
             data.ProjectCalendar = ProjectCalendar?.GetViewData<ProjectCalendarsViewData>();
             data.ReplacingUsers = _replacingUsers.GetViewDataCollection<ValueStreamUserDialogProjectUserViewData>();
 		    data.AssignedProjectUsers = _assignedProjectUsers.GetViewDataCollection<ValueStreamUserDialogAssignedProjectUserViewData>();
@@ -611,7 +616,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 {
                     // Only days the project calendar treats as available count, toward both the
                     // day count and the user's time. The user's time on other days is ignored.
-                    if (ValueStreamUserDialogHelper.IsProjectAvailableDay(ProjectCalendar.Calendars, projectDay))
+                    if (ProjectCalendar != null && ValueStreamUserDialogHelper.IsProjectAvailableDay(ProjectCalendar.Calendars, projectDay))
                     {
                         availableDays++;
                         availableWorkingTime += ValueStreamUserDialogHelper.GetAvailableWorkingTime(
@@ -623,7 +628,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 // Average per project working day, not per calendar day. For example, 10 days in
                 // range with 8 open in the project calendar and 3840 summed user time gives 3840 /
                 // 8 = 480.
-                replacedWorkingTimeForUser =  (double)availableWorkingTime / availableDays;
+                replacedWorkingTimeForUser =  availableDays > 0 ? (double)availableWorkingTime / availableDays : 0;
             }
 
             // The cast truncates: 1000 / 3 = 333.33 is stored as 333. The result is written back
