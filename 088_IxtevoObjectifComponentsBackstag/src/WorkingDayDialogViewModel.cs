@@ -88,9 +88,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 try
                 {
                     this._isPropagatingValid = true; // begin circular propagation
-                    // A null WorkingDayView throws here, so this must only be read once a day is
-                    // set.
-                    return base.IsValid && this.WorkingDayView.SelfAndChildrenAreValid;
+                    // A null WorkingDayView contributes no child errors, so only the base result
+                    // counts then.
+                    return base.IsValid && (this.WorkingDayView == null || this.WorkingDayView.SelfAndChildrenAreValid);
                 }
                 finally
                 {
