@@ -47,10 +47,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       {
         if (_allICalImportWorkingDays != value)
         {
-          // The value must be a ViewModelCollection, because the as-cast gives null for any other
-          // type and foreach would then throw. Items are appended to the existing ones, not used
-          // to replace them.
-          foreach (var item in value as ViewModelCollection<WorkingDayViewModel>)
+          // Any observable collection of working days is accepted. Items are appended to the
+          // existing ones, not used to replace them.
+          foreach (var item in value)
           {
             _allICalImportWorkingDays.Add(item);
           }
