@@ -28,6 +28,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             typeof(FlowDocumentScrollViewer)
         };
 
+        private static readonly System.Collections.Generic.HashSet<UIElement>
+        VisitedElements = new System.Collections.Generic.HashSet<UIElement>();
+
         private static readonly System.Collections.Generic.IEnumerable<string>
         InvalideNames = new System.Collections.Generic.List<string>()
         {
@@ -53,8 +56,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             try
             {
                 IsWorking = true;
-                // Only the left Shift and Ctrl keys are read.
-                bool isShift = Keyboard.IsKeyDown(Key.LeftShift);
+                // Either Shift key is read, but only the left Ctrl key.
+                bool isShift = Keyboard.IsKeyDown(Key.LeftShift) || Keyboard.IsKeyDown(Key.RightShift);
                 bool isLeftCtrl = Keyboard.IsKeyDown(Key.LeftCtrl);
 
                 if (e.Key == Key.Tab && !isShift && !IgnoreTab(isLeftCtrl))
@@ -75,6 +78,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             finally
             {
                 IsWorking = false;
+                VisitedElements.Clear();
             }
         }
 
@@ -104,11 +108,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             }
 
             // A skipped type, name or read-only TextBox triggers another forward step until focus
-            // rests on an accepted element.
+            // rests on an accepted element or on one already reached.
             elementWithFocus = Keyboard.FocusedElement as UIElement;
             bool isReadonlyTextBox = elementWithFocus is TextBox tb && tb.IsReadOnly;
             string nameOfElementWithFocus = GetNameFromElementWithFocus(elementWithFocus);
-            if (InvalidTypes.Contains(elementWithFocus?.GetType()) || InvalideNames.Contains(nameOfElementWithFocus) || isReadonlyTextBox)
+            if ((InvalidTypes.Contains(elementWithFocus?.GetType()) || InvalideNames.Contains(nameOfElementWithFocus) || isReadonlyTextBox) && VisitedElements.Add(elementWithFocus))
             {
                 SetTabfocusToValidElementForward();
             }
@@ -163,7 +167,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             elementWithFocus = Keyboard.FocusedElement as UIElement;
             bool isReadonlyTextBox = elementWithFocus is TextBox tb && tb.IsReadOnly;
             string nameOfElementWithFocus = GetNameFromElementWithFocus(elementWithFocus);
-            if (InvalidTypes.Contains(elementWithFocus?.GetType()) || InvalideNames.Contains(nameOfElementWithFocus) || isReadonlyTextBox)
+            if ((InvalidTypes.Contains(elementWithFocus?.GetType()) || InvalideNames.Contains(nameOfElementWithFocus) || isReadonlyTextBox) && VisitedElements.Add(elementWithFocus))
             {
                 SetTabfocusToValidElementBackward();
             }
