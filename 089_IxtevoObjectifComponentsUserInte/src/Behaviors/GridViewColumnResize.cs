@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
                     {
                         return 1;
                     }
-                    if (Width.EndsWith("*"))
+                    if (Width != null && Width.EndsWith("*"))
                     {
                         double prefix;
                         if (double.TryParse(Width.Substring(0, Width.Length - 1), out prefix))
