@@ -55,19 +55,25 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             DockPanel viewMainContainer = UiHelper.TryFindParent<DockPanel>(container, "ViewMainContainer");
 
             var position = e.GetPosition(container);
-            var horizontalPosition = e.GetPosition(viewMainContainer);
 
             // Within 60 units of the list's top edge, each drag-over event scrolls 20 units up;
             // within 60 of its bottom edge, 20 down. Drag-over repeats while the pointer rests, so
             // holding near an edge keeps scrolling.
-            if (position.Y < 60)
+            if (scrollViewer != null && position.Y < 60)
             {
                 scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset - 20);
             }
-            else if (position.Y > container.ActualHeight - 60)
+            else if (scrollViewer != null && position.Y > container.ActualHeight - 60)
             {
                 scrollViewer.ScrollToVerticalOffset(scrollViewer.VerticalOffset + 20);
             }
+
+            if (horizontalScrollViewer == null || viewMainContainer == null)
+            {
+                return;
+            }
+
+            var horizontalPosition = e.GetPosition(viewMainContainer);
 
             // Horizontal scrolling is measured against the main view area, not the list: within 50
             // units of its left or right edge, each event moves the outer scroll viewer 25 units.
