@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
 			// With MatchWholeText the regex sees the text as it would be after the keystroke, with
 			// the typed text replacing the selection. Otherwise it sees only the typed characters.
 			var textToValidate = MatchWholeText ? AssociatedObject.Text.Remove(selectionStart, selectionLength).Insert(selectionStart, e.Text) : e.Text;
-			e.Handled = !ValidateInput(textToValidate);
+			e.Handled = !ValidateInput(textToValidate, MatchWholeText);
 		}
 
 		private void OnAfterTextInput(object sender, TextCompositionEventArgs e)
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
 			e.CancelCommand();
 		}
 
-		private bool ValidateInput(string textToValidate)
+		private bool ValidateInput(string textToValidate, bool isMerged = false)
 		{
 			var exp = GetBindingExpression();
 			// An unbound box rejects every character, because the error can only be shown through
@@ -307,10 +307,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
 			string validatationString;
 			try
 			{
-				// Inserts the already merged text at the selection again when MatchWholeText is
-				// on, so the range check sees it placed twice. If Remove or Insert throws, the
-				// input is accepted without a range check.
-				validatationString = AssociatedObject.Text.Remove(AssociatedObject.SelectionStart, AssociatedObject.SelectionLength)
+				// Typed text under MatchWholeText is already merged and is checked as it is. If
+				// Remove or Insert throws, the input is accepted without a range check.
+				validatationString = isMerged ? textToValidate : AssociatedObject.Text.Remove(AssociatedObject.SelectionStart, AssociatedObject.SelectionLength)
 					.Insert(AssociatedObject.SelectionStart,
 						textToValidate);
 			}
