@@ -65,6 +65,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
 
         public TabControl AssociatedTabControl { get; private set; }
 
+        private bool _isSortingTabItems;
+
         /// <summary>
         /// Returns the tab to place at curPosition, or null to leave that slot empty. Tabs that are
         /// never returned are left out of Items.
@@ -99,6 +101,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             }
             ((INotifyCollectionChanged)AssociatedObject.Items).CollectionChanged += (sender, e) =>
             {
+                // Changes made by a running sort do not start another one.
+                if (_isSortingTabItems)
+                {
+                    return;
+                }
                 // Move and Reset do not trigger a re-sort.
                 if (e.Action == NotifyCollectionChangedAction.Add ||
                     e.Action == NotifyCollectionChangedAction.Remove ||
@@ -146,6 +153,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             if (!string.IsNullOrEmpty(tabPositionSettings))
             {
                 tabControl.BeginInit();
+                _isSortingTabItems = true;
                 var tabItems = tabControl.Items.OfType<TabItem>().ToList();
                 tabControl.Items.Clear();
                 var maxPosition = tabItems.Count - 1;
@@ -158,6 +166,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
                         tabControl.Items.Add(tabItem);
                     }
                 }
+                _isSortingTabItems = false;
                 tabControl.EndInit();
                 // Going through -1 forces a selection change even when the index was already 0, so
                 // the first tab of the new order is selected.
