@@ -926,6 +926,8 @@ public class TextBoxSnippetContextMenuAttachedBehavior
             // Clear Bindings
             BindingOperations.ClearBinding(textBox, DefaultContextStereoTypeIdProperty);
             BindingOperations.ClearBinding(textBox, DefaultContextEntityIdProperty);
+            textBox.ClearValue(DefaultContextStereoTypeIdProperty);
+            textBox.ClearValue(DefaultContextEntityIdProperty);
 
             var contextViewModel = textBox.GetValue(ContextElementProperty) as ViewModel ?? textBox.DataContext as ViewModel;
             // Deleted or uninstantiated view models leave the defaults cleared, so no snippets are
