@@ -110,15 +110,16 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             // A stored size of zero or less means nothing was saved yet, so the window's own Width
             // and Height are used. If either is still zero, the window is left as it is.
             if (width <= 0)
-                width = (long)window.Width;
+                width = double.IsNaN(window.Width) ? 0 : (long)window.Width;
 
             if (height <= 0)
-                height = (long)window.Height;
+                height = double.IsNaN(window.Height) ? 0 : (long)window.Height;
 
             if (width == 0 || height == 0)
                 return;
 
-            var dialogPositionWithSize = new Rect(window.Left, window.Top, width, height);
+            var dpi = VisualTreeHelper.GetDpi(window);
+            var dialogPositionWithSize = new Rect(window.Left * dpi.DpiScaleX, window.Top * dpi.DpiScaleY, width, height);
             var adjustedPosition = AdjustDialogPosition(window, dialogPositionWithSize);
 
             window.Left = adjustedPosition.Left;
