@@ -81,10 +81,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
 
             if (GetIsMaximized(DialogModel))
             {
-                // Maximizing applies to the hosting Window found above the control, not to the
-                // control.
-                var p = UiHelper.TryFindParent<Window>(AssosiatedControl);
-                p.WindowState = WindowState.Maximized;
+                // Maximizing applies to the control when it is a Window, otherwise to the hosting
+                // Window found above the control, if there is one.
+                var p = AssosiatedControl as Window ?? UiHelper.TryFindParent<Window>(AssosiatedControl);
+                if (p != null)
+                {
+                    p.WindowState = WindowState.Maximized;
+                }
             }
 
             AssosiatedControl.SizeChanged += Window_SizeChanged;
@@ -100,7 +103,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             {
                 Window win;
 
-                if (AssosiatedControl.GetType() == typeof(Window))
+                if (AssosiatedControl is Window)
                 {
                     win = (Window)AssosiatedControl;
                 }
