@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             {
                 return;
             }
-            var mousePos = (Vector)Mouse.GetPosition(AssociatedObject);
+            var mousePos = (Vector)AssociatedObject.RenderTransform.Transform(Mouse.GetPosition(AssociatedObject));
             // Keeps the content point under the mouse in place. Example: offset 0, mouse at 100,
             // factor 2 gives (0 + 100) * 2 - 100 = 100, so that point stays at 100.
             var newOffset = (Vector)(Offset + mousePos) * x - mousePos;
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
             {
                 return;
             }
-            var mousePos = (Vector) Mouse.GetPosition(AssociatedObject);
+            var mousePos = (Vector) AssociatedObject.RenderTransform.Transform(Mouse.GetPosition(AssociatedObject));
             var newOffset = (Vector) (Offset + mousePos)*speed - mousePos;
             var newPosition = (Point) newOffset;
 
@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Behaviors
 
         private void EnsureRenderTransform()
         {
-            if (AssociatedObject.RenderTransform != null && AssociatedObject.RenderTransform is ScaleTransform)
+            if (_transformGroup != null && AssociatedObject.RenderTransform == _transformGroup)
             {
                 return;
             }
