@@ -232,6 +232,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
           // leave the image without data.
           var memoryStream = new MemoryStream();
           bitmap.Save(memoryStream, ImageFormat.Png);
+          memoryStream.Position = 0;
           bitmapImage.BeginInit();
           bitmapImage.StreamSource = memoryStream;
           bitmapImage.EndInit();
@@ -279,6 +280,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
           var newBitmapImage = new BitmapImage();
           var memoryStream = new MemoryStream();
           bitmap.Save(memoryStream, ImageFormat.Png);
+          memoryStream.Position = 0;
           newBitmapImage.BeginInit();
           newBitmapImage.StreamSource = memoryStream;
           newBitmapImage.EndInit();
