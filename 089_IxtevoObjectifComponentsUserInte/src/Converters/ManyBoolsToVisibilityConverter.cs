@@ -18,11 +18,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
         {
             var allBiggerTrue = values.All(value => value is bool && (bool)value);
 
-            // With "AllowNull" the converter returns null if any value is true, before visibility
+            // With "AllowNull" the converter returns null if any value is null, before visibility
             // is worked out.
             if (parameter != null && (string)parameter == "AllowNull")
             {
-                var oneNull = values.Any(value => value is bool && (bool)value);
+                var oneNull = values.Any(value => value == null);
                 if (oneNull)
                 return null;
             }
