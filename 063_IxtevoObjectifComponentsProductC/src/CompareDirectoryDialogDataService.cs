@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
         {
             var databaseUser = session.GetDatabaseUserOrDefault();
 
-            if (databaseUser == null)
+            if (databaseUser == null || sourceEntity == null)
             {
                 SetDefaultDirectoryProductCheckInSettings(ref resultViewData);
                 return;
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
 
             var databaseUser = session.GetDatabaseUserOrDefault();
 
-            if (databaseUser == null) return;
+            if (databaseUser == null || contextFileOrDirectoryProduct == null) return;
 
             var project = contextFileOrDirectoryProduct.GetElementContext(session) as Project;
 
