@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             DashboardQueryBundleSemaphoreProxy.InvokeLoadingBundlesAsync(new[] { bundleToLoad }, viewModelToShowUpdatedBundles);
 
 			// mint-1870: after new vm initialisation dialog is not dirty 
-			ViewModelService.ViewService.AsyncDispatch(new Action(() => { contextViewModel.IsDirty = false; }));
+			ViewModelService.ViewService.AsyncDispatch(new Action(() => { contextViewModel.IsDirty = false; newDialog.IsDirty = false; }));
         }
 
         /// <inheritdoc/>
