@@ -62,9 +62,9 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
                 {
                     _dashBoardItemType = value;
                     // Setting the name runs OnDashboardItemTypeChanged, which looks the same
-                    // object up again by name in AvailableDashBoardItemTypes. A null value throws
-                    // here.
-                    DashBoardItemTypeName = value.Name;
+                    // object up again by name in AvailableDashBoardItemTypes. A null value clears
+                    // the name.
+                    DashBoardItemTypeName = value?.Name;
                     FirePropertyChanged(nameof(DashBoardItemType));
                 }
             }
