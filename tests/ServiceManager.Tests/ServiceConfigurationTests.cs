@@ -60,5 +60,28 @@ namespace ServiceManager.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void CreatingAConfigurationThatAlreadyExistsTellsTheCaller()
+        {
+            var endpoint = new EndpointInformation
+            {
+                ServiceIdentifier = "ServiceConfigurationTest" + Guid.NewGuid().ToString("N"),
+                BaseAddress = "http://localhost:7000/Demo",
+                ConnectionString = "Data Source=.;Initial Catalog=Demo;Integrated Security=True"
+            };
+            string file = Path.Combine(EndpointInformationService.GetServiceConfigurationsPath(), endpoint.ServiceIdentifier + ".config");
+            try
+            {
+                AdministrationService.CreateWindowsIdentificationWebServiceConfiguration(endpoint, AdministrationService.DbCreationMode.None, string.Empty);
+
+                Assert.ThrowsAny<IOException>(() =>
+                    AdministrationService.CreateWindowsIdentificationWebServiceConfiguration(endpoint, AdministrationService.DbCreationMode.None, string.Empty));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
