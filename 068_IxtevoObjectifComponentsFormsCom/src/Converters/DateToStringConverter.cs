@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
         return Binding.DoNothing;
       }
 
-      if( (bool)values[1] && dateTime != DateTime.MinValue )
+      if( (bool)values[1] && dateTime != DateTime.MinValue && dateTime.Kind != DateTimeKind.Local )
       {
         // Converting before dropping the time can move the shown date by a day, for example 23:30
         // UTC becomes the next day east of UTC.
