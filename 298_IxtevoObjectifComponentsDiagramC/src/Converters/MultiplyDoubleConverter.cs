@@ -40,9 +40,9 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // ConvertBack takes a string, not a double, so a non-string value fails the parse.
-            if (!double.TryParse(value as string, NumberStyles.Any, CultureInfo.InvariantCulture.NumberFormat,
-                out double dbl))
+            // ConvertBack takes a double as it is and parses anything else as a string.
+            if (!(value is double dbl) && !double.TryParse(value as string, NumberStyles.Any, CultureInfo.InvariantCulture.NumberFormat,
+                out dbl))
             {
                 Trace.TraceError("MultiplyDoubleConverter: invalid value");
                 return DependencyProperty.UnsetValue;
