@@ -35,5 +35,21 @@ namespace FormsXaml.Tests
             Assert.False(history.IsUndoPossible);
             Assert.Equal("After", history.Redo().Layout.Title);
         }
+
+        // With the history full (50 steps), an edit after an undo replaces the undone step, so the
+        // next undo goes back to the step before it.
+        [Fact]
+        public void EditAfterUndoOnFullHistoryDropsTheUndoneLayout()
+        {
+            var history = new DesignerUndoHelper();
+            for (var i = 0; i < 50; i++)
+                history.Add(Layout("Step" + i), Enumerable.Empty<FormReferenceViewModel>());
+
+            Assert.Equal("Step48", history.Undo().Layout.Title);
+            history.Add(Layout("Edited"), Enumerable.Empty<FormReferenceViewModel>());
+
+            Assert.Equal("Step48", history.Undo().Layout.Title);
+            Assert.Equal("Edited", history.Redo().Layout.Title);
+        }
     }
 }
