@@ -30,5 +30,23 @@ namespace QueryServices.Tests
             validator.ValidateJson("{ \"Priority\": 3 }", schema);
             Assert.Throws<JsonSchemaValidationException>(() => validator.ValidateJson("{ \"Priority\": \"high\" }", schema));
         }
+
+        [Fact]
+        public void AnExtensionsJsonIsRefusedWhereItLacksARequiredEnumOfItsSchema()
+        {
+            const string schema = "{ \"type\": \"object\", \"properties\": { \"Status\": { \"enum\": [ \"Open\", \"Closed\" ] } }, \"required\": [ \"Status\" ] }";
+            var validator = new JsonSchemaJsonValidator();
+
+            validator.ValidateJson("{ \"Status\": \"Open\" }", schema);
+            Assert.Throws<JsonSchemaValidationException>(() => validator.ValidateJson("{ }", schema));
+        }
+
+        [Fact]
+        public void ASchemaIsRefusedWhereTwoPropertiesUnderAPropertyWithoutIdShareAnId()
+        {
+            const string schema = "{ \"type\": \"object\", \"properties\": { \"Owner\": { \"type\": \"object\", \"properties\": { \"A\": { \"$id\": \"x\", \"type\": \"string\" }, \"B\": { \"$id\": \"x\", \"type\": \"string\" } } } } }";
+
+            Assert.Throws<JsonSchemaValidationException>(() => new JsonSchemaValidator(schema).ValidateSchemaIds());
+        }
     }
 }
