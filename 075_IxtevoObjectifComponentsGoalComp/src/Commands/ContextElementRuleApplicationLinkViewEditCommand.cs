@@ -46,11 +46,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // The read-only flag is set after base setup, which fills the dialog model that the
             // flag is read from.
             base.SetupDialog(contextViewModel, dialogModel);
-            // The write check sits on the semantic element rather than the dialog, and it is read
-            // before the assignment takes effect. A null element is tested second, so the
-            // assignment itself still needs a non-null element.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null &&
-                                                     !dialogModel.SemanticElement.HasWriteAccessKind;
+            // The write check sits on the semantic element rather than the dialog; a missing
+            // element is skipped.
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
         #endregion
     }

@@ -33,7 +33,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
             dialogModel.IsReadOnly = dialogModel != null && !dialogModel.HasWriteAccessKind;
             // The semantic element is locked separately, based on its own write access, so the
             // dialog and the element can differ.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

@@ -32,7 +32,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
             dialogModel.IsReadOnly = dialogModel != null && !dialogModel.HasWriteAccessKind;
             // The semantic element is locked according to its own write access, separately from
             // the dialog, so either one can be editable while the other is not.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

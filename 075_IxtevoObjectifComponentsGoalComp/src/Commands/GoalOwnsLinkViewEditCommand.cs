@@ -48,7 +48,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             dialogModel.IsReadOnly = dialogModel !=  null && !dialogModel.HasWriteAccessKind || dialogModel.IsRevisionViewModel;
             // The same rule is applied to the semantic element on its own, since its access rights
             // can differ from the dialog's.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind || dialogModel.IsRevisionViewModel;
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind || dialogModel.IsRevisionViewModel;
         }
     }
 }

@@ -39,7 +39,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // null dialog still throws on this assignment, because the check only guards the
             // value.
             dialogModel.IsReadOnly = dialogModel != null && !dialogModel.HasWriteAccessKind;
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

@@ -39,9 +39,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		{
 			base.SetupDialog(contextViewModel, dialogModel);
 
-			// Because && binds tighter than ||, this reads as (element set and no write access) or
-			// revision view; a revision is read-only even with write access.
-			dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind || dialogModel.IsRevisionViewModel;
+			// A set element is read-only without write access or in a revision view; a revision is
+			// read-only even with write access.
+			if (dialogModel.SemanticElement != null)
+				dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind || dialogModel.IsRevisionViewModel;
 
 		}
 

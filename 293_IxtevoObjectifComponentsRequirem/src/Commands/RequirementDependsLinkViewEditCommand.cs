@@ -33,10 +33,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         protected override void SetupDialog(RequirementDependsLinkViewModel contextViewModel, RequirementDependsLinkDialogModel dialogModel)
         {
             base.SetupDialog(contextViewModel, dialogModel);
-            // The left-hand side is dereferenced before the null check on the right runs, so the
-            // check does not prevent a null dereference. When the element exists, it becomes
-            // read-only if the user lacks write access.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            // When the element exists, it becomes read-only if the user lacks write access.
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 
@@ -148,7 +147,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         protected override void SetupDialog(RequirementDerivedLinkViewModel contextViewModel, RequirementDerivedLinkDialogModel dialogModel)
         {
             base.SetupDialog(contextViewModel, dialogModel);
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

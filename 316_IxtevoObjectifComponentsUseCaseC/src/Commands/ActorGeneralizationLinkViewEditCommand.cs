@@ -27,9 +27,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             base.SetupDialog(contextViewModel, dialogModel);
 
-            // Read-only follows the element's write access. The target is dereferenced before the
-            // null test.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            // Read-only follows the element's write access; a missing element is skipped.
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

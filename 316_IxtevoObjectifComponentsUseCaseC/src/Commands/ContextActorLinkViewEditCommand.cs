@@ -37,10 +37,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         protected override void SetupDialog(ContextActorLinkViewModel contextViewModel, ContextActorLinkDialogModel dialogModel)
         {
             base.SetupDialog(contextViewModel, dialogModel);
-            // SemanticElement is dereferenced before the null check runs, so the check only guards
-            // the right-hand side of the assignment.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null &&
-                                  !dialogModel.SemanticElement.HasWriteAccessKind;
+            // A missing SemanticElement is skipped.
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

@@ -42,7 +42,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 			base.SetupDialog(contextViewModel, dialogModel);
 			// The dialog opens read-only whenever the link entity lacks write access, even though
 			// the command itself requires edit rights.
-			dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+			if (dialogModel.SemanticElement != null)
+				dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
 		}
 	}
 }

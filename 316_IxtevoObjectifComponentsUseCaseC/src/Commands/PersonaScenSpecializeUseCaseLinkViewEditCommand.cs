@@ -42,7 +42,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 			base.SetupDialog(contextViewModel, dialogModel);
 			// Runs after the base setup so the read-only flag is not overwritten. Without write
 			// access the dialog shows the link but cannot change it.
-			dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+			if (dialogModel.SemanticElement != null)
+				dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
 		}
 	}
 }

@@ -42,7 +42,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
       base.SetupDialog(contextViewModel, dialogModel);
       // The semantic element in the dialog becomes read-only when the user lacks write access to
       // it, even though the command itself needs only Read access.
-      dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+      if (dialogModel.SemanticElement != null)
+        dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
     }
 
     #endregion

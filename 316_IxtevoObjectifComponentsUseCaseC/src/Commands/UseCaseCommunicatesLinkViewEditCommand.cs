@@ -28,10 +28,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             base.SetupDialog(contextViewModel, dialogModel);
 
-            // The left side dereferences SemanticElement before the null check on the right runs,
-            // so a null SemanticElement throws anyway. The field becomes read-only when write
+            // A missing SemanticElement is skipped. The field becomes read-only when write
             // access is missing.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

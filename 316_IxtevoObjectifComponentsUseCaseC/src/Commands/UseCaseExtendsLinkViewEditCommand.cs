@@ -27,9 +27,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             base.SetupDialog(contextViewModel, dialogModel);
 
-            // The field is set read-only when the element lacks write access. The assignment
-            // target is evaluated before the null test on the right.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            // The field is set read-only when the element lacks write access; a missing element
+            // is skipped.
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }

@@ -27,9 +27,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             base.SetupDialog(contextViewModel, dialogModel);
 
-            // The element is set read-only exactly when it has no write access. The target
-            // dereference happens before the null check.
-            dialogModel.SemanticElement.IsReadOnly = dialogModel.SemanticElement != null && !dialogModel.SemanticElement.HasWriteAccessKind;
+            // The element is set read-only exactly when it has no write access; a missing element
+            // is skipped.
+            if (dialogModel.SemanticElement != null)
+                dialogModel.SemanticElement.IsReadOnly = !dialogModel.SemanticElement.HasWriteAccessKind;
         }
     }
 }
