@@ -26,6 +26,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         /// cancelled or never-updated dialog leaves it null.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView) {
+            this._dialogModel = null;
             base.Execute(contextViewModel, contextView);
             if (this._dialogModel == null || !this._dialogModel.OpenDiagram)
                 return;

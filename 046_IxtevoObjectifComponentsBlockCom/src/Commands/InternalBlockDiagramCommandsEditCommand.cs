@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")]
     public class InternalBlockDiagramCommandsEditCommand : GenericUpdateViewWithDialogCmd<InternalBlockDiagramDialogModel> {
         /// <summary>
-        /// Captured in UpdateDialogModel for Execute; it keeps the last dialog between runs of this
+        /// Captured in UpdateDialogModel for Execute; it is cleared at the start of each run of this
         /// instance.
         /// </summary>
         private InternalBlockDiagramDialogModel _dialogModel;
@@ -25,6 +25,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         /// The diagram opens after the base edit only when a dialog exists and OpenDiagram is set.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView) {
+            this._dialogModel = null;
             base.Execute(contextViewModel, contextView);
             if (this._dialogModel == null || !this._dialogModel.OpenDiagram)
                 return;

@@ -35,6 +35,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 		/// <inheritdoc/>
 		public override void Execute(ViewModel contextViewModel, object contextView)
 		{			
+			_dialogModel = null;
 			base.Execute(contextViewModel, contextView);
 
 			// _dialogModel is only set once UpdateDialogModel has run; if it is null or

@@ -33,6 +33,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
+            _dialogModel = null;
             base.Execute(contextViewModel, contextView);          
 
             if (_dialogModel != null && _dialogModel.OpenDiagram)

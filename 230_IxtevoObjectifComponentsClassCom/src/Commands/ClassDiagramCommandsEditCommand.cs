@@ -22,6 +22,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
+            _dialogModel = null;
             base.Execute(contextViewModel, contextView);
 
             // _dialogModel is set in UpdateDialogModel; when that never ran or the user did not
@@ -33,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         }
 
         /// <summary>
-        /// Keeps the last dialog model across calls so Execute can read its OpenDiagram choice.
+        /// Keeps this run's dialog model so Execute can read its OpenDiagram choice.
         /// </summary>
         private ClassDiagramDialogModel _dialogModel; 
 

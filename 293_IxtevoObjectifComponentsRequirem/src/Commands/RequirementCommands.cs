@@ -413,12 +413,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
         /// <summary>
         /// Filled by UpdateDialogModel while base.Execute runs, so Execute can read the dialog
-        /// choice afterwards. It keeps the last dialog model between calls.
+        /// choice afterwards. It is cleared at the start of each call.
         /// </summary>
         private RequirementsDiagramDialogModel _dialogModel;
 
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
+            _dialogModel = null;
             base.Execute(contextViewModel, contextView);
 
             // The diagram window opens only when the dialog is confirmed with OpenDiagram set.

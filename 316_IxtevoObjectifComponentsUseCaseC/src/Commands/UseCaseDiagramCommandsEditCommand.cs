@@ -33,6 +33,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 		/// <exclude />
 		public override void Execute(ViewModel contextViewModel, object contextView)
 		{
+			_dialogModel = null;
 			base.Execute(contextViewModel, contextView);
 			// The diagram opens in the document area only if the user asked for it in the dialog
 			// that was just updated.
