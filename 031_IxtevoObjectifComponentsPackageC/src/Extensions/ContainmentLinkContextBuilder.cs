@@ -87,8 +87,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensio
         {
             // Unlike import links, containment is matched on the two end nodes alone, because at
             // most one containment link may join any pair.
-            return ((PackageDiagramWindowModel)diagram).PackageContainmentLinks.Any(link => link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+            return ((PackageDiagramWindowModel)diagram).PackageContainmentLinks.Any(link => link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
         
         public override bool CanBuildContextEdge(string relationshipViewDataFullName)

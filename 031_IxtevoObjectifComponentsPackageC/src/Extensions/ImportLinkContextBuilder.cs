@@ -102,8 +102,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensio
             if (link.TopmostImportSharedPart == null)
             {
                 return link.PackageImport.EntityId.EqualsIgnoreVersion(relationshipId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
+                    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                    && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
             }
             else
             {

@@ -107,8 +107,8 @@ public class MergeLinkContextBuilder : DiagramEdgeContextBuilder<PackageMergeLin
         if (link.TopmostMergeSharedPart == null)
         {
             return link.PackageMerge.EntityId.EqualsIgnoreVersion(relationshipId)
-                && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
+                && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
         }
 
         // A link with shared parts starts at the common node, so that node must be the source; the

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
 		/// </summary>
 		private static bool DoesContextRuleApplicationRelationshipLinkExist(SystemContextDiagramWindowModel systemContextDiagram, global::Ixtevo.RiaFramework.RiaViewData.EntityId relationshipId, global::Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel sourceNode, global::Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel targetNode)
 		{
-			return systemContextDiagram.ContextRuleApplicationLinks.Any((ContextRuleApplicationLinkViewModel link) => link.ContextRuleApplication.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+			return systemContextDiagram.ContextRuleApplicationLinks.Any((ContextRuleApplicationLinkViewModel link) => link.ContextRuleApplication.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
 		}
 
 		private static ContextRuleApplicationLinkViewModel BuildContextRuleApplicationLink(global::Ixtevo.RiaFramework.RiaDiagram.DiagramViewModel diagram, global::Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel sourceNode, global::Ixtevo.RiaFramework.RiaDiagram.GraphNodeViewModel targetNode, global::Ixtevo.RiaFramework.RiaViewData.EntityId semantidElementId)

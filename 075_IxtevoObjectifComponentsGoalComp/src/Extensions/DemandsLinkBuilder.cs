@@ -69,8 +69,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             GraphNodeViewModel targetNode)
         {
             return goalDiagram.GoalDemandLinks.Any(link => link.GoalDemandRelationship.EntityId.EqualsIgnoreVersion(relationshipId)
-                                                     && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                                                     && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                                                     && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                                                     && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         /// <summary>

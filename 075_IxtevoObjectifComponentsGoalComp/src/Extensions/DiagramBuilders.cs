@@ -63,8 +63,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             if (goalDiagram.GoalOrLinks.Any(link =>
                 !link.IsMultiEdge &&
                 link.GoalOrRelationship.EntityId.EqualsIgnoreVersion(relationshipId) &&
-                link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)))
+                link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)))
             {
                 return true;
             }
@@ -340,8 +340,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             // opposite direction does not count.
             return systemContextDiagram.SystemContextLinks.Any(link =>
                 link.ContextRelationship.EntityId.EqualsIgnoreVersion(relationshipId) &&
-                link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         /// <summary>
@@ -429,8 +429,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
         {
             return systemContextDiagram.ContextElementRuleApplicationLinks.Any(link =>
                 link.ContextElementRuleApplication.EntityId.EqualsIgnoreVersion(relationshipId) &&
-                link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
         
         /// <summary>

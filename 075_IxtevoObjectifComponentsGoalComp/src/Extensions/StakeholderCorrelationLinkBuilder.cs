@@ -69,8 +69,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
             // A link counts as existing only when the relationship, source and target all match in
             // that direction; the reverse direction is a separate link.
             return getVerifyLinks(diagram).Any(link => link.StakeholderCorrelationRship.EntityId.EqualsIgnoreVersion(relationshipEntityId) &&
-                                            link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                                            link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                                            link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                                            link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         private bool isTargetNodeSourceNode(GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)

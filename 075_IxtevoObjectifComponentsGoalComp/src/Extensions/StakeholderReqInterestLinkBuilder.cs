@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
 		/// </summary>
 		private static bool DoesStakeholderReqInterestLinkExist(DiagramViewModel diagram, EntityId relationshipId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
 		{
-			return GetItemsOfTypeFromCollection<StakeholderReqInterstLinkViewModel>(diagram, "AdditionalEdges", "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.StakeholderReqInterstLinkViewModel").Any((StakeholderReqInterstLinkViewModel link) => link.StakeholderReqInterestRelationship.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+			return GetItemsOfTypeFromCollection<StakeholderReqInterstLinkViewModel>(diagram, "AdditionalEdges", "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.StakeholderReqInterstLinkViewModel").Any((StakeholderReqInterstLinkViewModel link) => link.StakeholderReqInterestRelationship.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
 		}
 
 		private StakeholderReqInterstLinkViewModel BuildStakeholderReqInterestLink(DiagramViewModel diagram, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode, EntityId semantidElementId)

@@ -112,8 +112,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
         private bool ControlLinkExist(DiagramViewModel diagram, EntityId relationshipEntityId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
         {
             return GetControlLinks(diagram).Any(link => link.TestCaseControlFlow.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                                                     && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                                                     && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                                                     && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                                                     && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         private static IEnumerable<TestCaseControlLinkViewModel> GetControlLinks(DiagramViewModel diagram)

@@ -121,8 +121,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
 			// still counts as an existing link.
 			return GetVerifyLinks(diagram).
 				Any(link => link.TestCaseVerifyReqRshp.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-						    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                            && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+						    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                            && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
 		}
 
         private static IEnumerable<TestCaseVerifyReqLinkViewModel> GetVerifyLinks(DiagramViewModel diagram)

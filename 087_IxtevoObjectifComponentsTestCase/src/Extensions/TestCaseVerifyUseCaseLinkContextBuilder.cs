@@ -115,8 +115,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Extens
             // A link counts as existing only when relationship, source and target all match, each
             // ignoring version.
             return GetVerifyLinks(diagram).Any(link => link.TestCaseVerifyUseCaseRshp.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                                                       && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                                                       && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                                                       && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                                                       && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         private static IEnumerable<TestCaseVerifyUseCaseLinkViewModel> GetVerifyLinks(DiagramViewModel diagram)

@@ -146,8 +146,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     {
       return ((ActivityDiagramWindowModel)diagram).ActivityControlLinks.Any(link =>
                                                                               link.ActivityFlow.EntityId.EqualsIgnoreVersion(semanticElementId) &&
-                                                                              link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                                                                              link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                                                                              link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                                                                              link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
     }
 
     #endregion

@@ -123,8 +123,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     {
       return ((ActivityDiagramWindowModel)diagram).ActivityObjectLinks.Any(link =>
                                                                              link.ActivityFlow.EntityId.EqualsIgnoreVersion(semanticElementId) &&
-                                                                             link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                                                                             link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                                                                             link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                                                                             link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
     }
 
     #endregion

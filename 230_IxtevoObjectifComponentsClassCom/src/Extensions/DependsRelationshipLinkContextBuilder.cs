@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 
       private bool DoesDependsRelationshipLinkExist(DiagramViewModel diagram, EntityId relationshipId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
       {
-         return ((ClassDiagramWindowModel)diagram).ClassDependsLinks.Any(link => link.DependsRelationship.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+         return ((ClassDiagramWindowModel)diagram).ClassDependsLinks.Any(link => link.DependsRelationship.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
       }
    }
 

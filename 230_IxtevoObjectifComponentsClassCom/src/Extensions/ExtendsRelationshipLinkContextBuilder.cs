@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
 
       private bool DoesClassExtendingRelationshipLinkExist(DiagramViewModel diagram, EntityId relationshipEntityId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
       {
-         return ((ClassDiagramWindowModel)diagram).ClassExtendsRelationshipLinks.Any(link => link.ClassExtendsRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+         return ((ClassDiagramWindowModel)diagram).ClassExtendsRelationshipLinks.Any(link => link.ClassExtendsRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
       }
    }
 }

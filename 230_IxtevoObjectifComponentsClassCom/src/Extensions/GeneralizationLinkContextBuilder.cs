@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
       {
          if (link.TopmostClassGenSharedPart == null)
          {
-            return link.Generalisation.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
+            return link.Generalisation.EntityId.EqualsIgnoreVersion(relationshipId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
          }
          else if (!link.CommonClassNodeId.EqualsIgnoreVersion(sourceNode.EntityId))
          {

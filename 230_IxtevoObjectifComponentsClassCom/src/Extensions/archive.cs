@@ -392,8 +392,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
             // match here.
             return ((ClassDiagramWindowModel)diagram).ClassAssociationLinks.Any(link =>
                 link.Association.EntityId.EqualsIgnoreVersion(relationshipId) &&
-                link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
     }
 }
@@ -613,8 +613,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
             if (link.TopmostAggrSharedPart == null)
             {
                 return link.Aggregation.EntityId.EqualsIgnoreVersion(relationshipId) &&
-                       link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                       link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
+                       link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                       link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
             }
 
             // A link that has a shared part starts at its common class node, so that node must be

@@ -55,8 +55,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		private bool DoesContainsRelationshipLinkExist(DiagramViewModel diagram, EntityId relationshipId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
 		{
 			return GetContainsLinks(diagram).Any(link => link.ContainsReqRship.EntityId.EqualsIgnoreVersion(relationshipId)
-														&& link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-														&& link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+														&& link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+														&& link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
 		}
 
 		private IEnumerable<RequirementContainsLinkViewModel> GetContainsLinks(DiagramViewModel diagram)

@@ -85,8 +85,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             return GetDependsLinks(diagram)
                 .Any(link => link.DependsReqRship.EntityId.EqualsIgnoreVersion(relationshipId) &&
-                             link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                             link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                             link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                             link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         private IEnumerable<RequirementDependsLinkViewModel> GetDependsLinks(DiagramViewModel diagram)

@@ -83,8 +83,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 // ignoring version. A link whose ends are held only by intermediary id has null
                 // node ids here, so it does not count as a match.
                 return link.SatisfiesReqRship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
+                    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                    && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
             });
         }
 
@@ -220,8 +220,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         private bool DeriveLinkExists(DiagramViewModel diagram, EntityId relationshipEntityId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode) {
             return GetDeriveLinks(diagram).Any(link => {
                 return link.GoalDeriveReqRshp.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
+                    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                    && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
             });
         }
 
@@ -296,8 +296,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         private bool DerivedLinkExists(DiagramViewModel diagram, EntityId relationshipEntityId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode) {
             return GetDerivedLinks(diagram).Any(link => {
                 return link.UseCaseDerivedReqRshp.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
+                    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                    && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId);
             });
         }
 

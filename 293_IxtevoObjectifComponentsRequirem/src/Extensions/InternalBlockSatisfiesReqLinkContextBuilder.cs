@@ -110,8 +110,8 @@ public class InternalBlockSatisfiesReqLinkContextBuilder : DiagramEdgeContextBui
     {
         return (from link in GetSatisfiesLinks(diagram)
                 where link.SatisfiesReqRship.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)
+                    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                    && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)
                 select link).Any();
     }
 

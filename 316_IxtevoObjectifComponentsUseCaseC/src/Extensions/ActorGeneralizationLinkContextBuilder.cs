@@ -120,9 +120,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 			return ((UseCaseDiagramWindowModel)diagram).ActorGeneralizationLinks.Any(
 				link =>
 					((ViewModel)link.ActorGeneralization).EntityId.EqualsIgnoreVersion(
-						relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(
+						relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(
 						((ViewModel)sourceNode).EntityId) &&
-					link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
+					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
 		}
 	}
 }

@@ -139,8 +139,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             // the same collection that this builder is registered to add edges to.
             return GetItemsOfTypeFromCollection<ContextActorLinkViewModel>(diagram, "AdditionalEdges", "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.ContextActorLinkViewModel")
                 .Any(link => link.ContextActorRelationship.EntityId.EqualsIgnoreVersion(relationshipId) &&
-                    link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
-                    link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                    link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) &&
+                    link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         /// </summary>
         private bool NeedsLinkExists(DiagramViewModel diagram, EntityId relationshipEntityId, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode)
         {
-            return GetNeedsLinks(diagram).Any(link => link.NeedsRship.EntityId.EqualsIgnoreVersion(relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+            return GetNeedsLinks(diagram).Any(link => link.NeedsRship.EntityId.EqualsIgnoreVersion(relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
 
         private IEnumerable<NeedsLinkViewModel> GetNeedsLinks(DiagramViewModel diagram)

@@ -124,8 +124,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             // nodes counts as existing.
             return GetPersonaScenSpecializeUseCaseLinks(diagram).Any(link =>
                     link.PersonaScenSpecializeUseCaseRshp.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                    && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
         
         private IEnumerable<PersonaScenSpecializeUseCaseLinkViewModel> GetPersonaScenSpecializeUseCaseLinks(DiagramViewModel diagram)

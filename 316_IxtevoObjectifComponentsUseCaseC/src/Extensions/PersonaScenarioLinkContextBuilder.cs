@@ -124,8 +124,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
             // as already linked.
             return GetPersonaScenarioLinks(diagram).Any(link =>
                     link.PersonaScenarioRshp.EntityId.EqualsIgnoreVersion(relationshipEntityId)
-                    && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
-                    && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+                    && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId)
+                    && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
         
         private IEnumerable<PersonaScenarioLinkViewModel> GetPersonaScenarioLinks(DiagramViewModel diagram)

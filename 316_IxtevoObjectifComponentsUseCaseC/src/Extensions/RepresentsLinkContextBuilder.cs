@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         {
             UseCaseDiagramWindowModel model = (UseCaseDiagramWindowModel)diagram;
 
-            return model.RepresentsLinks.Any(link => link.RepresentsRship.EntityId.EqualsIgnoreVersion(relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
+            return model.RepresentsLinks.Any(link => link.RepresentsRship.EntityId.EqualsIgnoreVersion(relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
         }
     }
 }

@@ -150,12 +150,12 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         {
             // A link counts as a duplicate only when relationship, source and target all match
             // ignoring version; the same relationship between other nodes, or reversed, is not a
-            // duplicate. Links to unsaved nodes carry no node entity id, so they are compared on
-            // that id alone.
+            // duplicate. Links to unsaved nodes carry no node entity id, so they never count as
+            // one.
             return (((UseCaseDiagramWindowModel)diagram).UseCaseCommunicatesLinks.Any(link =>
                 link.CommunicatesRelationship.EntityId.EqualsIgnoreVersion(relationshipEntityId) &&
-                link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && 
-                link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)));
+                link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && 
+                link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)));
         }
     }
 }

@@ -122,9 +122,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 			return ((UseCaseDiagramWindowModel)diagram).UseCaseGeneralizationLinks.Any(
 				link =>
 					((ViewModel)link.UseCaseGeneralization).EntityId.EqualsIgnoreVersion(
-						relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(
+						relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(
 						((ViewModel)sourceNode).EntityId) &&
-					link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
+					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
 		}
 	}
 }

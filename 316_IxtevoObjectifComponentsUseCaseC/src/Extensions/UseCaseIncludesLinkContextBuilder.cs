@@ -122,9 +122,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 			return ((UseCaseDiagramWindowModel)diagram).UseCaseIncludesLinks.Any(
 				link =>
 					((ViewModel)link.IncludesRelationship).EntityId.EqualsIgnoreVersion(
-						relationshipEntityId) && link.SourceNodeId.EqualsIgnoreVersion(
+						relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(
 						((ViewModel)sourceNode).EntityId) &&
-					link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
+					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
 		}
 	}
 }

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
 			// match.
 			if (goalDiagram.GoalAndLinks.Any(
 				link => !link.IsMultiEdge && link.GoalAndRelationship.EntityId.EqualsIgnoreVersion(relationshipId) &&
-				link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)))
+				link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(sourceNode.EntityId) && link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId)))
 			{
 				return true;
 			}
