@@ -542,8 +542,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
     protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
     {
-      // Assumes GoalDiagram is set. If it is null, this throws when the sequence is enumerated.
-      yield return GoalDiagram.EntityId;
+      // Yields nothing when GoalDiagram is not set.
+      if (GoalDiagram != null)
+        yield return GoalDiagram.EntityId;
     }
 
     public EntityId CreationSemanticElementId

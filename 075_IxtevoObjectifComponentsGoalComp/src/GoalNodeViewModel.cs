@@ -545,9 +545,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // Assumes Goal is attached. With a null Goal, enumerating this throws
-            // NullReferenceException.
-            yield return this.Goal.EntityId;
+            // Yields nothing when no Goal is attached.
+            if (this.Goal != null)
+                yield return this.Goal.EntityId;
         }
 
         private long? _stereoTypeCustomColor;

@@ -426,9 +426,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // PlannedSystem must be set before this runs, or the call throws a
-            // NullReferenceException.
-            yield return PlannedSystem.EntityId;
+            // Yields nothing when PlannedSystem is not set.
+            if (PlannedSystem != null)
+                yield return PlannedSystem.EntityId;
         }
 
 		public long? StereoTypeCustomColor

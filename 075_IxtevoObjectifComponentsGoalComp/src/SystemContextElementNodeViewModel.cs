@@ -346,11 +346,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels {
 		}
 
 		/// <summary>
-		/// This reads SystemContextElement.EntityId directly, so the semantic child must be set
-		/// before this is enumerated.
+		/// Yields nothing when the semantic child SystemContextElement is not set.
 		/// </summary>
 		protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds() {
-			yield return this.SystemContextElement.EntityId;
+			if (this.SystemContextElement != null)
+				yield return this.SystemContextElement.EntityId;
 		}
 
 		public long? StereoTypeCustomColor {

@@ -463,12 +463,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         }
 
         /// <summary>
-        /// Requires SystemContextRule to be set. With a null semantic element, reading EntityId
-        /// throws NullReferenceException.
+        /// Yields nothing when SystemContextRule is not set.
         /// </summary>
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            yield return SystemContextRule.EntityId;
+            if (SystemContextRule != null)
+                yield return SystemContextRule.EntityId;
         }
 
         public long? StereoTypeCustomColor
