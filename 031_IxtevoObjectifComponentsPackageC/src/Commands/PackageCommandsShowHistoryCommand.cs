@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             // A plain entity id yields null here, and the history is shown without any
             // highlighting.
             var revisionEntityId = DevianceContextEntityId as RevisionEntityId;
-            if (revisionEntityId == null)
+            if (result == null || revisionEntityId == null)
                 return result;
             // Marks the newest history entry that is older than the selected revision.
             HistoryDialogService.HighlightNewestEntryBeforeRevision(result.HistoryEntries.Select(he => he.ElementHistoryEntryView),

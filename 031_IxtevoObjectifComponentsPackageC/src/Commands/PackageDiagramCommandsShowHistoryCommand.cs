@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             var result = base.QueryViewModelToProceed(contextViewModel);
             // With a non-revision id the history is returned without highlighting.
             var revisionEntityId = DevianceContextEntityId as RevisionEntityId;
-            if (revisionEntityId == null)
+            if (result == null || revisionEntityId == null)
                 return result;
             // Highlights the newest entry that came before the selected revision.
             HistoryDialogService.HighlightNewestEntryBeforeRevision(result.HistoryEntries.Select(he => he.ElementHistoryEntryView),

@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // When invoked on a revision, the context id is a RevisionEntityId; for the live
             // diagram it is not and no entry is highlighted.
             RevisionEntityId requestedRevisionId = DevianceContextEntityId as RevisionEntityId;
-            if (requestedRevisionId == null)
+            if (dialogModel == null || requestedRevisionId == null)
                 return dialogModel;
             // Marks the newest history entry that precedes the requested revision.
             HistoryDialogService.HighlightNewestEntryBeforeRevision(dialogModel.HistoryEntries.Select(he => he.ElementHistoryEntryView), requestedRevisionId);

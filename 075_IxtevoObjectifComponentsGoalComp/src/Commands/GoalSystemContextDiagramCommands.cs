@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // Only a RevisionEntityId context leads to highlighting; for the live diagram the
             // dialog is returned as is.
             RevisionEntityId requestedRevisionId = DevianceContextEntityId as RevisionEntityId;
-            if (requestedRevisionId == null)
+            if (dialogModel == null || requestedRevisionId == null)
                 return dialogModel;
 
             // Marks the newest history entry that precedes the requested revision.

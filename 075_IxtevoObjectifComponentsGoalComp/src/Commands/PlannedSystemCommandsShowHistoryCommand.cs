@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // Only a RevisionEntityId triggers highlighting; a plain entity id returns the full
             // history without a mark.
             RevisionEntityId relevantRevisionId = this.DevianceContextEntityId as RevisionEntityId;
-            if (relevantRevisionId == null)
+            if (viewModelToReturn == null || relevantRevisionId == null)
             {
                 return viewModelToReturn;
             }

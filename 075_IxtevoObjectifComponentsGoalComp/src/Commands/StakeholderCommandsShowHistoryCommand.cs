@@ -39,13 +39,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         /// </summary>
         public override StakeholderHistoryDialogModel QueryViewModelToProceed(ViewModel contextViewModel)
         {
-            // The base creates and fills the dialog model; viewModel is used without a null check
-            // on the revision path.
+            // The base creates and fills the dialog model; a null result is returned as is.
             var viewModel = base.QueryViewModelToProceed(contextViewModel);
 
             // For a live stakeholder the history is returned as is; only a revision id leads to a
             // highlighted entry.
-            if (!(DevianceContextEntityId is RevisionEntityId revisionEntityId)) return viewModel;
+            if (viewModel == null || !(DevianceContextEntityId is RevisionEntityId revisionEntityId)) return viewModel;
 
             // Marks the newest history entry that comes before the given revision, so the user can
             // see where that revision sits in the history.

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // A non-null id here means the history was opened from a revision rather than from the
             // live element.
             RevisionEntityId relevantRevisionId = this.DevianceContextEntityId as RevisionEntityId;
-            if (relevantRevisionId == null)
+            if (viewModelToReturn == null || relevantRevisionId == null)
             {
                 // Opened on the live element, so no entry is highlighted and the history is shown
                 // unchanged.

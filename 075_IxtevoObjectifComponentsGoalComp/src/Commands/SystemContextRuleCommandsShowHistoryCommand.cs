@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             SystemContextRuleHistoryDialogModel model = base.QueryViewModelToProceed(contextViewModel);
             // Without a revision id there is nothing to match, so the dialog opens with no entry
             // highlighted.
-            if (!(DevianceContextEntityId is RevisionEntityId rId))
+            if (model == null || !(DevianceContextEntityId is RevisionEntityId rId))
             {
                 return model;
             }

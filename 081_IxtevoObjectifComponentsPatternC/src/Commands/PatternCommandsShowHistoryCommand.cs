@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 			PatternHistoryDialogModel result = base.QueryViewModelToProceed(contextViewModel);
 			RevisionEntityId revisionEntityId = DevianceContextEntityId as RevisionEntityId;
 			//if the context is a revision, try to find the history entry matching to it
-			if (revisionEntityId == null)
+			if (result == null || revisionEntityId == null)
 			{
 				return result;
 			}

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         public override TestCaseHistoryDialogModel QueryViewModelToProceed(ViewModel contextViewModel) {
             var viewModelToShow = base.QueryViewModelToProceed(contextViewModel);
             var devianceContextRevisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-            if (devianceContextRevisionEntityId == null) { return viewModelToShow; }
+            if (viewModelToShow == null || devianceContextRevisionEntityId == null) { return viewModelToShow; }
             // Marks the newest history entry that comes before the given revision, so the dialog
             // opens pointing at that revision's state.
             HistoryDialogService.HighlightNewestEntryBeforeRevision(viewModelToShow.HistoryEntries.Select(he => he.ElementHistoryEntryView), devianceContextRevisionEntityId);

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
             // When opened from a revision, the newest history entry before that revision is
             // highlighted; for a plain relationship the dialog is returned unchanged.
             var revId = DevianceContextEntityId as RevisionEntityId;
-            if (revId == null) return viewModel;
+            if (viewModel == null || revId == null) return viewModel;
             HistoryDialogService.HighlightNewestEntryBeforeRevision(
                 viewModel.HistoryEntries.Select(he => he.ElementHistoryEntryView), revId);
             return viewModel;

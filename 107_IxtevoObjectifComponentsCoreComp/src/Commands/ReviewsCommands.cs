@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             RevisionEntityId revId = DevianceContextEntityId as RevisionEntityId;
             // Without a revision id there is no entry to highlight, so the list is shown as
             // loaded.
-            if (revId == null) return dialogModel;
+            if (dialogModel == null || revId == null) return dialogModel;
 
             HistoryDialogService.HighlightNewestEntryBeforeRevision(
                      dialogModel.HistoryEntries.Select(he => he.ElementHistoryEntryView), revId);

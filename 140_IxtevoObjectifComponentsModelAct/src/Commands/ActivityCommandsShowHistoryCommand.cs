@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
          // Highlighting applies only when the context is a revision; otherwise the history is
          // returned unchanged.
          RevisionEntityId revId = this.DevianceContextEntityId as RevisionEntityId;
-         if (revId == null)
+         if (result == null || revId == null)
          {
             return result;
          }

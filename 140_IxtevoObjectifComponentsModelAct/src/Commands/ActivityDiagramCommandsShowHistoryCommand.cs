@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
          // Only when the context is a revision is the newest history entry before that revision
          // highlighted; for a plain diagram the list is shown unchanged.
          RevisionEntityId revId = this.DevianceContextEntityId as RevisionEntityId;
-         if (revId == null)
+         if (result == null || revId == null)
          {
             return result;
          }

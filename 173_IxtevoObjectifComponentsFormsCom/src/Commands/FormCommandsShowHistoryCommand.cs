@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             // Only a revision id marks a point in history; for a plain form id the history opens
             // with no highlighted entry.
             RevisionEntityId entityId = this.DevianceContextEntityId as RevisionEntityId;
-            if( entityId == null ) return elementHistoryModel;
+            if( elementHistoryModel == null || entityId == null ) return elementHistoryModel;
 
             // Highlights the newest history entry that precedes the given revision.
             HistoryDialogService.HighlightNewestEntryBeforeRevision( elementHistoryModel.HistoryEntries.Select( he => he.ElementHistoryEntryView ), entityId );

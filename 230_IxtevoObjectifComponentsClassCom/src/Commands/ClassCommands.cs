@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
       // A plain class id is not a RevisionEntityId, so the cast yields null and the dialog is
       // returned without any highlighting.
       RevisionEntityId revisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-      if (null == revisionEntityId)
+      if (null == newModel || null == revisionEntityId)
       {
         return newModel;
       }

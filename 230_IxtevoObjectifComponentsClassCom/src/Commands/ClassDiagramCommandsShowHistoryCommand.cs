@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
       // Only when invoked on a revision does the dialog highlight the newest entry before that
       // revision.
       RevisionEntityId revisionId = DevianceContextEntityId as RevisionEntityId;
-      if (revisionId == null)
+      if (viewModelToShow == null || revisionId == null)
       {
         return viewModelToShow;
       }

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			var viewModelToShow = base.QueryViewModelToProceed(contextViewModel);
 
 			// For a plain state machine the history is shown without any highlighting.
-			if (!(this.DevianceContextEntityId is RevisionEntityId contextRevisionEntityId))
+			if (viewModelToShow == null || !(this.DevianceContextEntityId is RevisionEntityId contextRevisionEntityId))
 			{
 				return viewModelToShow;
 			}

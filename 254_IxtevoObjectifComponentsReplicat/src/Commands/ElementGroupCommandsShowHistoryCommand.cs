@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             // opens without highlighting.
             var entityRevisionId = DevianceContextEntityId as RevisionEntityId;
             
-            if (entityRevisionId == null) return result;
+            if (result == null || entityRevisionId == null) return result;
             // Highlights the newest history entry that precedes the selected revision.
             HistoryDialogService.HighlightNewestEntryBeforeRevision(result.HistoryEntries.Select(he => he.ElementHistoryEntryView), entityRevisionId);
             return result;

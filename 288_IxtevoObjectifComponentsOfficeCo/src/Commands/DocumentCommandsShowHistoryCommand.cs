@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 			// highlight.
 			var viewModelToProceed = base.QueryViewModelToProceed(contextViewModel);
 			var revisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-			if (revisionEntityId == null)
+			if (viewModelToProceed == null || revisionEntityId == null)
 			{
 				return viewModelToProceed;
 			}

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 			// highlighted; otherwise the dialog is returned unchanged.
 			var viewModelToProceed = base.QueryViewModelToProceed(contextViewModel);
 			var revisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-			if (revisionEntityId == null)
+			if (viewModelToProceed == null || revisionEntityId == null)
 			{
 				return viewModelToProceed;
 			}

@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 			var viewModelToShow = base.QueryViewModelToProceed( contextViewModel );
 
 			var revisionDevianceContextEntityId = this.DevianceContextEntityId as RevisionEntityId;
-			if ( revisionDevianceContextEntityId == null ) {
+			if ( viewModelToShow == null || revisionDevianceContextEntityId == null ) {
 				return viewModelToShow;
 			}
 			HistoryDialogService.HighlightNewestEntryBeforeRevision(

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             var historyDialogModel = base.QueryViewModelToProceed(contextViewModel);
             // With no revision in context the history is shown as it is. Only a revision id gives
             // a point in time to mark.
-            if (!(DevianceContextEntityId is RevisionEntityId revisionEntityId))
+            if (historyDialogModel == null || !(DevianceContextEntityId is RevisionEntityId revisionEntityId))
             {
                 return historyDialogModel;
             }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             ActorHistoryDialogModel newViewModel = base.QueryViewModelToProceed(contextViewModel);
             // A live IActor id gives null here, so no entry is highlighted.
             RevisionEntityId revisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-            if (revisionEntityId != null)
+            if (newViewModel != null && revisionEntityId != null)
             {
                 // Runs only for an IActorRevision context: the newest history entry older than
                 // that revision is marked.

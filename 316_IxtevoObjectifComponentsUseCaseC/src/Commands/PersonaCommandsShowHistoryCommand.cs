@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             PersonaHistoryDialogModel newViewModel = base.QueryViewModelToProceed(contextViewModel);
             // A plain Persona id gives null here and the history is shown without a highlight.
             RevisionEntityId revisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-            if (revisionEntityId != null)
+            if (newViewModel != null && revisionEntityId != null)
             {
                 // Applies only when the command runs on a PersonaRevision: the newest history
                 // entry older than that revision is marked.

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             // Only a revision id triggers highlighting; a plain entity id returns the dialog as
             // queried.
             var csri = DevianceContextEntityId as RevisionEntityId;
-            if (csri == null)
+            if (result == null || csri == null)
             {
                 //view was opened from workspace and not from a revision.
                 return result;

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             var mergedRevisionEntityId = DevianceContextEntityId as RevisionEntityId;
             // Only when the context is a revision id is the newest entry before that revision
             // highlighted; otherwise the history shows with no highlight.
-            if (mergedRevisionEntityId != null)
+            if (result != null && mergedRevisionEntityId != null)
             {
                 HistoryDialogService.HighlightNewestEntryBeforeRevision(result.HistoryEntries.Select(he => he.ElementHistoryEntryView),
                     mergedRevisionEntityId);

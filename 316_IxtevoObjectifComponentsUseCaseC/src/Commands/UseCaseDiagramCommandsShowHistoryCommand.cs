@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             // DevianceContextEntityId is a RevisionEntityId only when the command was invoked on a
             // UseCaseDiagramRevision, one of the two entity types this command is registered for.
             RevisionEntityId revisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-            if (revisionEntityId != null)
+            if (newViewModel != null && revisionEntityId != null)
             {
                 // Only runs when the context is a revision id; for a live element no entry is
                 // marked, so the dialog opens without a highlighted row.

@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             var historyDialog = base.QueryViewModelToProceed(contextViewModel);
             // For a plain element the dialog comes back unchanged; for a revision the newest
             // history entry before that revision is highlighted.
-            if (!(DevianceContextEntityId is RevisionEntityId revisionEntityId)) return historyDialog;
+            if (historyDialog == null || !(DevianceContextEntityId is RevisionEntityId revisionEntityId)) return historyDialog;
             HistoryDialogService.HighlightNewestEntryBeforeRevision(historyDialog.HistoryEntryView.Select(he => he.ElementHistoryEntryView), revisionEntityId);
             return historyDialog;
         }

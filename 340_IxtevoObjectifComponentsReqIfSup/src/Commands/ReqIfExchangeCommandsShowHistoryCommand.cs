@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       ReqIfExchangeHistoryDialogModel modelToProceed = base.QueryViewModelToProceed(contextViewModel);
       // Only a revision context is narrowed here; for a plain exchange the base model is returned
       // without highlighting.
-      if (!(this.DevianceContextEntityId is Ixtevo.RiaFramework.RiaViewData.RevisionEntityId revisionEntityId))
+      if (modelToProceed == null || !(this.DevianceContextEntityId is Ixtevo.RiaFramework.RiaViewData.RevisionEntityId revisionEntityId))
         return modelToProceed;
       // Highlights the newest history entry that precedes the revision the command was invoked on,
       // so the user sees where that revision sits in the history.

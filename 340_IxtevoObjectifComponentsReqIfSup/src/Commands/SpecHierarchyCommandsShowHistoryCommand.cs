@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       // highlighted; on a current entry nothing is highlighted.
       SpecHierarchyHistoryDialogModel historyView = base.QueryViewModelToProceed( contextViewModel );
       RevisionEntityId revisionEntityId = this.DevianceContextEntityId as RevisionEntityId;
-      if( revisionEntityId != null )
+      if( historyView != null && revisionEntityId != null )
       {
         HistoryDialogService.HighlightNewestEntryBeforeRevision( historyView.HistoryEntryView.Select( he => he.ElementHistoryEntryView ), revisionEntityId );
       }

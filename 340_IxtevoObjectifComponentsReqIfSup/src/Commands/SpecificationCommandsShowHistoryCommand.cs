@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 
             // Only a revision context gets highlighting; for a plain specification the dialog is
             // returned unchanged.
-            if (!(DevianceContextEntityId is RevisionEntityId revisionEntityId))
+            if (hisoryDialogModel == null || !(DevianceContextEntityId is RevisionEntityId revisionEntityId))
             {
                 return hisoryDialogModel;
             }

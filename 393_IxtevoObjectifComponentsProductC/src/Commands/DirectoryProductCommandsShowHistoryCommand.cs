@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         {
             DirectoryProductHistoryDialogModel dialogModel = base.QueryViewModelToProceed(contextViewModel);
             RevisionEntityId revId = DevianceContextEntityId as RevisionEntityId;
-            if (revId == null)
+            if (dialogModel == null || revId == null)
                 return dialogModel;
 
             // Highlight the closest entry that is older than the specified revision

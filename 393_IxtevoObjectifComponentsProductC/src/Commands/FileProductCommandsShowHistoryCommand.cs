@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 
             // For a live entity the cast yields null, and the unhighlighted model is returned.
             RevisionEntityId revId = DevianceContextEntityId as RevisionEntityId;
-            if (revId == null)
+            if (dialogModel == null || revId == null)
                 return dialogModel;
 
             // Highlight the closest entry that is older than the specified revision
