@@ -80,5 +80,16 @@ namespace ComponentViewModels.Tests
             Assert.False(link.ShowGenericEntityCommands);
             Assert.True(link.ShowGenericEntityRevisionCommands);
         }
+
+        [Fact]
+        public void CorrelationTo_WithoutATargetStakeholder_GivesNoDevianceContextId()
+        {
+            var correlation = Component.Loaded<StakeholderCorrelationToRshipViewModel>(new StakeholderCorrelationToRshipViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.StakeholderCorrelationRship", "9", 1)
+            });
+
+            Assert.Empty(correlation.DevianceCommandContextEntityIds.ToList());
+        }
     }
 }
