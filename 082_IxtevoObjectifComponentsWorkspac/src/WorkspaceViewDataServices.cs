@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 }
             }
 
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
             {
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
