@@ -15,6 +15,8 @@ namespace BackstageServices.Tests
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
     using Ixtevo.Objectif.Components.UtilsComponent.CommonUtils;
+    using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers;
+    using Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDatas;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
@@ -129,6 +131,82 @@ namespace BackstageServices.Tests
 
             Assert.True(service.CanExecutePostSystemCreationOperation(null, creation));
             Assert.False(service.CanExecutePostSystemCreationOperation(null, restore));
+        }
+
+        /// <summary>
+        /// A user's settings for a project as the client saves them (395's ProjectSettingsViewModel
+        /// sends the navigation-bar and layout options): 082's ProjectSettingsViewDataService writes
+        /// them back.
+        /// </summary>
+        [DatabaseFact]
+        public void SavedProjectSettings_KeepTheNavigationBarAndLayoutOptions()
+        {
+            EntityId userId, settingsId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var user = new DatabaseUser { Name = "Linus", Login = "linus" };
+                session.Save(user);
+                var settings = new ProjectSettings(session) { Name = string.Empty, DatabaseUser = user, ProjectUuid = Guid.NewGuid().ToString(), ShowNavigationBarWhenOpeningProject = true };
+                session.SaveOrUpdate(settings);
+                session.Commit();
+                userId = EntityService.GetEntityId(session, user);
+                settingsId = EntityService.GetEntityId(session, settings);
+            }
+
+            using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = userId }))
+            {
+                session.BeginTransaction();
+                var viewData = Assert.IsType<ProjectSettingsViewData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(ProjectSettingsViewData).FullName, settingsId)));
+                viewData.ShowNavigationBarWhenOpeningProject = false;
+                viewData.DontLoadLayoutSettingsWhenOpeningProject = true;
+                ViewDataServiceFactory.UpdateViewData(session, viewData);
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var settings = EntityService.QueryEntity<ProjectSettings>(session, settingsId);
+                Assert.False(settings.ShowNavigationBarWhenOpeningProject);
+                Assert.True(settings.DontLoadLayoutSettingsWhenOpeningProject);
+            }
+        }
+
+        /// <summary>
+        /// A navigation bar link item saved with another stereotype chosen: 082's
+        /// ViewGroupLinkItemViewDataService takes it over, as it does for the other item kinds.
+        /// </summary>
+        [DatabaseFact]
+        public void ALinkItemSavedWithAnotherStereotype_TakesIt()
+        {
+            EntityId itemId, otherId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var link = new IStereoType { Name = "Link" };
+                var webLink = new IStereoType { Name = "Web link" };
+                session.Save(link);
+                session.Save(webLink);
+                var item = new ViewGroupLinkItem(session) { Name = "Docs", Link = "https://example.org/docs", StereoType = link };
+                session.SaveOrUpdate(item);
+                session.Commit();
+                itemId = EntityService.GetEntityId(session, item);
+                otherId = EntityService.GetEntityId(session, webLink);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var viewData = Assert.IsType<ViewGroupLinkItemViewData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(ViewGroupLinkItemViewData).FullName, itemId)));
+                viewData.StereoTypeId = otherId;
+                ViewDataServiceFactory.UpdateViewData(session, viewData);
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal("Web link", EntityService.QueryEntity<ViewGroupLinkItem>(session, itemId).StereoType.Name);
+            }
         }
     }
 }
