@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 
         private void OnDialogClosed(TestCaseVerifyReqRshpViewModel contextViewModel, SelectDiagramsDialogModel viewModelToShow, DialogResult dialogResult)
         {
-            if (dialogResult == DialogResult.Yes
+            if ((dialogResult == DialogResult.Yes || dialogResult == DialogResult.OK)
                 && viewModelToShow.LastOpenedDiagram != null)
             {
                 // Hard cast: the parent of this view model must be a TestCaseDialogModel,
