@@ -17,11 +17,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {
             var allBiggerTrue = values.All(value => value is bool && (bool)value);
-            // With "AllowNull" it returns null as soon as any value is true, before the visibility
+            // With "AllowNull" it returns null as soon as any value is null, before the visibility
             // choice.
             if (parameter != null && (string)parameter == "AllowNull")
             {
-                var oneNull = values.Any(value => value is bool && (bool)value);
+                var oneNull = values.Any(value => value == null);
                 if (oneNull)
                     return null;
             }
