@@ -49,8 +49,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             }
             catch
             {
-                // ignore
-                return;
+                throw;
             }
             finally
             {

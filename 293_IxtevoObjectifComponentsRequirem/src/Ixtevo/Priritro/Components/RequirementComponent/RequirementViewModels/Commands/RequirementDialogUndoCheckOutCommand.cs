@@ -88,9 +88,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             }
             catch (Exception)
             {
-                // Any failure is swallowed here, without an error report; the finally block still
-                // runs.
-                return;
+                // Any failure is passed on to the caller, which reports it; the finally block
+                // still runs.
+                throw;
             }
             finally
             {
