@@ -241,9 +241,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                 }
                 else if (value == null)
                 {
-                    // This reads as _allElementsAreChecked == true, which the previous branch has
-                    // already taken. So null coming from false or from the mixed state stays null.
-                    if (!_allElementsAreChecked == false)
+                    // Null coming from false becomes true, so clicking an empty box selects all;
+                    // null coming from the mixed state stays null.
+                    if (_allElementsAreChecked == false)
                     {
                         value = true;
                     }

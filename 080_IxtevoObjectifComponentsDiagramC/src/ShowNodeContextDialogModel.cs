@@ -448,7 +448,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
                 {
                     value = false;
                 }
-                else if (value == null && !_allElementsAreChecked == false)
+                else if (value == null && _allElementsAreChecked == false)
                 {
                     value = true;
                 }

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                         // This test is true only when the current value is false, so null coming
                         // from false becomes true and checks all users. Null coming from null
                         // stays null and ToggleAllElements changes nothing.
-                        if (!_allElementsAreChecked == false)
+                        if (_allElementsAreChecked == false)
                         {
                             value = true;
                         }

@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     // A null from the UI is mapped onto a definite state, so a user click never
                     // leaves the value mixed. Null while it was true becomes false.
                     if (value == null && _allElementsAreChecked == true) value = false;
-                    else if (value == null) { if (!_allElementsAreChecked == false) value = true; }
+                    else if (value == null) { if (_allElementsAreChecked == false) value = true; }
 
                     // The field is stored before ToggleAllElements runs. Each item change then
                     // fires ViewModel_PropertyChanged, which recomputes the field from the items.

@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 				// moves from all to none instead of to the mixed state.
 				if (value == null && _allElementsAreChecked == true)
 					value = false;
-				else if (value == null && !_allElementsAreChecked == false)
+				else if (value == null && _allElementsAreChecked == false)
 					value = true;
 
 				_allElementsAreChecked = value;

@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 {
                     value = false;
                 }
-                else if (value == null && !_allElementsAreChecked == false)
+                else if (value == null && _allElementsAreChecked == false)
                 {
                     value = true;
                 }

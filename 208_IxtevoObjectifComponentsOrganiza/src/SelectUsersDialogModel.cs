@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
                     }
                     else if (value == null)
                     {
-                        if (!_allElementsAreChecked == false)
+                        if (_allElementsAreChecked == false)
                         {
                             value = true;
                         }

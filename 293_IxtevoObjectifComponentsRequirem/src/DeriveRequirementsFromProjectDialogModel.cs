@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 {
                     value = false;
                 }
-                else if (value == null && !_allElementsAreChecked == false)
+                else if (value == null && _allElementsAreChecked == false)
                 {
                     value = true;
                 }

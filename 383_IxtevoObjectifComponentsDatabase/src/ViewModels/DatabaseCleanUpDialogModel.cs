@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCleanUp.ViewModel
                 {
                     value = false;
                 }
-                else if(value == null && !_allElementsAreChecked == false)
+                else if(value == null && _allElementsAreChecked == false)
                 {
                     value = true;
                 }
