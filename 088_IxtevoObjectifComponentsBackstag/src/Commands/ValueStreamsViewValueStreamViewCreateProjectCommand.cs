@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				typeof(CreateProjectViewModel));
 			var createProjectView =
 				RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, new List<RiaFramework.RiaViewModel.ViewModel>{contextViewModel}) as CreateProjectViewModel;
-			// Returning here leaves the busy cursor override in place, because Execute returns
-			// before resetting it on a null result.
+			// Returning here leaves the busy cursor override to Execute, which resets it on a null
+			// result too.
 			if (createProjectView == null || !createProjectView.AssertCanCreateProject(true, true))
 			{
 				return null;
@@ -59,13 +59,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		public override void Execute(ValueStreamsViewValueStreamViewModel contextViewModel, object contextView)
 		{
 			var viewModel = QueryViewModelToProceed(contextViewModel);
+			RiaFramework.RiaViewModel.ViewModelService.CursorService.ResetOverrideCursor();
 
 			if (viewModel == null)
 			{
 				return;
 			}
 
-			RiaFramework.RiaViewModel.ViewModelService.CursorService.ResetOverrideCursor();
 			RiaFramework.RiaViewModel.ViewModelService.ViewService.ShowDialog(viewModel, contextView);
 		}
 
