@@ -5,6 +5,7 @@ using ComponentViewModels.Tests;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Helpers;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -39,6 +40,58 @@ namespace BackstageViewModels.Tests
 
             var hours = tuesday.WorkingDayTimeIntervals.Last();
             Assert.Equal(new[] { 13, 17 }, new[] { hours.StartTime.Hour, hours.EndTime.Hour });
+        }
+
+        private static string ICal(params string[] events) => "BEGIN:VCALENDAR\r\n" + string.Concat(events.Select(e => e.Split('|')).Select(e =>
+            "BEGIN:VEVENT\r\nSUMMARY:" + e[0] + "\r\nDTSTART;VALUE=DATE:" + e[1] + "\r\nDTEND;VALUE=DATE:" + e[2] + "\r\nEND:VEVENT\r\n")) + "END:VCALENDAR\r\n";
+
+        private static string[] Spans(IEnumerable<WorkingDayViewModel> days) => days.Select(d => $"{d.Description} {d.StartDate:yyyy-MM-dd}/{d.EndDate:yyyy-MM-dd}").ToArray();
+
+        [Fact]
+        public void ImportedHolidaysEndTheDayBeforeTheirExclusiveEnd()
+        {
+            Backstage.Start();
+
+            var days = YearlyHolidaysICalSerializer.YearlyHolidaysICalAsStringToWorkingDays(ICal("Easter|20240329|20240402", "New Year's Eve|20241231|20250101"));
+
+            Assert.Equal(new[] { "Easter 2024-03-29/2024-04-01", "New Year's Eve 2024-12-31/2024-12-31" }, Spans(days));
+        }
+
+        [Fact]
+        public void AHolidayAcrossTheNewYearIsSplitIntoTwoHolidays()
+        {
+            Backstage.Start();
+
+            var days = YearlyHolidaysICalSerializer.YearlyHolidaysICalAsStringToWorkingDays(ICal("Christmas|20241224|20250103"));
+
+            Assert.Equal(new[] { "Christmas 2024-12-24/2024-12-31", "Christmas 2025-01-01/2025-01-02" }, Spans(days));
+            Assert.NotNull(days[0].WorkingType);
+            Assert.Same(days[0].WorkingType, days[1].WorkingType);
+        }
+
+        [Fact]
+        public void AnOrganizationAdministratorMayCreateUnderASubunitOfTheirOrganization()
+        {
+            Backstage.Start();
+            var subunit = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", "5", 1);
+            var createOrganization = Component.Loaded<CreateOrganizationViewModel>(new CreateOrganizationViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", "1", 1) { ElementAccessKind = AccessKind.All },
+                Organizations = new ViewDataCollection<OrganizationViewData>(new List<OrganizationViewData>
+                {
+                    new OrganizationViewData
+                    {
+                        EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", "1", 1), HierarchicalOwnerId = ",1,",
+                        ChildOrganizations = new ViewDataCollection<OrganizationViewData>(new List<OrganizationViewData> { new OrganizationViewData { EntityId = subunit, HierarchicalOwnerId = ",1,5,", ChildOrganizations = new ViewDataCollection<OrganizationViewData>() } }),
+                    },
+                }),
+                OrganizationTemplates = new ViewDataCollection<OrganizationTemplateViewData>(),
+                AllAvailableGeographicalRegions = new ViewDataCollection<GeographicalRegionViewData>(),
+                SelectedOrganizationId = subunit,
+                OrganizationHierarchicalIdWhereUserIsAdmin = ",1,",
+            });
+
+            Assert.DoesNotContain("No Rights to create organization in selected organization.", createOrganization.GetValidationErrors());
         }
     }
 }
