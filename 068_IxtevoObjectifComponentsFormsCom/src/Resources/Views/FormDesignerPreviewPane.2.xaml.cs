@@ -386,11 +386,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                 return;
             }
 
-            // The guard returns when there is more than one selected control and the number of
-            // tab controls is not one, or when no tab control is selected at all.
-            if ((_selectedFormControls.Count != 1 &&
-                _selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1) ||
-                !_selectedFormControls.OfType<FormControlTabControlViewModel>().Any())
+            // The guard returns unless exactly one tab control is among the selected controls.
+            if (_selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1)
             {
                 return;
             }
@@ -468,11 +465,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                 return;
             }
 
-            // This is the same guard as in CreateTabPageForSelectedTabControl, with the same
-            // behaviour when no tab control is selected.
-            if ((_selectedFormControls.Count != 1 &&
-                _selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1) ||
-                !_selectedFormControls.OfType<FormControlTabControlViewModel>().Any())
+            // This is the same guard as in CreateTabPageForSelectedTabControl.
+            if (_selectedFormControls.OfType<FormControlTabControlViewModel>().Count() != 1)
             {
                 return;
             }
