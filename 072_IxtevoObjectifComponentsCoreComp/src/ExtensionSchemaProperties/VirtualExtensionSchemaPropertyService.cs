@@ -61,26 +61,24 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         /// </summary>
         public static IEnumerable<IVirtualExtensionSchemaProperty> GetVirtualProperties(Type propertyOwnerType)
         {
-            // Create or get type instance
-            foreach (var virtualPropertyInfo in KnownVirtualPropertyInfos)
+            List<IVirtualExtensionSchemaProperty> knownProperties;
+            lock (KnownVirtualSchemaPropertiesLockObject)
             {
-                // The check runs inside the lock, so each type is constructed only once.
-                // Instances are keyed by full type name.
-                lock (KnownVirtualSchemaPropertiesLockObject)
+                // Create or get type instance
+                foreach (var virtualPropertyInfo in KnownVirtualPropertyInfos)
                 {
+                    // The check runs inside the lock, so each type is constructed only once.
+                    // Instances are keyed by full type name.
                     if (!KnownVirtualPropertiesByFullName.ContainsKey(virtualPropertyInfo.Type.FullName))
                     {
                         KnownVirtualPropertiesByFullName[virtualPropertyInfo.Type.FullName] = (IVirtualExtensionSchemaProperty) virtualPropertyInfo.InvokeDefaultConstructor();
                     }
                 }
+
+                knownProperties = KnownVirtualPropertiesByFullName.Values.ToList();
             }
 
             // Get all supported properties for the given owner type
-            List<IVirtualExtensionSchemaProperty> knownProperties;
-            lock (KnownVirtualSchemaPropertiesLockObject)
-            {
-                knownProperties = KnownVirtualPropertiesByFullName.Values.ToList();
-            }
             return knownProperties.Where(propertyInstance => propertyInstance.IsAvailableForType(propertyOwnerType));
         }
     }
