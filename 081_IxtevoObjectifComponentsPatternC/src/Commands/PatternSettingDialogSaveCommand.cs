@@ -19,8 +19,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
         /// </summary>
         public override void Execute(PatternSettingDialogModel contextViewModel, object contextView)
         {
-                ViewModelFactory.RemoveViewModelInstanceFromFactory(contextViewModel);
-                ApplyPatternService.ExecuteApplyPatternOperation(contextViewModel);
+            ApplyPattern(contextViewModel);
             contextViewModel.IsDirty = false;
             IsWorking = false;
             ViewModelService.ViewService.CloseView(contextView);
@@ -29,11 +28,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
         public void BeginExecute(ViewModel contextViewModel, object contextView)
         {
             IsWorking = true;
-            var task = Task.Factory.StartNew(() =>
-            {
-                ViewModelFactory.RemoveViewModelInstanceFromFactory((PatternSettingDialogModel)contextViewModel);
-                ApplyPatternService.ExecuteApplyPatternOperation((PatternSettingDialogModel)contextViewModel);
-            });
+            var task = Task.Factory.StartNew(() => ApplyPattern((PatternSettingDialogModel)contextViewModel));
             // Runs on the UI context; the dialog is closed and marked clean even when applying
             // failed, after the errors have been processed.
             task.ContinueWith(t =>
@@ -44,6 +39,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
                 IsWorking = false;
                 ViewModelService.ViewService.CloseView(contextView);
             }, TaskScheduler.FromCurrentSynchronizationContext());
+        }
+
+        private static void ApplyPattern(PatternSettingDialogModel dialogModel)
+        {
+            ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel);
+            ApplyPatternService.ExecuteApplyPatternOperation(dialogModel);
         }
     }
 }
