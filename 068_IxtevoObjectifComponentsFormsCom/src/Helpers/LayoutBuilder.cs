@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                             {
                                 // Visibility follows the page model's IsVisible property. Becoming
                                 // visible is also what starts the deferred build in
-                                // ContainedWpfGridOnIsVisibleChanged.
+                                // GenerateContainedGridOnFirstVisible.
                                 BindingHelper.SetBinding(newTabContents, UIElement.VisibilityProperty, "Properties[IsVisible].Value", BindingMode.OneWay, tabPageMultiple, BoolToVisibilityConverter.Instance);
                             }
                             if (isDesignerContext)
@@ -254,6 +254,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
         /// </summary>
         private static void ContainedWpfGridOnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
         {
+            GenerateContainedGridOnFirstVisible(sender, false, ContainedWpfGridOnIsVisibleChanged);
+        }
+
+        private static void ContainedReadOnlyWpfGridOnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
+        {
+            GenerateContainedGridOnFirstVisible(sender, true, ContainedReadOnlyWpfGridOnIsVisibleChanged);
+        }
+
+        private static void GenerateContainedGridOnFirstVisible(object sender, bool isReadOnly, DependencyPropertyChangedEventHandler handler)
+        {
             if (!(sender is Grid wpfGrid))
                 return;
 
@@ -263,22 +273,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
             if (!(wpfGrid.DataContext is FormControlPanelViewModel contained))
                 return;
 
-            // Built as non-designer and not read-only. Read-only forms use
-            // ContainedReadOnlyWpfGridOnIsVisibleChanged instead.
-            Generate(contained.TopMostViewModel, contained, wpfGrid, false, false);
+            // Built as non-designer, read-only as the form was created.
+            Generate(contained.TopMostViewModel, contained, wpfGrid, false, isReadOnly);
 
             // Unsubscribes after building so showing the page again does not add its controls a
             // second time.
-            wpfGrid.IsVisibleChanged -= ContainedWpfGridOnIsVisibleChanged;
-        }
-
-        private static void ContainedReadOnlyWpfGridOnIsVisibleChanged(object sender, DependencyPropertyChangedEventArgs dependencyPropertyChangedEventArgs)
-        {
-            if (!(sender is Grid wpfGrid) || !wpfGrid.IsVisible || !(wpfGrid.DataContext is FormControlPanelViewModel contained))
-                return;
-
-            Generate(contained.TopMostViewModel, contained, wpfGrid, false, true);
-            wpfGrid.IsVisibleChanged -= ContainedReadOnlyWpfGridOnIsVisibleChanged;
+            wpfGrid.IsVisibleChanged -= handler;
         }
 
         /// <summary>
