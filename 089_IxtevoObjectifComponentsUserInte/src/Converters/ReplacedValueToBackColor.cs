@@ -55,12 +55,12 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
             {
                 return GetBackColorBrush((Int64) values[0], (Int64) values[1]);
             }
-            // With one value, the parameter is the value being replaced, so the arguments swap
-            // order: the parameter goes first. For example, value 5 with parameter 8 calls
-            // GetBackColorBrush(8, 5), which returns the lower brush.
+            // With one value, the parameter is the value being replaced, so it goes second, as
+            // in the other paths. For example, value 5 with parameter 8 calls
+            // GetBackColorBrush(5, 8), which returns the higher brush.
             if (values.GetLength(0) == 1 && values[0] is Int64 && parameter is Int64)
             {
-                return GetBackColorBrush((Int64)parameter, (Int64)values[0]);
+                return GetBackColorBrush((Int64)values[0], (Int64)parameter);
             }
             // Other numeric types fall back to comparing as doubles. A value that cannot be
             // converted, such as a non-numeric string, is swallowed and the converter returns
