@@ -23,9 +23,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
             switch (orientation)
             {
                 case Orientation.Horizontal:
-                    // Default and SouthEast put a horizontal grip on the right; every other
-                    // position puts it on the left.
-                    if (gripPosition == ResizeGripPosition.Default || gripPosition == ResizeGripPosition.SouthEast)
+                    // Default, NorthEast and SouthEast put a horizontal grip on the right; every
+                    // other position puts it on the left.
+                    if (gripPosition == ResizeGripPosition.Default || gripPosition == ResizeGripPosition.NorthEast || gripPosition == ResizeGripPosition.SouthEast)
                         return HorizontalAlignment.Right;
                     return HorizontalAlignment.Left;
                 case Orientation.Vertical:
