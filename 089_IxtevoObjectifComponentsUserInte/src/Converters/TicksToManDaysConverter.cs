@@ -62,9 +62,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
                     }
 
                     double daysValue;
-                    // Parses with the current culture, not the culture passed in. Unparsable text
+                    // Parses with the culture passed in. Unparsable text
                     // reports an error and then stores 0.
-                    if (!Double.TryParse((value.ToString()), out daysValue))
+                    if (!Double.TryParse((value.ToString()), NumberStyles.Float | NumberStyles.AllowThousands, culture, out daysValue))
                     {
                         // this message is mainly for the planning ui
                         Ixtevo.RiaFramework.RiaViewModel.ErrorProvider.Instance.AddError(new GeneralError("_MESSAGE_|TicksToManDaysConverter_Exceptions_CannotConvertInputValue", null));
