@@ -1210,7 +1210,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         /// <summary>
         /// Eager extensions with no commands are skipped. An eager extension with CreateSubMenu
         /// false leaves extensionSubMenu unset or still holding an earlier one, and its items go
-        /// into that menu.
+        /// into that menu, or straight into the context menu when none is set.
         /// </summary>
         private static MenuItem CreateDynamicExtensionMenuItem(ContextMenu contextMenu, ViewModelCommandsInfo commandsSource, ContextMenuItemStyles menuItemStyles, XmlNode currentNode)
         {
@@ -1272,9 +1272,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 
         private static void LoadNotLazyDynamicCommands(ContextMenu contextMenu, MenuItem dynamicCommandsSubMenu, List<DynamicViewModelCommand> dynamicCommands, Style dynamicCommandIconStyle)
         {
+            ItemsControl targetItemsControl = dynamicCommandsSubMenu != null ? (ItemsControl)dynamicCommandsSubMenu : contextMenu;
             foreach(MenuItem subMenuItem in InitSubMenuItems(dynamicCommands , dynamicCommandIconStyle))
             {
-                dynamicCommandsSubMenu.Items.Add(subMenuItem);
+                targetItemsControl.Items.Add(subMenuItem);
             }
         }
 
