@@ -64,6 +64,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         private static void OnGreyOutIfDisabledChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
             if (!(sender is FrameworkElement frameworkElement) || Application.Current is null) return;
+            frameworkElement.IsEnabledChanged -= OnGreyOutDisabledItemExtensionIsEnabledPropertyChanged;
+            if (!(bool)e.NewValue) return;
             // A grey brush is supplied from the application resources only when none was set. If
             // the resource is missing, TryFindResource gives null and the brush stays null.
             if (frameworkElement.GetValue(GreyedOutBrushProperty) is null)
