@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             set
             {
                 var entryAssembly = Assembly.GetEntryAssembly();
-                _source = string.Format("pack://application:,,,/{0};Component/{1}",entryAssembly.GetName(),value);
+                _source = string.Format("pack://application:,,,/{0};Component/{1}",entryAssembly.GetName().Name,value);
             }
         }
         public int Size { get; set; }
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 
             // With the parameterless constructor Size stays 0, so no frame matches and the
             // smallest frame is used.
-            BitmapFrame frame = decoder.Frames.SingleOrDefault(f=>f.Width==Size);
+            BitmapFrame frame = decoder.Frames.FirstOrDefault(f=>f.Width==Size);
 
             if(frame==null)
             {
