@@ -287,8 +287,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 
 			if (e.NewValue != null)
 			{
-				// The stored IsTextSearchEnabled value is written back as the virtualization flag.
-				listBox.SetValue(VirtualizingStackPanel.IsVirtualizingProperty, listBox.GetValue(IsTextSearchEnabledProperty));
+				// The inverse of the stored IsTextSearchEnabled value is written back as the virtualization flag.
+				listBox.SetValue(VirtualizingStackPanel.IsVirtualizingProperty, !(bool)listBox.GetValue(IsTextSearchEnabledProperty));
 			}
 		}
 
@@ -391,7 +391,6 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 			// Ignore shortcuts like ctrl + c to avoid selecting items while copying out the text - performance improvment to the app
 			if (e.KeyboardDevice.Modifiers == ModifierKeys.Control || e.KeyboardDevice.Modifiers == ModifierKeys.Alt || e.KeyboardDevice.Modifiers == ModifierKeys.Windows)
 			{
-				e.Handled = true;
 				return;
 			}
 
