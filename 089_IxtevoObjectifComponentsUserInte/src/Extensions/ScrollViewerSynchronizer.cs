@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                 var currentGroup = group;
                 foreach (var item in ScrollViewers)
                 {
-                    if (item.Value != currentGroup || item.Key.Equals(changedScrollViewer)) continue;
+                    if (!item.Value.Split(Convert.ToChar(",")).Contains(currentGroup) || item.Key.Equals(changedScrollViewer)) continue;
                     // The direction is read on the follower. It limits what that viewer follows,
                     // not what it sends.
                     var direction = (Direction)item.Key.GetValue(SynchronizeDirectionProperty);
