@@ -108,7 +108,12 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             typeof(TreeViewExtension),
             new PropertyMetadata(false));
 
-        private static TreeView _treeView;
+        private static readonly DependencyProperty ItemsChangedHandlerProperty = DependencyProperty.RegisterAttached(
+            "ItemsChangedHandler",
+            typeof(NotifyCollectionChangedEventHandler),
+            typeof(TreeViewExtension),
+            new PropertyMetadata(null));
+
         private static double _initialOffset;
 
         public static bool GetEnabled(DependencyObject obj)
@@ -283,9 +288,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         }
 
         /// <summary>
-        /// The tree view is kept in a static field, so only the tree view whose AutoExpand changed
-        /// most recently receives collection change handling. The handler is added only for values
-        /// other than None.
+        /// Each tree view gets its own collection change handler, which refers to the tree view
+        /// weakly. The handler is added only for values other than None.
         /// </summary>
         private static void OnAutoExpandChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
@@ -302,18 +306,31 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                 return;
             }
 
-            _treeView = treeView;
-
             // remove handler for oldValue.CollectionChanged
             if ((AutoExpandType)e.OldValue != default(AutoExpandType))
             {
-                collectionView.CollectionChanged -= OnTreeViewItemsChanged;
+                var oldHandler = treeView.GetValue(ItemsChangedHandlerProperty) as NotifyCollectionChangedEventHandler;
+                if (oldHandler != null)
+                {
+                    collectionView.CollectionChanged -= oldHandler;
+                    treeView.ClearValue(ItemsChangedHandlerProperty);
+                }
             }
 
             // add handler for newValue.CollectionChanged
             if ((AutoExpandType)e.NewValue != default(AutoExpandType))
             {
-                collectionView.CollectionChanged += OnTreeViewItemsChanged;
+                var treeViewReference = new WeakReference<TreeView>(treeView);
+                NotifyCollectionChangedEventHandler handler = (s, args) =>
+                    {
+                        TreeView target;
+                        if (treeViewReference.TryGetTarget(out target))
+                        {
+                            OnTreeViewItemsChanged(target, args);
+                        }
+                    };
+                treeView.SetValue(ItemsChangedHandlerProperty, handler);
+                collectionView.CollectionChanged += handler;
             }
         }
 
@@ -325,17 +342,18 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         {
             try
             {
-                if (_treeView == null || _treeView.Items.Count == 0)
+                var treeView = sender as TreeView;
+                if (treeView == null || treeView.Items.Count == 0)
                 {
                     return;
                 }
 
-                var autoExpandType = (AutoExpandType)_treeView.GetValue(AutoExpandProperty);
+                var autoExpandType = (AutoExpandType)treeView.GetValue(AutoExpandProperty);
 
                 switch (autoExpandType)
                 {
                     case AutoExpandType.FirstLevel:
-                        var treeViewItems = GetTreeViewItems(_treeView).Where(treeViewItem => !treeViewItem.IsExpanded);
+                        var treeViewItems = GetTreeViewItems(treeView).Where(treeViewItem => !treeViewItem.IsExpanded);
                         foreach (var treeViewItem in treeViewItems)
                         {
                             ExpandAll(treeViewItem);
