@@ -77,6 +77,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         private static void OnObservedElementChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             if (d is not UIElement uiElement) return;
+            if (e.OldValue is UIElement oldElement && uiElement.GetValue(ObservedPropertyHandlersProperty) is Dictionary<string, EventHandler> oldHandlers)
+            {
+                Type oldType = oldElement.GetType();
+                foreach (var pair in oldHandlers)
+                    DependencyPropertyDescriptor.FromName(pair.Key, oldType, oldType)?.RemoveValueChanged(oldElement, pair.Value);
+                oldHandlers.Clear();
+            }
             Observe(uiElement);
         }
 
