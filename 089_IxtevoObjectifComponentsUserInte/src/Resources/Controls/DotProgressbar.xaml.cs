@@ -107,19 +107,19 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 {
                     // Resume continues from the paused frame. A storyboard that is not paused is
                     // begun again from the start.
-                    if (_animationStoryboard.GetIsPaused())
+                    if (_animationStoryboard.GetIsPaused(this))
                     {
-                        _animationStoryboard.Resume();
+                        _animationStoryboard.Resume(this);
                     }
                     else
                     {
-                        _animationStoryboard.Begin();
+                        _animationStoryboard.Begin(this, true);
                     }
                 }
                 else
                 {
                     // Pausing freezes the dots at their current frame.
-                    _animationStoryboard.Pause();
+                    _animationStoryboard.Pause(this);
                 }   
             }
         }
