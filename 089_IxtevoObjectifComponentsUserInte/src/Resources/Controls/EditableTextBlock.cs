@@ -44,7 +44,14 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 new FrameworkPropertyMetadata(string.Empty));
 
         public static readonly DependencyProperty IsEditingProperty =
-            DependencyProperty.Register("IsEditing", typeof(bool), typeof(EditableTextBlock));
+            DependencyProperty.Register("IsEditing", typeof(bool), typeof(EditableTextBlock),
+                new FrameworkPropertyMetadata(false, OnIsEditingChanged));
+
+        private static void OnIsEditingChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            if ((bool)e.NewValue && d is EditableTextBlock editable)
+                editable._oldValue = editable.Text;
+        }
 
         public static readonly DependencyProperty TextTrimmingProperty =
             TextBlock.TextTrimmingProperty.AddOwner(typeof(EditableTextBlock),
@@ -206,8 +213,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                     HandleTabNavigation();
                     break;
                 case Key.Escape:
-                    // Escape restores the text captured in BringIntoEditMode; if editing never
-                    // started here, _oldValue is null.
+                    // Escape restores the text captured when editing started; it does nothing
+                    // while not editing.
+                    if (!IsEditing)
+                        break;
                     Text = _oldValue;
                     IsEditing = false;
                     e.Handled = true;
@@ -221,7 +230,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
         /// <summary>
         /// Does nothing on a read-only control; otherwise records the current text for Escape and
-        /// focuses the inner text box, which must exist in the template.
+        /// focuses the inner text box when the template has one.
         /// </summary>
         public void BringIntoEditMode()
         {
@@ -230,7 +239,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
             _oldValue = Text;
             IsEditing = true;
-            _textBox.Focus();
+            _textBox?.Focus();
         }
 
         protected override void OnMouseDown(MouseButtonEventArgs e)
