@@ -799,7 +799,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
          // records.
          try
          {
-            dataRecords = elementTreeGrid.Records.OfType<DataRecord>();
+            dataRecords = elementTreeGrid.Records.OfType<DataRecord>().ToList();
          }
          catch (IndexOutOfRangeException)
          {
