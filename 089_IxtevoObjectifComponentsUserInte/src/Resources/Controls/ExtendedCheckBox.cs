@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             {
                 checkBox.IsChecked = false;
                 // Releases the lock so the cleared box can be checked again by the user.
-                if (!AllowUncheck)
+                if (!checkBox.AllowUncheck)
                     checkBox.SetValue(ToggleLockProperty, false);
             }
         }
