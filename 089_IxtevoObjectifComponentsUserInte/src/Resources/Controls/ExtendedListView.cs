@@ -115,9 +115,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
         private void ColumnsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Reads columns from the header presenter found on Loaded; a column change before
-            // Loaded throws here.
-            GridViewColumn newLastColumn = _columnHeadersPresenter.Columns.LastOrDefault();
+            // Reads columns from the changed column collection of the assigned view.
+            GridViewColumn newLastColumn = ((GridViewColumnCollection)sender).LastOrDefault();
             if (_lastColumn != newLastColumn)
             {
                 if (LastColumnFills && _lastColumn != null)
