@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             // the storyboard finishes.
             var keyFrame = new DiscreteBooleanKeyFrame(true, KeyTime.FromTimeSpan(TimeSpan.FromMilliseconds(150)));
             animation.KeyFrames.Add(keyFrame);
-            Storyboard.SetTargetName(animation, "AnimationTarget");
+            Storyboard.SetTarget(animation, this);
             Storyboard.SetTargetProperty(animation, new PropertyPath(IsOpenProperty));
             _fadeInStoryboard.Children.Add(animation);
         }
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             // Mirrors the fade-in: IsOpen becomes false after the same 150 ms delay.
             var keyFrame = new DiscreteBooleanKeyFrame(false, KeyTime.FromTimeSpan(TimeSpan.FromMilliseconds(150)));
             animation.KeyFrames.Add(keyFrame);
-            Storyboard.SetTargetName(animation, "AnimationTarget");
+            Storyboard.SetTarget(animation, this);
             Storyboard.SetTargetProperty(animation, new PropertyPath(IsOpenProperty));
             _fadeOutStoryboard.Children.Add(animation);
         }
@@ -177,6 +177,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         {
             if (CloseOnWindowMoved)
             {
+                BeginAnimation(IsOpenProperty, null);
                 IsOpen = false;
             }
 
