@@ -340,13 +340,35 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         }
 
         /// <summary>
-        /// Any change to the bound collection rebuilds the inlines from scratch; the cast expects
-        /// every item to be an Inline.
+        /// Any change to the bound collection rebuilds the inlines from scratch, accepting the
+        /// same item kinds as the initial load.
         /// </summary>
         private void ExtendedTextBlockCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
+            foreach (var container in Inlines.OfType<InlineUIContainer>())
+            {
+                container.Child = null;
+            }
+
             Inlines.Clear();
-            Inlines.AddRange((IEnumerable<Inline>)sender);
+            foreach (var item in (IEnumerable)sender)
+            {
+                if (item is Inline)
+                {
+                    Inlines.Add((Inline)item);
+                }
+                else if (item is UIElement)
+                {
+                    Inlines.Add((UIElement)item);
+                }
+                else if (item is Paragraph)
+                {
+                    foreach (var inline in ((Paragraph)item).Inlines.ToList())
+                    {
+                        Inlines.Add(inline);
+                    }
+                }
+            }
         }
         internal enum TrimPosition
         {
