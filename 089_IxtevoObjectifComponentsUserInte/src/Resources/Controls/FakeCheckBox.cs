@@ -13,9 +13,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         public static readonly DependencyProperty IsCheckedProperty;
         public static readonly DependencyProperty IsThreeStateProperty;
 
-        public bool IsChecked
+        public bool? IsChecked
         {
-            get { return (bool)GetValue(IsCheckedProperty); }
+            get { return (bool?)GetValue(IsCheckedProperty); }
             set { SetValue(IsCheckedProperty, value); }
         }
 
@@ -27,8 +27,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
         static FakeCheckBox()
         {
-            // Shares ToggleButton's properties, whose type is bool?. The getters cast to bool, so
-            // the values must never be null here.
+            // Shares ToggleButton's properties. IsChecked is bool? as there, so null stands for
+            // the indeterminate state.
             IsCheckedProperty = ToggleButton.IsCheckedProperty.AddOwner(typeof(FakeCheckBox), new FrameworkPropertyMetadata(false));
             IsThreeStateProperty = ToggleButton.IsThreeStateProperty.AddOwner(typeof(FakeCheckBox), new FrameworkPropertyMetadata(false));
 
