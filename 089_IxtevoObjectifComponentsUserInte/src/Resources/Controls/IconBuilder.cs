@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             // the Loaded handler treat null as not set.
             AbstractIconProperty = DependencyProperty.Register("AbstractIcon", typeof(string), typeof(IconBuilder), new UIPropertyMetadata(null));
             StereoTypeHierarchyProperty = DependencyProperty.Register("StereoTypeHierarchy", typeof(string), typeof(IconBuilder), new UIPropertyMetadata(null));
-            OverlayIconProperty = DependencyProperty.Register("OverlayIcon", typeof(IconOverlay), typeof(IconBuilder), new UIPropertyMetadata(null));
+            OverlayIconProperty = DependencyProperty.Register("OverlayIcon", typeof(IconOverlay), typeof(IconBuilder), new UIPropertyMetadata(IconOverlay.None));
 
             // Type-keyed default style, so the theme template for this class supplies
             // PART_AbstractIcon and PART_Overlay.
