@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
             // Subtracting the presenter's left margin makes the target offset line up with item
             // positions, which are measured from the first item rather than from the margin.
-            double currentOffset = _scrollViewer.HorizontalOffset - _itemsPresenter.Margin.Left;
+            double currentOffset = _scrollViewer.HorizontalOffset - (_itemsPresenter != null ? _itemsPresenter.Margin.Left : 0);
             currentOffset = Math.Max(currentOffset, 0);
             FrameworkElement item = GetItemByOffset(currentOffset);
             ScrollItemIntoView(item);
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
             // Looks one margin past the right edge of the viewport so the item partly cut off
             // there is the one returned, capped at the full extent width.
-            double currentOffset = _scrollViewer.HorizontalOffset + _scrollViewer.ViewportWidth + _itemsPresenter.Margin.Left;
+            double currentOffset = _scrollViewer.HorizontalOffset + _scrollViewer.ViewportWidth + (_itemsPresenter != null ? _itemsPresenter.Margin.Left : 0);
             currentOffset = Math.Min(currentOffset, _scrollViewer.ExtentWidth);
             FrameworkElement item = GetItemByOffset(currentOffset);
             ScrollItemIntoView(item);
@@ -223,19 +223,19 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
         public void ScrollItemIntoView(FrameworkElement item)
         {
-            item.BringIntoView();
+            item?.BringIntoView();
         }
 
         /// <summary>
         /// Walks the containers adding widths and returns the first whose right edge reaches the
         /// offset. The item returned last time is skipped, so repeated clicks move on instead of
         /// landing on the same item; with no match the last container is returned. Containers that
-        /// are not generated come back null.
+        /// are not generated are skipped.
         /// </summary>
         private FrameworkElement GetItemByOffset(double offset)
         {
             double currentOffset = 0;
-            var panels = Items.Cast<object>().Select(item => ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement);
+            var panels = Items.Cast<object>().Select(item => ItemContainerGenerator.ContainerFromItem(item) as FrameworkElement).Where(container => container != null);
             foreach (FrameworkElement itemContainer in panels)
             {
                 if (currentOffset + itemContainer.ActualWidth >= offset && !itemContainer.Equals(_currenElement))
