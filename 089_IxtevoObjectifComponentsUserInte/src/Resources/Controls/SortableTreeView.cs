@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 BindingFlags.NonPublic).GetGetMethod(true);
 
         private static readonly MethodInfo _effectiveValueEntryValueGetMethod =
-            AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => a.GetTypes()).First(t => t.Name == "EffectiveValueEntry").GetProperty("Value",
+            typeof(DependencyObject).Assembly.GetType("System.Windows.EffectiveValueEntry", true).GetProperty("Value",
                 BindingFlags.DeclaredOnly | BindingFlags.Instance |
                 BindingFlags.NonPublic).GetGetMethod(true);
 
