@@ -21,10 +21,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 			// Reuses Border's CornerRadius identifier so a template can bind a Border to it
 			// directly; the default is square corners.
 			CornerRadiusProperty = Border.CornerRadiusProperty.AddOwner(typeof(SubGroupBox), new FrameworkPropertyMetadata(new CornerRadius(0, 0, 0, 0)));
-			// The property is registered under the name "OrientationProperty", not "Orientation",
-			// so XAML and bindings must use the registered name for the property system to find
-			// it.
-			OrientationProperty = DependencyProperty.Register("OrientationProperty", typeof(OrientationType), typeof(SubGroupBox), new FrameworkPropertyMetadata(OrientationType.Down));
+			// The property is registered under the name "Orientation", matching its CLR wrapper,
+			// so XAML and bindings can use that name for the property system to find it.
+			OrientationProperty = DependencyProperty.Register("Orientation", typeof(OrientationType), typeof(SubGroupBox), new FrameworkPropertyMetadata(OrientationType.Down));
 			// Defaults to true, so the grouping shows unless a style or caller turns it off.
 			IsGroupingVisibleProperty = DependencyProperty.Register("IsGroupingVisible", typeof(bool), typeof(SubGroupBox), new FrameworkPropertyMetadata(true));
 
