@@ -30,8 +30,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 new UIPropertyMetadata(null));
 
         /// <summary>
-        /// May be null when the template lacks the part; animating a null target then throws at
-        /// Begin.
+        /// May be null when the template lacks the part; animating a null target is then skipped.
         /// </summary>
         private Border _background;
         private Grid _hideableContent;
@@ -152,6 +151,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         /// </summary>
         private void AnimatePropertyTo(DependencyObject target, double targetValue, string propertyName, double seconds)
         {
+            if (target == null)
+            {
+                return;
+            }
             var animation = new DoubleAnimation
             {
                 To = targetValue,
