@@ -671,6 +671,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 			}
 
 			var contentControl = parent as ContentControl;
+			if (contentControl == null && (child as FrameworkElement)?.Parent is ContentControl logicalOwner && ReferenceEquals(logicalOwner.Content, child))
+			{
+				contentControl = logicalOwner;
+			}
 			if (contentControl != null)
 			{
 				contentControl.Content = null;
@@ -689,13 +693,12 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 		/// <returns></returns>
 		public static double GetScreenScale()
 		{
-			// Application.Current is read outside the try. Without a main window source, or on any
+			// Application.Current is read inside the try. Without a main window source, or on any
 			// failure, the scale stays 1.
-			var source = PresentationSource.FromVisual(Application.Current.MainWindow);
-
             double scale = 1;
             try
 			{
+				var source = PresentationSource.FromVisual(Application.Current.MainWindow);
 				if (source != null && source.CompositionTarget != null)
 				{
 					var m = source.CompositionTarget.TransformToDevice;
