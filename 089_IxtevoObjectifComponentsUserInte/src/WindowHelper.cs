@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
 
             // Removing a handler that was never added does nothing, so clearing the value
             // repeatedly is harmless.
-            if (!(bool)e.NewValue)
+            if (!(bool)e.NewValue && window != null)
                 window.Loaded -= OnWindowLoadedEvent;
         }
 
