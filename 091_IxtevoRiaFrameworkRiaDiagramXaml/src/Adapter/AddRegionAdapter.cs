@@ -79,7 +79,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
         }
 
         /// <summary>
-        /// The release point is left relative to the container, with no scroll offset added.
+        /// The release point gets the scroll offset added, as for press and move.
         /// </summary>
         private BaseSemanticEventParams CreateLeftButtonUpParams(object sender, RoutedEventArgs e)
         {
@@ -95,6 +95,13 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
             if (sender is FrameworkElement)
             {
                 eventParams.ContainerWindow = Window.GetWindow(sender as FrameworkElement);
+            }
+
+            if (eventParams.ViewModel is DiagramViewModel)
+            {
+                DiagramViewModel viewModel = eventParams.ViewModel as DiagramViewModel;
+                eventParams.SemanticPoint.X += viewModel.ViewportX;
+                eventParams.SemanticPoint.Y += viewModel.ViewportY;
             }
 
             return eventParams;
