@@ -97,9 +97,8 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
                         throw new Exception("invalid compartment name");
                     }
 
-                    // Height is the explicitly set height; it is NaN when none was set, not the
-                    // rendered height.
-                    eventParams.CompartmentHeights[i] = compartments[i].Height;
+                    // ActualHeight is the current rendered height, also when no height was set.
+                    eventParams.CompartmentHeights[i] = compartments[i].ActualHeight;
                 }
             }
 
