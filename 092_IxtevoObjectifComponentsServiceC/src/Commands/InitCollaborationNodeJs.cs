@@ -102,8 +102,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
                         return;
                     }
 
-                    // The worker catches and shows its own exceptions, so only an escaping
-                    // exception marks the setup as failed.
+                    // The worker shows its errors and then rethrows them, so any error faults the
+                    // task and ends here as failure.
                     if (task.IsFaulted && task.Exception != null)
                     {
                         if (dialogViewModel != null)
@@ -183,6 +183,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                throw;
             }
         }
 
