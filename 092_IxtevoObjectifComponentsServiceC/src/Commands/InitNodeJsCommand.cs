@@ -103,8 +103,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
                         return;
                     }
 
-                    // InitNodeJs catches its own exceptions, so the task faults only if something
-                    // escapes that handler; errors shown there end here as success.
+                    // InitNodeJs shows its errors and then rethrows them, so any error faults the
+                    // task and ends here as failure.
                     if (task.IsFaulted && task.Exception != null)
                     {
                         if (dialogViewModel != null)
@@ -185,6 +185,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message);
+                throw;
             }
         }
         #endregion
