@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
             // `&` runs the add even when the delete fails, for example when no binding exists yet.
             // Only the add's output is appended to the file, and the exit code comes from the last
             // command, the add.
-            startInfo.Arguments = "/C " + removeSSLBinding + " & " + addSslBinding + " >> " + outputFile;
+            startInfo.Arguments = "/C " + removeSSLBinding + " & " + addSslBinding + " >> \"" + outputFile + "\"";
             process.StartInfo = startInfo;
 
             process.Start();
@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
 
             // `&` runs the add even if no earlier reservation existed to delete. The exit code
             // comes from the add.
-            startInfo.Arguments += "/C " + netshDeleteCommand + " & " + netshAddCommand + " >> " + outputFile;
+            startInfo.Arguments += "/C " + netshDeleteCommand + " & " + netshAddCommand + " >> \"" + outputFile + "\"";
             process.StartInfo = startInfo;
 
             process.Start();
@@ -306,8 +306,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
             var ruleName = string.Format("ixteVo - Collaboration Port: {0}", uri.Port);
             //We first create a new rule
             var newRule = "if(!(Get-NetFirewallRule -DisplayName '" + ruleName + "' -ErrorAction SilentlyContinue)) {" +
-                          string.Format("New-NetFirewallRule -DisplayName '{0}' -Direction Inbound -LocalPort {1} -Protocol TCP -Action Allow | Out-File -Append {2} }}",
-                                        ruleName, uri.Port, outputFile);
+                          string.Format("New-NetFirewallRule -DisplayName '{0}' -Direction Inbound -LocalPort {1} -Protocol TCP -Action Allow | Out-File -Append '{2}' }}",
+                                        ruleName, uri.Port, outputFile.Replace("'", "''"));
             
             var startInfo = new ProcessStartInfo("Powershell.exe")
             {
