@@ -158,6 +158,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
             catch (Exception ex)
             {
                 Process process = null;
+                string exportedCertPath = null;
                 try
                 {
                     var uri = new Uri(dialogViewModel.WebRTCServerUrl);
@@ -176,6 +177,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
                         // overwritten.
                         var certPath = ObjectifWebRTCService.TargetPath + "\\cert.pfx";                     
                         var bytes = wantedCert.Export(X509ContentType.Pfx);
+                        exportedCertPath = certPath;
                         File.WriteAllBytes(certPath, bytes);
 
                         process = ObjectifStartNodeJsService.RunService(dialogViewModel.WebRTCServerPort, ObjectifWebRTCService.TargetPath, ObjectifWebRTCService.FilePath, certPath);
@@ -211,6 +213,18 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
                             // The temporary instance always ends once the test is done, whatever
                             // the outcome.
                             process.Kill();
+                            process.WaitForExit();
+                        }
+                        catch
+                        {
+                            // Don't report this error
+                        }
+                    }
+                    if (exportedCertPath != null)
+                    {
+                        try
+                        {
+                            File.Delete(exportedCertPath);
                         }
                         catch
                         {
