@@ -52,8 +52,10 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 						var p = System.Diagnostics.Process.Start(info);
 						p?.WaitForExit(15000);
 					}
-					catch (Exception)
+					catch (Exception restartException)
 					{
+						MessageBox.Show(restartException.Message, "ERROR", MessageBoxButton.OK, MessageBoxImage.Hand);
+						return false;
 					}
 				}
 				else
@@ -92,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 					{
 					}
 				};
-				async.BeginInvoke(null, null);
+				owner?.Dispatcher.BeginInvoke(async);
 			}
 
 			return true;
