@@ -57,9 +57,10 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
             }
             catch (Exception ex)
             {
-                // A refused elevation prompt or a failed start is only logged. The success message
-                // and refresh below still run.
+                // A refused elevation prompt or a failed start is logged and the command returns
+                // false; the success message and refresh below do not run.
                 _logger.Error(ex.Message, ex);
+                return false;
             }
 
             _logger.Info($"ConnectDatabaseAndCreateFilePreviews done for '{serviceIdentifier}'.");
