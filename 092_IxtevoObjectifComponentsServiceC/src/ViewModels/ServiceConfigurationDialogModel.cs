@@ -224,7 +224,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels
                 PublishToWebService = _publishToWebService,
                 WebServiceUrl = _webServiceUrl,
                 CountClientsAllowed = _countClientsAllowed,
-                HasWindowsAuthenticationEndpoint = _hasWindowsAuthenticationEndpoint
+                HasWindowsAuthenticationEndpoint = _hasWindowsAuthenticationEndpoint,
+                AreCollaborationFeaturesDisabled = _collaborationFeaturesDisabled
             };
             if (_hasWindowsAuthenticationEndpoint)
             {
@@ -868,14 +869,15 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels
         }
 
         /// <summary>
-        /// While collaboration is disabled by the stored flag, this returns without touching the
-        /// dictionary, so any WebRTC error already recorded stays as it was. It reads the field and
+        /// While collaboration is disabled by the stored flag, this clears any WebRTC error already
+        /// recorded and returns. It reads the field and
         /// not the property, so a missing collaboration component does not skip the check.
         /// </summary>
         private void ValidateWebRTCStoreLocation()
         {
             if (_collaborationFeaturesDisabled)
             {
+                SetValidationError("WebRTCStoreLocation", null);
                 return;
             }
 
@@ -894,6 +896,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels
         {
             if (_collaborationFeaturesDisabled)
             {
+                SetValidationError("WebRTCStoreName", null);
                 return;
             }
 
@@ -912,6 +915,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels
         {
             if (_collaborationFeaturesDisabled)
             {
+                SetValidationError("WebRTCFindValue", null);
                 return;
             }
 
@@ -930,6 +934,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels
         {
             if (_collaborationFeaturesDisabled)
             {
+                SetValidationError("WebRTCX509FindType", null);
                 return;
             }
 
