@@ -638,6 +638,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             var modifiedActivities = new HashSet<Activity>();
             var controlFlowService = new ControlFlowService(session);
 
+            var existingInputCFs = activity.InputControlFlows.ToList();
             foreach (var inputControlFlowViewData in inputControlFlowViewDatas)
             {
                 if (inputControlFlowViewData.EntityId == null)
@@ -686,8 +687,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             }
 
             // ControlFlows that are present on the Activity but not among the data view data are removed.
-            var removedCFs = activity.InputControlFlows.Where(cf =>
-                    !inputControlFlowViewDatas.Any(cfd => cfd.EntityId.KeyEquals(cf.Id)))
+            var removedCFs = existingInputCFs.Where(cf =>
+                    !inputControlFlowViewDatas.Any(cfd => cfd.EntityId != null && cfd.EntityId.KeyEquals(cf.Id)))
                 .ToList();
             foreach (var cf in removedCFs)
             {
@@ -705,6 +706,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             var modifiedActivities = new HashSet<Activity>();
             var controlFlowService = new ControlFlowService(session);
 
+            var existingOutputCFs = activity.OutputControlFlows.ToList();
             foreach (var outputControlFlowViewData in outputControlFlowViewDatas)
             {
                 if (outputControlFlowViewData.EntityId == null)
@@ -754,8 +756,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             // ControlFlows that are present on the Activity but not among the data view data are removed.
             var removedCFs =
-                activity.OutputControlFlows.Where(cf =>
-                        !outputControlFlowViewDatas.Any(cfd => cfd.EntityId.KeyEquals(cf.Id)))
+                existingOutputCFs.Where(cf =>
+                        !outputControlFlowViewDatas.Any(cfd => cfd.EntityId != null && cfd.EntityId.KeyEquals(cf.Id)))
                     .ToList();
             foreach (var cf in removedCFs)
             {
@@ -771,6 +773,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             IEnumerable<ActivityDialogActivityResourceViewData> activityResourceDatas)
         {
             var service = new ActivityService(session);
+            var existingResources = activity.ActivityResources.ToList();
             foreach (var activityResourceData in activityResourceDatas)
             {
                 if (activityResourceData.EntityId == null)
@@ -845,8 +848,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 }
             }
 
-            foreach (var ar in activity.ActivityResources.Where(ar =>
-                !activityResourceDatas.Any(ard => ard.EntityId.KeyEquals(ar.Id))).ToList())
+            foreach (var ar in existingResources.Where(ar =>
+                !activityResourceDatas.Any(ard => ard.EntityId != null && ard.EntityId.KeyEquals(ar.Id))).ToList())
             {
                 ar.Remove();
             }
