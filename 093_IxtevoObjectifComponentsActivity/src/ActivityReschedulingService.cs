@@ -113,9 +113,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     {
                         var coreObjectsHandler = new SchedulingCoreObjectsHandler(session, groupedActivities.Key, groupedActivities.First());
                         var projectScheduler = new ProjectScheduler(coreObjectsHandler);
-                        // This passes every active activity, not just this project's group,
-                        // ordered by start date.
-                        projectScheduler.RescheduleActivityDates(activeActivities.OrderBy(activity => activity.StartDate));
+                        // This passes only this project's group of activities, ordered by
+                        // start date.
+                        projectScheduler.RescheduleActivityDates(groupedActivities.OrderBy(activity => activity.StartDate));
 
                         var delayScheduler = new ProjectDelayScheduler(session, groupedActivities.Key);
                         delayScheduler.NotifyDelayedActivities();
