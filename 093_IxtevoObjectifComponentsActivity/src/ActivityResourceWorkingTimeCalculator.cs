@@ -166,9 +166,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 				}
 				else
 				{
-					// Needs a non-null project calendar; a generic resource with no project
-					// calendar fails here.
-					allWorkingIntervals.Add(new IntraDayTimeInterval(projectCalendar.DefaultWorkingDayStartTime.TimeOfDay, projectCalendar.DefaultWorkingDayEndTime.TimeOfDay));
+					// Without a project calendar the default hours are used.
+					allWorkingIntervals.Add(projectCalendar != null
+						? new IntraDayTimeInterval(projectCalendar.DefaultWorkingDayStartTime.TimeOfDay, projectCalendar.DefaultWorkingDayEndTime.TimeOfDay)
+						: new IntraDayTimeInterval(TimeSpan.FromHours(8), TimeSpan.FromHours(16)));
 				}
 
 				// Merging with an empty non-working list only joins overlaps, so overlapping
@@ -193,7 +194,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 				}
 				else
 				{
-					availableWorkingTimeIntervals.Add(new IntraDayTimeInterval(projectCalendar.DefaultWorkingDayStartTime.TimeOfDay, projectCalendar.DefaultWorkingDayEndTime.TimeOfDay));
+					availableWorkingTimeIntervals.Add(projectCalendar != null
+						? new IntraDayTimeInterval(projectCalendar.DefaultWorkingDayStartTime.TimeOfDay, projectCalendar.DefaultWorkingDayEndTime.TimeOfDay)
+						: new IntraDayTimeInterval(TimeSpan.FromHours(8), TimeSpan.FromHours(16)));
 					availableWorkingTimeIntervals.AddRange(projectWorkingTimeIntervals);
 				}
 
