@@ -783,7 +783,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // The start of the 42-day window. Callers use it to skip remote points that are older.
             minIntervallDate = fromReportDate;
             SortedDictionary<DateTime, KeyPerformanceIndicator> result = new SortedDictionary<DateTime, KeyPerformanceIndicator>();
-            foreach (KeyPerformanceIndicator keyPerformanceIndicator in existingDataPoints.Where((KeyPerformanceIndicator i) => (GetReportDate(i.Date) >= fromReportDate) & includeReportDate ? (GetReportDate(i.Date) <= reportDate) : (GetReportDate(i.Date) < reportDate)))
+            foreach (KeyPerformanceIndicator keyPerformanceIndicator in existingDataPoints.Where((KeyPerformanceIndicator i) => (GetReportDate(i.Date) >= fromReportDate) && (includeReportDate ? (GetReportDate(i.Date) <= reportDate) : (GetReportDate(i.Date) < reportDate))))
             {
                 if (!result.ContainsKey(keyPerformanceIndicator.Date))
                 {
