@@ -23,7 +23,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             ) {
 
             // Materialised once because the list is tested, walked by index and reduced with Min.
-            var coveringCalendars = GetCalendarsIntersectingTimeRange(projectUser, requiredAvailableMinDate, requiredAvailableMaxDate).ToList();
+            var coveringCalendars = GetCalendarsIntersectingTimeRange(projectUser, requiredAvailableMinDate, requiredAvailableMaxDate)
+                .OrderBy(calendar => calendar.ValidFromDate).ToList();
 
             // A user with no calendar overlapping the range counts as having no working time.
             if (!coveringCalendars.Any()) {
