@@ -187,10 +187,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 {
                     if (IsInInterval(actualCost.RegistrationDate.Value, startDate, endDate))
                     {
-                        // The registration date is used as the key with its time of day; only the
-                        // interval check strips the time. A value with a time part would not match
-                        // the midnight keys used when summing.
-                        AddAdditionalCostValue(additionalActualCostsPerDay, actualCost.RegistrationDate.Value, actualCost.ActualCosts);
+                        // The registration date is used as the key without its time of day, so it
+                        // matches the midnight keys used when summing.
+                        AddAdditionalCostValue(additionalActualCostsPerDay, actualCost.RegistrationDate.Value.Date, actualCost.ActualCosts);
                     }
                 }
                 else
@@ -701,9 +700,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             int monitoredDay = 0;
             for (var date = activityResourceData.ActivityStartDate; date.Date <= activityResourceData.ActivityEndDate.Date; date = date.AddDays(1))
             {
-                // The bound check uses >. When plannedWorkingTimes is one shorter than the day
-                // count, the next line still indexes past the end and throws.
-                if (monitoredDay > plannedWorkingTimes.Length)
+                // The loop stops once every entry of plannedWorkingTimes has been read.
+                if (monitoredDay >= plannedWorkingTimes.Length)
                 {
                     break;
                 }
