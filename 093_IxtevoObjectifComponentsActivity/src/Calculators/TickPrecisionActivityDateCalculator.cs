@@ -386,7 +386,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                     {
                         if (ActivityResources.All(res => res.PlannedWorkingTime == 0))
                         {
-                            if (ActivityResources.All(res => SchedulingCoreObjectsHandler.ActivityResourcesFetcher.GetFetchedActivityResourceWorkingTimes(res).All(
+                            if (offsetsFromStart != null && ActivityResources.All(res => SchedulingCoreObjectsHandler.ActivityResourcesFetcher.GetFetchedActivityResourceWorkingTimes(res).All(
                                                                  t => t.OffsetFromStart < offsetsFromStart[res.Id])))
                             {
                                 throw new Exception($"_MESSAGE_|ActivityResourceNotAvailableFromDate|{CalculationBaseActivity.Name}|{dateTime.Date.ToShortDateString()}");
@@ -1091,6 +1091,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                 activityResource.TotalPlannedWorkingTime = 0;
                 activityResource.PlannedWorkingTimeOnFirstDay = 0;
                 activityResource.PlannedWorkingTimeOnLastDay = 0;
+                activityResource.TotalInternalPersonalPlannedCosts = 0;
+                activityResource.TotalExternalPersonalPlannedCosts = 0;
 
 
                 offsetsFromStart.Add(activityResource.Id, 0);
@@ -1483,7 +1485,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                             }
 
                             minTimeSpanWorkingTI = fixStartTimeOfDay > ti.StartTimeOfDay
-                                                       ? Max(minTimeSpanWorkingTI, fixStartTimeOfDay.Value)
+                                                       ? Min(minTimeSpanWorkingTI, fixStartTimeOfDay.Value)
                                                        : Min(minTimeSpanWorkingTI, ti.StartTimeOfDay);
                         }
                     }
