@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             // Cost-centre times are added on top of activity times, so the actual figure for a
             // project user includes both kinds of booking.
             actualWorkingTime += projectUser.User.CostCenterWorkingTimes
-                .Where(workingTime => workingTime.Date >= timeInterval.FirstDay && workingTime.Date <= timeInterval.LastDay)
+                .Where(workingTime => workingTime.Date >= timeInterval.FirstDay && workingTime.Date <= intervalEndDate)
                 .Sum(wt => wt.WorkingTime);
 
             // Both kinds of time are summed in the stored unit and converted to hours only once
@@ -347,7 +347,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
             foreach (ScaledCostInterval interval in _timeIntervals)
             {
                 double actualWorkingTimeForCostCenter = user.CostCenterWorkingTimes
-                    .Where(workingTime => workingTime.Date >= interval.FirstDay && workingTime.Date <= interval.LastDay && workingTime.CostCenter.Id == costCenter.Id)
+                    .Where(workingTime => workingTime.Date >= interval.FirstDay && workingTime.Date <= (interval.LastDay ?? interval.FirstDay) && workingTime.CostCenter.Id == costCenter.Id)
                     .Sum(wt => wt.WorkingTime);
 
                 // A disabled cost centre leaves out intervals with no booked time, so its row can
