@@ -195,8 +195,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Clipboar
                 AddDistinctMessage(errorMessages, "ActivityClipboard_Error_CannotCopyOrMoveExternalActivities");
             }
 
-            // Activities of kind Action are reported as activity references and cannot be pasted.
-            if (GetNotValidElements(activities, a=>a.ActivityKind == ActivityKind.Action).Count > 0)
+            // Only activities of kind Activity can be pasted; any other kind is reported as an
+            // activity reference.
+            if (GetNotValidElements(activities, a=>a.ActivityKind == ActivityKind.Activity).Count > 0)
             {
                 AddDistinctMessage(errorMessages, "ActivityClipboard_Error_CannotCopyOrMoveActivityReferences");
             }
