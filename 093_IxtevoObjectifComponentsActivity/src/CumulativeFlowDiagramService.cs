@@ -211,6 +211,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             if (!hasStarted && !hasEnded)
             {
                 dataPoints.ForEach(session.Delete);
+                dataPoints.Clear();
                 result = CalculateCumulativeFlowDiagramDataPoint(session, contextActivity, GetReportDate(DateTime.Today), new CumulativeFlowDiagramDataPoint(session));
             }
             else if (hasStarted && !hasEnded)
