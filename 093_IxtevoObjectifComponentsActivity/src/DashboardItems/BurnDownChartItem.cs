@@ -35,7 +35,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Dashboar
       // Points are ordered once so the first and last dates bound the iteration used for the ideal
       // line.
       var orderedDataPoints = aeViewData.AgileEarnedValueDataPoints.Items.OrderBy(cur => cur.Date);
-      // First() and Last() throw when the calculation returns no data points.
+      // First() and Last() need at least one data point; with none the chart stays empty.
+      if (!orderedDataPoints.Any()) {
+        return;
+      }
       DateTime iterationStartDateTime = orderedDataPoints.First().Date;
       TimeSpan iterationDuration = orderedDataPoints.Last().Date - iterationStartDateTime;
       // Whole days only; for points 10 days apart, iterationDays is 10.
