@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
                 ? new Regex(@"[^-?\d+\,]")
                 : new Regex(@"[^-?\d+\.]");
 
-            string workloadUnit = numbersOnlyRegex.Match(workloadAsString).Value;
+            string workloadUnit = string.Concat(numbersOnlyRegex.Matches(workloadAsString).Cast<Match>().Select(m => m.Value)).Trim();
             // The first non-empty numeric chunk is the value; a cell with no digits leaves this
             // null and the Split below throws, which the caller logs as a failed workload.
             string workloadValue = numbersOnlyRegex.Split(workloadAsString).Where(s => !string.IsNullOrEmpty(s)).FirstOrDefault();
@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
                     ? artefact.StartDate + TimeSpan.FromTicks(artefact.Workload)
                     : artefact.StartDate + TimeSpan.FromTicks(contextProject.DefaultWorkingTimePerDay);
 
-                artefact.Restriction = artefact.StartDate < DateTime.Now
+                artefact.Restriction = valuesFromExcel.ContainsKey(nameof(Activity.StartDate)) || artefact.StartDate < DateTime.Now
                     ? ActivityRestrictionKind.MustStartOn
                     : ActivityRestrictionKind.AsSoonAsPossible;
             }
