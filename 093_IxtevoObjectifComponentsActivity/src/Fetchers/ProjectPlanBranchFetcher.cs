@@ -278,7 +278,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Fetchers
                     // source as an output. Both lookups then come from one query.
                     if (InputControlFlows.TryGetValue(inputControlFlow.TargetActivity.ID, out IList<ControlFlow> targetControlFlows))
                     {
-                        targetControlFlows.Add(inputControlFlow);
+                        if (!targetControlFlows.Contains(inputControlFlow))
+                        {
+                            targetControlFlows.Add(inputControlFlow);
+                        }
                     }
                     else
                     {
@@ -288,7 +291,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Fetchers
 
                     if (OutputControlFlows.TryGetValue(inputControlFlow.SourceActivity.ID, out IList<ControlFlow> sourceControlFlows))
                     {
-                        sourceControlFlows.Add(inputControlFlow);
+                        if (!sourceControlFlows.Contains(inputControlFlow))
+                        {
+                            sourceControlFlows.Add(inputControlFlow);
+                        }
                     }
                     else
                     {
