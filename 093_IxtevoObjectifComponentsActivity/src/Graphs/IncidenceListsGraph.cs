@@ -56,7 +56,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Graphs {
 			if(vertex == null)
 				throw new ArgumentNullException("vertex");
 
-			// Only the vertex's own entries go; entries for it inside other vertices' maps stay.
+			// The vertex's own entries go, along with entries for it inside other vertices' maps.
+			IDictionary<TVertex, List<TEdge>> links;
+			if(OutputIncidenceLists.TryGetValue(vertex, out links)) {
+				foreach(var target in links.Keys.ToList())
+					RemoveEdge(target, vertex, InputIncidenceLists);
+			}
+			if(InputIncidenceLists.TryGetValue(vertex, out links)) {
+				foreach(var source in links.Keys.ToList())
+					RemoveEdge(source, vertex, OutputIncidenceLists);
+			}
 			InputIncidenceLists.Remove(vertex);
 			OutputIncidenceLists.Remove(vertex);
 			this.StartVertices.Remove(vertex);
