@@ -47,9 +47,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper
             // time.
             if (sourceEntity != null)
             {
-                // A user is kept only if at least one of their calendars overlaps the activity's
+                // An active user is kept only if at least one of their calendars overlaps the activity's
                 // start and end dates.
-                availableResources.RemoveAll(res => res is ProjectUser && !ActivityResourceAvailableTimeCalculator.GetCalendarsIntersectingTimeRange((ProjectUser)res, sourceEntity.StartDate, sourceEntity.EndDate).Any());
+                availableResources.RemoveAll(res => res is ProjectUser && ((ProjectUser)res).IsUserActive() && !ActivityResourceAvailableTimeCalculator.GetCalendarsIntersectingTimeRange((ProjectUser)res, sourceEntity.StartDate, sourceEntity.EndDate).Any());
                 availableResources.RemoveAll(res => res is ResourceRequest && !ActivityResourceAvailableTimeCalculator.AreTimeRangesIntersecting(((ResourceRequest)res).DateFrom, ((ResourceRequest)res).DateTo, sourceEntity.StartDate, sourceEntity.EndDate));
                 // A request with zero or negative work time cannot be staffed, so it is dropped
                 // even if its dates overlap.
