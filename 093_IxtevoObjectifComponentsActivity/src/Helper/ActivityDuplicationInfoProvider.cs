@@ -648,7 +648,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper
             if (allSuccessors.Keys.Count > 0)
             {
                 var criteria = _nhSession.CreateCriteria<ControlFlow>().Add(Restrictions.In("Id", allSuccessors.Keys.ToArray()));
-                _additionalControlFlowsToExport = criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).List<ControlFlow>();
+                foreach (var controlFlow in criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).List<ControlFlow>())
+                {
+                    _additionalControlFlowsToExport.Add(controlFlow);
+                }
             }
 
             this.LogAndAddElementsToIgnore(newControlFlowsToIgnore.ToList());
