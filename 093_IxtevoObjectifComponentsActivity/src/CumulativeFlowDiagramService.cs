@@ -148,7 +148,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             var result = QueryCumulativeFlowDiagramPaneData(session, diagram);
             var contextElement = GetContextElement(diagram);
-            var dataPoints = CalculateCumulativeFlowDiagramDataPoints(session, contextElement);
+            // Undated points cannot be placed on the time axis and are left out, as the activity
+            // range filter does, since the pane calculation needs a date.
+            var dataPoints = CalculateCumulativeFlowDiagramDataPoints(session, contextElement).Where(dp => dp.Date.HasValue).ToList();
 
             CumulativeFlowDiagramHelper.AddDefaultPaneDataPoint(session, diagram, dataPoints, result);
 
