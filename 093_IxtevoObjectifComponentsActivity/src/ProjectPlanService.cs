@@ -1464,7 +1464,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     .RootProjects
                     .Items
                     .SelectMany(p => p.RootActivities.Items.WithChildren(a => a.ChildActivities.Items));
-                InitTimeRange(organizationPlanViewData.GanttViewExportSettings, allActivities);
+                if (allActivities.Any())
+                {
+                    InitTimeRange(organizationPlanViewData.GanttViewExportSettings, allActivities);
+                }
             }
 
             return CreateOrganizationPlanViewModel(session, organizationPlanViewData);
