@@ -39,7 +39,7 @@ GROUP BY e.[OwnerID];";
       // The value table is seeded with every requested id, so each key exists even when the query
       // returns no row for it.
       additionalObservedEntityIds = new Hashtable();
-      propertyValuesByKey = new Hashtable(projectIds.ToDictionary(id => id, id => id));
+      propertyValuesByKey = new Hashtable(projectIds.ToDictionary(id => id, id => (object)null));
       propertyIdsByKey = new Hashtable(projectIds.ToDictionary(id => id, id => id));
       // This empties the caller's projectIds list, so the caller cannot reuse it afterwards.
       while (projectIds.Count > 0) {
