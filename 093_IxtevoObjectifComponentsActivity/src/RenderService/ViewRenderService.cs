@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.RenderSe
 
             InitWorkspaceMenu(session, contextViewModel.EntityId);
 
-            var targetSize = new Size(width, height);
+            var targetSize = new Size(System.Math.Max(0L, width), System.Math.Max(0L, height));
             Size resultBitmapSize;
             var exportVisual = GetExportVisual(contextViewModel, targetSize, tryKeepHeight, resolutionScaleFactor, out resultBitmapSize, printViewName);
             WpfRenderDispatcher.Dispatch(() =>
