@@ -32,10 +32,28 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
 
 				// A snapshot transaction gives each revision read a consistent view; it is rolled
 				// back because nothing is written.
-				localSession.BeginTransaction(System.Data.IsolationLevel.Snapshot);
-				EarnedValueProjectDataViewData projectViewData = QueryProjectViewData(localSession,
-					projectId, revisionPointId);
-				localSession.Rollback();
+				EarnedValueProjectDataViewData projectViewData;
+				try
+				{
+					localSession.BeginTransaction(System.Data.IsolationLevel.Snapshot);
+					try
+					{
+						projectViewData = QueryProjectViewData(localSession,
+							projectId, revisionPointId);
+					}
+					finally
+					{
+						localSession.Rollback();
+					}
+				}
+				finally
+				{
+					IDisposable disposableSession = localSession as IDisposable;
+					if (disposableSession != null)
+					{
+						disposableSession.Dispose();
+					}
+				}
 				// The dictionary is not thread safe, so every Add is taken under the lock. A
 				// repeated revision id throws from Add.
 				lock (lockObject)
@@ -60,10 +78,28 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
 					localSession = new RiaSession(session.SessionInfo, session.Identity);
 				}
 
-				localSession.BeginTransaction(System.Data.IsolationLevel.Snapshot);
-				EarnedValueActivityDataViewData activityViewData = QueryActivityViewData(localSession,
-					activityId, revisionPointId);
-				localSession.Rollback();
+				EarnedValueActivityDataViewData activityViewData;
+				try
+				{
+					localSession.BeginTransaction(System.Data.IsolationLevel.Snapshot);
+					try
+					{
+						activityViewData = QueryActivityViewData(localSession,
+							activityId, revisionPointId);
+					}
+					finally
+					{
+						localSession.Rollback();
+					}
+				}
+				finally
+				{
+					IDisposable disposableSession = localSession as IDisposable;
+					if (disposableSession != null)
+					{
+						disposableSession.Dispose();
+					}
+				}
 				lock (lockObject)
 				{
 					revisionData.Add(revisionPointId, activityViewData);
