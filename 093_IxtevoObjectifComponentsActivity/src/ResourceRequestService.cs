@@ -52,6 +52,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
 
             List<ProjectUser> assignedProjectUsers = new List<ProjectUser>();
+            List<long> assignedReplacedWorkingTimes = new List<long>();
             ResourceRequest requestEntity = contextEntity as ResourceRequest;
             // A context that is not a ResourceRequest is ignored and nothing is changed.
             if (requestEntity == null)
@@ -78,6 +79,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 }
 
                 assignedProjectUsers.Add(projectUser);
+                assignedReplacedWorkingTimes.Add(projectUserDialogVD.ReplacedWorkingTime);
 
                 // The dialog's availability calendars replace the project user's calendar list, so
                 // the per-day availability computed later sees them.
@@ -104,6 +106,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             foreach (ActivityResource resourceRequestActivityResource in requestEntity.ActivityResources.ToList())
             {
                 long totalToReplaceActivityResourceWorkingTime = resourceRequestActivityResource.PlannedWorkingTime;
+                int userIndex = 0;
                 foreach (ProjectUser projectUser in assignedProjectUsers)
                 {
                     long userReplacedWorkingTimeForActivity = CalculateReplacedWorkingTimeForUser(session, resourceRequestActivityResource.Activity, projectUser);
@@ -111,9 +114,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     // Share of the original request held by this activity, e.g. 50 planned of 200
                     // gives 0.25.
                     double activityResourcePercentage = (initialRequestWorkingTime > 0) ? (double)totalToReplaceActivityResourceWorkingTime / (double)initialRequestWorkingTime : 0;
-                    // User's average daily availability times covered fraction times activity
-                    // share, e.g. 480 × 0.3 × 0.25 = 36; the cast truncates toward zero.
-                    long replacedWorkingTimeForActivityPerUser = (long)(userReplacedWorkingTimeForActivity * replacedWorkingTimePercentage * activityResourcePercentage);
+                    double userReplacedWorkingTimePercentage = (initialRequestWorkingTime > 0) ? (double)assignedReplacedWorkingTimes[userIndex] / (double)initialRequestWorkingTime : 0;
+                    // User's average daily availability times this user's covered fraction times
+                    // activity share, e.g. 480 × 0.3 × 0.25 = 36; the cast truncates toward zero.
+                    long replacedWorkingTimeForActivityPerUser = (long)(userReplacedWorkingTimeForActivity * userReplacedWorkingTimePercentage * activityResourcePercentage);
 
                     ActivityService.CreateActivityResource(session, resourceRequestActivityResource.Activity, replacedWorkingTimeForActivityPerUser,
                        resourceRequestActivityResource.PlannedWorkingTimeUnit, projectUser,
@@ -132,6 +136,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         modifiedActivities.Add(rootId, new List<Activity>());
                     }
                     modifiedActivities[rootId].Add(resourceRequestActivityResource.Activity);
+                    userIndex++;
                 }
 
                 // Activity resources left with no planned time are removed from the request.
