@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 // The dictionary is copied so that removing entries below leaves the network
                 // plan's own dictionary untouched.
                 outputControlFlows = SchedulingCoreObjectsHandler.NetworkPlan.OutputIncidenceLists[ScheduleBaseActivity]
-                    .ToDictionary(entry => entry.Key, entry => entry.Value);
+                    .ToDictionary(entry => entry.Key, entry => entry.Value.ToList());
             }
             else
             {
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // Getting nested manually scheduled activities
             var manuallyScheduledChildActivities = outputControlFlows
                 .Where(output => output.Value.Any(cf =>
-                    cf.TargetActivity == output.Key && cf.TargetActivity == ScheduleBaseActivity &&
+                    cf.TargetActivity == output.Key && cf.SourceActivity == ScheduleBaseActivity &&
                     cf.TargetActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling))
                 .Select(act => act.Key).ToList();
 
