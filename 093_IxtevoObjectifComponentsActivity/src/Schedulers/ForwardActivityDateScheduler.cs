@@ -82,9 +82,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // there is no resource allocation in the prename ui while the None scheduling kind is active.
             if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.NoScheduling)
             {
-                // The short-circuit skips recalculation once a date change was found; it runs only
-                // when nothing else changed.
-                hasChange = hasChange || RecalculateWorkloadForExistingResources();
+                // The non-short-circuit | makes the recalculation run even when a date change was
+                // already found.
+                hasChange = RecalculateWorkloadForExistingResources() | hasChange;
             }
 
             return hasChange;
