@@ -119,12 +119,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         private bool ChangeCosts(double internalPersonalPlannedCosts, double internalPersonalPlannedCumulatedCosts, double externalPersonalPlannedCosts, double externalPersonalPlannedCumulatedCosts,
             double internalPersonalActualCumulatedCosts, double externalPersonalActualCumulatedCosts)
         {
-            if (Math.Abs(this.ScheduleBaseActivity.InternalPersonalPlannedCosts - internalPersonalPlannedCosts) < 0.00000
-                && Math.Abs(this.ScheduleBaseActivity.InternalPersonalPlannedCumulatedCosts - internalPersonalPlannedCumulatedCosts) < 0.00000
-                && Math.Abs(this.ScheduleBaseActivity.ExternalPersonalPlannedCosts - externalPersonalPlannedCosts) < 0.00000
-                && Math.Abs(this.ScheduleBaseActivity.ExternalPersonalPlannedCumulatedCosts - externalPersonalPlannedCumulatedCosts) < 0.00000
-                && Math.Abs(this.ScheduleBaseActivity.InternalPersonalActualCumulatedCosts - internalPersonalActualCumulatedCosts) < 0.00000
-                && Math.Abs(this.ScheduleBaseActivity.ExternalPersonalActualCumulatedCosts - externalPersonalActualCumulatedCosts) < 0.00000)
+            if (Math.Abs(this.ScheduleBaseActivity.InternalPersonalPlannedCosts - internalPersonalPlannedCosts) <= 0.00000
+                && Math.Abs(this.ScheduleBaseActivity.InternalPersonalPlannedCumulatedCosts - internalPersonalPlannedCumulatedCosts) <= 0.00000
+                && Math.Abs(this.ScheduleBaseActivity.ExternalPersonalPlannedCosts - externalPersonalPlannedCosts) <= 0.00000
+                && Math.Abs(this.ScheduleBaseActivity.ExternalPersonalPlannedCumulatedCosts - externalPersonalPlannedCumulatedCosts) <= 0.00000
+                && Math.Abs(this.ScheduleBaseActivity.InternalPersonalActualCumulatedCosts - internalPersonalActualCumulatedCosts) <= 0.00000
+                && Math.Abs(this.ScheduleBaseActivity.ExternalPersonalActualCumulatedCosts - externalPersonalActualCumulatedCosts) <= 0.00000)
             {
                 return false;
             }
