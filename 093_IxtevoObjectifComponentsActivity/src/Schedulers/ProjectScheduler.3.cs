@@ -45,7 +45,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 							{
 								//Also with counting the influence from parent activities that do not have children we have to
 								// check if the restriction is still not possible
-								var relativeControlFlows = SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists[parentActivity].Values.SelectMany(list => list).ToList();
+								IDictionary<Activity, List<ControlFlow>> parentPredecessors;
+								var relativeControlFlows = SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists.TryGetValue(parentActivity, out parentPredecessors)
+									? parentPredecessors.Values.SelectMany(list => list).ToList()
+									: new List<ControlFlow>();
 								// This flag update is not persisted, because the loop continues
 								// without PersistActivity.
 								parentActivity.RestrictionNotPossible = relativeControlFlows.Any(cf => IsControlFlowRestrictionFailed(parentActivity, cf));
