@@ -352,9 +352,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 			var criteria = this.GetNonSummaryActivitiesForProjectStartDateCalculationCriteria();
 			criteria.Add(Restrictions.Lt("StartDate", projectStartDate));
 			criteria.AddOrder(Order.Asc("StartDate"));
-			criteria.SetMaxResults(1);
 
-			var startASAPActivity = criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).UniqueResult<Activity>();
+			var networkPlanActivityIds = new HashSet<long>(this.NetworkPlan.StartVertices.Select(a => a.Id));
+			networkPlanActivityIds.UnionWith(this.NetworkPlan.OutputIncidenceLists.Keys.Select(a => a.Id));
+			var startASAPActivity = criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).List<Activity>()
+				.FirstOrDefault(a => !networkPlanActivityIds.Contains(a.Id));
 			if (startASAPActivity == null)
 			{
 				return projectStartDate;

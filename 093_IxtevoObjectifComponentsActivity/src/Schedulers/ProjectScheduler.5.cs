@@ -86,10 +86,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             else
             {
                 var allActivityIds = new List<long>(NetworkPlan.OutputIncidenceLists.Keys.Select(a => a.Id));
+                var planActivityIds = new HashSet<long>(allActivityIds);
 
                 Activity finalActivity = null;
                 // IDs are queried in blocks of 500 to keep the IN list bounded. Each block
-                // excludes only its own IDs, so the best candidate across all blocks is kept.
+                // excludes only its own IDs in the query, so activities of the other blocks are
+                // skipped in memory.
                 foreach (var idBlock in QueryUtils.GetIdBlocks(allActivityIds, 500))
                 {
                     // This is a correlated subquery: a row passes only if no activity is owned by
@@ -109,9 +111,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                         .Add(Restrictions.Gt("EndDate", newProjectFinishDate))
                         .AddOrder(Order.Desc("EndDate"));
                     var candidate = finalActivityCriteria
-                        .SetMaxResults(1)
                         .SetResultTransformer(new DistinctRootEntityResultTransformer())
-                        .UniqueResult<Activity>();
+                        .List<Activity>()
+                        .FirstOrDefault(a => !planActivityIds.Contains(a.Id));
                     // A null candidate never replaces an existing result. Among non-null
                     // candidates, the later end date wins.
                     if (finalActivity == null)
@@ -143,8 +145,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 
         private ICriteria GetNonSummaryActivitiesForProjectStartDateCalculationCriteria()
         {
-            // This selects leaf activities in the root's subtree that are neither start vertices
-            // nor already in the network plan, and that are not as-soon-as-possible.
+            // This selects leaf activities in the root's subtree that are not as-soon-as-possible.
+            // Start vertices and activities already in the network plan are skipped by the caller
+            // in memory, so the query carries no IN list of their ids.
             var notExistsChildSubqueryOfStart = DetachedCriteria
                 .For<Activity>("ChildActivities")
                 .SetProjection(Projections.Property("ChildActivities.Id"))
@@ -155,8 +158,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 .Add(Restrictions.Eq("Project", ScheduleBaseProject))
                 .Add(Restrictions.Like("HierarchicalOwnerId", RootElement.HierarchicalOwnerId + "%"))
                 .Add(Subqueries.NotExists(notExistsChildSubqueryOfStart))
-                .Add(Restrictions.Not(Restrictions.In("Id", new List<long>(NetworkPlan.StartVertices.Select(a => a.Id)))))
-                .Add(Restrictions.Not(Restrictions.In("Id", new List<long>(NetworkPlan.OutputIncidenceLists.Keys.Select(a => a.Id)))))
                 .Add(Restrictions.Not(Restrictions.Eq("Restriction", ActivityRestrictionKind.AsSoonAsPossible)));
             return nonSummaryActivitiesWithoutPredecessors;
         }
