@@ -394,13 +394,27 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
         }
 
         /// <summary>
-        /// Matches by substring of the id text inside HierarchicalOwnerId, for the source side and
+        /// Matches the whole id text inside HierarchicalOwnerId, for the source side and
         /// the target side independently.
         /// </summary>
         internal bool IsControlFlowBasedOnParentOfLeafActivities(List<Activity> sourceActivities, List<Activity> targetActivities, ControlFlow controlFlow)
         {
-            var isControlFlowBasedOnParentOfLeafActivitiesSource = sourceActivities.Any(cur => cur.HierarchicalOwnerId.Contains(controlFlow.SourceActivity.Id.ToString()));
-            return isControlFlowBasedOnParentOfLeafActivitiesSource && targetActivities.Any(cur => cur.HierarchicalOwnerId.Contains(controlFlow.TargetActivity.Id.ToString()));
+            var isControlFlowBasedOnParentOfLeafActivitiesSource = sourceActivities.Any(cur => OwnerPathContainsId(cur.HierarchicalOwnerId, controlFlow.SourceActivity.Id));
+            return isControlFlowBasedOnParentOfLeafActivitiesSource && targetActivities.Any(cur => OwnerPathContainsId(cur.HierarchicalOwnerId, controlFlow.TargetActivity.Id));
+        }
+
+        private static bool OwnerPathContainsId(string hierarchicalOwnerId, Int64 id)
+        {
+            string idText = id.ToString();
+            int index = hierarchicalOwnerId.IndexOf(idText, StringComparison.Ordinal);
+            while (index >= 0)
+            {
+                int end = index + idText.Length;
+                if ((index == 0 || !char.IsDigit(hierarchicalOwnerId[index - 1])) && (end == hierarchicalOwnerId.Length || !char.IsDigit(hierarchicalOwnerId[end])))
+                    return true;
+                index = hierarchicalOwnerId.IndexOf(idText, index + 1, StringComparison.Ordinal);
+            }
+            return false;
         }
     }
 }
