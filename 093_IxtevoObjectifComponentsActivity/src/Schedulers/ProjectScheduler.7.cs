@@ -262,10 +262,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 		private IEnumerable<NetworkNode> AddSimplifiedEdgesForChildNodes(IxtevoDiagrams.NetworkPlan networkPlan, Activity summaryActivity, NetworkNode summaryNode, Dictionary<NetworkEdge, NetworkEdge> edgeSubstitute)
 		{
 			// Find all nodes that represents one of summary's child activities.
-			var childNodes = networkPlan.Nodes.Where(n => n.Id != summaryNode.Id && n.MappedObject != null && ((Activity)n.MappedObject).HierarchicalOwnerId.Contains(summaryActivity.HierarchicalOwnerId)).ToList();
+			var childNodes = networkPlan.Nodes.Where(n => n.Id != summaryNode.Id && n.MappedObject != null && ((Activity)n.MappedObject).HierarchicalOwnerId.StartsWith(summaryActivity.HierarchicalOwnerId)).ToList();
 
 			// Simplify onward edges.
 			List<NetworkEdge> newEdges = new List<NetworkEdge>();
+			bool isSourceFreeBufferSet = true;
 			foreach (NetworkNode childNode in childNodes)
 			{
 				// Incoming edges
@@ -310,7 +311,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 				}
 
 				// Outgoing edges
-				bool isSourceFreeBufferSet = true;
 				foreach (var edge in childNode.OutgoingEdges.Where(e => !childNodes.Contains(e.Target) && e.Target.Id != summaryNode.Id))
 				{
 					NetworkEdge newEdge = newEdges.FirstOrDefault(e => e.Source == summaryNode && e.Target == edge.Target);
@@ -337,8 +337,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 					if (freeBuffer < 0)
 						freeBuffer = 0;
 
-					// The flag is reset per child, so the minimum is taken per child rather than
-					// across all children.
+					// The flag is set once for all children, so the minimum is taken across all
+					// children.
 					if (isSourceFreeBufferSet || newEdge.Source.FreeBuffer > freeBuffer)
 					{
 						newEdge.Source.FreeBuffer = freeBuffer;
