@@ -59,9 +59,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             var pwtFirst = unspecifiedResource.PlannedWorkingTimeOnFirstDay;
             var pwtLast = unspecifiedResource.PlannedWorkingTimeOnLastDay;
             var possibleWork = ActivityDateCalculator.CalculatePossibleWorkloadInResourceTicks(ScheduleBaseActivity.StartDate, ScheduleBaseActivity.EndDate);
-            // With no workload and no possible work there is nothing to scale, and the ratio would
-            // be 0/0.
-            if (ScheduleBaseActivity.Workload == 0 && possibleWork == 0)
+            // With no possible work there is nothing to scale, and the ratio would divide by
+            // zero.
+            if (possibleWork == 0)
             {
                 return changed;
             }
