@@ -232,18 +232,27 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 
 		/// <summary>
 		/// True if any ancestor reachable through IncomingContainsReqRship, direct or indirect, is
-		/// in the id list. There is no visited set, so a cycle in containment would recurse without
-		/// end.
+		/// in the id list. Each requirement is walked at most once, so a cycle in containment ends
+		/// the search.
 		/// </summary>
 		private static bool IsParentRequirementScheduled(List<string> activityRealizeReqIds, Requirement currentReq)
 		{
+			return CopyWorkloadFromRequirementsAction.IsParentRequirementScheduled(activityRealizeReqIds, currentReq, new HashSet<long>());
+		}
+
+		private static bool IsParentRequirementScheduled(List<string> activityRealizeReqIds, Requirement currentReq, HashSet<long> visitedReqs)
+		{
+			if (!visitedReqs.Add(currentReq.Id))
+			{
+				return false;
+			}
 			foreach (ContainsReqRship containsReqRship in currentReq.IncomingContainsReqRship)
 			{
 				if (activityRealizeReqIds.Any((string activityRealizeReqId) => activityRealizeReqId == containsReqRship.SourceRequirement.Id.ToString()))
 				{
 					return true;
 				}
-				if (CopyWorkloadFromRequirementsAction.IsParentRequirementScheduled(activityRealizeReqIds, containsReqRship.SourceRequirement))
+				if (CopyWorkloadFromRequirementsAction.IsParentRequirementScheduled(activityRealizeReqIds, containsReqRship.SourceRequirement, visitedReqs))
 				{
 					return true;
 				}
