@@ -431,7 +431,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             switch (timeScaleUnit)
             {
                 case TimeScaleUnit.Day:
-                    columnPart = intervalStartDate.Date.ToString("d2", cultureInfo);
+                    columnPart = intervalStartDate.Date.ToString("d", cultureInfo);
                     break;
                 case TimeScaleUnit.Week:
                     // Week numbers use the culture's calendar with FirstDay, so the week holding 1
