@@ -57,11 +57,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Utils
             }
             else
             {
-                // This step does not truncate to the date, so every day keeps firstDateTime's time
-                // of day in the start-time check.
+                // Only the first iteration keeps firstDateTime's time of day. Each later step moves
+                // to the last moment of the previous day, so later intermediate days always pass the
+                // start-time check.
                 for (var dateTime = firstDateTime;
                      dateTime.Date >= secondDateTime.Date;
-                     dateTime = dateTime.AddDays(-1))
+                     dateTime = dateTime.Date.AddTicks(-1))
                 {
                     if (!projectWorkingDayCalculator.CheckIsWorkingDay(dateTime))
                     {
