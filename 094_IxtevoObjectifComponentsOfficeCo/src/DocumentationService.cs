@@ -1910,7 +1910,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                             // An existing reference is only retargeted when the id really changed
                             // and the new target is found in this project. Otherwise it is left as
                             // it is, and the continue also skips SaveOrUpdate.
-                            if (templateReference.ChildTemplate.Uuid == referencedTemplateUuid)
+                            if (templateReference.ChildTemplate?.Uuid == referencedTemplateUuid)
                             {
                                 continue;
                             }
@@ -2308,7 +2308,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                     {
                         if (referencedTemplateUuid != Guid.Empty)
                         {
-                            if (templateReference.DocumentTemplate.Uuid == referencedTemplateUuid)
+                            if (templateReference.DocumentTemplate?.Uuid == referencedTemplateUuid)
                             {
                                 continue;
                             }
