@@ -975,9 +975,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
                 case IElement element:
                     //Stereo Type of an element should be set via this property because this propery can be null and redirectedStereoType can have value
                     var elementStereoType = redirectedStereoType ?? element.StereoType;
-                    // This reads element.StereoType directly, which has to be non-null here. The
-                    // hierarchy uses the redirected stereotype when there is one.
-                    stereotypeName = element.StereoType.Name;
+                    // The name comes from element.StereoType when it is set, else from the
+                    // redirected stereotype. The hierarchy uses the redirected stereotype when there is one.
+                    stereotypeName = (element.StereoType ?? elementStereoType).Name;
                     stereoTypeHierarchy = elementStereoType.GetStereoTypeHierarchy(session);
                     break;
 
