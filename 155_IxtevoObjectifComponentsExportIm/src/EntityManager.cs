@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             return UnproxyEntity(context.NHibernateSession.Load(type, id));
         }
 
-        public static EntityType Get<EntityType>(object id, IContext context) where EntityType : class, new()
+        public static EntityType Get<EntityType>(object id, IContext context) where EntityType : class
         {
             if (id == null)
             {

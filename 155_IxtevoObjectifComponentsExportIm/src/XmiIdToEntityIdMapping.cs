@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// Looks in the main map first and falls back to the external map only if the xmi id is
         /// absent there; a null stored id builds a new entity instead of loading one.
         /// </summary>
-        public bool TryGetEntityByXmiId<TEntityType>(string xmiId, ImportContextBase context, out TEntityType entity) where TEntityType : class, new()
+        public bool TryGetEntityByXmiId<TEntityType>(string xmiId, ImportContextBase context, out TEntityType entity) where TEntityType : class
         {
             entity = default(TEntityType);
             IList<EntityImportInfo> entityIds;

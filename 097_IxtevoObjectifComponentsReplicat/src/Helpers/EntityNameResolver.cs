@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.He
         /// At most one of the two outputs is set. Both stay null when the attributes are null, the
         /// attribute is absent, or neither lookup finds the id.
         /// </summary>
-        internal static void GetNewOrExistingEntity<T>(EntitiesExportImport.ImportContext context, Dictionary<string, string> entityInfoAttributes, string xmiIdAttributeName, out ExportImportBaseComponent.XmiExportImport.NewEntityInformation entityInfo, out T entity) where T : class, new()
+        internal static void GetNewOrExistingEntity<T>(EntitiesExportImport.ImportContext context, Dictionary<string, string> entityInfoAttributes, string xmiIdAttributeName, out ExportImportBaseComponent.XmiExportImport.NewEntityInformation entityInfo, out T entity) where T : class
         {
             entityInfo = null;
             entity = null;
