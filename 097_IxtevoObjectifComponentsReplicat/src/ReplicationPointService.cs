@@ -91,9 +91,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             else if (dialect is Oracle10gDialect)
             {
                 commandText =
-                    "EXECUTE \"CreateReplicationPoint\"(:RevisionPointID, :RevisionPointTime, :RevisionPointDescription, :RevisionPointUserName, "
+                    "BEGIN \"CreateReplicationPoint\"(:RevisionPointID, :RevisionPointTime, :RevisionPointDescription, :RevisionPointUserName, "
                     + ":Uuid, :SystemUuid, :SourceUuid, :Kind, :EntityId, :EntityTypeName, "
-                    + ":BaseTypeName);";
+                    + ":BaseTypeName); END;";
             }
             else
             {
