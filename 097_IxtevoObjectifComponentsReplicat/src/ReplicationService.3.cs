@@ -173,9 +173,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             {
                 viewData = ViewDataServiceFactory.QueryViewData<SelectElementDialogData>(session, session.GetProject(), 6, filterList);
             }
-            // The filters, including the hierarchy filter, are stored as XML on the returned view
-            // data.
-            viewData.Filter = filterList.Select(f => f.ToXml()).ToList();
+            // The base filters, without the hierarchy filter, are stored as XML on the returned
+            // view data.
+            viewData.Filter = filter.Select(f => f.ToXml()).ToList();
 
             return viewData;
         }
