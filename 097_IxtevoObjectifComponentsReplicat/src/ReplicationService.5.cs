@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             List<Filter> filters = new List<Filter>();
             if (originalEntity is Activity)
             {
-                filters = BuildStereotypeFilterForSelectVariantOwnerDialogForActivity(originalEntity.Owner);
+                filters = BuildStereotypeFilterForSelectVariantOwnerDialogForActivity(originalEntity.Owner) ?? new List<Filter>();
             }
             else if (originalEntity is Artifact)
             {
