@@ -202,9 +202,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
 
             IList<ConflictEntityViewData> entityViewDataList;
             // The context entity's key is expected to be present. The caller only gets here when
-            // there is at least one entity to merge, but if no entry has this key, the list is
-            // null and FirstOrDefault throws.
-            conflictEntities.TryGetValue(contextEntityInformation.HierarchicalEntityId, out entityViewDataList);
+            // there is at least one entity to merge, but if no entry has this key, the browser is
+            // returned empty.
+            if (!conflictEntities.TryGetValue(contextEntityInformation.HierarchicalEntityId, out entityViewDataList))
+            {
+                return conflictBrowser;
+            }
+
             // Only the first entry under the root key becomes the tree root. Other entries under
             // that key appear only if some entry names them as owner.
             var rootConflict = entityViewDataList.FirstOrDefault();
