@@ -63,10 +63,18 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
             // Ouid is read with the same helper as uuid, so both always hold the same value.
             var ouid = XmiAttributeHelper.GetXmiUuid(attributes);
             var xmiType = XmiAttributeHelper.GetXmiType(attributes);
-            // Elements missing any of id, uuid or type are dropped along with their whole subtree,
-            // since ReadSubtree is never entered.
+            // Elements missing any of id, uuid or type are dropped. Inside an element their whole
+            // subtree is passed over unread, leaving the reader on the end tag; a top-level one
+            // (such as XMI.content) is a wrapper whose children the caller reads as roots.
             if (string.IsNullOrWhiteSpace(xmiId) || string.IsNullOrWhiteSpace(uuid) || string.IsNullOrWhiteSpace(ouid) || string.IsNullOrWhiteSpace(xmiType))
             {
+                if (parentInformation != null && !xmlReader.IsEmptyElement)
+                {
+                    using (xmlReader.ReadSubtree())
+                    {
+                    }
+                }
+
                 return null;
             }
 
