@@ -81,8 +81,9 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrader.ViewMode
             minor = version.ProductMinorPart;
             var companyName = version.CompanyName;
             // Takes the text before the first space of the company name; a name without a space
-            // makes IndexOf return -1 and Substring throw.
-            companyShortName = version.CompanyName.Substring(0, version.CompanyName.IndexOf(" "));
+            // is taken whole.
+            var spaceIndex = version.CompanyName.IndexOf(" ");
+            companyShortName = spaceIndex >= 0 ? version.CompanyName.Substring(0, spaceIndex) : version.CompanyName;
             // Falls back to the file description when the product name is empty.
             productName = (string.IsNullOrEmpty(version.ProductName) == false) ? version.ProductName : version.FileDescription;
             // info from the registry
