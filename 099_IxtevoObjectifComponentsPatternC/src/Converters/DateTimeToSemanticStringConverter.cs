@@ -32,10 +32,10 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Converters
                 time = (DateTime)value;
             }
 
-            // The value is treated as UTC and converted to the local zone, e.g. 10:00 UTC shows as
-            // 12:00 in a UTC+2 zone.
+            // The value is treated as UTC unless its Kind is Local, and converted to the local zone,
+            // e.g. 10:00 UTC shows as 12:00 in a UTC+2 zone.
             return time != DateTime.MinValue
-                ? string.Format("{0:dd.MM.yyyy HH:mm}", TimeZoneInfo.ConvertTime(time, TimeZoneInfo.Utc, TimeZoneInfo.Local))
+                ? string.Format("{0:dd.MM.yyyy HH:mm}", TimeZoneInfo.ConvertTime(time, time.Kind == DateTimeKind.Local ? TimeZoneInfo.Local : TimeZoneInfo.Utc, TimeZoneInfo.Local))
                 : string.Empty;
         }
 
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Converters
                 ? string.Empty
                 : time == maxTime
                     ? LocalizationService.Localize("SemanticDateTime_MostRecent") as string
-                    : string.Format("{0:dd.MM.yyyy HH:mm}", TimeZoneInfo.ConvertTime(time, TimeZoneInfo.Utc, TimeZoneInfo.Local));
+                    : string.Format("{0:dd.MM.yyyy HH:mm}", TimeZoneInfo.ConvertTime(time, time.Kind == DateTimeKind.Local ? TimeZoneInfo.Local : TimeZoneInfo.Utc, TimeZoneInfo.Local));
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
