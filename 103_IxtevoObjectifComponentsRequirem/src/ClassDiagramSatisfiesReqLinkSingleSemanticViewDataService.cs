@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         {
             // The single-argument overload below decides the owner from the kind of parent. It
             // returns null for an unsupported parent.
-            SatisfiesReqRship _entity = base.CreateEntity(session, parentEntity);
+            SatisfiesReqRship _entity = this.CreateEntity(session, parentEntity);
             _entity.Name = string.Empty;
             _entity.StereoType =  session.GetGlobalStereoTypeByName("SatisfiesReqRship");
             return _entity;
