@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 object parentEntity, UseCaseDerivedReqRshp sourceEntity, Type entityType, int depth, 
                 IEnumerable<Filter> filter)
         {
-            if ( sourceEntity != null )
+            if ( sourceEntity != null && sourceEntity.UseCase != null && sourceEntity.UseCase.StereoType != null )
             {
                 resultViewData.UseCaseStereoTypeHierarchy = sourceEntity.UseCase.StereoType.GetStereoTypeHierarchy( session );
             }
@@ -133,9 +133,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         /// </summary>
         protected override void CopyFromEntityRevision(RiaSession session, DerivedByUseCaseViewData resultViewData, object parentEntity, UseCaseDerivedReqRshpRevision sourceEntity, int depth, IEnumerable<Filter> filter)
         {   
-            if ( sourceEntity != null )
+            if ( sourceEntity != null && sourceEntity.UseCase != null && sourceEntity.UseCase.StereoType != null )
             {
-                resultViewData.UseCaseStereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy( session );
+                resultViewData.UseCaseStereoTypeHierarchy = sourceEntity.UseCase.StereoType.GetStereoTypeHierarchy( session );
             }
             if ( sourceEntity != null )
             {
