@@ -22,10 +22,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
     {
         protected override void CopyFromEntity(RiaSession session, DerivedRequirementViewData resultViewData, object parentEntity, UseCaseDerivedReqRshp sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            // The guard tests the stereotype of the link's server element, but the hierarchy is
-            // read from the requirement's own stereotype, so the two checks are not
-            // interchangeable.
-            if (sourceEntity != null && ((IDependsRelationship)sourceEntity.Instance).ServerElement != null && ((IDependsRelationship)sourceEntity.Instance).ServerElement.StereoType != null)
+            if (sourceEntity != null && sourceEntity.Requirement != null && ((IElement)sourceEntity.Requirement.Instance).StereoType != null)
             {
                 resultViewData.RequirementStereoTypeHierarchy = ((IElement)sourceEntity.Requirement.Instance).StereoType.GetStereoTypeHierarchy(session);
             }
@@ -106,7 +103,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         /// </summary>
         protected override void CopyFromEntityRevision(RiaSession session, DerivedRequirementViewData resultViewData, object parentEntity, UseCaseDerivedReqRshpRevision sourceEntity, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null && ((IDependsRelationshipRevision)sourceEntity.Instance).ServerElement != null && ((IDependsRelationshipRevision)sourceEntity.Instance).ServerElement.StereoType != null)
+            if (sourceEntity != null && sourceEntity.Requirement != null && ((IElementRevision)sourceEntity.Requirement.Instance).StereoType != null)
             {
                 resultViewData.RequirementStereoTypeHierarchy = ((IElementRevision)sourceEntity.Requirement.Instance).StereoType.GetStereoTypeHierarchy(session);
             }
