@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 {
     /// <summary>
     /// Mirror of the depends-on service from the other end: the dialog shows the ClientRequirement
-    /// as SourceRequirement and the ParentRequirement as the owner.
+    /// as SourceRequirement and the ServerRequirement as the owner.
     /// </summary>
     public class RequirementDialogDependingViewDataService : EntityAndRevisionViewDataServiceBase<RequirementDialogDependingViewData, DependsReqRship, DependsReqRshipRevision>
 	{
@@ -39,9 +39,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                     resultViewData.SourceRequirement = ViewDataServiceFactory.QueryViewData<ReqDialogRequirementViewData>(session, sourceEntity.ClientRequirement, newDepth, filter, grandChildCounts);
                 }
 
-                if (sourceEntity.ParentRequirement != null)
+                if (sourceEntity.ServerRequirement != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentRequirement);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ServerRequirement);
 				}
             }
             else
