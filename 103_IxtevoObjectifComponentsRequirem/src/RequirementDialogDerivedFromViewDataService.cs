@@ -315,9 +315,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         {
           resultViewData.SourceRequirement = ViewDataServiceFactory.QueryViewData<ReqDialogRequirementViewData>(session, sourceEntity.SourceRequirement, childDepth, filter, grandChildCounts);
         }
-        if (sourceEntity.Parent != null)
+        if (sourceEntity.TargetRequirement != null)
         {
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Parent);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.TargetRequirement);
         }
       }
       else
