@@ -21,8 +21,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 		protected override void CopyFromEntity(RiaSession session, RequirementDialogRealizedByActivityViewData resultViewData, Object parentEntity, ActivityRealizeReqRship sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
 			// Only the activity's stereotype is used for the hierarchy, yet the guard checks the
-			// link's own stereotype; a null activity stereotype is not guarded here.
-			if(sourceEntity != null && sourceEntity.Instance.StereoType != null && sourceEntity.Activity != null)
+			// link's own stereotype as well as the activity's.
+			if(sourceEntity != null && sourceEntity.Instance.StereoType != null && sourceEntity.Activity != null && sourceEntity.Activity.StereoType != null)
 			{
 				resultViewData.ActivityStereoTypeHierarchy = sourceEntity.Activity.StereoType.GetStereoTypeHierarchy(session);
 			}
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 		/// </summary>
 		protected override void CopyFromEntityRevision(RiaSession session, RequirementDialogRealizedByActivityViewData resultViewData, Object parentEntity, ActivityRealizeReqRshipRevision sourceEntity, int depth, IEnumerable<Filter> filter)
 		{
-			if(sourceEntity != null && sourceEntity.Instance.StereoType != null && sourceEntity.Activity != null)
+			if(sourceEntity != null && sourceEntity.Instance.StereoType != null && sourceEntity.Activity != null && sourceEntity.Activity.StereoType != null)
 			{
 				resultViewData.ActivityStereoTypeHierarchy = sourceEntity.Activity.StereoType.GetStereoTypeHierarchy(session);
 			}
