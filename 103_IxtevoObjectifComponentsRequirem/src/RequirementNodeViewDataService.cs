@@ -27,9 +27,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			int nextDepth = Math.Max(0, depth - 1);
 			object childParentEntity = parentEntity;
 
-			if (sourceEntity != null) {
-				// Assumes Requirement is set: a node without a requirement throws here, although
-				// the copy below checks Requirement for null.
+			if (sourceEntity != null && sourceEntity.Requirement != null) {
+				// The custom color is read from the requirement, and only when one is set, as in
+				// the copy below.
 				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Requirement.Instance, session);
 			}
 
@@ -288,8 +288,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 		protected override void CopyFromEntityRevision(RiaSession session, RequirementNodeViewData resultViewData, object parentEntity, RequirementNodeRevision sourceEntity, int depth, IEnumerable<Filter> filter) {
 			int nextDepth = Math.Max(0, depth - 1);
 
-			if (sourceEntity != null) {
-				// Like the current version, this assumes the revision has a requirement.
+			if (sourceEntity != null && sourceEntity.Requirement != null) {
+				// Like the current version, the color is read only when the revision has a requirement.
 				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Requirement.Instance, session);
 			}
 
