@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 		{
 			// The check is on the link's own stereotype, but the hierarchy is read from the
 			// requirement's stereotype, so that one must be set too.
-			if (sourceEntity != null && sourceEntity.Instance.StereoType != null)
+			if (sourceEntity != null && sourceEntity.Instance.StereoType != null && sourceEntity.Requirement != null && sourceEntity.Requirement.StereoType != null)
             {
                 resultViewData.StereoTypeHierarchy = sourceEntity.Requirement.StereoType.GetStereoTypeHierarchy(session);
             }
