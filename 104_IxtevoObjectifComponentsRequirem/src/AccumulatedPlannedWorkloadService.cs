@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
          // first.
          var visitedReqs = new List<long>();
          // Context is Requirement or the inputs are Requirements
-         if (contextEntity is Requirement || inputViewDatas.FirstOrDefault().EntityId.EntityTypeId.ToString() == typeof(Requirement).ToString())
+         if (contextEntity is Requirement || inputViewDatas.FirstOrDefault()?.EntityId.EntityTypeId.ToString() == typeof(Requirement).ToString())
          {
             // Select is lazy, so each entity is queried only as Sum enumerates it, and the visited
             // list fills in input order.
