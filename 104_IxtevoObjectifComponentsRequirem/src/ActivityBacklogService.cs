@@ -124,6 +124,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
     private void SaveBacklogViewSetting(RiaSession session, ViewData viewData, CustomizedViewType customizedViewType)
     {
+      if (customizedViewType == null)
+        return;
+
       var objectifSession = (ObjectifSessionInfo)session.SessionInfo;
       var currentUser = EntityService.QueryEntity<User>(session, objectifSession.UserEntityId);
       // The settings key combines the view data id with the owner of the customized view type, for
@@ -177,6 +180,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
     private void SaveRequirementsBacklogPackageViewData(RiaSession session, RequirementsBacklogPackageViewData viewData,
       CustomizedViewType customizedViewType)
     {
+      if (customizedViewType == null)
+        return;
+
       var objectifSession = (ObjectifSessionInfo)session.SessionInfo;
       var currentUser = EntityService.QueryEntity<User>(session, objectifSession.UserEntityId);
 
@@ -193,6 +199,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
     private void SaveRequirementsBacklogActivityViewData(RiaSession session, RequirementsSchedulingActivityViewData viewData,
       CustomizedViewType customizedViewType)
     {
+      if (customizedViewType == null)
+        return;
+
       var objectifSession = (ObjectifSessionInfo)session.SessionInfo;
       var currentUser = EntityService.QueryEntity<User>(session, objectifSession.UserEntityId);
 
