@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 							followUpTasks += "8. Vermeide Duplikate von bereits existierenden Anforderungen und generiere die bereits bestehenden  Teilanforderungen des zu verfeinernden Contexts (Pfad in json: \"incomingDerivedReqRships/sourceRequirement\" bzw. \"incomingDerivedReqRships/parent\") nicht erneut." + Environment.NewLine;
 							break;
 						case nameof(DependsReqRship):
-							followUpTasks += "8. Vermeide Duplikate von bereits existierenden Anforderungen und generiere die bereits bestehenden  Teilanforderungen des zu verfeinernden Contexts (Pfad in json: \"incomingDependsReqRships/clientRequirement\" bzw. \"incomingDependsReqRships/parentRequirement\") nicht erneut." + Environment.NewLine;
+							followUpTasks += "8. Vermeide Duplikate von bereits existierenden Anforderungen und generiere die bereits bestehenden  Teilanforderungen des zu verfeinernden Contexts (Pfad in json: \"outgoingDependsReqRships/serverRequirement\") nicht erneut." + Environment.NewLine;
 							break;
 						case nameof(ArtifactRelationship):
 							followUpTasks += "8. Vermeide Duplikate von bereits existierenden Anforderungen und generiere die bereits bestehenden  Teilanforderungen des zu verfeinernden Contexts (Pfad in json: \"artifactRelationships\", \"clientArtifactRelationships\" bzw. \"serverArtifactRelationships\") nicht erneut." + Environment.NewLine;
@@ -664,7 +664,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 						""EntityType"": ""Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"",
 						""StereoTypeHierarchy"": ""Requirement|DomainElement"",
 						""required"": [""Id"", ""Name""],
-						""editable"": [""IncomingDependsReqRships""],
+						""editable"": [""OutgoingDependsReqRships""],
 						""properties"": {
 							""Id"": {
 								""type"": ""integer"",
@@ -682,20 +682,20 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 								""type"": ""string"",
 								""aliases"": [""otherAcceptanceCriteria""]
 							},
-							""IncomingDependsReqRships"": {
+							""OutgoingDependsReqRships"": {
 								""type"": ""array"",
-								""aliases"": [""incomingDependsReqRships""],
+								""aliases"": [""outgoingDependsReqRships""],
 								""isSubset"": true,
 								""items"": {
-									""$id"": ""#/IncomingDependsReqRships"",
+									""$id"": ""#/OutgoingDependsReqRships"",
 									""type"": ""object"",
 									""required"": [],
-									""editable"": [""ClientRequirement""],
+									""editable"": [""ServerRequirement""],
 									""properties"": {
-										""ClientRequirement"": {
-											""$id"": ""#/IncomingDependsReqRships/ClientRequirement"",
+										""ServerRequirement"": {
+											""$id"": ""#/OutgoingDependsReqRships/ServerRequirement"",
 											""$ref"": ""#"",
-											""aliases"": [""clientRequirement""]
+											""aliases"": [""serverRequirement""]
 										}
 									}
 								}
