@@ -265,12 +265,15 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
         }
 
         /// <summary>
-        /// Not chunked: every id goes into a single multi-row INSERT. Only relationships with both
-        /// ends in the given set are returned.
+        /// The ids are inserted by multi-row INSERTs of at most 1000 rows each. Only relationships
+        /// with both ends in the given set are returned.
         /// </summary>
         public IList<DeriveRequirementsRelationshipInfo> GetSourceRelationshipsBetweenRequirements(IEnumerable<long> sourceRequirementIds)
         {
-            var idListText = string.Join(",", sourceRequirementIds.Select(i => string.Format("({0})", i)));
+            var idListText = string.Join("; INSERT INTO #ctxIds (Id) VALUES ", sourceRequirementIds
+                .Select((i, n) => new { Text = string.Format("({0})", i), Chunk = n / 1000 })
+                .GroupBy(x => x.Chunk, x => x.Text)
+                .Select(g => string.Join(",", g)));
             var subtypeListText = string.Join(",", SubTypeNamesOfRelationshipsBetweenRequirements.Select(i => "'" + i + "'"));
             var queryString = string.Format(RelationshipsBetweenRequirementsQuery, idListText, subtypeListText);
             return _session.CreateSQLQuery(queryString).List().OfType<object[]>().Select(GetRelationshipInfo).ToList();
