@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.De
                 _sourcAttachments = GetAttachedItemIds(sourceItemIdsRequirementAndTestCases, isContextClient: true, _sourceProject.HierarchicalOwnerId, new[] { "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementAttachRship", "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAttachRship" });
 
                 sourceItemIds = sourceItemIds.Concat(_sourcAttachments).ToList();
-                parentItemIds = parentItemIds.Concat(_sourceTestCases).ToList();
+                parentItemIds = parentItemIds.Concat(_sourcAttachments).ToList();
                 _logger.Info($"Derive requirements from '{_sourceProject.Name}' project... processing attachments finished");
             }
 
