@@ -40,13 +40,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
 
             switch (splittedContextTag[0])
             {
-                // "CreateBugWithForm" and "DeriveReqFromGoal" take the id from segment 1. The
-                // other actions take it from segment 2, so a two-segment tag for them throws
-                // IndexOutOfRangeException.
+                // "CreateBugWithForm" takes the id from segment 1 and "DeriveReqFromGoal" from the
+                // last segment. The other actions take it from segment 2, so a two-segment tag for
+                // them throws IndexOutOfRangeException.
                 case "CreateBugWithForm":
                     return CreateBugTemplate(session, splittedContextTag[1]);
                 case "DeriveReqFromGoal":
-                    return CreateDeriveReqFromGoalTemplate(session, splittedContextTag[1], contextEntity as IPackage);
+                    return CreateDeriveReqFromGoalTemplate(session, splittedContextTag[splittedContextTag.Length - 1], contextEntity as IPackage);
                 case "CreateContainedReq":
                     // contextEntity is passed on as the target package. When it is not an IPackage
                     // it becomes null, and name uniqueness is then not checked against any
