@@ -20,8 +20,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
         /// <inheritdoc />
         public override void OnSave(RiaSession session, RequirementReference requirementReference)
         {
-            // Unlike update and delete, there is no null check on the requirement here, so a
-            // reference saved without one fails on this line.
+            // Like update and delete, a reference saved without a requirement has no state to change.
+            if (requirementReference.Requirement == null) { return; }
             StateHandler.ChangeState(session, requirementReference.Requirement.Instance, StateMachineEvents.STATEMACHINE_EVENT_REQUIREMENTREFERENCESCHANGED);
         }
 
