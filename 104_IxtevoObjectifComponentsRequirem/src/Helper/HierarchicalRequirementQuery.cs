@@ -465,8 +465,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.He
 				var parentActivity = sqlResult["ParentActivityId"];
 				long parentActivityId = parentActivity != null ? (long) parentActivity : 0;
 				long plannedValue = (long) sqlResult["PlannedValue"];
-				// A non-bool value in IsFixed is read as false instead of throwing.
-				bool isFixed = sqlResult["IsFixed"] is bool && (bool) sqlResult["IsFixed"];
+				// IsFixed may arrive as bool or as integer; a null value is read as false.
+				bool isFixed = sqlResult["IsFixed"] != null && Convert.ToBoolean(sqlResult["IsFixed"]);
 				bool isRealized = ((int) sqlResult["IsRealized"]) == 1;
 				var curReqData =
 					resultData.FirstOrDefault(cur => cur.RequirementId == reqId);
