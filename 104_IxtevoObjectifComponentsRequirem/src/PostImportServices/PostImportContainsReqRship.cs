@@ -46,14 +46,17 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
                 if (entityId.EntityTypeId == typeof(ContainsReqRship).FullName)
                 {
                     var currentRelationship = session.QueryEntity<IDomainDependency>(entityId);
-                    StateHandler.ChangeState(session, currentRelationship, "ContainsRelationshipImported");
+                    if (currentRelationship != null)
+                    {
+                        StateHandler.ChangeState(session, currentRelationship, "ContainsRelationshipImported");
+                    }
                 }
                 else if (entityId.EntityTypeId == typeof(IDomainDependency).FullName)
                 {
                     // The entity is loaded only for generic dependency ids, so other dependency
                     // subtypes are skipped after a single query each.
                     var currentRelationship = session.QueryEntity<IDomainDependency>(entityId);
-                    if (currentRelationship.SubtypeName == typeof(ContainsReqRship).FullName)
+                    if (currentRelationship != null && currentRelationship.SubtypeName == typeof(ContainsReqRship).FullName)
                     {
                         StateHandler.ChangeState(session, currentRelationship, "ContainsRelationshipImported");
                     }
