@@ -1252,7 +1252,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 			IPackage sourcePackage = sourceTargetPackagesPair.SourcePackage;
 			IPackage targetPackage = sourceTargetPackagesPair.TargetPackage;
 			
-			IElement elementContext = targetPackage.GetElementContext();
+			IElement elementContext = targetPackage?.GetElementContext() ?? contextTargetProject;
 
 			foreach (var sourceRequirement in sourcePackage.GetRequirements(session))
 			{
