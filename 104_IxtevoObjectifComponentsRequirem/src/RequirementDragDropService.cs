@@ -964,7 +964,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                 referenceTargetPackage.AssertCreateAccessKind(session);
 
                 referenceStereoType = session.GetGlobalStereoTypeByType(typeof(RequirementReference));
-                targetContext.AssertStereoTypeHasCreateAccessKind(session, referenceStereoType);
+                referenceTargetPackage.GetElementContext().AssertStereoTypeHasCreateAccessKind(session, referenceStereoType);
             }
 
             foreach (var inputViewData in inputRequirements)
