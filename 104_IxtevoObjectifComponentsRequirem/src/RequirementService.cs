@@ -654,6 +654,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                     ParentPackage = parentPackage,
                     ClientPackage = parentPackage
                 };
+
+                session.SaveOrUpdate(reference);
             }
             if (inputViewData.RemoveRequirementReference)
             {
