@@ -48,9 +48,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                     {
                         foreach (var item in entitiesToBeVersioned)
                         {
-                            // State changes run on the caller's session, not
-                            // createRevisionSession, so the rollback below does not undo them.
-                            StateHandler.ChangeState(session, item.Instance, "FilesCommittedToVersionControlSystem");
+                            // State changes run on createRevisionSession, so the rollback below
+                            // undoes them.
+                            StateHandler.ChangeState(createRevisionSession, item.Instance, "FilesCommittedToVersionControlSystem");
                         }
                     } 
                     catch (Exception ex)
