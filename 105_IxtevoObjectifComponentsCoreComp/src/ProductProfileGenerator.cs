@@ -99,11 +99,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
 							UpdateProfileCommandTypes(session, profileComponent, componentVariationInfo.CommandTypeVariationInfos);
 						}
 
-						// Builds a list of the profile's components whose uuid is still among the
+						// Builds a list of the profile's components whose uuid is no longer among the
 						// given component infos.
 						List<ProfileComponent> removeProfileComponents = productProfile.ProfileComponents.ToList();
 						removeProfileComponents.RemoveAll((ProfileComponent comp) =>
-						!componentVariationInfos.Any((ComponentVariationInfo cvi) => cvi.ComponentUuid == comp.ComponentUuid));
+						componentVariationInfos.Any((ComponentVariationInfo cvi) => cvi.ComponentUuid == comp.ComponentUuid));
+
+						foreach (ProfileComponent removeProfileComponent in removeProfileComponents)
+						{
+							ClearProfileComponent(removeProfileComponent);
+							removeProfileComponent.IsActive = false;
+							session.SaveOrUpdate(removeProfileComponent);
+						}
 					});
 			}
 		}
