@@ -345,6 +345,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator
             foreach (EventTypeInfo eventTypeInfo in _remainingEventsToImport)
             {
                 IStereoType parentStereotype = _importedStereotypes.FirstOrDefault(stereo => stereo.Uuid == eventTypeInfo.ParentStereotypeUuid);
+                if (parentStereotype == null)
+                {
+                    _logger.Error($"Coulnd't resolve parent stereotype of event '{eventTypeInfo.Name}'. Event not imported.");
+                    continue;
+                }
+
                 // An existing event with the same Uuid on the parent is updated in place.
                 // Otherwise a new one is created.
                 IEventType eventType = parentStereotype.StaticEvents.FirstOrDefault(s => s.Uuid == eventTypeInfo.Uuid) ?? new IEventType();
