@@ -9,6 +9,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Threading;
 
 namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerXaml.Resources.Views
 {
@@ -104,7 +105,8 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerXaml.Resour
 
         private void ProjectTasksListBox_PreviewMouseDown(object sender, MouseButtonEventArgs e)
         {
-            SetSelectedItem(sender as ListBox);
+            var listBox = sender as ListBox;
+            listBox?.Dispatcher.BeginInvoke(new Action(() => SetSelectedItem(listBox)), DispatcherPriority.Background);
         }
 
         private void SetSelectedItem(ListBox listBox)
