@@ -50,8 +50,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             string zipFileFormat = LocalizationService.Localize("FileFormat_ZIP");
             string zipFileFormatAllFiles = LocalizationService.Localize("FileFormat_AllFiles");
             string filter = $"{zipFileFormat} (*.zip)|*.zip|{zipFileFormatAllFiles} (*.*)|*.*";
-            // TryGetName can give null, and then Split throws; this happens before any output
-            // message is written.
+            // TryGetName can give null, and then the suggested name is empty; this happens before
+            // any output message is written.
             var filePath = EnsureValidFileName(ViewModelExtension.TryGetName(contextViewModel));
             
             if (!WpfViewService.ApplicationService.ShowSaveFileDialog(filter, ref filePath))
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
         private string EnsureValidFileName(string fileName)
         {
-            return string.Join(string.Empty, fileName.Split(Path.GetInvalidFileNameChars()));
+            return string.Join(string.Empty, (fileName ?? string.Empty).Split(Path.GetInvalidFileNameChars()));
         }
 
         public void BeginExecute(ViewModel contextViewModel, object contextView)
