@@ -56,8 +56,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                     var proceedWithImport = RiaFramework.RiaViewModel.ViewModelService.ViewService.ShowDialog(importConflicts, contextView, contextViewModel);
                     if (!proceedWithImport)
                     {
-                        // A declined conflict dialog returns without committing or rolling back
-                        // the conversation; the dialog stays open.
+                        // A declined conflict dialog rolls back the conversation and returns;
+                        // the dialog stays open.
+                        ViewModelService.RollbackConversation(temporaryConversation);
                         return;
                     }
                 }
