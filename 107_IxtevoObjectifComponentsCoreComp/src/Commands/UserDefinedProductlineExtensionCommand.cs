@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                     ContextMenuGroupName = ContextMenuGroupName,
                     Weight = Weight,
                     Icon = Icon,
-                    Localizations = Localizations.ToDictionary(
+                    Localizations = Localizations?.ToDictionary(
                         kvp => kvp.Key,
                         kvp => $"{kvp.Value} {commandNameDebugSuffix}"),
                     AvailableForEntityType = AvailableForEntityType,
