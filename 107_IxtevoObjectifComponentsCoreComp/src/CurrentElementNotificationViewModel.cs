@@ -65,8 +65,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         protected override void CopyToViewData(ViewData viewData)
         {
             var modelingConfigurationViewData = (CurrentElementNotificationViewData)viewData;
-            // Only the state list is written back; IsElementObserved is read from the data object
-            // but not copied to it here.
+            // Both the observed flag and the state list are written back to the data object.
+            modelingConfigurationViewData.IsElementObserved = IsElementObserved;
             modelingConfigurationViewData.StateNotifications = _stateNotifications.GetViewDataCollection<StateNotificationViewData>();
         }
 
