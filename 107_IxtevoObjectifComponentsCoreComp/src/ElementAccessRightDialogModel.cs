@@ -481,13 +481,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             switch (rightCreationContext)
             {
                 case RightCreationContext.ProjectGroup:
-                    // The id stored is the model's own EntityId, while the context comes from
-                    // GetEntityId, which for a group member is the member's id.
-                    newPermission.ProjectGroupId = selectedProjectOrUserModel.EntityId;
+                    // The id stored is the one resolved by GetEntityId, which for a group member
+                    // is the member's group or user id.
+                    newPermission.ProjectGroupId = selectedUserOrGroupEntityId;
                     newPermission.ProjectGroupName = name;
                     break;
                 case RightCreationContext.ProjectUser:
-                    newPermission.ProjectUserId = selectedProjectOrUserModel.EntityId;
+                    newPermission.ProjectUserId = selectedUserOrGroupEntityId;
                     newPermission.ProjectUserFullName = name;
                     break;
                 case RightCreationContext.User:
