@@ -144,8 +144,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             // raised from here whenever a property they read changes.
             this.PropertyChanged += (sender, e) =>
             {
-                // UserFullName also feeds DisplayName but is not relayed here.
-                if (e.PropertyName == "ProjectGroupName" || e.PropertyName == "ProjectUserFullName")
+                // ProjectGroupName, ProjectUserFullName and UserFullName feed DisplayName.
+                if (e.PropertyName == "ProjectGroupName" || e.PropertyName == "ProjectUserFullName" || e.PropertyName == "UserFullName")
                 {
                     FirePropertyChanged("DisplayName");
                 }
