@@ -426,9 +426,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			{
 				if (_wipLimitAsString != value)
 				{
-					// No Validate call here and ValidateWiPLimitAsString never sets an error, so
-					// non-numeric text is not caught until CopyToViewData parses it.
+					// Validate flags text that is not blank and does not parse as a long, before
+					// CopyToViewData parses it.
 					_wipLimitAsString = value;
+					Validate();
 					FirePropertyChanged(nameof(WiPLimitAsString));
 				}
 			}
@@ -492,6 +493,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		private void ValidateWiPLimitAsString()
 		{
 			string errorMessage = null;
+			long parsedLimit;
+			if (!string.IsNullOrWhiteSpace(_wipLimitAsString) && !long.TryParse(_wipLimitAsString, out parsedLimit))
+			{
+				errorMessage = "<WiPLimitAsString> must be a whole number.";
+			}
 			SetValidationError(nameof(WiPLimitAsString), errorMessage);
 		}
 
