@@ -883,9 +883,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 return;
             }
 
-            if (entity.IsChecked != false && !entity.IsEntityOnlyCheckedChild(this) && !_checkedReferenceableSubSchemas.Contains(entity))
+            if (entity.IsChecked != false && !entity.IsEntityOnlyCheckedChild(this))
             {
-                _checkedReferenceableSubSchemas.Add(entity);
+                if (!_checkedReferenceableSubSchemas.Contains(entity))
+                {
+                    _checkedReferenceableSubSchemas.Add(entity);
+                }
             }
             else
             {
@@ -982,7 +985,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             foreach (var relation in Relations)
             {
-                UpdateSubRelationCheckState(relation.AssociatedEntity);
+                if (relation.AssociatedEntity != null)
+                {
+                    UpdateSubRelationCheckState(relation.AssociatedEntity);
+                }
             }
         }
 
