@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
           {
             // We add a distinction option first to create a chat with the entitiy.
             // If the contextEntity is one of the devianceEntities we will get that operation here first. This will create a chat with the entity itself.
-            commands = commands.Where(cmd => contextViewModel.EntityId.StereoTypeId != null && contextViewModel.EntityId.StereoTypeId.Equals(cmd.DevianceEntityId.StereoTypeId) && contextViewModel.EntityId.Id.Equals(cmd.DevianceEntityId.Id)).ToList();
+            commands = commands.Where(cmd => contextViewModel.EntityId != null && contextViewModel.EntityId.StereoTypeId != null && contextViewModel.EntityId.StereoTypeId.Equals(cmd.DevianceEntityId.StereoTypeId) && contextViewModel.EntityId.Id.Equals(cmd.DevianceEntityId.Id)).ToList();
           }
         }
         else
