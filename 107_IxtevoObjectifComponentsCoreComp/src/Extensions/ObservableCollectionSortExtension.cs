@@ -38,10 +38,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
             List<T> sortedList = collection.OrderBy(x => x, comparer).ToList();
             for (int i = 0; i < sortedList.Count(); i++)
             {
-                // IndexOf finds the first equal item, so duplicates that compare equal by Equals
-                // may land on the wrong copy. Positions before i are already final, so the search
-                // always finds the item at index i or later.
-                collection.Move(collection.IndexOf(sortedList[i]), i);
+                // Duplicates that compare equal by Equals could match an already placed copy.
+                // Positions before i are already final, so the search starts at index i and
+                // always finds the item there or later.
+                int index = i;
+                while (!EqualityComparer<T>.Default.Equals(collection[index], sortedList[i]))
+                {
+                    index++;
+                }
+                collection.Move(index, i);
             }
         }
     }
