@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                 IViewModelCommand command = GetDefaultCommandForViewModel(args.ViewModel);
                 if (command != null)
                 {
-                    // The click path checks CanExecute and the Enter path does not. A command that
+                    // Both the click path and the Enter path check CanExecute. A command that
                     // refuses still restarts the guard window below.
                     if (command.CanExecute(args.ViewModel))
                     {
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
             if (args.ViewModel != null)
             {
                 IViewModelCommand command = GetDefaultCommandForViewModel(args.ViewModel);
-                if (command != null)
+                if (command != null && command.CanExecute(args.ViewModel))
                 {
                     command.Execute(args.ViewModel, args.SenderViewModel);
 
