@@ -101,7 +101,26 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         {
             // Every dragged item has to allow the drop. If there are no dragged items, All returns
             // true.
-            return dragViewModels.All((vm) => IsTargetAllowDropAboveOrBelowByExtension(vm, targetViewModel));
+            return dragViewModels.All((vm) => IsTargetAllowDropAboveOrBelowByExtension(vm, targetViewModel)
+                && IsTargetAllowDropAtCursorSide(vm, targetViewModel, (IListViewPositionParams)eventParams));
+        }
+
+        private bool IsTargetAllowDropAtCursorSide(ViewModel dragViewModel, ViewModel targetViewModel,
+            IListViewPositionParams positionParams)
+        {
+            if (positionParams.IsCursorWithinUpperHalf)
+            {
+                return ListViewDragDropService.GetListViewDroppables(dragViewModel).All(
+                    (droppable) => droppable.IsDroppableAbove(dragViewModel, targetViewModel));
+            }
+
+            if (positionParams.IsCursorWithinLowerHalf)
+            {
+                return ListViewDragDropService.GetListViewDroppables(dragViewModel).All(
+                    (droppable) => droppable.IsDroppableBelow(dragViewModel, targetViewModel));
+            }
+
+            return true;
         }
 
         private bool IsTargetAllowDropAboveOrBelowByExtension(ViewModel dragViewModel, ViewModel targetViewModel)
