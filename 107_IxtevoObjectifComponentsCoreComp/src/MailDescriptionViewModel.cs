@@ -316,9 +316,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			mailDescriptionViewData.ReceiveDateTime = ReceiveDateTime;
 			mailDescriptionViewData.ThreadTopic = ThreadTopic;
 			mailDescriptionViewData.Seen = Seen;
-			// Only attachments are written back; AdditionalChildren is loaded from view data but
-			// never copied to it.
+			// Attachments and additional children are both written back to the view data.
 			mailDescriptionViewData.MailAttachmentRships = _mailAttachmentRships.GetViewDataCollection<MailDescriptionAttachmentViewData>();
+			mailDescriptionViewData.AdditionalChildren = _additionalChildren.GetViewDataCollection<ViewData>();
 		}
 
 		/// <summary>Gets the entity ids this viewmodel observes.</summary>
