@@ -149,8 +149,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		{
 			get
             {
-                // Throws if Categories is null; the matching is substring-based and
+                // A null Categories gives "General"; the matching is substring-based and
                 // case-sensitive.
+                if (_categories == null)
+                {
+                    return "General";
+                }
                 if (_categories.Contains("Veranstaltung") || _categories.Contains("Webinar"))
                 {
                     return "Event";
