@@ -101,6 +101,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			productionSnapshotInfoData.WixWebClientOutputFile = (WixWebClientOutputFile != null) ? WixWebClientOutputFile.GetViewData<BinaryFileInfoData>() : (BinaryFileInfoData)null; 
 			productionSnapshotInfoData.WixWebClientInstallerFile = (WixWebClientInstallerFile != null) ? WixWebClientInstallerFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
 			productionSnapshotInfoData.WixWebClientPatchFile = (WixWebClientPatchFile != null) ? WixWebClientPatchFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
+			productionSnapshotInfoData.ProductionSnapshotBinaryInfo = (ProductionSnapshotBinaryInfo != null) ? ProductionSnapshotBinaryInfo.GetViewData<ProductionSnapshotBinaryInfoData>() : (ProductionSnapshotBinaryInfoData)null; 
 		} 
 
         /// <summary> Called from base constructor to find out what should be observed. </summary>
