@@ -36,13 +36,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ProfileFilter
             if (!ViewModelFactory.TryGetViewModelType(viewDataTypeFullName, out Type viewDataType))
                 return false;
 
-            // GetProperty returns null for an unknown role name, and this code does not check for
-            // that.
+            // GetProperty returns null for an unknown role name, and such a role is treated as
+            // not hidden.
             var genericChildProperty = viewDataType.GetProperty(childRoleName);
 
             // Only generic properties are examined. The first type argument is taken as the child
             // view model type.
-            if (!genericChildProperty.PropertyType.IsGenericType)
+            if (genericChildProperty == null || !genericChildProperty.PropertyType.IsGenericType)
                 return false;
 
             var childType = genericChildProperty.PropertyType.GetGenericArguments().FirstOrDefault();
