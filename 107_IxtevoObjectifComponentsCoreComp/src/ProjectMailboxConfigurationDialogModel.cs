@@ -114,9 +114,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 this.ServerPort = settings.ServerPort;
                 this.UserName = settings.UserName ?? string.Empty;
                 this.UseSsl = settings.UseSsl;
-                // The stored password is never loaded back into the form. The field always starts
-                // empty, so saving without typing it again writes an empty password.
-                this.SecurePassword = new SecureString();
+                // The stored password is loaded back into the form, so saving without typing it
+                // again keeps the existing password.
+                var securePassword = new SecureString();
+                foreach (var c in settings.Password ?? string.Empty)
+                {
+                    securePassword.AppendChar(c);
+                }
+                this.SecurePassword = securePassword;
             }
             else
             {
