@@ -119,26 +119,25 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                         return false;
                     }
 
-                    // An exact match returns true at once, so the rejected hierarchies and the
-                    // required access are not checked for that element.
+                    // An exact match passes this check; the rejected hierarchies and the
+                    // required access are still checked below for that element.
                     if (stereotypeHierarchyOfSelectedItem == this.AcceptedStereotypeHierarchy)
                     {
-                        return true;
                     }
 
                     // Hierarchies are '|'-separated with the most derived name last. With accepted
                     // "Process", "Base|Process" passes, but "Base|SubProcess" fails because the
                     // match needs the leading separator.
-                    if (!stereotypeHierarchyOfSelectedItem.EndsWith("|" + this.AcceptedStereotypeHierarchy))
+                    else if (!stereotypeHierarchyOfSelectedItem.EndsWith("|" + this.AcceptedStereotypeHierarchy))
                     {
                         return false;
                     }
                 }
 
                 // This list is never null unless a caller assigns null through
-                // NotAcceptedStereotypeHierarchies, so this block normally runs even when the list
-                // is empty, and then any element without a readable hierarchy is rejected.
-                if (_notAcceptedStereoTypeHierarchies != null)
+                // NotAcceptedStereotypeHierarchies; this block runs only when the list holds a
+                // non-blank entry, and then any element without a readable hierarchy is rejected.
+                if (_notAcceptedStereoTypeHierarchies != null && _notAcceptedStereoTypeHierarchies.Any(i => !string.IsNullOrWhiteSpace(i)))
                 {
                     if (stereotypeHierarchyOfSelectedItem == null && !TryGetStereoTypeHierarchy(SelectedElement, out stereotypeHierarchyOfSelectedItem))
                     {
