@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                         // "B|C" but not "A|B".
                         if (stereotypeHierarchie == AcceptedStereotypeHierarchy)
                         {
-                            return true;
+                            return (_requiredAccessKind == AccessKind.Read || SelectedElement.EntityId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual));
                         }
                         if (!stereotypeHierarchie.EndsWith("|" + AcceptedStereotypeHierarchy))
                         {
