@@ -44,9 +44,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 var conversationData = ViewModelService.StartConversation(ConversationMode.ReadWrite);
                 // FileMode.Open expects CreateTempFile to have created the file; the download then
                 // writes into that stream.
-                using (var fileStream = new FileStream(tempFilePath, FileMode.Open))
+                try
                 {
-                    ViewModelService.GetLargeData(fileStream, gitHubFileModel.ServerTempFilePath, conversationData);    
+                    using (var fileStream = new FileStream(tempFilePath, FileMode.Open))
+                    {
+                        ViewModelService.GetLargeData(fileStream, gitHubFileModel.ServerTempFilePath, conversationData);    
+                    }
+                }
+                catch
+                {
+                    File.Delete(tempFilePath);
+                    throw;
                 }
             }
             else
