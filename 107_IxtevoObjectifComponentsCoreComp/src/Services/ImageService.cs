@@ -33,25 +33,35 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 fileNameCleansed = GetPathSafeString(Convert.ToBase64String(md5Hash.ComputeHash(byteArray)));
 
             // creating temp file names
-            var tempFuleNameInput = Path.GetTempFileName() + fileNameCleansed;
+            var tempFileInputBase = Path.GetTempFileName();
+            var tempFuleNameInput = tempFileInputBase + fileNameCleansed;
             // Path.GetTempFileName creates an empty file, and the suffix is appended to that name,
-            // so each call leaves that empty file behind beside the two files written here.
-            var tempFileNameResult = Path.GetTempFileName() + fileNameCleansed;
+            // so each call creates that empty file beside the two files written here.
+            var tempFileResultBase = Path.GetTempFileName();
+            var tempFileNameResult = tempFileResultBase + fileNameCleansed;
 
-            // writing byte array to file
-            File.WriteAllBytes(tempFuleNameInput, byteArray);
+            try
+            {
+                // writing byte array to file
+                File.WriteAllBytes(tempFuleNameInput, byteArray);
 
-            // resising image to temp file
-            ResizeImage(tempFuleNameInput, tempFileNameResult, maxSize);
+                // resising image to temp file
+                ResizeImage(tempFuleNameInput, tempFileNameResult, maxSize);
 
-            // read result and cleanup temp files
-            var result = File.ReadAllBytes(tempFileNameResult);
-            // If ResizeImage failed it has already deleted both files, so ReadAllBytes above
-            // throws before these deletes are reached.
-            File.Delete(tempFuleNameInput);
-            File.Delete(tempFileNameResult);
+                // read result and cleanup temp files
+                var result = File.ReadAllBytes(tempFileNameResult);
+                // If ResizeImage failed it has already deleted both files, so ReadAllBytes above
+                // throws before these deletes are reached.
+                File.Delete(tempFuleNameInput);
+                File.Delete(tempFileNameResult);
 
-            return result;
+                return result;
+            }
+            finally
+            {
+                File.Delete(tempFileInputBase);
+                File.Delete(tempFileResultBase);
+            }
         }
 
         /// <summary>
@@ -113,6 +123,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 // If the result is null, we dont know what happend. Simply log and output
                 RiaFramwork.ErrorProvider.Instance.LogError(string.Format("The icon '{0}' cannot be loaded. Exception: '{1}'", fileName, ex.Message), ex);
                 RiaFramwork.OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Warning, (string)LocalizationService.Localize("_MESSAGE_|ImageService_LoadIconException"));
+            }
+            finally
+            {
+                sourceImage.Dispose();
             }
 
             // Null means neither attempt produced an image. The error has already been logged and
@@ -313,15 +327,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 // This throws for any format other than 24 or 32 bit. The catch below swallows it,
                 // and the method then returns defaultColor.
                 var bitsPerPixel = GetBitsPerPixel(bitmapData.PixelFormat);
-                // Stride can include padding at the end of each row. The loop steps through the
-                // whole buffer, so padding bytes in 24-bit images can be read as pixels.
+                // Stride can include padding at the end of each row. The loop steps through each
+                // row up to its pixel width, so padding bytes are skipped.
                 var size = bitmapData.Stride * bitmapData.Height;
                 var data = new byte[size];
 
                 // Copy image data
                 Marshal.Copy(bitmapData.Scan0, data, 0, size);
 
-                for (var i = 0; i < size; i += bitsPerPixel / 8)
+                for (var y = 0; y < bitmapData.Height; y++)
+                for (var i = y * bitmapData.Stride; i < y * bitmapData.Stride + bitmapData.Width * (bitsPerPixel / 8); i += bitsPerPixel / 8)
                 {
                     // Without an alpha byte, as in 24-bit images, every pixel counts as fully
                     // opaque.
