@@ -309,12 +309,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
                 if (outgoingTransitionLookup.TryGetValue(this, out var transitions))
                 {
-                    // A target id with no matching state in the machine yields null, which is then
-                    // added to the set.
+                    // A target id with no matching state in the machine yields null, which is
+                    // skipped.
                     var targetStates = transitions.Select(t => stateMachineViewModel.States.FirstOrDefault(item => item.EntityId == t.TargetStateId)).ToList();
                     foreach (var state in targetStates)
                     {
-                        if (this != state)
+                        if (state != null && this != state)
                         {
                             AccessibleStates.Add(state);
                         }
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                         {
                             // Later steps only move to states at the same or a higher position,
                             // never back to this state.
-                            if (this != sm && state.Position <= sm.Position)
+                            if (sm != null && this != sm && state.Position <= sm.Position)
                             {
                                 AccessibleStates.Add(sm);
                             }
