@@ -125,8 +125,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
         public Boolean SelfAndChildrenAreValid
         {
-            // Throws NullReferenceException when no backstage settings child is set.
-            get { return BackstageContentSettings.SelfAndChildrenAreValid; }
+            // Reports valid when no backstage settings child is set.
+            get { return BackstageContentSettings == null || BackstageContentSettings.SelfAndChildrenAreValid; }
         }
 
         public override Boolean IsValid
