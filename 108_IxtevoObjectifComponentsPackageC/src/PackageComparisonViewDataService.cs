@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
                 }
                 else
                 {
-                    resultViewData.SubPackages = ViewDataServiceFactory.QueryLazyViewDataCollection<PackageComparisonViewData>(session, subPackages, depth, filter, grandChildCounts);
+                    resultViewData.SubPackages = ViewDataServiceFactory.QueryLazyViewDataCollection<PackageComparisonViewData>(session, subPackages, grandChildDepth, filter, grandChildCounts);
                 }
                 #endregion
                 #region OwnerId
