@@ -186,7 +186,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
         additionalEdges = ViewDataServiceFactory.LoadExtendingEntities<PackageDiagramWindowData>(session, "AdditionalEdges", sourceEntity, filter);
       }
 
-      resultViewData.RevisionDateTime = sourceEntity.Instance.GetRevisionTimeOrDefault(session);
+      if (sourceEntity != null)
+      {
+        resultViewData.RevisionDateTime = sourceEntity.Instance.GetRevisionTimeOrDefault(session);
+      }
       if (sourceEntity?.Instance?.StereoType != null)
       {
         resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
