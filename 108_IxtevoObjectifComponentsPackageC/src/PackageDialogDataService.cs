@@ -91,9 +91,12 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             // itself.
             if (sourceEntity != null)
             {
-                resultViewData.RelativePath = sourceEntity.ParentAsPackage.GetPath(true);
+                if (sourceEntity.ParentAsPackage != null)
+                {
+                    resultViewData.RelativePath = sourceEntity.ParentAsPackage.GetPath(true);
+                }
             }
-            else
+            else if (parentEntity is IPackage)
             {
                 resultViewData.RelativePath = (parentEntity as IPackage).GetPath(true);
             }
