@@ -194,7 +194,7 @@ public class PackageMergeLinkViewDataService : EntityAndRevisionViewDataServiceB
     {
         // Every link built from view data starts with an empty name and the global
         // PackageMergeLink stereotype, whatever the parent.
-        PackageMergeLink entity = base.CreateEntity(session, parentEntity);
+        PackageMergeLink entity = (parentEntity is null ? null : this.CreateEntity(session, parentEntity)) ?? base.CreateEntity(session, parentEntity);
 
         entity.Name = string.Empty;
         entity.StereoType = session.GetGlobalStereoTypeByName("PackageMergeLink");
