@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
         {
             // New nodes get an empty name and the global "PackageNode" stereotype on top of the
             // parent link.
-            var targetEntity = base.CreateEntity(session, parentEntity);
+            var targetEntity = CreateEntity(session, parentEntity);
 
 			targetEntity.Name = string.Empty;
 			targetEntity.StereoType = SessionExtension.GetGlobalStereoTypeByName(session, "PackageNode");
