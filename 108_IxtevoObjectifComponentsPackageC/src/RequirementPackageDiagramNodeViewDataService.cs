@@ -54,11 +54,13 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
                                      EntityService.GetEntityId(session, sourceEntity.Instance.SemanticElement));
                     
                 // The colour comes from the linked PackageDiagram's instance, not from the node
-                // itself. This runs before the null check on PackageDiagram further down, so a
-                // node without a linked package diagram fails here.
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(
-                    sourceEntity.PackageDiagram.Instance,
-                    session);
+                // itself. A node without a linked package diagram leaves the colour unset.
+                if (sourceEntity.PackageDiagram != null)
+                {
+                    resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(
+                        sourceEntity.PackageDiagram.Instance,
+                        session);
+                }
             }
 
             if (sourceEntity != null)
