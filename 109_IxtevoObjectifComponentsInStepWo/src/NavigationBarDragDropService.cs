@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
                         childItem.ElementPosition.Position = childItem.ElementPosition.Position - pasteViewDataCount;
                     }
                 }
-                AddItems(inputViewDatas, session, targetViewGroup, currentPosition);
+                AddItems(inputViewDatas, session, targetViewGroup, currentPosition - pasteViewDataCount);
             }
             // If dragging item is below the target update items below.
             else if (currentPosition < initialPosition) {
