@@ -289,11 +289,13 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
             // Update ProjectUser/User ViewGroupUserRelationship
             foreach (var viewGroup in publicViewGroups.WithChildren(vg => vg.ChildViewGroups))
             {
-                // A group matched by id keeps its hidden flag; a group not yet saved (null id) is
-                // matched by position instead, so the first unsaved view data whose Position
-                // equals this group's Position wins. This relies on SortViewGroups having
-                // renumbered positions to 0, 1, 2… before the save.
-                var viewGroupViewData = publicViewGroupViewDatas.FirstOrDefault(cur => cur.EntityId != null ? cur.EntityId.EqualsIgnoreVersion(EntityService.GetEntityId(session, viewGroup)) : cur.Position == viewGroup.Position);
+                // A group is matched by id first; only when no view data carries its id is it
+                // matched by position against a group not yet saved (null id), so the first unsaved
+                // view data whose Position equals this group's Position wins. This relies on
+                // SortViewGroups having renumbered positions to 0, 1, 2… before the save.
+                var viewGroupId = EntityService.GetEntityId(session, viewGroup);
+                var viewGroupViewData = publicViewGroupViewDatas.FirstOrDefault(cur => cur.EntityId != null && cur.EntityId.EqualsIgnoreVersion(viewGroupId))
+                    ?? publicViewGroupViewDatas.FirstOrDefault(cur => cur.EntityId == null && cur.Position == viewGroup.Position);
                 if (viewGroupViewData != null)
                 {
                     // At most one relationship per group is expected for this user; if several
