@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             // The persona's own list includes this relationship, so a count above 1 means another
             // one points at the same requirement id. Ids are read through the wrapped domain
             // instances.
-            var elemCount = needsRship.Persona.NeedsRships.Count(cur => ((IDomainElement)cur.Requirement.GetInstance()).Id.Equals(((IDomainElement)needsRship.Requirement.GetInstance()).Id));
+            var elemCount = needsRship.Persona.NeedsRships.Count(cur => !cur.IsEntityDeleted && ((IDomainElement)cur.Requirement.GetInstance()).Id.Equals(((IDomainElement)needsRship.Requirement.GetInstance()).Id));
             var personaName = needsRship.Persona.Name;
             var requirementName = ((IDomainElement)needsRship.Requirement.GetInstance()).Name;
 
