@@ -41,6 +41,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             foreach (var probablyDuplicatedPersonaScenarioRship in personaScenarioRships)
             {
                 if (probablyDuplicatedPersonaScenarioRship.Id == personaScenarioRshp.Id) continue;
+                if (probablyDuplicatedPersonaScenarioRship.IsEntityDeleted) continue;
                 if ((probablyDuplicatedPersonaScenarioRship.SourcePersona.Id == sourcePersona.Id &&
                      probablyDuplicatedPersonaScenarioRship.TargetPersonaScenario.Id == targetPersonaScenario.Id ) ||
                     (probablyDuplicatedPersonaScenarioRship.SourcePersona.Id == targetPersonaScenario.Id &&
