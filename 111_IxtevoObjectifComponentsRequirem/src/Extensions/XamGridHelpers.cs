@@ -384,11 +384,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Extens
 					foreach (var childBand in dataRow.ChildBands)
 					{
 						childBand.RowFiltersCollection.Clear();
+						// Each child band's filters are cleared and the recursion goes into the
+						// rows of every child band.
+						ClearFilterCells(childBand.Rows);
 					}
-
-					// Each child band's filters are cleared, but the recursion goes only into the
-					// rows of the first child band.
-					ClearFilterCells(dataRow.ChildBands[0].Rows);
 				}
 
 			}
