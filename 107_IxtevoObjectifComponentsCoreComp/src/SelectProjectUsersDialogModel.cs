@@ -290,9 +290,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         {
             get
             {
-                // The loop body returns on the first selected element in every path except an
-                // exact hierarchy match, which continues. In practice only the first element is
-                // checked fully, unless it matches exactly.
+                // Every selected element is checked, and the first invalid one makes the whole
+                // selection invalid.
                 foreach (ViewModel viewModel in this.SelectedElements)
                 {
                     if (CheckForValidViewModelType && !IsValidViewModel(viewModel))
@@ -325,12 +324,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                             return false;
                         }
                     }
-
-                    return true;
                 }
 
                 // An empty selection is never valid.
-                return false;
+                return this.SelectedElements.Any();
             }
         }
 
