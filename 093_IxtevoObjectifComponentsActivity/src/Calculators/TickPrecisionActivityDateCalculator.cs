@@ -1545,7 +1545,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
                             }
 
                             maxTimeSpanWorkingTI = fixFinishTimeOfDay < ti.EndTimeOfDay
-                                                       ? Min(maxTimeSpanWorkingTI, fixFinishTimeOfDay.Value)
+                                                       ? Max(maxTimeSpanWorkingTI, fixFinishTimeOfDay.Value)
                                                        : Max(maxTimeSpanWorkingTI, ti.EndTimeOfDay);
                         }
                     }
