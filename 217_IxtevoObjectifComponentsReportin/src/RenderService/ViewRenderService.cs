@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.Render
             LocalizationManager.Instance.CurrentCulture = cultureInfoByIetfLanguageTag;
             WpfRenderDispatcher.CurrentCulture = cultureInfoByIetfLanguageTag;
 
-            Size size = new Size(width, height);
+            Size size = new Size(Math.Max(0L, width), Math.Max(0L, height));
 
             Visual exportVisual = GetExportVisual(contextViewModel, size, out var resultSize, printViewName);
 
