@@ -38,7 +38,7 @@ GROUP BY e.[OwnerID];";
     public override void GetPropertyValuesByKey(ISession nhSession, IEnumerable<Hashtable> mainQueryResult, string idResultAlias, string hierarchicalOwnerIdResultAlias, List<string> projectIds, out Hashtable propertyIdsByKey, out Hashtable propertyValuesByKey, out Hashtable additionalObservedEntityIds) {
       additionalObservedEntityIds = new Hashtable();
       // Every requested id is seeded as a key, so projects without activities still have an entry.
-      propertyValuesByKey = new Hashtable(projectIds.ToDictionary(id => id, id => id));
+      propertyValuesByKey = new Hashtable(projectIds.ToDictionary(id => id, id => (object)null));
       propertyIdsByKey = new Hashtable(projectIds.ToDictionary(id => id, id => id));
       // This consumes projectIds, so the list is empty on return.
       while (projectIds.Count > 0) {
