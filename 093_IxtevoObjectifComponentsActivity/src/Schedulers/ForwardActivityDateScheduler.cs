@@ -187,14 +187,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             var earliestStartDate = DateTime.MinValue;
             var manualScheduledParentOrRootActivity = FindManualScheduledParentOrRoot(ScheduleBaseActivity);
 
-            // The lists are copied into a new dictionary so removing predecessors here never
-            // touches the network plan's own incidence table, but each List value is the same
-            // instance, so the RemoveAll calls below also change the plan's lists.
+            // The dictionary and its lists are copied so removing predecessors or flows here never
+            // touches the network plan's own incidence table.
             IDictionary<Activity, List<ControlFlow>> inputControlFlows =
                 SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists.ContainsKey(ScheduleBaseActivity) ?
                 SchedulingCoreObjectsHandler.NetworkPlan.InputIncidenceLists[ScheduleBaseActivity].ToDictionary(
                     entry => entry.Key,
-                    entry => entry.Value) : new Dictionary<Activity, List<ControlFlow>>();
+                    entry => entry.Value.ToList()) : new Dictionary<Activity, List<ControlFlow>>();
             var sourceOwnersInUnscheduledRange = inputControlFlows.Where(input => input.Value.Any(
                     cf => cf.SourceActivity == input.Key &&
                           cf.TargetActivity == ScheduleBaseActivity
