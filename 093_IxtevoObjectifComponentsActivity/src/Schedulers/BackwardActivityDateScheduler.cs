@@ -76,11 +76,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                     break;
             }
 
-            // Non-automatic activities may also need their resource workload refitted. Because ||
-            // short-circuits, the workload is recalculated only when no date changed above.
+            // Non-automatic activities may also need their resource workload refitted. The
+            // non-short-circuit | makes the recalculation run even when a date changed above.
             if (ScheduleBaseActivity.SchedulingKind != ActivitySchedulingKind.AutomaticScheduling)
             {
-                isRescheduled = isRescheduled || RecalculateWorkloadForExistingResources();
+                isRescheduled = RecalculateWorkloadForExistingResources() | isRescheduled;
             }
 
             return isRescheduled;
