@@ -510,12 +510,22 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 					session2 = new RiaSession(session.SessionInfo, session.Identity);
 				}
 				// Snapshot isolation gives each query a consistent view. The transaction is only
-				// read from, so it is rolled back rather than committed.
-				session2.BeginTransaction(IsolationLevel.Snapshot);
-				// Query data for requirements of this revision point.
-				OrganizationPerformanceChartDataViewData result = QueryOrganizationRequirementStateViewData(session2, organizationId, revisionPointId);
-
-				session2.Rollback();
+				// read from, so it is rolled back rather than committed, also on error, and the
+				// session is disposed.
+				OrganizationPerformanceChartDataViewData result;
+				using (session2)
+				{
+					session2.BeginTransaction(IsolationLevel.Snapshot);
+					try
+					{
+						// Query data for requirements of this revision point.
+						result = QueryOrganizationRequirementStateViewData(session2, organizationId, revisionPointId);
+					}
+					finally
+					{
+						session2.Rollback();
+					}
+				}
 				
 				// Append query result of requirement states.
 				lock (lockObject)
