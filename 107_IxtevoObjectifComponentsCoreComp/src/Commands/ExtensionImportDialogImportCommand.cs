@@ -88,7 +88,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             entityContext, tempFileViewModel, new List<ViewModel>(), false, conversation)
           as ExtensionImportConflictDialogModel;
         if (conflictModel != null && !ViewModelService.ViewService.ShowDialog(conflictModel, contextView, contextViewModel))
+        {
+          ViewModelService.RollbackConversation(conversation);
           return;
+        }
 
         ViewModelService.ExecuteOperation(
             ModelServiceId,
