@@ -75,11 +75,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         }
 
         /// <summary>
-        /// Nothing is written back here, IsStateObserved included.
+        /// Only the user's observe flag is written back; icon and name are display data.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData)
         {
             var stateNotificationViewData = (StateNotificationViewData)viewData;
+            stateNotificationViewData.IsStateObserved = IsStateObserved;
         }
 
         protected override IEnumerable<EntityId> GetObservedEntityIds()
