@@ -131,8 +131,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         }
 
         /// <summary>
-        /// Every setter that validates runs the full set of checks. Only StateNames can fail at
-        /// present; the other checks just clear their entry.
+        /// Every setter that validates runs the full set of checks. Only StateNames and
+        /// WiPLimitAsString can fail at present; the other checks just clear their entry.
         /// </summary>
         protected override void Validate()
         {
@@ -191,8 +191,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             _associatedProjectGroups.CopyFromViewDataCollection<StateGroupAssociatedProjectGroupData>(this, data.AssociatedProjectGroups);
             _associatedProjectUsers.CopyFromViewDataCollection<StateGroupAssociatedProjectUserData>(this, data.AssociatedProjectUsers);
             // Runs last so the text field shows the limit just loaded. Setting WiPLimitAsString
-            // does not run Validate and does not write back to WorkInProgressLimit; the two only
-            // meet again in CopyToViewData.
+            // does not write back to WorkInProgressLimit; the two only meet again in
+            // CopyToViewData.
             WiPLimitAsString = WorkInProgressLimit.ToString();
         }
 
@@ -219,9 +219,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             else
             {
                 // Parses the text field, not the WorkInProgressLimit property, so whatever the
-                // user typed overrides the numeric value copied a few lines above. long.Parse
-                // throws on non-numeric or out-of-range text (for example "abc" or
-                // "99999999999999999999"), and nothing in this class validates the string first.
+                // user typed overrides the numeric value copied a few lines above. Text that
+                // does not parse as a long is flagged by ValidateWiPLimitAsString first.
                 data.WorkInProgressLimit = long.Parse(WiPLimitAsString);
                 // Zero means no limit, so "0" gives WorkInProgressLimit 0 and HasDefinedWiPLimit
                 // false, the same result as an empty or whitespace-only field. Any other number,
@@ -311,6 +310,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 if (_wipLimitAsString != value)
                 {
                     _wipLimitAsString = value;
+                    Validate();
                     FirePropertyChanged("WiPLimitAsString");
                 }
             }
@@ -346,6 +346,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         private void ValidateWiPLimitAsString()
         {
             string error = null;
+            long parsedLimit;
+            if (!string.IsNullOrWhiteSpace(_wipLimitAsString) && !long.TryParse(_wipLimitAsString, out parsedLimit))
+            {
+                error = "<WiPLimitAsString> must be a whole number.";
+            }
             SetValidationError("WiPLimitAsString", error);
         }
 
