@@ -288,6 +288,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                         colorHits.Add(pixel, 1);
                 }
             }
+            image.Dispose();
 
             var color = colorHits.OrderByDescending(pair => pair.Value).FirstOrDefault().Key;
             return color;
@@ -372,6 +373,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             {
                 if (bitmapData != null)
                     image.UnlockBits(bitmapData);
+            }
+            finally
+            {
+                image.Dispose();
             }
 
             // No counted pixels, either because all were transparent or because the format was
