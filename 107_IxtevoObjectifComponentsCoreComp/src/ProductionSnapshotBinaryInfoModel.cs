@@ -97,6 +97,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             SnapshotBinaryEntityId = data.SnapshotBinaryEntityId;
         }
 
+        protected override void CopyToViewData(ViewData viewData)
+        {
+            ProductionSnapshotBinaryInfoData data = (ProductionSnapshotBinaryInfoData)viewData;
+            data.ProductImageId = ProductImageId;
+            data.WixClientOutputId = WixClientOutputId;
+            data.WixServerOutputId = WixServerOutputId;
+            data.WixWebClientOutputId = WixWebClientOutputId;
+            data.SnapshotBinaryEntityId = SnapshotBinaryEntityId;
+        }
+
         /// <summary>
         /// The snapshot binary id is observed as well as this model's own id, so a change to either
         /// entity refreshes this model.
