@@ -75,12 +75,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             DependencyProperty.Register("IsEditableWhenEmpty", typeof(bool), typeof(EditableTextBlock),
                 new FrameworkPropertyMetadata(false));
 
-        /// <summary>
-        /// Registered under the name "IsEditModeWhenEmptyProperty", so the dependency property name
-        /// differs from the CLR property name.
-        /// </summary>
         public static readonly DependencyProperty IsEditModeWhenEmptyProperty =
-            DependencyProperty.Register("IsEditModeWhenEmptyProperty", typeof(bool), typeof(EditableTextBlock),
+            DependencyProperty.Register("IsEditModeWhenEmpty", typeof(bool), typeof(EditableTextBlock),
                 new FrameworkPropertyMetadata(false));
 
         static EditableTextBlock()
