@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
                 RiaSession session, object parentEntity, 
                 PackageNodeViewData sourceViewData)
         {
-            var targetEntity = base.CreateEntity(session, parentEntity);
+            var targetEntity = CreateEntity(session, parentEntity);
 
 			// New nodes start with an empty name and the global "PackageNode" stereotype, set
 			// after the parent link from the two-argument overload.
