@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
         /// </summary>
         protected override Ixtevo.Objectif.Components.EntityComponent.Entities.Import CreateEntity(RiaSession session, object parentEntity, PackageImportLinkSingleSemanticViewData sourceViewData)
         {
-            Ixtevo.Objectif.Components.EntityComponent.Entities.Import entity = base.CreateEntity(session, parentEntity);
+            Ixtevo.Objectif.Components.EntityComponent.Entities.Import entity = CreateEntity(session, parentEntity);
             entity.StereoType = session.GetGlobalStereoTypeByName("Import");
             return entity;
         }

@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
         /// </summary>
         protected override PackageImportUniquePart CreateEntity(RiaSession session, object parentEntity, PackageImportLinkUniquePartViewData sourceViewData)
         {
-            PackageImportUniquePart entity = base.CreateEntity(session, parentEntity);
+            PackageImportUniquePart entity = CreateEntity(session, parentEntity);
             entity.Name = string.Empty;
             entity.StereoType = session.GetGlobalStereoTypeByName("PackageImportLink");
             return entity;

@@ -204,8 +204,8 @@ public class PackageMergeLinkViewDataService : EntityAndRevisionViewDataServiceB
 
     /// <summary>
     /// The parent decides where the link attaches: a diagram owns it directly, an element becomes
-    /// its instance parent, and a wrapper is unwrapped and tried again through the base. Any other
-    /// parent yields null.
+    /// its instance parent, and a wrapper is unwrapped and tried again. Any other parent yields
+    /// null.
     /// </summary>
     protected override PackageMergeLink? CreateEntity(RiaSession session, object parentEntity)
     {
@@ -223,7 +223,7 @@ public class PackageMergeLinkViewDataService : EntityAndRevisionViewDataServiceB
         }
         else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         {
-            linkage = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+            linkage = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
         }
 
         return linkage;

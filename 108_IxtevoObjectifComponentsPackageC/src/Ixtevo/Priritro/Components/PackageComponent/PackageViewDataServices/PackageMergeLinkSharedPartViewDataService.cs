@@ -83,7 +83,7 @@ namespace Ixtevo.Priritro.Components.PackageComponent.PackageViewDataServices
 
         protected override PackageMergeSharedPart CreateEntity(RiaSession session, object parentEntity, PackageMergeLinkSharedPartViewData sourceViewData)
         {
-            var result = base.CreateEntity(session, parentEntity);
+            var result = this.CreateEntity(session, parentEntity);
             result.Name = string.Empty;
             // New parts get an empty name and the global "PackageMergeLink" stereotype.
             result.StereoType = session.GetGlobalStereoTypeByName("PackageMergeLink");

@@ -120,7 +120,7 @@ namespace Ixtevo.Priritro.Components.PackageComponent.PackageViewDataServices
 
         protected override PackageMergeUniquePart CreateEntity(RiaSession session, object parentEntity, PackageMergeLinkUniquePartViewData sourceViewData)
         {
-            var result = base.CreateEntity(session, parentEntity);
+            var result = this.CreateEntity(session, parentEntity);
             result.Name = string.Empty;
             result.StereoType = session.GetGlobalStereoTypeByName("PackageMergeLink");
             return result;
