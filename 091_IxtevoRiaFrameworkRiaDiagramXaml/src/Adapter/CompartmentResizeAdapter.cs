@@ -92,8 +92,8 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
                     // A name that does not resolve within the sender's name scope is treated as a
                     // configuration error.
                     if (compartments[i] == null) throw new Exception("invalid compartment name");
-                    // Height is the set value, not ActualHeight, so an unset height reads as NaN.
-                    eventParams.CompartmentHeights[i] = compartments[i].Height;
+                    // ActualHeight is the current rendered height, also when no height was set.
+                    eventParams.CompartmentHeights[i] = compartments[i].ActualHeight;
                 }
             }
 
