@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 		public bool Execute(ServiceConfigurationViewModel contextViewModel)
 		{
 			// If the unelevated delete fails, this executable is relaunched elevated with /delete.
-			// It waits up to 15 seconds, and a declined UAC prompt is ignored.
+			// It waits up to 15 seconds; a declined UAC prompt returns false.
 			if (!AdministrationService.DeleteWebServiceConfiguration(contextViewModel.ServiceIdentifier))
 			{
 				try
@@ -26,9 +26,11 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels.
 				}
 				catch (Exception)
 				{
+					return false;
 				}
 			}
-			// Always returns true, even when the delete did not take effect.
+			// Returns true once the delete ran here or in the elevated process; the elevated
+			// process's result is not checked.
 			return true;
 		}
 	}
