@@ -127,6 +127,8 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions
 			AddOrUpdateSignalRCertificateThumbprint(configFileDocument, endpointInformation.SignalRCertificateThumbprint);
 			AddOrUpdateMessengerAutomaticRefreshTimeInSeconds(configFileDocument, endpointInformation.MessengerAutomaticRefreshTimeInSeconds);
 			AddOrUpdateMessengerShowOnlineStatus(configFileDocument, endpointInformation.MessengerShowOnlineStatus);
+			// Stored inverted, as the reader reads it back: "False" disables the collaboration features.
+			AddOrUpdateAppSetting(configFileDocument, "CollaborationFeaturesActive", endpointInformation.AreCollaborationFeaturesDisabled ? bool.FalseString : bool.TrueString);
 			AddOrUpdateNHibernatePropertyConnectionString(configFileDocument, endpointInformation.ConnectionString);
 			// The Windows endpoint and binding are either rebuilt from resources or removed, so
 			// the output never keeps the template's version of them.
