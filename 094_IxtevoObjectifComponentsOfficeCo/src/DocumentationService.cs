@@ -1941,7 +1941,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                             }
                             else
                             {
-                                if (templateReference.QueryInstance.Id.ToString() == queryId)
+                                if (templateReference.QueryInstance?.Id.ToString() == queryId)
                                 {
                                     continue;
                                 }
@@ -1956,7 +1956,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                         }
                         else if (!string.IsNullOrWhiteSpace(dashBoardItemId))
                         {
-                            if (templateReference.ReferencedContentElement.Id.ToString() == dashBoardItemId)
+                            if (templateReference.ReferencedContentElement?.Id.ToString() == dashBoardItemId)
                             {
                                 continue;
                             }
@@ -2339,7 +2339,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                             }
                             else
                             {
-                                if (templateReference.QueryInstance.Id.ToString() == queryId)
+                                if (templateReference.QueryInstance?.Id.ToString() == queryId)
                                 {
                                     continue;
                                 }
@@ -2354,7 +2354,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                         }
                         else if (!string.IsNullOrWhiteSpace(dashBoardItemId))
                         {
-                            if (templateReference.ReferencedContentElement.Id.ToString() == dashBoardItemId)
+                            if (templateReference.ReferencedContentElement?.Id.ToString() == dashBoardItemId)
                             {
                                 continue;
                             }
