@@ -130,9 +130,10 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseCleanUp.ViewModel
             major = info.ProductMajorPart;
             minor = info.ProductMinorPart;
             string company = info.CompanyName;
-            // Assumes the company name contains a space; without one IndexOf returns -1 and
-            // Substring throws.
-            companyShortName = info.CompanyName.Substring(0, info.CompanyName.IndexOf(" "));
+            // Takes the text before the first space; a company name without a space is taken
+            // whole.
+            var spaceIndex = info.CompanyName.IndexOf(" ");
+            companyShortName = spaceIndex >= 0 ? info.CompanyName.Substring(0, spaceIndex) : info.CompanyName;
             // Falls back to the file description when the product name is empty.
             productName = !String.IsNullOrEmpty(info.ProductName) ? info.ProductName : info.FileDescription;
             // For company "A B", product "P" and version 3.1 this gives Software\A B\P\3.1\Server.
