@@ -364,9 +364,10 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
             minor = fileVersion.ProductMinorPart;
 
             string companyName = fileVersion.CompanyName;
-            // Takes the text before the first space; a company name without a space makes IndexOf
-            // return -1, and Substring then throws.
-            companyShortName = fileVersion.CompanyName.Substring(0, fileVersion.CompanyName.IndexOf(" "));
+            // Takes the text before the first space; a company name without a space is taken
+            // whole.
+            var spaceIndex = fileVersion.CompanyName.IndexOf(" ");
+            companyShortName = spaceIndex >= 0 ? fileVersion.CompanyName.Substring(0, spaceIndex) : fileVersion.CompanyName;
             productName = !string.IsNullOrEmpty(fileVersion.ProductName)
                                 ? fileVersion.ProductName
                                 : fileVersion.FileDescription;
