@@ -104,10 +104,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             major = version.ProductMajorPart;
             minor = version.ProductMinorPart;
             var companyName = version.CompanyName;
-            // Takes the text before the first space of CompanyName. If CompanyName contains no
-            // space, IndexOf returns -1 and Substring throws; if it is null, this throws before
-            // reaching Substring.
-            companyShortName = version.CompanyName.Substring(0, version.CompanyName.IndexOf(" "));
+            // Takes the text before the first space of CompanyName; a name without a space is
+            // taken whole. If it is null, this throws.
+            var spaceIndex = version.CompanyName.IndexOf(" ");
+            companyShortName = spaceIndex >= 0 ? version.CompanyName.Substring(0, spaceIndex) : version.CompanyName;
             // Falls back to FileDescription when ProductName is null or empty, so the registry
             // path always gets a product segment.
             productName = !string.IsNullOrEmpty(version.ProductName) ? version.ProductName : (string)version.FileDescription;
