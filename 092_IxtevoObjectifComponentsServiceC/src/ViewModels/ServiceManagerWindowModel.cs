@@ -293,9 +293,9 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.ViewModels
 			minor = assemblyFileInfo.ProductMinorPart;
 			var companyName = assemblyFileInfo.CompanyName;
 			// Takes the text before the first space, for example "Acme Software GmbH" gives
-			// "Acme". A company name with no space makes IndexOf return -1, and Substring then
-			// throws.
-			companyShortName = assemblyFileInfo.CompanyName.Substring(0, assemblyFileInfo.CompanyName.IndexOf(" "));
+			// "Acme". A company name with no space is taken whole.
+			var spaceIndex = assemblyFileInfo.CompanyName.IndexOf(" ");
+			companyShortName = spaceIndex >= 0 ? assemblyFileInfo.CompanyName.Substring(0, spaceIndex) : assemblyFileInfo.CompanyName;
 			productName = !String.IsNullOrEmpty(assemblyFileInfo.ProductName) ? assemblyFileInfo.ProductName : assemblyFileInfo.FileDescription;
 			string registryPath = string.Format("Software\\{0}\\{1}\\{2}.{3}\\Server", companyName, productName, major, minor);
 			var registryPathWow6432Node = string.Format("Software\\Wow6432Node\\{0}\\{1}\\{2}.{3}\\Server", companyName, productName, major, minor);
