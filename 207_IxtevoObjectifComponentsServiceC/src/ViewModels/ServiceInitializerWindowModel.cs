@@ -105,9 +105,10 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceInitializer.ViewMod
             major = fileVersion.ProductMajorPart;
             minor = fileVersion.ProductMinorPart;
             var companyName = fileVersion.CompanyName;
-            // Throws when the company name contains no space, because IndexOf returns -1 and
-            // Substring rejects a negative length.
-            companyShortName = fileVersion.CompanyName.Substring(0, fileVersion.CompanyName.IndexOf(" ")); // Generating short name from the company name - asuming that the company name shortname is always in front of everything else.
+            // Takes the text before the first space; a company name without a space is taken
+            // whole.
+            var spaceIndex = fileVersion.CompanyName.IndexOf(" ");
+            companyShortName = spaceIndex >= 0 ? fileVersion.CompanyName.Substring(0, spaceIndex) : fileVersion.CompanyName;
             // FileDescription is the fallback when the product name is empty, and also forms part
             // of the registry path.
             productName = !string.IsNullOrEmpty(fileVersion.ProductName) ? fileVersion.ProductName : fileVersion.FileDescription;
