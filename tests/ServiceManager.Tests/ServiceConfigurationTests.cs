@@ -83,5 +83,28 @@ namespace ServiceManager.Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void AConfigurationSavedWithCollaborationDisabledIsReadBackDisabled()
+        {
+            var endpoint = new EndpointInformation
+            {
+                ServiceIdentifier = "ServiceConfigurationTest" + Guid.NewGuid().ToString("N"),
+                BaseAddress = "http://localhost:7000/Demo",
+                ConnectionString = "Data Source=.;Initial Catalog=Demo;Integrated Security=True",
+                AreCollaborationFeaturesDisabled = true
+            };
+            string file = Path.Combine(EndpointInformationService.GetServiceConfigurationsPath(), endpoint.ServiceIdentifier + ".config");
+            try
+            {
+                AdministrationService.CreateWindowsIdentificationWebServiceConfiguration(endpoint, AdministrationService.DbCreationMode.None, string.Empty);
+
+                Assert.True(EndpointInformationService.GetWebServiceConfiguration(file).AreCollaborationFeaturesDisabled);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
