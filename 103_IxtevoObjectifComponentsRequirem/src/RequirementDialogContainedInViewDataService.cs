@@ -30,8 +30,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 if (sourceEntity.SourceRequirement != null) {
                     resultViewData.SourceRequirement = ViewDataServiceFactory.QueryViewData<ReqDialogRequirementViewData>(session, sourceEntity.SourceRequirement, childDepth, filter, grandChildCounts);
                 }
-                if (sourceEntity.Parent != null) {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Parent);
+                if (sourceEntity.TargetRequirement != null) {
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.TargetRequirement);
                     return;
                 }
             }
