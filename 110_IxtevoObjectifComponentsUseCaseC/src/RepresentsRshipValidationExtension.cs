@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 
             // This relationship is in the persona's own list, so a count above 1 flags a second
             // link to the same actor.
-            var elemCount = representsRship.Persona.RepresestsRships.Count(cur => cur.Actor.Id.Equals(representsRship.Actor.Id));
+            var elemCount = representsRship.Persona.RepresestsRships.Count(cur => !cur.IsEntityDeleted && cur.Actor.Id.Equals(representsRship.Actor.Id));
 
             var personaName = representsRship.Persona.Name;
             var actorName = representsRship.Actor.Name;
