@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             // The list on the source scenario includes this relationship itself. So a count of 2
             // or more means a second relationship points at the same use case id.
             var elemCount = personaScenSpecializeUseCaseRshp.SourcePersonaScenario.PersonaScenSpecializeUseCaseRshps
-                                .Count(cur => cur.TargetUseCase.Id.Equals(personaScenSpecializeUseCaseRshp.TargetUseCase.Id));
+                                .Count(cur => !cur.IsEntityDeleted && cur.TargetUseCase.Id.Equals(personaScenSpecializeUseCaseRshp.TargetUseCase.Id));
 
             var sourcePersonaScenName = personaScenSpecializeUseCaseRshp.SourcePersonaScenario.Name;
             var targetUseCaseName = personaScenSpecializeUseCaseRshp.TargetUseCase.Name;
