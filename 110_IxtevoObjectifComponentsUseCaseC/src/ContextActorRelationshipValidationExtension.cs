@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             // The actor's context relationships are looked up through the session and include this
             // one. They are matched by the planned system's domain id, so a count above 1 means
             // the actor is already linked to this planned system.
-            var elemCount = UseCaseEntityWrappersActorExt.GetContextActorRelationships(contextActorRelationship.Actor, session).Count(cur => ((IDomainElement)cur.PlannedSystem.GetInstance()).Id.Equals(((IDomainElement)contextActorRelationship.PlannedSystem.GetInstance()).Id));
+            var elemCount = UseCaseEntityWrappersActorExt.GetContextActorRelationships(contextActorRelationship.Actor, session).Count(cur => !cur.IsEntityDeleted && ((IDomainElement)cur.PlannedSystem.GetInstance()).Id.Equals(((IDomainElement)contextActorRelationship.PlannedSystem.GetInstance()).Id));
 
             var actorName = contextActorRelationship.Actor.Name;
             var plannedSystemName = ((IDomainElement)contextActorRelationship.PlannedSystem.GetInstance()).Name;
