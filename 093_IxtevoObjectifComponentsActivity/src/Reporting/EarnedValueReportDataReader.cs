@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
 				// A snapshot transaction gives each revision read a consistent view; it is rolled
 				// back because nothing is written.
 				EarnedValueProjectDataViewData projectViewData;
-				try
+				using (localSession)
 				{
 					localSession.BeginTransaction(System.Data.IsolationLevel.Snapshot);
 					try
@@ -44,14 +44,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
 					finally
 					{
 						localSession.Rollback();
-					}
-				}
-				finally
-				{
-					IDisposable disposableSession = localSession as IDisposable;
-					if (disposableSession != null)
-					{
-						disposableSession.Dispose();
 					}
 				}
 				// The dictionary is not thread safe, so every Add is taken under the lock. A
@@ -79,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
 				}
 
 				EarnedValueActivityDataViewData activityViewData;
-				try
+				using (localSession)
 				{
 					localSession.BeginTransaction(System.Data.IsolationLevel.Snapshot);
 					try
@@ -90,14 +82,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Reportin
 					finally
 					{
 						localSession.Rollback();
-					}
-				}
-				finally
-				{
-					IDisposable disposableSession = localSession as IDisposable;
-					if (disposableSession != null)
-					{
-						disposableSession.Dispose();
 					}
 				}
 				lock (lockObject)
