@@ -86,10 +86,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 ViewDataServiceFactory.SaveOwnedEntityList<Calendar, CalendarViewData>(session, projectUser, projectUser.Calendars, projectUserDialogVD.ProjectUserAvailabilities.Calendars);
             }
 
-            // Fraction of the request now covered, e.g. 60 replaced of 200 requested gives 0.3; it
-            // is not capped, so over-replacement can exceed 1. Zero request work gives 0.
-            double replacedWorkingTimePercentage = (requestEntity.WorkTime > 0) ? (double)totalReplacedWorkingTime / (double)(requestEntity.WorkTime) : 0;
-
             // Captured before WorkTime is reduced, because the per-activity share below must use
             // the original total.
             long initialRequestWorkingTime = requestEntity.WorkTime;
@@ -114,6 +110,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     // Share of the original request held by this activity, e.g. 50 planned of 200
                     // gives 0.25.
                     double activityResourcePercentage = (initialRequestWorkingTime > 0) ? (double)totalToReplaceActivityResourceWorkingTime / (double)initialRequestWorkingTime : 0;
+                    // Fraction of the request this user covers, e.g. 60 replaced of 200 requested
+                    // gives 0.3; it is not capped, so over-replacement can exceed 1. Zero request
+                    // work gives 0.
                     double userReplacedWorkingTimePercentage = (initialRequestWorkingTime > 0) ? (double)assignedReplacedWorkingTimes[userIndex] / (double)initialRequestWorkingTime : 0;
                     // User's average daily availability times this user's covered fraction times
                     // activity share, e.g. 480 × 0.3 × 0.25 = 36; the cast truncates toward zero.
