@@ -2,7 +2,6 @@ using log4net;
 using Ixtevo.RiaFramework.RiaServiceInterface;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Fetchers;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Graphs;
-using Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Utils;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoDiagrams;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
@@ -85,46 +84,29 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             }
             else
             {
-                var allActivityIds = new List<long>(NetworkPlan.OutputIncidenceLists.Keys.Select(a => a.Id));
-                var planActivityIds = new HashSet<long>(allActivityIds);
+                var planActivityIds = new HashSet<long>(NetworkPlan.OutputIncidenceLists.Keys.Select(a => a.Id));
 
-                Activity finalActivity = null;
-                // IDs are queried in blocks of 500 to keep the IN list bounded. Each block
-                // excludes only its own IDs in the query, so activities of the other blocks are
-                // skipped in memory.
-                foreach (var idBlock in QueryUtils.GetIdBlocks(allActivityIds, 500))
-                {
-                    // This is a correlated subquery: a row passes only if no activity is owned by
-                    // it, meaning it is a leaf.
-                    var notExistsChildSubquery = DetachedCriteria
-                        .For<Activity>("ChildActivities")
-                        .SetProjection(Projections.Property("ChildActivities.Id"))
-                        .Add(Property.ForName("ChildActivities.Owner").EqProperty("FinalActivity.Id"));
-                    ICriteria finalActivityCriteria = NHibernateSession
-                        .CreateCriteria<Activity>("FinalActivity")
-                        .Add(Restrictions.Not(Restrictions.Eq("Owner", ScheduleBaseProject)))
-                        .Add(Restrictions.Eq("Project", ScheduleBaseProject))
-                        .Add(Restrictions.Like("HierarchicalOwnerId", RootElement.HierarchicalOwnerId + "%"))
-                        .Add(Subqueries.NotExists(notExistsChildSubquery))
-                        .Add(Restrictions.Not(Restrictions.In("Id", idBlock)))
-                        .Add(Restrictions.Not(Restrictions.Eq("Restriction", ActivityRestrictionKind.AsLateAsPossible)))
-                        .Add(Restrictions.Gt("EndDate", newProjectFinishDate))
-                        .AddOrder(Order.Desc("EndDate"));
-                    var candidate = finalActivityCriteria
-                        .SetResultTransformer(new DistinctRootEntityResultTransformer())
-                        .List<Activity>()
-                        .FirstOrDefault(a => !planActivityIds.Contains(a.Id));
-                    // A null candidate never replaces an existing result. Among non-null
-                    // candidates, the later end date wins.
-                    if (finalActivity == null)
-                    {
-                        finalActivity = candidate;
-                    }
-                    else if (finalActivity != null && candidate != null)
-                    {
-                        finalActivity = candidate.EndDate > finalActivity.EndDate ? candidate : finalActivity;
-                    }
-                }
+                // This is a correlated subquery: a row passes only if no activity is owned by
+                // it, meaning it is a leaf.
+                var notExistsChildSubquery = DetachedCriteria
+                    .For<Activity>("ChildActivities")
+                    .SetProjection(Projections.Property("ChildActivities.Id"))
+                    .Add(Property.ForName("ChildActivities.Owner").EqProperty("FinalActivity.Id"));
+                ICriteria finalActivityCriteria = NHibernateSession
+                    .CreateCriteria<Activity>("FinalActivity")
+                    .Add(Restrictions.Not(Restrictions.Eq("Owner", ScheduleBaseProject)))
+                    .Add(Restrictions.Eq("Project", ScheduleBaseProject))
+                    .Add(Restrictions.Like("HierarchicalOwnerId", RootElement.HierarchicalOwnerId + "%"))
+                    .Add(Subqueries.NotExists(notExistsChildSubquery))
+                    .Add(Restrictions.Not(Restrictions.Eq("Restriction", ActivityRestrictionKind.AsLateAsPossible)))
+                    .Add(Restrictions.Gt("EndDate", newProjectFinishDate))
+                    .AddOrder(Order.Desc("EndDate"));
+                // Activities already in the network plan are skipped in memory, so one query
+                // with no IN list of their ids covers the whole plan.
+                var finalActivity = finalActivityCriteria
+                    .SetResultTransformer(new DistinctRootEntityResultTransformer())
+                    .List<Activity>()
+                    .FirstOrDefault(a => !planActivityIds.Contains(a.Id));
 
                 if (finalActivity == null)
                 {
