@@ -403,18 +403,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             return isControlFlowBasedOnParentOfLeafActivitiesSource && targetActivities.Any(cur => OwnerPathContainsId(cur.HierarchicalOwnerId, controlFlow.TargetActivity.Id));
         }
 
+        /// <summary>
+        /// The path is built as "1,23,456,", each id followed by a comma, so with a comma put in
+        /// front every id is found as ",id,".
+        /// </summary>
         private static bool OwnerPathContainsId(string hierarchicalOwnerId, Int64 id)
         {
-            string idText = id.ToString();
-            int index = hierarchicalOwnerId.IndexOf(idText, StringComparison.Ordinal);
-            while (index >= 0)
-            {
-                int end = index + idText.Length;
-                if ((index == 0 || !char.IsDigit(hierarchicalOwnerId[index - 1])) && (end == hierarchicalOwnerId.Length || !char.IsDigit(hierarchicalOwnerId[end])))
-                    return true;
-                index = hierarchicalOwnerId.IndexOf(idText, index + 1, StringComparison.Ordinal);
-            }
-            return false;
+            return ("," + hierarchicalOwnerId).Contains("," + id + ",");
         }
     }
 }
