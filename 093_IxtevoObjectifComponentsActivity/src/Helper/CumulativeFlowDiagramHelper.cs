@@ -88,9 +88,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Helper
 
         public static void AddDefaultPaneDataPoint(RiaSession session, CumulativeFlowDiagram diagram, List<CumulativeFlowDiagramDataPoint> dataPoints, CumulativeFlowDiagramPaneData result)
         {
-            // Undated points are skipped, since OrderBy would sort null dates first and the later
-            // calculation needs a date.
-            CumulativeFlowDiagramDataPoint firstDatapoint = dataPoints.Where(dp => dp.Date.HasValue).OrderBy(dp => dp.Date).FirstOrDefault();
+            // The caller passes dated points only, since OrderBy would sort null dates first and
+            // the later calculation needs a date.
+            CumulativeFlowDiagramDataPoint firstDatapoint = dataPoints.OrderBy(dp => dp.Date).FirstOrDefault();
 
             // Falls es gar keinen Datapoint gibt, auf den man zurückgreifen kann, fügen wir zwei Default-Datenpunkte ein
             if (firstDatapoint == null)
