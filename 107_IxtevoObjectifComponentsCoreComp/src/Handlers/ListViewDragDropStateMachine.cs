@@ -101,8 +101,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
         {
             // Every dragged item has to allow the drop. If there are no dragged items, All returns
             // true.
-            return dragViewModels.All((vm) => IsTargetAllowDropAboveOrBelowByExtension(vm, targetViewModel)
-                && IsTargetAllowDropAtCursorSide(vm, targetViewModel, (IListViewPositionParams)eventParams));
+            return dragViewModels.All((vm) => IsTargetAllowDropAtCursorSide(vm, targetViewModel, (IListViewPositionParams)eventParams));
         }
 
         private bool IsTargetAllowDropAtCursorSide(ViewModel dragViewModel, ViewModel targetViewModel,
@@ -120,7 +119,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers
                     (droppable) => droppable.IsDroppableBelow(dragViewModel, targetViewModel));
             }
 
-            return true;
+            // With the cursor in neither half, either side will do.
+            return IsTargetAllowDropAboveOrBelowByExtension(dragViewModel, targetViewModel);
         }
 
         private bool IsTargetAllowDropAboveOrBelowByExtension(ViewModel dragViewModel, ViewModel targetViewModel)
