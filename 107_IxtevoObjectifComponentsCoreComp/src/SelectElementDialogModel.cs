@@ -121,14 +121,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
                     // An exact match passes this check; the rejected hierarchies and the
                     // required access are still checked below for that element.
-                    if (stereotypeHierarchyOfSelectedItem == this.AcceptedStereotypeHierarchy)
-                    {
-                    }
-
                     // Hierarchies are '|'-separated with the most derived name last. With accepted
                     // "Process", "Base|Process" passes, but "Base|SubProcess" fails because the
                     // match needs the leading separator.
-                    else if (!stereotypeHierarchyOfSelectedItem.EndsWith("|" + this.AcceptedStereotypeHierarchy))
+                    if (stereotypeHierarchyOfSelectedItem != this.AcceptedStereotypeHierarchy
+                        && !stereotypeHierarchyOfSelectedItem.EndsWith("|" + this.AcceptedStereotypeHierarchy))
                     {
                         return false;
                     }
