@@ -309,12 +309,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                         }
                         // The hierarchy is a "|"-separated path. It matches if it equals the
                         // accepted value or ends with "|" plus it, so "A|B|C" accepts "C" and
-                        // "B|C" but not "A|B".
-                        if (stereotypeHierarchie == AcceptedStereotypeHierarchy)
-                        {
-                            return (_requiredAccessKind == AccessKind.Read || SelectedElement.EntityId.HasAccessKind(_requiredAccessKind, _requiredAccessKindCheckEqual));
-                        }
-                        if (!stereotypeHierarchie.EndsWith("|" + AcceptedStereotypeHierarchy))
+                        // "B|C" but not "A|B". An exact match still goes through the access check
+                        // below.
+                        if (stereotypeHierarchie != AcceptedStereotypeHierarchy && !stereotypeHierarchie.EndsWith("|" + AcceptedStereotypeHierarchy))
                         {
                             return false;
                         }
