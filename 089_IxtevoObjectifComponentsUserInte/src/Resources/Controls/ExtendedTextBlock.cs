@@ -311,28 +311,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 if (e.NewValue is INotifyCollectionChanged)
                 {
                     // Add inline elements from new InlineElements collection.
-                    foreach (var newElement in (IEnumerable<object>)e.NewValue)
-                    {
-                        // Inline content is added directly, UI elements are wrapped by the inline
-                        // collection, and a Paragraph's inlines are moved over using a copied
-                        // list, since adding an inline elsewhere removes it from the paragraph
-                        // while iterating.
-                        if (newElement is Inline)
-                        {
-                            Inlines.Add((Inline)newElement);
-                        }
-                        else if (newElement is UIElement)
-                        {
-                            Inlines.Add((UIElement)newElement);
-                        }
-                        else if (newElement is Paragraph)
-                        {
-                            foreach (var inline in ((Paragraph)newElement).Inlines.ToList())
-                            {
-                                Inlines.Add(inline);
-                            }
-                        }
-                    }
+                    AddInlineElements((IEnumerable<object>)e.NewValue);
 
                     ((INotifyCollectionChanged)e.NewValue).CollectionChanged += new NotifyCollectionChangedEventHandler(ExtendedTextBlockCollectionChanged);
                 }
@@ -351,19 +330,28 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             }
 
             Inlines.Clear();
-            foreach (var item in (IEnumerable)sender)
+            AddInlineElements((IEnumerable)sender);
+        }
+
+        private void AddInlineElements(IEnumerable elements)
+        {
+            foreach (var element in elements)
             {
-                if (item is Inline)
+                // Inline content is added directly, UI elements are wrapped by the inline
+                // collection, and a Paragraph's inlines are moved over using a copied
+                // list, since adding an inline elsewhere removes it from the paragraph
+                // while iterating.
+                if (element is Inline)
                 {
-                    Inlines.Add((Inline)item);
+                    Inlines.Add((Inline)element);
                 }
-                else if (item is UIElement)
+                else if (element is UIElement)
                 {
-                    Inlines.Add((UIElement)item);
+                    Inlines.Add((UIElement)element);
                 }
-                else if (item is Paragraph)
+                else if (element is Paragraph)
                 {
-                    foreach (var inline in ((Paragraph)item).Inlines.ToList())
+                    foreach (var inline in ((Paragraph)element).Inlines.ToList())
                     {
                         Inlines.Add(inline);
                     }
