@@ -40,6 +40,19 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
         private List<XamGrid> targetXamGrids = new List<XamGrid>();
         private List<XamGrid> sortingXamGrids = new List<XamGrid>();
         private bool _changeAllGridsSorting = true;
+        private readonly Dictionary<XamGrid, NotifyCollectionChangedEventHandler> _subElementsHandlers = new Dictionary<XamGrid, NotifyCollectionChangedEventHandler>();
+        private readonly Dictionary<XamGrid, PropertyChangedEventHandler> _itemPropertyChangedHandlers = new Dictionary<XamGrid, PropertyChangedEventHandler>();
+
+        private PropertyChangedEventHandler GetItemPropertyChangedHandler(XamGrid xamGrid)
+        {
+            PropertyChangedEventHandler handler;
+            if (!_itemPropertyChangedHandlers.TryGetValue(xamGrid, out handler))
+            {
+                handler = (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                _itemPropertyChangedHandlers[xamGrid] = handler;
+            }
+            return handler;
+        }
 
         public RequirementsBacklogSchedulingView()
         {
@@ -135,25 +148,31 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             }
             // Column defaults such as minimum width are applied as each column is added.
             columnAdministrator.ColumnAdded += ColumnsAdministratorColumnAdded;
+            xamGrid.ActiveCellChanged -= XamGridActiveCellChanged;
             xamGrid.ActiveCellChanged += XamGridActiveCellChanged;
+            xamGrid.PreviewMouseDoubleClick -= XamGridPreviewMouseDoubleClick;
             xamGrid.PreviewMouseDoubleClick += XamGridPreviewMouseDoubleClick;
+            xamGrid.PreviewKeyDown -= TreeQueryXaml.Extensions.XamGridKeyboardNavigationExtension.FlatXamGridOnKeyDown;
             xamGrid.PreviewKeyDown += TreeQueryXaml.Extensions.XamGridKeyboardNavigationExtension.FlatXamGridOnKeyDown;
 
             var isGroupingBarVisibleDescriptor = DependencyPropertyDescriptor.FromProperty(CoreXaml.Extensions.XamGridExtension.IsGroupingBarVisibleProperty, typeof(XamGrid));
             if (isGroupingBarVisibleDescriptor != null)
             {
+                isGroupingBarVisibleDescriptor.RemoveValueChanged(xamGrid, OnIsGroupingBarVisibleChanged);
                 isGroupingBarVisibleDescriptor.AddValueChanged(xamGrid, OnIsGroupingBarVisibleChanged);
             }
 
             var isFilterBarVisibleDescriptor = DependencyPropertyDescriptor.FromProperty(CoreXaml.Extensions.XamGridExtension.IsFilterBarVisibleProperty, typeof(XamGrid));
             if (isFilterBarVisibleDescriptor != null)
             {
+                isFilterBarVisibleDescriptor.RemoveValueChanged(xamGrid, OnIsFilterBarVisibleChanged);
                 isFilterBarVisibleDescriptor.AddValueChanged(xamGrid, OnIsFilterBarVisibleChanged);
             }
 
             var isHeaderVisibleDescriptor = DependencyPropertyDescriptor.FromProperty(CoreXaml.Extensions.XamGridExtension.IsHeaderVisibleProperty, typeof(XamGrid));
             if (isHeaderVisibleDescriptor != null)
             {
+                isHeaderVisibleDescriptor.RemoveValueChanged(xamGrid, OnIsHeaderVisiblePropertyChanged);
                 isHeaderVisibleDescriptor.AddValueChanged(xamGrid, OnIsHeaderVisiblePropertyChanged);
                 if (CoreViewServices.ApplicationService.ActiveUser != null)
                 {
@@ -167,14 +186,23 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                 }
             }
 
+            xamGrid.CellExitingEditMode -= XamGrid_CellExitingEditMode;
             xamGrid.CellExitingEditMode += XamGrid_CellExitingEditMode;
+            xamGrid.CellExitedEditMode -= XamGrid_CellExitedEditMode;
             xamGrid.CellExitedEditMode += XamGrid_CellExitedEditMode;
 
             if (backlogItemViewModel != null && backlogItemViewModel.SubElements != null)
             {
                 // The handler captures this grid, so collection changes are routed back to the
                 // grid that shows the collection.
-                backlogItemViewModel.SubElements.CollectionChanged += (s, args) => Rows_BacklogItemsCollectionChanged(xamGrid, s, args);
+                NotifyCollectionChangedEventHandler subElementsHandler;
+                if (!_subElementsHandlers.TryGetValue(xamGrid, out subElementsHandler))
+                {
+                    subElementsHandler = (s, args) => Rows_BacklogItemsCollectionChanged(xamGrid, s, args);
+                    _subElementsHandlers[xamGrid] = subElementsHandler;
+                }
+                backlogItemViewModel.SubElements.CollectionChanged -= subElementsHandler;
+                backlogItemViewModel.SubElements.CollectionChanged += subElementsHandler;
             }
 
             // Rows present at load are subscribed here; rows added later are subscribed in
@@ -183,7 +211,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             {
                 foreach (ViewModel viewModel in backlogItemViewModel.SubElements)
                 {
-                    viewModel.PropertyChanged += (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                    viewModel.PropertyChanged -= GetItemPropertyChangedHandler(xamGrid);
+                    viewModel.PropertyChanged += GetItemPropertyChangedHandler(xamGrid);
                 }
             }
         }
@@ -199,8 +228,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                 {
                     foreach (ViewModel item in e.NewItems)
                     {
-                        item.PropertyChanged -= (s, args) => Item_PropertyChanged(xamGrid, s, args);
-                        item.PropertyChanged += (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                        item.PropertyChanged -= GetItemPropertyChangedHandler(xamGrid);
+                        item.PropertyChanged += GetItemPropertyChangedHandler(xamGrid);
                     }
                 }
             }
@@ -211,7 +240,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                 {
                     foreach (ViewModel item in e.OldItems)
                     {
-                        item.PropertyChanged -= (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                        item.PropertyChanged -= GetItemPropertyChangedHandler(xamGrid);
                     }
                 }
             }
