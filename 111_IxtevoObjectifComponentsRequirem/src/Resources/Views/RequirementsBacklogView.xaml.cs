@@ -75,6 +75,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             // The feature mapping is fetched again on each load and overwrites the field, so the
             // last loaded grid's mapping is the one kept.
             _columnFeatureMapping = XamGridHelpers.GetCommonXamGridFeatureMapping();
+            if (sourceXamGrids.Contains(xamGrid) || targetXamGrids.Contains(xamGrid)) return;
             // Each grid is registered once in either the source or the target list; these lists
             // are the sets over which widths and sorting are kept in step.
             if (viewModel.IsSourceBacklog && !sourceXamGrids.Contains(xamGrid))
