@@ -101,21 +101,30 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
 
             customGridColumnAdministrator.ColumnAdded += ColumnsAdministratorColumnAdded;
 
+            xamGrid.ActiveCellChanged -= XamGridActiveCellChanged;
             xamGrid.ActiveCellChanged += XamGridActiveCellChanged;
 
+            xamGrid.PreviewMouseDoubleClick -= XamGridPreviewMouseDoubleClick;
             xamGrid.PreviewMouseDoubleClick += XamGridPreviewMouseDoubleClick;
 
+            xamGrid.PreviewKeyDown -= XamGridKeyboardNavigationExtension.FlatXamGridOnKeyDown;
             xamGrid.PreviewKeyDown += XamGridKeyboardNavigationExtension.FlatXamGridOnKeyDown;
 
+            xamGrid.Unloaded -= XamGridOnUnloaded;
+            xamGrid.Unloaded += XamGridOnUnloaded;
+
             var grouping = DependencyPropertyDescriptor.FromProperty(XamGridExtension.IsGroupingBarVisibleProperty, typeof(XamGrid));
+            grouping?.RemoveValueChanged(xamGrid, this.OnIsGroupingBarVisibleChanged);
             grouping?.AddValueChanged(xamGrid, this.OnIsGroupingBarVisibleChanged);
 
             var filterVisible = DependencyPropertyDescriptor.FromProperty(XamGridExtension.IsFilterBarVisibleProperty, typeof(XamGrid));
+            filterVisible?.RemoveValueChanged(xamGrid, this.OnIsFilterBarVisibleChanged);
             filterVisible?.AddValueChanged(xamGrid, this.OnIsFilterBarVisibleChanged);
 
             var headerVisible = DependencyPropertyDescriptor.FromProperty(XamGridExtension.IsHeaderVisibleProperty, typeof(XamGrid));
             if (headerVisible != null)
             {
+                headerVisible.RemoveValueChanged(xamGrid, this.OnIsHeaderVisiblePropertyChanged);
                 headerVisible.AddValueChanged(xamGrid, this.OnIsHeaderVisiblePropertyChanged);
 
                 // Header visibility is set on the shared container rather than on a single grid,
@@ -127,6 +136,18 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             }
 
             XamGridHelpers.DeselectXamGridCells(xamGrid);
+        }
+
+        private void XamGridOnUnloaded(object sender, RoutedEventArgs e)
+        {
+            if (!(sender is XamGrid xamGrid))
+            {
+                return;
+            }
+
+            DependencyPropertyDescriptor.FromProperty(XamGridExtension.IsGroupingBarVisibleProperty, typeof(XamGrid))?.RemoveValueChanged(xamGrid, this.OnIsGroupingBarVisibleChanged);
+            DependencyPropertyDescriptor.FromProperty(XamGridExtension.IsFilterBarVisibleProperty, typeof(XamGrid))?.RemoveValueChanged(xamGrid, this.OnIsFilterBarVisibleChanged);
+            DependencyPropertyDescriptor.FromProperty(XamGridExtension.IsHeaderVisibleProperty, typeof(XamGrid))?.RemoveValueChanged(xamGrid, this.OnIsHeaderVisiblePropertyChanged);
         }
 
         private void OnIsGroupingBarVisibleChanged(object sender, EventArgs e)
