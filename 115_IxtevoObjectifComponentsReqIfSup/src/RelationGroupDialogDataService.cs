@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
             }
             // Relations are checked again only when either specification changed. The check runs
             // after both references are saved, so it sees the final pair.
-            if (targetSpecificationChanged || sourceSpecificationChanged)
+            if ((targetSpecificationChanged || sourceSpecificationChanged) && sourceSpecificationReference.Specification != null && targetSpecificationReference.Specification != null)
             {
                // This prunes the incoming view data, not stored rows. The owned-list save below
                // then drops the removed relations from the entity.
