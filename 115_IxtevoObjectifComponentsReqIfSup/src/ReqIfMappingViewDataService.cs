@@ -89,8 +89,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
 		protected override ReqIfMapping CreateEntity(RiaSession session, Object parentEntity)
 		{
 			// The checks run in order: Project, then IElement, then a wrapper that is unwrapped.
-			// Any other parent type returns null. A null parentEntity fails the first two checks
-			// and throws on GetType in the third.
+			// Any other parent type returns null. A null parentEntity fails all three checks
+			// and returns null.
 			ReqIfMapping resultEntity = null;
 			if (parentEntity is Project)
 			{
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
 				resultEntity = new ReqIfMapping(session);
 				resultEntity.Instance.Parent = owner;
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				// Recursing on the wrapped instance lets a wrapper around a Project or IElement
 				// reach the matching branch above.
