@@ -71,8 +71,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
         }
          
         /// <summary>
-        /// Maps the property type to a numeric code. Several types share a code: Boolean and
-        /// Version both give 8, Date and HTML long text both give 5. Types not listed fall through
+        /// Maps the property type to a numeric code. Several types share a code: Date and
+        /// HTML long text both give 5. Types not listed fall through
         /// to 0, the same code as Text.
         /// </summary>
         private Int64 GetPropertyType(IPropertyType propertyType)
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return 8L;
                 case PropertyTypeType.Version:
-                    return 8L;
+                    return 7L;
                 case PropertyTypeType.Any:
                     return 3L;
                 case PropertyTypeType.PTT_NUMERICPROPERTY:
