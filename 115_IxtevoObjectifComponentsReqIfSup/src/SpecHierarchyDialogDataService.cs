@@ -115,10 +115,10 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
             targetEntity.Description = sourceViewData.Description;
             targetEntity.IsEditable = sourceViewData.IsEditable;
             targetEntity.Instance.Name = sourceViewData.Name;
-            // Requirement and stereotype are replaced by id lookups, so the client must send back
-            // the ids it received to keep them.
+            // Requirement is replaced by an id lookup, so the client must send back the id it
+            // received to keep it. A stereotype id that finds nothing keeps the current stereotype.
             targetEntity.Requirement = EntityService.QueryEntity<Requirement>(session, sourceViewData.RequirementId);
-            targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId) ?? targetEntity.Instance.StereoType;
 
             // The element part is updated only when sent, so omitting it keeps the stored element
             // data.
