@@ -25,9 +25,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
             {
                 if (sourceEntity.TargetDomainDependency != null)
                 {
-                    // StereoType is dereferenced here before the null check further down, so a
-                    // target dependency without a stereotype fails at this line.
-                    resultViewData.StereoTypeHierarchy = sourceEntity.TargetDomainDependency.StereoType.GetStereoTypeHierarchy(session);
+                    // The stereotype hierarchy is only filled when the target dependency has a stereotype.
+                    if (sourceEntity.TargetDomainDependency.StereoType != null)
+                    {
+                        resultViewData.StereoTypeHierarchy = sourceEntity.TargetDomainDependency.StereoType.GetStereoTypeHierarchy(session);
+                    }
                     resultViewData.TargetDomainDependencyId = EntityService.GetEntityId(session, sourceEntity.TargetDomainDependency);
                     if (sourceEntity.TargetDomainDependency.ClientElement != null)
                     {
