@@ -117,8 +117,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
 		{
 			Specification resultEntity = null;
 			// Checks run in order: IPackage, then IElement, then a wrapper that is unwrapped and
-			// passed back in. Any other parent type returns null. A null parentEntity throws on
-			// GetType in the last check.
+			// passed back in. Any other parent type, or a null parentEntity, returns null.
 			if (parentEntity is IPackage)
 			{
 				IPackage owner = (IPackage)parentEntity;
@@ -131,7 +130,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
 				resultEntity = new Specification(session);
 				resultEntity.Instance.Parent = owner;
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				resultEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
