@@ -200,7 +200,7 @@ namespace Ixtevo.RiaFramework.RiaAssemblyService
         {
           if (type.IsClass && !type.IsAbstract)
           {
-            if (!expectedDerivedTypes.Any() || expectedDerivedTypes.Any(t => t.IsAssignableFrom(type)))
+            if (expectedDerivedTypes == null || !expectedDerivedTypes.Any() || expectedDerivedTypes.Any(t => t.IsAssignableFrom(type)))
             {
               exportedTypes.Add(type);
             }
