@@ -42,8 +42,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierValidation
 		private static readonly Dictionary<string, string> NonPatternComponents =
 			new Dictionary<string, string>
 				{
-					{@"[^(}|{)]*{", "{" },
-					{@"}[^(}|{)]*", "}"}
+					{@"[^}{]*{", "{" },
+					{@"}[^}{]*", "}"}
 				};
 
 		/// <summary>
