@@ -348,8 +348,8 @@ namespace Ixtevo.RiaFramework.RiaResources
 			{
 				lock (_mergedResourceDictionariesLockObject)
 				{
-					// The cache key is the full assembly name, so a second resource path from the
-					// same assembly returns the first dictionary.
+					// The cache key is the resource URI, so each resource path from the same
+					// assembly gets its own dictionary.
 					resourceDictionary.MergedDictionaries.Add(GetResourceDictionary(assemblyName.ToString(), uri));
 				}
 			}
@@ -469,15 +469,16 @@ namespace Ixtevo.RiaFramework.RiaResources
 			lock (_resourceDictionariesLockObject)
 			{
 				// Check and insert happen under one lock so two threads cannot both parse the same
-				// name; a failed cast stores null and returns it.
-				if (!_resourceDictionaries.ContainsKey(dictionaryName))
+				// URI; a failed cast stores null and returns it.
+				string key = dictionaryUri.ToString();
+				if (!_resourceDictionaries.ContainsKey(key))
 				{
 					lock (_loadComponentLock)
 					{
-						_resourceDictionaries[dictionaryName] = Application.LoadComponent(dictionaryUri) as ResourceDictionary;
+						_resourceDictionaries[key] = Application.LoadComponent(dictionaryUri) as ResourceDictionary;
 					}
 				}
-				return _resourceDictionaries[dictionaryName];
+				return _resourceDictionaries[key];
 			}
 		}
 
