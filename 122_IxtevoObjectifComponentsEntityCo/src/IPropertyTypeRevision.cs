@@ -264,8 +264,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 queryString = queryString + @"         sub.IPropertyId = rev.IPropertyId" + Environment.NewLine;
                 queryString = queryString + @"   group by sub.IPropertyId)";
 
-                // No deleted-stub filter is applied here, unlike ProfilePropertyType.
-                return new ReadOnlyCollection<IPropertyRevision>(_session.CreateQuery(queryString).SetParameter("keyAttribute", _iPropertyTypeId).SetParameter("revisionAttribute", _iPropertyTypeRevisionPointId).List<IPropertyRevision>());
+                // Deleted stubs are filtered out, as in ProfilePropertyType.
+                return new ReadOnlyCollection<IPropertyRevision>(_session.CreateQuery(queryString).SetParameter("keyAttribute", _iPropertyTypeId).SetParameter("revisionAttribute", _iPropertyTypeRevisionPointId).List<IPropertyRevision>().Where(q => q.RevisionKind != EntityRevisionKind.Delete).ToList());
             }
         }
 
