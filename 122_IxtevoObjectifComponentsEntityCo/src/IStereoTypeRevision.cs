@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 		/// <summary>
 		/// Document templates whose ContextStereoType is this stereotype, taking the newest
-		/// revision of each at or before this row's own revision point.
+		/// revision of each at or before the context revision point and leaving out deleted ones.
 		/// </summary>
 		public virtual ReadOnlyCollection<DocumentTemplateRevision> DocumentTemplates
 		{
@@ -416,9 +416,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				return new ReadOnlyCollection<DocumentTemplateRevision
 				>(_session.CreateQuery(hql)
 				          .SetParameter("keyAttribute", _iStereoTypeId)
-				          .SetParameter("revisionAttribute", _iStereoTypeRevisionPointId)
+				          .SetParameter("revisionAttribute", ContextRevisionPointId)
 				          .List<DocumentTemplateRevision
-				          >());
+				          >()
+				          .Where(q => ((int)q.RevisionKind) !=
+				                      (int)EntityRevisionKind.Delete)
+				          .ToList());
 			}
 		}
 
