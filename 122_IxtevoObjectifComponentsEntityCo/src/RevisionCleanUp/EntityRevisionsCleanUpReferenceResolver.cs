@@ -207,10 +207,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
                         continue;
 
                     _cacheManager.PrepareForReferenceCollection();
-                    // Unlike the other passes, removeFromExternalReferences stays false here, so
-                    // these revisions are collected without being taken off the external
-                    // references.
-                    CollectEntityRevisionsWithChildren(typeof(IDomainElementRevision), removedElementOriginalIds);
+                    // As in the other passes, removeFromExternalReferences is true here, so
+                    // these revisions are collected and taken off the external references.
+                    CollectEntityRevisionsWithChildren(typeof(IDomainElementRevision), removedElementOriginalIds, true);
 
                     // The live entity is removed after its revisions are collected. An id with no
                     // entity, or with an entity that is not persistent, is skipped rather than
