@@ -284,9 +284,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandler
                     "CREATE TABLE [#_EntityToRevision] ([ID] BIGINT, [EntityTypeName] NVARCHAR(255), [BaseTypeName] NVARCHAR(255), [Action] INT, [VERSION] BIGINT);";
             else if (dialect is Oracle10gDialect)
                 createTempTableStatement =
-                    "DELETE FROM \"_revision_point_id\"; INSERT INTO \"_revision_point_id\" VALUES (" + sessionData.RevisionPointId.ToString() + "); " +
+                    "BEGIN DELETE FROM \"_revision_point_id\"; INSERT INTO \"_revision_point_id\" VALUES (" + sessionData.RevisionPointId.ToString() + "); " +
                     "DELETE FROM \"_EntityToRevision\"; " +
-                    "DELETE FROM \"_revision_id_map\";";
+                    "DELETE FROM \"_revision_id_map\"; END;";
             else throw new Exception(string.Format("Dialect '{0}' not supported for loading revision identifier.", dialect.ToString()));
 
             isession.CreateSQLQuery(createTempTableStatement).ExecuteUpdate();
@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandler
                     "@PublishRevision = :PublishRevision";
             else if (dialect is Oracle10gDialect)
                 createAutoRevisionStatement =
-                    "EXECUTE \"CreateAutoRevision\"(:RevisionPointID, :RevisionPointTime, :RevisionPointDescription, :SystemUuid, :RevisionPointUserId, :PublishRevision);";
+                    "BEGIN \"CreateAutoRevision\"(:RevisionPointID, :RevisionPointTime, :RevisionPointDescription, :SystemUuid, :RevisionPointUserId, :PublishRevision); END;";
             else throw new Exception(string.Format("Dialect '{0}' not supported for loading revision identifier.", dialect.ToString()));
             
             NHibernate.ISQLQuery sqlQuery = isession.CreateSQLQuery(createAutoRevisionStatement);
@@ -356,9 +356,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsEventHandler
                     GenerateDropStatementForTempTable("_EntityToRevision");
             else if (dialect is Oracle10gDialect)
                 dropTempTablesStatement =
-                    "DELETE FROM \"_revision_point_id\"; " +
+                    "BEGIN DELETE FROM \"_revision_point_id\"; " +
                     "DELETE FROM \"_EntityToRevision\"; " +
-                    "DELETE FROM \"_revision_id_map\";";
+                    "DELETE FROM \"_revision_id_map\"; END;";
             else throw new Exception(string.Format("Dialect '{0}' not supported for loading revision identifier.", dialect.ToString()));
             
             isession.CreateSQLQuery(dropTempTablesStatement).ExecuteUpdate();
