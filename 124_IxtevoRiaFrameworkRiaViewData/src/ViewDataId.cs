@@ -135,9 +135,9 @@ namespace Ixtevo.RiaFramework.RiaViewData
         public override int GetHashCode()
         {
             // The entity part is hashed without its version, to match Equals. Without an entity
-            // the hash is per reference, while Equals still treats two entity-less ids with the
-            // same type id as equal, so such ids do not match as dictionary keys.
-            return EntityId != null ? ViewDataTypeId.GetHashCode() ^ EntityId.GetHashCodeIgnoreVersion() : base.GetHashCode();
+            // only the type id is hashed, so entity-less ids with the same type id match as
+            // dictionary keys.
+            return EntityId != null ? ViewDataTypeId.GetHashCode() ^ EntityId.GetHashCodeIgnoreVersion() : ViewDataTypeId.GetHashCode();
         }
 
         /// <summary>Determines whether the specified Object is equal to the current Object.</summary>
