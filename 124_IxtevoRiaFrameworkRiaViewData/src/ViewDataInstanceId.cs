@@ -32,9 +32,9 @@ namespace Ixtevo.RiaFramework.RiaViewData
         /// </summary>
         public bool IsValid
         {
-            // Positive ids are existing instances and negative ids are new ones, so a new instance
-            // is never valid.
-            get { return ViewDataId.IsValid && InstanceId > 0; }
+            // Positive ids are existing instances and negative ids are new ones; only zero is
+            // not valid.
+            get { return ViewDataId.IsValid && InstanceId != 0; }
         }
 
         /// <summary>
