@@ -616,7 +616,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Cont
 			}
 
 			//find story which has all flows as selected
-			var matchingStory = StorySelectionSource.OfType<UseCaseStoryViewModel>().FirstOrDefault(story =>
+			var matchingStory = (StorySelectionSource ?? Enumerable.Empty<object>()).OfType<UseCaseStoryViewModel>().FirstOrDefault(story =>
 													  story.AssignedUseCaseFlows.Count == SelectedAlternateFlows.Count &&
 													  story.AssignedUseCaseFlows.All(storyFlow =>
 											   SelectedAlternateFlows.Any(cur => cur.IntermediaryId == storyFlow.UseCaseFlowIntermediaryId)));
