@@ -24,12 +24,12 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Conv
                 !(value is int) ||
                 (int)value == 0)
             {
-                return 0;
+                return 0d;
             }
             
             // Each nesting level adds 35 units of width, so level 3 gives 105. The result is boxed
-            // as an int, not a double.
-            return ((int)value) * 35;
+            // as a double.
+            return ((int)value) * 35d;
         }
 
         /// <inheritdoc/>
