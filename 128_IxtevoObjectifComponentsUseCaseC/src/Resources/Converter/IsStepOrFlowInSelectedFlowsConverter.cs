@@ -29,13 +29,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Conv
             UseCaseFlowStepViewModel currentStep = values.ElementAtOrDefault(1) as UseCaseFlowStepViewModel;
             UseCaseFlowViewModel currentFlow = values.ElementAtOrDefault(1) as UseCaseFlowViewModel;
 
-            if (currentStep == null && currentFlow == null)
+            if (selectedAlternateFlows == null || (currentStep == null && currentFlow == null))
             {
                 return false;
             }
 
-            // If the first value is not a flow collection, selectedAlternateFlows is null and this
-            // lambda throws when it is called.
+            // A first value that is not a flow collection has already returned false above, so
+            // selectedAlternateFlows is not null when this lambda is called.
             Func<UseCaseFlowViewModel, bool> IsFlowSelectedFunc = flow => selectedAlternateFlows.Contains(flow);
 
             if (currentStep != null)
