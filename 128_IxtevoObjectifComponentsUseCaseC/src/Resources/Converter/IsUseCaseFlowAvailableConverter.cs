@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Conv
         {
             // ElementAt throws if fewer than two values are bound.
             UseCaseFlowViewModel currentFlow = values.ElementAt(0) as UseCaseFlowViewModel;
-            IEnumerable<UseCaseFlowViewModel> selectedAlternateFlows = values.ElementAt(1) as IEnumerable<UseCaseFlowViewModel>;
+            IEnumerable<UseCaseFlowViewModel> selectedAlternateFlows = values.ElementAt(1) as IEnumerable<UseCaseFlowViewModel> ?? Enumerable.Empty<UseCaseFlowViewModel>();
             return IsFlowAvailable(currentFlow, selectedAlternateFlows);
         }
 
