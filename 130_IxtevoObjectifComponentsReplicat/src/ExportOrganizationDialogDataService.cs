@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 				entity = new Organization();
 				element.AddItemToOwnedElements(entity);
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				entity = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
