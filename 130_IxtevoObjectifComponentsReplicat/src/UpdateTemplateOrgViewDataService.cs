@@ -36,9 +36,12 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
             if (sourceEntity != null)
             {
                 resultViewData.IsTemplate = sourceEntity.OrganizationKind == OrganizationKind.TemplateOrganization;
-                // Called on StereoType without a null check, unlike the id and name handling in
+                // Called on StereoType only when one is assigned, like the id and name handling in
                 // the other services.
-                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                if (sourceEntity.StereoType != null)
+                {
+                    resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                }
             }
 
             if (sourceEntity != null)
