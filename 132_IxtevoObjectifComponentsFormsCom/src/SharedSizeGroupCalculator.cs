@@ -11,8 +11,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon
     public class SharedSizeGroupCalculator
     {
         /// <summary>
-        /// Walks the panel tree. Nested panels and tab pages recurse with the current panel as
-        /// their parent, which is what the horizontal case needs.
+        /// Walks the panel tree. Nested panels recurse with the current panel as their parent.
+        /// Tab pages are not children of that panel, so they recurse without a parent.
         /// </summary>
         public static void UpdateAllSharedSizeGroups(IFormControlPanelView designerPanel, IFormControlPanelView parentOfParentPanel = null){
 
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsCommon
                 {
                     foreach (IFormControlPanelView tabpage in (control as IFormControlTabControlView).TabPages)
                     {
-                        UpdateAllSharedSizeGroups(tabpage, designerPanel);
+                        UpdateAllSharedSizeGroups(tabpage, null);
                     }
                     continue;
                 }
