@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
         public static string ConstructCode(RiaSession session, LanguageElementType languageElementType, object entity, ILanguage language, ParserExtensions.TreeWalkerConstructOptions options, bool returnNullIfWalkerRepresentsTransientElement, out DateTime lastTimeStamp)
         {
             string resultStr;
-            var tree = ConstructTree(languageElementType, entity, language, options, returnNullIfWalkerRepresentsTransientElement, null, out lastTimeStamp);
+            var tree = ConstructTree(session, languageElementType, entity, language, options, returnNullIfWalkerRepresentsTransientElement, null, out lastTimeStamp);
             // Bodies are scanned before generation. The tree may be null when
             // returnNullIfWalkerRepresentsTransientElement is true, and it is passed on as it is.
             LC.ScanTreeFromRepositoryForBodies(tree, language);
