@@ -489,6 +489,7 @@ public static class TreeWalkerReverseExtensions
 
         // Namespace members run after the file-level scope is popped, and they push their own
         // scope.
+        context.NamespaceUsings.Clear();
         walker.Namespace.Reverse(entity, context);
 
         // This merges the using lists of the compilation unit and of the namespaces into the
