@@ -47,9 +47,10 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClientViewModels
 			}
 			catch (ConfigurationErrorsException exception)
 			{
-				// Here the file name is taken from the inner exception, which must itself be a
-				// ConfigurationErrorsException for the cast to succeed.
-				File.Delete(((ConfigurationErrorsException)exception.InnerException).Filename);
+				// Here the file name is taken from the inner exception when it is itself a
+				// ConfigurationErrorsException, otherwise from the outer exception.
+				var innerException = exception.InnerException as ConfigurationErrorsException;
+				File.Delete(innerException != null ? innerException.Filename : exception.Filename);
 				configuration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.PerUserRoaming);
 			}
 
