@@ -61,10 +61,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 }
                 catch (Exception ex)
                 {
-                    // Failures are reported and rolled back, not rethrown, so the dialog still
-                    // closes below.
+                    // Failures are reported and rolled back, not rethrown, and the dialog stays
+                    // open with the user's input.
                     ErrorProvider.Instance.AddError(ex);
                     ViewModelService.RollbackConversation(conversation);
+                    this.IsWorking = false;
+                    return;
                 }
             }
             else
@@ -72,8 +74,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, documentModel);
             }
 
-            // Reached after a handled failure too, so the dialog is marked clean and closed even
-            // when nothing was saved.
+            // Reached only after a successful save, so the dialog is marked clean and closed.
             contextViewModel.IsDirty = false;
             this.IsWorking = false;
             ViewModelService.ViewService.CloseView(contextView);
