@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices.Extensio
                             Identifier = IdentifierGeneration.GenerateIdentifier(session, testStepStereoType, test, true)
                         };
 
-                        session.Save(test);
+                        session.Save(testStepRelationship);
                     }
                 }
             }
