@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices.PostImpo
                 ArtifactRelationship originalEntity;
                 if (!this.TryGetOriginalEntity(serviceInfoData, copiedEntity, out originalEntity))
                 {
-                    return;
+                    continue;
                 }
 
                 // A copied relationship pointing at the same server element as its original would
