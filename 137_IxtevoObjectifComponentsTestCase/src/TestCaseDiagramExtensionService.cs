@@ -33,6 +33,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                 if (successorTestCase.Position > counter)
                 {
                     successorTestCase.Position = counter;
+                    foreach (TestCaseControlFlow preTestCaseControlFlow in successorTestCase.PredecessorTestCases)
+                    {
+                        if (successorTestCase.Position <= preTestCaseControlFlow.PredecessorTestCase.Position)
+                        {
+                            successorTestCase.Position = preTestCaseControlFlow.PredecessorTestCase.Position + 1;
+                        }
+                    }
                 }
 
                 session.SaveOrUpdate(successorTestCase);
