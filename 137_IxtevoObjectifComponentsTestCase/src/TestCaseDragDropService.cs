@@ -509,6 +509,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                     continue;
                 }
 
+                // Check rights
+                // ------------
+                ((IElement)testCase.Instance).AssertWriteAccessKind(session);
+
                 if (testCaseContextElement == null || !((IElement)testCase.Instance).HierarchicalOwnerId.StartsWith(testCaseContextElement.HierarchicalOwnerId))
                 {
                     testCaseContextElement = ((IElement)testCase.Instance).GetElementContext(session);
