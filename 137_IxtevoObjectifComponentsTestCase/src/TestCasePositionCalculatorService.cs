@@ -286,6 +286,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             // The position is set even when this lowers it, because a removed link can let a case
             // move earlier. The add path below only ever raises positions.
             successorTestCase.Position = counter;
+            session.SaveOrUpdate(successorTestCase);
             if (successorTestCase.PredecessorTestCases.Count != 0)
             {
                foreach (var predecessor in successorTestCase.PredecessorTestCases)
