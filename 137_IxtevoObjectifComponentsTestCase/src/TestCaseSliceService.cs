@@ -46,6 +46,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             }
 
             var verifyStereotype = session.GetGlobalStereoTypeByType(typeof(TestCaseVerifyReqRshp));
+            CastEntityAsElement(reqEntity).AssertReadAccessKind(session);
 
             inputs.RemoveAt(0);
 
@@ -62,6 +63,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                 {
                     continue;
                 }
+
+                testCase.Instance.AssertWriteAccessKind(session);
 
                 var newRelationship = new TestCaseVerifyReqRshp(session) { ParentTestCase = testCase, SourceTestCase = testCase };
                 newRelationship.Instance.ServerElement = reqEntity;
