@@ -686,6 +686,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                 {
                     if(!testCases.Any(tc => tc.Id == node.TestCase.Id))
                     {
+                        foreach (TestCaseControlLink link in requirementsDiagram.TestCaseControlLinks.OfType<TestCaseControlLink>().Where(l => l.TestCasePredecessorNode?.Id == node.Id || l.TestCaseSuccessorNode?.Id == node.Id).ToList())
+                        {
+                            session.Delete(link);
+                        }
                         session.Delete(node);
                     }
                 }
