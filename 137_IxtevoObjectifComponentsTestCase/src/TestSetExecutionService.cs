@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 				.Select(s => EntityService.QueryEntity<Artifact>(session, s.EntityId))
 				.ToList();
 
-			var createTestSetExecutionDialogData = inputViewDatas.OfType<CreateTestSetExecutionDialogSourcesViewData>().FirstOrDefault();
+			var createTestSetExecutionDialogData = inputViewDatas.OfType<CreateTestSetExecutionDialogSourcesViewData>().FirstOrDefault() ?? sourcesView;
 
 			if (createTestSetExecutionDialogData.ObserveSuccessorTestCases)
 			{
@@ -283,6 +283,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                             if (existingTest.CurrentState == null || 
                                 !existingTest.CurrentState.OutgoingTransitions.Any(trans => trans.TargetState is PseudoState))
                             {
+                                if (existingTest.ElementPosition == null)
+                                {
+                                    existingTest.ElementPosition = new ElementPosition() { Position = testCase.Position };
+                                    session.SaveOrUpdate(existingTest);
+                                }
+
                                 if (existingTest.ElementPosition.Position != testCase.Position)
                                 {
                                     existingTest.ElementPosition.Position = testCase.Position;
