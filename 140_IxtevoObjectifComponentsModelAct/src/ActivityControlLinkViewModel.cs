@@ -633,8 +633,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
  }
 
       /// <summary>
-      /// The stereotype fields and IsEdgeLabelVisible are not written back here; they are copied
-      /// only inward.
+      /// The stereotype fields are not written back here; they are copied only inward.
       /// </summary>
       protected override void CopyToViewData(ViewData viewData)
       {
@@ -659,6 +658,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
          realViewData.ActivityFlow=ActivityFlow == null ? null : ActivityFlow.GetViewData<ActivityControlLinkSingleSemanticViewData>(); 
          realViewData.SourceNodeIntermediaryId=SourceNodeIntermediaryId;
          realViewData.TargetNodeIntermediaryId=TargetNodeIntermediaryId;
+         realViewData.IsEdgeLabelVisible=IsEdgeLabelVisible;
          
       }
 
