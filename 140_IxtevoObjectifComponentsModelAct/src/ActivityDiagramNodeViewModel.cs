@@ -514,12 +514,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
        }
 
         /// <summary>
-        /// Dereferences ActivityDiagram without a check, so it must be set before this is
-        /// enumerated.
+        /// Yields the entity behind the ActivityDiagram child; with no child nothing is yielded.
         /// </summary>
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            yield return ActivityDiagram.EntityId;
+            if (ActivityDiagram != null)
+                yield return ActivityDiagram.EntityId;
         }
 
         private long? _stereoTypeCustomColor;
