@@ -137,6 +137,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 			{
 				minimumXPosition = Math.Min(minimumActivityDiagramNodeXPosition, minimumActivityDiagramRegionXPosition);
 			}
+			else
+			{
+				minimumXPosition = minimumActivityDiagramNodeXPosition != 0 ? minimumActivityDiagramNodeXPosition : minimumActivityDiagramRegionXPosition;
+			}
 			// A result of exactly 0 is returned without the margin, so an empty diagram has its
 			// view origin at 0.
 			if (minimumXPosition == 0)
@@ -174,6 +178,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 			if (minimumActivityDiagramNodeYPosition != 0 && minimumActivityDiagramRegionYPosition != 0)
 			{
 				minimumYPosition = Math.Min(minimumActivityDiagramNodeYPosition, minimumActivityDiagramRegionYPosition);
+			}
+			else
+			{
+				minimumYPosition = minimumActivityDiagramNodeYPosition != 0 ? minimumActivityDiagramNodeYPosition : minimumActivityDiagramRegionYPosition;
 			}
 			// A result of exactly 0 is returned without the margin.
 			if (minimumYPosition == 0)
@@ -289,6 +297,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 			concreteViewData.DiagramDescription = DiagramDescription;
 			concreteViewData.DiagramContextName = DiagramContextName;
 			concreteViewData.DiagramContextId = DiagramContextId;
+			concreteViewData.DiagramContextLabelPosition = DiagramContextLabelPosition;
 			// Each collection is written as a fresh view data collection, replacing whatever the
 			// target held before.
 			concreteViewData.ActivityActionNodes = _activityActionNodes.GetViewDataCollection<ActivityActionNodeViewData>();
