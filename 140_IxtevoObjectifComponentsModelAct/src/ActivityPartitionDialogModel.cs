@@ -119,11 +119,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         {
             get
             {
-                // An absent Element makes the partition invalid; for the element list only the
-                // first item is checked, and an empty list counts as valid.
+                // An absent Element makes the partition invalid; for the element list every
+                // item is checked, and an empty list counts as valid.
                 return IsValid &&
                     Element != null && Element.SelfAndChildrenAreValid
-                && PartitionElements != null && (PartitionElements.Count == 0 || (PartitionElements.Count != 0 && PartitionElements[0].SelfAndChildrenAreValid));
+                && PartitionElements != null && PartitionElements.All(e => e.SelfAndChildrenAreValid);
             }
         }
 
@@ -166,8 +166,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             List<ViewModel> res = base.GetChildren();
 
             res.Add(_element);
-            // Every element item is reported as a child, even though validity looks at the first
-            // one only.
+            // Every element item is reported as a child.
             res.AddRange(_partitionElements.Cast<ViewModel>());
 
             return res;
