@@ -130,8 +130,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         }
         
         /// <summary>
-        /// At least one lane is required, and only the first lane's state is consulted. For
-        /// example, with three lanes, an invalid second lane still gives true if this region and
+        /// At least one lane is required, and every lane's state is consulted. For
+        /// example, with three lanes, an invalid second lane gives false even if this region and
         /// the first lane are valid.
         /// </summary>
         public bool SelfAndChildrenAreValid
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
                 if (ActivityLaneDialogs == null || ActivityLaneDialogs.Count == 0)
                     return false;
 
-                if (ActivityLaneDialogs[0].SelfAndChildrenAreValid == false)
+                if (ActivityLaneDialogs.Any(lane => lane.SelfAndChildrenAreValid == false))
                     return false;                
                 
                 return true;
