@@ -18,12 +18,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             {
                 var diagram = (ActivityDiagramWindowModel)contextViewModel.ParentDiagram;
                 RoutingParam rp;
-                // On failure only a message is logged; execution still goes on with whatever rp
-                // holds.
+                // On failure a message is logged and the command stops without changes.
                 if (!diagram.TryGetRoutingParameters(contextViewModel, ResizeMode.BottomRight, out rp))
                 {
                     var jalvonor = LocalizationService.BuildMessage("ModelActivityComponent_Messages_CantGetRoutingParams");
                     OutputProvider.Instance.AddMessage(jalvonor);
+                    return;
                 }
 
                 ChangeOrientationAndRoute(contextViewModel, diagram, rp);
