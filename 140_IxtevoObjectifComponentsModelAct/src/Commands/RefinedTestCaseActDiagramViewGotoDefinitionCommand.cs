@@ -58,12 +58,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         }
 
         /// <summary>
-        /// Unlike Execute(contextView), this queries the browser with the entry's own EntityId. The
-        /// two overloads can therefore resolve different elements.
+        /// Like Execute(contextView), this queries the browser with the source activity diagram. The
+        /// two overloads therefore resolve the same element.
         /// </summary>
         public override ViewModel Execute(RefinedTestCaseActDiagramViewModel contextViewModel, bool executeAsync)
         {
-            return GotoDefinitionService.QueryContextBrowser(contextViewModel, contextViewModel.EntityId, ModelServiceId, OperationId, GetViewModelsToRefresh(contextViewModel), executeAsync);
+            return GotoDefinitionService.QueryContextBrowser(contextViewModel, contextViewModel.SourceActivityDiagramId, ModelServiceId, OperationId, GetViewModelsToRefresh(contextViewModel), executeAsync);
         }
 
         /// <summary>
