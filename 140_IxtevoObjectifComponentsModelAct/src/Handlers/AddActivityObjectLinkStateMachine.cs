@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 			{
 				result = true;
 			}
-			if (result && name == sourceName)
+			if (result && name == sourceName && !(targetNode is ActivityActionNodeViewModel))
 			{
 				result = false;
 			}
