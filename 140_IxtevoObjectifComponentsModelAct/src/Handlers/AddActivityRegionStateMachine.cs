@@ -102,9 +102,12 @@ public class AddActivityRegionStateMachine : AddRegionStateMachine<ActivityRegio
 			{
 				if (e.PropertyName == "StereoTypeId")
 				{
-					// First throws if the selected stereotype id is not in the available list.
-					ElementStereoTypeViewModel selected = elementDialog.AvailableStereoTypes.First(st => st.EntityId == elementDialog.StereoTypeId);
-					tmpLaneViewModel.ActivityPartition.SetStereoType(selected.EntityId, selected.Name);
+					// Nothing is mirrored if the selected stereotype id is not in the available list.
+					ElementStereoTypeViewModel selected = elementDialog.AvailableStereoTypes.FirstOrDefault(st => st.EntityId == elementDialog.StereoTypeId);
+					if (selected != null)
+					{
+						tmpLaneViewModel.ActivityPartition.SetStereoType(selected.EntityId, selected.Name);
+					}
 				}
 			};
 		}
