@@ -288,7 +288,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
               // the property name joined by '|', e.g. "A.B.View|Total".
               customAttribute.LocalizationKey = $"{tqPropertyCvtAttribute.ViewType.FullyQualifiedName}|{tqProperty.Name}";
             }
-            else
+            else if (tqProperty != null)
             {
               // Other properties build their key from the column's context element full name.
               customAttribute.LocalizationKey = tqProperty.ToLocalizationKey(customAttribute.ContextElementFullName);
