@@ -42,11 +42,14 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
               resultViewData.NavigationPathLocalizationKey = ViewTypeCompositionUtils.GetNavigationPathLocalizationKey(cvtComposition, session);
             }
 
-            var nextViewType = sourceEntity.ChildCustomizedViewType.GetViewType(session);
-            ITreeQueryService ts;
-            // The lookup result is not checked; when no service is found, ts stays null and both
-            // manual-composition flags keep their defaults.
-            TreeQueryServiceFactory.TryGetTreeQueryService(session, nextViewType.FullyQualifiedName, out ts);
+            ITreeQueryService ts = null;
+            if (sourceEntity.ChildCustomizedViewType != null)
+            {
+              var nextViewType = sourceEntity.ChildCustomizedViewType.GetViewType(session);
+              // The lookup result is not checked; when no service is found, ts stays null and both
+              // manual-composition flags keep their defaults.
+              TreeQueryServiceFactory.TryGetTreeQueryService(session, nextViewType.FullyQualifiedName, out ts);
+            }
             var tgs = ts as TreeGridServiceBase;
             if (tgs != null)
             {
