@@ -425,9 +425,9 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 
 			result = modelerParser.return_type();
 
-			// Only the parser's errors are counted here, while LastError below still prefers the
+			// The lexer's and the parser's errors are counted here, and LastError below prefers the
 			// lexer's first message when there is one.
-			Int32 errors = (modelerParser.NumberOfSyntaxErrors);
+			Int32 errors = (lexer.ErrorMessages.Count + modelerParser.NumberOfSyntaxErrors);
 
 			if ((errors < 1) && (result != null))
 			{
@@ -468,7 +468,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 
 			result = modelerParser.type();
 
-			Int32 errors = (modelerParser.NumberOfSyntaxErrors);
+			Int32 errors = (lexer.ErrorMessages.Count + modelerParser.NumberOfSyntaxErrors);
 
 			if ((errors < 1) && (result != null))
 			{
