@@ -134,10 +134,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         {
             Action asyncAction = delegate { Dispatch(action, args); };
             // BeginInvoke runs the wrapper on a thread-pool thread, and the callback's EndInvoke
-            // rethrows any exception from the action on that thread, where it is not caught here.
+            // rethrows any exception from the action on that thread, where it is caught and discarded.
             // The call returns before the action runs, so callers must not rely on its effects
             // right after it.
-            asyncAction.BeginInvoke(ar => { asyncAction.EndInvoke(ar); }, null);
+            asyncAction.BeginInvoke(ar => { try { asyncAction.EndInvoke(ar); } catch (Exception) { } }, null);
         }
 
         public virtual void AsyncDispatch(Delegate action, DispatcherPriority dispatcherPriority, params object[] args)
