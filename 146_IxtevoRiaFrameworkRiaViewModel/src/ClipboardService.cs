@@ -22,7 +22,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         public static void SetClipboardEntries(IEnumerable<ViewModel> viewModels, bool isCut)
         {
             _clipboardEntries = viewModels.Where(vm => !vm.IsRevisionViewModel)
-                                          .Select(vm => ViewModelToClipboardEntry(vm));
+                                          .Select(vm => ViewModelToClipboardEntry(vm))
+                                          .ToList();
             IsCut = isCut;
         }
 
