@@ -112,9 +112,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Commands
         //
         public virtual TNextViewModel QueryViewModelToProceed(TContextViewModel contextViewModel, TViewModelToCreate createdViewModel)
         {
-            // The next view is queried from the context view model, not from createdViewModel,
-            // which the default ignores.
-            return ViewModelService.QueryViewModel<TNextViewModel>(contextViewModel, NextViewModelQueryDepth);
+            // The next view is queried from createdViewModel, the newly created element.
+            return ViewModelService.QueryViewModel<TNextViewModel>(createdViewModel, NextViewModelQueryDepth);
         }
         protected virtual void ShowViewToProceed(TNextViewModel viewModelToProceed)
         {
