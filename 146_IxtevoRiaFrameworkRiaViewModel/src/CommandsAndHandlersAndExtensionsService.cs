@@ -374,10 +374,10 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 					continue;
 				}
 
-				// Unlike IsValidRegisteredCommand, this filter does not let core components
-				// through on their own. A command from a core component is returned only if the
-				// session lists that component, or if there is no session.
-				if (ViewModelService.SessionInfo == null || string.IsNullOrEmpty(commandInfo.ComponentRelativePath) || ViewModelService.SessionInfo.ComponentRegistries.Components.ContainsKey(commandInfo.ComponentRelativePath))
+				// Like IsValidRegisteredCommand, this filter lets core components through on their
+				// own. Other component commands are returned only if the session lists that
+				// component, or if there is no session.
+				if (ViewModelService.SessionInfo == null || string.IsNullOrEmpty(commandInfo.ComponentRelativePath) || AssemblyReader.IsCoreComponent(commandInfo.ComponentRelativePath) || ViewModelService.SessionInfo.ComponentRegistries.Components.ContainsKey(commandInfo.ComponentRelativePath))
 				{
 					ret.Add(commandInfo.GetNewCommandInstance());
 				}
