@@ -134,8 +134,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel.Handler
 
             var canDrop = AreDroppable(dragOverEventParams.DragViewModels, dragOverEventParams.TargetViewModel, dragOverEventParams.SemanticModifierKeys);
             var isTakeIntoStructureIndicated = dragOverEventParams.SemanticModifierKeys == SemanticModifierKeys.CtrlLeft || dragOverEventParams.SemanticModifierKeys == SemanticModifierKeys.CtrlRight;
-            var isSetAsReferenceIndicated = (dragOverEventParams.SemanticModifierKeys == SemanticModifierKeys.CtrlLeft || dragOverEventParams.SemanticModifierKeys == SemanticModifierKeys.CtrlRight) &&
-                                            (dragOverEventParams.SemanticModifierKeys == SemanticModifierKeys.ShiftLeft || dragOverEventParams.SemanticModifierKeys == SemanticModifierKeys.ShiftRight);
+            var isSetAsReferenceIndicated = (dragOverEventParams.SemanticModifierKeys & (SemanticModifierKeys.CtrlLeft | SemanticModifierKeys.CtrlRight)) != 0 &&
+                                            (dragOverEventParams.SemanticModifierKeys & (SemanticModifierKeys.ShiftLeft | SemanticModifierKeys.ShiftRight)) != 0;
             ViewModelService.DragDropService.AdjustDragCursor(canDrop, isTakeIntoStructureIndicated, isSetAsReferenceIndicated, dragOverEventParams.EventArgs);
 
             return HandlerResponse.Handled;
