@@ -158,12 +158,12 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 				{
 					var viewDataId = new ViewDataId( ViewDataType, _entityId );
 					// A standalone query load needs an entity id and a query id; the instance id
-					// is sent as 0 because no context view model supplies one.
+					// comes from the constructor because no context view model supplies one.
 					if ( ResultDataServiceKind == DataServiceKind.QueryDataService && _contextViewModel == null && _entityId != null && QueryId != null)
 					{
 						// Each filter is sent as XML; _filter is never null for the constructors
 						// shown unless a caller passes null explicitly.
-						return new QueryDataServiceRequest( viewDataId, 0, QueryId, DynamicQueryContextEntityId, _entityId, _filter.Select( f => f.ToXml() ).ToList() );
+						return new QueryDataServiceRequest( viewDataId, _instanceId, QueryId, DynamicQueryContextEntityId, _entityId, _filter.Select( f => f.ToXml() ).ToList() );
 					}
 
 					// With no context view model, or one loaded as plain view data, the entity is
