@@ -638,6 +638,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels
 			this.StereoTypeName = viewDataTyped.StereoTypeName;
 			this.DocumentTemplateId = viewDataTyped.DocumentTemplateId;
 			this.StereoTypeId = viewDataTyped.StereoTypeId;
+			this.FirePropertyChanged("LocalizedName");
 		}
 
 		protected override IEnumerable<EntityId> GetObservedEntityIds()
