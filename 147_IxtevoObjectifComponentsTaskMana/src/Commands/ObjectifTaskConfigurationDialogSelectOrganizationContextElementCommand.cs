@@ -31,9 +31,9 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
 
             var selectedElementId = selectedElement.EntityId;
 
-            // Either the element's own type or its super type must match the context type,
-            // otherwise the selection fails with an exception.
-            if (selectedElementId.EntityTypeId != contextViewModel.ContextEntityTypeFullName && selectedElementId.EntitySuperTypeId != contextViewModel.ContextEntityTypeFullName)
+            // When a context type is set, either the element's own type or its super type must
+            // match it, otherwise the selection fails with an exception.
+            if (!string.IsNullOrEmpty(contextViewModel.ContextEntityTypeFullName) && selectedElementId.EntityTypeId != contextViewModel.ContextEntityTypeFullName && selectedElementId.EntitySuperTypeId != contextViewModel.ContextEntityTypeFullName)
             {
                 throw new Exception("Selected element is of wrong type.");
             }
