@@ -145,9 +145,9 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactServices
                 throw new InsufficientAccessRightsException(AccessKind.Create, accessKind);
             }
 
-            // Relationship stereotypes cannot be created through this dialog, so any form bound to
-            // an artifact relationship type is refused before the layout is loaded.
-            if (form.ContextStereoType.GetObjectifTypeType().IsAssignableFrom(typeof(ArtifactRelationship)))
+            // Relationship stereotypes cannot be created through this dialog, so a resolved
+            // stereotype of an artifact relationship type is refused before the layout is loaded.
+            if (contextStereoType.GetObjectifTypeType().IsAssignableFrom(typeof(ArtifactRelationship)))
             {
                 throw new NotSupportedException("_MESSAGE_|Forms_ArtifactService_Exceptions_CreateRelationshipNotSupported");
             }
