@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 // A dummy relationship is built only when the form reference's query type has this
                 // relationship type as its context. The query properties then resolve on the
                 // relationship and not only on the other end.
-                if (rshipType != null && formReference != null && formReference.QueryInstance.QueryType.ContextElementFullName == rshipType.FullName)
+                if (rshipType != null && formReference?.QueryInstance != null && formReference.QueryInstance.QueryType.ContextElementFullName == rshipType.FullName)
                 {
                     rshipDummy = InitDummyRelationshipForQueryInstance(
                         session, inputViewData, rshipType, formReference.QueryInstance, contextProjectOrOrganization, contextEntityForQuery,
@@ -734,7 +734,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 }
             }
 
-            var allConditions = GetAllConditions(filters);
+            var allConditions = GetAllConditions(filters ?? Enumerable.Empty<Filter>());
             SetQueryInstanceProperties(session, elementContext, queryTypePropertySelectionData, propertiesViewData, requestedProperties, allConditions,
                 queryTypePropertySelectionData.ContextElementName);
 
@@ -762,8 +762,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
         private List<ConditionBase> GetAllConditions(IEnumerable<Filter> filters)
         {
             var result = new List<ConditionBase>();
-            // filters must not be null here. The caller only reaches this point with the request
-            // filters or with filters parsed from the user's saved settings.
+            // filters must not be null here. The caller passes the request filters, the filters
+            // parsed from the user's saved settings, or an empty list when there are neither.
             foreach (var filter in filters)
             {
                 if (filter.Condition != null)
