@@ -81,6 +81,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
         {
             DatabaseUser databaseUser = session.GetDatabaseUser();
             var setting = GetFormSettings(session, databaseUser, form);
+            var dialogSettings = formDialogData.DialogSettings ?? new DialogSettingsViewData();
 
             // When dialog, list-view and query-filter state are all at defaults, the stored record
             // is deleted rather than saved. This keeps users who never changed anything from
@@ -105,13 +106,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
                     StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof (FormSettings)),
                     DatabaseUser = databaseUser,
                     Form = form,
-                    TabPositions = formDialogData.DialogSettings.TabPositionSettings,
-                    Width = formDialogData.DialogSettings.Width,
-                    Height = formDialogData.DialogSettings.Height,
-                    IsMaximized = formDialogData.DialogSettings.IsMaximized,
-                    WebClientIsMaximized = formDialogData.DialogSettings.WebIsMaximized,
-                    WebClientWidth = formDialogData.DialogSettings.WebClientWidth,
-                    WebClientHeight = formDialogData.DialogSettings.WebClientHeight,
+                    TabPositions = dialogSettings.TabPositionSettings,
+                    Width = dialogSettings.Width,
+                    Height = dialogSettings.Height,
+                    IsMaximized = dialogSettings.IsMaximized,
+                    WebClientIsMaximized = dialogSettings.WebIsMaximized,
+                    WebClientWidth = dialogSettings.WebClientWidth,
+                    WebClientHeight = dialogSettings.WebClientHeight,
                     ListViewSettings = formDialogData.ListViewSettings,
                     QueryInstanceFilterConditions = Filter.SerializeFiltersToXml(queryFilters)
                 };
@@ -119,13 +120,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
             }
             else
             {
-                setting.TabPositions = formDialogData.DialogSettings.TabPositionSettings;
-                setting.Width = formDialogData.DialogSettings.Width;
-                setting.Height = formDialogData.DialogSettings.Height;
-                setting.IsMaximized = formDialogData.DialogSettings.IsMaximized;
-                setting.WebClientIsMaximized = formDialogData.DialogSettings.WebIsMaximized;
-                setting.WebClientWidth = formDialogData.DialogSettings.WebClientWidth;
-                setting.WebClientHeight = formDialogData.DialogSettings.WebClientHeight;
+                setting.TabPositions = dialogSettings.TabPositionSettings;
+                setting.Width = dialogSettings.Width;
+                setting.Height = dialogSettings.Height;
+                setting.IsMaximized = dialogSettings.IsMaximized;
+                setting.WebClientIsMaximized = dialogSettings.WebIsMaximized;
+                setting.WebClientWidth = dialogSettings.WebClientWidth;
+                setting.WebClientHeight = dialogSettings.WebClientHeight;
                 setting.ListViewSettings = formDialogData.ListViewSettings;
                 // Null or empty filters are serialized as well, so clearing all filters overwrites
                 // the previous stored conditions.
