@@ -418,7 +418,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
         {
             while (type != null)
             {
-                if (type == typeof(IElement))
+                if (typeof(IElement).IsAssignableFrom(type))
                 {
                     return true;
                 }
