@@ -90,6 +90,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
             return entityObjectBase != null && this.Instance.Equals(entityObjectBase.Instance);
         }
 
+        public override int GetHashCode()
+        {
+            return this.Instance.GetHashCode();
+        }
+
         #endregion
     }
 }
