@@ -112,21 +112,20 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
         {
             if (IsRevision)
             {
-                // The filter tests this stereotype, not each listed item s, so every item is kept
-                // or every item is dropped. The result is lazy, so the check runs again on each
-                // enumeration.
-                return _rshipTargetStereoTypes.OfType<IStereoTypeRevision>().Where(s => IsValidStereoTypeInContext(service, this)).Select(i => EntityObjectProvider.GetStereoType(service.Session, i));
+                // The filter tests each listed item against the context. The result is lazy, so
+                // the check runs again on each enumeration.
+                return _rshipTargetStereoTypes.OfType<IStereoTypeRevision>().Select(i => EntityObjectProvider.GetStereoType(service.Session, i)).Where(s => IsValidStereoTypeInContext(service, s));
             }
-            return _rshipTargetStereoTypes.OfType<IStereoType>().Where(s => IsValidStereoTypeInContext(service, this)).Select(i => EntityObjectProvider.GetStereoType(service.Session, i));
+            return _rshipTargetStereoTypes.OfType<IStereoType>().Select(i => EntityObjectProvider.GetStereoType(service.Session, i)).Where(s => IsValidStereoTypeInContext(service, s));
         }
 
         public IEnumerable<StereoTypeObject> GetRshipSourceStereoTypes(QueryPropertiesService service)
         {
             if (IsRevision)
             {
-                return _rshipSourceStereoTypes.OfType<IStereoTypeRevision>().Where(s => IsValidStereoTypeInContext(service, this)).Select(i => EntityObjectProvider.GetStereoType(service.Session, i));
+                return _rshipSourceStereoTypes.OfType<IStereoTypeRevision>().Select(i => EntityObjectProvider.GetStereoType(service.Session, i)).Where(s => IsValidStereoTypeInContext(service, s));
             }
-            return _rshipSourceStereoTypes.OfType<IStereoType>().Where(s => IsValidStereoTypeInContext(service, this)).Select(i => EntityObjectProvider.GetStereoType(service.Session, i));
+            return _rshipSourceStereoTypes.OfType<IStereoType>().Select(i => EntityObjectProvider.GetStereoType(service.Session, i)).Where(s => IsValidStereoTypeInContext(service, s));
         }
 
         public string GetStereoTypeHierarchy(QueryPropertiesService service) => IsRevision 
