@@ -169,11 +169,6 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     }
                 }
 
-                // Append the query result (after correct key for possible navigation was set)
-                UpdateQueryPropertyKeys(_queryProperties, _originalPropertyNavigationPath);
-                UpdateQueryEnumPropertyKeys(_queryEnumProperties, _originalPropertyNavigationPath);
-                UpdateQueryRelationshipPropertyKeys(_queryRelationshipProperties, _originalPropertyNavigationPath);
-
                 if (!foundProperty)
                 {
                     // See if it is a user defined property
@@ -188,6 +183,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                     // See if it is an artifact relationship
                     foundProperty = TryFindArtifactRelationshipProperty(requestedProperty);
                 }
+
+                // Append the query result (after correct key for possible navigation was set)
+                UpdateQueryPropertyKeys(_queryProperties, _originalPropertyNavigationPath);
+                UpdateQueryEnumPropertyKeys(_queryEnumProperties, _originalPropertyNavigationPath);
+                UpdateQueryRelationshipPropertyKeys(_queryRelationshipProperties, _originalPropertyNavigationPath);
 
                 // A read-only binding marks the results read-only even if the element is editable;
                 // this runs before adding, so only these property's items are affected.
@@ -264,8 +264,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                         (queryRelationship.RelationshipType == RelationshipType.Contextual || queryRelationship.RelationshipType == RelationshipType.Owner))
                 {
                     // If there is only one parent navigated, set owner relationship and ElementAccess for properties - otherwise complex paths (more than one navigation: ReqNS1.ParentReq.Name) will fail due to prohibited change access on ParentReq
-                    if (!originalPropertyNavigationPath.Contains("."))
-                        break;
+                    if (originalPropertyNavigationPath.Contains("."))
+                        continue;
                     var relationshipTarget = queryRelationship.ContextIsSource ? queryRelationship.Targets : queryRelationship.Sources;
                     foreach (var relationshipTargetItem in relationshipTarget.Items)
                     {
