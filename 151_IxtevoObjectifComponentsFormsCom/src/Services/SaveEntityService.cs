@@ -779,8 +779,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 var targetEntityInfo = new RelationshipEntityInfo(targetElement, targetElementAsDomainElement);
 
                 // CreateRelationshipEntity returns null when no global stereotype exists for the
-                // type. The owner assignment that follows then requires a non-null entity.
+                // type. No relationship is then created for this target.
                 var relationshipEntity = CreateRelationshipEntity(elementType);
+                if (relationshipEntity == null)
+                {
+                    continue;
+                }
 
                 SetRelationshipOwner(relationshipEntity, contextIsOwner ? contextEntityInfo : targetEntityInfo);
 
@@ -886,6 +890,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             IDictionary<string, PropertyInfo> propertyInfoCache)
         {
             PropertyInfo propertyInfo = GetRelationshipPropertyInfo(contextEntityInfo, availablePropertyInfos, propertyInfoCache);
+            if (propertyInfo == null)
+            {
+                throw new Exception("No relationship end accepts type " + contextEntityInfo.InstanceType.FullName);
+            }
+
             // artifact relationship to domain element wrapper is allowed
             if (typeof(IDomainEntityWrapper).IsAssignableFrom(propertyInfo.PropertyType))
             {
@@ -938,8 +947,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 }
             }
 
-            // Null is returned when no end property fits. The caller then reads PropertyType from
-            // it.
+            // Null is returned when no end property fits. The caller then refuses the relationship.
             return null;
         }
 
