@@ -34,9 +34,13 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
                 return;
             }
 
-            // Positions are renumbered before the new chapter is numbered, but maxPosition was
-            // read beforehand, so the new position rests on the old numbering.
+            // Positions are renumbered before the new chapter is numbered, and maxPosition is
+            // read again afterwards, so the new position rests on the new numbering.
             contextViewModel.UpdateChapterPositions();
+            if (contextViewModel.Chapters.Any())
+            {
+                maxPosition = contextViewModel.Chapters.Max(chapter => chapter.Position);
+            }
 
             // add new chapter
             var newChapter = new GuidelineChapterViewModel();
