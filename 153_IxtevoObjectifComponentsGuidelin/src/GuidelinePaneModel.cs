@@ -142,9 +142,14 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels
             this._chapters.CopyFromViewDataCollection(this, guidelinePaneData.Chapters);
 
             // Selection has to be fixed before the handlers are attached, so setting IsSelected
-            // here does not pass through Chapter_PropertyChanged; SelectedChapterPosition keeps
-            // its old value until a chapter changes selection later.
+            // here does not pass through Chapter_PropertyChanged; SelectedChapterPosition is
+            // therefore taken from the selected chapter directly.
             EnsureSelectedChapter();
+            var selectedChapter = Chapters.FirstOrDefault(cur => cur.IsSelected);
+            if (selectedChapter != null)
+            {
+                SelectedChapterPosition = selectedChapter.Position;
+            }
             AttachToChapters();
         }
         #endregion
