@@ -129,6 +129,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 			// emit elements, after which no further attributes can be added.
 			this.WriteFileStreamReferences(entity, entityIdentifier, writer, context);
 
+			this.WriteXmiValueElements(entity, writer, context);
 			this.WriteXmiReferenceElements(entity, writer, context);
 		}
 
