@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public override int GetHashCode() => string.Format("{0}_{1}", Type.FullName, Id).GetHashCode();
 
-        public override bool Equals(object obj) => Compare(obj, Id);
+        public override bool Equals(object obj) => Compare(obj, (obj as EntityIdentifier)?.Id);
 
         /// <summary>
         /// Compares this Id, or a mapped id given by the caller, against the other Id by ToString;
