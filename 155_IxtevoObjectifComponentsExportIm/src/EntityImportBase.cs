@@ -1378,10 +1378,10 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 						multipleVariantCount = ContainsMoreVariants(entityIdentifier, context, xmlReader.LocalName, childUuid, childOuid);
 						if (multipleVariantCount > 1)
 						{
-							// ReadOuterXml is called on the outer reader rather than the subtree,
-							// so the whole element is captured as a string that can be re-read for
-							// each variant after the subtree is disposed.
-							xmlString = xmlReader.ReadOuterXml();
+							// ReadOuterXml is called on the subtree, so the whole element is
+							// captured as a string that can be re-read for each variant after the
+							// subtree is disposed.
+							xmlString = subtree.ReadOuterXml();
 						}
 						else
 						{
@@ -2722,9 +2722,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 			}
 
 			var oldParentHierarchicalIdsValue = hierarchyOwnerIdProperty.GetValue(parentEntity, null).ToString();
-			// A trailing comma is matched so that id 12 does not match inside 112; hierarchical
-			// ids are comma-terminated lists, like "5,12,".
-			var currentParentHierarchicalIdContainsCurrentEntityId = oldParentHierarchicalIdsValue.Contains($"{existingEntityId},");
+			// The id is matched with a comma on both sides so that id 12 does not match inside 112;
+			// hierarchical ids are comma-terminated lists, like "5,12,".
+			var currentParentHierarchicalIdContainsCurrentEntityId = ("," + oldParentHierarchicalIdsValue).Contains($",{existingEntityId},");
 			if (!currentParentHierarchicalIdContainsCurrentEntityId)
 			{
 				return;
