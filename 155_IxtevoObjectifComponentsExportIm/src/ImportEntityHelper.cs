@@ -198,9 +198,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return;
             }
 
-            // The check uses the conflict id but the entry is keyed by entityId, so a duplicate
-            // entityId can still make Add throw.
-            if (!context.MergeConflictEntityToCreatedEntityMap.ContainsKey(conflictInfo.EntityId))
+            // The entry is keyed by the created entityId, which is also the id the check uses.
+            if (!context.MergeConflictEntityToCreatedEntityMap.ContainsKey(entityId))
             {
                 context.MergeConflictEntityToCreatedEntityMap.Add(entityId, conflictInfo.EntityId);
             }
