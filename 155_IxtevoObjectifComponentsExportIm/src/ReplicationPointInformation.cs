@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             // get all variants that entity exists in
             var sourceRps = context.SourceReplicationPoints
-                .Where(bl => context.TargetReplicationPoints.Any(rp => rp.SourceUuid == bl.Uuid) && context.TargetReplicationPoints.Any(rp => rp.Uuid == bl.SourceUuid) && parentIds.Any(parentId => bl.ReplicationPointEntities.Contains(parentId)))
+                .Where(bl => (context.TargetReplicationPoints.Any(rp => rp.SourceUuid == bl.Uuid) || context.TargetReplicationPoints.Any(rp => rp.Uuid == bl.SourceUuid)) && parentIds.Any(parentId => bl.ReplicationPointEntities.Contains(parentId)))
                 .OrderByDescending(bl => bl.Time);
 
             // get the source variant that is nearest to the import target variant
