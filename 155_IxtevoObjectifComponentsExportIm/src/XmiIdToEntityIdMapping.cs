@@ -77,12 +77,12 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 {
                     // Only an entry not yet merged in this pass can be reused, so a second add
                     // with the same ids in one pass appends a new variant.
-                    entity = entityIds.FirstOrDefault(i => parentId.Equals(i.ParentEntityId) && i.EntityId.Equals(entityId) && !i.MergedInIteration);
+                    entity = entityIds.FirstOrDefault(i => parentId.Equals(i.ParentEntityId) && Equals(i.EntityId, entityId) && !i.MergedInIteration);
                 }
                 else
                 {
                     // A null parent matches only entries that also have no parent.
-                    entity = entityIds.FirstOrDefault(i => i.ParentEntityId == null && i.EntityId.Equals(entityId) && !i.MergedInIteration);
+                    entity = entityIds.FirstOrDefault(i => i.ParentEntityId == null && Equals(i.EntityId, entityId) && !i.MergedInIteration);
                 }
                 if (entity != null)
                 {
