@@ -72,16 +72,23 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             byte[] buffer = new byte[BufferSize];
+            Decoder decoder = Encoding.UTF8.GetDecoder();
+            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(BufferSize)];
 
             using (StringWriter writer = new StringWriter())
             {
                 int count;
+                int charCount;
                 while ((count = xmlReader.ReadElementContentAsBase64(buffer, 0, BufferSize)) > 0)
                 {
-                    // Each chunk is decoded on its own, so a multi-byte UTF-8 character split
-                    // across an 8192-byte boundary is not decoded as one character.
-                    writer.Write(Encoding.UTF8.GetString(buffer, 0, count));
+                    // The decoder keeps state between chunks, so a multi-byte UTF-8 character split
+                    // across an 8192-byte boundary is decoded as one character.
+                    charCount = decoder.GetChars(buffer, 0, count, chars, 0);
+                    writer.Write(chars, 0, charCount);
                 }
+
+                charCount = decoder.GetChars(buffer, 0, 0, chars, 0, true);
+                writer.Write(chars, 0, charCount);
 
                 return writer.ToString();
             }
