@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 {
                     count = reader.Read(buffer, 0, BufferSize);
                     xmlWriter.WriteBase64(buffer, 0, count);
-                } while (BufferSize <= count);
+                } while (count > 0);
             }
         }
 
