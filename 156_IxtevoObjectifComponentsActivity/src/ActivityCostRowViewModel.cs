@@ -729,6 +729,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     // there. From then on it shadows a named property of the same name on read.
                     // Only "Item[]" is raised because no named property changed.
                     default:
+                        if (_additionalValues == null)
+                        {
+                            _additionalValues = new Dictionary<string, object>();
+                        }
                         _additionalValues[index] = value;
                         FirePropertyChanged("Item[]");
                         break;
