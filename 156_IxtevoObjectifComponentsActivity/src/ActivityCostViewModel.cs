@@ -165,8 +165,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
         }
         /// <summary>
-        /// ValidateHasDuplicateName sets null on every run, so any full validation clears a
-        /// duplicate error that the HasDuplicateName setter had raised.
+        /// ValidateHasDuplicateName sets the error from the current flag on every run, so a full
+        /// validation keeps a duplicate error that the HasDuplicateName setter had raised.
         /// </summary>
         protected override void Validate()
         {
@@ -376,6 +376,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         private void ValidateHasDuplicateName()
         {
             string validationError = null;
+            if (_hasDuplicateName)
+            {
+                validationError = "HasDuplicateName";
+            }
 
             SetValidationError("HasDuplicateName", validationError);
         }
