@@ -749,7 +749,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             }
             set {
                 if( CurrentActivity != null )
-                    CurrentActivity.RestrictionDate = value.Value;
+                    CurrentActivity.RestrictionDate = value;
             }
         }
         public bool IsStarted { get { return CurrentActivity != null && CurrentActivity.IsStarted; } }
