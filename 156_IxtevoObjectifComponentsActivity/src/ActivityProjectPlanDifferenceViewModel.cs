@@ -59,11 +59,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             GridColumns = new ReadOnlyObservableCollection<GridColumnViewModel>(_gridColumns);
             StereoTypesWithHiddenCreateActivityCommand = new HashSet<string>();
 
-            // ActivityStereoTypeIdsWithCreateRights is assigned twice here, and
-            // ActivityStereoTypeIdsWithEditRights is never set, so it stays null until someone
-            // assigns it.
+            // ActivityStereoTypeIdsWithCreateRights and ActivityStereoTypeIdsWithEditRights both
+            // start empty.
             ActivityStereoTypeIdsWithCreateRights = new List<string>();
-            ActivityStereoTypeIdsWithCreateRights = new List<string>();
+            ActivityStereoTypeIdsWithEditRights = new List<string>();
 
             AvailableStereoTypesForCreationOfActivities = new List<ProjectPlanAvailableActivityStereoTypeInfo>();
             AvailableStereoTypesForEditOfActivities = new List<ProjectPlanAvailableActivityStereoTypeInfo>();
