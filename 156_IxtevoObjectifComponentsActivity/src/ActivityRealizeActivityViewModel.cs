@@ -423,6 +423,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
                 // Unlisted keys are stored in AdditionalValues, which then hides any same-named
                 // property on later reads.
+                if (_additionalValues == null)
+                {
+                    _additionalValues = new Dictionary<string, object>();
+                }
                 _additionalValues[index] = value;
                 // Raised so that bindings on any indexed column re-read, since WPF refreshes
                 // indexer bindings through "Item[]".
