@@ -315,9 +315,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         /// <param name="viewData">viewdata to copy into</param>
         protected override void CopyToViewData(ViewData viewData) {
             ActivityRealizeRequirementsViewData concreteViewData = (ActivityRealizeRequirementsViewData) viewData;
-            // Only these members are written back; Name, StereoTypeHierarchy, the units and
-            // GridColumns are not.
+            // Only these members are written back; Name and GridColumns are not.
             concreteViewData.DefaultWorkingTimePerDay = this.DefaultWorkingTimePerDay;
+            concreteViewData.StereoTypeHierarchy = this.StereoTypeHierarchy;
+            concreteViewData.WorkloadUnit = this.WorkloadUnit;
+            concreteViewData.TimeUnit = this.TimeUnit;
 
             concreteViewData.RootActivities =
                 _rootActivities.GetViewDataCollection<ActivityRealizeActivityViewData>();
