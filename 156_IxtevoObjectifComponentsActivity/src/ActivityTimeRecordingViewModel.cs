@@ -383,6 +383,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
                 }
                 // Any other key is written into the additional values. Only "Item[]" is raised,
                 // not AdditionalValues.
+                if (_additionalValues == null)
+                    _additionalValues = new Dictionary<string, object>();
                 _additionalValues[index] = value;
                 FirePropertyChanged("Item[]");
             }
