@@ -170,9 +170,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 viewDataInstance.RelativeWorkload = RelativeWorkload;
                 
         					
-					// Throws when Requirement is null. IsUsedForCalculation is not copied back, so
+					// A null Requirement is written as null. IsUsedForCalculation is not copied back, so
 					// it stays read-only toward the server.
-					viewDataInstance.Requirement = Requirement.GetViewData<RealizeRequirementViewData>();
+					viewDataInstance.Requirement = Requirement?.GetViewData<RealizeRequirementViewData>();
 				/* ProtectedRegionStart(CopyToViewData) */
 
         /* ProtectedRegionEnd */
