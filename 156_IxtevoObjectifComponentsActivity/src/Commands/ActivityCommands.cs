@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 {
 	/// <summary> Save the dialog and create a new dialog </summary>
 	[CommandPosition(500)]
-	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Delete)]
+	[CommandRequiredAccessRight(RiaFramework.RiaAccessScopes.AccessKind.Create)]
 	public class EarnedValueAnalysisDialogSaveAndNewCommand
 		: RiaFramework.RiaViewModel.Commands.ViewModelCommand<EarnedValueAnalysisDialogModel>
 		, RiaFramework.RiaViewModel.IAsyncViewModelCommand
