@@ -106,6 +106,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             var filters = GetFilters();
             IEnumerable<ViewModel> viewModelsToRefresh = new List<ViewModel>();
             SelectProgramActivityFromProjectDialogModel vm = (SelectProgramActivityFromProjectDialogModel)ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, inputViewModels, filters, viewModelsToRefresh);
+            if (vm == null) return null;
             
             try
             {
