@@ -21,22 +21,22 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         #region Overrides
 
         /// <summary>
-        /// Excludes the activity itself and every activity that already flows into it, so the
+        /// Excludes the activity itself and every activity it already flows to, so the
         /// dialog offers only new targets.
         /// </summary>
         protected override IEnumerable<Filter> GetFilters(ActivityDialogModel contextViewModel)
         {
             var idsToFilter = new List<string>();
-            // A new activity has no EntityId yet, so only existing sources are excluded.
+            // A new activity has no EntityId yet, so only existing targets are excluded.
             if (contextViewModel.EntityId != null)
             {
                 idsToFilter.Add(contextViewModel.EntityId.Id);
             }
-            // Flows whose source is not set yet are skipped so no null id enters the list.
+            // Flows whose target is not set yet are skipped so no null id enters the list.
             idsToFilter.AddRange(
-                contextViewModel.InputControlFlows
-                    .Where(icf => icf.SourceActivityId != null)
-                    .Select(icf => icf.SourceActivityId.Id)
+                contextViewModel.OutputControlFlows
+                    .Where(ocf => ocf.TargetActivityId != null)
+                    .Select(ocf => ocf.TargetActivityId.Id)
             );
 
             // Ids are pipe-joined for the predicate parameter; for example ids "a", "b", "a"
