@@ -25,14 +25,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         public override void Execute(ActivityDialogOutputControlFlowViewModel contextViewModel, object contextView)
         {
             // The wait cursor is forced for the whole command and reset in the finally block,
-            // including on the early return.
+            // including on the early returns.
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(RiaFramework.RiaViewModel.ViewModel));
 
             try
             {
-                // Execute goes through Init, which does not check TargetActivityId for null the
+                // Execute goes through Init, which returns null for a null TargetActivityId the
                 // way QueryViewModelToProceed does.
                 ActivityDialogModel dialogModel = Init(contextViewModel, contextView);
+                if (dialogModel == null)
+                {
+                    return;
+                }
                 // An already open dialog for this model is not reopened; the user is warned
                 // instead.
                 if (ViewService.IsWindowOpen(dialogModel))
@@ -65,6 +69,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             // The second argument is the same value used by every activity dialog query in these
             // commands and is passed unchanged.
+            if (contextViewModel.TargetActivityId == null)
+            {
+                return null;
+            }
             ActivityDialogModel dialogModel = ViewModelService.QueryViewModel<ActivityDialogModel>(
                         contextViewModel.TargetActivityId, 32767);
             dialogModel.IsReadOnly = true;
