@@ -175,9 +175,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 		public override void Execute(ActivityDifferenceViewModel contextViewModel, object contextView)
 		{
 			ActivityViewModel activityViewModel = contextViewModel.CurrentActivity;
-			// Unlike CanExecute, Execute also requires the activity to be editable, so a read-only
-			// activity opens no history.
-			if (activityViewModel == null || !activityViewModel.IsEditable)
+			// Like CanExecute, Execute only requires an activity; a read-only activity still opens
+			// its history.
+			if (activityViewModel == null)
 			{
 				return;
 			}
