@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         /// <summary>
         /// Same as the project plan overload, but scoped by activity: with no older entry it uses
-        /// the dialog's context activity, otherwise the newer entry's own id and owner.
+        /// the dialog's context activity, otherwise the context activity and the newer entry's owner.
         /// </summary>
         private static ActivityProjectPlanDifferenceViewModel GetProjectPlanDifferences(ActivityHistoryDialogModel contextViewModel,
                                                                 ActivityProjectPlanViewModel projectPlanViewModel,
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             }
             else
             {
-                differenceInfo.Init(entryViewModel.EntityId, entryViewModel.OwnerEntityId);
+                differenceInfo.Init(contextViewModel.ContextActivityId, entryViewModel.OwnerEntityId);
                 differenceInfo.QueryId = projectPlanViewModel.QueryId;
                 differenceInfo.CurrentActivityRevisionId = entryViewModel.EntityId;
                 differenceInfo.BaselineActivityRevisionId = olderEntryViewModel.EntityId;
