@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         ///     Implementation class for UI command 'Speichern' on ActivityDialogModel
         /// </summary>
         [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(3300)]
-        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Delete)]
+        [Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(Ixtevo.RiaFramework.RiaAccessScopes.AccessKind.Write)]
         [Ixtevo.RiaFramework.RiaViewModel.Commands.IsSessionContextIndependentAttribute]
         public class ActivityDialogSaveCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.ViewModelCommand<Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.ActivityDialogModel>, Ixtevo.RiaFramework.RiaViewModel.IAsyncViewModelCommand {
             
