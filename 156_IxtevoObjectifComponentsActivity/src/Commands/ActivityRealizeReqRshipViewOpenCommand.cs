@@ -58,8 +58,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         public ViewModel Init(ActivityRealizeReqRshipViewModel contextViewModel, object contextView)
         {
             // The requirement dialog model is looked up by the assembly-qualified name instead of
-            // a generic call. If Requirement is null, this line throws, but CanExecute still
-            // allows the command in that case.
+            // a generic call. If Requirement is null, this line throws; CanExecute disables the
+            // command in that case.
             var req_dialog_model_instance = ViewModelService.QueryViewModel(
                 Type.GetType("Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementDialogModel,RequirementViewModels"),
                 contextViewModel.Requirement.EntityId);
@@ -84,8 +84,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 return false;
             }
-            // A missing requirement or a non-revision id keeps the command enabled; only a deleted
-            // revision stub disables it.
+            // A missing requirement or a deleted revision stub disables the command; a non-revision
+            // id keeps it enabled.
+            if (contextViewModel.Requirement == null)
+            {
+                return false;
+            }
             var deletedRevisionCheckContext = contextViewModel.Requirement?.EntityId as RiaFramework.RiaViewData.RevisionEntityId;
             return deletedRevisionCheckContext == null || !deletedRevisionCheckContext.IsDeletedRevisionStub;
         }
