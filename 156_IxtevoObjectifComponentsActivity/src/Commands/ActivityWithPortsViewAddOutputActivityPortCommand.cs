@@ -88,9 +88,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
       protected override ViewModel GetInputViewModel(ActivityWithPortsViewModel contextViewModel)
       {
-         // Passes true where the matching input-port command would differ; the service decides
+         // Passes false to match the output ports created in ProcessSelection; the service decides
          // which elements are offered.
-         return ActivityWithPortsViewModelService.GetInputViewModelOfSelectionDialogForAddingOfActivityPorts(contextViewModel, true);
+         return ActivityWithPortsViewModelService.GetInputViewModelOfSelectionDialogForAddingOfActivityPorts(contextViewModel, false);
       }
 
       protected override IEnumerable<RiaFramework.RiaFilter.Filter> GetFilters(ActivityWithPortsViewModel contextViewModel)
