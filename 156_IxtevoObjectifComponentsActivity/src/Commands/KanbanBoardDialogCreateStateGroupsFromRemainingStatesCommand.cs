@@ -51,10 +51,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         public SelectRequirementStatesFromProjectViewModel QueryDialog(KanbanBoardDialogModel contextViewModel)
         {
-            // Returns null when no project is active. Passing that null to FilterAlreadyUsedStates
-            // would fail before Execute's null check is reached.
+            // Returns null when no project is active. Filtering is then skipped so that Execute's
+            // null check is reached.
             var selectStatesViewModel = GetRequirementsStatesfromProject();
-            FilterAlreadyUsedStates(contextViewModel.StateGroups, selectStatesViewModel);
+            if (selectStatesViewModel != null)
+            {
+                FilterAlreadyUsedStates(contextViewModel.StateGroups, selectStatesViewModel);
+            }
 
             return selectStatesViewModel;
         }
