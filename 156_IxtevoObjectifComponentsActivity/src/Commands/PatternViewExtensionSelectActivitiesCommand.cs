@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                                                          "CopyActivitiesIntoPattern",
                                                          contextViewModel,
                                                          GetInputViewModels(contextViewModel, dialogModel),
-                                                         Enumerable.Empty<ViewModel>(),
+                                                         GetViewModelsToRefresh(contextViewModel, dialogModel),
                                                          executeAsync: false);
                 }
 
