@@ -76,8 +76,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         }
 
         /// <summary>
-        /// Same preparation as Execute, but the service writes the export and returns file info; on
-        /// success it returns before IsWorking is reset.
+        /// Same preparation as Execute, but the service writes the export and returns file info;
+        /// IsWorking is reset before returning.
         /// </summary>
         public Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FileInfoViewModel ExportToTempFile(ProjectPlanExportDialogModel contextViewModel)
         {
@@ -110,6 +110,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 var viewModel = contextViewModel.ProjectPlan ?? (ViewModel)(contextViewModel.OrganizationPlan ?? (ViewModel)contextViewModel.ActivityProjectPlan);
                 var resultDocumentInfoMode = ViewModelService.ExecuteOperation(ModelServiceId, "ExportProjectPlan", viewModel, contextViewModel, new ViewModel[0]) as Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FileInfoViewModel;
 
+                this.IsWorking = false;
                 return resultDocumentInfoMode;
             }
             catch (Exception ex)
