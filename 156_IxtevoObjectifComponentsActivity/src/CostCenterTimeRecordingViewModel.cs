@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
             for (DateTime date = intervalStart.Date; date <= intervalEnd.Date; date = date.Date.AddDays(1))
             {
-                int day = (date.Date - intervalStart).Days;
+                int day = (date.Date - intervalStart.Date).Days;
                 if (!_workingTimePerDayByDate.ContainsKey(day))
                 {
                     // A new day starts with zero planned time and is registered in both the
