@@ -83,6 +83,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             realViewData.Date = Date;
             realViewData.WorkingTime = WorkingTime;
             realViewData.PlannedWorkingTime = PlannedWorkingTime;
+            realViewData.TotalAvailability = TotalAvailability;
         }
 
         #endregion ViewData
