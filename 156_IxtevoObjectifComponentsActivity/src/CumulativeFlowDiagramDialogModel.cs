@@ -427,8 +427,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		{
 			string validationError = null;
 
-			// Id checks run only inside Validate. A ContextKind change alone does not refresh
-			// their errors.
+			// Id checks run inside Validate and when ContextKind changes.
 			if (_contextKind == CumulativeFlowDiagramContextKind.Package && _contextPackageId == null)
 			{
 				validationError = LocalizationService.Localize("CumulativeFlowDiagramDialog_Exceptions_ContextPackage");
@@ -481,7 +480,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			var typedViewData = (CumulativeFlowDiagramDialogData)viewData;
 
 			// Each setter runs Validate with the previous _contextKind. ContextKind is derived at
-			// the end, and its setter validates only the two names.
+			// the end, and its setter validates the context names and ids.
 			DisplayRequirementCount = typedViewData.DisplayRequirementCount;
 			BacklogStateNames = typedViewData.BacklogStateNames;
 			DevelopmentStateNames = typedViewData.DevelopmentStateNames;
@@ -588,14 +587,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			get { return _contextKind; }
 			set
 			{
-				// A change notifies and then revalidates only the context names. Id errors keep
-				// their state until the next full Validate.
+				// A change notifies and then revalidates the context names and ids.
 				if (_contextKind != value)
 				{
 					_contextKind = value;
 					FirePropertyChanged(nameof(ContextKind));
 					ValidateContextActivityName();
 					ValidateContextPackageName();
+					ValidateContextActivityId();
+					ValidateContextPackageId();
 				}
 			}
 		}
