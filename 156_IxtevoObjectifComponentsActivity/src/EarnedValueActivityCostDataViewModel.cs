@@ -132,6 +132,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
           // Names other than the three properties go into AdditionalValues with only an "Item[]"
           // notice and no validation.
+          if (_additionalValues == null)
+            _additionalValues = new Dictionary<string, object>();
           _additionalValues[index] = value;
           FirePropertyChanged("Item[]");
         }
