@@ -165,9 +165,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         protected override void CopyToViewData(ViewData viewData)
         {
             var typedViewData = (EarnedValueTreeMapChartInstanceViewData)viewData;
-            // Only the name goes back to the view data; the stereotype fields are read-only from
-            // this side.
+            // Only the name and the stereotype hierarchy go back to the view data; the other
+            // stereotype fields are read-only from this side.
             typedViewData.Name = Name;
+            typedViewData.StereoTypeHierarchy = StereoTypeHierarchy;
         }
 
         /// <summary>
