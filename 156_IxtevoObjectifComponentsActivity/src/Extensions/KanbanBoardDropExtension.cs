@@ -132,20 +132,21 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
             if (requirementViewModels.Any())
             {
                 // Names the first state, by position, of the first item's state machine that
-                // belongs to the target column; this assumes the first item is a board requirement
-                // view model with a known state.
-                var sourceStateNode = ViewModelService.QueryViewModel<AvailableStateMachineViewModel>(
+                // belongs to the target column; no state name is shown when the first item is not
+                // a board requirement view model or no such state exists.
+                var firstBoardRequirement = requirementViewModels.First() as UserStoryBoardRealizeRequirementViewModel;
+                var sourceStateNode = firstBoardRequirement == null ? null : ViewModelService.QueryViewModel<AvailableStateMachineViewModel>(
                     ViewModelService.QueryViewModel<UserStoryBoardStateViewModel>(
-                        (requirementViewModels.First() as UserStoryBoardRealizeRequirementViewModel)
+                        firstBoardRequirement
                             .RequirementCurrentStateId, 0, null).StateMachineId, 0, null)
                     .States.OrderBy(sms => sms.Position).FirstOrDefault(sms => targetStateGroup.StateNames.Contains(sms.Name));
                 if (requirementViewModels.Count() > 1)
                 {
-                    return string.Format(LocalizationService.Localize("KanbanBoard_Requirements_To_StateGroup_ConfirmQuestion"), sourceStateNode.Name);
+                    return string.Format(LocalizationService.Localize("KanbanBoard_Requirements_To_StateGroup_ConfirmQuestion"), sourceStateNode?.Name);
                 }
                 else if (!targetStateGroup.HasDefinedWiPLimit)
                 {
-                    return string.Format(LocalizationService.Localize("KanbanBoard_Requirement_To_StateGroup_ConfirmQuestion"), sourceStateNode.Name);
+                    return string.Format(LocalizationService.Localize("KanbanBoard_Requirement_To_StateGroup_ConfirmQuestion"), sourceStateNode?.Name);
                 }
                 else
                 {
@@ -154,11 +155,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
                     // text.
                     if ((targetStateGroup.ParentViewModel as KanbanBoardPaneModel).Requirements.Where(req => targetStateGroup.StateNames.Contains(req.RequirementCurrentStateName)).OrderBy(req => req.RequirementName).Count()+1 > targetStateGroup.WorkInProgressLimit)
                     {
-                        return string.Format(LocalizationService.Localize("KanbanBoard_Requirement_To_StateGroup_WiPLimitOversteped_ConfirmQuestion"), sourceStateNode.Name);
+                        return string.Format(LocalizationService.Localize("KanbanBoard_Requirement_To_StateGroup_WiPLimitOversteped_ConfirmQuestion"), sourceStateNode?.Name);
                     }
                     else
                     {
-                        return string.Format(LocalizationService.Localize("KanbanBoard_Requirement_To_StateGroup_ConfirmQuestion"), sourceStateNode.Name);
+                        return string.Format(LocalizationService.Localize("KanbanBoard_Requirement_To_StateGroup_ConfirmQuestion"), sourceStateNode?.Name);
                     }
                 }
             }
