@@ -70,6 +70,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
 
             var currentStateMachine =
                 project.AvailableStateMachines.FirstOrDefault(sm => sm.States.Any(s => s.EntityId == currentStateId));
+            if (currentStateMachine == null)
+            {
+                return false;
+            }
             var transitionToStates =
                 currentStateMachine.States.FirstOrDefault(s => s.EntityId == currentStateId)
                     .GetAccessibleStates();
