@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
 
 			// A drag model exposing neither state property is refused, and so is one whose current
 			// state is null, since no state matches it.
-			if (TryGetCurrentStateId(dragViewModel, out EntityId currentStateId) && this.IsTransitionToStateAllowed(currentStateId, targetViewModel.EntityId))
+			if (TryGetCurrentStateId(dragViewModel, out EntityId currentStateId) && currentStateId != null && this.IsTransitionToStateAllowed(currentStateId, targetViewModel.EntityId))
 			{
 				return true;
 			}
