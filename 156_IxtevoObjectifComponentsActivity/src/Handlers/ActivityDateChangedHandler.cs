@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Handle
             // A root plan view model is not passed for refresh.
             if (projectPlanViewModel is not null && !isRootViewModel)
             {
-                activitiesToRefresh.Add(viewModelBase);
+                activitiesToRefresh.Add(projectPlanViewModel);
             }
             // The version is captured so the code can tell whether the operation already refreshed
             // this view model.
