@@ -149,9 +149,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         protected override List<ViewModel> GetChildren()
         {
             List<ViewModel> children = base.GetChildren();
-            // This adds null to the children when there is no nested group, so code that walks the
-            // children must allow for null entries.
-            children.Add(_memberGroup);
+            // The nested group is added only when there is one, so the children hold no null
+            // entries.
+            if (_memberGroup != null)
+            {
+                children.Add(_memberGroup);
+            }
             children.AddRange(_additionalChildRows.Cast<ViewModel>());
 
             return children;
