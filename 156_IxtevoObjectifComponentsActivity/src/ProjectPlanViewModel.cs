@@ -596,6 +596,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
                 // Any key that is not a named property is stored in AdditionalValues. A key that
                 // matches a named property never reaches the dictionary through this setter.
+                if (_additionalValues == null)
+                {
+                    _additionalValues = new Dictionary<string, object>();
+                }
                 _additionalValues[index] = value;
                 FirePropertyChanged("Item[]");
             }
