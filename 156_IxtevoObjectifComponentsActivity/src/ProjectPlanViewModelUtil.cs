@@ -444,6 +444,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
       // The creation list is cleared and refilled every time, so repeated calls do not produce
       // duplicate entries.
+      ganttViewProjectSettings.InitStereoTypesWithHiddenCreateActivityCommand(workspaceMenu);
       ganttViewProjectSettings.InitAvailableActivityStereoTypesForInlineCreationOfActivities(workspaceMenu);
     }
 
