@@ -385,6 +385,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 {
                     // Any other key is stored in AdditionalValues, and Item[] is raised so all
                     // indexer bindings re-read.
+                    if (_additionalValues == null)
+                    {
+                        _additionalValues = new Dictionary<String, Object>();
+                    }
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
                 }
