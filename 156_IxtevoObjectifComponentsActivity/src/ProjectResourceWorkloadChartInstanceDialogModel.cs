@@ -619,8 +619,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         }
 
         /// <summary>
-        /// This setter does not call Validate, so the id errors are not recomputed on a scope
-        /// change. They refresh only at the next full validation.
+        /// This setter does not call Validate; it recomputes only the name and id checks that
+        /// depend on the scope.
         /// </summary>
         public ProjectResourceWorkloadChartInstanceContextKind ContextKind
         {
@@ -633,10 +633,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     var _ = _contextKind;
                     _contextKind = value;
                     FirePropertyChanged();
-                    // The name checks run after the notification because their result depends on
-                    // the new _contextKind.
+                    // The name and id checks run after the notification because their result
+                    // depends on the new _contextKind.
                     ValidateContextActivityName();
                     ValidateProjectGroupName();
+                    ValidateContextActivityId();
+                    ValidateProjectGroupId();
                 }
             }
         }
