@@ -432,8 +432,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		}
 
 		/// <summary>
-		/// ProjectUserId is not written back here. The view data keeps whatever value it already
-		/// had.
+		/// ProjectUserId is written back here along with the other values. The view data receives
+		/// the current value.
 		/// </summary>
 		protected override void CopyToViewData(ViewData viewData)
 		{
@@ -443,6 +443,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			typedViewData.ActivityEndDate = ActivityEndDate;
 			typedViewData.ActivityId = ActivityId;
 			typedViewData.Name = Name;
+			typedViewData.ProjectUserId = ProjectUserId;
 			typedViewData.PlannedWorkingTimeOnFirstDay = PlannedWorkingTimeOnFirstDay;
 			typedViewData.PlannedWorkingTimeOnLastDay = PlannedWorkingTimeOnLastDay;
 			typedViewData.ActivityResourceWorkingTimes = _activityResourceWorkingTimes.GetViewDataCollection<ActivityResourceWorkingTimeRecordingViewData>();
