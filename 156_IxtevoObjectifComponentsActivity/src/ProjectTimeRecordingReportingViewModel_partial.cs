@@ -406,11 +406,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			projectTimeRecordingReportingViewData.AdditionalValues = AdditionalValues;
 
 
-			// This assignment requires ScaledCostSettings to be non-null. With a null
+			// These assignments are made only when ScaledCostSettings is non-null. With a null
 			// ScaledCostSettings the view data property is null at this point.
-			projectTimeRecordingReportingViewData.ScaledCostSettings.TimeScaleUnit = (long)this.TimeScaleUnit;
-			projectTimeRecordingReportingViewData.ScaledCostSettings.IntervalStartDate = IntervalStartDate;
-			projectTimeRecordingReportingViewData.ScaledCostSettings.IntervalEndDate = IntervalEndDate;
+			if (projectTimeRecordingReportingViewData.ScaledCostSettings != null)
+			{
+				projectTimeRecordingReportingViewData.ScaledCostSettings.TimeScaleUnit = (long)this.TimeScaleUnit;
+				projectTimeRecordingReportingViewData.ScaledCostSettings.IntervalStartDate = IntervalStartDate;
+				projectTimeRecordingReportingViewData.ScaledCostSettings.IntervalEndDate = IntervalEndDate;
+			}
 
 			ViewDataCollection<GridColumnViewData> gridColumns = new ViewDataCollection<GridColumnViewData>();
 			foreach (GridColumnViewModel gridColumn in this._gridColumns)
