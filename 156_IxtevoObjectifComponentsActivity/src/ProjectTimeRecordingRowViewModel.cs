@@ -223,6 +223,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 }
                 else
                 {
+                    if (_additionalValues == null)
+                    {
+                        _additionalValues = new Dictionary<string, object>();
+                    }
                     // perform simple set operation
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
