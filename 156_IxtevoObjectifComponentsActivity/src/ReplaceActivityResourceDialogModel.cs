@@ -239,9 +239,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // must always include the resource being replaced among the assigned ones.
             ActivityResourceToReplace = AssignedActivityResources.First(resource => resource.EntityId.Id == replaceActivityResourceDialogData.EntityId.Id); 
 
-            // This adds proposals on top of those just copied from view data; the selected
-            // collection is not cleared first.
-            InitReplacingActivityResources(false);
+            // Proposals are built only when the view data did not already carry any.
+            if (_selectedActivityResources.Count == 0)
+            {
+                InitReplacingActivityResources(false);
+            }
         }
 
         /// <summary>
@@ -304,13 +306,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         #region method
         /// <summary>
         /// Rebuilds the candidate list from the activity's resources view model, copying each
-        /// candidate and its group memberships, then adds proposals from it. The
-        /// onlyNotAssignedResources argument is not passed on; proposals are always built with
-        /// false.
+        /// candidate and its group memberships, then rebuilds proposals from it, passing on the
+        /// onlyNotAssignedResources argument.
         /// </summary>
         internal void InitActivityResources(ActivityDialogActivityResourcesViewModel activityDialogActivityResourcesViewModel, bool onlyNotAssignedResources)
         {
             _availableActivityResources.Clear();
+            _selectedActivityResources.Clear();
             foreach (var activityResource in activityDialogActivityResourcesViewModel.AvailableActivityResources)
             {
                 AvailableActivityResourceViewModel newResource = CreateItemInAvailableActivityResources(true);
@@ -330,7 +332,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 }
             }
 
-            InitReplacingActivityResources(false);
+            InitReplacingActivityResources(onlyNotAssignedResources);
         }
 
         /// <summary>
@@ -374,9 +376,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             ReplaceActivityResourceDialogModel dialog = ParentViewModel as ReplaceActivityResourceDialogModel ?? TopMostViewModel as ReplaceActivityResourceDialogModel;
             if (dialog != null)
             {
-                // ActivityResourceToReplace is dereferenced without a null check, so it must be
-                // set before proposals are built.
-                EntityId projectGroupToReplaceId = dialog.ActivityResourceToReplace.ProjectGroupId;
+                // When ActivityResourceToReplace is null there is no group to replace.
+                EntityId projectGroupToReplaceId = dialog.ActivityResourceToReplace?.ProjectGroupId;
                 if (projectGroupToReplaceId != null && availableActivityResource.MemberOfProjectGroups != null)
                 {
                     AvailableActivityResourceProjectGroupMemberViewModel member = availableActivityResource
@@ -403,8 +404,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 return false;
             }
 
-            EntityId projectGroupToReplace = dialog.ActivityResourceToReplace.ProjectGroupId;
-            EntityId resourceRequestToReplace = dialog.ActivityResourceToReplace.ResourceRequestId;
+            EntityId projectGroupToReplace = dialog.ActivityResourceToReplace?.ProjectGroupId;
+            EntityId resourceRequestToReplace = dialog.ActivityResourceToReplace?.ResourceRequestId;
 
             bool isMemberOfProjectGroupToReplace = false;
             if (projectGroupToReplace != null && availableActivityResource.MemberOfProjectGroups != null)
