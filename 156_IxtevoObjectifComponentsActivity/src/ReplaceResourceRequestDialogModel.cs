@@ -646,7 +646,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // the end gives no days and so an average of 0.
             for (DateTime date = GetRequestDateFrom(); date <= GetRequestDateTo(); date = date.AddDays(1))
             {
-                if (ReplaceResourceRequestViewModelHelper.IsProjectAvailableDay(ProjectCalendar.Calendars, date))
+                if (ReplaceResourceRequestViewModelHelper.IsProjectAvailableDay(ProjectCalendar?.Calendars ?? Enumerable.Empty<CalendarViewModel>(), date))
                 {
                     totalCalendarDays++;
                     totalProjectUserWorkingTime += ReplaceResourceRequestViewModelHelper.GetAvailableWorkingTime(projectUser.ProjectUserAvailabilities.Calendars, date);
@@ -673,9 +673,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 {
                     // Selected candidates keep only the weekdays ticked in each of their
                     // availability calendars, so saved availability matches what was chosen.
-                    foreach (var calendarViewModel in resource.ProjectUserAvailabilities.Calendars)
+                    if (resource.ProjectUserAvailabilities != null)
                     {
-                        calendarViewModel.RemoveUnselectedWorkingWeekdays();
+                        foreach (var calendarViewModel in resource.ProjectUserAvailabilities.Calendars)
+                        {
+                            calendarViewModel.RemoveUnselectedWorkingWeekdays();
+                        }
                     }
                 }
                 else
