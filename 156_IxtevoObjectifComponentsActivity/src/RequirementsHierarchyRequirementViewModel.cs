@@ -333,6 +333,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 {
                     // Unlike the named setters, this branch raises only "Item[]" and does not call
                     // Validate.
+                    _additionalValues ??= new Dictionary<string, object>();
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
                 }
