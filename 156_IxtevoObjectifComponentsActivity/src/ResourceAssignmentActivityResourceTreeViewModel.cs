@@ -1099,9 +1099,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				{
 					var newActivityResourceWorkingTime = new ActivityResourceWorkingTimePerDayViewModel();
 					newActivityResourceWorkingTime.InitNew(EntityId, this);
-					// The activity id is taken from the parent row's EntityId, not from this row's
-					// ActivityId property.
-					newActivityResourceWorkingTime.ActivityId = this.ParentViewModel.EntityId;
+					// The activity id is taken from this row's ActivityId property.
+					newActivityResourceWorkingTime.ActivityId = this.ActivityId;
 					// This row's EntityId identifies the activity resource that owns the new
 					// per-day entry.
 					newActivityResourceWorkingTime.ActivityResourceId = this.EntityId;
