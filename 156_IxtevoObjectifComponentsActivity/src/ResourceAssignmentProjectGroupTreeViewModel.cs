@@ -101,8 +101,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
 			set
 			{
-				// The setter writes straight into the dictionary, so it needs AdditionalValues to
-				// have been set. It does not run validation.
+				// The setter writes straight into the dictionary, creating it first when
+				// AdditionalValues has not been set. It does not run validation.
+				if (_additionalValues == null)
+				{
+					_additionalValues = new System.Collections.Generic.Dictionary<string, object>();
+				}
 				_additionalValues[index] = value;
 				FirePropertyChanged("Item[]");
 			}
