@@ -145,8 +145,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                         return;
                 }
 
-                // Throws when AdditionalValues is null, for example before CopyFromViewData has
+                // Creates AdditionalValues when it is null, for example before CopyFromViewData has
                 // run or when the view data carried none.
+                if (_additionalValues == null)
+                    _additionalValues = new Dictionary<string, object>();
                 _additionalValues[index] = value;
 
                 FirePropertyChanged("Item[]");
