@@ -473,8 +473,22 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
                 resourceOffsetsFromFinish.Add(item, 0);
             }
 
+            var lastFinishDate = endDate;
+
+            if (!_activityDialogModel.ActivityDialogActivityResourcesView.ActivityResources.Any())
+                return finishDate;
+
             while (workloadToDistribute > 0)
             {
+                // Gives up after 500 days without any available working time. It reports the error
+                // and returns the last day on which time was found.
+                if ((lastFinishDate - finishDate).TotalDays > 500)
+                {
+                    finishDate = lastFinishDate;
+                    OutputProvider.Instance.AddMessage(MessageType.Error, $"Ressources are not available from {lastFinishDate.Date}");
+                    break;
+                }
+
                 var totalWorkingTimeavailable = CalculateWorkingTime(finishDate.Date,
                                                                         null,
                                                                         finishDate == endDate ? endDate.TimeOfDay : (TimeSpan?)null,
@@ -484,6 +498,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 
                 if (totalWorkingTimeavailable > 0)
                 {
+                    lastFinishDate = finishDate;
+
                     long delta;
 
                     if (workloadToDistribute > totalWorkingTimeavailable)
@@ -684,7 +700,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 
             foreach (var activityResource in _activityDialogModel.ActivityDialogActivityResourcesView.ActivityResources)
             {
-                if (ratio >= 0)
+                if (ratio >= 0 && !double.IsInfinity(ratio))
                 {
                     activityResource.PlannedWorkingTime = (long)(activityResource.PlannedWorkingTime * ratio);
 
@@ -818,7 +834,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 
         /// <summary>
         /// Sets each working-time entry's OffsetFromFinish so that OffsetFromStart +
-        /// OffsetFromFinish equals the day count found for its resource. Returns true if any entry
+        /// OffsetFromFinish equals one less than the day count found for its resource. Returns true if any entry
         /// changed.
         /// </summary>
         private bool RecalculateOffsetsFromFinish(Dictionary<ActivityDialogActivityResourceViewModel, long> offsets)
@@ -831,9 +847,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
                 {
                     foreach (var item in activityResource.ActivityResourceWorkingTimes)
                     {
-                        if (item.OffsetFromFinish + item.OffsetFromStart != resourceOffset)
+                        if (item.OffsetFromFinish + item.OffsetFromStart != resourceOffset - 1)
                         {
-                            item.OffsetFromFinish = resourceOffset - item.OffsetFromStart;
+                            item.OffsetFromFinish = resourceOffset - 1 - item.OffsetFromStart;
                             hasChanged = true;
                         }
                     }
