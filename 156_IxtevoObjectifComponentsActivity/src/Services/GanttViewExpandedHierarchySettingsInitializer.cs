@@ -53,9 +53,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 				}
 			}
 
-			// If nothing was stored because of the five-project limit, the count is zero and no
-			// roots are saved at all.
-			if (settings.GetHierarchyAsFlatList().Count() > 50)
+			// If nothing was stored because of the five-project limit, the expanded roots are
+			// saved without their children.
+			if (settings.GetHierarchyAsFlatList().Count() > 50 || projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded) > 5)
 			{
 				settings = new GanttViewExpandedActivityHierachySettings();
 				foreach (var projectRootViewModel in projectRootViewModels.Where(cur => cur != null && cur.IsExpanded))
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 				settings.RootActivities.Add(GetExpandedActivityAsHierarchy(activityViewModel));
 			}
 
-			if (settings.GetHierarchyAsFlatList().Count() > 50)
+			if (settings.GetHierarchyAsFlatList().Count() > 50 || projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded) > 5)
 			{
 				// The fallback keeps projects first, then activities, each without children.
 				settings = new GanttViewExpandedActivityHierachySettings();
