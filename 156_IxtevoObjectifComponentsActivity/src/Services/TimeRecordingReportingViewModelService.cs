@@ -48,9 +48,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
                     int weekOfYearValue = culturInfo.Calendar.GetWeekOfYear(firstDayOfWeek,
                         CalendarWeekRule.FirstDay,
                         culturInfo.DateTimeFormat.FirstDayOfWeek);
-                    // The year comes from the interval start, not the week start. A week starting
-                    // on 29 December 2025 but entered from 2 January 2026 is keyed "01 2026".
-                    intervalKey = $"{weekOfYearValue:d2} {intervalStartDate.Year}";
+                    // The year comes from the week start, like the week number, so the same week
+                    // always gets the same key whichever day of it the interval starts on.
+                    intervalKey = $"{weekOfYearValue:d2} {firstDayOfWeek.Year}";
                     break;
 
                 case TimeScaleUnit.Month:
