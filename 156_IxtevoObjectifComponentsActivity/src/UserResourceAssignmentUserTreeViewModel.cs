@@ -167,6 +167,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     DatabaseUserId = (EntityId)value;
                     return;
                 }
+                if (_additionalValues == null)
+                {
+                    _additionalValues = new Dictionary<string, object>();
+                }
                 _additionalValues[index] = value;
                 // "Item[]" is the change name that makes WPF refresh bindings to the indexer.
                 FirePropertyChanged("Item[]");
