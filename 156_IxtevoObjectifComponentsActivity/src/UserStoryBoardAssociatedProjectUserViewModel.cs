@@ -204,6 +204,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
       Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.UserStoryBoardAssociatedProjectUserViewData castedViewData = ((Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.UserStoryBoardAssociatedProjectUserViewData)(viewData));
       castedViewData.WorkingTime = WorkingTime;
       castedViewData.DatabaseUserLogin = DatabaseUserLogin;
+      castedViewData.MemberProjectGroupUuids = MemberProjectGroupUuids;
       castedViewData.DatabaseUserInitials = DatabaseUserInitials;
       castedViewData.ProjectUserId = ProjectUserId;
       castedViewData.UserId = UserId;
