@@ -142,6 +142,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				result = new IActorGeneralization();
 				parent.AddItemToOwnedElements(result);
 			}
+			else if (parentEntity == null)
+			{
+				result = new IActorGeneralization();
+			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
