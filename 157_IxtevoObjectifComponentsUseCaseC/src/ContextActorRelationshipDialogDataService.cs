@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				entity = new ContextActorRelationship(session);
 				entity.Instance.Parent = element;
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				// Unwraps the wrapper and retries with its instance, which should match the
 				// IElement branch.
