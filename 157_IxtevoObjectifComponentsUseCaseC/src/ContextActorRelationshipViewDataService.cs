@@ -81,7 +81,7 @@ protected override ContextActorRelationship CreateEntity(RiaSession session, obj
 	ContextActorRelationship parentEntityForContextActorRelationship = null;
 	
 	// The planned system is matched by its full type name, and only that parent becomes the owner
-	// wrapper. A null parent gets past the first two checks and reaches GetType() on the last one.
+	// wrapper. A null parent matches none of the checks, so no entity is created for it.
 	if(parentEntity != null && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.PlannedSystem")
 	{ 	
 		var plannedSystem = (AbstractDomainEntityWrapper)parentEntity;
@@ -94,7 +94,7 @@ protected override ContextActorRelationship CreateEntity(RiaSession session, obj
         parentEntityForContextActorRelationship = new ContextActorRelationship(session);
         parentEntityForContextActorRelationship.Instance.Parent = parentElement;
     }
-    else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+    else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
     {
         parentEntityForContextActorRelationship = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
     }
