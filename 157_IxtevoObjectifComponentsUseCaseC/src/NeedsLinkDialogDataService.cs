@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				entity = new NeedsLink(session);
 				entity.Instance.Parent = parent;
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity is IDomainEntityWrapper)
 			{
 				entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
