@@ -147,7 +147,7 @@ protected override NeedsLink CreateEntity(RiaSession session, object parentEntit
         parentEntityForNeedsLink = new NeedsLink(session);
         parentEntityForNeedsLink.Instance.Parent = parentElement;
     }
-    else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+    else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
     {
         parentEntityForNeedsLink = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
     }
