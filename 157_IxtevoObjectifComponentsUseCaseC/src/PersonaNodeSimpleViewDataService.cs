@@ -32,9 +32,9 @@ protected override void CopyFromEntity(
 			int depth,
 			IEnumerable<Filter> filter)
 		{
-// Persona is dereferenced without a null check, so a persona node must always have a persona with
-// an instance when a source entity is given.
-if (sourceEntity != null)
+// The custom colour is taken from the persona only when the node has one; a persona must then
+// have an instance.
+if (sourceEntity != null && sourceEntity.Persona != null)
 {
 		resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Persona.Instance, session);
 }
@@ -82,7 +82,7 @@ if (sourceEntity != null)
 			int depth,
 			IEnumerable<Filter> filter)
 		{
-if (sourceEntity != null)
+if (sourceEntity != null && sourceEntity.Persona != null)
 {
 		resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Persona.Instance, session);
 }
