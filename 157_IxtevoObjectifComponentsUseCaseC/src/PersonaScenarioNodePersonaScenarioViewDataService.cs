@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				personaScenario = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				personaScenario = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return personaScenario;
 		}
