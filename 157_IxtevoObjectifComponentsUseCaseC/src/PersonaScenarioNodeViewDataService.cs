@@ -24,10 +24,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// goes negative.
 			int num = Math.Max(0, depth - 1);
 
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.PersonaScenario != null)
 			{
 				// Runs before the null check on PersonaScenario below, so a node with no scenario
-				// fails here rather than being skipped.
+				// is skipped here.
 				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.PersonaScenario.Instance, session);
 			}
 
@@ -168,9 +168,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 		protected override void CopyFromEntityRevision(RiaSession session, PersonaScenarioNodeViewData resultViewData, object parentEntity, PersonaScenarioNodeRevision sourceEntity, int depth, IEnumerable<Filter> filter)
 		{
 			int num = Math.Max(0, depth - 1);
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.PersonaScenario != null)
 			{
-				// As for live nodes, a revision with no scenario fails here.
+				// As for live nodes, a revision with no scenario is skipped here.
 				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.PersonaScenario.Instance, session);
 			}
 
