@@ -76,8 +76,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 
 			ValidateName();
 			ValidateDescription();
-			// Runs on every Name or Description change and clears the duplicate error, while the
-			// HasDuplicateName flag itself stays as it was until set again.
+			// Runs on every Name or Description change and sets the duplicate error from the
+			// current HasDuplicateName flag.
 			ValidateHasDuplicateName();
 		}
 
@@ -239,6 +239,10 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 		private void ValidateHasDuplicateName()
 		{
 			string errorMessage = null;
+			if (_hasDuplicateName)
+			{
+				errorMessage = nameof(HasDuplicateName);
+			}
 
 			this.SetValidationError(nameof(this.HasDuplicateName), errorMessage);
 		}
