@@ -25,14 +25,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         public override void Execute(ActivityDialogInputControlFlowViewModel contextViewModel, object contextView)
         {
             // The wait cursor is forced here and reset in the finally block, including on the
-            // early return after the warning.
+            // early returns.
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(RiaFramework.RiaViewModel.ViewModel));
 
             try
             {
-                // This path uses Init, not QueryViewModelToProceed, so there is no null check on
-                // SourceActivityId here.
+                // This path uses Init, which returns null for a null SourceActivityId the way
+                // QueryViewModelToProceed does.
                 ActivityDialogModel dialogModel = Init(contextViewModel, contextView);
+                if (dialogModel == null)
+                {
+                    return;
+                }
                 // Only one dialog per source activity model is allowed; a repeated open shows a
                 // warning instead.
                 if (ViewService.IsWindowOpen(dialogModel))
@@ -65,6 +69,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             // The second argument is passed unchanged to QueryViewModel and is the same in every
             // query for an activity dialog in these commands.
+            if (contextViewModel.SourceActivityId == null)
+            {
+                return null;
+            }
             ActivityDialogModel dialogModel = ViewModelService.QueryViewModel<ActivityDialogModel>(
                         contextViewModel.SourceActivityId, 32767);
             dialogModel.IsReadOnly = true;
