@@ -651,7 +651,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             foreach (var workingTimePerDay in _activityWorkingTimesPerDay) {
                 // Dictionary.Add throws ArgumentException when two existing entries fall on the
                 // same day offset. The collection must therefore hold at most one entry per day.
-                _activityWorkingTimePerDayByDate.Add((workingTimePerDay.Date - intervalStart).Days, workingTimePerDay);
+                _activityWorkingTimePerDayByDate.Add((workingTimePerDay.Date - intervalStart.Date).Days, workingTimePerDay);
             }
         }
 
@@ -661,7 +661,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             // Both ends are included. An interval from 1 May to 7 May yields keys 0 to 6, which is
             // seven days.
             while (curDate <= intervalEndDate) {
-                var dateInt = (curDate.Date - intervalStart).Days;
+                var dateInt = (curDate.Date - intervalStart.Date).Days;
                 if (!_activityWorkingTimePerDayByDate.ContainsKey(dateInt)) {
                     // Days with no stored entry get a zero-hour entry, so the grid has a cell for
                     // every day of the interval.
