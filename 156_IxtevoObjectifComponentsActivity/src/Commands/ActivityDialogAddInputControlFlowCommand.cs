@@ -21,23 +21,23 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         #region Overrides
 
         /// <summary>
-        /// Excludes the activity itself and every activity it already flows into, so the dialog
-        /// offers only new sources.
+        /// Excludes the activity itself and every activity that already flows into it, so the
+        /// dialog offers only new sources.
         /// </summary>
         protected override IEnumerable<Filter> GetFilters(ActivityDialogModel contextViewModel)
         {
             var idsToFilter = new List<string>();
-            // A new activity has no EntityId yet, so only existing targets are excluded.
+            // A new activity has no EntityId yet, so only existing sources are excluded.
             if (contextViewModel.EntityId != null)
             {
                 idsToFilter.Add(contextViewModel.EntityId.Id);
             }
 
-            // Flows whose target is not set yet are skipped so no null id enters the list.
+            // Flows whose source is not set yet are skipped so no null id enters the list.
             idsToFilter.AddRange(
-                contextViewModel.OutputControlFlows
-                    .Where(ocf => ocf.TargetActivityId != null)
-                    .Select(ocf => ocf.TargetActivityId.Id)
+                contextViewModel.InputControlFlows
+                    .Where(icf => icf.SourceActivityId != null)
+                    .Select(icf => icf.SourceActivityId.Id)
             );
 
             // Ids are pipe-joined for the predicate parameter; for example ids "a", "b", "a"
