@@ -48,5 +48,15 @@ namespace ComponentViewModels.Tests
             Assert.Equal("7", ((QueryBrowserInfoData)Component.Server.OperationInputs.Single()).PreLoadedEntityId.Id);
             Assert.IsType<SystemContextViewModel>(Component.Panes.CallsOf("OpenBrowserPane").Single()[0]);
         }
+
+        [Fact]
+        public void ActivityCost_DuplicateNameErrorStaysAfterTheNameIsEdited()
+        {
+            var cost = new ActivityCostViewModel();
+            cost.HasDuplicateName = true;
+            cost.Name = "Travel";
+
+            Assert.False(string.IsNullOrEmpty(((System.ComponentModel.IDataErrorInfo)cost)["HasDuplicateName"]));
+        }
     }
 }
