@@ -58,5 +58,16 @@ namespace ComponentViewModels.Tests
 
             Assert.False(string.IsNullOrEmpty(((System.ComponentModel.IDataErrorInfo)cost)["HasDuplicateName"]));
         }
+
+        [Fact]
+        public void RealizeRequirements_ChangedTimeUnitIsWrittenToTheViewData()
+        {
+            var view = new ActivityRealizeRequirementsViewModel();
+            view.InitNew();
+            view.TimeUnit = Ixtevo.Objectif.Components.EntityComponent.EntityEnums.TimeUnit.Day;
+
+            Assert.Equal(Ixtevo.Objectif.Components.EntityComponent.EntityEnums.TimeUnit.Day,
+                view.GetViewData<ActivityRealizeRequirementsViewData>().TimeUnit);
+        }
     }
 }
