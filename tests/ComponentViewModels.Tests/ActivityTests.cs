@@ -69,5 +69,16 @@ namespace ComponentViewModels.Tests
             Assert.Equal(Ixtevo.Objectif.Components.EntityComponent.EntityEnums.TimeUnit.Day,
                 view.GetViewData<ActivityRealizeRequirementsViewData>().TimeUnit);
         }
+
+        [Fact]
+        public void CumulativeFlowDiagram_PackageIdErrorClearsWhenTheScopeTurnsToProject()
+        {
+            var dialog = new CumulativeFlowDiagramDialogModel();
+            dialog.ContextKind = Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Enums.CumulativeFlowDiagramContextKind.Package;
+            dialog.DisplayRequirementCount = !dialog.DisplayRequirementCount;
+            dialog.ContextKind = Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Enums.CumulativeFlowDiagramContextKind.Project;
+
+            Assert.True(string.IsNullOrEmpty(((System.ComponentModel.IDataErrorInfo)dialog)["ContextPackageId"]));
+        }
     }
 }
