@@ -626,8 +626,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 					return;
 				}
 				// Any other name, including read-only property names, is stored in
-				// AdditionalValues. This needs AdditionalValues to have been set, and the stored
+				// AdditionalValues, which is created when it has not been set, and the stored
 				// value then shadows the property on reads.
+				_additionalValues ??= new Dictionary<string, object>();
 				_additionalValues[index] = value;
 				FirePropertyChanged("Item[]");
 			}

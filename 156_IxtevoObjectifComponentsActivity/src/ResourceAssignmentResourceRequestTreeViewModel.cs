@@ -112,8 +112,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             }
             set
             {
-                // Writing through the indexer throws when AdditionalValues is null. Unlike the
+                // Writing through the indexer creates AdditionalValues when it is null. Unlike the
                 // property setter, it does not validate.
+                _additionalValues ??= new Dictionary<string, object>();
                 _additionalValues[index] = value;
                 FirePropertyChanged("Item[]");
             }
