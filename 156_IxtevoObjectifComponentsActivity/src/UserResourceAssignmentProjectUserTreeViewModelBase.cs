@@ -177,8 +177,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				if (index == "StereoTypeId") { StereoTypeId = (EntityId)value; return; }
 				if (index == "Name") { Name = (string)value; return; }
 				if (index == "ProjectStatus") { ProjectStatus = (ProjectStatusKind)value; return; }
-				// Names that match no property land here; this throws when AdditionalValues was
-				// never assigned, since the dictionary is then null.
+				// Names that match no property land here; AdditionalValues is created when it was
+				// never assigned.
+				_additionalValues ??= new Dictionary<string, object>();
 				_additionalValues[index] = value;
 				FirePropertyChanged("Item[]");
 			}
