@@ -560,6 +560,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
 				// Any name not matched above is stored as an extra value, and "Item[]" is raised
 				// so indexer bindings refresh.
+				_additionalValues ??= new Dictionary<string, object>();
 				_additionalValues[index] = value;
 				FirePropertyChanged("Item[]");
 			}
