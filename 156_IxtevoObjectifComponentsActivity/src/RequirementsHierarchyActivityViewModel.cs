@@ -145,9 +145,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     TimeUnit = (TimeUnit)value;
                 else
                 {
-                    // This needs AdditionalValues to be non-null; with no dictionary loaded the
-                    // assignment throws NullReferenceException. Unlike reads, named keys are never
-                    // written to the dictionary here.
+                    // AdditionalValues is created first when no dictionary was loaded. Unlike reads,
+                    // named keys are never written to the dictionary here.
+                    _additionalValues ??= new Dictionary<string, object>();
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
                 }

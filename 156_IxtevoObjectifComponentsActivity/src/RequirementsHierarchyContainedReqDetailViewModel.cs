@@ -145,6 +145,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     default:
                         // must be an AdditionalValue
 
+                        _additionalValues ??= new Dictionary<string, object>();
                         _additionalValues[index] = value;
                         // Writing into the dictionary does not go through the AdditionalValues
                         // setter. Only the indexer notification is raised here, and Validate is

@@ -259,8 +259,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 				}
 				else
 				{
-					// Any name not listed above is stored as an extended value; this throws if
-					// AdditionalValues has not been set yet.
+					// Any name not listed above is stored as an extended value; AdditionalValues is
+					// created first if it has not been set yet.
+					_additionalValues ??= new Dictionary<string, object>();
 					_additionalValues[index] = value;
 					// Raised by hand because writing into the dictionary does not go through the
 					// AdditionalValues setter.

@@ -154,7 +154,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                     StereoTypeHierarchy = (string)value;
                 else
                 {
-                    // AdditionalValues must be loaded first or this throws NullReferenceException.
+                    // AdditionalValues is created first when it has not been loaded.
+                    _additionalValues ??= new Dictionary<string, object>();
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
                 }
