@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas;
 using Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels;
@@ -79,6 +80,22 @@ namespace ComponentViewModels.Tests
             dialog.ContextKind = Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Enums.CumulativeFlowDiagramContextKind.Project;
 
             Assert.True(string.IsNullOrEmpty(((System.ComponentModel.IDataErrorInfo)dialog)["ContextPackageId"]));
+        }
+
+        [Fact]
+        public void ReplaceResourceDialog_KeepsTheProposalsItsDataAlreadyCarries()
+        {
+            var replaced = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.ActivityResource", "3", 1);
+            var bob = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectUser", "8", 1);
+            var dialog = Component.Loaded<ReplaceActivityResourceDialogModel>(new ReplaceActivityResourceDialogData
+            {
+                EntityId = replaced,
+                AssignedActivityResources = new ViewDataCollection<ActivityDialogActivityResourceViewData>(new List<ActivityDialogActivityResourceViewData> { new ActivityDialogActivityResourceViewData { EntityId = replaced } }),
+                AvailableActivityResources = new ViewDataCollection<AvailableActivityResourceViewData>(new List<AvailableActivityResourceViewData> { new AvailableActivityResourceViewData { ProjectUserId = bob, Name = "Bob" } }),
+                SelectedActivityResources = new ViewDataCollection<ActivityDialogActivityResourceViewData>(new List<ActivityDialogActivityResourceViewData> { new ActivityDialogActivityResourceViewData { ProjectUserId = bob, Name = "Bob" } })
+            });
+
+            Assert.Equal("Bob", dialog.SelectedActivityResources.Single().Name);
         }
     }
 }
