@@ -22,12 +22,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     public class ActivityActionNodeViewModel : GraphNodeViewModel
     {
         /// <summary>
-        /// Deviance commands on this node work on the linked activity element, so ActivityElement
-        /// must be set before they run or this throws.
+        /// Deviance commands on this node work on the linked activity element; with no element
+        /// nothing is yielded.
         /// </summary>
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            yield return ActivityElement.EntityId;
+            if (ActivityElement != null)
+                yield return ActivityElement.EntityId;
         }
         public ActivityActionNodeViewModel()
         {
