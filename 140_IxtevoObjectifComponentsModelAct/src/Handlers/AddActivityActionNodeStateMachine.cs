@@ -105,9 +105,12 @@ public class AddActivityActionNodeStateMachine : AddNodeStateMachine<ActivityAct
 		{
 			if (e.PropertyName == "StereoTypeId")
 			{
-				// First throws if the chosen id is not in the available stereotypes.
-				ElementStereoTypeViewModel selected = dialogModel.ActivityElement.Element.AvailableStereoTypes.First(st => st.EntityId == dialogModel.ActivityElement.Element.StereoTypeId);
-				TmpNode.ActivityElement.SetStereoType(selected.EntityId, selected.Name);
+				// Nothing is mirrored if the chosen id is not in the available stereotypes.
+				ElementStereoTypeViewModel selected = dialogModel.ActivityElement.Element.AvailableStereoTypes.FirstOrDefault(st => st.EntityId == dialogModel.ActivityElement.Element.StereoTypeId);
+				if (selected != null)
+				{
+					TmpNode.ActivityElement.SetStereoType(selected.EntityId, selected.Name);
+				}
 			}
 		};
 		return dialogModel;

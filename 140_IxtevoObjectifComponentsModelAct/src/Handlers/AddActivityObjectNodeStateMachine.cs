@@ -63,15 +63,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
                                                                                 {
                                                                                     if (e.PropertyName == "StereoTypeId")
                                                                                     {
-                                                                                        // First throws if the new StereoTypeId is absent
-                                                                                        // from AvailableStereoTypes, so the id must always
-                                                                                        // come from that collection.
+                                                                                        // Nothing is mirrored if the new StereoTypeId is absent
+                                                                                        // from AvailableStereoTypes.
                                                                                         var st =
                                                                                             dialogModel.ActivityElement.Element
-                                                                                                       .AvailableStereoTypes.First(
+                                                                                                       .AvailableStereoTypes.FirstOrDefault(
                                                                                                            st2 => st2.EntityId == dialogModel.ActivityElement.Element.StereoTypeId);
                                                                                                              
-                                                                                        TmpNode.ActivityElement.SetStereoType(st.EntityId, st.Name);
+                                                                                        if (st != null)
+                                                                                            TmpNode.ActivityElement.SetStereoType(st.EntityId, st.Name);
                                                                                     }
                                                                                 };
 
