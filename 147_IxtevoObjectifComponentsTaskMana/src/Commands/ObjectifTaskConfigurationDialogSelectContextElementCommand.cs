@@ -39,9 +39,9 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels.
 
             var selectedElementId = selectedElement.EntityId;
 
-            // The element is accepted when either its own type or its super type matches the
-            // configured context type; anything else aborts the selection with an exception.
-            if (selectedElementId.EntityTypeId != contextViewModel.ContextEntityTypeFullName && selectedElementId.EntitySuperTypeId != contextViewModel.ContextEntityTypeFullName)
+            // When a context type is configured, the element is accepted when either its own type
+            // or its super type matches it; anything else aborts the selection with an exception.
+            if (!string.IsNullOrEmpty(contextViewModel.ContextEntityTypeFullName) && selectedElementId.EntityTypeId != contextViewModel.ContextEntityTypeFullName && selectedElementId.EntitySuperTypeId != contextViewModel.ContextEntityTypeFullName)
             {
                 throw new Exception("Selected element is of wrong type.");
             }
