@@ -385,8 +385,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         /// <summary>
         /// Writes back the editable values and the eight typed child collections. The stereotype
-        /// name, the hierarchy, the revision time, the label position and the additional nodes and
-        /// edges are not written here.
+        /// name, the hierarchy, the revision time and the additional nodes and edges are not
+        /// written here.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData)
         {
@@ -396,6 +396,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
             localViewData.DiagramDescription = DiagramDescription;
             localViewData.DiagramContextName = DiagramContextName;
             localViewData.DiagramContextId = DiagramContextId;
+            localViewData.DiagramContextLabelPosition = DiagramContextLabelPosition;
 
             // Each collection is converted into fresh view data of its element type. The generic
             // argument has to match the view data class the child view models produce.

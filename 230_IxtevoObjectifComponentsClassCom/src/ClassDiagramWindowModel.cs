@@ -366,6 +366,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
             data.DiagramDescription = DiagramDescription;
             data.DiagramContextName = DiagramContextName;
             data.DiagramContextId = DiagramContextId;
+            data.DiagramContextLabelPosition = DiagramContextLabelPosition;
             data.ClassNodes = _classNodes.GetViewDataCollection<ClassDiagramClassNodeViewData>();
             data.ClassAssociationLinks = _classAssociationLinks.GetViewDataCollection<ClassDiagramClassAssociationLinkViewData>();
             data.ClassAggregationLinks = _classAggregationLinks.GetViewDataCollection<ClassAggregationLinkViewData>();

@@ -310,6 +310,7 @@ public class RequirementsDiagramWindowModel : DiagramViewModel
 		requirementsDiagramWindowData.DiagramDescription = DiagramDescription;
 		requirementsDiagramWindowData.DiagramContextName = DiagramContextName;
 		requirementsDiagramWindowData.DiagramContextId = DiagramContextId;
+		requirementsDiagramWindowData.DiagramContextLabelPosition = DiagramContextLabelPosition;
 		requirementsDiagramWindowData.RequirementDerivedLinks = _requirementDerivedLinks.GetViewDataCollection<RequirementDerivedLinkViewData>();
 		requirementsDiagramWindowData.RequirementNodes = _requirementNodes.GetViewDataCollection<RequirementNodeViewData>();
 		requirementsDiagramWindowData.RequirementRefinesLinks = _requirementRefinesLinks.GetViewDataCollection<RequirementRefinesLinkViewData>();

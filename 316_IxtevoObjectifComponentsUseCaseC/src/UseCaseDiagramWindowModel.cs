@@ -394,6 +394,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
             data.DiagramDescription = DiagramDescription;
             data.DiagramContextName = DiagramContextName;
             data.DiagramContextId = DiagramContextId;
+            data.DiagramContextLabelPosition = DiagramContextLabelPosition;
             // Each collection is written out as a fresh view data collection of its own element
             // type.
             data.UseCaseNodes = _useCaseNodes.GetViewDataCollection<UseCaseDiagramUseCaseNodeViewData>();
