@@ -389,7 +389,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling
 
 			// The lexer's and the parser's errors are added together, so the parse fails even if
 			// the only fault is a character the lexer could not read.
-			Int32 errors = (lexer.NumberOfSyntaxErrors + modelerParser.NumberOfSyntaxErrors);
+			Int32 errors = (lexer.ErrorMessages.Count + modelerParser.NumberOfSyntaxErrors);
 
 			// The tree is only handed out when there are no errors; on failure the out value stays
 			// null and the method returns false.
