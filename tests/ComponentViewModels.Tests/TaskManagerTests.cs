@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDatas;
 using Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels;
@@ -154,6 +156,26 @@ namespace ComponentViewModels.Tests
             var dialog = Assert.IsType<ObjectifTaskConfigurationDialogModel>(Component.View.ShownDialogs.Single());
             Assert.Null(dialog.EntityId);
             Assert.Same(pane, dialog.ParentViewModel);
+        }
+
+        [Fact]
+        public void Dialog_WithoutAContextTypeTakesTheElementPickedInTheOrganizationBrowser()
+        {
+            var dialog = Component.Loaded<ObjectifTaskConfigurationDialogModel>(new ObjectifTaskConfigurationDialogData
+            {
+                EntityId = Task(5, AccessKind.Write), Name = "Export", Interval = TaskInterval.EveryDay, IsOneMinuteIntervalAllowed = true,
+                AvailableTasks = new ViewDataCollection<AvailableTaskData>()
+            });
+            var browser = Component.Loaded<SelectOrganizationElementDialogModel>(new SelectOrganizationElementDialogData
+            {
+                EntityId = OrganizationId,
+                Packages = new LazyViewDataCollection<ViewData>(new List<ViewData> { new EntityContextViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Package", "3", 1) } })
+            });
+            browser.SelectedElement = browser.Packages.Single();
+
+            new ObjectifTaskConfigurationDialogSelectOrganizationContextElementCommand().ProcessSelection(dialog, browser);
+
+            Assert.Equal("3", dialog.ContextElementId.Id);
         }
 
         /// <summary>Answers each init request with a new, unsaved task dialog under the requested owner.</summary>
