@@ -144,6 +144,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				result = new IUseCaseGeneralization();
 				parent.AddItemToOwnedElements(result);
 			}
+			else if (parentEntity == null)
+			{
+				result = new IUseCaseGeneralization();
+			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
