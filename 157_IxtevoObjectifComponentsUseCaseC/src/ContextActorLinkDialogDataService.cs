@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 IElement owner = (IElement)parentEntity;
                 result = new ContextActorLink(session); result.Instance.Parent = owner;
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) { 
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) { 
                 result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             // Null is returned when the parent fits none of the supported kinds.
