@@ -65,6 +65,18 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
 
         /* MARK: - Window Methods */
         Dictionary<string, XamGridColumnFeatures> _columnFeatureMapping;
+        private readonly Dictionary<XamGrid, PropertyChangedEventHandler> _itemPropertyChangedHandlers = new Dictionary<XamGrid, PropertyChangedEventHandler>();
+
+        private PropertyChangedEventHandler GetItemPropertyChangedHandler(XamGrid xamGrid)
+        {
+            PropertyChangedEventHandler handler;
+            if (!_itemPropertyChangedHandlers.TryGetValue(xamGrid, out handler))
+            {
+                handler = (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                _itemPropertyChangedHandlers[xamGrid] = handler;
+            }
+            return handler;
+        }
 
         private void XamGridOnLoaded(object sender, RoutedEventArgs e)
         {
@@ -167,7 +179,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             {
                 foreach (ViewModel item in viewModel.SubElements)
                 {
-                    item.PropertyChanged += (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                    item.PropertyChanged += GetItemPropertyChangedHandler(xamGrid);
                 }
             }
         }
@@ -180,8 +192,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             {
                 foreach (ViewModel item in e.NewItems)
                 {
-                    item.PropertyChanged -= (s, args) => Item_PropertyChanged(xamGrid, s, args);
-                    item.PropertyChanged += (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                    item.PropertyChanged -= GetItemPropertyChangedHandler(xamGrid);
+                    item.PropertyChanged += GetItemPropertyChangedHandler(xamGrid);
                 }
             }
 
@@ -189,7 +201,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             {
                 foreach (ViewModel item in e.OldItems)
                 {
-                    item.PropertyChanged -= (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                    item.PropertyChanged -= GetItemPropertyChangedHandler(xamGrid);
                 }
             }
 

@@ -52,6 +52,19 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
         private bool _changeAllGridsSorting = true;
         private bool _isCellExitingEditMode;
         private string _changedPropertyName;
+        private readonly Dictionary<XamGrid, PropertyChangedEventHandler> _itemPropertyChangedHandlers = new Dictionary<XamGrid, PropertyChangedEventHandler>();
+
+        private PropertyChangedEventHandler GetItemPropertyChangedHandler(XamGrid xamGrid)
+        {
+            PropertyChangedEventHandler handler;
+            if (!_itemPropertyChangedHandlers.TryGetValue(xamGrid, out handler))
+            {
+                handler = (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                _itemPropertyChangedHandlers[xamGrid] = handler;
+            }
+            return handler;
+        }
+
         public RequirementsBacklogView()
         {
             InitializeComponent();
@@ -135,7 +148,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             {
                 foreach (ViewModel item in viewModel.SubElements)
                 {
-                    item.PropertyChanged += (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                    item.PropertyChanged += GetItemPropertyChangedHandler(xamGrid);
                 }
             }
         }
@@ -154,15 +167,15 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             {
                 foreach (ViewModel item in e.NewItems)
                 {
-                    item.PropertyChanged -= (s, args) => Item_PropertyChanged(xamGrid, s, args);
-                    item.PropertyChanged += (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                    item.PropertyChanged -= GetItemPropertyChangedHandler(xamGrid);
+                    item.PropertyChanged += GetItemPropertyChangedHandler(xamGrid);
                 }
             }
             if (e.Action == NotifyCollectionChangedAction.Remove && e.OldItems != null)
             {
                 foreach (ViewModel item in e.OldItems)
                 {
-                    item.PropertyChanged -= (s, args) => Item_PropertyChanged(xamGrid, s, args);
+                    item.PropertyChanged -= GetItemPropertyChangedHandler(xamGrid);
                 }
             }
             // Refreshes only when some column is sorted, so that added or removed rows take their
