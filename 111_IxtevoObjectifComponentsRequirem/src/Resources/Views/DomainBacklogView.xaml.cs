@@ -87,6 +87,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
 
             /* Column Features */
             _columnFeatureMapping = XamGridHelpers.GetCommonXamGridFeatureMapping();
+            if (sourceXamGrids.Contains(xamGrid) || targetXamGrids.Contains(xamGrid)) return;
 
             // Each grid is registered once, in the source list or the target list. Contains guards
             // against Loaded being raised again for the same grid.
