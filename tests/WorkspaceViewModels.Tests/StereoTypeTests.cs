@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierValidation;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
@@ -33,6 +34,15 @@ namespace WorkspaceViewModels.Tests
             Assert.True(PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY.IsReferenceProperty());
             Assert.False(PropertyTypeType.PTT_INVERSEREFERENCEPROPERTY.IsNotInverseReferenceProperty());
             Assert.True(PropertyTypeType.PTT_STRINGPROPERTY.IsNotReferenceProperty());
+        }
+
+        [Fact]
+        public void LiteralTextWithParenthesesIsLeftOutOfTheIdentifierPattern()
+        {
+            // The stereotype dialog checks its identifier pattern; text outside the {...} sections
+            // is literal, parentheses included, and cannot make identifiers unique.
+            Assert.True(IdentifierValidation.IsIdentifierPatternValid("Req(x)-{GUID}"));
+            Assert.False(IdentifierValidation.IsExplicitIdentifierPattern("UID(x)-{YYYY}"));
         }
 
         [Fact]
