@@ -32,10 +32,12 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 
             if (sourceEntity != null)
             {
-                // StereoType is dereferenced here without the null check done further down, so an
-                // organization without a stereotype relies on GetStereoTypeHierarchy accepting a
-                // null receiver.
-                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                // Called on StereoType only when one is assigned, like the null check done further
+                // down.
+                if (sourceEntity.StereoType != null)
+                {
+                    resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                }
             }
 
             if (sourceEntity != null)
