@@ -81,10 +81,12 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                     }
                     catch (Exception ex)
                     {
-                        // Errors are reported and rolled back here rather than rethrown, so the
-                        // dialog still closes below.
+                        // Errors are reported and rolled back here rather than rethrown, and the
+                        // dialog stays open with the user's input.
                         ErrorProvider.Instance.AddError(ex);
                         ViewModelService.RollbackConversation(conversation);
+                        this.IsWorking = false;
+                        return;
                     }
                     finally
                     {
@@ -102,8 +104,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, documentModel);
             }
 
-            // Reached after a handled failure too, so the dialog closes and is marked clean even
-            // when nothing was saved.
+            // Reached only after a successful save, so the dialog closes and is marked clean.
             contextViewModel.IsDirty = false;
             this.IsWorking = false;
             ViewModelService.ViewService.CloseView(contextView);
