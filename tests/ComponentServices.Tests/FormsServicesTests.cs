@@ -2,14 +2,21 @@ namespace ComponentServices.Tests
 {
     using System;
 
+    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.FormsComponent.FormsServices;
+    using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers;
     using Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServices;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerialization;
+    using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
 
     using Xunit;
 
@@ -47,6 +54,41 @@ namespace ComponentServices.Tests
             configuration.ImportType = ImportType.SystemMerge;
             configuration.IsVariantInProject = false;
             Assert.True(service.CanExecutePostSystemMergeOperation(null, context));
+        }
+    }
+
+    /// <summary>151's per-user form settings, saved as a dialog closes.</summary>
+    public class FormSettingsTests : IClassFixture<PostgreSqlDatabase>
+    {
+        [DatabaseFact]
+        public void ListViewSettingsAreSavedForADialogThatSentNoWindowSettings()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            EntityId userId, formId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var user = new DatabaseUser { Name = string.Empty, Login = "designer" };
+                var form = new Form { Name = "Review", ContextStereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)) };
+                session.Save(user);
+                session.Save(form);
+                session.Commit();
+                userId = EntityService.GetEntityId(session, user);
+                formId = EntityService.GetEntityId(session, form);
+            }
+
+            using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = userId }))
+            {
+                session.BeginTransaction();
+                FormSettingServices.UpdateFormSettings(session, session.QueryEntity<Form>(formId), new FormDialogData { ListViewSettings = "<ListViews />" }, null);
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal("<ListViews />", FormSettingServices.GetFormListViewSettings(session, session.QueryEntity<DatabaseUser>(userId), session.QueryEntity<Form>(formId)));
+            }
         }
     }
 }
