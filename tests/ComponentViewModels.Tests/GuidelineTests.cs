@@ -57,6 +57,20 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void Pane_ShowsThePositionOfTheChapterItSelectsOnLoad()
+        {
+            var pane = Component.Loaded<GuidelinePaneModel>(new GuidelinePaneData
+            {
+                EntityId = ProjectId,
+                Chapters = new ViewDataCollection<GuidelinePaneChapterViewData>(new[] { 2, 3 }
+                    .Select(i => new GuidelinePaneChapterViewData { EntityId = Chapter(i), Position = i, Headline = "Chapter " + i }).ToList())
+            });
+
+            Assert.True(pane.Chapters[0].IsSelected);
+            Assert.Equal(2, pane.SelectedChapterPosition);
+        }
+
+        [Fact]
         public void Pane_OverviewLeavesNoChapterSelected()
         {
             var pane = Pane(2);
