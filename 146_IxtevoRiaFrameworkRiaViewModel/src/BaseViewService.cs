@@ -144,7 +144,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
         {
             Action asyncAction = delegate { Dispatch(action, args); };
             // The priority is not passed on, so this matches the overload without a priority.
-            asyncAction.BeginInvoke(ar => asyncAction.EndInvoke(ar), null);
+            asyncAction.BeginInvoke(ar => { try { asyncAction.EndInvoke(ar); } catch (Exception) { } }, null);
         }
 
         public bool CheckAccess()
