@@ -2,15 +2,21 @@ namespace ComponentServices.Tests
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
 
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
+    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+    using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper;
     using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
 
     using Xunit;
 
@@ -57,6 +63,41 @@ namespace ComponentServices.Tests
 
             configuration.ImportType = ImportType.Import;
             Assert.False(service.CanExecutePostSystemMergeOperation(null, context));
+        }
+    }
+
+    /// <summary>
+    /// Test case order on a test case diagram, as 137's diagram extension keeps it.
+    /// </summary>
+    public class TestCaseDiagramOrderTests : IClassFixture<PostgreSqlDatabase>
+    {
+        [DatabaseFact]
+        public void ASuccessorMovedUpStaysAfterItsOtherPredecessor()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                TestCase Case(string name, long position)
+                {
+                    var testCase = new TestCase(session) { Name = name, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(TestCase)), Position = position };
+                    session.Save(testCase);
+                    return testCase;
+                }
+                void Flow(TestCase predecessor, TestCase successor) => session.Save(new TestCaseControlFlow(session) { Name = string.Empty, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(TestCaseControlFlow)), ParentSuccessorTestCase = successor, SuccessorTestCase = successor, PredecessorTestCase = predecessor });
+                // Search lost its predecessor and moved up to 0; Order also follows Setup at 4.
+                var search = Case("Search", 0);
+                var setup = Case("Setup", 4);
+                var order = Case("Order", 6);
+                Flow(search, order);
+                Flow(setup, order);
+
+                new TestCaseDiagramExtensionService().CalculateTestCaseOrderForSuccessorTestCases(session, search.SuccessorTestCases.ToList(), 0);
+
+                Assert.Equal(5, order.Position);
+                session.Rollback();
+            }
         }
     }
 }
