@@ -89,13 +89,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             _columnFeatureMapping = XamGridHelpers.GetCommonXamGridFeatureMapping();
             if (sourceXamGrids.Contains(xamGrid) || targetXamGrids.Contains(xamGrid)) return;
 
-            // Each grid is registered once, in the source list or the target list. Contains guards
-            // against Loaded being raised again for the same grid.
-            if (viewModel.IsSourceBacklog && !sourceXamGrids.Contains(xamGrid))
+            // Each grid is registered once, in the source list or the target list. The check above
+            // returns when Loaded is raised again for the same grid.
+            if (viewModel.IsSourceBacklog)
             {
                 sourceXamGrids.Add(xamGrid);
             }
-            else if (!viewModel.IsSourceBacklog && !targetXamGrids.Contains(xamGrid))
+            else
             {
                 targetXamGrids.Add(xamGrid);
             }

@@ -91,9 +91,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             if (sourceXamGrids.Contains(xamGrid) || targetXamGrids.Contains(xamGrid)) return;
             // Each grid is registered once in either the source or the target list; these lists
             // are the sets over which widths and sorting are kept in step.
-            if (viewModel.IsSourceBacklog && !sourceXamGrids.Contains(xamGrid))
+            if (viewModel.IsSourceBacklog)
                 sourceXamGrids.Add(xamGrid);
-            else if (!viewModel.IsSourceBacklog && !targetXamGrids.Contains(xamGrid))
+            else
                 targetXamGrids.Add(xamGrid);
             var backlogViewModel = (RequirementsBacklogViewModel)viewModel.ParentViewModel;
             var columnWidths = viewModel.GetColumnWidths();
