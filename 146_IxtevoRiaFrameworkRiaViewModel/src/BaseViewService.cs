@@ -142,9 +142,8 @@ namespace Ixtevo.RiaFramework.RiaViewModel
 
         public virtual void AsyncDispatch(Delegate action, DispatcherPriority dispatcherPriority, params object[] args)
         {
-            Action asyncAction = delegate { Dispatch(action, args); };
             // The priority is not passed on, so this matches the overload without a priority.
-            asyncAction.BeginInvoke(ar => { try { asyncAction.EndInvoke(ar); } catch (Exception) { } }, null);
+            AsyncDispatch(action, args);
         }
 
         public bool CheckAccess()
