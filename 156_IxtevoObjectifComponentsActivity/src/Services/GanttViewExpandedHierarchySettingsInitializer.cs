@@ -42,10 +42,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 		public static GanttViewExpandedActivityHierachySettings Init(IEnumerable<ProjectRootViewModel> projectRootViewModels)
 		{
 			var settings = new GanttViewExpandedActivityHierachySettings();
+			var expandedProjectsWithActivities = projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded);
 			
 			// Project subtrees are stored only when at most five expanded projects have
 			// activities; otherwise the list stays empty until the fallback.
-			if (projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded) <= 5)
+			if (expandedProjectsWithActivities <= 5)
 			{
 				foreach (var projectRootViewModel in projectRootViewModels.Where(cur => cur != null && cur.IsExpanded))
 				{
@@ -55,7 +56,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 
 			// If nothing was stored because of the five-project limit, the expanded roots are
 			// saved without their children.
-			if (settings.GetHierarchyAsFlatList().Count() > 50 || projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded) > 5)
+			if (settings.GetHierarchyAsFlatList().Count() > 50 || expandedProjectsWithActivities > 5)
 			{
 				settings = new GanttViewExpandedActivityHierachySettings();
 				foreach (var projectRootViewModel in projectRootViewModels.Where(cur => cur != null && cur.IsExpanded))
@@ -70,8 +71,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 		public static GanttViewExpandedActivityHierachySettings Init(IEnumerable<ProjectRootViewModel> projectRootViewModels, IEnumerable<ActivityViewModel> activityViewModels)
 		{
 			var settings = new GanttViewExpandedActivityHierachySettings();
+			var expandedProjectsWithActivities = projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded);
 			
-			if (projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded) <= 5)
+			if (expandedProjectsWithActivities <= 5)
 			{
 				foreach (var projectRootViewModel in projectRootViewModels.Where(cur => cur != null && cur.IsExpanded))
 				{
@@ -85,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 				settings.RootActivities.Add(GetExpandedActivityAsHierarchy(activityViewModel));
 			}
 
-			if (settings.GetHierarchyAsFlatList().Count() > 50 || projectRootViewModels.Count(cur => cur != null && cur.RootActivities.Any() && cur.IsExpanded) > 5)
+			if (settings.GetHierarchyAsFlatList().Count() > 50 || expandedProjectsWithActivities > 5)
 			{
 				// The fallback keeps projects first, then activities, each without children.
 				settings = new GanttViewExpandedActivityHierachySettings();
