@@ -13,6 +13,7 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServices;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerialization;
+    using Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.RenderService;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
@@ -29,6 +30,8 @@ namespace ComponentServices.Tests
         [Fact]
         public void AFormsLayoutIsLoadedAtItsStoredSize_AFormWithoutLayoutIsRefused()
         {
+            // The server has its reporting services loaded, whose WPF types Mono can't load.
+            Assert.NotNull(typeof(ViewRenderService).Assembly);
             var form = new Form { Name = "Review", FormLayout = FormToXmlSerializer.Serialize(new FormLayoutViewData { Width = 640, Height = 480, Controls = new ViewDataCollection<FormControlViewData>(), Buttons = new ViewDataCollection<FormLayoutButtonViewData>() }, false) };
 
             var layout = Assert.IsType<FormLayoutViewData>(new LayoutService().ExecuteCommand("LoadLayout", null, form, new ViewData[0], null));

@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
                 foreach (Type type in assemblyTypes)
                 {
-                    if (!type.IsInterface && !type.IsAbstract && typeof(IFormCustomControlSerializer).IsAssignableFrom(type))
+                    if (IsFormCustomControlSerializer(type))
                     {
                         // Each concrete serializer needs a public parameterless constructor.
                         // Otherwise Activator throws inside the static constructor and this type
@@ -141,6 +141,26 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
             }
 
             _logger.Info("Initializing custom controls finished.");
+        }
+
+        /// <summary>
+        /// A type whose base types can't be loaded (e.g. WPF types where the runtime has no WPF)
+        /// is no custom control serializer.
+        /// </summary>
+        private static bool IsFormCustomControlSerializer(Type type)
+        {
+            try
+            {
+                return !type.IsInterface && !type.IsAbstract && typeof(IFormCustomControlSerializer).IsAssignableFrom(type);
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+            catch (System.IO.FileNotFoundException)
+            {
+                return false;
+            }
         }
 
         protected bool SerializeCustomControl(FormControlViewData formControl, XmlWriter writer)
