@@ -34,7 +34,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
         // The semantic element behind the diagram element is looked up again as a UseCaseDiagram
         // entity; it feeds the simple view added at the end of this method.
         sourceEntity_UseCaseDiagram = EntityService.QueryEntity<UseCaseDiagram>(session, EntityService.GetEntityId(session, (object)((IDiagramElement)sourceEntity.Instance).SemanticElement));
-				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.UseCaseDiagram.Instance, session);
+				if (sourceEntity.UseCaseDiagram != null)
+					resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.UseCaseDiagram.Instance, session);
       }
       if ( sourceEntity != null)
             {
