@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 result.Instance.Parent = parent;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                result = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 
             return result;
         }
