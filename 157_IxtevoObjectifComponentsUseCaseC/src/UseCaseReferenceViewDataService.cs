@@ -99,11 +99,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
         {
             if (parentEntity is IPackage clientPackage)
             {
-                // The use case is resolved before the search, and the lambda reads useCase.Id, so
-                // an unknown UseCaseId throws instead of falling back to creating an entity.
+                // The use case is resolved before the search; with no use case, or no live match,
+                // a new entity is created.
                 IUseCase useCase = session.QueryEntity<IUseCase>(sourceViewData.UseCaseId);
                 UseCaseReference entity = clientPackage.GetUseCaseReferences(session)
-                    .FirstOrDefault(ucRef => ucRef.UseCase.Id == useCase.Id);
+                    .FirstOrDefault(ucRef => !ucRef.IsEntityDeleted && useCase != null && ucRef.UseCase != null && ucRef.UseCase.Id == useCase.Id);
                 // A match that is marked deleted is ignored and a fresh reference is created
                 // instead.
                 if (entity != null && !entity.IsEntityDeleted)
