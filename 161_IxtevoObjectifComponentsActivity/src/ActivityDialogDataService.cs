@@ -606,11 +606,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                     "AdditionalChildren", sourceEntity, filter, childCounts);
             }
 
-            var project = sourceEntity.Project;
-            // The day length comes straight from the revision's project, with no 8-hour fallback.
-            resultViewData.TicksPerDay = project.DefaultWorkingTimePerDay;
-            var childActivities = sourceEntity.ChildActivities;
-            var numOfChildActivities = childActivities.Count;
+            var project = sourceEntity != null ? sourceEntity.Project : null;
+            // The day length comes from the revision's project, and falls back to 8 hours as for live tasks.
+            resultViewData.TicksPerDay = project != null ? project.DefaultWorkingTimePerDay : System.TimeSpan.FromHours(8).Ticks;
+            var childActivities = sourceEntity != null ? sourceEntity.ChildActivities : null;
+            var numOfChildActivities = childActivities != null ? childActivities.Count : 0;
             resultViewData.IsCompositeActivity = numOfChildActivities > 0;
 
 
