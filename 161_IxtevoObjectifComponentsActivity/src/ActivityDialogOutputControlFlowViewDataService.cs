@@ -63,17 +63,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 		}
 
 		/// <summary>
-		/// An Activity parent is set as the target here, the same end that CopyToEntity then
-		/// overwrites with TargetActivityId. An IElement parent only takes ownership.
+		/// An Activity parent is set as the source here, while CopyToEntity sets the target
+		/// from TargetActivityId. An IElement parent only takes ownership.
 		/// </summary>
 		protected override ControlFlow CreateEntity(RiaSession session, object parentEntity)
 		{
 			ControlFlow controlFlow = null;
 			if (parentEntity is Activity)
 			{
-				Activity targetActivity = (Activity)parentEntity;
+				Activity sourceActivity = (Activity)parentEntity;
 				controlFlow = new ControlFlow();
-				controlFlow.TargetActivity = targetActivity;
+				controlFlow.SourceActivity = sourceActivity;
 			}
 			else if (parentEntity is IElement)
 			{
