@@ -85,12 +85,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // The revision's project and activity are resolved to live entities by UUID, so
                 // the context ids point at current records. The activity may no longer exist, in
                 // which case its id is null.
-                Project contextProject = LocateElementsServices.GetEntityByUuid<Project>(session,
+                Project contextProject = sourceEntity.Project == null
+                                           ? ( Project ) null
+                                           : LocateElementsServices.GetEntityByUuid<Project>(session,
                                                                                       ((IElementRevision) sourceEntity.Project).Uuid
                                                                                                   .ToString());
                 Activity contextActivity = LocateElementsServices.GetEntityByUuid<Activity>(session,
                                                                                          ((IElementRevision) sourceEntity).Uuid.ToString());
-                resultViewData.ContextProjectId = EntityService.GetEntityId(session, ( object ) contextProject);
+                resultViewData.ContextProjectId = contextProject == null
+                                                    ? ( EntityId ) null
+                                                    : EntityService.GetEntityId(session, ( object ) contextProject);
                 resultViewData.ContextActivityId = contextActivity == null
                                                      ? ( EntityId ) null
                                                      : EntityService.GetEntityId(session, ( object ) contextActivity);
