@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 entity.Instance.Parent = element;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
-                entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 
             return entity;
         }
