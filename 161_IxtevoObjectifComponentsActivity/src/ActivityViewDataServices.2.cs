@@ -223,8 +223,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                     resultViewData.CurrencyUnit = calculated.CurrencyUnit;
                     resultViewData.AgileEarnedValueDataPoints = calculated.AgileEarnedValueDataPoints;
                     resultViewData.VelocityDataPoints = calculated.VelocityDataPoints;
-                    // RequirementWorkloadPerStateDataPoints is copied on neither path from the
-                    // calculated result. It is filled only in the null-source branch below.
+                    resultViewData.RequirementWorkloadPerStateDataPoints = calculated.RequirementWorkloadPerStateDataPoints;
+                    // RequirementWorkloadPerStateDataPoints is copied from the calculated result
+                    // as well. The null-source branch below fills it with an empty collection.
                     return;
                 }
                 // With no source entity, each chart gets an empty collection instead of null.
