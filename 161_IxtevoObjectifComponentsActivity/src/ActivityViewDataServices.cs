@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     protected override void CopyFromEntity(RiaSession session, ProjectResourceWorkloadChartInstanceViewData resultViewData, object parentEntity, ProjectResourceWorkloadChartInstance sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
     {
 
-      if (sourceEntity != null)
+      if (sourceEntity != null && sourceEntity.StereoType != null)
       {
         // Both the wrapper's stereotype and the instance's stereotype are read. They are separate
         // properties.
