@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // through a parent property.
                 parentElement.AddItemToOwnedElements(entity);
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 IDomainEntityWrapper wrapper = (IDomainEntityWrapper)parentEntity;
 
