@@ -30,9 +30,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
         /// <param name="sourceEntity">As source entity.</param>
         protected override void CopyFromEntity(RiaSession session, EarnedValueChartInstanceViewData resultViewData, Object parentEntity, EarnedValueChartInstance sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            // The stereotype hierarchy is read from the chart's own stereotype, which must be set
-            // whenever a source entity is given.
-            if (sourceEntity != null)
+            // The stereotype hierarchy is read from the chart's own stereotype, which may be unset
+            // for a chart created under an element.
+            if (sourceEntity != null && sourceEntity.StereoType != null)
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 
             if (sourceEntity != null)
