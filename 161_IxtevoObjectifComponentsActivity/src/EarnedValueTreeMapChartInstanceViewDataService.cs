@@ -15,10 +15,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     {
 		protected override void CopyFromEntity(RiaSession session, ActivityViewDatas.EarnedValueTreeMapChartInstanceViewData resultViewData, object parentEntity, EarnedValueTreeMapChartInstance sourceEntity, System.Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.StereoType != null)
 			{
-				// The stereotype is dereferenced without a null check, so an instance with no
-				// stereotype throws here.
+				// The hierarchy is only filled in when the instance has a stereotype.
 				resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 			}
 			if (sourceEntity != null)
