@@ -159,10 +159,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 instanceSettings.ViewUuid = uuid;
             }
 
-            // ViewSettings must be present in the incoming data; only these two settings are
-            // written back.
-            instanceSettings.OnlyShowAssociatedRequirements = sourceViewData.ViewSettings.OnlyShowAssociatedRequirements;
-            instanceSettings.SortingKind = sourceViewData.ViewSettings.SortingKind;
+            // Only these two settings are written back, and only when ViewSettings is present in
+            // the incoming data.
+            if (sourceViewData.ViewSettings != null)
+            {
+                instanceSettings.OnlyShowAssociatedRequirements = sourceViewData.ViewSettings.OnlyShowAssociatedRequirements;
+                instanceSettings.SortingKind = sourceViewData.ViewSettings.SortingKind;
+            }
             session.SaveOrUpdate(instanceSettings);
 
             // The activity state is replaced by whatever ActivityStateId the client sends.
