@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 resultViewData.ReportMaxDateRelativeIntervalTimeUnit = (long)RelativeIntervalTimeUnit.Month;
                 resultViewData.ReportMaxDateRelativeIntervalCount = 12;
             }
-            else if (sourceEntity.Package.GetProject().StereoType.IsStereotypeOrSubStereotypeOf("Portfolio") == true)
+            else if ((sourceEntity.Package != null ? sourceEntity.Package.GetProject() : sourceEntity.Instance.Parent.CastToIElement().GetProject()).StereoType.IsStereotypeOrSubStereotypeOf("Portfolio") == true)
             {
                 resultViewData.IsPortfolio = true;
             }
