@@ -34,10 +34,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             IEnumerable<object>           availableActivityResources = new List<object>();
             IEnumerable<ActivityResource> selectedActivityResources = new List<ActivityResource>();
 
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.Activity != null)
             {
-                // Assumes the source resource has an Activity and that activity has a Project;
-                // either being null throws here, before the Activity null check further down.
+                // Assumes the activity has a Project; a null Project throws here.
                 assignedActivityResources = sourceEntity.Activity.ActivityResources;
 
                 Project project = sourceEntity.Activity.Project;
