@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             // Clamped so depth never goes below 0.
             var decreasedDepth = Math.Max(0, depth - 1);
 
-            ProjectUser sourceUser = null;
+            ProjectUser sourceUser = sourceEntity as ProjectUser;
 
         
         if (sourceUser != null)
