@@ -43,13 +43,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 {
                     // A request with no complete date range needs root activities to take its
                     // period from. Without them no interval can be checked.
-                    if (!sourceEntity.Project.RootActivities.Any())
+                    if (sourceEntity.Project == null || !sourceEntity.Project.RootActivities.Any())
                     {
                         throw new Exception("_MESSAGE_|ResourceRequest_NoValidTimePeriodForRequest");
                     }
                 }
                 
-                if (sourceEntity.Project.RootActivities.Any())
+                if (sourceEntity.Project != null && sourceEntity.Project.RootActivities.Any())
                 {
                     resultViewData.ProjectStartDate =
                         sourceEntity.Project.RootActivities.Min(act => act.StartDate);
@@ -59,7 +59,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 
                 List<ResourcePoolUser> appropriateResourcePoolUsers = new List<ResourcePoolUser>();
                 List<ProjectUser> appropriateProjectUsers = new List<ProjectUser>();
-                IEnumerable<ProjectUser> projectUsers = sourceEntity.Project.ProjectUsers;
+                IEnumerable<ProjectUser> projectUsers = sourceEntity.Project != null
+                    ? (IEnumerable<ProjectUser>)sourceEntity.Project.ProjectUsers
+                    : Enumerable.Empty<ProjectUser>();
                 foreach (ResourcePoolUser poolUser in sourceEntity.ResourcePool.ResourcePoolUsers)
                 {
                     User resourcePoolUser = poolUser.User;
@@ -200,9 +202,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 
             long plannedTimeMax = 0;
             DateTime currentDateTime = fromDateTime;
-            // Steps one day at a time, and the day of toDateTime itself is never checked. With an
+            // Steps one day at a time, including the day of toDateTime itself. With an
             // open request (MinValue to MaxValue) this loop runs over the whole DateTime range.
-            while (currentDateTime.Date < toDateTime.Date)
+            while (currentDateTime.Date <= toDateTime.Date)
             {
                 List<Calendar> calendars =
                     appropriateCalendars.Where(c => IsDateInTimespan(currentDateTime, c.ValidFromDate, c.ValidToDate)).ToList();
@@ -212,6 +214,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                     // together, and the peak daily total over the span is kept. For example,
                     // calendars of 10 and 15 on one day give 25.
                     plannedTimeMax = Math.Max(plannedTimeMax, calendars.Sum(cal => cal.AvailableWorkingTime));
+                }
+
+                if (currentDateTime.Date == toDateTime.Date)
+                {
+                    break;
                 }
 
                 currentDateTime = currentDateTime.AddDays(1);
