@@ -96,12 +96,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 			 
 			targetEntity.RelativeWorkload = sourceViewData.RelativeWorkload; 
 			// Stereotype and current state are written before the requirement reference is
-			// compared, so they always land on the requirement that was attached on entry.
-			if (targetEntity.Requirement != null && targetEntity.Requirement.Instance != null) 
+			// updated, and only when the view data still refers to the attached requirement.
+			if (targetEntity.Requirement != null && targetEntity.Requirement.Instance != null && sourceViewData.RequirementId != null && sourceViewData.RequirementId.EqualsIgnoreVersion(session.GetEntityId(targetEntity.Requirement))) 
 			{
 				targetEntity.Requirement.Instance.StereoType = session.QueryEntity<IStereoType>(sourceViewData.RequirementStereoTypeId); 
 			} 
-			if (targetEntity.Requirement != null && targetEntity.Requirement.Instance != null)
+			if (targetEntity.Requirement != null && targetEntity.Requirement.Instance != null && sourceViewData.RequirementId != null && sourceViewData.RequirementId.EqualsIgnoreVersion(session.GetEntityId(targetEntity.Requirement)))
 			{
 				targetEntity.Requirement.Instance.CurrentState = session.QueryEntity<IState>(sourceViewData.RequirementCurrentStateId);
 			}
