@@ -21,14 +21,17 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             // AppGen ExtensionPoint=ClassCopyFromEntity Class=AssignableGroupViewData
             // AppGen EndExtensionPoint
 
-            // Calculation of availability.
-            resultViewData.MaxAvailableRelativeAvailability = Math.Max(0, 1 - sourceEntity.MemberOfGroup.Sum(m => m.RelativeAvailability));
-            // Example: members holding 0.6 and 0.6 sum to 1.2, so the free share is clamped to 0
-            // rather than -0.2.
-            resultViewData.RelativeAvailability = resultViewData.MaxAvailableRelativeAvailability;
+            if (sourceEntity != null)
+            {
+                // Calculation of availability.
+                resultViewData.MaxAvailableRelativeAvailability = Math.Max(0, 1 - sourceEntity.MemberOfGroup.Sum(m => m.RelativeAvailability));
+                // Example: members holding 0.6 and 0.6 sum to 1.2, so the free share is clamped to 0
+                // rather than -0.2.
+                resultViewData.RelativeAvailability = resultViewData.MaxAvailableRelativeAvailability;
 
-            // This runs before the null check on sourceEntity below, so a null group throws here.
-            resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                // This runs only for an existing group, ahead of the copy below.
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+            }
 
             // AppGen ExtensionPoint=ClassCopyFromEntity Class=AssignableGroupViewData
             // AppGen EndExtensionPoint

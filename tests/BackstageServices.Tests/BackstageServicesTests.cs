@@ -208,5 +208,29 @@ namespace BackstageServices.Tests
                 Assert.Equal("Web link", EntityService.QueryEntity<ViewGroupLinkItem>(session, itemId).StereoType.Name);
             }
         }
+
+        /// <summary>
+        /// A group to be assigned, prepared new under its project (no group yet): 167's
+        /// AssignableGroupViewDataService takes the owner from the project.
+        /// </summary>
+        [DatabaseFact]
+        public void ANewAssignableGroup_IsInitialisedUnderItsProject()
+        {
+            EntityId projectId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Apollo" };
+                session.SaveOrUpdate(project);
+                session.Commit();
+                projectId = EntityService.GetEntityId(session, project);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var viewData = ViewDataServiceFactory.InitViewData<AssignableGroupViewData>(session, EntityService.QueryEntity<Project>(session, projectId));
+                Assert.True(projectId.EqualsIgnoreVersion(viewData.OwnerEntityId));
+            }
+        }
     }
 }
