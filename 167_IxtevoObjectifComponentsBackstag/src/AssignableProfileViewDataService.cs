@@ -20,15 +20,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             // AppGen ExtensionPoint=ClassCopyFromEntity Class=AssignableProfileViewData
             // AppGen EndExtensionPoint
 
-            resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+            if (sourceEntity != null)
+            {
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+            }
 
             // AppGen ExtensionPoint=ClassCopyFromEntity Class=AssignableProfileViewData
             // AppGen EndExtensionPoint
 
             if (sourceEntity != null)
             {
-                // Name is only set for an existing profile. The hierarchy line above dereferences
-                // sourceEntity before the null check.
+                // Name is only set for an existing profile. The hierarchy line above is likewise
+                // only set for an existing profile.
                 resultViewData.Name = sourceEntity.Name;
 
                 // AppGen ExtensionPoint=PropsCopyFromEntity Class=AssignableProfileViewData
