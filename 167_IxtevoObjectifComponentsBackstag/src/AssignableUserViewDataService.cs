@@ -22,15 +22,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             // AppGen ExtensionPoint=ClassCopyFromEntity Class=AssignableUserViewData
             // AppGen EndExtensionPoint
 
-            // Calculation of availability.
-            resultViewData.MaxAvailableRelativeAvailability = Math.Max(0, 1 - sourceEntity.MemberOfGroup.Sum(m => m.RelativeAvailability));
-            // Example: group shares of 0.5 and 0.25 give 0.25 free, and sums above 1 are clamped
-            // to 0. The preselected share starts at that free maximum.
-            resultViewData.RelativeAvailability = resultViewData.MaxAvailableRelativeAvailability;
+            if (sourceEntity != null)
+            {
+                // Calculation of availability.
+                resultViewData.MaxAvailableRelativeAvailability = Math.Max(0, 1 - sourceEntity.MemberOfGroup.Sum(m => m.RelativeAvailability));
+                // Example: group shares of 0.5 and 0.25 give 0.25 free, and sums above 1 are clamped
+                // to 0. The preselected share starts at that free maximum.
+                resultViewData.RelativeAvailability = resultViewData.MaxAvailableRelativeAvailability;
 
-            // This runs before the null check on sourceEntity below, so a null source or
-            // stereotype throws here and the null branch further down is never reached.
-            resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                // This runs only when sourceEntity is set, so a null source reaches the null
+                // branch further down; a null stereotype still throws here.
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+            }
 
             // AppGen ExtensionPoint=ClassCopyFromEntity Class=AssignableUserViewData
             // AppGen EndExtensionPoint
