@@ -33,10 +33,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             IEnumerable projectBacklogs = new List<IPackage>();
             IEnumerable projectPackages = new List<IPackage>();
             // parent data
-            if (sourceEntity != null && sourceEntity.ValueStreamProject != null)
+            if (sourceEntity != null && sourceEntity.ValueStreamProject != null && sourceEntity.ValueStreamProject.StereoType != null)
             {
-                // StereoType is dereferenced without a null check, so a value stream project with
-                // no stereotype throws here.
+                // The hierarchy is only read when the value stream project has a stereotype.
                 resultViewData.ValueStreamProjectStereoTypeHierarchy = sourceEntity.ValueStreamProject.StereoType.GetStereoTypeHierarchy((RiaSession)session);
             }
 
