@@ -27,9 +27,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
       
       GrandChildCounts grandChildCounts = null;
       
-      // Grandchild counts are looked up only for a top-level request at depth 1; at other depths
-      // null is passed on.
-      if (depth == 1)
+      // Grandchild counts are looked up only for a top-level request at depth 1 for an existing
+      // user; otherwise null is passed on.
+      if (depth == 1 && sourceEntity != null)
       {
         EntityId id = EntityService.GetEntityId(session, sourceEntity);
   
