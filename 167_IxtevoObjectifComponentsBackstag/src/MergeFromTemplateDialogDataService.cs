@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             // Stays true when the project has no template id or the template can no longer be
             // found, which triggers the fallback below.
             bool isDeleted = true;
-            if (sourceEntity.SourceTemplateUuid.HasValue)
+            if (sourceEntity != null && sourceEntity.SourceTemplateUuid.HasValue)
             {
                 templateProject = session.QueryElement<Project>(sourceEntity.SourceTemplateUuid.Value);
                 if (templateProject != null)
@@ -51,9 +51,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             // Without a live template the project itself is loaded and used as the template, and
             // its name, or an empty string, is shown.
-            if (isDeleted)
+            if (isDeleted && sourceEntity != null)
             {
-                // sourceEntity is dereferenced here, before the null check further down.
+                // Only an existing project can be loaded here.
                 templateProject = session.QueryElement<Project>(sourceEntity.Ouid);
                 resultViewData.SourceTemplateName = templateProject?.Name ?? string.Empty;
             }
