@@ -208,8 +208,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                     }
                     else
                     {
-                        // A new property is stored without its own project's Uuid in its context
-                        // list, whereas new placeholders get theirs in InitContextPlaceholders.
+                        // A new property already holds its own project's Uuid in its context
+                        // list (TryInitConfigurationProperty adds it), as new placeholders do in InitContextPlaceholders.
                         configurationProperties[configurationProperty.Name] = configurationProperty;
                     }
                 }
