@@ -79,13 +79,17 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             if (targetEntity.StereoType == null)
             {
-                // Falls back to the global Organization stereotype, but the next assignment
-                // replaces it with the stereotype chosen on the screen.
+                // Falls back to the global Organization stereotype; a stereotype chosen on the
+                // screen replaces it below.
                 targetEntity.StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Organization));
             }
 
             targetEntity.Name = sourceViewData.Name;
-            targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            IStereoType chosenStereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            if (chosenStereoType != null)
+            {
+                targetEntity.StereoType = chosenStereoType;
+            }
 
             // The organization is saved before its children so they can point to a stored parent.
             session.SaveOrUpdate(targetEntity);
@@ -116,7 +120,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 organization = new Organization();
                 parentElement.AddItemToOwnedElements(organization);
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 organization = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }

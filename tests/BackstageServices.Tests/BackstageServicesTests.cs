@@ -232,5 +232,37 @@ namespace BackstageServices.Tests
                 Assert.True(projectId.EqualsIgnoreVersion(viewData.OwnerEntityId));
             }
         }
+
+        /// <summary>
+        /// A new organization saved under its parent without a stereotype chosen: 167's
+        /// OrganizationViewDataService gives it the global Organization stereotype.
+        /// </summary>
+        [DatabaseFact]
+        public void ANewOrganizationSavedWithoutAStereotype_TakesTheGlobalOne()
+        {
+            EntityId parentId, childId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var global = new IStereoType { Name = "Organization", ObjectiFType = typeof(Organization).FullName };
+                session.Save(global);
+                var parent = new Organization { Name = "Company", StereoType = global };
+                session.SaveOrUpdate(parent);
+                session.Commit();
+                parentId = EntityService.GetEntityId(session, parent);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                childId = ViewDataServiceFactory.InsertViewData(session, new OrganizationViewData { Name = "Sales", OwnerEntityId = parentId });
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal("Organization", EntityService.QueryEntity<Organization>(session, childId).StereoType?.Name);
+            }
+        }
     }
 }
