@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
     {
         protected override void CopyFromEntity(RiaSession session, ProjectGroupMemberUserViewData resultViewData, object parentEntity, ProjectUser sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.User != null)
             {
                 resultViewData.IsCurrentUser = sourceEntity.User.DatabaseUser == session.GetDatabaseUser();
             }
