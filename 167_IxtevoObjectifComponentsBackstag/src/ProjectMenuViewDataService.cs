@@ -24,12 +24,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
       Project projectShareMenu = null;
       Project projectRevisionMenu = null;
       Project projectSettingsMenu = null;
-      // Import, export, share and revision are set to the project, so a null project leaves them
-      // all empty.
+      // Import, export, share, revision and settings are set to the project, so a null project
+      // leaves them all empty.
       projectImportMenu = sourceEntity;
       projectExportMenu = sourceEntity;
       projectShareMenu = sourceEntity;
       projectRevisionMenu = sourceEntity;
+      projectSettingsMenu = sourceEntity;
       if (sourceEntity != null)
       {
         // At depth 1 the grandchild counts are fetched but not passed to the submenus.
