@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
         protected override void CopyToEntity(RiaSession session, ProjectUser targetEntity, ProjectUserDialogData sourceViewData)
         {
             var currentDatabaseUser = session.GetDatabaseUser();
-            var isChangeOtherUser = targetEntity.User.DatabaseUser != currentDatabaseUser;
+            var isChangeOtherUser = targetEntity.User == null || targetEntity.User.DatabaseUser != currentDatabaseUser;
 
             var canEdit = currentDatabaseUser.CanEditProjectUsers(targetEntity.Project);
             if (!canEdit && isChangeOtherUser)
@@ -116,6 +116,17 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             if (!canEdit)
             {
                 sourceViewData.IsProjectAdministrator = targetEntity.IsProjectAdministrator;
+                sourceViewData.Rights = targetEntity.Rights;
+                sourceViewData.IsDisabled = targetEntity.IsDisabled;
+                sourceViewData.IsActive = targetEntity.IsActive;
+                sourceViewData.OverrideExportImportRights = targetEntity.OverrideExportImportRights;
+                sourceViewData.ExportImportRights = targetEntity.ExportImportRights;
+                sourceViewData.InheritedRights = targetEntity.User.GetExportImportRights();
+                if (targetEntity.ProjectUserAccessRights != null)
+                {
+                    sourceViewData.AccessRightsId = EntityService.GetEntityId(session, targetEntity.ProjectUserAccessRights);
+                    sourceViewData.CanViewTimeRecordingReporting = targetEntity.ProjectUserAccessRights.CanViewTimeRecordingReporting;
+                }
             }
 
             SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
