@@ -37,10 +37,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 		{
 			// The name is always reset to empty on save, whatever it held.
 			targetEntity.Name = String.Empty;
-			// The stereotype is looked up by ProjectGroupProfileRshp, the group relationship type,
+			// The stereotype is looked up by ProjectUserProfileRshp, the user relationship type,
 			// and is set only when missing, so an existing one is kept.
 			if (targetEntity.StereoType == null)
-				targetEntity.StereoType = session.GetProject().GetStereoTypeByType(session, typeof(ProjectGroupProfileRshp));
+				targetEntity.StereoType = session.GetProject().GetStereoTypeByType(session, typeof(ProjectUserProfileRshp));
 			// A missing client element falls back to the owner; an owner that is still null leaves
 			// it null.
 			if (targetEntity.ClientElement == null)
