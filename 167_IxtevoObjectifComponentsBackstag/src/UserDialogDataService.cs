@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 			targetEntity.ExportImportRights = sourceViewData.OverrideExportImportRights ? sourceViewData.ExportImportRights : sourceViewData.InheritedRights;
 			targetEntity.OverrideExportImportRights = sourceViewData.OverrideExportImportRights;
 
-			targetEntity.DatabaseUser.DeleteOldPasswordHistories(session, (int)sourceViewData.ValidationPeriodOfStoredPasswordHistoryInDays);
+			targetEntity.DatabaseUser?.DeleteOldPasswordHistories(session, (int)sourceViewData.ValidationPeriodOfStoredPasswordHistoryInDays);
 
 			targetEntity.Rights = sourceViewData.Rights;
 			targetEntity.IsAdministrator = sourceViewData.IsAdministrator;
@@ -203,7 +203,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 		{
 			var viewDatas = new ViewDataCollection<HourlyRateViewData>(sourceViewData.HourlyRates.Items.OfType<HourlyRateViewData>().ToList());
 			ViewDataServiceFactory.SaveOwnedEntityList(session, targetEntity, targetEntity.HourlyRates, viewDatas);
-			CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, targetEntity.DatabaseUser, true, true);
+			if (targetEntity.DatabaseUser != null)
+			{
+				CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, targetEntity.DatabaseUser, true, true);
+			}
 		}
 
 		protected override User CreateEntity(RiaSession session, object parentEntity)
