@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
         protected override void CopyFromEntity(RiaSession session, ValueStreamDialogCreateProjectDialogData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
             int newDepth = Math.Max(0, depth - 1);
-            object createProjectView = null;
+            object createProjectView = sourceEntity;
 
             // The nested view is only queried when a source object exists, at one level less
             // depth.
