@@ -28,10 +28,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 		protected override void CopyFromEntity(RiaFramework.RiaServices.RiaSession session, ValueStreamProjectViewData resultViewData, object parentEntity, Project sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
                 {
 
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
 			{
-                // StereoType is dereferenced without a null check, so a project with no stereotype
-                // throws here.
+                // The stereotype hierarchy is only read when the project has a stereotype.
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy((RiaSession)session);
             }
 
