@@ -40,10 +40,16 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             if (teamMember != null)
             {
-                resultViewData.FullName = teamMember.DatabaseUser.FullName;
+                if (teamMember.DatabaseUser != null)
+                {
+                    resultViewData.FullName = teamMember.DatabaseUser.FullName;
+                }
                 // True only for entries that came from the portfolio's project users.
                 resultViewData.IsPortfolioProjectUser = assignedProjectUser != null;
-                resultViewData.DatabaseUserId = teamMember.DatabaseUser.GetEntityId(session);
+                if (teamMember.DatabaseUser != null)
+                {
+                    resultViewData.DatabaseUserId = teamMember.DatabaseUser.GetEntityId(session);
+                }
                 resultViewData.UserId = teamMember.GetEntityId(session);
             }
 
