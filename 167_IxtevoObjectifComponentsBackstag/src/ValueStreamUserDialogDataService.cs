@@ -341,9 +341,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
                 if (calendarsInTimespan.Any())
                 {
-                    // Once any calendar is valid on a day, this sums all calendars, not only those
-                    // valid that day, so the result is the same on every such day.
-                    maxWork = Math.Max(maxWork, allCalendars.Sum(cal => cal.AvailableWorkingTime));
+                    // This sums only the calendars valid on that day.
+                    maxWork = Math.Max(maxWork, calendarsInTimespan.Sum(cal => cal.AvailableWorkingTime));
                 }
             }
 
