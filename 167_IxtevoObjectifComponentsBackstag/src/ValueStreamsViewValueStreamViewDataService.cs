@@ -30,10 +30,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             // The depth to pass on to composition items
             int childDepth = Math.Max(0, depth - 1);
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
 			{
-                // StereoType is dereferenced without a null check, so a value stream with no
-                // stereotype throws here.
+                // The stereotype hierarchy is only filled in when a stereotype is assigned.
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy((RiaSession)session);
             }
 
