@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             // Copy properties
             //
             int nextDepth = Math.Max(0, depth - 1);
-            // workingDay is never assigned in this method, so WorkingDayView is never filled here.
+            // workingDay is set from the source entity when there is one, and fills WorkingDayView.
             WorkingDay workingDay = null;
             // This list begins empty and is never filled in this method, so
             // AllAvailableWorkingTypes comes back empty.
@@ -28,6 +28,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
             if (sourceEntity != null)
             {
+                workingDay = sourceEntity;
                 GrandChildCounts counts = null;
                 if (depth == 1)
                 {
