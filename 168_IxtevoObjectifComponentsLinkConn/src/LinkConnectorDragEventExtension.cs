@@ -38,9 +38,12 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
 
 				// create a file name for the temp directory
 				var fileExtension = LinkFileInfo.GetFileExtension();
-				// With no element name the file is named by the extension alone, so such links in
-				// one drag share a path and the later one overwrites the earlier.
-				var filePathName = System.IO.Path.GetTempPath() + filteredFileName + fileExtension;
+				// With no element name the file is named by the extension alone; a number is
+				// appended when a path is already used in this drag.
+				var baseFilePathName = System.IO.Path.GetTempPath() + filteredFileName;
+				var filePathName = baseFilePathName + fileExtension;
+				for (int i = 2; filePathNames.Contains(filePathName, StringComparer.OrdinalIgnoreCase); i++)
+					filePathName = baseFilePathName + " (" + i + ")" + fileExtension;
 
 				// create the ProductlineLink
 				XElement xElement = null;
