@@ -55,10 +55,10 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
             // in case link references a product we open the product window
             if (referencedElementEntityId != null)
             {
-                // When this returns true with a message set, the message is shown and false is
-                // returned; when it returns false, the result is still true here, so a failed or
-                // cancelled element open does not fail the link.
-                if (TryOpenReferencedElementOrGotoDefinition(referencedElementEntityId, out string message))
+                // When this returns false with a message set, the message is shown and false is
+                // returned; when it returns false without a message, the result is still true here,
+                // so a cancelled element open does not fail the link.
+                if (!TryOpenReferencedElementOrGotoDefinition(referencedElementEntityId, out string message))
                 {
                     if (message != null)
                     {
