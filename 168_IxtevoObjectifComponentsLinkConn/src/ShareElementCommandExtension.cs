@@ -78,10 +78,10 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
                     return Enumerable.Empty<DynamicViewModelCommand>();
                 }
 
-                // BuildDynamicCommands is an iterator, so nothing in it runs here. An exception
-                // from ElementViewModel.Init or the region settings is thrown later, when the
-                // caller enumerates the result, and this catch will not see it.
-                return this.BuildDynamicCommands(contextElementId);
+                // BuildDynamicCommands is an iterator, so it is enumerated here. An exception
+                // from ElementViewModel.Init or the region settings is thrown inside this try
+                // and is handled by the catch below.
+                return this.BuildDynamicCommands(contextElementId).ToList();
             }
             catch (Exception ex)
             {
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorService
         {
             // A single view model is created per enumeration and captured by every command below,
             // so all six or more commands act on the same initialised instance. Init runs on first
-            // enumeration, not when GetDynamicCommands returns.
+            // enumeration, which GetDynamicCommands performs before it returns.
             ElementViewModel evm = new ElementViewModel();
             evm.Init(elementId, null);
 
