@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.XMLMerger
 
             // When the element has the global ID, the search covers the whole document by that ID
             // value. Otherwise it looks only at children of the parent with the same name.
-            var nattr = nnav.SelectSingleNode(schemaInfo.ID, schemaInfo.getXmlNamespaceManager());
+            var nattr = string.IsNullOrEmpty(schemaInfo.ID) ? null : nnav.SelectSingleNode(schemaInfo.ID, schemaInfo.getXmlNamespaceManager());
 
             if (nattr != null)
             {
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.XMLMerger
             }
 
             // ID
-            n = mnav.SelectSingleNode(schemaInfo.ID, schemaInfo.getXmlNamespaceManager());
+            n = string.IsNullOrEmpty(schemaInfo.ID) ? null : mnav.SelectSingleNode(schemaInfo.ID, schemaInfo.getXmlNamespaceManager());
             if (null != n)
             {
                 attributes.Add(n.Name);
