@@ -26,13 +26,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
         /// <returns>Collection of available patterns</returns>
         public static IEnumerable<Pattern> GetAvailablePatterns(this IElement contextElement, RiaSession session)
         {
-            // The context is read before the null check below, so that check gives no protection
-            // for this call.
-            IElement context = contextElement.GetElementContext(session);
+            // The context is read after the null check below, so that check protects this call.
             if (contextElement == null)
             {
                 return new List<Pattern>();
             }
+            IElement context = contextElement.GetElementContext(session);
 
             // The ID list has its trailing spaces and comma removed so it can go straight into the
             // HQL "IN (...)" clauses.
@@ -142,8 +141,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
             queryBuilder.AppendLine(4, "WHERE c.Owner.Id = p.Id");
             queryBuilder.AppendLine(4, $"  AND sv.Owner.Id = p.Id");
             queryBuilder.AppendLine(4, $"  AND ar.StereoType.Id IN ({commandContextStereoType})");
-            // Any true boolean property on the relationship counts here, so the exact
-            // IsPatternContext check happens later in memory.
+            // Only the template-context property is counted here; the remaining checks happen
+            // later in memory.
+            queryBuilder.AppendLine(4, $"  AND cpt.Name = '{ApplyPatternUtils.IsPatternContextPropertyName}'");
             queryBuilder.AppendLine(4, "  AND cp.ValueAsBool = 1");
             queryBuilder.AppendLine(2, ") = 1");
             queryBuilder.AppendLine(")");
