@@ -37,10 +37,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
             }
             catch
             {
-                // Do nothing. 
+                elementLock = null;
             }
 
-            // Lock assigns the out value only at its end, so a throw before that leaves it null.
+            // Any exception from Lock leaves the out value null.
             return elementLock != null;
         }
 
