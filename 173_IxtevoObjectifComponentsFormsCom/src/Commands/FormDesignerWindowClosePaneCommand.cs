@@ -67,11 +67,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 
 							if( result == DialogResult.OK )
 							{
-								// When present, the save command runs synchronously; after a
-								// failed validation the close still proceeds.
+								// When present, the save command runs synchronously; when the
+								// save does not complete the pane stays open.
 								if( !string.IsNullOrEmpty( SaveCommand ) && viewModel.Commands.ContainsKey( SaveCommand ) )
 								{
 									viewModel.Commands[SaveCommand].Execute( viewModel, null );
+									return viewModel.DialogResult.GetValueOrDefault();
 								}
 								else
 								{
