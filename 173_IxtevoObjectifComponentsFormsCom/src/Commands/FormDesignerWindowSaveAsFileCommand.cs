@@ -35,13 +35,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 						})
 						.ContinueWith((task) =>
 						{
-							// Rethrowing inside the continuation faults that continuation task,
-							// which nothing observes, so write errors do not reach the caller.
+							// Write errors are reported through the error provider, as the save
+							// command does, so that they reach the user.
 							if (task.IsFaulted && task.Exception != null)
 							{
 								foreach (var exception in task.Exception.InnerExceptions)
 								{
-									throw exception;
+									global::Ixtevo.RiaFramework.RiaViewModel.ErrorProvider.Instance.AddError(exception);
 								}
 							}
 						});
