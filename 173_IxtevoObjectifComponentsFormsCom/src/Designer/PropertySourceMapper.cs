@@ -72,13 +72,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
             get
             {
                 // The list is taken as a snapshot with ToList so the cache can be written during
-                // enumeration. Entries whose key can be rebuilt yield both the old and the new
-                // view model.
-                foreach (KeyValuePair<string, PropertySourceValueViewModel> propSourceValue in _propertySourceValueCache.Where(entry => entry.Value != null && entry.Value.IsReplaced == false).ToList())
+                // enumeration. Replaced entries are rebuilt and yield the new view model.
+                foreach (KeyValuePair<string, PropertySourceValueViewModel> propSourceValue in _propertySourceValueCache.Where(entry => entry.Value != null).ToList())
                 {
                     if (propSourceValue.Value.IsReplaced == false)
                         yield return propSourceValue.Value;
-                    if (CreatePropertySourceValue(propSourceValue.Key, out PropertySourceValueViewModel newPropertySourceValue))
+                    else if (CreatePropertySourceValue(propSourceValue.Key, out PropertySourceValueViewModel newPropertySourceValue))
                     {
                         _propertySourceValueCache[propSourceValue.Key] = newPropertySourceValue;
                         yield return newPropertySourceValue;
@@ -198,7 +197,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer
                     {
                         // The match is a prefix match, so a condition bound to a name such as X
                         // also pulls in queried properties named X.Y.
-                        queryEnumPropertyVM.AddRange(_control.QueriedProperties.Where(pair => pair.PropertyName.StartsWith(condition.BoundPropertyName))
+                        queryEnumPropertyVM.AddRange(_control.QueriedProperties.Where(pair => condition.BoundPropertyName != null && pair.PropertyName.StartsWith(condition.BoundPropertyName))
                             .Select(pair => pair.QueryProperty));
                     }
 
