@@ -65,9 +65,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             if (!TryGetTargetRelationshipProperty(targetViewModel, out var _))
                 return false;
 
-            // Every dropped path must be an existing file. A single missing one rejects the whole
+            // Every dropped path must be an existing file or directory. A single missing one rejects the whole
             // drop.
-            var result = !files.Any(file => !FileExists(file));
+            var result = !files.Any(file => !FileExists(file) && !Directory.Exists(file));
 
             return result;
         }
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Extensions
             if (!TryGetTargetRelationshipProperty(targetViewModel, out var _))
                 return false;
 
-            var result = FileExists(file);
+            var result = FileExists(file) || Directory.Exists(file);
             return result;
         }
 
