@@ -251,11 +251,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             ShowCheckBox = fcdbvd.ShowCheckBox;
             IsMandatory = fcdbvd.IsMandatory;
             DefaultValue = fcdbvd.DefaultValue;
-            // MaxValue is copied before MinValue and each setter checks against the other's
-            // current value, so stored data whose new minimum exceeds the old maximum can have
-            // MinValue rejected. For example, with the current range 1970–2100, loading 2200–2300
-            // sets MaxValue to 2300, then MinValue to 2200; loading 2000–2050 while the current
-            // minimum is 2060 would revert MaxValue.
+            // Each setter checks against the other's current value, so MinValue is cleared first;
+            // MaxValue is then copied without being checked against the old minimum, and MinValue
+            // is checked against the stored maximum. For example, loading 2000–2050 while the
+            // current minimum is 2060 keeps the stored range.
+            MinValue = null;
             MaxValue = fcdbvd.MaxValue;
             MinValue = fcdbvd.MinValue;
             ValidationError = fcdbvd.ValidationError;

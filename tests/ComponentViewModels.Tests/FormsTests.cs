@@ -1,5 +1,7 @@
+using System;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
 using Xunit;
@@ -20,6 +22,22 @@ namespace ComponentViewModels.Tests
             Assert.DoesNotContain(typeof(FormControlReferencesViewModel), filterControls);
             Assert.Contains(typeof(FormControlComboBoxViewModel), elementControls);
             Assert.Contains(typeof(FormControlReferencesViewModel), elementControls);
+        }
+
+        // A date box stored with a range that ends before the default minimum (1970) loads with
+        // the stored range, not with the default maximum put back.
+        [Fact]
+        public void DateBox_LoadsAStoredRangeBeforeTheDefaultMinimumUnchanged()
+        {
+            var dateBox = Component.Loaded<FormControlDateTimeBoxViewModel>(new FormControlDateTimeBoxViewData
+            {
+                Name = "BirthDate",
+                MinValue = new DateTime(1900, 1, 1),
+                MaxValue = new DateTime(1950, 12, 31),
+            });
+
+            Assert.Equal(new DateTime(1900, 1, 1), dateBox.MinValue);
+            Assert.Equal(new DateTime(1950, 12, 31), dateBox.MaxValue);
         }
     }
 }
