@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 return false;
             }
 
-            return text.RtfContainsNonTextualContent();
+            return true;
         }
 
         /// <summary>

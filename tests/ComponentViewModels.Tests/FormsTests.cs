@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
@@ -38,6 +39,16 @@ namespace ComponentViewModels.Tests
 
             Assert.Equal(new DateTime(1900, 1, 1), dateBox.MinValue);
             Assert.Equal(new DateTime(1950, 12, 31), dateBox.MaxValue);
+        }
+
+        // A mandatory memo holding plain text is filled.
+        [Fact]
+        public void MandatoryMemo_WithPlainTextCountsAsFilled()
+        {
+            var memo = Component.Loaded<FormControlMemoViewModel>(new FormControlMemoViewData { Name = "Notes", IsMandatory = true });
+            var value = new PropertySourceValueViewModel { Type = PropertySourceType.ViewModelProperty, ViewModelValue = "Call back on Monday" };
+
+            Assert.True(memo.ValidateMandatoryProperty(value));
         }
     }
 }
