@@ -700,7 +700,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			foreach (var binding in Bindings)
 			{
 				var key = binding.Key;
-				var prop = GetType().GetProperty(key);
+				var prop = key == null ? null : GetType().GetProperty(key);
 				if (prop != null)
 				{
 					var attr = Services.ReflectionService.GetCustomAttributes(prop, typeof(CustomizablePropertyAttribute), true).OfType<CustomizablePropertyAttribute>().FirstOrDefault();
