@@ -621,10 +621,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                             // if for all items of this collection, the collection item is not set, remove the whole item
                             if (itemGroup.Count() < SelectedElementsCount)
                             {
-                                // Entries are removed by comparing CollectionItemIdentifier with
-                                // the collection group key, which is the collection property name,
-                                // not the item group key.
-                                _foundProperties.RemoveAll(prop => prop.CollectionItemIdentifier == collectionGroup.Key);
+                                // Entries of this collection whose CollectionItemIdentifier matches
+                                // the item group key are removed.
+                                _foundProperties.RemoveAll(prop => prop.CollectionPropertyName == collectionGroup.Key && prop.CollectionItemIdentifier == itemGroup.Key);
                             }
                             else
                             {
@@ -784,7 +783,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 // selection. A property that was not found for this usage kind is therefore never
                 // added.
                 FoundPropertyInfo? propInfo = _foundProperties.Where(found => found.PropertyInfo == requestedPropertyInfo).Cast<FoundPropertyInfo?>().FirstOrDefault();
-                if (propInfo != null)
+                if (propInfo != null && !frequentPropertyGroup.Items.Any(item => IsMatchingPropertiesItem(item, propInfo.Value)))
                 {
                     InsertPropertyItemIntoGroup(formUsageKind, propInfo.Value, frequentPropertyGroup, null);
                 }
@@ -1156,6 +1155,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                         }
                     }
 
+                    conditionsDefaultValue = correspondingFormControl.Conditions?.FirstOrDefault(target => target.Name == matchingPropertyInfo.Value.PropertyInfo.Name)?.DefaultValue;
                     if (firstElementConditionsDefaultValue != null && !firstElementConditionsDefaultValue.Equals(conditionsDefaultValue))
                         allFormControlsHaveSameValues = false;
 
@@ -1173,21 +1173,21 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                             allFormControlsHaveSameValues = false;
                     }
 
-                    if (firstElementConditions != null && conditionsOfElement != null &&
-                        firstElementConditions.Count() != conditionsOfElement.Count())
+                    if (firstElementConditions != null && conditionsOfElement != null)
                     {
-                        if (firstElementConditions.Any(con =>
+                        if (firstElementConditions.Count() != conditionsOfElement.Count() ||
+                            firstElementConditions.Any(con =>
                                 !con.ValueToCompare.Equals(
-                                    conditionsOfElement.First(otherCon => otherCon.ValueToSet == con.ValueToSet)
-                                        .ValueToCompare)) ||
+                                    conditionsOfElement.FirstOrDefault(otherCon => otherCon.ValueToSet == con.ValueToSet)
+                                        ?.ValueToCompare)) ||
                             firstElementConditions.Any(con =>
                                 !con.Operator.Equals(
-                                    conditionsOfElement.First(otherCon => otherCon.ValueToSet == con.ValueToSet)
-                                        .Operator)) ||
+                                    conditionsOfElement.FirstOrDefault(otherCon => otherCon.ValueToSet == con.ValueToSet)
+                                        ?.Operator)) ||
                             firstElementConditions.Any(con =>
                                 !con.BoundPropertyName.Equals(
-                                    conditionsOfElement.First(otherCon => otherCon.ValueToSet == con.ValueToSet)
-                                        .BoundPropertyName)))
+                                    conditionsOfElement.FirstOrDefault(otherCon => otherCon.ValueToSet == con.ValueToSet)
+                                        ?.BoundPropertyName)))
                         {
                             allFormControlsHaveSameValues = false;
                         }
@@ -1376,44 +1376,56 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             // While this flag is set, change handlers only queue the affected rows instead of
             // rebuilding them, so a row is not reset midway through writing the selection.
+            bool isNestedSetting = _isSettingPropertyValue;
             _isSettingPropertyValue = true;
-            _changedPropertiesDuringSetting.Clear();
+            if (!isNestedSetting)
+                _changedPropertiesDuringSetting.Clear();
 
-            foreach (var foundProperty in foundProperties)
+            try
             {
-                var propertyItem = Groups.SelectMany(group => group.Items).FirstOrDefault(item => IsMatchingPropertiesItem(item, foundProperty));
-                if (propertyItem == null)
+                foreach (var foundProperty in foundProperties)
                 {
-                    propertyItem = Groups.SelectMany(group => group.SubGroups)
-                        .SelectMany(subGroup => subGroup.Items).FirstOrDefault(item => IsMatchingPropertiesItem(item, foundProperty));
-
+                    var propertyItem = Groups.SelectMany(group => group.Items).FirstOrDefault(item => IsMatchingPropertiesItem(item, foundProperty));
                     if (propertyItem == null)
-                        continue;
-                }
+                    {
+                        propertyItem = Groups.SelectMany(group => group.SubGroups)
+                            .SelectMany(subGroup => subGroup.Items).FirstOrDefault(item => IsMatchingPropertiesItem(item, foundProperty));
 
-                // set value on layout first
-                if (_selectedLayout != null)
-                    SetPropertyValue(_selectedLayout, propertyItem, foundProperty, propertyChangedByLostFocusOrEnterKey);
+                        if (propertyItem == null)
+                            continue;
+                    }
 
-                // then set it on all selected formControls
-                foreach (FormControlViewModel selectedElement in this._selectedFormControls)
-                {
-                    SetPropertyValue(selectedElement, propertyItem, foundProperty, propertyChangedByLostFocusOrEnterKey);
-                }
+                    // set value on layout first
+                    if (_selectedLayout != null)
+                        SetPropertyValue(_selectedLayout, propertyItem, foundProperty, propertyChangedByLostFocusOrEnterKey);
 
-                // The queued rows are rebuilt after each property has been written to all
-                // elements, so they show the combined result.
-                var changedPropertiesDuringSetting = _changedPropertiesDuringSetting.ToList();
-                foreach (FormDesignerPropertiesItemViewModel changedProperty in changedPropertiesDuringSetting) // the change handlers could update the list, so iterate over a copy
-                {
-                    SetupPropertiesItemForContext(changedProperty, false);
+                    // then set it on all selected formControls
+                    foreach (FormControlViewModel selectedElement in this._selectedFormControls)
+                    {
+                        SetPropertyValue(selectedElement, propertyItem, foundProperty, propertyChangedByLostFocusOrEnterKey);
+                    }
+
+                    // The queued rows are rebuilt after each property has been written to all
+                    // elements, so they show the combined result.
+                    var changedPropertiesDuringSetting = _changedPropertiesDuringSetting.ToList();
+                    foreach (FormDesignerPropertiesItemViewModel changedProperty in changedPropertiesDuringSetting) // the change handlers could update the list, so iterate over a copy
+                    {
+                        SetupPropertiesItemForContext(changedProperty, false);
+                    }
                 }
             }
+            finally
+            {
+                // A nested call leaves the flag, the queue and the notification to the outer call;
+                // the outer call clears the flag even when a write throws.
+                if (!isNestedSetting)
+                    _isSettingPropertyValue = false;
+            }
+
+            if (isNestedSetting)
+                return;
 
             _changedPropertiesDuringSetting.Clear();
-            // This code is not in a finally block, so an exception while writing leaves the flag
-            // set and later selection changes skip the rebuild.
-            _isSettingPropertyValue = false;
 
             OnSelectedElementsPropertiesChanged(new EventArgs());
         }
@@ -1630,8 +1642,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
         /// <summary>
         /// For collection items this returns the property on the item whose identifier text
-        /// matches. If no item matches, it falls back to the element's own type, while
-        /// correspondingObject keeps the last item visited.
+        /// matches. If no item matches, it returns null and correspondingObject is the
+        /// element itself.
         /// </summary>
         private static PropertyInfo GetPropertyInfo(FormControlViewModel selectedElement, FoundPropertyInfo foundProperty, string propertyName, out FormControlViewModel correspondingObject)
         {
@@ -1666,6 +1678,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                         return itemType.GetProperty(propertyName);
                     }
                 }
+
+                correspondingObject = selectedElement;
+                return null;
             }
 
             return selectedType.GetProperty(propertyName);
