@@ -349,8 +349,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		/// Refreshes the names of this group and its items after the culture changed.</summary>
 		public void UpdateNamesForCultureChange()
 		{
-			// Name itself is not recomputed here; only the change notification is raised, and each
-			// item localizes its own name and description.
+			// Name is derived again from TechnicalName in the new culture, and each item
+			// localizes its own name and description.
+			string technicalName = _technicalName;
+			if (technicalName != null)
+			{
+				_technicalName = null;
+				TechnicalName = technicalName;
+			}
 			FirePropertyChanged(PropNames.Name);
 			foreach (FormDesignerPropertiesItemViewModel item in Items)
 			{
