@@ -449,8 +449,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		private void ChildFormReferences_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
 			// Layout is dereferenced below, so any collection change, and
-			// UpdateChildFormReferences, requires Layout to be set.
-			if (_childFormReferences == null)
+			// UpdateChildFormReferences, does nothing while Layout is not set.
+			if (_childFormReferences == null || Layout == null)
 			{
 				return;
 			}
