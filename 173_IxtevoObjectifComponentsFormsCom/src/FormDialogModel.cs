@@ -623,11 +623,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// Each reference and referring-elements control is matched by control name to a
         /// ChildReference entry, and the first match wins. Controls with no matching entry have
         /// their columns cleared. Every change re-syncs all controls, not only the affected one.
-        /// Layout is read directly here, so the list should only change after a layout is assigned.
+        /// Nothing is synced while no layout is assigned.
         /// </summary>
         void ChildFormReferences_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            if (_childFormReferences == null)
+            if (_childFormReferences == null || Layout == null)
             {
                 return;
             }
