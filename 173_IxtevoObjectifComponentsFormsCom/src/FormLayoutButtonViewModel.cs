@@ -52,9 +52,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 					this._isDefault = value;
 					// This guard stops the change from bouncing back: a sibling that is switched
 					// off here does not in turn reset the other buttons.
-					if (!_isUpdatingIsDefault)
+					if (value && !_isUpdatingIsDefault)
 					{
-						// Siblings are cleared even when this button is being set to false, and
+						// Siblings are cleared only when this button is being set to true, and
 						// the clearing depends only on this button's Type.
 						this.UpdateIsDefaultOnSiblings();
 					}
