@@ -220,10 +220,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
             hierarchicalQueryGridView.IsSelectWithQuery = true;
             hierarchicalQueryGridView.IsMultiSelectionWithQuery = isMultiSelect;
 
-            // Unlike the flat dialog, entries to hide are removed here even when the relationship
-            // allows several links to the same target.
+            // As in the flat dialog, entries to hide are removed only when the relationship
+            // forbids several links to the same target.
             RemoveRows(hierarchicalQueryGridView, row => !IsElementStereoTypeHierarchyValid(validTargetType.AcceptedStereoTypeHierarchy, row.StereoTypeHierarchy) ||
-                                                         entriesToHide.Any(entry => row.EntityId.EqualsIgnoreVersion(entry)));
+                                                         (!relationshipProp.AllowsMultipleRelationshipsToTarget && entriesToHide.Any(entry => row.EntityId.EqualsIgnoreVersion(entry))));
 
             var property = contextViewModel.TopMostViewModel;
             EntityId contextEntityId = property?.EntityId ?? property?.OwnerEntityId;
