@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                     
                     // FirePropertyChanged("SelectedValue") is reached twice, at first it gets the same value, and then the new value,
                     // Observers will react on the second event only
-                    if (previousValue != null && _selectedValue != null && previousValue.Key != _selectedValue.Key)
+                    if (previousValue == null ? _selectedValue != null : _selectedValue == null || previousValue.Key != _selectedValue.Key)
                     {
                         base.FirePropertyChanged("SelectedValue");
                     }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
@@ -49,6 +50,20 @@ namespace ComponentViewModels.Tests
             var value = new PropertySourceValueViewModel { Type = PropertySourceType.ViewModelProperty, ViewModelValue = "Call back on Monday" };
 
             Assert.True(memo.ValidateMandatoryProperty(value));
+        }
+
+        // Choosing a value in a list that had none chosen tells the bound views.
+        [Fact]
+        public void EnumProperty_FirstSelectionIsAnnounced()
+        {
+            var enumProperty = Component.Loaded<QueryEnumPropertyViewModel>(new QueryEnumPropertyViewData { Key = "Priority" });
+            var value = Component.Loaded<QueryEnumPropertyValueViewModel>(new QueryEnumPropertyValueViewData { Key = "High" });
+            var changed = new List<string>();
+            enumProperty.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            enumProperty.SelectedValue = value;
+
+            Assert.Contains("SelectedValue", changed);
         }
     }
 }
