@@ -430,12 +430,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                         .FirstOrDefault(prop => typeof(FormDataExtensionViewModel).IsAssignableFrom(prop.PropertyType));
                     if (property != null)
                     {
-                        // The dictionary is keyed by property name, not by control. Dictionary.Add
-                        // throws ArgumentException if two controls expose their extension under
-                        // the same property name, so each name may occur on only one control in
-                        // the layout. A property whose value is null still takes its name here and
+                        // The dictionary is keyed by property name, not by control. If two controls
+                        // expose their extension under the same property name, the first non-null
+                        // value is kept. A property whose value is null still takes its name here and
                         // is skipped later.
-                        extensions.Add(property.Name, (FormDataExtensionViewModel)property.GetValue(control));
+                        var extensionValue = (FormDataExtensionViewModel)property.GetValue(control);
+                        if (!extensions.TryGetValue(property.Name, out var existing) || existing == null)
+                        {
+                            extensions[property.Name] = extensionValue;
+                        }
                     }
                 }
 
