@@ -288,13 +288,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     public void ResetSelection()
     {
       // Recursive, so selected elements nested under other selected elements are also deselected.
-      var selectedChildren = GetSelectedChildren(true);
+      var selectedChildren = HierarchicalQueryGridView?.GetSelectedChildren(true);
       if (selectedChildren == null)
       {
         return;
       }
 
-      foreach (var viewModel in selectedChildren)
+      foreach (var viewModel in selectedChildren.ToList())
       {
         viewModel.IsSelected = false;
       }
