@@ -172,9 +172,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
         public void ResetSelection()
         {
-			// Reads the selection through GetSelectedChildren, so in single-selection mode only
-			// the first selected element is cleared.
-			var selection = GetSelectedChildren(true);
+			// Reads the selection from the grid directly, so every selected element is cleared
+			// regardless of the selection mode.
+			var selection = QueryGridView != null ? QueryGridView.GetSelectedChildren(true) : null;
             if (selection == null)
             {
                 return;
