@@ -57,7 +57,7 @@ public static class PostSelectPropertyService
         res |= SetInitalLabelForControl(propertyItem, presenter, propertyChangedByLostFocusOrEnterKey, bindingSetBySelectionDialog);
 
         //Order of calls is important
-        if (SetSortingKind(propertyItem) &&
+        if (SetSortingKind(propertyItem) |
             ResetSelectedQueryInstance(propertyItem))
         {
             return true;
@@ -413,8 +413,7 @@ public static class PostSelectPropertyService
                 return false;
             }
 
-            // The value is set but the method still returns false, which keeps the caller's
-            // query-instance reset from running.
+            // The value is set but the method still returns false.
             typeItem.Value = supportsOrdering ? RelationshipSortingKind.Position : RelationshipSortingKind.Name;
         }
 
