@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services
                 return false;
             }
             // A stereotype name that is not in the cache never matches.
-            return commandCreatingTypeStereoType.StereoTypeHierarchy.EndsWith(targetType.AcceptedStereoTypeHierarchy);
+            return commandCreatingTypeStereoType.StereoTypeHierarchy.EndsWith(targetType.AcceptedStereoTypeHierarchy ?? string.Empty);
         }
 
         private static string[] SplitString(string value, char separator) {
