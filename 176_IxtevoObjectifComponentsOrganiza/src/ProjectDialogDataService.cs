@@ -237,13 +237,13 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         {
             // Only date and UTC date-time properties of the requirement stereotype are offered as
             // calendar date sources.
-            var textPropertyTypes = session.TryGetGlobalStereoTypeByFullTypeName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement").
+            var textPropertyTypes = session.TryGetGlobalStereoTypeByFullTypeName("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")?.
                 GetContextPropertyTypes(sourceEntity).
                 Where(pt => pt.Type == PropertyTypeType.PTT_DATEPROPERTY || pt.Type == PropertyTypeType.PTT_DATETIMEPROPERTY);
 
             // An empty name is put first so the dialog always has a blank choice, and the list is
             // never empty even when no date properties exist.
-            resultViewData.IcsFileSettingsView.AvailableRequirementDateProperties = textPropertyTypes.Select(pt => pt.Name).Prepend(string.Empty).ToList();
+            resultViewData.IcsFileSettingsView.AvailableRequirementDateProperties = (textPropertyTypes?.Select(pt => pt.Name) ?? Enumerable.Empty<string>()).Prepend(string.Empty).ToList();
         }
 
         /// <summary>
