@@ -78,7 +78,7 @@ public class ResourcePoolDialogDataService : EntityAndRevisionViewDataServiceBas
     /// creation.
     /// </summary>
     protected override ResourcePool CreateEntity(RiaSession session, object parentEntity, ResourcePoolDialogData sourceViewData) {
-      var entity = base.CreateEntity(session, parentEntity);
+      var entity = CreateEntity(session, parentEntity);
       entity.StereoType = session.GetGlobalStereoTypeByType(typeof(ResourcePool));
       return entity;
     }
