@@ -39,11 +39,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 		protected override void CopyFromEntity(RiaSession session, ActivityActionDerivedBlockRshpViewData resultViewData, object parentEntity, ActivityActionDerivedBlockRshp sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
 			// The hierarchies are filled only when the server element of the instance has a
-			// stereotype; the block and action stereotypes read below are not null-checked here.
+			// stereotype; each one is read only when its block or action stereotype is present.
 			if (sourceEntity != null && sourceEntity.Instance.ServerElement != null && sourceEntity.Instance.ServerElement.StereoType != null)
 			{// security: has derived from might newly generated not to exist stereotype
-				resultViewData.ClientElementStereoTypeHierarchy = sourceEntity.Block.Instance.StereoType.GetStereoTypeHierarchy(session);
-				resultViewData.ModelActivityActionStereoTypeHierarchy = sourceEntity.ModelActivityAction.StereoType.GetStereoTypeHierarchy(session);
+				if (sourceEntity.Block != null && sourceEntity.Block.Instance.StereoType != null)
+					resultViewData.ClientElementStereoTypeHierarchy = sourceEntity.Block.Instance.StereoType.GetStereoTypeHierarchy(session);
+				if (sourceEntity.ModelActivityAction != null && sourceEntity.ModelActivityAction.StereoType != null)
+					resultViewData.ModelActivityActionStereoTypeHierarchy = sourceEntity.ModelActivityAction.StereoType.GetStereoTypeHierarchy(session);
 			}
 			// Without a source entity only the owner id is set, taken from the parent entity, so a
 			// new view data can still be attached to its owner.
@@ -102,8 +104,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			// hierarchies.
 			if (sourceEntity != null && sourceEntity.Instance.ServerElement != null && sourceEntity.Instance.ServerElement.StereoType != null)
 			{// security: has derived from might newly generated not to exist stereotype
-				resultViewData.ClientElementStereoTypeHierarchy = sourceEntity.Block.Instance.StereoType.GetStereoTypeHierarchy(session);
-				resultViewData.ModelActivityActionStereoTypeHierarchy = sourceEntity.ModelActivityAction.StereoType.GetStereoTypeHierarchy(session);
+				if (sourceEntity.Block != null && sourceEntity.Block.Instance.StereoType != null)
+					resultViewData.ClientElementStereoTypeHierarchy = sourceEntity.Block.Instance.StereoType.GetStereoTypeHierarchy(session);
+				if (sourceEntity.ModelActivityAction != null && sourceEntity.ModelActivityAction.StereoType != null)
+					resultViewData.ModelActivityActionStereoTypeHierarchy = sourceEntity.ModelActivityAction.StereoType.GetStereoTypeHierarchy(session);
 			}
 			// Unlike the entity path, a revision never sets an owner id, neither from a parent
 			// block nor from the parent entity.
