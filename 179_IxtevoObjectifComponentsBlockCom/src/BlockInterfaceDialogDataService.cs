@@ -111,7 +111,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
             // The stereotype is set before the identifier is generated, because identifier
             // generation reads the instance's stereotype.
-            targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.Element.StereoTypeId);
+            if (sourceViewData.Element != null)
+            {
+                targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.Element.StereoTypeId);
+            }
 
             // Only an entity that has not yet been persisted gets a generated identifier. For a
             // stored entity, the identifier comes from the dialog as it stands.
