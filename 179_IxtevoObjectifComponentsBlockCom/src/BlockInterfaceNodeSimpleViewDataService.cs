@@ -34,9 +34,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 return;
             }
 
-            // The colour is taken from the interface the node shows. BlockInterface and its
-            // Instance must not be null.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.BlockInterface.Instance, session);
+            // The colour is taken from the interface the node shows. With no interface, the colour
+            // is left unset; a set BlockInterface must have a non-null Instance.
+            if (sourceEntity.BlockInterface != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.BlockInterface.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
@@ -79,7 +82,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
             // The colour comes from the revision of the interface, so it is cast to
             // IElementRevision.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.BlockInterface.Instance, session);
+            if (sourceEntity.BlockInterface != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.BlockInterface.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
