@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				resultEntity = new BlockNode (session);
 				resultEntity.Instance.Parent = parent;
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom (parentEntity.GetType ())) {
-				resultEntity = base.CreateEntity (session, ((IDomainEntityWrapper)parentEntity).GetInstance ());
+				resultEntity = CreateEntity (session, ((IDomainEntityWrapper)parentEntity).GetInstance ());
 			}
 
 			return resultEntity;
