@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				entity = new ConnectorRelationshipLink(session);
 				entity.Instance.Parent = parent;
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				// A wrapper is unwrapped and the method runs again on the wrapped instance; an
 				// unmatched parent returns null.
