@@ -92,10 +92,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
       // The part's own name is always cleared; the visible name lives on the flow port.
       targetEntity.Name = "";
 
-      // The flow-port stereotype is set on the port held before any reassignment below, so it
-      // lands on the old port if FlowPortId changes.
-      if (targetEntity.FlowPort != null && targetEntity.FlowPort.Instance != null)
-        targetEntity.FlowPort.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.FlowPortStereoTypeId);
       targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
       // Current flow-port id, or null when no port is attached, used below for the conflict check.
       EntityId tempId=null;if(targetEntity.FlowPort == null) { tempId = null; } else { tempId = EntityService.GetEntityId(session, targetEntity.FlowPort); };
@@ -119,6 +115,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             targetEntity.FlowPort.IsConjugated = sourceViewData.IsConjugated;
             targetEntity.FlowPort.Out = sourceViewData.Out;
             targetEntity.FlowPort.Instance.Name = sourceViewData.FlowPortName;
+            targetEntity.FlowPort.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.FlowPortStereoTypeId);
             EntityId temp2=null;if(targetEntity.FlowPort.Type == null) { temp2 = null; } else { temp2 = EntityService.GetEntityId(session, targetEntity.FlowPort.Type); };
             if(sourceViewData.TypeId == null) 
             {
