@@ -34,9 +34,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 return;
             }
 
-            // The colour is taken from the flow specification behind the node. FlowSpecification
-            // and its Instance must be set, or this throws.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.FlowSpecification.Instance, session);
+            // The colour is taken from the flow specification behind the node. Without a
+            // flow specification the colour is left unset.
+            if (sourceEntity.FlowSpecification != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.FlowSpecification.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
@@ -73,7 +76,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
 
             // The flow specification revision's instance must be cast to IElementRevision.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.FlowSpecification.Instance, session);
+            if (sourceEntity.FlowSpecification != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.FlowSpecification.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
