@@ -35,9 +35,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             if (sourceEntity != null)
             {
                 // The colour comes from the stereotype of the aggregated part, not of the node
-                // itself. The chain BlockAggregation.Part.Instance is not null-checked and throws
-                // if either link is missing.
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.BlockAggregation.Part.Instance, session);
+                // itself. When either link of BlockAggregation.Part is missing no colour is set.
+                if (sourceEntity.BlockAggregation != null && sourceEntity.BlockAggregation.Part != null)
+                {
+                    resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.BlockAggregation.Part.Instance, session);
+                }
             }
 
             if (sourceEntity != null)
@@ -84,8 +86,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         {
             if (sourceEntity != null)
             {
-                // The same unchecked BlockAggregation.Part chain as on the live path.
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.BlockAggregation.Part.Instance, session);
+                // The same BlockAggregation.Part chain as on the live path.
+                if (sourceEntity.BlockAggregation != null && sourceEntity.BlockAggregation.Part != null)
+                {
+                    resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.BlockAggregation.Part.Instance, session);
+                }
             }
             if (sourceEntity != null)
             {
