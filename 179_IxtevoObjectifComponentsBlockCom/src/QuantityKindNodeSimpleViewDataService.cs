@@ -32,10 +32,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             int depth,
             IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.QuantityKind != null)
             {
-                // This reads QuantityKind.Instance with no null check, so a node whose
-                // QuantityKind is null throws here before any geometry is copied.
+                // The custom colour is read only when the node has a QuantityKind; otherwise
+                // it keeps the view data's default.
                 resultViewData.StereoTypeCustomColor =
                     StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.QuantityKind.Instance, session);
             }
@@ -83,9 +83,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             int depth,
             IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.QuantityKind != null)
             {
-                // As on the live path, this throws if the revision's QuantityKind is null.
+                // As on the live path, this is skipped if the revision's QuantityKind is null.
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.QuantityKind.Instance, session);
             }
             if (sourceEntity != null)
