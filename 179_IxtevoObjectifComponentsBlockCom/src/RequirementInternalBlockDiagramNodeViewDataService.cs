@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         
         object typedParentEntity = parentEntity;
         object untypedParentEntity = parentEntity;
-        if (sourceEntity != null)
+        if (sourceEntity != null && sourceEntity.InternalBlockDiagram != null)
         {
             resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.InternalBlockDiagram.Instance, session);
         }
