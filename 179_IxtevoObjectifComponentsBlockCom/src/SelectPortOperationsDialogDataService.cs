@@ -30,12 +30,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             int childrenDepth = Math.Max(0, depth - 1);
             Block refBlockEntity = null;
             Block blockEntity = null;
-            // The port is read here before any null check, so a null port fails on this line and
-            // the later null branch is never reached.
-            blockEntity = sourceEntity.Block;
-            // The port's type is fetched again by its id and kept only if it is a Block, otherwise
-            // refBlockEntity stays null.
-            refBlockEntity = EntityService.QueryEntity(session, EntityService.GetEntityId(session, sourceEntity.Type)) as Block;
+            // The port is read here only when one is given, otherwise both blocks stay null.
+            if (sourceEntity != null)
+            {
+                blockEntity = sourceEntity.Block;
+                // The port's type is fetched again by its id and kept only if it is a Block, otherwise
+                // refBlockEntity stays null.
+                refBlockEntity = EntityService.QueryEntity(session, EntityService.GetEntityId(session, sourceEntity.Type)) as Block;
+            }
 
 
             if (sourceEntity != null)
