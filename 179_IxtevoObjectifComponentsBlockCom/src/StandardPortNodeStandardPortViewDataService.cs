@@ -70,9 +70,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // wrapper objects to the caller service.
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				// This branch hands the unwrapped instance to the base implementation, not to this
-				// override, so the block and element rules above are not applied to it.
-				entity = (base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance()));
+				// This branch hands the unwrapped instance back to this override, so the block and
+				// element rules above are applied to it.
+				entity = (CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance()));
 			}
 
 			return entity;
