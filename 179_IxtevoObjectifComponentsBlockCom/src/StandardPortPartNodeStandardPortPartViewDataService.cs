@@ -106,12 +106,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
 			
 			targetEntity.Name = "";
-			if (targetEntity.StandardPort != null && targetEntity.StandardPort.Instance != null)
-			{
-				// The port's stereotype is set from the view data before any re-pointing, so it
-				// goes to the port the part held on entry.
-				targetEntity.StandardPort.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StandardPortStereoTypeId);
-			}
 			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 			// The current port id is captured before the port may be replaced below.
 			EntityId targetEntityStandardPortId = targetEntity.StandardPort == null ? null : EntityService.GetEntityId(session, targetEntity.StandardPort);
@@ -126,6 +120,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			else if (targetEntityStandardPortId == sourceViewData.StandardPortId)
 			{
 				targetEntity.StandardPort.Instance.Name = sourceViewData.StandardPortName;
+				targetEntity.StandardPort.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StandardPortStereoTypeId);
 				session.SaveOrUpdate(targetEntity.StandardPort);
 			}
 			else
@@ -153,7 +148,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			StandardPortPart entity = null;
 			// A block aggregation parent is checked before reference property and the general
 			// IElement case, which decides which owner link is set.
-			if (parentEntity is BlockAggregation)
+			if (parentEntity == null)
+			{
+				entity = new StandardPortPart(session);
+			}
+			else if (parentEntity is BlockAggregation)
 			{
 				var parent = (BlockAggregation)parentEntity;
 				entity = new StandardPortPart(session);
