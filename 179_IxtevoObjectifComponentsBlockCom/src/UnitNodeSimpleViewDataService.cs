@@ -34,9 +34,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 return;
             }
 
-            // The colour is taken from the unit the node shows. Unit and its Instance must not be
-            // null.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Unit.Instance, session);
+            // The colour is taken from the unit the node shows. Without a unit, the colour keeps
+            // its value.
+            if (sourceEntity.Unit != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Unit.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
@@ -73,7 +76,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
 
             // A unit revision's instance is read through IElementRevision.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Unit.Instance, session);
+            if (sourceEntity.Unit != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Unit.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
