@@ -442,7 +442,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
             }
 
 
-            foreach (XmlElement field in formattableFields)
+            foreach (XmlElement field in formattableFields.Cast<XmlElement>().ToList())
             {
                 // The field's Name attribute is placed into the XPath without escaping, so a name
                 // containing an apostrophe makes the selection throw.
