@@ -14,6 +14,21 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 {
     public class StyledFlowDocument : FlowDocument
     {
+        private static readonly string[] AllowedXamlNamespaces = new[] { "", "http://schema.ixtevo.de/rtf/document", "http://schema.ixtevo.de/rtf/viewmodel", System.Xaml.XamlLanguage.Xaml2006Namespace }
+            .Concat(typeof(FlowDocument).Assembly.GetCustomAttributes(typeof(XmlnsDefinitionAttribute), false).Cast<XmlnsDefinitionAttribute>().Select(a => a.XmlNamespace)).ToArray();
+
+        private static void EnsureAllowedXaml(XmlNode node)
+        {
+            foreach (XmlNode item in node.SelectNodes("descendant-or-self::*").Cast<XmlElement>().SelectMany(e => e.Attributes.Cast<XmlNode>().Prepend(e)))
+            {
+                var isDeclaration = item.Prefix == "xmlns" || item.Name == "xmlns";
+                var uri = isDeclaration ? item.Value : item.NamespaceURI;
+                if ((item.Prefix != "xml" && !AllowedXamlNamespaces.Contains(uri)) || item.LocalName == "ObjectDataProvider")
+                {
+                    throw new InvalidDataException("XAML enthält nicht erlaubte Elemente.");
+                }
+            }
+        }
         public static StyledFlowDocument LoadDocumentContent(Stream sourceStream)
         {
             if (sourceStream == null)
@@ -48,6 +63,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
             // in der XAML liegt. Webservice gibt jedoch die Reihenfolge ImagesReferenced vor Blocks zurück
             // und die StyleSheets am Ende des XMLs. Hier wird die Reihenfolge getauscht, so dass
             // das XAML zuerst geladen und verarbeitet wird und danach die Images
+            EnsureAllowedXaml(document.DocumentElement.FirstChild);
             var styledDocument =
                 (StyledFlowDocument)XamlReader.Parse(document.DocumentElement.FirstChild.OuterXml.Replace("http://schema.ixtevo.de/rtf/document", "clr-namespace:Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportServices.StyledFlowDocument;assembly=BlueProductImportServices").Replace("http://schema.ixtevo.de/rtf/viewmodel", "clr-namespace:Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImportServices.StyledFlowDocument;assembly=BlueProductImportServices"));
             var resourceDictionary = new ResourceDictionary
