@@ -17,6 +17,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         private static readonly EventWaitHandle EndInvokeAction = new AutoResetEvent(false);
         private static readonly object ActionLockObject = new object();        
         private static readonly object DispatchLockObject = new object();
+        private static readonly object StartThreadLockObject = new object();
 
         private static Thread StyledFlowDocumentThread = null;
 
@@ -40,20 +41,23 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         /// </summary>
         private static void StartWpfRenderThread()
         {
-            if (StyledFlowDocumentThread != null)
+            lock (StartThreadLockObject)
             {
-                return;
+                if (StyledFlowDocumentThread != null)
+                {
+                    return;
+                }
+                StyledFlowDocumentThread = new Thread(Run);
+                StyledFlowDocumentThread.SetApartmentState(ApartmentState.STA);
+                StyledFlowDocumentThread.Name = "StyledFlowDocumentDispatcher";
+                StyledFlowDocumentThread.IsBackground = true;
+                if (Thread.CurrentThread.ThreadState == ThreadState.AbortRequested ||
+                    Thread.CurrentThread.ThreadState == ThreadState.Aborted)
+                {
+                    return;
+                }
+                StyledFlowDocumentThread.Start();
             }
-            StyledFlowDocumentThread = new Thread(Run);
-            StyledFlowDocumentThread.SetApartmentState(ApartmentState.STA);
-            StyledFlowDocumentThread.Name = "StyledFlowDocumentDispatcher";
-            StyledFlowDocumentThread.IsBackground = true;
-            if (Thread.CurrentThread.ThreadState == ThreadState.AbortRequested ||
-                Thread.CurrentThread.ThreadState == ThreadState.Aborted)
-            {
-                return;
-            }
-            StyledFlowDocumentThread.Start();
         }
 
         public static void ForceInitialize()
@@ -101,13 +105,16 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         /// <exception cref="Exception">StyledFlowDocumentDispatcher is not running.</exception>
         internal static void Dispatch(Action action)
         {
-            if (StyledFlowDocumentThread == null)
+            lock (StartThreadLockObject)
             {
-                StartWpfRenderThread();
-            }
-            if (StyledFlowDocumentThread == null || !StyledFlowDocumentThread.IsAlive)
-            {
-                throw new Exception("StyledFlowDocumentDispatcher is not running.");
+                if (StyledFlowDocumentThread == null)
+                {
+                    StartWpfRenderThread();
+                }
+                if (StyledFlowDocumentThread == null || !StyledFlowDocumentThread.IsAlive)
+                {
+                    throw new Exception("StyledFlowDocumentDispatcher is not running.");
+                }
             }
 
             lock (DispatchLockObject)
