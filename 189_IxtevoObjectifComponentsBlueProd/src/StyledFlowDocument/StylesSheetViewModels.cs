@@ -359,7 +359,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
         [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
         public StyleSheetViewModel NextParagraphStyle
         {
-            get { return _nextParagraphStyle ?? BasedOn.NextParagraphStyle; }
+            get { return _nextParagraphStyle ?? (BasedOn == null ? null : BasedOn.NextParagraphStyle); }
             set { SetPropertyValue("NextParagraphStyle", ref _nextParagraphStyle, value, ValidateSameCatalog); }
         }
 
@@ -421,6 +421,15 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                 if (value != null)
                 {
                     SetTextDecorations(value);
+                    if (_externalTextDecorations != null && value != _externalTextDecorations)
+                    {
+                        var localTextDecorations = _textDecorations.ToList();
+                        _externalTextDecorations.Clear();
+                        foreach (var textDecoration in localTextDecorations)
+                        {
+                            _externalTextDecorations.Add(textDecoration);
+                        }
+                    }
                     return;
                 }
 
