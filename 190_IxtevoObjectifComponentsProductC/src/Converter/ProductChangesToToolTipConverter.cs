@@ -56,8 +56,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Converter
             var hasChildChanged = values[3] as bool?;
             var hasChanges = values[4] as bool?;
             var isLocked = values[5] as bool?;
-            var lockedBy = values[6] as string;
-            var fileSizeViolation = values[7] as bool?;
+            var fileSizeViolation = values[6] as bool?;
+            var lockedBy = values[7] as string;
 
             // A lock wins over every other state, and the locking user's name is put into the
             // localized text.
