@@ -58,13 +58,11 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
             ChatUsers = new ReadOnlyObservableCollection<ChatUserViewModel>(_chatUsers);
             InitSubElements();
             // This first Validate runs before the participant handlers are attached. The
-            // empty-participant errors are set here and are not set again by later collection
-            // changes alone.
+            // empty-participant errors are set here and are updated by later collection changes.
             Validate();
 
-            // Adding or removing a group or user only raises HasChatParticipants. It does not
-            // rerun Validate, so the participant errors keep their old state until another
-            // property change triggers validation.
+            // Adding or removing a group or user raises HasChatParticipants; ObserveChildren below
+            // reruns Validate, so the participant errors follow the current collections.
             _chatProjectGroups.CollectionChanged += UpdateHasChatParticipants;
             _chatUsers.CollectionChanged += UpdateHasChatParticipants;
 
