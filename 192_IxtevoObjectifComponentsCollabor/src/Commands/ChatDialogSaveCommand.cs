@@ -65,10 +65,11 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 
                 // Paging state is captured before the update, because the update rebuilds the
                 // chat's messages and would otherwise reset how far back history was loaded.
-                var hasMore = result.HasStillOlderChatMessages;
-                var oldestLoadedMessageId = result.OldestLoadedMessage?.EntityId;
-                ViewModelService.ExecuteOperation(ModelServiceId, UpdateOperationId, result, new ViewModel[] { execViewModel, contextViewModel }, new List<ViewModel>(), false, null);
-                result.HasStillOlderChatMessages = hasMore;
+                var hasMore = result != null && result.HasStillOlderChatMessages;
+                var oldestLoadedMessageId = result?.OldestLoadedMessage?.EntityId;
+                ViewModelService.ExecuteOperation(ModelServiceId, UpdateOperationId, (ViewModel)result ?? contextViewModel, new ViewModel[] { execViewModel, contextViewModel }, new List<ViewModel>(), false, null);
+                if (result != null)
+                    result.HasStillOlderChatMessages = hasMore;
                 if (oldestLoadedMessageId != null)
                 {
                     // The oldest message is looked up again by id, ignoring version, because the
