@@ -18,14 +18,11 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 
         public override void Execute(MessengerViewModel contextViewModel, object contextView)
         {
-            // The wait cursor is reset only when the dialog returns true. If it is cancelled, the
-            // override stays in place.
+            // The wait cursor is reset once the dialog closes, whether it is confirmed or cancelled.
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
             ChatDialogModel data = Init(contextViewModel);
-            if (ViewModelService.ViewService.ShowDialog(data, contextView))
-            {
-                ViewModelService.CursorService.ResetOverrideCursor();
-            }
+            ViewModelService.ViewService.ShowDialog(data, contextView);
+            ViewModelService.CursorService.ResetOverrideCursor();
         }
 
         #endregion
