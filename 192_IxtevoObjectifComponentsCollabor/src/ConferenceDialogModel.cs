@@ -235,8 +235,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 			ConferenceDialogData data = (ConferenceDialogData)viewData;
 			Name = data.Name;
             _databaseUsers.CopyFromViewDataCollection(this, data.DatabaseUsers);
-            // Both lists are read from the data, but CopyToViewData writes back only
-            // DatabaseUsers.
+            // Both lists are read from the data, and CopyToViewData writes both back.
             _projectGroups.CopyFromViewDataCollection(this, data.ProjectGroups);
 		}
 
@@ -245,6 +244,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 			ConferenceDialogData data = ((ConferenceDialogData)(viewData));
 			data.Name = Name;
             data.DatabaseUsers = _databaseUsers.GetViewDataCollection<CoreComponent.CoreViewDatas.SelectDatabaseUserViewData>();
+            data.ProjectGroups = _projectGroups.GetViewDataCollection<CoreComponent.CoreViewDatas.SelectProjectGroupViewData>();
 		}
 
 		protected override IEnumerable<EntityId> GetObservedEntityIds()

@@ -155,5 +155,18 @@ namespace ComponentViewModels.Tests
             Assert.False(chat.IsConferenceRunning);
             Assert.False(chat.ChatUsers.Single(u => Bob.EqualsIgnoreVersion(u.DatabaseUserId)).IsConnected);
         }
+
+        [Fact]
+        public void ConferenceDialog_SendsTheChosenProjectGroups()
+        {
+            var messenger = Messenger();
+            var group = new EntityId(Entities + "ProjectGroup", "5", 1);
+            var dialog = MessengerViewStartConferenceCommand.InitDialog();
+            dialog.AddItemToProjectGroups(Component.Loaded<SelectProjectGroupViewModel>(new SelectProjectGroupViewData { EntityId = group }));
+
+            ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.CollaborationComponent.CollaborationServices.MessengerService", "CreateVideoConferenceChat", messenger, dialog);
+
+            Assert.True(group.EqualsIgnoreVersion(Component.Server.OperationInputs.OfType<ConferenceDialogData>().Single().ProjectGroups.Items.Single().EntityId));
+        }
     }
 }
