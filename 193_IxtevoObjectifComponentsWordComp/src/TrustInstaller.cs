@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordAddInInstaller
 
       if (assemblyName.Version.Major == loadedAssemblyName.Version.Major &&
           assemblyName.Version.Minor == loadedAssemblyName.Version.Minor &&
-          assemblyName.Version > loadedAssemblyName.Version &&
+          assemblyName.Version >= loadedAssemblyName.Version &&
           assemblyName.CultureInfo.Equals(loadedAssemblyName.CultureInfo) &&
           loadedAssemblyPublicKey.Length == assemblyPublicKey.Length)
       {

@@ -38,6 +38,19 @@ namespace WordAddInInstaller.Tests
             }
         }
 
+        [Fact]
+        public void ResolveGivesTheLoadedAssembly_OfTheRequestedVersionWithAnotherKey()
+        {
+            // A signed assembly beside the installer, asked for by its own version but another key.
+            AssemblyName loaded = typeof(Assert).Assembly.GetName();
+            string requested = loaded.Name + ", Version=" + loaded.Version + ", Culture=neutral, PublicKeyToken=0123456789abcdef";
+            MethodInfo resolve = Assembly.Load("WordAddInInstaller").EntryPoint.DeclaringType.GetMethod("ResolveEventHandler");
+
+            object resolved = resolve.Invoke(null, new object[] { null, new ResolveEventArgs(requested) });
+
+            Assert.Same(typeof(Assert).Assembly, resolved);
+        }
+
         private static string[] PublicKeysOf(string manifest)
         {
             using (RegistryKey inclusion = Registry.CurrentUser.OpenSubKey(InclusionKeyName))
