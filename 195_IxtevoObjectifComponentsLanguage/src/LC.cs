@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
         #region Extensions
 
         /// <summary>
-        /// Cache of resolved methods, not locked, so concurrent first calls may race on it.
+        /// Cache of resolved methods, locked on itself for each access.
         /// </summary>
         private static Dictionary<string, MethodInfo> invokedExtensionMethods = new Dictionary<string, MethodInfo>();
 
@@ -175,8 +175,11 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
             MethodInfo methodInfo = null;
 
             // check 'already invoked' list
-            if (invokedExtensionMethods.ContainsKey(extensionName))
-                methodInfo = invokedExtensionMethods[extensionName];
+            lock (invokedExtensionMethods)
+            {
+                if (invokedExtensionMethods.ContainsKey(extensionName))
+                    methodInfo = invokedExtensionMethods[extensionName];
+            }
 
             // if unknown method, look for it and add to list
             if (methodInfo == null)
@@ -186,7 +189,8 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
                 // of zero finds nothing.
                 methodInfo = GetExtensionMethods(typeof(LC).Assembly, extendedType, methodName, parameters.Length).FirstOrDefault();
                 if(methodInfo != null)
-                    invokedExtensionMethods[extensionName] = methodInfo;
+                    lock (invokedExtensionMethods)
+                        invokedExtensionMethods[extensionName] = methodInfo;
             }
             
             // no method found
