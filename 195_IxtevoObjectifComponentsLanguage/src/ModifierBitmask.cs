@@ -265,9 +265,10 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
                     this.SelectedBitmask = bitmask;
                 }
                 else {
-                    // Assigns the field directly, so no OnSelectionChanged is raised for this
+                    // Assigns the field directly and raises OnSelectionChanged for this
                     // deselection.
                     this.selectedBitmask = null;
+                    FireEvents(Event.OnSelectionChanged);
                 }
                 listWhichHasChanged = this.allModifierCombinations;
             } else {
