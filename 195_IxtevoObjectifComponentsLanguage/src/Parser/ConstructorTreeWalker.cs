@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
     [RootTreeNode("TN_CONSTRUCTOR")]
     [SubTreeNodeSortOrder("TN_MDD", "TN_ATTRIBUTES", "TN_COMMENTS", "TN_DOC_COMMENTS", "TN_CONSTRUCTOR_DECL", "TN_CODEBLOCKS")]
     [LanguageElementTypeAttribute(LanguageElementType.CONSTRUCTOR)]
-    public class ConstructorTreeWalker : MemberTreeWalker, IConstantTreeWalker, ITreeWalkerIdProperty, ITreeWalkerAttributesProperty, 
+    public class ConstructorTreeWalker : MemberTreeWalker, IConstructorTreeWalker, ITreeWalkerIdProperty, ITreeWalkerAttributesProperty, 
         ITreeWalkerCommentsProperty, ITreeWalkerDocCommentsProperty
     {
         public ConstructorTreeWalker(ITree tree, ILanguage language) : base(tree, language)

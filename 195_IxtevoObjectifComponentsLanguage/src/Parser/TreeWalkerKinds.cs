@@ -9,6 +9,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.Parser
     public interface IConstantDeclTreeWalker { }
     public interface IConstantTreeWalker { }
     public interface IConstructorDeclTreeWalker { }
+    public interface IConstructorTreeWalker { }
     public interface IDelegateDeclTreeWalker { }
     public interface IDelegateTreeWalker { }
     public interface IDestructorDeclTreeWalker { }
