@@ -68,7 +68,10 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
 
             inUpdate--;
             if (inUpdate == 0)
+            {
+                _relevantTokens = null;
                 CreateNewAllowedSyntaxTokens();
+            }
         }
 
         /// <summary>
@@ -254,6 +257,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
 
         string _relevantTokens;
         string _prevToken;
+        SyntaxTokenGroupStack _prevGroupStack;
         /// <summary>
         /// Works out which group stack applies at the caret, which tokens were entered in it, and
         /// publishes the allowed tokens when they change.
@@ -275,7 +279,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
                 // "bar" leaves "x".
                 if (!string.IsNullOrEmpty(sgs.Keyword) && sgs.Keyword == stack)
                 {
-                    strEnclosingGroupStack = strEnclosingGroupStack.Substring(strEnclosingGroupStack.LastIndexOf(stack) + stack.Length + 1);
+                    strEnclosingGroupStack = strEnclosingGroupStack.Substring(strEnclosingGroupStack.LastIndexOf(stack + " ") + stack.Length + 1);
                     activeGroupStack = sgs;
                     break;
                 }
@@ -309,12 +313,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon
 
             var currentStateText = enteredTokenNames.Aggregate(string.Empty, (aggr, token) => aggr + token + " ");
             // Skips the rebuild when the entered tokens and the last complete word are the same as
-            // last time, so typing within a word costs nothing.
-            if (currentStateText == _relevantTokens && stack == _prevToken)
+            // last time in the same group stack, so typing within a word costs nothing.
+            if (currentStateText == _relevantTokens && stack == _prevToken && activeGroupStack == _prevGroupStack)
                 return;
 
             _relevantTokens = currentStateText;
             _prevToken = stack;
+            _prevGroupStack = activeGroupStack;
 
             var newList = new List<SyntaxToken>();
             // Any token not found in the active stack's groups leaves the allowed list empty.
