@@ -122,10 +122,11 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 
 			// Marking deferred property #1
 			EntityIdentifier projectUserIdentifier = GetAssociatedProjectUserIdentifier(entity, context);
-            // The identifier is dereferenced without a null check, although the helper returns
-            // null when no project user is found, so this step assumes every booking has a project
-            // user.
-            context.GetExporterInstance(projectUserIdentifier.Type).MarkForExport(projectUserIdentifier, context);
+            // The helper returns null when no project user is found; in that case there is no
+            // project user to mark.
+            if (projectUserIdentifier != null) {
+                context.GetExporterInstance(projectUserIdentifier.Type).MarkForExport(projectUserIdentifier, context);
+            }
 		}
 
 		/// <summary>
