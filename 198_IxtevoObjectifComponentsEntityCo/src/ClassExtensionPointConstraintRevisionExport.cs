@@ -55,13 +55,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 		/// </summary>
 		public override void MarkDependencies(ClassExtensionPointConstraintRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
 		{
-			// The parent lookup may return null, but the identifier is used without a check, so a
-			// constraint without an extension point fails here.
+			// The parent lookup may return null; the parent is marked only when it is found.
 			var parentClassExtensionPointEntityIdentifier = GetParentClassExtensionPointIdentifier(entity, context);
-			entityIdentifier.HasParent = true;
+			if (parentClassExtensionPointEntityIdentifier != null)
+			{
+				entityIdentifier.HasParent = true;
 			
-			context.GetExporterInstance(parentClassExtensionPointEntityIdentifier.Type).MarkForExport(parentClassExtensionPointEntityIdentifier, context);
-			AddMarkedChildEntity(parentClassExtensionPointEntityIdentifier, "Constraints", entityIdentifier, context);
+				context.GetExporterInstance(parentClassExtensionPointEntityIdentifier.Type).MarkForExport(parentClassExtensionPointEntityIdentifier, context);
+				AddMarkedChildEntity(parentClassExtensionPointEntityIdentifier, "Constraints", entityIdentifier, context);
+			}
 			
 			// The referenced element, if any, is marked as well, so its XMI id written in
 			// WriteXmiReferenceAttributes resolves within the export.
