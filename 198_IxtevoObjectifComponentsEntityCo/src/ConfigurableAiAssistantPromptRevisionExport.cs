@@ -42,9 +42,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void MarkDependencies(ConfigurableAiAssistantPromptRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             // The parent lookup returns null when the revision has no assistant at this revision
-            // point, and the next calls dereference it, so every exported prompt is expected to
-            // have one.
+            // point; such a prompt is not marked as owned and no parent is registered for it.
             EntityIdentifier parentConfigurableAiAssistantIdentifier = GetParentConfigurableAiAssistantIdentifier(entity, context);
+            if (parentConfigurableAiAssistantIdentifier == null)
+            {
+                return;
+            }
             // Marks this entity as owned so it is written inside its parent instead of at the top
             // level of the export.
             entityIdentifier.HasParent = true;
