@@ -63,12 +63,14 @@ public class DescriptionTemplateRevisionExport : EntityRevisionExportBase<Descri
         // A description template is always exported under its parent stereotype, so it is marked
         // as that stereotype's child instead of standing alone.
         var parentIdentifierOfTemplateMarker = GetParentStereoTypeIdentifier(entity, context);
+        if (parentIdentifierOfTemplateMarker == null)
+            return;
         // Setting HasParent flags the template as having a parent element to be written under. It
-        // is set even before the parent is resolved.
+        // is set once a parent stereotype has been found.
         entityIdentifier.HasParent = true;
 
-        // The parent identifier comes back as null when the template has no stereotype, and there
-        // is no null check here, so that case is not handled on this path.
+        // The parent identifier comes back as null when the template has no stereotype; that case
+        // returns above, so the parent is present on this path.
         context.GetExporterInstance(parentIdentifierOfTemplateMarker.Type)
             .MarkForExport(parentIdentifierOfTemplateMarker, context);
         // This registers the template under the parent's "DescriptionTemplate" slot, so it is
