@@ -50,9 +50,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // shared links, and then the referenced directory product is added.
             context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
             EntityIdentifier referencedDirectoryProductIdentifier = GetAssociatedReferencedDirectoryProductIdentifier(entity, context);
-            // A null identifier, meaning no referenced product, is dereferenced here, so every
-            // reference is expected to point to a product.
-            context.GetExporterInstance(referencedDirectoryProductIdentifier.Type).MarkForExport(referencedDirectoryProductIdentifier, context);
+            // A null identifier means there is no referenced product, so nothing more is marked.
+            if (referencedDirectoryProductIdentifier != null)
+            {
+                context.GetExporterInstance(referencedDirectoryProductIdentifier.Type).MarkForExport(referencedDirectoryProductIdentifier, context);
+            }
         }
 
         public override void MarkChildren(DirectoryProductReferenceRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
