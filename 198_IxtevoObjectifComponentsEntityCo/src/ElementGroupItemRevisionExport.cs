@@ -106,10 +106,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             AddMarkedChildEntity(groupIdentifier, "GroupItems", entityIdentifier, context);
 
             // The target can be null, because the helper returns null when no target is found.
-            // Unlike the pattern exporter, this call has no null guard, so a missing target fails
-            // on .Type.
+            // Like the pattern exporter, a missing target is skipped.
             var groupItemTargetIdentifier = this.GetAssociatedGroupItemTargetIdentifier(entity, context);
-            context.GetExporterInstance(groupItemTargetIdentifier.Type).MarkForExport(groupItemTargetIdentifier, context);
+            if (groupItemTargetIdentifier != null)
+            {
+                context.GetExporterInstance(groupItemTargetIdentifier.Type).MarkForExport(groupItemTargetIdentifier, context);
+            }
         }
 
         /// <summary>
