@@ -144,13 +144,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The base element's dependencies are marked first. The use case marked next is added
             // on top of them, not in their place.
             context.IElementRevisionExportInstance.MarkDependencies((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, context);
-            // The identifier can be null when GetUseCase returns null. The next line reads its
-            // Type without a check, so a relationship without a use case would throw here.
+            // The identifier can be null when GetUseCase returns null, so the use case is only
+            // marked when the identifier is set.
             EntityIdentifier associatedUseCaseIdentifier = GetAssociatedUseCaseIdentifier(entity, context);
         // The referenced use case is not a child of this relationship, so it is marked as a
         // dependency. Without this step the saved version could carry a UseCase reference to an
         // element that was never written.
-        context.GetExporterInstance(associatedUseCaseIdentifier.Type).MarkForExport(associatedUseCaseIdentifier, context);
+        if (associatedUseCaseIdentifier != null)
+            context.GetExporterInstance(associatedUseCaseIdentifier.Type).MarkForExport(associatedUseCaseIdentifier, context);
         }
         
 /// <summary>
@@ -379,13 +380,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The base element's dependencies are marked first, then the included use case.
             context.IElementRevisionExportInstance.MarkDependencies((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, context);
-            // The identifier can be null when GetIncludedUseCase returns null. The next line reads
-            // its Type without a check.
+            // The identifier can be null when GetIncludedUseCase returns null, so the included use
+            // case is only marked when the identifier is set.
             EntityIdentifier associatedIncludedUseCaseIdentifier = GetAssociatedIncludedUseCaseIdentifier(entity, context);
         // The included use case is marked as a dependency, not as a child. This keeps the
         // IncludedUseCase reference written by WriteXmiReferenceAttributes resolvable inside the
         // exported document.
-        context.GetExporterInstance(associatedIncludedUseCaseIdentifier.Type).MarkForExport(associatedIncludedUseCaseIdentifier, context);
+        if (associatedIncludedUseCaseIdentifier != null)
+            context.GetExporterInstance(associatedIncludedUseCaseIdentifier.Type).MarkForExport(associatedIncludedUseCaseIdentifier, context);
         }
         
 /// <summary>
