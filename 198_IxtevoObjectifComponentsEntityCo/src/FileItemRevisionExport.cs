@@ -49,18 +49,24 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 		{
 			// Mark "mother" (parent file node) element. Do not use GetParent() to mark the mother!
 			var motherIdentifier = GetParentSourceFileIdentifier(entity, context);
-			// Flags the item as having a parent, so it is written beneath its source file.
-			entityIdentifier.HasParent = true;
-			context.GetExporterInstance(motherIdentifier.Type).MarkForExport(motherIdentifier, context);
-			// Uses the same feature name that SourceFileRevisionExport reads when it writes its
-			// children.
-			AddMarkedChildEntity(motherIdentifier, "SourceFileItems", entityIdentifier, context);
+			if (motherIdentifier != null)
+			{
+				// Flags the item as having a parent, so it is written beneath its source file.
+				entityIdentifier.HasParent = true;
+				context.GetExporterInstance(motherIdentifier.Type).MarkForExport(motherIdentifier, context);
+				// Uses the same feature name that SourceFileRevisionExport reads when it writes its
+				// children.
+				AddMarkedChildEntity(motherIdentifier, "SourceFileItems", entityIdentifier, context);
+			}
 
 			// Mark the associated element.
 			var associatedIdentifier = GetAssociatedElementIdentifier(entity, context);
 			// The element is only marked for export and is not recorded as a child, so it is
 			// exported on its own and the item just refers to it.
-			context.GetExporterInstance(associatedIdentifier.Type).MarkForExport(associatedIdentifier, context);
+			if (associatedIdentifier != null)
+			{
+				context.GetExporterInstance(associatedIdentifier.Type).MarkForExport(associatedIdentifier, context);
+			}
 		}
 
 		public override void MarkChildren(FileItemRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
