@@ -46,13 +46,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			// After the shared dependencies, the linked lane is marked for export so the reference
 			// written below always points at an element present in the document.
 			context.IDiagramElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
-			// This is null when the link has no lane, and the next call then dereferences it, so a
-			// lane is required here.
+			// This is null when the link has no lane, and then there is no lane to mark.
 			var abstractDiagramLaneIdentifier = GetAssociatedAbstractDiagramLaneIdentifier(entity, context);
 			// The exporter is chosen by the lane's runtime type, so a derived lane type is marked
 			// by its own exporter.
-			context.GetExporterInstance(abstractDiagramLaneIdentifier.Type)
-				.MarkForExport(abstractDiagramLaneIdentifier, context);
+			if (abstractDiagramLaneIdentifier != null)
+				context.GetExporterInstance(abstractDiagramLaneIdentifier.Type)
+					.MarkForExport(abstractDiagramLaneIdentifier, context);
 		}
 
 		public override void MarkChildren(IAbstractDiagramLaneNodeReferenceRevision entity, EntityIdentifier entityIdentifier,
