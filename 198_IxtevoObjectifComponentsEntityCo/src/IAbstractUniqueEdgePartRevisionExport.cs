@@ -57,7 +57,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 
 			// The exporter is chosen from the runtime type of the associated entity, since the
 			// unique element can be of any revisioned type.
-			context.GetExporterInstance(associatedEntityIdentifier.Type).MarkForExport(associatedEntityIdentifier, context);
+			if (associatedEntityIdentifier != null)
+				context.GetExporterInstance(associatedEntityIdentifier.Type).MarkForExport(associatedEntityIdentifier, context);
 		}
 
 		public override void MarkChildren(IAbstractUniqueEdgePartRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
