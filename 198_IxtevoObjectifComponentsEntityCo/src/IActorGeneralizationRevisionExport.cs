@@ -49,12 +49,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void MarkDependencies(IActorGeneralizationRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
-            // The identifier is null when no generalized actor is found, and the next line then
-            // throws on sourceId.Type.
+            // The identifier is null when no generalized actor is found, and then nothing is marked.
             EntityIdentifier sourceId = this.GetAssociatedGeneralizedActorIdentifier(entity, context);
             // Marking the generalized actor keeps the GeneralizedActor reference from pointing at
             // an element missing from the file.
-            context.GetExporterInstance(sourceId.Type).MarkForExport(sourceId, context);
+            if (sourceId != null)
+                context.GetExporterInstance(sourceId.Type).MarkForExport(sourceId, context);
         }
         public override void MarkChildren(IActorGeneralizationRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
