@@ -62,9 +62,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       var associatedClientElementIdentifier = GetAssociatedClientElementIdentifier(entity, context);
       // The exporter is chosen by the runtime type of the linked element, because client and
       // server can be different element kinds.
-      context.GetExporterInstance(associatedClientElementIdentifier.Type).MarkForExport(associatedClientElementIdentifier, context);
+      if (associatedClientElementIdentifier != null)
+      {
+        context.GetExporterInstance(associatedClientElementIdentifier.Type).MarkForExport(associatedClientElementIdentifier, context);
+      }
       var associatedServerElementIdentifier = GetAssociatedServerElementIdentifier(entity, context);
-      context.GetExporterInstance(associatedServerElementIdentifier.Type).MarkForExport(associatedServerElementIdentifier, context);
+      if (associatedServerElementIdentifier != null)
+      {
+        context.GetExporterInstance(associatedServerElementIdentifier.Type).MarkForExport(associatedServerElementIdentifier, context);
+      }
     }
 
     public override void MarkChildren(IDependsRelationshipRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
