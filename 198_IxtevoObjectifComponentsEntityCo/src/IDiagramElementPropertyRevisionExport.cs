@@ -69,9 +69,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 
         public override void MarkDependencies(IDiagramElementPropertyRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
-            // GetParentDiagramElementIdentifier returns null when no diagram element is found; the
-            // following lines then dereference that null.
+            // GetParentDiagramElementIdentifier returns null when no diagram element is found; no
+            // parent is then marked.
             var parentEntityID = GetParentDiagramElementIdentifier(entity, context);
+            if (parentEntityID == null)
+            {
+                return;
+            }
+
             // The property is flagged as having a parent, so it is written only inside its
             // parent's "DiagramElementProperties" list.
             entityIdentifier.HasParent = true;
