@@ -46,7 +46,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			// The use case is taken from the revision export cache and turned into an XMI id by
 			// the use case exporter, so the value matches the id that exporter gives the use case
 			// element itself.
-			writer.WriteAttributeString("ExtendedUseCase", context.IUseCaseRevisionExportInstance.GetXmiId(entity.GetExtendedUseCase(context.RevisionExportCache), context));
+			IUseCaseRevision extendedUseCase = entity.GetExtendedUseCase(context.RevisionExportCache);
+			if (extendedUseCase != null)
+			{
+				writer.WriteAttributeString("ExtendedUseCase", context.IUseCaseRevisionExportInstance.GetXmiId(extendedUseCase, context));
+			}
 		}
 
 		/// <summary>
