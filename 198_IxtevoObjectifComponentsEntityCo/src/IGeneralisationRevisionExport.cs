@@ -67,7 +67,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
             EntityIdentifier associatedSuperClassIdentifier = GetAssociatedSuperClassIdentifier(entity, context);
-            context.GetExporterInstance(associatedSuperClassIdentifier.Type).MarkForExport(associatedSuperClassIdentifier, context);
+            if (associatedSuperClassIdentifier != null)
+            {
+                context.GetExporterInstance(associatedSuperClassIdentifier.Type).MarkForExport(associatedSuperClassIdentifier, context);
+            }
         }
 
         public override void MarkChildren(IGeneralisationRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
