@@ -115,9 +115,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // "PropertyTypes" collection. That way it is written nested inside the parent rather
             // than at top level, and HasParent records this.
             var parentIdentifier = GetParentParentIdentifier(entity, context);
-            entityIdentifier.HasParent = true;
-            context.GetExporterInstance(parentIdentifier.Type).MarkForExport(parentIdentifier, context);
-            AddMarkedChildEntity(parentIdentifier, "PropertyTypes", entityIdentifier, context);
+            if (parentIdentifier != null)
+            {
+                entityIdentifier.HasParent = true;
+                context.GetExporterInstance(parentIdentifier.Type).MarkForExport(parentIdentifier, context);
+                AddMarkedChildEntity(parentIdentifier, "PropertyTypes", entityIdentifier, context);
+            }
             // Related types are only marked for export so that the ids written as reference
             // attributes point to elements present in the document. They are not nested under this
             // entity.
