@@ -118,7 +118,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             EntityIdentifier associatedUseCaseIdentifier = this.GetAssociatedUseCaseIdentifier(entity, context);
             // The exporter is selected by the use case's runtime type, because the reference is
             // held only as the IUseCaseRevision interface.
-            context.GetExporterInstance(associatedUseCaseIdentifier.Type).MarkForExport(associatedUseCaseIdentifier, context);
+            if (associatedUseCaseIdentifier != null)
+            {
+                context.GetExporterInstance(associatedUseCaseIdentifier.Type).MarkForExport(associatedUseCaseIdentifier, context);
+            }
         }
         #endregion
 
