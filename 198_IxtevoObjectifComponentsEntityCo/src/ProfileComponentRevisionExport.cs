@@ -67,9 +67,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         /// </summary>
         public override void MarkDependencies(ProfileComponentRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
-                // GetParentProfileIdentifier returns null when the component has no profile; the
-                // dereference of parentIdentifier.Type below then throws.
+                // GetParentProfileIdentifier returns null when the component has no profile; no
+                // parent is then marked.
                 var parentIdentifier = GetParentProfileIdentifier(entity, context);
+                if (parentIdentifier != null)
+                {
                 // HasParent is set before the parent is marked, so the entity is flagged as owned
                 // by its parent before any further marking runs.
                 entityIdentifier.HasParent = true;
@@ -77,6 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
                 // parent's other components are not pulled into the export.
                 context.GetExporterInstance(parentIdentifier.Type).MarkForExport(parentIdentifier, context);
                 AddMarkedChildEntity(parentIdentifier, "ProfileComponents", entityIdentifier, context);
+                }
         }
         public override void MarkChildren(ProfileComponentRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
