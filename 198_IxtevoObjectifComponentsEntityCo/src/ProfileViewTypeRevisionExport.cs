@@ -33,9 +33,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         /// </summary>
         public override void MarkDependencies(ProfileViewTypeRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
-                // When the view type has no component the identifier is null and the next use of
-                // parentIdentifier.Type throws.
+                // When the view type has no component the identifier is null and nothing is marked.
                 var parentIdentifier = GetParentProfileComponentIdentifier(entity, context);
+                if (parentIdentifier == null)
+                {
+                    return;
+                }
                 entityIdentifier.HasParent = true;
                 // Only the parent itself is marked, not its children, so exporting one view type
                 // does not bring in its siblings.
