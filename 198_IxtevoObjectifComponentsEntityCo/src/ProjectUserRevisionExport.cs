@@ -104,11 +104,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void MarkDependencies(ProjectUserRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
-            // GetAssociatedUserIdentifier returns null when the member has no user. The next line
-            // then reads .Type on null and throws, so a project member without a user cannot be
-            // exported.
+            // GetAssociatedUserIdentifier returns null when the member has no user. In that case
+            // there is no user dependency to mark, so the step is skipped.
             EntityIdentifier associatedUserIdentifier = GetAssociatedUserIdentifier(entity, context);
-            context.GetExporterInstance(associatedUserIdentifier.Type).MarkForExport(associatedUserIdentifier, context);
+            if (associatedUserIdentifier != null)
+            {
+                context.GetExporterInstance(associatedUserIdentifier.Type).MarkForExport(associatedUserIdentifier, context);
+            }
         }
 
         /// <summary>
@@ -242,8 +244,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         }
 
         /// <summary>
-        /// Returns null when the revision has no user; the caller in MarkDependencies does not
-        /// check for that case.
+        /// Returns null when the revision has no user; the caller in MarkDependencies skips marking
+        /// in that case.
         /// </summary>
         private EntityIdentifier GetAssociatedUserIdentifier(ProjectUserRevision entity, RevisionExportContext context)
         {
