@@ -57,10 +57,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 
         public override void MarkDependencies(RecentlySettingRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
-            // If the revision has no setting group this returns null, and the calls below that use
-            // it would throw on the null identifier.
+            // If the revision has no setting group this returns null, and no parent is marked.
             var parentSettingGroupIdentifier = GetParentSettingGroupIdentifier(entity, context);
 
+            if (parentSettingGroupIdentifier != null)
+            {
 			// Set before the parent is marked, so the entity is treated as nested under its parent
 			// rather than exported at top level.
 			entityIdentifier.HasParent = true;
@@ -70,6 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // Registers this entity under the parent's "RecentlySettings" collection; the name
             // must match the parent's member for the nesting to line up.
             AddMarkedChildEntity(parentSettingGroupIdentifier, "RecentlySettings", entityIdentifier, context);
+            }
 
             var settingContextElementRevisionIdentifier = GetAssociatedSettingContextElementIdentifier(entity, context);
 
