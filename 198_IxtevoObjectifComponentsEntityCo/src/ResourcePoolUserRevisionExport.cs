@@ -60,10 +60,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void MarkDependencies(ResourcePoolUserRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
-            // GetAssociatedUserIdentifier returns null when the member has no user, and the next
-            // line then dereferences that null.
+            // GetAssociatedUserIdentifier returns null when the member has no user, and then
+            // no user is marked.
             var associatedUserIdentifier = GetAssociatedUserIdentifier(entity, context);
-            context.GetExporterInstance(associatedUserIdentifier.Type).MarkForExport(associatedUserIdentifier, context);
+            if (associatedUserIdentifier != null)
+            {
+                context.GetExporterInstance(associatedUserIdentifier.Type).MarkForExport(associatedUserIdentifier, context);
+            }
         }
 
         /// <summary>
