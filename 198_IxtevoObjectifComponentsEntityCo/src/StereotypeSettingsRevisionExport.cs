@@ -73,10 +73,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
                 context.GetExporterInstance(parentProject.Type).MarkForExport(parentProject, context);
                 AddMarkedChildEntity(parentProject, "StereotypeSettings", entityIdentifier, context);
             }
-            // Unlike the parents, the stereotype identifier is used without a null check, so an
-            // entity with no stereotype in the export cache fails here instead of being skipped.
+            // Like the parents, the stereotype is marked only when it is present in the export
+            // cache.
             var associatedStereoTypeIdentifier = GetAssociatedStereoTypeIdentifier(entity, context);
-            context.GetExporterInstance(associatedStereoTypeIdentifier.Type).MarkForExport(associatedStereoTypeIdentifier, context);
+            if (associatedStereoTypeIdentifier != null)
+            {
+                context.GetExporterInstance(associatedStereoTypeIdentifier.Type).MarkForExport(associatedStereoTypeIdentifier, context);
+            }
         }
 
         public override void MarkChildren(StereotypeSettingsRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
