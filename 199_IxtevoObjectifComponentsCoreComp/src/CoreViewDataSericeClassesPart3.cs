@@ -14,9 +14,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
       int depthminus = System.Math.Max(0, depth - 1);
       global::System.Collections.Generic.IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.Activity> children = new System.Collections.Generic.List<global::Ixtevo.Objectif.Components.EntityComponent.Entities.Activity>();
       if (sourceEntity != null) {
-        // This dereferences ReferencedProject without a null check, so a reference with no
-        // referenced project throws here.
-        children = GetItems (session, sourceEntity.ReferencedProject.RootActivities, "RootActivities", filter);
+        // A reference with no referenced project keeps the empty activity list.
+        if (sourceEntity.ReferencedProject != null) {
+          children = GetItems (session, sourceEntity.ReferencedProject.RootActivities, "RootActivities", filter);
+        }
         // The hierarchy is requested even when the stereotype is null; how that case is handled
         // depends on the extension method.
         resultViewData.StereoTypeHierarchy = global::Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
