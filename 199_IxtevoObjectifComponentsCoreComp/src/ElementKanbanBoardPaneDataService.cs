@@ -84,8 +84,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 allElementStereoTypeIds.Add(stereoType.Id.ToString());
 
                 // get all elements including all information needed to show the tiles on the board
-                switch (sourceEntity.ContextElement.StereoType.Name)
+                switch (sourceEntity.ContextElement?.StereoType.Name)
                 {
+                    case null:
+                        break;
                     case "HierarchicalQuery":
                         ownedElements = GetOwnedElementsOfHierarchicalQuery(session, sourceEntity.ContextElement, allElementStereoTypeIds);
                         break;
