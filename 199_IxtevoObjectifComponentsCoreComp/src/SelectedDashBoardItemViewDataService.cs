@@ -13,14 +13,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     public class SelectedDashBoardItemViewDataService : EntityViewDataServiceBase<SelectedDashBoardItemViewData, IElement>
     {
         /// <summary>
-        /// StereoType is dereferenced without a null check, so a source element with no stereotype
-        /// throws here.
+        /// The stereotype hierarchy is read only when the source element has a stereotype.
         /// </summary>
         protected override void CopyFromEntity(RiaSession session, SelectedDashBoardItemViewData resultViewData, object parentEntity, IElement sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
             if (sourceEntity != null)
             {
-                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                if (sourceEntity.StereoType != null)
+                {
+                    resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                }
                 // An item counts as a KPI only when its entity type id equals this exact type
                 // name; renaming that type turns every item into a chart.
                 resultViewData.IsKPI = IElementExtension.GetEntityId(sourceEntity, session).EntityTypeId ==
