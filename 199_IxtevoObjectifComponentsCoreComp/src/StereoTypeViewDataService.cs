@@ -35,7 +35,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
 		protected override void CopyToEntity(RiaSession session, IStereoType targetEntity, StereoTypeViewData sourceViewData)
 		{
-			// Nothing is copied from the view data; the entity is only saved as it stands.
+			// The name is copied from the view data before the entity is saved.
+			targetEntity.Name = sourceViewData.Name;
 			session.SaveOrUpdate(targetEntity);
 		}
 
