@@ -61,10 +61,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
 					CoreViewDataBaseGenerator.cs
 				*/
 
+			if (sourceEntity != null) {
 			resultViewData.StereoTypeHierarchy = sourceEntity.GetStereoTypeHierarchy(session);
 
 			/*query$AssignHierarchicalSuperStereotypeProperty.con*/resultViewData.HierarchicalSuperStereotypeId = sourceEntity.HierarchicalSuperStereotypeId/*
 				query$AssignHierarchicalSuperStereotypeProperty.*/;
+			}
 			/*query$AssignObjectifTypeProperty.con*/resultViewData.ObjectifType = sourceEntity/*
 				query$AssignObjectifTypeProperty.subr*/.GetObjectifType()/*
 				query$AssignObjectifTypeProperty.*/;

@@ -27,5 +27,20 @@ namespace RiaServices.Tests
                 Assert.Null(viewData.StereoTypeHierarchy);
             }
         }
+
+        [DatabaseFact]
+        public void ANewSystemStereotypeIsInitialisedUnderItsOrganization()
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var organization = new Organization { Name = "Acme" };
+                session.Save(organization);
+
+                var viewData = ViewDataServiceFactory.InitViewData<SystemStereoTypeSimpleViewData>(session, organization, 0, null);
+
+                Assert.Equal(organization.Id.ToString(), viewData.OwnerEntityId.Id);
+            }
+        }
     }
 }
