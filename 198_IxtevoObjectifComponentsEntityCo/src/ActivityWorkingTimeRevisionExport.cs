@@ -59,8 +59,11 @@ using Ixtevo.RiaFramework.RiaEntityAttributes;
 		public override void WriteXmiReferenceAttributes(ActivityWorkingTimeRevision entity, System.Xml.XmlWriter writer, RevisionExportContext context) {
 			// The project user is resolved through the revision export cache and written as that
 			// exporter's xmi id, so it must match the id the project user element gets when it is
-			// exported itself.
-			writer.WriteAttributeString("ProjectUser", context.ProjectUserRevisionExportInstance.GetXmiId(entity.GetProjectUser(context.RevisionExportCache), context));
+			// exported itself. A booking without a project user writes no ProjectUser attribute.
+			ProjectUserRevision projectUser = entity.GetProjectUser(context.RevisionExportCache);
+			if (projectUser != null) {
+				writer.WriteAttributeString("ProjectUser", context.ProjectUserRevisionExportInstance.GetXmiId(projectUser, context));
+			}
 		}
 
 		/// <summary>
