@@ -26,7 +26,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The ReferencedDirectoryProduct attribute is written after the element's own
             // references, and it names the target by XMI id, so that product must be in the export
             // as well.
-            writer.WriteAttributeString("ReferencedDirectoryProduct", context.DirectoryProductRevisionExportInstance.GetXmiId(entity.GetReferencedDirectoryProduct(context.RevisionExportCache), context));
+            DirectoryProductRevision referencedDirectoryProduct = entity.GetReferencedDirectoryProduct(context.RevisionExportCache);
+            if (referencedDirectoryProduct != null)
+            {
+                writer.WriteAttributeString("ReferencedDirectoryProduct", context.DirectoryProductRevisionExportInstance.GetXmiId(referencedDirectoryProduct, context));
+            }
         }
 
         public override void WriteFileStreamReferences(DirectoryProductReferenceRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
