@@ -48,7 +48,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The target is resolved through the element exporter, so the attribute holds the same
             // XMI-ID that the target's own node carries, and the file's references stay
             // consistent.
-            writer.WriteAttributeString("GroupItemTarget", context.IElementRevisionExportInstance.GetXmiId(entity.GetGroupItemTarget(context.RevisionExportCache), context));
+            IElementRevision groupItemTarget = entity.GetGroupItemTarget(context.RevisionExportCache);
+            if (groupItemTarget != null)
+            {
+                writer.WriteAttributeString("GroupItemTarget", context.IElementRevisionExportInstance.GetXmiId(groupItemTarget, context));
+            }
         }
 
         /// <summary>
