@@ -84,7 +84,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), writer, context);
             // The UseCase reference uses the use case exporter's XMI id. It matches the id written
             // on the use case element, which MarkDependencies queues for export.
-            writer.WriteAttributeString("UseCase", context.IUseCaseRevisionExportInstance.GetXmiId(entity.GetUseCase(context.RevisionExportCache), context));
+            IUseCaseRevision useCase = entity.GetUseCase(context.RevisionExportCache);
+            if (useCase != null)
+            {
+                writer.WriteAttributeString("UseCase", context.IUseCaseRevisionExportInstance.GetXmiId(useCase, context));
+            }
         }
     
 /// <summary>
@@ -321,7 +325,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), writer, context);
             // The IncludedUseCase reference uses the use case exporter's XMI id. It matches the id
             // of the element that MarkDependencies queues for export.
-            writer.WriteAttributeString("IncludedUseCase", context.IUseCaseRevisionExportInstance.GetXmiId(entity.GetIncludedUseCase(context.RevisionExportCache), context));
+            IUseCaseRevision includedUseCase = entity.GetIncludedUseCase(context.RevisionExportCache);
+            if (includedUseCase != null)
+            {
+                writer.WriteAttributeString("IncludedUseCase", context.IUseCaseRevisionExportInstance.GetXmiId(includedUseCase, context));
+            }
         }
     
 /// <summary>
