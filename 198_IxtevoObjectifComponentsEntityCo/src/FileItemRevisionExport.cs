@@ -25,7 +25,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 		{
 			// The element reference is written as the element's XMI id, which the shared element
 			// exporter builds, so it matches the id under which the element itself is exported.
-			writer.WriteAttributeString("Element", context.IElementRevisionExportInstance.GetXmiId(entity.GetElement(context.RevisionExportCache), context));
+			IElementRevision element = entity.GetElement(context.RevisionExportCache);
+			if (element != null)
+			{
+				writer.WriteAttributeString("Element", context.IElementRevisionExportInstance.GetXmiId(element, context));
+			}
 
 		}
 
