@@ -22,7 +22,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			// The lane is referenced by its XMI id from the lane exporter, so the attribute
 			// matches the id the lane element itself is written with; the lane is looked up
 			// through the revision cache at the context's revision point.
-			writer.WriteAttributeString("AbstractDiagramLane", context.IAbstractDiagramLaneRevisionExportInstance.GetXmiId(entity.GetAbstractDiagramLane(context.RevisionExportCache), context));
+			IAbstractDiagramLaneRevision abstractDiagramLane = entity.GetAbstractDiagramLane(context.RevisionExportCache);
+			if (abstractDiagramLane != null)
+			{
+				writer.WriteAttributeString("AbstractDiagramLane", context.IAbstractDiagramLaneRevisionExportInstance.GetXmiId(abstractDiagramLane, context));
+			}
 		}
 
 		public override void WriteFileStreamReferences(IAbstractDiagramLaneNodeReferenceRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
