@@ -29,7 +29,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			context.IDiagramElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
 			// The reference is resolved through the export cache and written as the element's XMI
 			// id; it has to agree with the element that MarkDependencies marks for export.
-			writer.WriteAttributeString("UniqueElement", context.IDiagramElementRevisionExportInstance.GetXmiId(entity.GetUniqueElement(context.RevisionExportCache), context));
+			IDiagramElementRevision uniqueElement = entity.GetUniqueElement(context.RevisionExportCache);
+			if (uniqueElement != null)
+			{
+				writer.WriteAttributeString("UniqueElement", context.IDiagramElementRevisionExportInstance.GetXmiId(uniqueElement, context));
+			}
 		}
 
 		public override void WriteFileStreamReferences(IAbstractUniqueEdgePartRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
