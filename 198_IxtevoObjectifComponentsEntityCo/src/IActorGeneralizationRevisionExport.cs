@@ -32,7 +32,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
             // The reference is written as the target's XMI id, so it only resolves if the
             // generalized actor is also exported; MarkDependencies is what ensures that.
-            writer.WriteAttributeString("GeneralizedActor", context.IActorRevisionExportInstance.GetXmiId(entitytmp.GetGeneralizedActor(context.RevisionExportCache), context));
+            IActorRevision generalizedActor = entitytmp.GetGeneralizedActor(context.RevisionExportCache);
+            if (generalizedActor != null)
+                writer.WriteAttributeString("GeneralizedActor", context.IActorRevisionExportInstance.GetXmiId(generalizedActor, context));
         }
         public override void WriteFileStreamReferences(IActorGeneralizationRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
         {
