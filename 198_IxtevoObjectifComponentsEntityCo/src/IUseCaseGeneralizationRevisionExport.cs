@@ -32,7 +32,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
             // The reference holds the target's XMI id and only resolves in the file because
             // MarkDependencies marks the generalized use case for export.
-            writer.WriteAttributeString("GeneralizedUseCase", context.IUseCaseRevisionExportInstance.GetXmiId(entitytmp.GetGeneralizedUseCase(context.RevisionExportCache), context));
+            IUseCaseRevision generalizedUseCase = entitytmp.GetGeneralizedUseCase(context.RevisionExportCache);
+            if (generalizedUseCase != null)
+                writer.WriteAttributeString("GeneralizedUseCase", context.IUseCaseRevisionExportInstance.GetXmiId(generalizedUseCase, context));
         }
         public override void WriteFileStreamReferences(IUseCaseGeneralizationRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
         {
@@ -49,12 +51,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void MarkDependencies(IUseCaseGeneralizationRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
-            // The identifier is null when no generalized use case is found, in which case the
-            // following line throws on sourceId.Type.
+            // The identifier is null when no generalized use case is found, and then nothing is
+            // marked.
             EntityIdentifier sourceId = this.GetAssociatedGeneralizedUseCaseIdentifier(entity, context);
             // The exporter is chosen by the target's runtime type, so the use case is marked
             // through whichever exporter handles that concrete type.
-            context.GetExporterInstance(sourceId.Type).MarkForExport(sourceId, context);
+            if (sourceId != null)
+                context.GetExporterInstance(sourceId.Type).MarkForExport(sourceId, context);
         }
         public override void MarkChildren(IUseCaseGeneralizationRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
