@@ -40,7 +40,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
             // References the superclass by the class exporter's XMI id so it matches the id on the
             // class's own element.
-            writer.WriteAttributeString("SuperClass", context.IClassRevisionExportInstance.GetXmiId(entity.GetSuperClass(context.RevisionExportCache), context));
+            IClassRevision superClass = entity.GetSuperClass(context.RevisionExportCache);
+            if (superClass != null)
+            {
+                writer.WriteAttributeString("SuperClass", context.IClassRevisionExportInstance.GetXmiId(superClass, context));
+            }
         }
 
         public override void WriteFileStreamReferences(IGeneralisationRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
