@@ -36,9 +36,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void WriteXmiReferenceAttributes(ModelActivityUseCaseReferenceRevision entity, XmlWriter writer, RevisionExportContext context)
         {
             // The use case is resolved through the revision cache and written by its XMI id.
-            // Unlike the flow's step references this is not null-guarded, so a reference with no
-            // resolvable use case reaches GetXmiId with null.
-            writer.WriteAttributeString("UseCase", context.IUseCaseRevisionExportInstance.GetXmiId(entity.GetUseCase(context.RevisionExportCache), context));
+            // Like the flow's step references it is null-guarded, so a reference with no
+            // resolvable use case writes no UseCase attribute.
+            IUseCaseRevision useCase = entity.GetUseCase(context.RevisionExportCache);
+            if (useCase != null)
+            {
+                writer.WriteAttributeString("UseCase", context.IUseCaseRevisionExportInstance.GetXmiId(useCase, context));
+            }
         }
         #endregion
 
