@@ -51,10 +51,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void WriteXmiReferenceAttributes(ProjectUserRevision entity, XmlWriter writer, RevisionExportContext context)
         {
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
-            // The User reference is written as the user exporter's XMI id. Nothing here checks for
-            // a null user, so whether a member without a user can be written depends on GetXmiId
-            // in the user exporter.
-            writer.WriteAttributeString("User", context.UserRevisionExportInstance.GetXmiId(entity.GetUser(context.RevisionExportCache), context));
+            // The User reference is written as the user exporter's XMI id. A member without a
+            // user writes no User attribute.
+            UserRevision user = entity.GetUser(context.RevisionExportCache);
+            if (user != null)
+            {
+                writer.WriteAttributeString("User", context.UserRevisionExportInstance.GetXmiId(user, context));
+            }
         }
 
         public override void WriteFileStreamReferences(ProjectUserRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
