@@ -27,7 +27,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
             // The User reference is the user exporter's XMI id, and MarkDependencies marks that
             // user for export so the reference resolves inside the same file.
-            writer.WriteAttributeString("User", context.UserRevisionExportInstance.GetXmiId(entity.GetUser(context.RevisionExportCache), context));
+            UserRevision user = entity.GetUser(context.RevisionExportCache);
+            if (user != null)
+            {
+                writer.WriteAttributeString("User", context.UserRevisionExportInstance.GetXmiId(user, context));
+            }
         }
 
         public override void WriteFileStreamReferences(ResourcePoolUserRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
