@@ -33,7 +33,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // Only the stereotype's XMI id is written here, so the stereotype needs its own
             // element in the export; MarkDependencies marks it for that reason.
-            writer.WriteAttributeString("StereoType", context.IStereoTypeRevisionExportInstance.GetXmiId(entity.GetStereoType(context.RevisionExportCache), context));
+            IStereoTypeRevision stereoType = entity.GetStereoType(context.RevisionExportCache);
+            if (stereoType != null)
+            {
+                writer.WriteAttributeString("StereoType", context.IStereoTypeRevisionExportInstance.GetXmiId(stereoType, context));
+            }
         }
 
         public override void WriteFileStreamReferences(StereotypeSettingsRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
