@@ -35,8 +35,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
       // The reference is the linked element's XMI id, built by the general element exporter so it
       // matches the id that element carries in its own entry.
-      writer.WriteAttributeString(nameof(entity.ClientElement), context.IElementRevisionExportInstance.GetXmiId(entity.GetClientElement(context.RevisionExportCache), context));
-      writer.WriteAttributeString(nameof(entity.ServerElement), context.IElementRevisionExportInstance.GetXmiId(entity.GetServerElement(context.RevisionExportCache), context));
+      IElementRevision clientElement = entity.GetClientElement(context.RevisionExportCache);
+      if (clientElement != null)
+      {
+        writer.WriteAttributeString(nameof(entity.ClientElement), context.IElementRevisionExportInstance.GetXmiId(clientElement, context));
+      }
+      IElementRevision serverElement = entity.GetServerElement(context.RevisionExportCache);
+      if (serverElement != null)
+      {
+        writer.WriteAttributeString(nameof(entity.ServerElement), context.IElementRevisionExportInstance.GetXmiId(serverElement, context));
+      }
     }
 
     public override void WriteFileStreamReferences(IDependsRelationshipRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
