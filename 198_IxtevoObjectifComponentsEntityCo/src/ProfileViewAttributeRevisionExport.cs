@@ -41,9 +41,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         /// </summary>
         public override void MarkDependencies(ProfileViewAttributeRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
-            // If the attribute has no profile component this is null, and the dereference of its
-            // Type below throws.
+            // If the attribute has no profile component this is null, and nothing is marked.
             EntityIdentifier parentProfileComponentIdentifier = ProfileViewAttributeRevisionExport.GetParentProfileComponentIdentifier(entity, context);
+            if (parentProfileComponentIdentifier == null)
+            {
+                return;
+            }
             // Set before the parent is marked, so this entry is treated as owned and not written
             // at the top level.
             entityIdentifier.HasParent = true;
