@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
         /// <summary>
         /// The diagram check comes before the IElement check, so a diagram parent sets BlockDiagram
-        /// and not Instance.Parent. A wrapper is unwrapped and passed to the base. Any other parent
+        /// and not Instance.Parent. A wrapper is unwrapped and passed back to this method. Any other parent
         /// type returns null.
         /// </summary>
         protected override BlockNode CreateEntity(RiaSession session, object parentEntity)
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return result;
