@@ -129,7 +129,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 sourceViewData.Name = "";
             }
 
-            targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.Element.StereoTypeId);
+            if (sourceViewData.Element != null)
+            {
+                targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.Element.StereoTypeId);
+            }
             // Only a block not yet stored gets a generated identifier, which overwrites whatever
             // the client sent; the stereotype is set on the line before so generation can use it.
             if (!targetEntity.IsEntityPersistent)
