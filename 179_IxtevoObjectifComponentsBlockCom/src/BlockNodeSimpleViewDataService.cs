@@ -35,9 +35,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 return;
             }
 
-            // The colour comes from the block the node shows, not from the node itself. This needs
-            // Block and its Instance to be set, or the cast and the access throw.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Block.Instance, session);
+            // The colour comes from the block the node shows, not from the node itself. Without a
+            // block the colour is left unset; a set Block must have a non-null Instance.
+            if (sourceEntity.Block != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Block.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
@@ -79,7 +82,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
             // Uses the revision cast, because a revision's block instance is an IElementRevision,
             // not an IElement.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Block.Instance, session);
+            if (sourceEntity.Block != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Block.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;

@@ -34,9 +34,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 return;
             }
 
-            // The colour is taken from the value type the node shows. ValueType and its Instance
-            // must not be null.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.ValueType.Instance, session);
+            // The colour is taken from the value type the node shows. Without a value type the
+            // colour is left unset.
+            if (sourceEntity.ValueType != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.ValueType.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
@@ -73,7 +76,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
 
             // The value type revision's instance is an IElementRevision, so that cast is used.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.ValueType.Instance, session);
+            if (sourceEntity.ValueType != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.ValueType.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;

@@ -34,9 +34,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 return;
             }
 
-            // The colour is taken from the signal the node shows. Signal and its Instance must be
-            // set.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Signal.Instance, session);
+            // The colour is taken from the signal the node shows. Without a signal the colour is
+            // left unset.
+            if (sourceEntity.Signal != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Signal.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
@@ -74,7 +77,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
 
             // The signal instance of a revision is an IElementRevision, so that cast is used here.
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Signal.Instance, session);
+            if (sourceEntity.Signal != null)
+            {
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Signal.Instance, session);
+            }
 
             var node = sourceEntity.Instance;
             resultViewData.ZIndex = node.ZIndex;
