@@ -149,13 +149,6 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // port.
             targetEntity.Name = "";
 
-            // Both the port and its instance are checked so a port part without a port can still
-            // be saved.
-            if (null != targetEntity.Port && targetEntity.Port.Instance != null)
-            {
-                targetEntity.Port.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.PortStereoTypeId);
-            }
-
             targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 
             /*handle connected port wrapper*/
@@ -184,6 +177,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 targetEntity.Port.IsConjugated = sourceViewData.PortIsConjugated;
                 targetEntity.Port.Out = sourceViewData.PortOut;
                 targetEntity.Port.Instance.Name = sourceViewData.PortName;
+                targetEntity.Port.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.PortStereoTypeId);
                 /*handle port type*/
                 EntityId portTypeId = targetEntity.Port.Type == null ? null : EntityService.GetEntityId(session, targetEntity.Port.Type);
                 // The port type follows the same rule: clear, switch, update the name in place, or
