@@ -1024,8 +1024,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             {
                 // Sources are matched by key prefix, so a bound name "A" also matches a key like
                 // "AB". The first prefix match is taken.
-                QueryPropertyViewModel conditionSource = PropertiesForConditions.FirstOrDefault(prop => prop.Key.StartsWith(condition.BoundPropertyName));
-                QueryEnumPropertyViewModel conditionEnumSource = EnumPropertiesForConditions.FirstOrDefault(prop => prop.Key.StartsWith(condition.BoundPropertyName));
+                QueryPropertyViewModel conditionSource = PropertiesForConditions.FirstOrDefault(prop => condition.BoundPropertyName != null && prop.Key.StartsWith(condition.BoundPropertyName));
+                QueryEnumPropertyViewModel conditionEnumSource = EnumPropertiesForConditions.FirstOrDefault(prop => condition.BoundPropertyName != null && prop.Key.StartsWith(condition.BoundPropertyName));
                 if (conditionSource != null || conditionEnumSource != null)
                 {
                     PropertyTypeKind propertyType;
