@@ -247,8 +247,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
         }
 
         /// <summary>
-        /// Returns null when the parent is none of the handled kinds. A wrapper is unwrapped and
-        /// handled recursively, and a null parent fails at GetType.
+        /// Returns null when the parent is null or none of the handled kinds. A wrapper is
+        /// unwrapped and handled recursively.
         /// </summary>
         protected override Organization CreateEntity(RiaSession session, object parentEntity)
         {
@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 newOrganization = new Organization();
                 parentElement.AddItemToOwnedElements(newOrganization);
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 newOrganization = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }

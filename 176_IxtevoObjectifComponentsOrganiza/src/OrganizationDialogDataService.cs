@@ -146,11 +146,11 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
                 entity = new Organization();
                 parentBrowserEntity.AddItemToOwnedElements(entity);
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 // A wrapper is unwrapped and the call recurses on the wrapped instance, so the
-                // parent rules above apply to whatever it wraps. A null parent fails on GetType
-                // here, and any other parent type returns null.
+                // parent rules above apply to whatever it wraps. A null parent, like any other
+                // parent type, returns null.
                 entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return entity;
