@@ -18,9 +18,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
    {
       protected override void CopyFromEntity(RiaSession session, OrganizationResourceChartInstanceViewData resultViewData, object parentEntity, OrganizationResourceChartInstance sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
       {
-         // StereoType is dereferenced without a null check here, unlike the Instance.StereoType
-         // check below.
-         if (sourceEntity != null)
+         if (sourceEntity != null && sourceEntity.StereoType != null)
          {
             resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
          }

@@ -18,9 +18,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     {
         protected override void CopyFromEntity(RiaSession session, OrganizationRoadMapChartInstanceViewData resultViewData, object parentEntity, OrganizationRoadMapChartInstance sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
             {
-                // The chart's own stereotype is read here without a null check.
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
             if (sourceEntity != null)

@@ -16,9 +16,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     {
         protected override void CopyFromEntity(RiaSession session, ProjectRoadMapChartInstanceViewData resultViewData, object parentEntity, ProjectRoadMapChartInstance sourceEntity, System.Type entityType, int depth, System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaFilter.Filter> filter)
         {
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
             {
-                // Assumes the chart has a stereotype; the dialog service assigns one on save.
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
             
