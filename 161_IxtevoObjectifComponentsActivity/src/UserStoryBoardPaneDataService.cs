@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
         /// <summary>
         /// Saves the user's board settings, then the activity's state, then its requirement links.
         /// Settings are keyed by user and the activity's Uuid string. When none exist, a new record
-        /// with an empty name is created. sourceViewData.ViewSettings must be set.
+        /// with an empty name is created. The settings are only copied when ViewSettings is set.
         /// </summary>
         protected override void CopyToEntity(RiaSession session, Activity targetEntity,
             UserStoryBoardPaneData sourceViewData)
@@ -165,9 +165,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                                                           User = user,
                                                           ViewUuid = viewUuid
                                                       };
-            settings.GridHeadersExpanded = sourceViewData.ViewSettings.GridHeadersExpanded;
-            settings.OnlyShowAssociatedRequirements = sourceViewData.ViewSettings.OnlyShowAssociatedRequirements;
-            settings.UserStoryBoardColumnSettings = sourceViewData.ViewSettings.UserStoryBoardColumnSettings;
+            if (sourceViewData.ViewSettings != null)
+            {
+                settings.GridHeadersExpanded = sourceViewData.ViewSettings.GridHeadersExpanded;
+                settings.OnlyShowAssociatedRequirements = sourceViewData.ViewSettings.OnlyShowAssociatedRequirements;
+                settings.UserStoryBoardColumnSettings = sourceViewData.ViewSettings.UserStoryBoardColumnSettings;
+            }
             session.SaveOrUpdate(settings);
 
             // The activity's state is replaced by whatever ActivityStateId resolves to.
