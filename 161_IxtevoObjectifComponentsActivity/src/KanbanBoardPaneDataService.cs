@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 result = new Activity();
                 parentElemnet.AddItemToOwnedElements(result);
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 result = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }

@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 targetEntity = new Activity();
                 element.AddItemToOwnedElements(targetEntity);
             }
-            else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 // use recursion to get the wrapped instance
                 targetEntity = this.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
