@@ -200,16 +200,13 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
     {
         public override void Execute(MessengerViewModel contextViewModel, object contextView)
         {
-            // The wait cursor is reset only when the dialog returns true. After a cancelled dialog
-            // this method does not reset it.
+            // The wait cursor is reset once the dialog closes, whether it is confirmed or cancelled.
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(ViewModel));
 
             ChatDialogModel chatDialogModel = Init(contextViewModel);
 
-            if (ViewModelService.ViewService.ShowDialog(chatDialogModel, contextView))
-            {
-                ViewModelService.CursorService.ResetOverrideCursor();
-            }
+            ViewModelService.ViewService.ShowDialog(chatDialogModel, contextView);
+            ViewModelService.CursorService.ResetOverrideCursor();
         }
 
         public static ChatDialogModel Init(ViewModel parentViewModel)
