@@ -12,6 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion {
         private static readonly EventWaitHandle EndInvokeAction = new AutoResetEvent(false);
         private static readonly object ActionLockObject = new object();
         private static readonly object DispatchLockObject = new object();
+        private static readonly object StartThreadLockObject = new object();
 
         private static Thread RtfRenderThread;
         private static Exception _thrownExceptionByActionInvocation;
@@ -21,23 +22,25 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion {
         /// Creates thread for WPF Rendering of RTF text.
         /// </summary>
         private static void StartWpfRenderThread() {
-            if (RtfRenderThread != null) {
-                return;
-            }
+            lock (StartThreadLockObject) {
+                if (RtfRenderThread != null) {
+                    return;
+                }
 
-            RtfRenderThread = new Thread(Run);
-            // The apartment state must be set before Start; WPF controls fail on an MTA thread.
-            RtfRenderThread.SetApartmentState(ApartmentState.STA);
-            RtfRenderThread.Name = "RtfRenderThread";
-            RtfRenderThread.IsBackground = true;
+                RtfRenderThread = new Thread(Run);
+                // The apartment state must be set before Start; WPF controls fail on an MTA thread.
+                RtfRenderThread.SetApartmentState(ApartmentState.STA);
+                RtfRenderThread.Name = "RtfRenderThread";
+                RtfRenderThread.IsBackground = true;
             
-            // A thread being aborted must not start the worker; the field stays set but the thread
-            // not alive, so Dispatch then throws.
-            if (Thread.CurrentThread.ThreadState == ThreadState.AbortRequested 
-                || Thread.CurrentThread.ThreadState == ThreadState.Aborted) {
-                return;
+                // A thread being aborted must not start the worker; the field stays set but the thread
+                // not alive, so Dispatch then throws.
+                if (Thread.CurrentThread.ThreadState == ThreadState.AbortRequested 
+                    || Thread.CurrentThread.ThreadState == ThreadState.Aborted) {
+                    return;
+                }
+                RtfRenderThread.Start();
             }
-            RtfRenderThread.Start();
         }
 
         public static void ForceInitialize() {
@@ -72,11 +75,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities.RtfConversion {
         }
 
         public static void Dispatch(Action action) {
-            if (RtfRenderThread == null)
-                StartWpfRenderThread();
-            // Null or dead thread means there is nothing to run the action on.
-            if (RtfRenderThread == null || !RtfRenderThread.IsAlive) {
-                throw new Exception("RtfRenderThread is not running.");
+            lock (StartThreadLockObject) {
+                if (RtfRenderThread == null)
+                    StartWpfRenderThread();
+                // Null or dead thread means there is nothing to run the action on.
+                if (RtfRenderThread == null || !RtfRenderThread.IsAlive) {
+                    throw new Exception("RtfRenderThread is not running.");
+                }
             }
             // Serialises callers so only one action and one stored exception are in flight at a
             // time.

@@ -39,6 +39,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenderService
         private static readonly object DispatchLockObject = new object();
 
         /// <summary>
+        /// The start thread lock object.
+        /// </summary>
+        private static readonly object StartThreadLockObject = new object();
+
+        /// <summary>
         /// The logger.
         /// </summary>
         private static readonly ILog _logger = LogManager.GetLogger(typeof(WpfRenderDispatcher));
@@ -114,38 +119,41 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenderService
         /// </summary>
         private static void StartWpfRenderThread()
         {
-            // The render thread is created only once; a second call leaves the running thread and
-            // its culture untouched.
-            if (_wpfRenderThread != null)
+            lock (StartThreadLockObject)
             {
-                return;
+                // The render thread is created only once; a second call leaves the running thread and
+                // its culture untouched.
+                if (_wpfRenderThread != null)
+                {
+                    return;
+                }
+
+                _wpfRenderThread = new Thread(Run);
+                // WPF objects need a single-threaded apartment, so the apartment state has to be set
+                // before Start.
+                _wpfRenderThread.SetApartmentState(ApartmentState.STA);
+                _wpfRenderThread.Name = "WPFRenderThread";
+                // As a background thread it never keeps the process alive at shutdown.
+                _wpfRenderThread.IsBackground = true;
+
+                // Culture is copied onto the thread before Start, so the first action already formats
+                // with it.
+                if (_currentCulture != null)
+                {
+                    _wpfRenderThread.CurrentCulture = _currentCulture;
+                    _wpfRenderThread.CurrentUICulture = _currentCulture;
+                }
+
+                // Geht der WpfRenderThread gerade beendet oder wird der WpfRenderService beendet?
+                if (Thread.CurrentThread.ThreadState == ThreadState.AbortRequested || Thread.CurrentThread.ThreadState == ThreadState.Aborted)
+                {
+                    // The thread object stays assigned but is never started, so Dispatch then sees
+                    // IsAlive false and throws instead of waiting forever.
+                    return;
+                }
+
+                _wpfRenderThread.Start();
             }
-
-            _wpfRenderThread = new Thread(Run);
-            // WPF objects need a single-threaded apartment, so the apartment state has to be set
-            // before Start.
-            _wpfRenderThread.SetApartmentState(ApartmentState.STA);
-            _wpfRenderThread.Name = "WPFRenderThread";
-            // As a background thread it never keeps the process alive at shutdown.
-            _wpfRenderThread.IsBackground = true;
-
-            // Culture is copied onto the thread before Start, so the first action already formats
-            // with it.
-            if (_currentCulture != null)
-            {
-                _wpfRenderThread.CurrentCulture = _currentCulture;
-                _wpfRenderThread.CurrentUICulture = _currentCulture;
-            }
-
-            // Geht der WpfRenderThread gerade beendet oder wird der WpfRenderService beendet?
-            if (Thread.CurrentThread.ThreadState == ThreadState.AbortRequested || Thread.CurrentThread.ThreadState == ThreadState.Aborted)
-            {
-                // The thread object stays assigned but is never started, so Dispatch then sees
-                // IsAlive false and throws instead of waiting forever.
-                return;
-            }
-
-            _wpfRenderThread.Start();
         }
 
         /// <summary>
@@ -214,16 +222,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenderService
         /// <exception cref="Exception">Thrown is then exception that was thrown by action.</exception>
         public static void Dispatch(Action action)
         {
-            if (_wpfRenderThread == null)
+            lock (StartThreadLockObject)
             {
-                StartWpfRenderThread();
-            }
+                if (_wpfRenderThread == null)
+                {
+                    StartWpfRenderThread();
+                }
 
-            // Covers both a thread that never started and one that has ended; either would leave
-            // the caller waiting on EndInvokeAction forever.
-            if (_wpfRenderThread == null || _wpfRenderThread.IsAlive == false)
-            {
-                throw new Exception("WPFRenderThread is not running.");
+                // Covers both a thread that never started and one that has ended; either would leave
+                // the caller waiting on EndInvokeAction forever.
+                if (_wpfRenderThread == null || _wpfRenderThread.IsAlive == false)
+                {
+                    throw new Exception("WPFRenderThread is not running.");
+                }
             }
 
             // Only one caller at a time may hand over an action and wait, since action, exception
