@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             {
                 if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
                 {
-                    newEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                    newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
                 }
             }
 
