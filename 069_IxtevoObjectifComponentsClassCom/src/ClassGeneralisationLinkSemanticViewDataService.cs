@@ -140,9 +140,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             }
             else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // A wrapper is unwrapped and handed to the base creation, so the branches above
-                // are not reapplied to the inner instance.
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                // A wrapper is unwrapped and passed back to this method, so the branches above
+                // are applied to the inner instance.
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             // Null when the parent matches none of the branches.
