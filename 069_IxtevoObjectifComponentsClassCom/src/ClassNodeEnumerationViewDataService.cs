@@ -119,9 +119,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				entity = new IEnumeration();
 				parent.AddItemToOwnedElements(entity);
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
-				// Unlike the other branches, a wrapped parent is handed to the base implementation
-				// instead of recursing here; a null parent throws at GetType.
-				entity =  base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance()) as IEnumeration;
+				// A wrapped parent is unwrapped and passed back to this method; a null parent throws
+				// at GetType.
+				entity =  CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance()) as IEnumeration;
 			}
 			return entity;
 		}
