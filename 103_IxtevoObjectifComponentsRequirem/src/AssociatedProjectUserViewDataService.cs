@@ -124,8 +124,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				// Wrappers are unwrapped and handed to the base factory, not back to this method.
-				associatedProjectUser = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				// Wrappers are unwrapped and handed back to this method.
+				associatedProjectUser = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return associatedProjectUser;
 	    }
