@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                requirement = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                requirement = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return requirement;
