@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return result;
         }
