@@ -138,9 +138,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // Goes through the base class, which is expected to dispatch back to this override
-                // with the unwrapped instance.
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                // Goes back through this override with the unwrapped instance.
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return result;
         }
