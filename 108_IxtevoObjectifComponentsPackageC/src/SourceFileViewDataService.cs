@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return result;
