@@ -103,10 +103,10 @@ public class ResourcePoolDialogDataService : EntityAndRevisionViewDataServiceBas
         parentIsElement.AddItemToOwnedElements(entity);
         return entity;
       }
-      // A wrapper parent is unwrapped and passed to the base creation. Any other parent yields
+      // A wrapper parent is unwrapped and passed back to this method. Any other parent yields
       // null, and a null parent throws at GetType.
       if(typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
-        return base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+        return CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
       return entity;
     }
 
