@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 
 		/// <summary>
 		/// Builds a new link under the parent: a diagram owns it directly, any other element
-		/// becomes the instance parent, and a wrapper is unwrapped and passed back through the base
+		/// becomes the instance parent, and a wrapper is unwrapped and passed back through this
 		/// method. Any other parent type yields null.
 		/// </summary>
 		protected override BlockAssociationLink CreateEntity(RiaSession session, object parentEntity) {
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 			}
 
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
-				res = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				res = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 
 			return res;
