@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 }
                 else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
                 {
-                    newBlock = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                    newBlock = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
                 }
 
                 // Null when the parent matches none of the recognised types.
