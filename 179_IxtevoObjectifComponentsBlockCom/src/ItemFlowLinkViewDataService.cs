@@ -226,9 +226,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			}
 			else if(typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				// A wrapper is unwrapped and creation falls back to the base class with the
+				// A wrapper is unwrapped and creation is tried again in this method with the
 				// wrapped instance as parent.
-				entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return entity;
 		}
