@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 			}
 			else if(typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return entity;
 		}
