@@ -248,8 +248,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // A wrapper is unwrapped and handed to the base creation with its inner instance.
-                entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                // A wrapper is unwrapped and handed back to this method with its inner instance.
+                entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return entity;
