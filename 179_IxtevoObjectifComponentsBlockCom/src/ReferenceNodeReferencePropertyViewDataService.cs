@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 
 		/// <summary>
 		/// Creates a property under the parent: a block owns it directly, another element becomes
-		/// its instance parent, and a wrapper is unwrapped and passed to the base method. Other
+		/// its instance parent, and a wrapper is unwrapped and passed back to this method. Other
 		/// parent types yield null, and a null parent fails on GetType.
 		/// </summary>
 		protected override ReferenceProperty CreateEntity(RiaSession session, object parentEntity) {
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 				res.Instance.Parent = parent;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
-				res = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				res = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 
 			return res;
