@@ -151,9 +151,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // A wrapper parent is unwrapped and handled by the base class; other kinds give
+                // A wrapper parent is unwrapped and handled again by this method; other kinds give
                 // null, and a null parent throws on GetType.
-                entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return entity;
         }
