@@ -137,9 +137,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // A wrapper parent is unwrapped and the base class decides what to create for the
+                // A wrapper parent is unwrapped and this method decides what to create for the
                 // wrapped instance.
-                entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return entity;
