@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         
         if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         {
-          newEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+          newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
         }
         
         return newEntity;
