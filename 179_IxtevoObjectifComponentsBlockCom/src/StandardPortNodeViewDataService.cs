@@ -124,10 +124,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			// parent reaches this test.
 			if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				// Unwraps the wrapper and hands the inner instance to the base class's creation;
-				// unlike the aggregation link service, it does not re-enter this method's own type
+				// Unwraps the wrapper and hands the inner instance back to this method's own type
 				// checks.
-				return base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				return CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return null;
 		}
