@@ -94,9 +94,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // A wrapper is unwrapped and handed to the base creation, not back into this
-                // method.
-                entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                // A wrapper is unwrapped and handed back into this method.
+                entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return entity;
         }
