@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                targetEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                targetEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return targetEntity;
