@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 			}
 			else if(typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 
 			return entity;
