@@ -252,8 +252,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
         }
 
         /// <summary>
-        /// Returns null for a parent of any other kind. A wrapper is unwrapped and passed to the
-        /// base class.
+        /// Returns null for a parent of any other kind. A wrapper is unwrapped and passed back to
+        /// this method.
         /// </summary>
         protected override FormReference CreateEntity(RiaSession session, object parentEntity)
         {
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return result;
