@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                newArtifact = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                newArtifact = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return newArtifact;
         }
