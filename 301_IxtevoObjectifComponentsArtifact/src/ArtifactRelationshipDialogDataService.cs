@@ -108,9 +108,9 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // A wrapper is unwrapped and creation is handed to the base class with the wrapped
-                // instance.
-                newArtifactRelationship = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                // A wrapper is unwrapped and creation is handed back to this method with the
+                // wrapped instance.
+                newArtifactRelationship = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return newArtifactRelationship;
         }
