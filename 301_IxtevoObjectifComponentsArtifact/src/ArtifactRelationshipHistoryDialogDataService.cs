@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDataServices
 
         /// <summary>
         /// A direct element parent gets a new relationship whose ArtifactRshipParent points to it.
-        /// A wrapper parent is unwrapped and passed to the base creation. Any other parent yields
+        /// A wrapper parent is unwrapped and passed back to this method. Any other parent yields
         /// null, and a null parent throws on GetType.
         /// </summary>
         protected override ArtifactRelationship CreateEntity(RiaSession session, object parentEntity)
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDataServices
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 newArtifactRelationship =
-                    base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                    CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return newArtifactRelationship;
