@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
         /// <summary>
         /// Builds a new pattern attached to its parent. A package becomes the pattern's
         /// ParentAsPackage, while an element takes the pattern into its owned elements. A wrapper
-        /// is unwrapped and handled by the base class. Any other parent gives null, and a null
+        /// is unwrapped and handled again by this method. Any other parent gives null, and a null
         /// parent throws at GetType.
         /// </summary>
         protected override Pattern CreateEntity(RiaSession session, object parentEntity)
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                parentPattern = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                parentPattern = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return parentPattern;
 
