@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 
 		/// <summary>
 		/// The parent decides ownership. A diagram becomes SystemContextDiagram, and an element
-		/// becomes Instance.Parent. A wrapper is unwrapped and passed to the base creation. Any
+		/// becomes Instance.Parent. A wrapper is unwrapped and passed back to this method. Any
 		/// other parent, including null, yields null.
 		/// </summary>
 		protected override ContextRuleApplicationLink CreateEntity(RiaSession session, object parentEntity)
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				}
 				else if (parentEntity is IDomainEntityWrapper)
 				{
-					result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+					result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 				}
 			}
 
