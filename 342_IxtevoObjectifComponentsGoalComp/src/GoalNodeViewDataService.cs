@@ -141,9 +141,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
                 resultEntity = new GoalNode(session);
                 resultEntity.Instance.Parent = qualifiedParent;
             } else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
-                // A wrapper parent is unwrapped and the base creation is used with the wrapped
+                // A wrapper parent is unwrapped and this method is used again with the wrapped
                 // instance.
-                resultEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                resultEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return resultEntity;
