@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 
 			// The order of the checks matters: a Stakeholder parent becomes the owner, any other
 			// IElement becomes the structural parent, and any other wrapper is unwrapped and
-			// resolved again through the base class.
+			// resolved again through this method.
 			if (parentEntity is Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder)
 			{
 				Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder pStakeholder = (Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder)parentEntity;
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 
 			// Any other kind of parent gives null, so the caller must handle a relation that was
