@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 
             // The type of the parent decides how the node is attached: a diagram sets
             // SystemContextDiagram, and an element sets the instance Parent. A wrapper is
-            // unwrapped and handed to the base class. Any other type returns null, and a null
+            // unwrapped and handed back to this method. Any other type returns null, and a null
             // parent fails on GetType.
             if (parentEntity is SystemContextDiagram)
             {
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return result;
