@@ -223,12 +223,12 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices
                 return entity;
             }
             
-            // Only wrappers of diagram types not matched above reach this branch; the base factory
+            // Only wrappers of diagram types not matched above reach this branch; this method
             // then receives the wrapped instance rather than the wrapper. If the parent matches
             // none of the checks, the method returns null.
             if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                entity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return entity;
         }        
