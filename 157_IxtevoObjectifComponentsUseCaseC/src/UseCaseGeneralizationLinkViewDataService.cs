@@ -174,8 +174,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
         }
         /// <summary>
         /// Builds a new link under one of three kinds of parent: a diagram becomes its container,
-        /// an element becomes the Parent of its instance, and a wrapper is unwrapped and handed to
-        /// the base implementation. Any other parent yields null.
+        /// an element becomes the Parent of its instance, and a wrapper is unwrapped and tried
+        /// again. Any other parent yields null.
         /// </summary>
         protected override UseCaseGeneralizationLink CreateEntity(RiaSession session, object parentEntity)
         {
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else if (typeof(IDomainEntityWrapper) . IsAssignableFrom(parentEntity.GetType()))
             {
-                useCaseGeneralizationLink = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                useCaseGeneralizationLink = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return useCaseGeneralizationLink;
         }
