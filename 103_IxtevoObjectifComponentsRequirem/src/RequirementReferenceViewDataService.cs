@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
       {
         var requirement = EntityService.QueryEntity<Requirement>(session, sourceViewData.RequirementId);
         RequirementReference entity = package.GetRequirementReferences(session)
-          .FirstOrDefault(reqRef => reqRef.Requirement != null && reqRef.Requirement.Id == requirement.Id);
+          .FirstOrDefault(reqRef => !reqRef.IsEntityDeleted && requirement != null && reqRef.Requirement != null && reqRef.Requirement.Id == requirement.Id);
         if (entity != null && !entity.IsEntityDeleted)
           return entity;
       }

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             {
                 var queryInstance = EntityService.QueryEntity<QueryInstance>(session, sourceViewData.QueryInstanceId);
                 var queryInstanceReference = package.QueryInstanceReferences
-                    .FirstOrDefault(qRef => qRef.QueryInstance.Id == queryInstance.Id);
+                    .FirstOrDefault(qRef => !qRef.IsEntityDeleted && queryInstance != null && qRef.QueryInstance != null && qRef.QueryInstance.Id == queryInstance.Id);
                 if (queryInstanceReference != null && !queryInstanceReference.IsEntityDeleted)
                 {
                     return queryInstanceReference;
