@@ -18,9 +18,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
         if (sourceEntity.ReferencedProject != null) {
           children = GetItems (session, sourceEntity.ReferencedProject.RootActivities, "RootActivities", filter);
         }
-        // The hierarchy is requested even when the stereotype is null; how that case is handled
-        // depends on the extension method.
-        resultViewData.StereoTypeHierarchy = global::Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
+        // The hierarchy is read only when the reference has a stereotype.
+        if (sourceEntity.StereoType != null) {
+          resultViewData.StereoTypeHierarchy = global::Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
+        }
       }
       if (sourceEntity != null) {
         if (depth == 1) {
