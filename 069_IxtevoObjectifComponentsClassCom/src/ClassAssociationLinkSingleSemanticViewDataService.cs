@@ -198,9 +198,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
                 parent.AddItemToOwnedElements(result);
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
-                // A wrapper is unwrapped and creation is handed to the base class with the inner
+                // A wrapper is unwrapped and creation is handed back to this method with the inner
                 // instance.
-                result = base.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
             }
 
             return result;
@@ -216,10 +216,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices {
         /// <returns>A new association entity typed IAssociation.</returns>
         protected override IAssociation CreateEntity(RiaSession session, object parentEntity,
             ClassAssociationLinkSingleSemanticViewData sourceViewData) {
-            // This overload calls the single-argument CreateEntity through base, so the parent
-            // handling above runs only if the base class forwards there. A null result makes the
-            // next line throw.
-            IAssociation result = base.CreateEntity(session, parentEntity);
+            // This overload creates through the single-argument CreateEntity above, which links
+            // the association to its parent. A null result makes the next line throw.
+            IAssociation result = CreateEntity(session, parentEntity);
             // New links always get the standard stereotype named "Association", whatever
             // stereotype the view data carries.
             result.StereoType = session.GetProject().GetStereoTypeByName(session, "Association");
