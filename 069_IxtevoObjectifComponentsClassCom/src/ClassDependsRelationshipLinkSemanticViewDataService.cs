@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 		protected override IDependsRelationship CreateEntity(RiaSession session, object parentEntity, ClassDependsRelationshipLinkSemanticViewData sourceViewData)
 		{
 			IDependsRelationship entity;
-			entity = base.CreateEntity(session, parentEntity);
+			entity = this.CreateEntity(session, parentEntity);
 			// The stereotype is looked up in the current project by name, not globally, unlike
 			// generalisation links.
 			entity.StereoType = session.GetProject().GetStereoTypeByName(session, "DependsRelationship");
