@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         /// <param name="sourceViewData">The source data transfer object.</param>
         protected override ClassAssociationLink CreateEntity(RiaSession session, Object parentEntity, ClassDiagramClassAssociationLinkViewData sourceViewData)
         {
-            ClassAssociationLink result = base.CreateEntity(session, parentEntity);
+            ClassAssociationLink result = CreateEntity(session, parentEntity);
             result.Name = String.Empty;
             result.StereoType = session.GetProject().GetStereoTypeByName(session, "ClassAssociationLink");
             return result;
