@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         /// <param name="sourceViewData">The source data transfer object.</param>
         protected override ClassNode CreateEntity(RiaSession session, Object parentEntity, ClassDiagramClassNodeViewData sourceViewData)
         {
-            ClassNode result = base.CreateEntity(session, parentEntity);
+            ClassNode result = CreateEntity(session, parentEntity);
             result.Name = String.Empty;
             result.StereoType = session.GetProject().GetStereoTypeByName(session, "ClassNode");
             return result;
