@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         /// </summary>
         protected override IClass CreateEntity(RiaSession session, object parentEntity, ClassDialogData sourceViewData)
         {
-            var entity = base.CreateEntity(session, parentEntity);
+            var entity = CreateEntity(session, parentEntity);
 
             // Default values
             if (String.IsNullOrEmpty(sourceViewData.TechnicalName))
