@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 		protected override ClassGeneralisationUniquePart CreateEntity(RiaSession session, object parentEntity, ClassGeneralisationUniquePartViewData sourceViewData)
 		{
 			ClassGeneralisationUniquePart entity;
-			entity = base.CreateEntity(session, parentEntity);
+			entity = this.CreateEntity(session, parentEntity);
 			// New links start with an empty name and the global "ClassGeneralisationLink"
 			// stereotype.
 			entity.Instance.Name = string.Empty;
