@@ -86,11 +86,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 		}
 		/// <summary>
 		/// Used when creating from view data: falls back to the parent as the requirement, so the
-		/// parent must be a Requirement when the base leaves Requirement unset, or the cast throws.
+		/// parent must be a Requirement when the parent-based CreateEntity leaves Requirement
+		/// unset, or the cast throws.
 		/// </summary>
 		protected override AssociatedProjectUser CreateEntity(RiaSession session, object parentEntity, AssociatedProjectUserViewData sourceViewData)
 		{
-			var obj = base.CreateEntity(session, parentEntity);
+			var obj = CreateEntity(session, parentEntity);
 			if( obj.Requirement == null )
 			{
 				obj.Requirement = (Requirement)obj.Parent;
