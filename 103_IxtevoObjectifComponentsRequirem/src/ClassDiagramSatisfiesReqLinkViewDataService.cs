@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                                                           ClassDiagramSatisfiesReqLinkViewData sourceViewData)
         {
             // The name is blank and the edge stereotype is set whatever the kind of parent.
-            ClassDiagramSatisfiesReqLink _entity = base.CreateEntity(session, parentEntity);
+            ClassDiagramSatisfiesReqLink _entity = this.CreateEntity(session, parentEntity);
             _entity.Name = string.Empty;
             _entity.StereoType =  session.GetGlobalStereoTypeByName("ClassDiagramSatisfiesReqLink");
             return _entity;
