@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         /// </summary>
         protected override ContainsReqRship CreateEntity(RiaSession session, Object parentEntity, RequirementDialogContainedViewData sourceViewData)
         {
-            ContainsReqRship entity = base.CreateEntity(session, parentEntity);
+            ContainsReqRship entity = CreateEntity(session, parentEntity);
 
             //When we add a new entity, we have to initialize the mandatory fields, because the data are not filled later.
             entity.Name = String.Empty;
