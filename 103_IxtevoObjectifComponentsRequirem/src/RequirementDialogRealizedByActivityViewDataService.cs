@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 		/// </summary>
 		protected override ActivityRealizeReqRship CreateEntity(RiaSession session, Object parentEntity, RequirementDialogRealizedByActivityViewData sourceViewData)
 		{
-			ActivityRealizeReqRship entity = base.CreateEntity(session, parentEntity);
+			ActivityRealizeReqRship entity = CreateEntity(session, parentEntity);
 
 			//When we add a new entity, we have to initialize the mandatory fields, because the data are not filled later.
 			entity.Name = String.Empty;
