@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         /// </summary>
         protected override RequirementsDiagramRegion CreateEntity(RiaSession session, object parentEntity, RequirementsDiagramRegionViewData sourceViewData)
         {
-            var result = base.CreateEntity(session, parentEntity);
+            var result = CreateEntity(session, parentEntity);
             result.Name = string.Empty;
             result.StereoType = session.GetGlobalStereoTypeByType(typeof(RequirementsDiagramRegion));
             return result;
