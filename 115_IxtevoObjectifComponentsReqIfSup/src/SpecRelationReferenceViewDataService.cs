@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
         /// </summary>
         protected override SpecRelationReference CreateEntity(RiaSession session, object parentEntity, SpecRelationReferenceViewData sourceViewData)
         {
-            SpecRelationReference targetEntity = base.CreateEntity(session, parentEntity);
+            SpecRelationReference targetEntity = CreateEntity(session, parentEntity);
             targetEntity.Name = string.Empty;
             targetEntity.StereoType = session.GetGlobalStereoTypeByType(typeof(SpecRelationReference));
             targetEntity.SourceRelationGroup = (RelationGroup)parentEntity;
