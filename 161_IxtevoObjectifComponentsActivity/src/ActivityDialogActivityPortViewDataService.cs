@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 
       protected override ActivityPort CreateEntity(RiaSession session, object parentEntity, ActivityDialogActivityPortViewData sourceViewData)
       {
-         var entity = base.CreateEntity(session, parentEntity);
+         var entity = CreateEntity(session, parentEntity);
          // The stereotype is looked up by the name "ActivityPort" on the parent's context. The `as
          // Project` cast yields null, and the call throws, if that context is not a Project.
          entity.StereoType = (parentEntity.CastToIElement().GetElementContext(session, session.GetContext()) as Project).GetStereoTypeByName(session, "ActivityPort");
