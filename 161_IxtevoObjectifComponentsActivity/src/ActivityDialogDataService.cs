@@ -501,7 +501,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
         {
             // The identifier is generated after the entity is attached to its parent, because
             // generation receives the activity and its stereotype.
-            var activity = base.CreateEntity(session, parentEntity);
+            var activity = CreateEntity(session, parentEntity);
             activity.Identifier = GenerateActivityIdentifier(session, activity);
             return activity;
         }
