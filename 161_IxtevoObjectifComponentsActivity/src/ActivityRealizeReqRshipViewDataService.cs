@@ -94,11 +94,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
         protected override ActivityRealizeReqRship CreateEntity(RiaSession session, object parentEntity,
             ActivityRealizeReqRshipViewData sourceViewData)
         {
-            var createdRship = base.CreateEntity(session, parentEntity);
+            var createdRship = CreateEntity(session, parentEntity);
             createdRship.Name = string.Empty;
             createdRship.StereoType =
                 session.GetGlobalStereoTypeByType(typeof(ActivityRealizeReqRship));
-            // Activity mirrors Parent; this relies on the base overload having set Parent first.
+            // Activity mirrors Parent; this relies on the two-argument overload having set Parent first.
             createdRship.Activity = createdRship.Parent;
 
             // Assumes the view data carries a requirement; a null Requirement here throws.
