@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
         /// <summary>
         /// Returns null when the parent is none of the handled kinds; a wrapper is unwrapped and
-        /// created through the base with the wrapped instance.
+        /// handed back to this method with the wrapped instance.
         /// </summary>
         protected override ICommunicatesRelationship CreateEntity(RiaSession session, object parentEntity)
         {
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else if (parentEntity is IDomainEntityWrapper)
             {
-                relationship = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                relationship = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return relationship;
