@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
         /// <summary>
         /// A persona scenario parent becomes the container, an element becomes the instance's
-        /// parent, and a domain wrapper is unwrapped for base creation; a null parent throws at
+        /// parent, and a domain wrapper is unwrapped and retried; a null parent throws at
         /// GetType and any other type returns null.
         /// </summary>
         protected override PersonaScenSpecializeUseCaseRshp CreateEntity(RiaSession session, object parentEntity)
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 // we create the entity by running the public API on the parentEntity that represents a Iinstance.
-                newEntity = base.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
             }
 
             return newEntity;
