@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
   }
         /// <summary>
         /// Creates the link from its parent: a diagram becomes its owner and an element becomes its
-        /// instance parent. A wrapper goes to the base implementation with its unwrapped instance.
+        /// instance parent. A wrapper goes back to this method with its unwrapped instance.
         /// Any other parent gives null, and a null parent throws on GetType.
         /// </summary>
         protected override PersonaScenSpecializeUseCaseLink CreateEntity(RiaSession session, object parentEntity)
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       }
       else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
       {
-          resultEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+          resultEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
       }
       
             return resultEntity;
