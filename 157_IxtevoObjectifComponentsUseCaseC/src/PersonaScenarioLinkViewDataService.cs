@@ -165,8 +165,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
         /// <summary>
         /// The parent decides how the link is attached: a diagram becomes its container, an element
-        /// becomes the instance's parent, and a domain wrapper is unwrapped and passed to the base
-        /// creation.
+        /// becomes the instance's parent, and a domain wrapper is unwrapped and passed back to this
+        /// method.
         /// </summary>
         protected override PersonaScenarioLink CreateEntity(RiaSession session, object parentEntity)
         {
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 // we create the entity by running the public API on the parentEntity that represents a Iinstance.
-                newEntity = base.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
             }
 
             return newEntity;
