@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				personaScenarioNode = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				personaScenarioNode = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return personaScenarioNode;
 		}
