@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return result;
         }
