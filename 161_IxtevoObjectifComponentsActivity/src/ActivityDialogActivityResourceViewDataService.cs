@@ -122,8 +122,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
             else if (parentEntity is IDomainEntityWrapper)
             {
-                // A wrapper is unwrapped and handled by the base class with its inner instance.
-                activityResource = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                // A wrapper is unwrapped and handled again by this method with its inner instance.
+                activityResource = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             // Returns null when the parent matches none of the cases.
             return activityResource;
