@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 		{
 			// Name is set to empty and the stereotype is looked up by a fixed global name, so
 			// every new relationship starts with that stereotype whatever the view data holds.
-			var result = base.CreateEntity(session, parentEntity);
+			var result = CreateEntity(session, parentEntity);
 			result.Name = string.Empty;
 			result.StereoType = session.GetGlobalStereoTypeByName("ActivityActionDerivedBlockRshp");
 			return result;
