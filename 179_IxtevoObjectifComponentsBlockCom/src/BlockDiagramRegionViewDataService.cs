@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         /// </summary>
         protected override BlockDiagramRegion CreateEntity(RiaSession session, object parentEntity, BlockDiagramRegionViewData sourceViewData)
         {
-            var result = base.CreateEntity(session, parentEntity);
+            var result = CreateEntity(session, parentEntity);
             result.Name = string.Empty;
             result.StereoType = session.GetGlobalStereoTypeByType(typeof(BlockDiagramRegion));
             return result;
