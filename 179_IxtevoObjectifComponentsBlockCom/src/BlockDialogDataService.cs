@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
         /// <summary>
         /// The parent decides which owner link is set: package, pattern, or the element's parent; a
-        /// wrapper is unwrapped and passed to the base implementation.
+        /// wrapper is unwrapped and passed back to this method.
         /// </summary>
         protected override Block CreateEntity(RiaSession session, object parentEntity)
         {
@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                b = base.CreateEntity(session, (parentEntity as IDomainEntityWrapper).GetInstance());
+                b = CreateEntity(session, (parentEntity as IDomainEntityWrapper).GetInstance());
             }
 
             return b;
