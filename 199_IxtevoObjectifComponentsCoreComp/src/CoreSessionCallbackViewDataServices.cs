@@ -277,8 +277,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			Ixtevo.Objectif.Components.EntityComponent.Entities.IState createdEntity = null;
 
 			// A parent state machine becomes the new state's StateMachine, while a parent element
-			// takes the state into its OwnedElements. A wrapper is unwrapped and passed to the
-			// base implementation.
+			// takes the state into its OwnedElements. A wrapper is unwrapped and passed back to
+			// this method.
 			if (parentEntity is Ixtevo.Objectif.Components.EntityComponent.Entities.IStateMachine)
 			{
 				Ixtevo.Objectif.Components.EntityComponent.Entities.IStateMachine dparentEntity = (Ixtevo.Objectif.Components.EntityComponent.Entities.IStateMachine)parentEntity;
@@ -293,7 +293,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
-				createdEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				createdEntity = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 
 			return createdEntity;
