@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
         
         /// <summary>
         /// Returns null when the parent is neither an element nor a wrapper. A wrapper is unwrapped
-        /// and passed to the base implementation.
+        /// and passed back to this method.
         /// </summary>
         protected override IElement CreateEntity(RiaSession session,
             object parentEntity)
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                resultElement = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                resultElement = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return resultElement;
         }
