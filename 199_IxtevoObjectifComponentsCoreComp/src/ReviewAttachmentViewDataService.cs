@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 		/// </summary>
 		protected override ReviewAttachment CreateEntity(RiaSession session, object parentEntity, ReviewAttachmentViewData sourceViewData)
 		{		
-			var attachment = base.CreateEntity(session, parentEntity);
+			var attachment = CreateEntity(session, parentEntity);
 			// New attachments start with an empty name rather than null.
 			attachment.Name = string.Empty;
 			// Review mirrors ParentReview, so this stays null when the parent was not a Review.
@@ -114,9 +114,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                // Hands the wrapped instance to the overridable base method, which dispatches back
-                // into this override.
-                newEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                // Hands the wrapped instance back to this override.
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 			
 			return newEntity;
