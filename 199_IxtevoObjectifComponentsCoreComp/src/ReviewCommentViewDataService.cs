@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 		/// </summary>
 		protected override ReviewCommentRship CreateEntity(RiaSession session, object parentEntity, ReviewCommentViewData sourceViewData)
 		{
-			var impact = base.CreateEntity(session, parentEntity);
+			var impact = CreateEntity(session, parentEntity);
 			impact.Name = string.Empty;
 			impact.Review = impact.ParentReview;
 			impact.StereoType = session.GetGlobalStereoTypeByType(typeof(ReviewCommentRship));
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                newEntity = base.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 			
 			return newEntity;
