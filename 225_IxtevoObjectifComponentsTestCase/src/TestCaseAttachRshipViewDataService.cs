@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         /// </summary>
         protected override TestCaseAttachRship CreateEntity(RiaSession session, object parentEntity, TestCaseAttachRshipViewData sourceViewData)
         {
-            TestCaseAttachRship resultEntity = base.CreateEntity(session, parentEntity);
+            TestCaseAttachRship resultEntity = CreateEntity(session, parentEntity);
     
             resultEntity.Name = string.Empty;
             resultEntity.StereoType = session.GetGlobalStereoTypeByType(typeof(TestCaseAttachRship));
