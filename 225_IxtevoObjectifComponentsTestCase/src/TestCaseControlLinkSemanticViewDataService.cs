@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices 
         #region CreateEntity
 
         protected override TestCaseControlFlow CreateEntity(RiaSession session, object parentEntity, TestCaseControlLinkSemanticViewData sourceViewData) {
-            TestCaseControlFlow entity = base.CreateEntity(session, parentEntity);
+            TestCaseControlFlow entity = CreateEntity(session, parentEntity);
             // The stereotype set here comes from the global lookup by name. The project lookup in
             // CopyToEntity is used only when the view data has no stereotype id.
             entity.StereoType = session.GetGlobalStereoTypeByName("TestCaseControlFlow");
