@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                                                             Object parentEntity,
                                                             TestCaseDialogSuccessorTestCasesViewData sourceViewData)
         {
-            var result = base.CreateEntity(session, parentEntity);
+            var result = CreateEntity(session, parentEntity);
 
             result.Name = "";
             // Unlike the step service, the stereotype is resolved by the entity type, and the
