@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         {
             // The two-argument overload picks the parent link by the parent's type and can return
             // null if the parent matches none of them.
-            var result = base.CreateEntity(session, parentEntity);
+            var result = CreateEntity(session, parentEntity);
 
             result.Name = string.Empty;
 
