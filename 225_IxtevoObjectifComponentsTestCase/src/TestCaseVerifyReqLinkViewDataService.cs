@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         {
             // Ownership and parenting are set up by the parent-based overload. Here only the
             // defaults for a new link are added.
-            TestCaseVerifyReqLink entity = base.CreateEntity(session, parentEntity);
+            TestCaseVerifyReqLink entity = CreateEntity(session, parentEntity);
             // New links start with an empty name, not null.
             entity.Name = String.Empty;
             // Every new link gets the global stereotype registered under this name.
