@@ -123,9 +123,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
         protected override ActivityActionNode CreateEntity(RiaSession session, Object parentEntity, ActivityActionNodeViewData sourceViewData)
         {
-            // Unlike the dialog service, this calls the base overload rather than the local one
-            // and picks the stereotype by name.
-            ActivityActionNode sourceEntity = base.CreateEntity(session, parentEntity);
+            // Like the dialog service, this calls the local overload; unlike it, it picks the
+            // stereotype by name.
+            ActivityActionNode sourceEntity = CreateEntity(session, parentEntity);
             sourceEntity.Name = String.Empty;
             sourceEntity.StereoType = SessionExtension.GetGlobalStereoTypeByName(session, ModelActivityCommon.STEREOTYPE.ACTIVITY_ACTION_NODE);
             return sourceEntity;
