@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         }
         protected override ModelActivityGroupElementReference CreateEntity(RiaSession session, object parentEntity, ActivityLaneNodeReferenceSemanticViewData sourceViewData)
         {
-            ModelActivityGroupElementReference entity = base.CreateEntity(session, parentEntity);
+            ModelActivityGroupElementReference entity = CreateEntity(session, parentEntity);
             // New references start with an empty name and the global reference stereotype,
             // whatever the view data holds.
             entity.Name = string.Empty;
