@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     /// </summary>
     protected override ActivityLaneNodeReference CreateEntity(RiaSession session, object parentEntity, ActivityLaneNodeReferenceViewData sourceViewData)
     {
-      ActivityLaneNodeReference result = base.CreateEntity(session, parentEntity);
+      ActivityLaneNodeReference result = CreateEntity(session, parentEntity);
 
       result.Instance.Name = string.Empty;
       result.Instance.StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.ACTIVITY_LANE_NODE_REFERENCE);
