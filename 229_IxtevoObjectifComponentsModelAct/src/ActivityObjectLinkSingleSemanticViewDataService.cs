@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         /// </summary>
         protected override ModelActivityFlow CreateEntity(RiaSession session, object parentEntity, ActivityObjectLinkSingleSemanticViewData sourceViewData)
         {
-            var result = base.CreateEntity(session, parentEntity);
+            var result = CreateEntity(session, parentEntity);
             result.Kind = ActivityFlowKind.ObjectFlow;
             result.StereoType = session.GetGlobalStereoTypeByName(ModelActivityCommon.STEREOTYPE.MODEL_ACTIVITY_OBJECT_FLOW);
             return result;
