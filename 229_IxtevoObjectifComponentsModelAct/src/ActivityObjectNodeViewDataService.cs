@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             // The parent-only overload picks how the node is attached; this one adds an empty name
             // and the object node stereotype.
-            var entity = base.CreateEntity(session, parentEntity);
+            var entity = CreateEntity(session, parentEntity);
 
 			entity.Name = string.Empty;
 			entity.StereoType = session.GetGlobalStereoTypeByName(Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon.STEREOTYPE.ACTIVITY_OBJECT_NODE);
