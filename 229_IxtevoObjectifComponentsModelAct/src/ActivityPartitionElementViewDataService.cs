@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override ModelActivityPartitionElement CreateEntity(RiaSession session, object parentEntity,
             ActivityPartitionElementViewData sourceViewData)
         {
-            var entity = base.CreateEntity(session, parentEntity);
+            var entity = CreateEntity(session, parentEntity);
             // New members start with an empty name; they are shown through the element they point
             // at.
             entity.Name = string.Empty;
