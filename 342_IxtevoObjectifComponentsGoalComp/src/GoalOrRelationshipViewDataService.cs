@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 					// any other parent type yields null.
 					if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 					{
-						result = base.CreateEntity(session, ((IDomainEntityWrapper)(parentEntity)).GetInstance());
+						result = CreateEntity(session, ((IDomainEntityWrapper)(parentEntity)).GetInstance());
 					}
 					
 				}
