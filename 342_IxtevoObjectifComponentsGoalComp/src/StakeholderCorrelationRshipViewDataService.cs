@@ -133,8 +133,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 
         /// <summary>
         /// A stakeholder parent becomes the owning stakeholder and an element parent becomes the
-        /// instance parent; any other wrapper is unwrapped to its instance and passed to the base
-        /// class. Any other parent yields null.
+        /// instance parent; any other wrapper is unwrapped to its instance and passed back to this
+        /// method. Any other parent yields null.
         /// </summary>
         protected override StakeholderCorrelationRship CreateEntity(RiaSession session, object parentEntity)
         {
@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
             }
 
             return result;
