@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices {
 				stakeholderNode = new Stakeholder(session);
 				stakeholderNode.Instance.Parent = parent;
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
-				stakeholderNode = base.CreateEntity(session, ((IDomainEntityWrapper)(parentEntity)).GetInstance());
+				stakeholderNode = CreateEntity(session, ((IDomainEntityWrapper)(parentEntity)).GetInstance());
 			}
 			return stakeholderNode;
 		}
