@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                result = base.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
+                result = CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
             }
 
             return result;
