@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices
 		{
 		    // If the parent overload finds no matching owner it returns null, and the assignments
 		    // on the following lines would then fail.
-		    var newEntity = base.CreateEntity(session, parentEntity);
+		    var newEntity = CreateEntity(session, parentEntity);
             // The name starts out empty rather than null, and every new note gets the session's
             // global stereotype registered for NoteNode.
             newEntity.Name = String.Empty;
