@@ -70,8 +70,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
                 // GetParentProfileIdentifier returns null when the component has no profile; no
                 // parent is then marked.
                 var parentIdentifier = GetParentProfileIdentifier(entity, context);
-                if (parentIdentifier != null)
+                if (parentIdentifier == null)
                 {
+                    return;
+                }
                 // HasParent is set before the parent is marked, so the entity is flagged as owned
                 // by its parent before any further marking runs.
                 entityIdentifier.HasParent = true;
@@ -79,7 +81,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
                 // parent's other components are not pulled into the export.
                 context.GetExporterInstance(parentIdentifier.Type).MarkForExport(parentIdentifier, context);
                 AddMarkedChildEntity(parentIdentifier, "ProfileComponents", entityIdentifier, context);
-                }
         }
         public override void MarkChildren(ProfileComponentRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
