@@ -104,9 +104,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             int depth,
             IEnumerable<Filter> filter)
         {
-            // This block dereferences Variation with no null check, unlike the block below, so a
-            // revision without a Variation throws here before the guarded block runs.
-            if (sourceEntity != null)
+            // This block reads the variation point name only when the revision has a Variation.
+            if (sourceEntity != null && sourceEntity.Variation != null)
             {
                 resultViewData.VariationPointName = sourceEntity.Variation.VariationPoint.Name;
             }
@@ -169,9 +168,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             // null check.
             result.Name = string.Empty;
             result.StereoType = session.GetGlobalStereoTypeByType(typeof(VariationConfiguration));
-            // When the parent is a wrapper, this cast gives null, so Element stays unset even
-            // though Parent was set from the wrapped instance.
-            result.Element = parentEntity as IElement;
+            // Element is taken from the resolved Parent, so a wrapper parent also sets it.
+            result.Element = result.Parent as IElement;
 
             return result;
         }
