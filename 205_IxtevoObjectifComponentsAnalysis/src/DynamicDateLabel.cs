@@ -136,16 +136,16 @@ namespace Ixtevo.Objectif.Components.AnalysisCoreComponent.AnalysisCoreXaml.Cont
                         if (ShowDiscriminator(AxisScale.Months)) formatDateTime += "yyyy";
                         break;
                     case AxisScale.Hours:
-                        // Each check prepends its own date part, so more than one prefix can stack
-                        // when several larger units change at this label.
+                        // Only the coarsest larger unit that changes at this label prepends its
+                        // date part, so at most one prefix is added.
                         if (ShowDiscriminator(AxisScale.Months)) formatDateTime = "dd.MM.yyyy " + formatDateTime;
-                        if (ShowDiscriminator(AxisScale.Days)) formatDateTime = "dd.MM. " + formatDateTime;
-                        if (ShowDiscriminator(AxisScale.Hours)) formatDateTime = "dd " + formatDateTime;
+                        else if (ShowDiscriminator(AxisScale.Days)) formatDateTime = "dd.MM. " + formatDateTime;
+                        else if (ShowDiscriminator(AxisScale.Hours)) formatDateTime = "dd " + formatDateTime;
                         break;
                     case AxisScale.Minutes:
                         if (ShowDiscriminator(AxisScale.Months)) formatDateTime = "dd.MM.yyyy " + formatDateTime;
-                        if (ShowDiscriminator(AxisScale.Days)) formatDateTime = "dd.MM. " + formatDateTime;
-                        if (ShowDiscriminator(AxisScale.Hours)) formatDateTime = "dd " + formatDateTime;
+                        else if (ShowDiscriminator(AxisScale.Days)) formatDateTime = "dd.MM. " + formatDateTime;
+                        else if (ShowDiscriminator(AxisScale.Hours)) formatDateTime = "dd " + formatDateTime;
                         break;
                     default:
                         break;
