@@ -25,6 +25,12 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Re
         private ConferenceViewModel _conferenceViewModel;
 
         /// <summary>
+        /// Set once InitializeWebView2 has asked for the core with its environment. A Source set
+        /// before would start the core with the default environment and make that request fail.
+        /// </summary>
+        private bool _isCoreWebView2Requested;
+
+        /// <summary>
         /// A throw in InitializeComponent skips the subscriptions below, so the view never
         /// navigates or hooks pane closing. InitializeWebView2 catches its own errors.
         /// </summary>
@@ -61,7 +67,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Re
             e.Handled = true;
         }
 
-        private void InitializeWebView2()
+        private async void InitializeWebView2()
         {
             try
             {
@@ -78,8 +84,8 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Re
                 OutputProvider.Instance.LogInfo("WebView2 runtime path: {0}", browserExecutablePath);
                 OutputProvider.Instance.LogInfo("WebView2 userDataFolder: {0}", userDataFolder);
 
-                // Blocks the constructor until the environment has been created.
-                CoreWebView2Environment env = CoreWebView2Environment.CreateAsync(browserExecutablePath, userDataFolder).GetAwaiter().GetResult();
+                // Waits for the environment without blocking the UI thread.
+                CoreWebView2Environment env = await CoreWebView2Environment.CreateAsync(browserExecutablePath, userDataFolder);
 
                 var awaiter = webView.EnsureCoreWebView2Async(env).GetAwaiter();
                 // Settings and the permission handler can only be applied once the core exists. If
@@ -97,6 +103,10 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Re
             {
                 ErrorProvider.Instance.AddError(ex);
             }
+
+            // The DataContext may have been set while the environment was created.
+            _isCoreWebView2Requested = true;
+            NavigateToCollaborationServer(this, new DependencyPropertyChangedEventArgs());
         }
 
         private void CoreWebView2_PermissionRequested(object sender, CoreWebView2PermissionRequestedEventArgs e)
@@ -159,7 +169,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Re
             // Runs on every DataContext change. A non-conference context clears the field, which
             // also stops setClosingEvent from hooking the pane.
             _conferenceViewModel = this.DataContext as ConferenceViewModel;
-            if (_conferenceViewModel == null)
+            if (_conferenceViewModel == null || !_isCoreWebView2Requested)
             {
                 return;
             }
