@@ -77,6 +77,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 		{
 			// Revisions can be created only when the session has revisions enabled.
 			return base.CanExecute(contextViewModel)
+			    && ViewModelService.SessionInfo != null
 			    && ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
 		}
 	}
@@ -129,6 +130,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 		public override bool CanExecute(ViewModel contextViewModel)
 		{
 			return base.CanExecute(contextViewModel)
+			    && ViewModelService.SessionInfo != null
 			    && ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
 	    }
 	}
