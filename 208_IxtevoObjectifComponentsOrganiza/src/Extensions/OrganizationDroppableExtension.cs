@@ -23,6 +23,12 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
                 return false;
             }
 
+            //organization cannot be moved into itself
+            if (ReferenceEquals(dragViewModel, targetViewModel) || (dragViewModel.EntityId != null && dragViewModel.EntityId.EqualsIgnoreVersion(targetViewModel.EntityId)))
+            {
+                return false;
+            }
+
             if (targetViewModel is OrganizationBrowserViewModel || targetViewModel is OrganizationBrowserOrganizationViewModel)
             { 
                 return true;
