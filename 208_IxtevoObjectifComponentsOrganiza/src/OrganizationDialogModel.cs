@@ -24,6 +24,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 	{
 		private readonly ViewModelCollection<GeographicalRegionViewModel> _allAvailableGeographicalRegions = new ViewModelCollection<GeographicalRegionViewModel>();
 
+		private GeographicalRegionViewModel _placeholderGeographicalRegion;
+
 		public OrganizationDialogModel()
 		{
 			// The read-only wrapper lets views observe the regions, while changes go only through
@@ -191,13 +193,16 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             GridPagingDefaultSize = dialogData.GridPagingDefaultSize;
             // Regions are copied before Element and the placeholder, so the placeholder is added
             // after the stored list.
+            if (_placeholderGeographicalRegion != null)
+                _allAvailableGeographicalRegions.Remove(_placeholderGeographicalRegion);
             _allAvailableGeographicalRegions.CopyFromViewDataCollection(this, dialogData.AllAvailableGeographicalRegions);
 			Element = dialogData.Element == null ? default(ElementViewModel) : ViewModelFactory.GetOrCreate<ElementViewModel>(this, dialogData.Element); 
 			// The placeholder region is added after the copied regions, so it always ends up last.
 			// It is built locally with the current EntityId rather than read from the dialog data.
-			// Each call to this method adds one more placeholder.
+			// Each call to this method replaces the placeholder added by the previous call.
 			var geographicalRegionViewModel = CreateItemInAllAvailableGeographicalRegions(localInitialization: true);
 			geographicalRegionViewModel.Name = LocalizationService.Localize("GeographicalRegion_Uninitialized");
+			_placeholderGeographicalRegion = geographicalRegionViewModel;
 		}
 
 		protected override void CopyToViewData(ViewData viewData)
@@ -213,9 +218,9 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             dialogData.DeleteProtectionDisabled = DeleteProtectionDisabled;
             dialogData.GridPagingIsEnabled = GridPagingIsEnabled;
             dialogData.GridPagingDefaultSize = GridPagingDefaultSize;
-			// The region list written back includes the local placeholder region added in
+			// The region list written back leaves out the local placeholder region added in
 			// CopyFromViewData.
-			dialogData.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>();
+			dialogData.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>(vm => vm != _placeholderGeographicalRegion);
 			dialogData.Element = Element == null ? default(ElementViewData) : Element.GetViewData<ElementViewData>();
 			dialogData.TabPositionSettings = TabPositionSettings;
 		}
