@@ -260,6 +260,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 				}
 			}
 			this.SetValidationError(nameof(this.ValidTo), errorMessageValidTo);
+			FirePropertyChanged(nameof(ErrorMessage));
 		}
         private void ValidateHasIntervalOverlap()
         {
