@@ -20,8 +20,7 @@ namespace Ixtevo.RiaFramework.RiaServiceFaults
                 throw new ArgumentNullException("exception");
 
             this.Message = exception.Message;
-            // LoginAttemptId is set here, but the property has no DataMember attribute, so it is
-            // not serialized and the client does not receive it.
+            // LoginAttemptId is set here and serialized as a data member, so the client receives it.
             LoginAttemptId = exception.LoginAttemptId;
 
             // As with the other faults, the inner chain below this level is reduced to
@@ -35,6 +34,7 @@ namespace Ixtevo.RiaFramework.RiaServiceFaults
         /// <summary>
         /// Gets the login attempt id of the corresponding login attempt
         /// </summary>
+        [DataMemberAttribute]
         public long LoginAttemptId { get; private set; }
 
         /// <summary>
