@@ -37,11 +37,20 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comp
         public int Compare(ViewModel x, ViewModel y)
         {
             long a, b;
-            // When either item lacks the key, the items are treated as equal. That can make the
-            // ordering inconsistent when some items have positions and others do not.
-            if (TryGetProperty(x, out a) && TryGetProperty(y, out b))
+            // Items that lack the key sort after items that have it and are equal to each other.
+            bool hasA = TryGetProperty(x, out a);
+            bool hasB = TryGetProperty(y, out b);
+            if (hasA && hasB)
             {
                 return a.CompareTo(b);
+            }
+            if (hasA)
+            {
+                return -1;
+            }
+            if (hasB)
+            {
+                return 1;
             }
             return 0;
         }
