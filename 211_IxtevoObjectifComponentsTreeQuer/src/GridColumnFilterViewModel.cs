@@ -138,8 +138,9 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
                     // the column's type.
                     _gridColumn = value;
                     InitAvailableConditionKinds();
-                    // Old available values are not cleared here, so values from a previous column
-                    // stay in the list.
+                    // Old available values are cleared here, so values from a previous column
+                    // do not stay in the list.
+                    ClearAvailableFilterValues();
                     InitDefaultAvailableFilterColumnValues();
                     FirePropertyChanged("GridColumn");
                 }
