@@ -335,8 +335,12 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
 			viewTypePropertySelectionViewData.Type = Type;
 			viewTypePropertySelectionViewData.FullyQualifiedName = FullyQualifiedName;
 			viewTypePropertySelectionViewData.ViewUuid = ViewUuid;
+			viewTypePropertySelectionViewData.ContextElementName = ContextElementName;
+			viewTypePropertySelectionViewData.ContextElementSemanticName = ContextElementSemanticName;
+			viewTypePropertySelectionViewData.LocalizationKey = LocalizationKey;
 			viewTypePropertySelectionViewData.ViewTypeProperties = _viewTypeProperties.GetViewDataCollection<ViewTypePropertyViewData>();
 			viewTypePropertySelectionViewData.ViewTypePaths = _viewTypePaths.GetViewDataCollection<ViewTypePathViewData>();
+			viewTypePropertySelectionViewData.SqlFilterFragments = _sqlFilterFragments.GetViewDataCollection<SqlFilterFragmentViewData>();
 			// Handlers are detached after the paths are written back, ending the subscriptions
 			// made in CopyFromViewData.
 			foreach (var viewTypePathViewModel in _viewTypePaths)
