@@ -328,9 +328,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // The entity is marked deleted before OnDelete runs. Validation, the deleted hooks and
             // the port's list handling then already see IsEntityDeleted as true.
+            long previousVersion = _version;
             _version = -1;
 
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
