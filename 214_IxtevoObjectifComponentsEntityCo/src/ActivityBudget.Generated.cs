@@ -469,9 +469,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// Marking the version -1 before OnDelete runs makes IsEntityDeleted true for the
 			// validation and deleted hooks. It also makes IsEntityPersistent false, so Remove no
 			// longer deletes again.
+			var previousVersion = _version;
 			_version = -1;
 
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
