@@ -255,8 +255,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			if (!ReferenceEquals(_session, s)) _session = s;
 			// This is set before OnDelete runs so that the handlers and the Remove/InternalRemove
 			// methods already see IsEntityDeleted as true and leave the collections untouched.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
