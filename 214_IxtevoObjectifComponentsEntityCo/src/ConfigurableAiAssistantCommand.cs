@@ -352,8 +352,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
             // Marks the entity deleted before the hooks run, so handlers already see
             // IsEntityDeleted as true.
+            var previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try {
+                OnDelete();
+            } catch {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
