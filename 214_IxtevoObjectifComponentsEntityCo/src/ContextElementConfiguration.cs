@@ -473,8 +473,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// Set before OnDelete runs, so IsEntityDeleted is already true inside it and inside
 			// the delete hooks. The Project and Organization setters and the collection removals
 			// then do nothing.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		#endregion
