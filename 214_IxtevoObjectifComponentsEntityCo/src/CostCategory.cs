@@ -240,8 +240,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if( _session != s ) _session = s;
             // Marked deleted before OnDelete runs, so the removal hooks that OnDelete triggers see
             // IsEntityDeleted as true.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
