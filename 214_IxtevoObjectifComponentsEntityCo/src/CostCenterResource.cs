@@ -183,8 +183,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             if (_session != s) _session = s;
             // Set before OnDelete so that handlers see the resource as deleted.
+            var previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         #endregion
