@@ -426,9 +426,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
             // while the validators, the DeletedMethod listeners and the relation clearing below
             // execute. After this the record compares by Id, no longer as transient.
+            long previousVersion = _version;
             _version = -1;
 
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
 
             return LifecycleVeto.NoVeto;
         }
