@@ -452,8 +452,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // The version is set to -1 before the delete callbacks run, so IsEntityDeleted is
             // already true and IsEntityPersistent false while validators and DeletedMethod
             // handlers inspect this instance.
+            Int64 previousVersion = this._version;
             this._version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
