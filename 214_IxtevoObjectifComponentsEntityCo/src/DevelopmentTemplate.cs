@@ -890,8 +890,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// Marking the version negative first makes IsEntityDeleted true during OnDelete, so
 			// the collection Remove methods called by hooks or by clearing ParentAsPackage become
 			// no-ops instead of editing collections of an entity being deleted.
+			long previousVersion = _version;
 			_version = -1;
-			this.OnDelete();
+			try
+			{
+				this.OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
+
 			return LifecycleVeto.NoVeto;
 		}
 
