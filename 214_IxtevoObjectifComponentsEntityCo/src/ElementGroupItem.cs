@@ -260,8 +260,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       }
       // Mark as deleted before the hooks run. RemoveItemFromGroupItems and the Internal remove
       // methods check IsEntityDeleted and take the deleted path.
+      var previousVersion = this._version;
       this._version = -1;
-      OnDelete();
+      try
+      {
+        OnDelete();
+      }
+      catch
+      {
+        this._version = previousVersion;
+        throw;
+      }
       return LifecycleVeto.NoVeto;
     }
     #endregion
