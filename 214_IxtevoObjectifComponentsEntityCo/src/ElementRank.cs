@@ -478,8 +478,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
 		    // Set before OnDelete so IsEntityDeleted is already true there. This blocks Element
 		    // sets while the link is torn down.
+		    long tempVersion = this._version;
 		    this._version = -1; 
-            this.OnDelete(); 
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                // A refused delete leaves the rank with its previous version.
+                this._version = tempVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 		#endregion
