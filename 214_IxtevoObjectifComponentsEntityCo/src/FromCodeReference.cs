@@ -270,8 +270,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // The version is set to -1 before OnDelete runs, so the entity already counts as
             // deleted while listeners run and links are cleared.
+            Int64 previousVersion = _version;
             _version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         
