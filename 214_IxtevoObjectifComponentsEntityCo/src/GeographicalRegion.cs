@@ -395,9 +395,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // Marked deleted before OnDelete runs. The Internal remove methods then skip list
             // changes, so the collections stay intact while the delete proceeds.
+            long previousVersion = _version;
             _version = -1;
 
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
