@@ -228,8 +228,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             if( _session != s ) _session = s;
             // Marked deleted first, so code reached from OnDelete sees IsEntityDeleted as true.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
