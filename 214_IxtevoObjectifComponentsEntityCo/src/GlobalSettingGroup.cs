@@ -242,8 +242,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             // Setting the version to -1 makes IsEntityDeleted true before OnDelete runs, so the
             // internal remove methods below leave this group's collections untouched while it is
             // detached from its parent.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try {
+                OnDelete();
+            } catch {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
