@@ -336,8 +336,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // The version becomes negative before the hooks run, so IsEntityDeleted is already
             // true inside OnDelete and its handlers.
+            Int64 previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
