@@ -77,10 +77,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             set
             {
-                // Changing the return type does not refresh the timestamp.
+                // Changing the return type refreshes the timestamp.
                 if (_returnType != value)
                 {
                     _returnType = value;
+                    SetTimeStamp();
                 }
             }
         }
