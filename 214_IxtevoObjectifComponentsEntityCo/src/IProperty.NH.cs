@@ -335,6 +335,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     ValueAsStringAsPlainText = RtfConversion.RtfConverter.GetRtfAsPlainText(value, true);
                 } else if (string.IsNullOrWhiteSpace(value)) {
                     ValueAsStringAsPlainText = string.Empty;
+                } else {
+                    ValueAsStringAsPlainText = value;
                 }
             }
         }
