@@ -116,6 +116,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (_propertyType != null && !_propertyType.IsEntityDeleted)
 				_propertyType.SetInversePropertyType(null);
 			_propertyType = null;
+			foreach (IProperty item in new List<IProperty>(_defaultValue))
+				item.SetPropertyTypeWhereIAmDefault(null);
+			_defaultValue.Clear();
+			foreach (IPropertyType item in new List<IPropertyType>(_inversePropertyType))
+				item.SetPropertyType(null);
+			_inversePropertyType.Clear();
 			ContextProject = null;
 			ContextOrganization = null;
 		}
@@ -263,12 +269,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			if (_session != s)
 				_session = s;
 			//Prevent loops.
+			long previousVersion = _version;
 			_version = -1;
 			// Setting the version to -1 first makes IsEntityDeleted true, so the DefaultValue,
 			// InversePropertyType and PropertyType setters on this entity become no-ops while
 			// OnDelete unlinks it. That stops the partner's unlinking from calling back into this
 			// entity and looping.
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 
 			// Tell NHibernate it is OK to delete.
 			return LifecycleVeto.NoVeto;
