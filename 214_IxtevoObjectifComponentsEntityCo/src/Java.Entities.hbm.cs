@@ -293,8 +293,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
  			}
 			// The version is set to -1 before the hooks run. That way IsEntityDeleted is already
 			// true inside OnDelete, the validators and DeletedMethod.
+			var previousVersion = _version;
 			_version = -1;
-			this.OnDelete();
+			try {
+				this.OnDelete();
+			} catch {
+				_version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		
@@ -722,8 +728,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
  			}
 			// The version is set to -1 before the hooks, so handlers already see IsEntityDeleted
 			// as true.
+			var previousVersion = _version;
 			_version = -1;
-			this.OnDelete();
+			try {
+				this.OnDelete();
+			} catch {
+				_version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		
