@@ -548,10 +548,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         return;
                     }
 
-                    // Read before the removal, because the count is needed afterwards to decide
-                    // how the previous part collapses.
-                    int amountFollowingSharedParts = parentSharedPart.FollowingSharedParts.Count;
-
                     parentSharedPart.Remove();
 
                     int amountFollowingSharedPartsOfPrevious = previousSharedPart.FollowingSharedParts.Count;
@@ -565,7 +561,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
                         // The remaining branch is the following shared part; otherwise it is the
                         // single remaining unique part.
-                        if (amountFollowingSharedParts == 1)
+                        if (amountFollowingSharedPartsOfPrevious == 1)
                         {
                             if (isPreviousPartMultiEdge)
                             {
@@ -614,9 +610,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             var amountUniquePartsToBeRemoved = sharedPartUniquePartsGroup.Count();
             int amountUniquePartsOfPreviousPart = parentSharedPart.UniqueParts.Count;
 
-            // Some unique parts survive at this fork besides its following shared parts, so it
-            // stays a fork.
-            if (amountUniquePartsOfPreviousPart > amountUniquePartsToBeRemoved)
+            // Some unique parts survive at this fork besides its following shared parts, or
+            // several following shared parts remain, so it stays a fork.
+            if (amountUniquePartsOfPreviousPart > amountUniquePartsToBeRemoved || followingSharedParts > 1)
             {
                 // Deleting the edge does not have any impact on any other edge as a common element is affected.
                 // (e.g. many GeneralizationRelationships connected to one BehaviouralClassifying hierarchy)
