@@ -38,9 +38,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			{
 				_note = value;
 				// The plain-text copy is rebuilt from the RTF on every set, so both stay
-				// consistent. NoteAsPlainText has only a protected setter for this reason. Unlike
-				// other setters, this one raises no updated callbacks.
+				// consistent. NoteAsPlainText has only a protected setter for this reason. Like
+				// other setters, this one raises the updated callbacks.
 				NoteAsPlainText = RtfConverter.GetRtfAsPlainText(value, false);
+				InvokeUpdatedMethods("Note");
 			}
 		}
 		
