@@ -887,8 +887,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// (Version < 0) is what makes the Release, Update and ProductionSnapshot setters and
 			// the Remove helpers skip their back-reference work while the entity is being torn
 			// down.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
