@@ -1060,8 +1060,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // A version of -1 marks the entity as deleted before OnDelete runs. This makes
             // IsEntityDeleted true, so the relationship setters used during teardown become no-ops
             // on this side.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
