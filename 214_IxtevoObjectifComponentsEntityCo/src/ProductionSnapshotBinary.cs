@@ -279,8 +279,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       if(_session != s) { _session = s; };
       // Sets the deleted mark before the hooks run, so IsEntityDeleted is already true inside
       // OnDelete and the ProductionSnapshot setter ignores changes from then on.
+      long previousVersion = this._version;
       this._version = -1;
-      OnDelete();
+      try
+      {
+        OnDelete();
+      }
+      catch
+      {
+        this._version = previousVersion;
+        throw;
+      }
       return LifecycleVeto.NoVeto;
     }
 
