@@ -218,8 +218,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         	if (_session != s) _session = s;
             // Version is marked as deleted before the callbacks run, so handlers see
             // IsEntityDeleted as true.
+            var previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
