@@ -326,8 +326,17 @@ private System.Guid _ouid;
 			}
 			// The version is set to -1 before the delete hooks run, so IsEntityDeleted is already
 			// true inside them and a later Remove does nothing.
+			long previousVersion = this._version;
 			this._version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				this._version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto; 
 		}
 		
