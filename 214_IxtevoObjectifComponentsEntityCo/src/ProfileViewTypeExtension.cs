@@ -320,9 +320,18 @@ private System.Guid _ouid;
 				this._session = s;
 			}
 			// The version is set to -1 before the delete hooks run, so the entity already reads as
-			// deleted inside them and a later Remove does nothing.
+			// deleted inside them. If a hook throws, the previous version is put back.
+			long previousVersion = this._version;
 			this._version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				this._version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto; 
 		}
 		
