@@ -390,8 +390,17 @@ InvokeUpdatedMethods("PatternExecutionKind");
 			}
 			// Sets the deleted flag before the hooks run, so IsEntityDeleted is already true
 			// inside them.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		
