@@ -157,7 +157,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// delegate directly would return only the last handler's result.
 			foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<SoftwareProduct, ISession, string>>())
 			{
-				jalvonor += method(this, _session) + (string.IsNullOrEmpty(jalvonor) ? "" : System.Environment.NewLine);
+				string message = method(this, _session);
+				jalvonor += (string.IsNullOrEmpty(jalvonor) || string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + message;
 			}
 
 			if (!string.IsNullOrEmpty(jalvonor))
