@@ -291,8 +291,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			if (!ReferenceEquals(_session, s))
 				_session = s;
 			// Set before OnDelete so handlers already see IsEntityDeleted as true.
+			long previousVersion = _version;
 			_version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
