@@ -290,8 +290,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_session = s;
 			}
 			// Marks the entity deleted before OnDelete, so the hooks see IsEntityDeleted as true.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		
