@@ -178,8 +178,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (_session != s) {
 				_session = s;
 			}
+			long previousVersion = _version;
 			_version = -1; // Since version becomes -1 when persistent entity is deleted
-			OnDelete();
+			try {
+				OnDelete();
+			} catch {
+				_version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		/// <summary>
