@@ -404,8 +404,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Version is set to -1 before OnDelete, so IsEntityDeleted is already true while the
             // delete hooks and validation run.
+            long previousVersion = this._version;
             this._version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
