@@ -207,9 +207,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                 _session = s;
             // Version is set to -1 before OnDelete runs, so IsEntityDeleted is already true inside
             // the delete hooks and callbacks.
+            long previousVersion = _version;
             _version = -1;
 
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
         
