@@ -271,8 +271,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Marking the record deleted first makes IsEntityDeleted true for OnDelete, the
             // deleted hooks and the User setter.
+            var previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
@@ -388,8 +397,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         protected virtual void OnDelete()
         {
-            // A failing validator aborts the deletion by throwing, but Version has already been
-            // set to -1.
+            // A failing validator aborts the deletion by throwing, and Version is then restored by
+            // the caller.
             Validate();
 
             if (_deletedMethod != null)
