@@ -509,8 +509,17 @@ public class VersionControlCommit : ILifecycle, IValidatable
         }
         // Version is marked negative first, so the RevisionPoint setter and the delete hooks see
         // this commit as deleted.
+        var previousVersion = this._version;
         this._version = -1L;
-        this.OnDelete();
+        try
+        {
+            this.OnDelete();
+        }
+        catch
+        {
+            this._version = previousVersion;
+            throw;
+        }
         return LifecycleVeto.NoVeto;
     }
 
