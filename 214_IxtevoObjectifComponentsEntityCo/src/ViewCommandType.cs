@@ -188,8 +188,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _session = s;
             // The version is marked deleted before the hooks run. During them, handlers see
             // IsEntityDeleted as true and Remove becomes a no-op.
+            var previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
