@@ -578,9 +578,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// The version is set to -1 before the callbacks run, so IsEntityDeleted is already
 			// true inside OnDelete and DeletedMethod. From here on the guarded
-			// Internal/RemoveItemFrom* methods on this instance do nothing.
+			// Internal/RemoveItemFrom* methods on this instance do nothing. If the delete is
+			// rejected by an exception, the previous version is restored.
+			Int64 _previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = _previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 
@@ -636,7 +646,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		{
 			// Validate runs on delete too, so a registered validation callback can block deletion
 			// by throwing ValidationFailure. In that case DeletedMethod is not called and
-			// Component is not detached, but the version has already been set to -1.
+			// Component is not detached, and the previous version is restored by the caller.
 			Validate();
 
 			if (null != DeletedMethod)
