@@ -309,8 +309,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Marks the instance deleted before the delete hooks run, so validators and deleted
             // handlers see IsEntityDeleted as true and IsEntityPersistent as false.
+            long previousVersion = this._version;
             this._version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
         
