@@ -188,10 +188,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
                 {
 					targetNewIndex = targetGroupItems.Count();
 				}
-				else if (reduceList && this.GetItemPosition(_draggedItem) < this.GetItemPosition(_targetItem))
-				{
-					targetNewIndex++;
-				}
 			}
 
 			this.SetItemGroupId(_draggedItem, _targetGroupId);
