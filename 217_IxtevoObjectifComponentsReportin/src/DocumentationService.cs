@@ -1452,8 +1452,8 @@ public class DocumentationService : IModelService
 
     private string GetTempExcelFilePath(string excelFileName)
     {
-        // Characters that are invalid in file names are removed; the temp file is named after the
-        // file product alone, so two generations of files with the same name share one temp path.
+        // Characters that are invalid in file names are removed; the temp file name gets a unique
+        // prefix, so two generations of files with the same name use separate temp paths.
         string excelFileNameWithoutInvalidChars = string.Join(string.Empty, excelFileName.Split(System.IO.Path.GetInvalidFileNameChars()));
         string tempFolderPath = Path.GetTempPath();
         if (!Directory.Exists(tempFolderPath))
@@ -1461,7 +1461,7 @@ public class DocumentationService : IModelService
             Directory.CreateDirectory(tempFolderPath);
         }
 
-        return Path.Combine(tempFolderPath, excelFileNameWithoutInvalidChars);
+        return Path.Combine(tempFolderPath, $"{Guid.NewGuid():N}_{excelFileNameWithoutInvalidChars}");
     }
 
     private ExcelReportGenerator CreateExcelReportGenerator()
