@@ -98,6 +98,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Controls
                 result.IsEnabled = false;
             }
 
+            view.DataContextChanged += (s, e) => result.IsEnabled = viewModel.ActivityResourcesDataExtension?.ActivityDialogActivityResourcesView != null || viewModel.IsDesignerContext;
+
             return result;
         }
     }
