@@ -10,22 +10,26 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
     internal class ActivityResourcesConverter : IValueConverter
     {
         /// <summary>
-        /// Joins each resource's user, pool and group names with commas. Nothing separates one
-        /// resource from the next, so two resources run together, as in "A,P,GB,Q,H".
+        /// Joins each resource's user, pool and group names with commas. A semicolon separates one
+        /// resource from the next, as in "A,P,G; B,Q,H".
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             var resources = value as IEnumerable<ActivityResourceViewModel>;
-            // A null value or a value of any other type throws instead of returning an empty
+            // A null value or a value of any other type returns an empty
             // string.
             if (!(value is IEnumerable<ActivityResourceViewModel>))
             {
-                throw new NullReferenceException();
+                return string.Empty;
             }
 
             var resourceFullNameList = new StringBuilder();
             foreach (var resource in resources)
             {
+                if (resourceFullNameList.Length > 0)
+                {
+                    resourceFullNameList.Append("; ");
+                }
                 resourceFullNameList.Append(resource.DatabaseUserFullName);
                 resourceFullNameList.Append(',');
                 resourceFullNameList.Append(resource.ResourcePoolName);
