@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
                 value = string.Format(culture, "{0:N2}", 0);
 
             // try to parse to double
-            if (!double.TryParse(value.ToString(), out double val))
+            if (!double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out double val))
             {
                 // invalid user input
                 ErrorProvider.Instance.AddError(new GeneralError("_MESSAGE_|CalculateTimeFromTicksConverter_Exceptions_CannotConvertInputValue", null));
