@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
 
             foreach (var culture in CultureInfo.GetCultures(CultureTypes.SpecificCultures))
             {
-                var r = new RegionInfo(culture.LCID);
+                var r = new RegionInfo(culture.Name);
 
                 // Several regions share a code, so the first culture enumerated supplies the
                 // symbol for it.
