@@ -80,11 +80,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
             if (string.IsNullOrEmpty(match.Groups[1].ToString()))
                 return Binding.DoNothing;
 
-            // The number is added to the start date as it stands, so "Day[3]" becomes the start
-            // date plus three days. A number that does not parse gives 0, which is the start date
-            // itself.
+            // The number is reduced by one and added to the start date, so "Day[1]" becomes the
+            // start date itself. A number that does not parse gives 0, which is the day before
+            // the start date.
             int.TryParse(match.Groups[1].ToString(), out int result);
-            var resultDate = startDate.AddDays(result);
+            var resultDate = startDate.AddDays(result - 1);
 
             return resultDate;
         }
