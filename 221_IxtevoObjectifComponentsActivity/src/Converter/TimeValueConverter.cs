@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
             double minutes;
             // Parsed with the current culture; unparsable input, such as text, displays an empty
             // string.
-            if (double.TryParse(value.ToString(), out minutes))
+            if (value != null && double.TryParse(value.ToString(), out minutes))
             {
                 double hours = minutes / 60.0;
                 // Minutes truncate to whole hours and remainder, e.g. 135.7 gives "02:15". Hours
