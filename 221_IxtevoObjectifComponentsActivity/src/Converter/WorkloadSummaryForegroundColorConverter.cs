@@ -89,11 +89,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Converter
             }
 
             // Time recording rows use a simpler rule: zero workload in values[1] counts as
-            // unedited, anything else as met, and values[0] is ignored. The cast assumes values[1]
-            // is a boxed double.
+            // unedited, anything else as met, and values[0] is ignored. A values[1] that is not
+            // a boxed double stops the conversion.
             if (values.Length > 2 && values[2] is CostCenterTimeRecordingViewModel)
             {
-                double workload = (double)values[1];
+                if (!(values[1] is double workload))
+                {
+                    return Binding.DoNothing;
+                }
 
                 if (workload == 0)
                 {
