@@ -43,8 +43,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
                 // A zero or negative result leaves the selected resource's planned time unchanged.
                 if (newWorkingTime > 0)
                 {
-                    // Only ever lowers the selected resource's planned time, never raises it.
-                    selectedActivityResource.PlannedWorkingTime = Math.Min(selectedActivityResource.PlannedWorkingTime, newWorkingTime);
+                    // Assigns the computed time as the selected resource's planned time.
+                    selectedActivityResource.PlannedWorkingTime = newWorkingTime;
                 }
             }
         }
