@@ -32,13 +32,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
         }
 
         /// <summary>
-        /// Only ComputedDependencyLinePoints changes are handled; for every other property the base
-        /// handler is not called.
+        /// Only ComputedDependencyLinePoints changes are handled here; every other property is passed
+        /// straight to the base handler.
         /// </summary>
         protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
         {
             if (e.Property.Name != "ComputedDependencyLinePoints")
+            {
+                base.OnPropertyChanged(e);
                 return;
+            }
             // During a batch, such as filtering, the item is only registered and the points are
             // not copied, so the handler must call UpdateOptimizedComputedDependencyLinePoints
             // afterwards.
