@@ -1187,7 +1187,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
                 return;
             }
             // Throws if OnApplyTemplate found no chart view.
-            ganttDataGrid.SetHourWidth(_ganttChartView.HourWidth);
+            ganttDataGrid.HourWidth = Math.Max(ganttDataGrid.MinHourWidth, Math.Min(ganttDataGrid.MaxHourWidth, _ganttChartView.HourWidth));
         }
 
         private static void OnSelectedTimeRangeChanged(DependencyObject sender, DependencyPropertyChangedEventArgs earg)
@@ -1317,12 +1317,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
             switch (newMinorScaleType)
             {
                 case MinorScaleType.Years:
-                    // With items, the page covers every dated item plus one year before and two
+                    // With dated items, the page covers every dated item plus one year before and two
                     // after, and always includes the zoom center.
-                    if (Items.Any())
+                    if (Items.Any(item => item.Start != DateTime.MinValue && item.Finish != DateTime.MinValue))
                     {
-                        // Items with an unset start or finish are left out; if all items are like
-                        // that, Min throws on the empty sequence.
+                        // Items with an unset start or finish are left out.
                         var minStartDateTime = Items.Where(item => item.Start != DateTime.MinValue && item.Finish != DateTime.MinValue).Select(item => item.Start).Min();
                         var maxFinishDateTime = Items.Where(item => item.Start != DateTime.MinValue && item.Finish != DateTime.MinValue).Select(item => item.Finish).Max();
 
@@ -1339,7 +1338,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Co
                     break;
 
                 case MinorScaleType.Quarters:
-                    if (Items.Any())
+                    if (Items.Any(item => item.Start != DateTime.MinValue && item.Finish != DateTime.MinValue))
                     {
                         var minStartDateTime = Items.Where(item => item.Start != DateTime.MinValue && item.Finish != DateTime.MinValue).Select(item => item.Start).Min();
                         var maxFinishDateTime = Items.Where(item => item.Start != DateTime.MinValue && item.Finish != DateTime.MinValue).Select(item => item.Finish).Max();
