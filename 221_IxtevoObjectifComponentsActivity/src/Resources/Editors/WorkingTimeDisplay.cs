@@ -119,6 +119,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Ed
       public WorkingTimeDisplay()
       {
          SetTextValue();
+         TextChanged += ReevaluteEditorState;
       }
 
       static WorkingTimeDisplay()
