@@ -113,9 +113,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Ed
 
         public void CancelEditMode()
         {
-            // Throws away the typed text by rewriting it from DisplayValue.
+            // Throws away the typed text by rewriting it from DisplayValue, or clearing it when
+            // the state is Unedited.
             SetTextValue();
             IsEditMode = false;
+            if (State == WorkingTimeStates.WorkingTimeState.Unedited)
+            {
+                Text = string.Empty;
+            }
         }
 
         private static void OnThresholdChanged(DependencyObject sender, DependencyPropertyChangedEventArgs e)
