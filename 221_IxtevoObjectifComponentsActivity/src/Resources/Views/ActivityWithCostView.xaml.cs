@@ -31,8 +31,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             };
             _gridAdministrator.ColumnAdded += ColumnsAdministratorColumnAdded;
 
+            Loaded += OnViewLoaded;
+            Unloaded += OnViewUnloaded;
+        }
+
+        private void OnViewLoaded(object sender, RoutedEventArgs e) {
             var localizationManager = LocalizationManager.Instance;
+            localizationManager.CultureChanged -= OnCultureChanged;
             localizationManager.CultureChanged += OnCultureChanged;
+        }
+
+        private void OnViewUnloaded(object sender, RoutedEventArgs e) {
+            LocalizationManager.Instance.CultureChanged -= OnCultureChanged;
         }
         
         private RowsPanel _rowsPanel;
