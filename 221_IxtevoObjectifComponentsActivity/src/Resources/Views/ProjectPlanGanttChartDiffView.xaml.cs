@@ -150,6 +150,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                 CellEditorDataTemplateSelector.Instance, CellReadOnlyDataTemplateSelector.Instance,
                 GanttCellStyleSelector.Instance, this);
 
+            ganttChartDataGrid.CreatingDependencyLine -= OnCreatingDependencyLine;
+            ganttChartDataGrid.BeginningEdit -= ganttChartDataGrid_BeginningEdit;
+            ganttChartDataGrid.RowEditEnding -= OnRowEditEnding;
+            ganttChartDataGrid.CellEditEnding -= OnCellEditEnding;
+            ganttChartDataGrid.CurrentCellChanged -= OnCurrentCellChanged;
+            ganttChartDataGrid.ItemPropertyChanged -= OnGanttChartItemPropertyChanged;
             ganttChartDataGrid.CreatingDependencyLine += OnCreatingDependencyLine;
             ganttChartDataGrid.BeginningEdit += ganttChartDataGrid_BeginningEdit;
             ganttChartDataGrid.RowEditEnding += OnRowEditEnding;
@@ -200,14 +206,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
         private void OnDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             var viewModel = ((ContentControl)sender).DataContext;
-            // This view works only with an IProjectPlanView as its DataContext. Anything else,
-            // null included, throws.
+            // This view works only with an IProjectPlanView as its DataContext. A null DataContext
+            // is ignored; anything else throws.
+            if (viewModel == null)
+                return;
             if (!(viewModel is IProjectPlanView projectPlanView))
                 throw new NullReferenceException();
 
             _projectPlanView = projectPlanView;
             // A new converter is created for each DataContext, and its item collection becomes the
             // grid's source.
+            _ganttChartItemsConverter?.Clear(ganttChartDataGrid);
             _ganttChartItemsConverter = new GanttChartItemsConverter(projectPlanView);
             InitializeGanttChartDataGrid(_projectPlanView, _ganttChartItemsConverter.GanttChartItems, projectPlanView.GridColumns, projectPlanView.SchedulingPrecision);
         }
@@ -619,6 +628,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                 _ganttChartItemsConverter = null;
             }
 
+            if (_projectPlanView != null)
+                ViewModelFactory.RemoveViewModelInstanceFromFactory(_projectPlanView.AsViewModel, true);
             _projectPlanView = null;
         }
 
