@@ -390,7 +390,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     case "Completion":
                         // Avoid double call of "SimpleActivityViewModel.PercentageDone"
                         if (activityView == _ganttChartItemsConverter.TimingChangingActivity &&
-                            ganttChartDataGrid.CurrentDragTaskThumbRole == DragTaskThumbRole.Start) 
+                            ganttChartDataGrid.CurrentDragTaskThumbRole == DragTaskThumbRole.Complete) 
                         {
                             activityView.PercentageDone = _ganttChartItemsConverter.CompletionToPercentageDone(ganttChartItem.Completion);
                         }
@@ -1219,8 +1219,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             if (taskItem == null)
             {
                 // With no selection, the span covers all roots that have dates. If no root has
-                // dates, Min and Max throw on the empty sequence.
+                // dates, the timeline is left where it is.
                 var activeProject = _ganttChartDataGrid.GetRoots().Where((GanttChartItem item) => item.Start != DateTime.MinValue && item.Finish != DateTime.MinValue);
+                if (!activeProject.Any())
+                {
+                    return;
+                }
                 itemTimeStart = activeProject.Min((GanttChartItem item) => item.Start);
                 itemTimeFinish = activeProject.Max((GanttChartItem item) => item.Finish);
             }
