@@ -236,8 +236,20 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
         private void LoadChartViewModel(ProjectPlanWithWorkloadChartViewModel projectPlanViewModel, long dataPointIntervalFromGanttGridScale, DateTime chartReportMinDate, DateTime chartReportMaxDate)
         {
-            var chartViewModel = QueryChartViewModel(projectPlanViewModel.EntityId, dataPointIntervalFromGanttGridScale,
-                projectPlanViewModel, chartReportMinDate, chartReportMaxDate);
+            ProjectResourceWorkloadChartViewModel chartViewModel = null;
+            try
+            {
+                chartViewModel = QueryChartViewModel(projectPlanViewModel.EntityId, dataPointIntervalFromGanttGridScale,
+                    projectPlanViewModel, chartReportMinDate, chartReportMaxDate);
+            }
+            finally
+            {
+                // Without a view model, allow a later call to start the query again
+                if (chartViewModel == null)
+                {
+                    _initialLoadingChart = false;
+                }
+            }
 
             if (chartViewModel != null)
             {
