@@ -635,8 +635,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                     {
                         if (cellsPanel.Row.Control != null
                             && cellsPanel.Row.Control.Children != null
-                            && cellsPanel.Row.Control.Children.OfType<HeaderCellControl>().Any()
-                            || cellsPanel.Row.Control.Children.OfType<GroupHeaderCellControl>().Any())
+                            && (cellsPanel.Row.Control.Children.OfType<HeaderCellControl>().Any()
+                            || cellsPanel.Row.Control.Children.OfType<GroupHeaderCellControl>().Any()))
                         {
                             // Only the header of the top-level band is kept visible; header rows
                             // of child bands are collapsed so the hierarchy reads as a single
