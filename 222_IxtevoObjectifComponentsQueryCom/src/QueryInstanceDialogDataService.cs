@@ -97,9 +97,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
           {
             contextStereoType = queryType.ContextStereoType;
             // A context stereotype derived from ArtifactRelationship also marks the query type as
-            // a domain dependency, in addition to the wrapper check above. This reads
-            // SuperStereotype.Name without a null check.
-            if (queryType.ContextStereoType.SuperStereotype.Name == "ArtifactRelationship")
+            // a domain dependency, in addition to the wrapper check above. A root stereotype
+            // without a super stereotype does not.
+            if (queryType.ContextStereoType.SuperStereotype?.Name == "ArtifactRelationship")
               resultViewData.IsQueryTypeDomainDependency = true;
           }
           else
