@@ -222,9 +222,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             // one of the last.
             while (queryJoin != null)
             {
-                // After the loop this holds the target of the outermost join; with no joins it
+                // After the loop this holds the target of the property's own join; with no joins it
                 // stays the context type's full name, or null if that type is unknown.
-                declaringType = queryJoin.TargetElementFullName;
+                if (queryJoin == sourceEntity.QueryJoin)
+                {
+                    declaringType = queryJoin.TargetElementFullName;
+                }
                 string navigationName = queryJoin.NavigationProperty;
                 string joinStereoTypeName = null;
                 if (queryJoin.ContextStereoType != null)
