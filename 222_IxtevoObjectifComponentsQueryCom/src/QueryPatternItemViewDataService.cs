@@ -127,8 +127,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         protected override QueryPatternItem CreateEntity(RiaSession session, object parentEntity, QueryPatternItemViewData sourceViewData)
         {
             var newInstance = CreateEntity(session, parentEntity);
-            // The new item is given the global stereotype registered for ViewGroupPatternItem.
-            newInstance.StereoType = session.GetGlobalStereoTypeByType(typeof(ViewGroupPatternItem));
+            // The new item is given the global stereotype registered for QueryPatternItem.
+            newInstance.StereoType = session.GetGlobalStereoTypeByType(typeof(QueryPatternItem));
 
             // The owning query is copied into QueryInstance or HierarchicalQuery so both agree.
             if (newInstance.ParentQueryInstance != null)
