@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 if (entityWrapperAttribute.EntityType == typeof(IDomainElement))
                     entityType = typeof(IDomainElement);
                 else if (entityWrapperAttribute.EntityType == typeof(IDomainDependency))
-                    entityType = typeof(IDomainElement);
+                    entityType = typeof(IDomainDependency);
 
                 if (entityType == null)
                     return null;
