@@ -120,7 +120,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
 						
 				}
 
-   				resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+   				if (sourceEntity.StereoType != null)
+   					resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 			}
 		}
 
