@@ -129,6 +129,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 				newTestCase = new TestCase(session);
 				newTestCase.Instance.Parent = parentAsIElement;
 			}
+			else if (parentEntity == null)
+			{
+				newTestCase = new TestCase(session);
+			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				newTestCase = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
