@@ -20,10 +20,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 		/// <inheritdoc/>
 		protected override void CopyFromEntity(RiaSession session, TestCaseAssociatedProjectUserViewData resultViewData, object parentEntity, TestCaseAssociatedProjectUser sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.ProjectUser != null)
 			{
-				// This assumes a loaded entity always has a project user with a user and database
-				// user; a null anywhere along that chain throws before the null check below runs.
+				// This assumes an assigned project user always has a user and database user;
+				// a null further along that chain throws before the null check below runs.
 				resultViewData.DatabaseUserFullName = sourceEntity.ProjectUser.User.DatabaseUser.FullName;
 			}
 			if (sourceEntity != null)
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 		/// <inheritdoc/>
 		protected override void CopyFromEntityRevision(RiaSession session, TestCaseAssociatedProjectUserViewData resultViewData, object parentEntity, TestCaseEntityWrapperRevisions.TestCaseAssociatedProjectUserRevision sourceEntity, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.ProjectUser != null)
 			{
 				// Revisions rely on the same complete user chain as the live entity; no owner id
 				// is set here.
