@@ -23,10 +23,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         {
             if (sourceEntity != null)
             {
-                if (sourceEntity.Instance.ServerElement != null)
+                if (sourceEntity.Instance.ServerElement != null && sourceEntity.Instance.ServerElement.StereoType != null)
                 {
-                    // The hierarchy call reads StereoType without a null check, unlike the id and
-                    // name below.
+                    // The hierarchy is read only when the requirement has a StereoType, like the id
+                    // and name below.
                     resultViewData.RequirementStereoTypeHierarchy = sourceEntity.Instance.ServerElement.StereoType.GetStereoTypeHierarchy(session);
                 }
             }
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         {
             if (sourceEntity != null)
             {
-                if (sourceEntity.Instance.ServerElement != null)
+                if (sourceEntity.Instance.ServerElement != null && sourceEntity.Instance.ServerElement.StereoType != null)
                 {
                     resultViewData.RequirementStereoTypeHierarchy = sourceEntity.Instance.ServerElement.StereoType.GetStereoTypeHierarchy(session);
                 }
