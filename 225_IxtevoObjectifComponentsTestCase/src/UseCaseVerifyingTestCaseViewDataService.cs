@@ -22,10 +22,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         /// </summary>
         protected override void CopyFromEntity(RiaSession session, UseCaseVerifyingTestCaseViewData resultViewData, object parentEntity, TestCaseVerifyUseCaseRshp sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-			// This runs only on a non-null relationship but reads SourceTestCase and its
-			// StereoType directly, so both must be set here even though the block below checks
-			// SourceTestCase for null.
-			if (sourceEntity != null) { resultViewData.TestCaseStereoTypeHierarchy = sourceEntity.SourceTestCase.StereoType.GetStereoTypeHierarchy(session); }
+			// This runs only when the relationship, its SourceTestCase and that test case's
+			// StereoType are all set.
+			if (sourceEntity != null && sourceEntity.SourceTestCase != null && sourceEntity.SourceTestCase.StereoType != null) { resultViewData.TestCaseStereoTypeHierarchy = sourceEntity.SourceTestCase.StereoType.GetStereoTypeHierarchy(session); }
 			if(sourceEntity != null)
 			{
 				if (sourceEntity.Instance.ServerElement != null) { resultViewData.TargetUseCaseId = EntityService.GetEntityId(session, sourceEntity.Instance.ServerElement); }
@@ -55,9 +54,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 		/// </summary>
 		protected override void CopyFromEntityRevision(RiaSession session, UseCaseVerifyingTestCaseViewData resultViewData, object parentEntity, TestCaseVerifyUseCaseRshpRevision sourceEntity, int depth, IEnumerable<Filter> filter)
 		{
-			// The hierarchy here comes from the revision's own StereoType rather than the source
-			// test case's, and it must be non-null.
-			if (sourceEntity != null) { resultViewData.TestCaseStereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session); }
+			// The hierarchy here comes from the source test case's StereoType, when it is set.
+			if (sourceEntity != null && sourceEntity.SourceTestCase != null && sourceEntity.SourceTestCase.StereoType != null) { resultViewData.TestCaseStereoTypeHierarchy = sourceEntity.SourceTestCase.StereoType.GetStereoTypeHierarchy(session); }
 			if(sourceEntity != null)
 			{
 				if (sourceEntity.Instance.ServerElement != null) { resultViewData.TargetUseCaseId = EntityService.GetEntityId(session, sourceEntity.Instance.ServerElement); }
