@@ -21,10 +21,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
     {
         protected override void CopyFromEntity(RiaSession session, VerifyingTestCaseViewData resultViewData, object parentEntity, TestCaseVerifyReqRshp sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.SourceTestCase != null && sourceEntity.SourceTestCase.StereoType != null)
             {
-                // Dereferences SourceTestCase and its StereoType without a null check, although
-                // the block below allows SourceTestCase to be null.
+                // Set only when SourceTestCase and its StereoType are present, as the block
+                // below allows SourceTestCase to be null.
                 resultViewData.TestCaseStereoTypeHierarchy = sourceEntity.SourceTestCase.StereoType.GetStereoTypeHierarchy(session);
             }
             if (sourceEntity != null)
