@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityConflicts
             if (dialect is MsSql2008Dialect)
                 expression = "EXEC CanDeleteEntities @entities = :entities";
             else if (dialect is Oracle10gDialect)
-                expression = "EXECUTE \"CanDeleteEntities\"(:entities);";
+                expression = "BEGIN \"CanDeleteEntities\"(:entities); END;";
             else
                 throw new Exception(string.Format("Dialect '{0}' not supported for executing of stored procedures.",
                     dialect));
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityConflicts
             if (dialect is MsSql2008Dialect)
                 expression = "EXEC GetEntitiesAllDeleteConflicts @entities = :entities";
             else if (dialect is Oracle10gDialect)
-                expression = "EXECUTE \"GetEntitiesAllDeleteConflicts\"(:entities);";
+                expression = "BEGIN \"GetEntitiesAllDeleteConflicts\"(:entities); END;";
             else
                 throw new Exception(string.Format("Dialect '{0}' not supported for executing of stored procedures.",
                     dialect.ToString()));
