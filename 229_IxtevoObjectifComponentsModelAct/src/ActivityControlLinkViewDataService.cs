@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 		{
 			var next = Math.Max(0, depth - 1);
 			var parent = parentEntity;
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.ActivityFlow != null)
 			{
 				// Calculation of IsEdgeLabelVisible:
 				var flow = sourceEntity.ActivityFlow;
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 		protected override void CopyFromEntityRevision(RiaSession session, ActivityControlLinkViewData resultViewData, Object parentEntity, ActivityControlLinkRevision sourceEntity, Int32 depth, IEnumerable<Filter> filter)
 		{
 			var next = Math.Max(0, depth - 1);
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.ActivityFlow != null)
 			{
 				// Calculation of IsEdgeLabelVisible:
 				var flow = sourceEntity.ActivityFlow;
