@@ -78,7 +78,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // Owner wird in dieser Methode gesetzt, da hier bei Session.Insert der Owner zur Verfügung steht
             // (exklusive ist im Insert auch der Owner notwendig)
 
-            targetEntity.Instance.Owner = ((ActivityDiagram)EntityService.QueryEntity(session, sourceViewData.OwnerEntityId)).Instance;
+            var ownerDiagram = EntityService.QueryEntity(session, sourceViewData.OwnerEntityId) as ActivityDiagram;
+            if (ownerDiagram != null)
+            {
+                targetEntity.Instance.Owner = ownerDiagram.Instance;
+            }
 
             if (sourceViewData.BaseNodeDialog != null)
             {
