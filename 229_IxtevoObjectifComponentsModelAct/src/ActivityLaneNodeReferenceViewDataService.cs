@@ -243,14 +243,19 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
     }
 
     /// <summary>
-    /// For a lane-node reference, this deletes the ModelActivityGroupElementReference it holds.
+    /// For a lane-node reference, this deletes the reference and the ModelActivityGroupElementReference it holds.
     /// Other entity types go to the base deletion.
     /// </summary>
     protected override void DeleteEntity(RiaSession session, object entity)
     {
       if (entity is ModelActivityEntityWrappers.ActivityLaneNodeReference)
       {
-        session.Delete((entity as ModelActivityEntityWrappers.ActivityLaneNodeReference).ModelActivityGroupElementReference);
+        var groupElementReference = (entity as ModelActivityEntityWrappers.ActivityLaneNodeReference).ModelActivityGroupElementReference;
+        base.DeleteEntity(session, entity);
+        if (groupElementReference != null)
+        {
+          session.Delete(groupElementReference);
+        }
       }
       else base.DeleteEntity(session, entity);
     }
