@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override void CopyFromEntity(RiaSession session, TestCaseRefineActDiagramDialogData resultViewData, object parentEntity, IDomainElement sourceEntity, System.Type entityType, int depth, System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaFilter.Filter> filter)
         {
             // Parent package fields stay unset when the parent is missing or is not an IPackage.
-            if (sourceEntity.Parent != null)
+            if (sourceEntity?.Parent != null)
             {
                 if (sourceEntity.Parent is IPackage parentPackage)
                 {
@@ -34,13 +34,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // Both pattern fields are cleared to null when no owning pattern exists, so stale
             // values never survive a refill.
-            var owningPattern = sourceEntity.GetOwningPattern();
+            var owningPattern = sourceEntity?.GetOwningPattern();
             resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, owningPattern) : null;
             resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : null;
 
-            // sourceEntity is dereferenced here and above, so the later null check cannot reach
-            // its else branch with a null entity.
-            resultViewData.ActivityDiagramName = sourceEntity.Name;
+            // The diagram name stays null when there is no source entity, so the later null
+            // check can reach its else branch.
+            resultViewData.ActivityDiagramName = sourceEntity?.Name;
 
             if (sourceEntity != null)
             {
