@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override void CopyFromEntity(RiaSession session, UseCaseRefineActDiagramDialogData resultViewData, object parentEntity, IUseCase sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
             // Both parts check the same parent, so a parent of any type is shown as the package.
-            if ((IElement)sourceEntity.Parent != null && sourceEntity.Parent != null)
+            if (sourceEntity != null && (IElement)sourceEntity.Parent != null && sourceEntity.Parent != null)
             {
                 resultViewData.ParentPackageId = EntityService.GetEntityId(session, sourceEntity.Parent);
                 resultViewData.ParentPackageName = ((IElement)sourceEntity.Parent).Name;
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // The cast to Pattern means the owning pattern must be a Pattern or null; both pattern
             // fields are null when there is none.
-            Pattern owningPattern = (Pattern)((IElement)sourceEntity).GetOwningPattern();
+            Pattern owningPattern = sourceEntity != null ? (Pattern)((IElement)sourceEntity).GetOwningPattern() : null;
             resultViewData.OwningPatternId = owningPattern != null
                 ? EntityService.GetEntityId(session, owningPattern)
                 : null;
@@ -46,10 +46,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // The use case's own name is shown as the diagram name as well, so the dialog starts
             // with a diagram named after the use case.
-            resultViewData.ActivityDiagramName = ((IElement)sourceEntity).Name;
+            resultViewData.ActivityDiagramName = sourceEntity != null ? ((IElement)sourceEntity).Name : null;
 
-            // Lines above already dereference sourceEntity, so this null test only guards when the
-            // earlier lines were passed.
+            // This null test separates an existing use case from a new one that has only a parent.
             if (sourceEntity != null)
             {
                 resultViewData.Name = ((IElement)sourceEntity).Name;
