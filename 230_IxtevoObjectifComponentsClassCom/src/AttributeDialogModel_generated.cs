@@ -337,7 +337,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 		#region IsValid
 		/// <summary>
 		/// Reading this pushes validation to the dialog first, then also requires the declaration
-		/// itself to be valid; it dereferences Declaration, so AssignedLanguage must be set.
+		/// itself to be valid; with no AssignedLanguage there is no declaration and it is invalid.
 		/// </summary>
 		public bool IsValid
 		{
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 			{
 				PropagateDialogValidation();
 				return base.IsValid &&
-				Declaration.IsValid;
+				Declaration != null && Declaration.IsValid;
 			}
 		}
 		#endregion
