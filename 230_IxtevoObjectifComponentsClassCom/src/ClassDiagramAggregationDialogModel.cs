@@ -418,8 +418,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
                         if (ContainerClass.ClassProperties.Count == 0)
                             ContainerIsStandard = true;
                     }
-                    // No Validate call here. The validation that depends on this flag runs through
-                    // ContainerIsStandard when the fallback changes it, or on the next edit.
+                    // The validation that depends on this flag is re-run here, after any fallback.
+                    Validate();
                     FirePropertyChanged("ContainerIsAttribute");
                 }
             }
@@ -450,6 +450,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
                         if (PartClass.ClassProperties.Count == 0)
                             PartIsStandard = true;
                     }
+                    Validate();
                     FirePropertyChanged("PartIsAttribute");
                 }
             }
