@@ -145,9 +145,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
         {
             var typedViewData = (ClassDialogData)viewData;
 
-            // Signature is read from the data but never written back here, so edits to it are not
+            // Signature is read from the data and written back here, so edits to it are
             // carried into the result.
             typedViewData.Name = Name;
+            typedViewData.Signature = Signature;
             typedViewData.TechnicalName = TechnicalName;
             typedViewData.Color = Color;
             typedViewData.Note = Note;
