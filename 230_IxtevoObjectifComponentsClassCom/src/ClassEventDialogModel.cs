@@ -318,10 +318,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 
             #region add additional interface declaration mappings
 
-            // Reads the cached declaration field directly; if Declaration has not been read since
-            // the last load, this field is null here.
-            data.Name = declaration.SemanticName;
-            data.Signature = declaration.DeclarationAsString;
+            // Reads through the Declaration property, which rebuilds the declaration if it has
+            // not been read since the last load.
+            data.Name = Declaration.SemanticName;
+            data.Signature = Declaration.DeclarationAsString;
             data.AssignedLanguage = AssignedLanguage;
 
             #endregion
