@@ -53,6 +53,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
             ObserveChildren(_delegates);
             ObserveChildren(_classEvents);
             ObserveChildren(_classExtensionPoints);
+            ObserveChildren(_enumerations);
         }
 
         public string Name
