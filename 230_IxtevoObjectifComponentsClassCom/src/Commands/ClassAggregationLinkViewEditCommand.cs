@@ -214,13 +214,18 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
                     }
                     else
                     {
-                        // With the same kind chosen again, nothing is done, even if a different
-                        // member of that kind was picked.
+                        // With the same kind chosen again, only a different member of that kind
+                        // moves the link from the previous member to the new one.
                         if (aggregation.ContainerIsAttribute)
                         {
                             if(originalAggregation.ContainerIsAttribute == false)
                             {
                                 UnlinkContainerProperty(aggregation);
+                                LinkContainerAttribute(aggregation);
+                            }
+                            else if (originalAggregation.ContainerAttributeId.EqualsIgnoreVersion(aggregation.ContainerAttributeId) == false)
+                            {
+                                aggregation.ContainerClass.Attributes.First(a => a.EntityId.EqualsIgnoreVersion(originalAggregation.ContainerAttributeId)).ImplementedPartAggregationId = null;
                                 LinkContainerAttribute(aggregation);
                             }
                         }
@@ -229,6 +234,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
                             if (originalAggregation.ContainerIsAttribute)
                             {
                                 UnlinkContainerAttribute(aggregation);
+                                LinkContainerProperty(aggregation);
+                            }
+                            else if (originalAggregation.ContainerPropertyId.EqualsIgnoreVersion(aggregation.ContainerPropertyId) == false)
+                            {
+                                aggregation.ContainerClass.ClassProperties.First(a => a.EntityId.EqualsIgnoreVersion(originalAggregation.ContainerPropertyId)).ImplementedPartAggregationId = null;
                                 LinkContainerProperty(aggregation);
                             }
                         }
@@ -408,13 +418,18 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
                     }
                     else
                     {
-                        // With the same kind chosen again, nothing is done, even if a different
-                        // member of that kind was picked.
+                        // With the same kind chosen again, only a different member of that kind
+                        // moves the link from the previous member to the new one.
                         if (aggregation.PartIsAttribute)
                         {
                             if (originalAggregation.PartIsAttribute == false)
                             {
                                 UnlinkPartProperty(aggregation);
+                                LinkPartAttribute(aggregation);
+                            }
+                            else if (originalAggregation.PartAttributeId.EqualsIgnoreVersion(aggregation.PartAttributeId) == false)
+                            {
+                                aggregation.PartClass.Attributes.First(a => a.EntityId.EqualsIgnoreVersion(originalAggregation.PartAttributeId)).ImplementedContainerAggregationId = null;
                                 LinkPartAttribute(aggregation);
                             }
                         }
@@ -423,6 +438,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
                             if (originalAggregation.PartIsAttribute)
                             {
                                 UnlinkPartAttribute(aggregation);
+                                LinkPartProperty(aggregation);
+                            }
+                            else if (originalAggregation.PartPropertyId.EqualsIgnoreVersion(aggregation.PartPropertyId) == false)
+                            {
+                                aggregation.PartClass.ClassProperties.First(a => a.EntityId.EqualsIgnoreVersion(originalAggregation.PartPropertyId)).ImplementedContainerAggregationId = null;
                                 LinkPartProperty(aggregation);
                             }
                         }
