@@ -228,14 +228,19 @@ public class ClassDiagramClassAssociationLinkViewEditCommand : UpdateViewWithDia
                 }
                 else
                 {
-                    // Was non-standard before as well. Switching kind unlinks the old member and
-                    // links the new one. Keeping the kind changes nothing, even if another member
-                    // of that kind was chosen.
+                    // Was non-standard before as well. Switching kind, or choosing another member
+                    // of the same kind, unlinks the old member and links the new one.
                     if (association.FirstIsAttribute)
                     {
                         if (!originalAssociation.FirstIsAttribute)
                         {
                             UnlinkFirstProperty(dialogModel);
+                            LinkFirstAttribute(dialogModel);
+                        }
+                        else if (!association.FirstAttributeId.EqualsIgnoreVersion(originalAssociation.FirstAttributeId))
+                        {
+                            association.FirstClass.Attributes.First(a =>
+                                a.EntityId.EqualsIgnoreVersion(originalAssociation.FirstAttributeId)).ImplementedSecondAssociationId = null;
                             LinkFirstAttribute(dialogModel);
                         }
                     }
@@ -244,6 +249,12 @@ public class ClassDiagramClassAssociationLinkViewEditCommand : UpdateViewWithDia
                         if (originalAssociation.FirstIsAttribute)
                         {
                             UnlinkFirstAttribute(dialogModel);
+                            LinkFirstProperty(dialogModel);
+                        }
+                        else if (!association.FirstPropertyId.EqualsIgnoreVersion(originalAssociation.FirstPropertyId))
+                        {
+                            association.FirstClass.ClassProperties.First(a =>
+                                a.EntityId.EqualsIgnoreVersion(originalAssociation.FirstPropertyId)).ImplementedSecondAssociationId = null;
                             LinkFirstProperty(dialogModel);
                         }
                     }
@@ -437,12 +448,24 @@ public class ClassDiagramClassAssociationLinkViewEditCommand : UpdateViewWithDia
                             UnlinkSecondProperty(dialogModel);
                             LinkSecondAttribute(dialogModel);
                         }
+                        else if (!association.SecondAttributeId.EqualsIgnoreVersion(originalAssociation.SecondAttributeId))
+                        {
+                            association.SecondClass.Attributes.First(a =>
+                                a.EntityId.EqualsIgnoreVersion(originalAssociation.SecondAttributeId)).ImplementedFirstAssociationId = null;
+                            LinkSecondAttribute(dialogModel);
+                        }
                     }
                     else
                     {
                         if (originalAssociation.SecondIsAttribute)
                         {
                             UnlinkSecondAttribute(dialogModel);
+                            LinkSecondProperty(dialogModel);
+                        }
+                        else if (!association.SecondPropertyId.EqualsIgnoreVersion(originalAssociation.SecondPropertyId))
+                        {
+                            association.SecondClass.ClassProperties.First(a =>
+                                a.EntityId.EqualsIgnoreVersion(originalAssociation.SecondPropertyId)).ImplementedFirstAssociationId = null;
                             LinkSecondProperty(dialogModel);
                         }
                     }
