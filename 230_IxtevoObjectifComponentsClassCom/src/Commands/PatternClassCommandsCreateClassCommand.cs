@@ -34,11 +34,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
 		public override void Execute(ViewModel contextViewModel, object contextView)
 		{
-			// Execute bypasses the base create flow and shows the dialog directly, with no
-			// callback after it closes.
-			ClassDialogModel dialog = ViewModelService.InitViewModel<ClassDialogModel>(
-					contextViewModel, DialogModelQueryDepth);
-			ViewModelService.ViewService.ShowDialog(dialog, contextView, null);
+			// Execute runs the base create flow, which shows the dialog and handles its result.
+			base.Execute(contextViewModel, contextView);
 		}
 	}
 }
