@@ -24,13 +24,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         #region IViewModelCommand implementation
 
         /// <summary>
-        /// Only opens the dialog; the base class does not get the dialog result here, so no
-        /// follow-up work runs on confirm.
+        /// Opens the dialog through the base class, which handles the dialog result.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            var dialog = ViewModelService.InitViewModel<DelegateDialogModel>(contextViewModel, DialogModelQueryDepth);
-            ViewModelService.ViewService.ShowDialog(dialog, contextView);
+            base.Execute(contextViewModel, contextView);
         }
 
         protected override bool GetExecuteAsync(ViewModel contextViewModel, DelegateDialogModel inputViewModel)
