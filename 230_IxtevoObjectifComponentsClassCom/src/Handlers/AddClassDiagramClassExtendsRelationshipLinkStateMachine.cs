@@ -23,10 +23,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
         {
             TmpEdgeViewModel.ClassExtendsRelationship = new ClassDiagramClassExtendsRelationshipLinkSemanticViewModel();
             TmpEdgeViewModel.ClassExtendsRelationship.InitNew(SourceNode.SemanticElementId);
-            // The node the drag starts from is the extended class and the drop target is the
-            // extending class, which is the reverse of the visual direction of the drag.
-            TmpEdgeViewModel.ClassExtendsRelationship.ExtendedClassId = SourceNode.SemanticElementId;
-            TmpEdgeViewModel.ClassExtendsRelationship.ExtendingClassId = targetNode.SemanticElementId;
+            // The node the drag starts from is the extending class and the drop target is the
+            // extended class, following the visual direction of the drag.
+            TmpEdgeViewModel.ClassExtendsRelationship.ExtendedClassId = targetNode.SemanticElementId;
+            TmpEdgeViewModel.ClassExtendsRelationship.ExtendingClassId = SourceNode.SemanticElementId;
             // A new extension is created without an extension point.
             TmpEdgeViewModel.ClassExtendsRelationship.ClassExtensionPointId = null;
 
