@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 				StereoTypeId = clickedEdge.Generalisation.StereoTypeId
 			};
 
-			tmpUniquePart1.Generalisation.InitNew(SourceNode.SemanticElementId);
+			tmpUniquePart1.Generalisation.InitNew(targetNode.SemanticElementId);
 
 			//-----------------
 			// Second new semantic part
