@@ -435,14 +435,14 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 
       #region SemanticElementId
       /// <summary>
-      /// This is null while ClassDiagramSimpleView is unset. Otherwise it returns the EntityId of
+      /// This is null while ClassDiagram is unset. Otherwise it returns the EntityId of
       /// ClassDiagram, read from the backing field.
       /// </summary>
       public override EntityId SemanticElementId
       {
          get
          {
-            return _classDiagramSimpleView != null ? _classDiagram.EntityId : null;
+            return _classDiagram != null ? _classDiagram.EntityId : null;
          }
       }
       #endregion
