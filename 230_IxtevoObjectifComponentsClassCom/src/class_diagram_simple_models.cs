@@ -185,8 +185,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels {
 		/// <value>The Elements.</value>
 		public CompositeCollection Elements {
             // A new composite is built on every read, so a binding should read it once.
-            // Extends-relationship links are left out of this composite, although they are still
-            // counted as children.
+            // Extends-relationship links are placed in this composite like the other link kinds,
+            // and are also counted as children.
             get {
                 CompositeCollection elements = new CompositeCollection();
                 CollectionContainer nodes = new CollectionContainer { Collection = SimpleClassNodes };
@@ -197,6 +197,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels {
                 elements.Add(associationLinks);
                 CollectionContainer genLinks = new CollectionContainer { Collection = SimpleClassGenLinks };
                 elements.Add(genLinks);
+                CollectionContainer extendsRelLinks = new CollectionContainer { Collection = SimpleClassExtendsRelLinks };
+                elements.Add(extendsRelLinks);
                 CollectionContainer additionalChildren = new CollectionContainer { Collection = AdditionalChildren };
                 elements.Add(additionalChildren);
                 return elements;
