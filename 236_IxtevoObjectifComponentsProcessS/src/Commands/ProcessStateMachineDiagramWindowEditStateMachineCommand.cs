@@ -31,6 +31,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		{
 			ProcessStateMachineDialogModel stateMachineDialogModel =
 				ViewModelService.QueryViewModel<ProcessStateMachineDialogModel>(contextViewModel.OwnerEntityId, DialogModelQueryDepth);
+			SetupDialog(contextViewModel, stateMachineDialogModel);
 			// The update runs only when the dialog is confirmed; cancelling leaves the diagram
 			// unchanged.
 			if (ViewModelService.ViewService.ShowDialog(stateMachineDialogModel, contextView))
