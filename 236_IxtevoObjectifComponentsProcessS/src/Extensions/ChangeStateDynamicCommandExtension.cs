@@ -123,9 +123,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         public bool IsAvailableInFunctionalScopes(ViewModel contextViewModel)
         {
-            // The element's stereotype decides which command names are hidden. The id is
-            // dereferenced without a null check, so a context with no resolvable id throws here.
+            // The element's stereotype decides which command names are hidden. A context with no
+            // resolvable id has no stereotype, so nothing is hidden for it.
             EntityId elementFunctionalScopeId = GetContextEntityId(contextViewModel);
+            if (elementFunctionalScopeId == null)
+            {
+                return true;
+            }
             IEnumerable<string> hiddenCommandNames =
                 ApplicationService.WorkspaceMenu.GetHiddenFunctionalScopeCommandNamesFromCache(
                     elementFunctionalScopeId.StereoTypeId);
