@@ -256,6 +256,7 @@ public object Clone()
             result._fullTypeName = _fullTypeName;
             result._id = _id;
             result._isUsed = _isUsed;
+            result._supportedInvokeTypes = _supportedInvokeTypes;
             result.SetParentViewModel(ParentViewModel);
 
             foreach (var param in _staticParameterList)
