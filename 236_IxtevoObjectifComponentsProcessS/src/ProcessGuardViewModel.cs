@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         /// <summary>
         /// When GuardType is set, its SaveAsXml output replaces the XmlConfiguration just copied.
-        /// With no GuardType the XML is saved as null.
+        /// With no GuardType the XmlConfiguration just copied is kept.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData)
         {
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             else
             {
-                data.XmlConfiguration= null;
+                data.XmlConfiguration = XmlConfiguration;
             }
         }
 
