@@ -253,13 +253,14 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         protected override void CopyToViewData(ViewData viewData)
         {
-            // IntermediaryId is read from view data but not written back here.
+            // IntermediaryId is read from view data and written back here.
             var data = (ProcessStateMachineAnyStateNodeViewData)viewData;
             data.ZIndex = ZIndex;
             data.Width = Width;
             data.X = X;
             data.Y = Y;
             data.Height = Height;
+            data.IntermediaryId = IntermediaryId;
             data.SemanticElement = SemanticElement != null ? SemanticElement.GetViewData<ProcessStateMachineAnyStateNodeSemanticViewData>() : null;
         }
 
