@@ -294,15 +294,18 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// <param name="viewData">The view data to copy to.</param>
         protected override void CopyToViewData(ViewData viewData)
         {
-            // Name and the two extra lists are not written back, so changes to them in the view
-            // model never reach the view data from here.
+            // Name and the two extra lists are written back as well, so changes to them in the view
+            // model reach the view data from here.
             var data = (ProcessStateMachineDiagramWindowData)viewData;
             data.DiagramDescription = DiagramDescription;
+            data.Name = Name;
             data.StateMachineInitialNodes = _stateMachineInitialNodes.GetViewDataCollection<ProcessStateMachineInitialNodeViewData>();
             data.StateMachineFinalNodes = _stateMachineFinalNodes.GetViewDataCollection<ProcessStateMachineFinalNodeViewData>();
             data.StateMachineStateNodes = _stateMachineStateNodes.GetViewDataCollection<ProcessStateMachineStateNodeViewData>();
             data.StateMachineTransitionLinks = _stateMachineTransitionLinks.GetViewDataCollection<ProcessStateMachineTransitionLinkViewData>();
             data.ProcessStateMachineAnyStateNodes = _processStateMachineAnyStateNodes.GetViewDataCollection<ProcessStateMachineAnyStateNodeViewData>();
+            data.AdditionalNodes = _additionalNodes.GetViewDataCollection<ViewData>();
+            data.AdditionalEdges = _additionalEdges.GetViewDataCollection<ViewData>();
         }
         #endregion
         #region Observable
