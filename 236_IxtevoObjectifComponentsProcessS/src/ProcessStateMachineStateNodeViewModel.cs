@@ -229,6 +229,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			processStateMachineStateNodeViewData.X = this.X;
 			processStateMachineStateNodeViewData.Y = this.Y;
 			processStateMachineStateNodeViewData.Height = this.Height;
+			processStateMachineStateNodeViewData.IntermediaryId = this.IntermediaryId;
 			// The child's view data is written back, or null when there is no semantic child.
 			processStateMachineStateNodeViewData.SemanticElement = this.SemanticElement != null ? this.SemanticElement.GetViewData<ProcessStateMachineStateNodeSemanticViewData>() : null;
         }
