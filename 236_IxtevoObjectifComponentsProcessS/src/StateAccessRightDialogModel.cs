@@ -274,11 +274,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             switch (creationContext)
             {
                 case RightCreationContext.ProjectGroup:
-                    permission.ProjectGroupId = selectedProjectOrUserModel.EntityId;
+                    permission.ProjectGroupId = selectedUserOrGroupEntityId;
                     permission.ProjectGroupName = name;
                     break;
                 case RightCreationContext.ProjectUser:
-                    permission.ProjectUserId = selectedProjectOrUserModel.EntityId;
+                    permission.ProjectUserId = selectedUserOrGroupEntityId;
                     permission.ProjectUserFullName = name;
                     break;
             }
