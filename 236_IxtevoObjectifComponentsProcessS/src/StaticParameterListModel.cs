@@ -292,8 +292,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         /// <summary>
         /// Writes the single selected value as a top-level parameter of the configuration type;
-        /// nothing is written when no value is selected. Only this top level also saves the sub
-        /// input parameters of the selected value.
+        /// nothing is written when no value is selected. This top level and both selection paths of
+        /// SaveSubParameter also save the sub input parameters of the selected values.
         /// </summary>
         public void SaveParameter(ConfigurationType configurationType)
         {
@@ -353,6 +353,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 {
                     subparam.SaveSubParameter(param);
                 }
+                foreach (InputParameterModel inputSubparam in selectedValues.SelectMany(plv => plv.SubInputParameter))
+                {
+                    inputSubparam.SaveSubParameter(param);
+                }
 
                 parameter.SubParameter.Add(param);
                 return;
@@ -371,6 +375,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             foreach (StaticParameterListModel subparam in this.SelectedValue.SubParameter)
             {
                 subparam.SaveSubParameter(plistParameter);
+            }
+            foreach (InputParameterModel inputSubparam in this.SelectedValue.SubInputParameter)
+            {
+                inputSubparam.SaveSubParameter(plistParameter);
             }
             parameter.SubParameter.Add(plistParameter);
         }
@@ -420,9 +428,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 return;
             }
 
-            // Items are compared with Equals on the item's value, so an item whose Value is null
-            // throws here, unlike the null check in multiple selection mode.
-            var listValue = StaticParameterListValues.FirstOrDefault(plv => plv.Value.Equals(parameter.Value));
+            // Items are compared with Equals on the item's value; an item whose Value is null is
+            // skipped, as in multiple selection mode.
+            var listValue = StaticParameterListValues.FirstOrDefault(plv => plv.Value != null && plv.Value.Equals(parameter.Value));
             if (listValue == null)
             {
                 return;
