@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             {
                 var elementIdBlocks = baseQuerySqlResult.GetIdBlocks(userDefinedProperty.Table.EntityIdentifierAlias, 1000);
 
-                validStereoTypeIdsByPropertyTypeId.Add(userDefinedProperty.PropertyTypeId, LoadValidStereoTypeIdsForPropertyType(userDefinedProperty, contextRevisionPoint));
+                validStereoTypeIdsByPropertyTypeId[userDefinedProperty.PropertyTypeId] = LoadValidStereoTypeIdsForPropertyType(userDefinedProperty, contextRevisionPoint);
 
                 foreach (var elementIdsBlock in elementIdBlocks)
                 {
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
                             propertyResultValuesByPropertyTypeIdAndByElementId.Add(elementId, propertyValuesByPropertyTypeIdResult);
                         }
 
-                        propertyValuesByPropertyTypeIdResult.Add(propertyTypeId, result);
+                        propertyValuesByPropertyTypeIdResult[propertyTypeId] = result;
                     }
                 }
             }
