@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             }
             var solutionElementId = resultRow[elementUserDefinedProperty.Table.EntityIdentifierAlias];
 
-            if (solutionElementId == null)
+            if (solutionElementId == null || solutionElementId == DBNull.Value)
             {
                 return null;
             }
@@ -555,7 +555,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
 
             var solutionElementId = resultRow[domainElementProperty.Table.EntityIdentifierAlias];
 
-            if (solutionElementId == null)
+            if (solutionElementId == null || solutionElementId == DBNull.Value)
             {
                 return null;
             }
@@ -641,7 +641,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
 
             var elementIdentifier = resultRow[calculatedProperty.Table.EntityIdentifierAlias];
 
-            if (elementIdentifier == null)
+            if (elementIdentifier == null || elementIdentifier == DBNull.Value)
             {
                 return null;
             }
