@@ -610,10 +610,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
 
         private static string BuildJoinFragmentForTableWithBaseTables(TreeQueryTable sourceTable, TreeQueryTable targetTable, string sourceField, string targetField, SqlDialect.SqlJoinType joinType, string domainElementSubTypeName, RevisionPoint contextRevisionPoint, List<TreeQueryTable> usedQueryTables) {
             var subTypeCondition = string.Empty;
-            if (string.IsNullOrWhiteSpace(domainElementSubTypeName)) {
+            if (!string.IsNullOrWhiteSpace(domainElementSubTypeName)) {
                 for (var nextTable = targetTable; nextTable != null; nextTable = nextTable.BaseTable) {
                     if (!string.IsNullOrWhiteSpace(nextTable.EntitySubTypeNameField)) {
-                        if (!usedQueryTables.Contains(nextTable)) {
+                        if (usedQueryTables != null && !usedQueryTables.Contains(nextTable)) {
                             usedQueryTables.Add(nextTable);
                         }
 
