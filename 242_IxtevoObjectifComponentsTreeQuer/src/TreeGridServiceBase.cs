@@ -279,7 +279,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                     var childQuery = CreateSubQueryForViewComposition(session, query, false, true, viewType, null, childViewTypeComposition, new List<ViewType>(), query.ContextRevisionPoint, subQueryCondition.SubQueryWhereCondition, 0, null);
                     // If no composition matches, CreateSubQueryForViewComposition is not called
                     // and the condition keeps no sub-query link.
-                    childQuery.UsingSubQueryCondition = subQueryCondition;
+                    if (childQuery != null)
+                    {
+                        childQuery.UsingSubQueryCondition = subQueryCondition;
+                    }
                 }
             }
 
