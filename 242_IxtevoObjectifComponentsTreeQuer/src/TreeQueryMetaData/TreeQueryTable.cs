@@ -794,6 +794,10 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.TreeQu
 			{
 				clonedTable.StereoTypeIdField = StereoTypeIdField;
 			}
+			if (HasCurrentStateIdField())
+			{
+				clonedTable.CurrentStateIdField = CurrentStateIdField;
+			}
 			if (HasVersionField())
 			{
 				clonedTable.VersionField = VersionField;
