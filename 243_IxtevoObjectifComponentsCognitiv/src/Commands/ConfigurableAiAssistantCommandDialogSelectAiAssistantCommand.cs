@@ -68,10 +68,10 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 contextViewModel.Name = selectedAssistant.Name;
             }
 
-            // The command's stereotype is kept when it equals or derives from the assistant's
-            // context stereotype; otherwise it is replaced by the assistant's own context
-            // stereotype, id and name together.
-            if (contextViewModel.StereoTypeId is null || !StereoTypeService.IsStereoTypeEqualOrSubStereoType(selectedAssistant.ContextElementStereoTypeId.Id, contextViewModel.StereoTypeId.Id))
+            // The command's stereotype is kept when the assistant defines no context stereotype
+            // or when it equals or derives from the assistant's context stereotype; otherwise it
+            // is replaced by the assistant's own context stereotype, id and name together.
+            if (contextViewModel.StereoTypeId is null || !(selectedAssistant.ContextElementStereoTypeId is null) && !StereoTypeService.IsStereoTypeEqualOrSubStereoType(selectedAssistant.ContextElementStereoTypeId.Id, contextViewModel.StereoTypeId.Id))
             {
                 contextViewModel.StereoTypeId = selectedAssistant.ContextElementStereoTypeId;
                 contextViewModel.StereoTypeName = selectedAssistant.ContextElementStereoTypeName;
