@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             // When the assistant has no context stereotype name, the condition holds only the
             // project-context global predicate added below.
             var accumulatedCondition = new RiaFramework.RiaFilter.CombinedCondition();
-            if (!string.IsNullOrEmpty(contextViewModel.ConfigurableAiAssistant.ContextElementStereoTypeName)) {
+            if (!string.IsNullOrEmpty(contextViewModel.ConfigurableAiAssistant?.ContextElementStereoTypeName)) {
                 accumulatedCondition.AddStereoTypeIsOrIsChildByNameCondition(
                     contextViewModel.ConfigurableAiAssistant.ContextElementStereoTypeName);
             }
