@@ -2271,13 +2271,13 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         /// </summary>
         private bool IsValidRelationshipType(AvailableAiAssistantRelationshipTypeViewModel relationshipType)
         {
-            if (relationshipType == null)
+            if (relationshipType == null || ContextElementStereoTypeId == null || TargetElementStereoTypeId == null)
             {
                 return false;
             }
 
-            // Both stereotype ids are dereferenced here, so this is only called while the context
-            // and target stereotypes are both set.
+            // Both stereotype ids are dereferenced here, so no relationship type fits unless the
+            // context and target stereotypes are both set.
             var contextElementStereoType = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers.StereoTypeCacheHelper.GetCachedStereoTypeById(ContextElementStereoTypeId.Id);
             var targetElementStereoType = Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Helpers.StereoTypeCacheHelper.GetCachedStereoTypeById(TargetElementStereoTypeId.Id);
 
