@@ -447,8 +447,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
             // Set before the overridable OnDelete so IsEntityDeleted is already true inside it and
             // in every DeletedMethod hook, even when OnDelete is overridden with an empty body.
+            long previousVersion = _version;
             _version = -1; // Must be set even if OnDelete is plain empty
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
 
             return LifecycleVeto.NoVeto;
         }
