@@ -245,9 +245,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// Marked deleted before the delete hooks run, so handlers already see IsEntityDeleted
 			// as true.
+			long previousVersion = _version;
 			_version = -1;
 
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 
 			return LifecycleVeto.NoVeto;
 
