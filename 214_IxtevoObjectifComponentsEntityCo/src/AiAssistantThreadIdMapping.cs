@@ -272,8 +272,17 @@ public class AiAssistantThreadIdMapping : ILifecycle, IValidatable
 			_session = s;
 		}
 		// Setting -1 makes IsEntityDeleted true for the delete hooks that run next.
+		long previousVersion = _version;
 		_version = -1;
-		OnDelete();
+		try
+		{
+			OnDelete();
+		}
+		catch
+		{
+			_version = previousVersion;
+			throw;
+		}
 		return LifecycleVeto.NoVeto;
 	}
 	#endregion
