@@ -281,8 +281,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Marks the entity deleted before OnDelete runs, so IsEntityDeleted checks in linked
             // entities already see the deletion during cleanup.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         
