@@ -323,8 +323,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// Marked deleted before OnDelete runs, so handlers already see IsEntityDeleted as
 			// true.
+			long previousVersion = this._version;
 			this._version = -1;
-			this.OnDelete();
+			try
+			{
+				this.OnDelete();
+			}
+			catch
+			{
+				this._version = previousVersion;
+				throw;
+			}
 			return global::NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		
