@@ -400,8 +400,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // A negative version marks the entity as deleted for IsEntityDeleted. It is set before
             // OnDelete, so the removal guards that check IsEntityDeleted already see the deleted
             // state during the cascade.
+            System.Int64 previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
