@@ -373,8 +373,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		
             // Version is set to -1 before OnDelete runs, so validators and DeletedMethod
             // subscribers already see IsEntityDeleted as true.
+            long previousVersion = this._version;
             this._version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
