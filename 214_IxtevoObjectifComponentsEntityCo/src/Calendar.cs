@@ -621,8 +621,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// rest of the delete, so the association clean-up below cannot recurse back into
 			// RemoveItemFromWorkingWeekdays or InternalRemoveItemFromWorkingWeekdays and change
 			// the collection mid-delete.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		#endregion
