@@ -444,10 +444,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Set before OnDelete runs, so Validate, the deleted hooks and any collection change
             // made during deletion already see IsEntityDeleted as true.
+            long previousVersion = _version;
             _version = -1; // cause we're deleted
             // A ValidationFailure thrown from here leaves this method as an exception, because the
             // veto return below is never reached.
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         #endregion
