@@ -367,8 +367,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _session = s;
             }
             // Set before OnDelete, so the unlinking there already sees this member as deleted.
+            long previousVersion = _version;
             _version = -1; // cause we're deleted
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         #endregion
