@@ -270,8 +270,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (_session != s) _session = s;
             // The entity is marked deleted before OnDelete, so IsEntityDeleted is already true
             // inside the Deleted hooks and a later Remove does nothing.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
