@@ -399,8 +399,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Mark the entity deleted before OnDelete runs. Then, when Component and ViewType are
             // detached there, the deleted-state guards in the collection methods already apply.
+            long previousVersion = _version;
             _version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         #endregion
