@@ -698,8 +698,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Version is set to -1 before OnDelete runs, so IsEntityDeleted is already true for
             // the validation and callbacks it calls.
+            long previousVersion = this._version;
             this._version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
