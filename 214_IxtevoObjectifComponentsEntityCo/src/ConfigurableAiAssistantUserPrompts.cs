@@ -354,8 +354,17 @@ public class ConfigurableAiAssistantUserPrompts : ILifecycle, IValidatable
 		}
 		// Marks the entity as deleted before the hooks run. This makes RemoveItemFromUserPrompts
 		// and InternalRemoveItemFromUserPrompts leave _userPrompts unchanged during the cascade.
+		long previousVersion = _version;
 		_version = -1;
-		OnDelete();
+		try
+		{
+			OnDelete();
+		}
+		catch
+		{
+			_version = previousVersion;
+			throw;
+		}
 		return LifecycleVeto.NoVeto;
 	}
 	#endregion
