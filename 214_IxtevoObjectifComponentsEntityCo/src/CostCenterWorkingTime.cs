@@ -243,8 +243,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (_session != s) _session = s;
             // Marked deleted before OnDelete runs, so deleted handlers already see IsEntityDeleted
             // as true.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         #endregion
