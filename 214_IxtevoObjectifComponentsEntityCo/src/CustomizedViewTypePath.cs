@@ -408,9 +408,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // The version is set to -1 before OnDelete runs, so validators and listeners already
             // see IsEntityDeleted as true. While this path is deleted, its own child list is no
             // longer changed by InternalRemoveItemFromCustomizedViewTypePaths.
+            long previousVersion = _version;
             _version = -1;
 
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
 
             return LifecycleVeto.NoVeto;
         }
