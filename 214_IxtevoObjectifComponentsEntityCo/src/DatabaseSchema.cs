@@ -159,8 +159,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (!ReferenceEquals(_session, s))
                 _session = s;
             // Marked deleted before OnDelete so validators already observe IsEntityDeleted.
+            long previousVersion = _version;
             _version = -1L;
-		    this.OnDelete();
+		    try
+		    {
+		        this.OnDelete();
+		    }
+		    catch
+		    {
+		        _version = previousVersion;
+		        throw;
+		    }
 		    return LifecycleVeto.NoVeto;
         }
         public static Func<DatabaseSchema, ISession, string> ValidationMethod 
