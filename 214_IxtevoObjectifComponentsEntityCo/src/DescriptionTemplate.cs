@@ -228,8 +228,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _session = s;
             // The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
             // inside the delete hooks and the StereoType setter.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
