@@ -341,11 +341,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // The call of the OnDelete method should not set the value of the Version property to a value less than zero,
             // in connection with which we do it ourselves
+            long previousVersion = _version;
             _version = -1;
 
             // With Version already -1, the history will not remove this item from its list if that
             // history is itself deleted.
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
