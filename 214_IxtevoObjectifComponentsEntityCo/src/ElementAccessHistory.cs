@@ -342,12 +342,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // The call of the OnDelete method should not set the value of the Version property to a value less than zero,
             // in connection with which we do it ourselves
+            long previousVersion = _version;
             _version = -1;
 
             // Version is already -1 here, so IsEntityDeleted is true inside OnDelete and inside
             // the delete handlers. From this point the ProjectUser setter and the list methods
             // ignore changes.
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
