@@ -392,9 +392,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			
 			// The entity is marked deleted before OnDelete runs, so validators and deleted
 			// handlers already see IsEntityDeleted as true.
+			long previousVersion = _version;
 			_version = -1;
 
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		
