@@ -315,8 +315,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 			// The version is set to -1 first, so IsEntityDeleted is true during OnDelete. This
 			// also makes the AccessToken setter inert from here on.
+			long previousVersion = _version;
 			_version = -1;
-			this.OnDelete();
+			try
+			{
+				this.OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			
 			return LifecycleVeto.NoVeto;
 		}
