@@ -206,8 +206,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _session = s;
             // Set before OnDelete runs, so validators and delete hooks already see IsEntityDeleted
             // as true.
+            long previousVersion = _version;
             _version = -1L;
-		    this.OnDelete();
+		    try
+		    {
+		        this.OnDelete();
+		    }
+		    catch
+		    {
+		        _version = previousVersion;
+		        throw;
+		    }
 		    return LifecycleVeto.NoVeto;
         }
         public static Func<ElementLock, ISession, string> ValidationMethod 
