@@ -305,9 +305,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     
             // To make the order of events consistent when creating, updating and deleting entities
             // we set Version = -1 before calling OnDelete and raising the deleted event.
+            long previousVersion = _version;
             _version = -1;
     
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
     
