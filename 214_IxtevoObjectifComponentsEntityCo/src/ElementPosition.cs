@@ -336,8 +336,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// Set before OnDelete so later calls see the position as deleted: the Element setter
 			// returns early and SetTimeStamp does nothing.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		/// <summary>
