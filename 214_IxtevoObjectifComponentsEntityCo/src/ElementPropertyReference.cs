@@ -363,8 +363,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			}
 			// The version is set negative before OnDelete, so IsEntityDeleted is already true
 			// inside the delete hooks and in the collection removal helpers on the other ends.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return global::NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 
