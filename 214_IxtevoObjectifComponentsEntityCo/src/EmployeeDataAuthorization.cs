@@ -300,8 +300,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_session = s;
 			}
 			// Version -1 marks the grant deleted before validation and the delete hooks run.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
             return LifecycleVeto.NoVeto;
 		}
 
