@@ -296,8 +296,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// The record is marked deleted before the hooks run, so setters and Remove calls made
 			// by hooks see IsEntityDeleted and leave the links alone.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
             return LifecycleVeto.NoVeto;
 		}
 
