@@ -464,8 +464,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Version is set to -1 before OnDelete, so IsEntityDeleted is already true while
             // validators and delete callbacks run.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
@@ -1020,8 +1029,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 _session = s;
             }
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
