@@ -439,9 +439,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // A version of -1 makes IsEntityDeleted true and IsEntityPersistent false from this
             // point on. It is set before OnDelete, so the deleted hooks already see the entity as
             // deleted.
+            long previousVersion = this._version;
             this._version = -1;
 
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
 
             return LifecycleVeto.NoVeto;
         }
