@@ -393,8 +393,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// Must run before OnDelete so IsEntityDeleted is already true while the delete
 			// handlers run.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
