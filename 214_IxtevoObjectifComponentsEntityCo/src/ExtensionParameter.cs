@@ -326,8 +326,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Version is set to -1 before OnDelete runs. Handlers and validation called from
             // OnDelete therefore already see IsEntityDeleted as true and IsEntityPersistent as
             // false.
+            long previousVersion = this._version;
             this._version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
 
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
