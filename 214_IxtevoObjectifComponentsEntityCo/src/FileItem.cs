@@ -355,8 +355,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_session = s;
 			}
 			// Marking the item deleted before OnDelete makes SetTimeStamp a no-op from here on.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		/// <summary>
