@@ -441,8 +441,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Marked as deleted before OnDelete runs. Validators and handlers then see
             // IsEntityDeleted as true. Clearing the links then removes this item from the scopes'
             // lists, unless a scope is itself deleted.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         #endregion NHibernate Filfillment
