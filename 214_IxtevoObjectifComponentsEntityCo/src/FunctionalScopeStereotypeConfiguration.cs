@@ -410,8 +410,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     {
       if ( _session != s ) this._session = s;
       // Set before OnDelete, so IsEntityDeleted is true during validation and the delete handlers.
+      Int64 previousVersion = _version;
       _version = -1;
-      OnDelete();
+      try
+      {
+        OnDelete();
+      }
+      catch
+      {
+        _version = previousVersion;
+        throw;
+      }
       return NHibernate.Classic.LifecycleVeto.NoVeto;
     }
     #endregion
