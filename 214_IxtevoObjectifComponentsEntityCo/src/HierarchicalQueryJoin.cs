@@ -463,8 +463,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Marks the join as deleted first. The parent's InternalRemove checks only the
             // parent's own state, so this join is still removed from a live parent's QueryJoins
             // below.
+            Int64 previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
