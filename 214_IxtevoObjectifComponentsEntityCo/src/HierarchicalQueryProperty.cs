@@ -552,9 +552,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             
             // A version of -1 marks the entity as deleted (IsEntityDeleted is Version < 0). This
             // is set before OnDelete, so listeners and validators already see the deleted state.
+            long previousVersion = this._version;
             this._version = -1;
             
-            this.OnDelete(); 
+            try {
+                this.OnDelete();
+            } catch {
+                this._version = previousVersion;
+                throw;
+            }
             
             return LifecycleVeto.NoVeto; 
         }
