@@ -379,8 +379,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // Version is set to -1 first, so validation and delete handlers already see
             // IsEntityDeleted as true.
+            long previousVersion = this._version;
             this._version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                this._version = previousVersion;
+                throw;
+            }
 
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
