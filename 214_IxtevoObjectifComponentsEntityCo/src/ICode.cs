@@ -317,8 +317,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Version is set negative before OnDelete runs, so from here IsEntityDeleted is true:
             // the Element setter, SetTimeStamp and the internal remove methods all become no-ops
             // for this code.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
