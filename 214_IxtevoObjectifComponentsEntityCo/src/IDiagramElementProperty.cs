@@ -324,8 +324,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _session = s;
             // The version is set negative before the delete hooks run, so IsEntityDeleted is
             // already true while they execute.
+            long previousVersion = _version;
             _version = -1L; // -- Ensure entity is marked as deleted.
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
