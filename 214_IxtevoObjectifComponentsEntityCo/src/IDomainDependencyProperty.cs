@@ -462,8 +462,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Version is set to -1 before the delete hooks run, so IsEntityDeleted is already true
             // inside OnDelete and the Deleted handlers.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
 
             return LifecycleVeto.NoVeto;
         }
