@@ -396,9 +396,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
            // Deletion is marked before the hooks run, so IsEntityDeleted is already true inside
            // them and when the owner is detached below.
+           long previousVersion = _version;
            _version = -1;
 
-           OnDelete();
+           try
+           {
+               OnDelete();
+           }
+           catch
+           {
+               _version = previousVersion;
+               throw;
+           }
 
            return LifecycleVeto.NoVeto;
       }
