@@ -576,8 +576,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Version -1 makes IsEntityDeleted true before OnDelete runs. From then on
             // SetTimeStamp, UpdateHierarchicalOwnerId, the Remove* helpers and the single-valued
             // setters do nothing.
+            long previousVersion = _version;
             _version = -1; //Marked for deletion
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto; //Do not change - we don't use cascading to delete data in the database
         }
 
