@@ -361,8 +361,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
             // there. This skips the index/hidden rule in Validate and stops SetTimeStamp from
             // changing this entity.
+            Int64 previousVersion = _version;
             _version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         
