@@ -462,8 +462,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
             // inside OnDelete and its hooks. That makes the PropertyTypeWhereIAmDefault setter and
             // the reference-list removals turn into no-ops from here on.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
