@@ -988,8 +988,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			// Setting the version to -1 first makes IsEntityDeleted true inside OnDelete. While it
 			// is true, the StateMachineWhereIAmDefaultEvent setter ignores assignments, and the
 			// remove methods of derived entities return early.
+			long previousVersion = _version;
 			_version = -1L; // Force IsEntityDeleted to be true before OnDelete is called.
-			OnDelete();
+			try {
+				OnDelete();
+			} catch {
+				_version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		void NHibernate.Classic.IValidatable.Validate() {
