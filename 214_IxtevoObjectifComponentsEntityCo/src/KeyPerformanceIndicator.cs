@@ -496,8 +496,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_session = s;
 			// The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
 			// for validation, the delete hooks and the Activity unlink that follow.
+			long previousVersion = _version;
 			_version = -1;
-			this.OnDelete();
+			try
+			{
+				this.OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		#endregion
