@@ -482,8 +482,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 			// The version becomes negative before OnDelete, so IsEntityDeleted is true for the
 			// callbacks. Remove then also treats the instance as non-persistent.
+			long previousVersion = _version;
 			_version = -1L;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		#endregion
