@@ -424,8 +424,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 			// The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
 			// inside OnDelete, in the DeletedMethod callbacks and in any setter they call.
+			long previousVersion = _version;
 			_version = -1L;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 		#endregion
