@@ -401,8 +401,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Setting the version negative before the hooks run makes IsEntityDeleted true during
             // OnDelete, so collection removal calls made from delete handlers see the parent as
             // deleted and leave the list alone.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
