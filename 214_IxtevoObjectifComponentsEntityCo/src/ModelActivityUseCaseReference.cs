@@ -231,8 +231,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         	if (_session != s) _session = s;
             // Version is set to -1 before the delete callbacks run, so IsEntityDeleted is already
             // true inside them and Remove will not issue a second delete.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
