@@ -445,8 +445,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// Must run before OnDelete, so DatabaseUser assignments and collection removals see
 			// this feed as deleted.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
