@@ -497,8 +497,17 @@ public class NewsfeedEntry : ILifecycle, IValidatable
         }
         // Version goes negative before OnDelete runs, so IsEntityDeleted is already true inside
         // the delete hooks and inside any link setters that check it.
+        Int64 previousVersion = this._version;
         this._version = -1L;
-        this.OnDelete();
+        try
+        {
+            this.OnDelete();
+        }
+        catch
+        {
+            this._version = previousVersion;
+            throw;
+        }
         return LifecycleVeto.NoVeto;
     }
 
