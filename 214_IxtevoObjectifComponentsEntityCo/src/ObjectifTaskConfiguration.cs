@@ -481,8 +481,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // The version is set to -1 before OnDelete runs, so hooks and validators already see
             // IsEntityDeleted as true.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
         #endregion
