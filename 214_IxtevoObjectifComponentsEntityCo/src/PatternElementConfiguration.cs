@@ -552,11 +552,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			// Setting the version first marks the entity as deleted before OnDelete runs. Any
 			// setter that checks IsEntityDeleted already sees the deleted state while references
 			// are being cleared.
+			long previousVersion = _version;
 			_version = -1;
 			// The object has been deleted. We can no longer reference this 
 			// object in a persistent has_map. From now on we must reference
 			// it using an id, using _session.Load<T>(id) or _session.Get<T>(id).
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
