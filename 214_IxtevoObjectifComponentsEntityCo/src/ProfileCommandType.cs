@@ -293,8 +293,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				_session = s;
 			// Version is set to -1 before the delete callbacks run, so IsEntityDeleted is already
 			// true inside them and Remove returns early if it is called again.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try {
+				OnDelete();
+			} catch {
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
