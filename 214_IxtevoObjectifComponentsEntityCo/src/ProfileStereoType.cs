@@ -257,8 +257,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             }
             // The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
             // while delete hooks and validation execute.
+            long previousVersion = this._version;
             this._version = -1;
-            OnDelete();
+            try {
+                OnDelete();
+            } catch {
+                this._version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
         private static System.Func<ProfileStereoType, NHibernate.ISession, string> _validationMethod;
