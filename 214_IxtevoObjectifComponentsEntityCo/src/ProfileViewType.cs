@@ -182,8 +182,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 _session = s;
             // Marked deleted before the hooks run, so handlers already see IsEntityDeleted as
             // true.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
