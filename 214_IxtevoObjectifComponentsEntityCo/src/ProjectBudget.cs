@@ -537,8 +537,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       }
       // This is set before OnDelete, so validators and delete handlers observe IsEntityDeleted as
       // true.
+      long previousVersion = this._version;
       this._version = -1L;
-      this.OnDelete();
+      try
+      {
+        this.OnDelete();
+      }
+      catch
+      {
+        this._version = previousVersion;
+        throw;
+      }
       return global::NHibernate.Classic.LifecycleVeto.NoVeto;
     }
 
