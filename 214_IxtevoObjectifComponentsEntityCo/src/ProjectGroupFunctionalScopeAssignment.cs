@@ -395,8 +395,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       if ( _session != s ) this._session = s;
       // Version is marked -1 before OnDelete runs, so IsEntityDeleted is already true while
       // validation and delete handlers run.
+      Int64 previousVersion = _version;
       _version = -1;
-      OnDelete();
+      try
+      {
+        OnDelete();
+      }
+      catch
+      {
+        _version = previousVersion;
+        throw;
+      }
       return NHibernate.Classic.LifecycleVeto.NoVeto;
     }
     #endregion
