@@ -660,9 +660,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true
             // for the validation methods and the delete handlers.
+            long previousVersion = _version;
             _version = -1L;
 
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
 
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
