@@ -481,8 +481,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       }
       // The version is marked -1 before OnDelete runs, so validation and DeletedMethod handlers
       // already see IsEntityDeleted as true.
+      long previousVersion = this._version;
       this._version = -1L;
-      this.OnDelete();
+      try
+      {
+        this.OnDelete();
+      }
+      catch
+      {
+        this._version = previousVersion;
+        throw;
+      }
       return global::NHibernate.Classic.LifecycleVeto.NoVeto;
     }
 
