@@ -264,8 +264,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Version is set to -1 before the hooks run, so IsEntityDeleted is already true inside
             // OnDelete and inside the deleted hooks.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
@@ -381,7 +390,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         protected virtual void OnDelete()
         {
             // Validation runs before deletion; a ValidationFailure propagates out of the lifecycle
-            // call, after Version has already been set to -1.
+            // call, which then restores the previous Version.
             Validate();
 
             if (_deletedMethod != null)
