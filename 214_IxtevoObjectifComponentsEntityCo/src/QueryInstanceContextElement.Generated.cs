@@ -446,9 +446,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // The version is set to -1 before OnDelete, so the validators and deleted hooks see
             // IsEntityDeleted as true. Remove also becomes a no-op afterwards.
+            Int64 previousVersion = _version;
             _version = -1;
 
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
