@@ -355,8 +355,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // The entity is marked deleted before the delete logic runs, so the checks and hooks
             // already see IsEntityDeleted as true.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return (NHibernate.Classic.LifecycleVeto.NoVeto);
         }
         private static Func<ReceivingUserMessageNotificationStatus, NHibernate.ISession, string> _validationMethod;
