@@ -1204,8 +1204,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// The version is marked negative before OnDelete runs, so IsEntityDeleted is already
 			// true during cleanup. That turns the association setters and the Internal remove
 			// methods into no-ops while the instance is torn down.
+			System.Int64 previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 
 			return LifecycleVeto.NoVeto;
 		}
