@@ -180,8 +180,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Marking deleted before OnDelete means validation and deleted handlers already see
             // IsEntityDeleted as true.
+            long previousVersion = _version;
             _version = -1L;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
