@@ -371,8 +371,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 _session = s;
             }
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         private static Func<SettingGroup, NHibernate.ISession, string> _validationMethod;
