@@ -246,8 +246,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 _session = s;
             }
+            long previousVersion = _version;
             _version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return global::NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
