@@ -259,8 +259,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_session = s;
 			// Marks the entity deleted before OnDelete runs, so handlers already see
 			// IsEntityDeleted as true.
+			long previousVersion = _version;
 			_version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
 
