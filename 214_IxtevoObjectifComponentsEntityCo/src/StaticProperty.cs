@@ -242,8 +242,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Setting the version negative before the delete hook runs makes IsEntityDeleted true
             // and IsEntityTransient and IsEntityPersistent false for the rest of the delete.
+            long previousVersion = _version;
             _version = -1L;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
             return LifecycleVeto.NoVeto;
 		}
 
