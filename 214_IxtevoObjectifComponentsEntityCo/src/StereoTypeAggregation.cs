@@ -237,8 +237,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			// Version becomes -1 before the delete hooks run, so IsEntityDeleted is already true
 			// inside them and IsEntityPersistent is false.
+			long previousVersion = this._version;
 			this._version = -1;
-			this.OnDelete();
+			try
+			{
+				this.OnDelete();
+			}
+			catch
+			{
+				this._version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto; //indicates success of OnDelete
 		}
 
