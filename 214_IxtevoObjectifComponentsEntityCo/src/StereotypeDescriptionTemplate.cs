@@ -273,8 +273,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 			// The version is set to -1 before OnDelete runs, so handlers already see
 			// IsEntityDeleted as true.
+			long previousVersion = _version;
 			_version = -1;
-			this.OnDelete();
+			try
+			{
+				this.OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			
 			return LifecycleVeto.NoVeto;
 		}
