@@ -318,8 +318,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			}
 			// Marked deleted before OnDelete runs, so the remove methods of the children and the
 			// owners already see it as deleted while the references are cleared.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try {
+				OnDelete();
+			} catch {
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
