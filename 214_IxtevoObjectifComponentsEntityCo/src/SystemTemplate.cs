@@ -480,8 +480,17 @@ public virtual void InvokeUpdatedMethods(string propertyName)
 		}
 		// The version is marked -1 before OnDelete, so the delete handlers and later checks
 		// already see the entity as deleted.
+		long previousVersion = _version;
 		_version = -1L;
-		OnDelete();
+		try
+		{
+			OnDelete();
+		}
+		catch
+		{
+			_version = previousVersion;
+			throw;
+		}
 		return LifecycleVeto.NoVeto;
 	}
 	void IValidatable.Validate()
