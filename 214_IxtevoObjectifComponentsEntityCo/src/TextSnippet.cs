@@ -535,11 +535,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			}
 			// The deleted marker is set before OnDelete runs, so all code inside OnDelete already
 			// sees IsEntityDeleted as true.
+			long previousVersion = _version;
 			_version = -1;
 			// The object has been deleted. We can no longer reference this 
 			// object in a persistent has_map. From now on we must reference
 			// it using an id, using _session.Load<T>(id) or _session.Get<T>(id).
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}
 
