@@ -975,8 +975,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       // it; the ProductionSnapshot and ExtendingRelease setters and the Internal remove methods
       // then skip their work, which keeps the cleanup from re-entering the relationship logic on a
       // deleted entity.
+      long previousVersion = _version;
       _version = -1;
-      OnDelete();
+      try {
+        OnDelete();
+      } catch {
+        _version = previousVersion;
+        throw;
+      }
       return LifecycleVeto.NoVeto;
     }
     
