@@ -368,8 +368,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             // Set the deleted state before OnDelete, so code reached while detaching ViewType and
             // ViewTypePath can already see the entity as deleted.
+            long previousVersion = _version;
             _version = -1;
-            this.OnDelete();
+            try
+            {
+                this.OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return LifecycleVeto.NoVeto;
         }
         #endregion
