@@ -433,9 +433,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       // Setting Version to -1 before OnDelete makes IsEntityDeleted true for the Validate call and
       // for any DeletedMethod callback. It also makes IsEntityPersistent false, so a second Remove
       // call on this instance does nothing.
+      long previousVersion = _version;
       _version = -1;
 
-      OnDelete();
+      try
+      {
+        OnDelete();
+      }
+      catch
+      {
+        _version = previousVersion;
+        throw;
+      }
 
       return LifecycleVeto.NoVeto;
     }
