@@ -322,9 +322,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// When OnDelete is invoked by the NHibernate, this Id is
 			// reset to 0. The Version must also be changed in order
 			// to be able to reset the entity.
+			long previousVersion = _version;
 			_version = -1;
 
-			this.OnDelete();
+			try
+			{
+				this.OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return LifecycleVeto.NoVeto;
 		}		
 
