@@ -500,8 +500,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Setting the version negative first makes IsEntityDeleted true during OnDelete, so
             // the collection helpers below skip list edits on this instance while its links are
             // cleared.
+            long previousVersion = _version;
             _version = -1;
-            OnDelete();
+            try
+            {
+                OnDelete();
+            }
+            catch
+            {
+                _version = previousVersion;
+                throw;
+            }
             return NHibernate.Classic.LifecycleVeto.NoVeto;
         }
 
