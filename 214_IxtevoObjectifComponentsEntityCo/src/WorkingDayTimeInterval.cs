@@ -245,8 +245,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       if (_session != s)
         _session = s;
       // Last sensible SQL for this object. Might be needed in the After Transaction Completion callback.
+      long previousVersion = _version;
       _version = -1;
-      this.OnDelete();
+      try
+      {
+        this.OnDelete();
+      }
+      catch
+      {
+        _version = previousVersion;
+        throw;
+      }
       return LifecycleVeto.NoVeto;
     }
 
