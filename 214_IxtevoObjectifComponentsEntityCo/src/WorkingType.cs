@@ -220,10 +220,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       if (_session != s)
         _session = s;
       // Last sensible SQL for this object. Might be needed in the After Transaction Completion callback.
+      long previousVersion = _version;
       _version = -1;
       // Because the version is already -1 here, IsEntityDeleted is true and IsEntityPersistent is
       // false inside OnDelete and in the DeletedMethod callbacks.
-      this.OnDelete();
+      try
+      {
+        this.OnDelete();
+      }
+      catch
+      {
+        _version = previousVersion;
+        throw;
+      }
       return LifecycleVeto.NoVeto;
     }
 
