@@ -203,8 +203,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				_session = s;
 			// This is set before OnDelete runs. While the delete cascades, IsEntityDeleted is then
 			// already true, so the interval removal methods become no-ops on this record.
+			long previousVersion = _version;
 			_version = -1;
-			OnDelete();
+			try
+			{
+				OnDelete();
+			}
+			catch
+			{
+				_version = previousVersion;
+				throw;
+			}
 			return NHibernate.Classic.LifecycleVeto.NoVeto;
 		}
 		#endregion
