@@ -91,6 +91,38 @@ namespace Persistence.Tests
             }
         }
 
+        [DatabaseFact]
+        public void ADeleteRefusedByValidationLeavesTheViewTypeNotDeleted()
+        {
+            long id;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var stored = new ViewType { Name = "Still used" };
+                session.Save(stored);
+                session.Commit();
+                id = stored.Id;
+            }
+
+            Func<ViewType, NHibernate.ISession, string> refuse = (v, s) => "in use";
+            ViewType.AddValidationMethod(refuse);
+            try
+            {
+                using (var session = new RiaSession(new SessionInfo()))
+                {
+                    var viewType = session.Get<ViewType>(id);
+                    long version = viewType.Version;
+                    Assert.Throws<NHibernate.Classic.ValidationFailure>(() => session.Delete(viewType));
+                    Assert.False(viewType.IsEntityDeleted);
+                    Assert.Equal(version, viewType.Version);
+                }
+            }
+            finally
+            {
+                ViewType.RemoveValidationMethod(refuse);
+            }
+        }
+
         private static long WriteRevisionPoint(string description)
         {
             using (var session = new RiaSession(new SessionInfo()))
