@@ -98,6 +98,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 if(_returnType != value)
                 {
                     _returnType = value;
+                    SetTimeStamp();
                 }
             }
         }
