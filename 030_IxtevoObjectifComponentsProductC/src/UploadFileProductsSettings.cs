@@ -124,10 +124,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                 // directly would return only the last handler's result.
                 foreach (Func<RiaSession, UploadFileProductsSettings, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UploadFileProductsSettings, string>>())
                 {
-                    // The newline is added after a result only once the accumulated text is
-                    // non-empty, so with results "A" and "B" the text is "A" then "AB" plus a
-                    // newline; an empty result from the first validator adds no separator.
-                    validationResult = validationResult + validationMethod(RiaSession, this) + (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    validationResult = validationResult + (string.IsNullOrEmpty(validationResult) ? "" : Environment.NewLine) + validationMethod(RiaSession, this);
                 }
 
                 return validationResult;
