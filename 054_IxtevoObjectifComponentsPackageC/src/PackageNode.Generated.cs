@@ -483,10 +483,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 				// every one of them is called even when an earlier one returned text.
 				foreach (Func<RiaSession, PackageNode, string> item in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, PackageNode, string>>())
 				{
-					// The ternary reads retval as it was before this step's call, so whether a
-					// line break follows an item depends only on the text gathered from the
-					// earlier validators.
-					retval = retval + item(RiaSession, this) + (string.IsNullOrEmpty(retval) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					retval = retval + (string.IsNullOrEmpty(retval) ? "" : Environment.NewLine) + item(RiaSession, this);
 				}
 				return retval;
 			}
