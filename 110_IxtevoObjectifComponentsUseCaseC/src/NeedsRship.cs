@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 // other validation messages would be lost.
                 foreach (Func<RiaSession, NeedsRship, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, NeedsRship, string>>())
                 {
-                    message = message + validationMethod(this.RiaSession, this) + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message = message + (string.IsNullOrEmpty(message) ? "" : Environment.NewLine) + validationMethod(this.RiaSession, this);
                 }
 
                 return message;
