@@ -78,9 +78,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             }
         }
         /// <summary>
-        /// Runs every registered validator in turn and joins their results. A newline is added
-        /// after a result only once the accumulated text is non-empty. So with results "A" and "B",
-        /// the output is "AB" followed by a newline.
+        /// Runs every registered validator in turn and joins their results with a line break
+        /// between them.
         /// </summary>
         public override string Validate()
         {
@@ -89,7 +88,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 var validationResult = String.Empty;
                 foreach (Func<RiaSession, UseCaseDiagramReference, string> singleValidationMethod in ValidationMethod.GetInvocationList())
                 {
-                    validationResult = validationResult + singleValidationMethod.Invoke(RiaSession, this) + (String.IsNullOrEmpty(validationResult)? "" : Environment.NewLine);
+                    validationResult = validationResult + (String.IsNullOrEmpty(validationResult)? "" : Environment.NewLine) + singleValidationMethod.Invoke(RiaSession, this);
                 }
                 return validationResult;
             }
