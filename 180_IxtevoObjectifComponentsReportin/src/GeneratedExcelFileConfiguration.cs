@@ -67,10 +67,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       // only the last delegate's return value.
       foreach (Func<RiaSession, GeneratedExcelFileConfiguration, string> func in GeneratedExcelFileConfiguration.ValidationMethod.GetInvocationList().Cast<Func<RiaSession, GeneratedExcelFileConfiguration, string>>())
       {
-        // str1 is read before the assignment, so the newline goes after the current message only
-        // when earlier text was already collected. For example, messages "A", "B" and "C" build
-        // "A", then "AB\n", then "AB\nC\n".
-        str1 = str1 + func(this.RiaSession, this) + (string.IsNullOrEmpty(str1) ? "" : Environment.NewLine);
+        // The messages are joined with a line break between them.
+        str1 = str1 + (string.IsNullOrEmpty(str1) ? "" : Environment.NewLine) + func(this.RiaSession, this);
       }
       return str1;
     }
