@@ -447,7 +447,7 @@ StateElement = null;
                 List<Func<AcceptedActivityPortState, NHibernate.ISession, String>> invocationList = ValidationMethod.GetInvocationList().Cast<Func<AcceptedActivityPortState, NHibernate.ISession, String>>().ToList();
                 foreach (Func<AcceptedActivityPortState, NHibernate.ISession, String> validationMethod in invocationList)
                 {
-                    validationResult+=validationMethod(this, _session)+(String.IsNullOrEmpty(validationResult)?"":Environment.NewLine);
+                    validationResult+=(String.IsNullOrEmpty(validationResult)?"":Environment.NewLine)+validationMethod(this, _session);
                 }
                 if(!String.IsNullOrEmpty(validationResult))
                 {
