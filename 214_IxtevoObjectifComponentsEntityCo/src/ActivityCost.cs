@@ -570,10 +570,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                 // message, not only the last one's return value.
                 foreach(Func<ActivityCost, ISession, string> del in ValidationMethod.GetInvocationList().Cast<Func<ActivityCost, ISession, string>>())
                 {
-                    // The newline goes after a message only once earlier text exists. For messages
-                    // "A" and "B" the result is "AB" on one line, and a third "C" yields "AB" plus
-                    // a newline then "C".
-                    validationText += del.Invoke(this, _session) + (string.IsNullOrEmpty(validationText) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    validationText += (string.IsNullOrEmpty(validationText) ? "" : System.Environment.NewLine) + del.Invoke(this, _session);
                 }
 
                 // All collected messages go into one ValidationFailure, which aborts the save,
