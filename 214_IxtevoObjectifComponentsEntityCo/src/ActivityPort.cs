@@ -258,9 +258,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 
                 foreach(Func<ActivityPort, ISession, string> del in ValidationMethod.GetInvocationList().Cast<Func<ActivityPort, ISession, string>>())
                 {
-                    // Same joining rule as ActivityCost: the separator is added after a message
-                    // only once text already exists.
-                    validationText += del.Invoke(this, _session) + (string.IsNullOrEmpty(validationText) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    validationText += (string.IsNullOrEmpty(validationText) ? "" : System.Environment.NewLine) + del.Invoke(this, _session);
                 }
 
                 if(string.IsNullOrEmpty(validationText) == false)
