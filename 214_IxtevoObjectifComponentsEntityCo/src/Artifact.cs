@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<Artifact, ISession, string> handler
 					in ValidationMethod.GetInvocationList().Cast<Func<Artifact, ISession, string>>())
                 {
-                    buildValidationMessage += handler(this, _session) + (string.IsNullOrEmpty(buildValidationMessage) ? "" : System.Environment.NewLine);
+                    buildValidationMessage += (string.IsNullOrEmpty(buildValidationMessage) ? "" : System.Environment.NewLine) + handler(this, _session);
                 }
                 
 				// When every handler returns null or empty, the entity passes. Any text makes
