@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<ArtifactRelationship, ISession, string> handler
 					in ValidationMethod.GetInvocationList().Cast<Func<ArtifactRelationship, ISession, string>>())
                 {
-                    buildValidationMessage += handler(this, _session) + (string.IsNullOrEmpty(buildValidationMessage) ? "" : System.Environment.NewLine);
+                    buildValidationMessage += (string.IsNullOrEmpty(buildValidationMessage) ? "" : System.Environment.NewLine) + handler(this, _session);
                 }
                 
 				// No text from any handler means the relationship is valid. Otherwise, one failure
