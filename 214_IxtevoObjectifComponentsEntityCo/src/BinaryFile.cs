@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (var m in BinaryFile.ValidationMethod.GetInvocationList().Cast<System.Func<BinaryFile, NHibernate.ISession, string>>()) {
                     // Each validator returns a message, and null or empty means it passed. Any
                     // non-empty combined result throws ValidationFailure.
-                    result += m(this, _session) + (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine) + m(this, _session);
                 }
                 if (!string.IsNullOrEmpty(result))
                     throw new NHibernate.Classic.ValidationFailure(result);
