@@ -665,9 +665,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // would keep only the last return value. A null or empty return counts as a pass.
                 foreach (Func<Chat, ISession, string> del in ValidationMethod.GetInvocationList().Cast<Func<Chat, ISession, string>>())
                 {
-                    // Messages are concatenated in subscription order. A newline is appended only
-                    // once some text has already been collected.
-                    message += del(this, _session) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + del(this, _session);
                 }
                 // Any non-empty text fails the whole validation, even if only one subscriber
                 // complained.
