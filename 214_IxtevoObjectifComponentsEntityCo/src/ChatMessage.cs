@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 string validationErrorText = string.Empty;
                 foreach (Func<ChatMessage, NHibernate.ISession, string> validation in ValidationMethod.GetInvocationList().Cast<Func<ChatMessage, NHibernate.ISession, string>>())
                 {
-                    validationErrorText += validation(this, _session) + (string.IsNullOrEmpty(validationErrorText) ? string.Empty : Environment.NewLine);
+                    validationErrorText += (string.IsNullOrEmpty(validationErrorText) ? string.Empty : Environment.NewLine) + validation(this, _session);
                 }
                 if (!string.IsNullOrEmpty(validationErrorText))
                 {
