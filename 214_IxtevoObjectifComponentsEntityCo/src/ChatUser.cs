@@ -588,9 +588,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // empty return counts as a pass.
                 foreach (Func<ChatUser, ISession, string> del in ValidationMethod.GetInvocationList().Cast<Func<ChatUser, ISession, string>>())
                 {
-                    // Messages are joined in subscription order. A newline is appended only once
-                    // some text has already been collected.
-                    message += del(this, _session) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message += (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + del(this, _session);
                 }
                 // Any non-empty text fails the validation.
                 if (!string.IsNullOrEmpty(message))
