@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (var m in ClassExtendsRelationship.ValidationMethod.GetInvocationList().Cast<System.Func<ClassExtendsRelationship, NHibernate.ISession, string>>()) {
                     // Each validator returns a message, and null or empty means it passed. Any
                     // non-empty combined result throws.
-                    result += m(this, _session) + (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine) + m(this, _session);
                 }
                 if (!string.IsNullOrEmpty(result))
                     throw new NHibernate.Classic.ValidationFailure(result);
