@@ -180,9 +180,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (ClassExtensionPoint.ValidationMethod != null) {
 				var errorMessage = string.Empty;
 				foreach (Func<ClassExtensionPoint, ISession, string> method in ClassExtensionPoint.ValidationMethod.GetInvocationList().Cast<Func<ClassExtensionPoint, ISession, string>>()) {
-					// Validator messages are joined with a newline appended only after text
-					// already exists; any non-empty result throws.
-					errorMessage += method(this, _session) + (string.IsNullOrEmpty(errorMessage) ? "": System.Environment.NewLine);
+					// The messages are joined with a line break between them.
+					errorMessage += (string.IsNullOrEmpty(errorMessage) ? "": System.Environment.NewLine) + method(this, _session);
 				}
 				if (!string.IsNullOrEmpty(errorMessage)) {
 					throw new NHibernate.Classic.ValidationFailure(errorMessage);
