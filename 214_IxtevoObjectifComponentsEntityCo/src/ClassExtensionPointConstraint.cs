@@ -346,7 +346,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // messages are joined, and any non-empty result throws.
                 var result = string.Empty;
                 foreach (var m in ClassExtensionPointConstraint.ValidationMethod.GetInvocationList().Cast<System.Func<ClassExtensionPointConstraint, NHibernate.ISession, string>>()) {
-                    result += m(this, _session) + (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine);
+                    result += (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine) + m(this, _session);
                 }
                 if (!string.IsNullOrEmpty(result))
                     throw new ValidationFailure(result);
