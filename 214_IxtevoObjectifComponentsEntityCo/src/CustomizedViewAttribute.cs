@@ -563,7 +563,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // below.
                 foreach (Func<CustomizedViewAttribute, ISession, string> validator in ValidationMethod.GetInvocationList().Cast<Func<CustomizedViewAttribute, ISession, string>>())
                 {
-                    errorMessages = errorMessages + validator(this, _session) + (String.IsNullOrEmpty(errorMessages) ? "" : Environment.NewLine);
+                    errorMessages = errorMessages + (String.IsNullOrEmpty(errorMessages) ? "" : Environment.NewLine) + validator(this, _session);
                 }
 
                 if (!String.IsNullOrEmpty(errorMessages))
