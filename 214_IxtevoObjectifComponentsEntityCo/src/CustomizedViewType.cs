@@ -201,7 +201,7 @@ public class CustomizedViewType : IElement
       string returnValue = string.Empty;
       foreach (Func<CustomizedViewType, NHibernate.ISession, string> item in ValidationMethod.GetInvocationList().Cast<Func<CustomizedViewType, NHibernate.ISession, string>>())
       {
-        returnValue += item(this, base._session) + (string.IsNullOrEmpty(returnValue) ? "" : System.Environment.NewLine);
+        returnValue += (string.IsNullOrEmpty(returnValue) ? "" : System.Environment.NewLine) + item(this, base._session);
       }
       if (!string.IsNullOrEmpty(returnValue))
       {
