@@ -130,7 +130,7 @@ public class CustomizedViewTypeExtension : IElement
       string returnValue = string.Empty;
       foreach (Func<CustomizedViewTypeExtension, NHibernate.ISession, string> item in ValidationMethod.GetInvocationList().Cast<Func<CustomizedViewTypeExtension, NHibernate.ISession, string>>())
       {
-        returnValue += item(this, base._session) + (string.IsNullOrEmpty(returnValue) ? "" : System.Environment.NewLine);
+        returnValue += (string.IsNullOrEmpty(returnValue) ? "" : System.Environment.NewLine) + item(this, base._session);
       }
       if (!string.IsNullOrEmpty(returnValue))
       {
