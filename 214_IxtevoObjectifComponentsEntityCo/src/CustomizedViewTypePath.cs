@@ -539,7 +539,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // delete in OnDelete.
                 foreach (Func<CustomizedViewTypePath, ISession, string> validator in ValidationMethod.GetInvocationList().Cast<Func<CustomizedViewTypePath, ISession, string>>())
                 {
-                    errorMessages = errorMessages + validator(this, _session) + (String.IsNullOrEmpty(errorMessages) ? "" : Environment.NewLine);
+                    errorMessages = errorMessages + (String.IsNullOrEmpty(errorMessages) ? "" : Environment.NewLine) + validator(this, _session);
                 }
 
                 if (!String.IsNullOrEmpty(errorMessages))
