@@ -218,10 +218,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (DatabaseSchema.ValidationMethod != null)
             {
                 string result = string.Empty;
-                // Each validator runs once, in registration order; null or empty results add
-                // nothing, and a newline is appended only after the text is already non-empty.
+                // The messages are joined with a line break between them.
                 foreach (Func<DatabaseSchema, ISession, string> d in DatabaseSchema.ValidationMethod.GetInvocationList().Cast<Func<DatabaseSchema, ISession, string>>())
-                    result = result + d(this, this._session) + (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine);
+                    result = result + (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine) + d(this, this._session);
                 // One non-empty message is enough to throw, carrying all collected text.
                 if (!String.IsNullOrEmpty(result))
 			        throw new ValidationFailure(result);
