@@ -290,10 +290,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 var message = String.Empty;
                 // Every registered validator runs, not just the last, because calling a multicast
-                // Func directly would return only the final result. Messages are concatenated; a
-                // validator returning null or empty adds nothing.
+                // Func directly would return only the final result. The messages are joined with a
+                // line break between them.
                 foreach (Func<DescriptionTemplate, ISession, string> itm in ValidationMethod.GetInvocationList())
-                    message += itm(this, this._session) + (String.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message += (String.IsNullOrEmpty(message) ? "" : Environment.NewLine) + itm(this, this._session);
                 // Any non-empty combined message fails validation, so a single failing validator
                 // blocks the save or delete.
                 if (!String.IsNullOrEmpty(message))
