@@ -61,13 +61,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// result.
 				foreach (var singleValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<DevelopmentTemplate, ISession, string>>())
 				{
-					// The newline is appended after a message only once an earlier message exists,
-					// so messages are separated but hooks returning null or empty add nothing. For
-					// hooks returning "A" then "B", the result is "AB" plus a newline, since the
-					// separator follows the later message rather than preceding it.
+					// The messages are joined with a line break between them.
 					errorMessage +=
-						singleValidationMethod(this, _session) +
-						(string.IsNullOrEmpty(errorMessage) ? string.Empty : Environment.NewLine);
+						(string.IsNullOrEmpty(errorMessage) ? string.Empty : Environment.NewLine) +
+						singleValidationMethod(this, _session);
 				}
 
 				if (!string.IsNullOrEmpty(errorMessage))
