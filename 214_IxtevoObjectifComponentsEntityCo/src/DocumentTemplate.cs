@@ -233,9 +233,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// empty adds nothing.
 				foreach(Func<DocumentTemplate, ISession, string> validationMethod in ValidationMethod.GetInvocationList())
 				{
-					// The newline is added after a result only once earlier text exists, so the
-					// first message has no separator before it.
-					message += validationMethod(this, _session) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+					// The messages are joined with a line break between them.
+					message += (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + validationMethod(this, _session);
 				}
 				
 				// All validators run before anything is thrown, so one failure lists every message
