@@ -679,7 +679,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 //Поэтому был вызван метод Cast<...>(), который возвращает коллекцию значений типа Func<ElementAccessHistory, ISession, String>, обосновано
                 //его использование.
                 foreach(var method in ValidationMethod.GetInvocationList().Cast<Func<ElementAccessHistory, ISession, String>>())
-                    message = message + method(this, _session) + (String.IsNullOrEmpty(message) ? "" : Environment.NewLine);
+                    message = message + (String.IsNullOrEmpty(message) ? "" : Environment.NewLine) + method(this, _session);
 
                 if (!string.IsNullOrEmpty(message))
                     throw new ValidationFailure(message);
