@@ -264,11 +264,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (ElementLock.ValidationMethod != null)
             {
                 string result = string.Empty;
-                // Calls every registered validator and joins their messages; empty or null returns
-                // add nothing. For example "A" then "B" gives "A" followed by "B"; the newline is
-                // added only once the result is non-empty.
+                // The messages are joined with a line break between them.
                 foreach (Func<ElementLock, ISession, string> d in ElementLock.ValidationMethod.GetInvocationList().Cast<Func<ElementLock, ISession, string>>())
-                    result = result + d(this, this._session) + (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine);
+                    result = result + (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine) + d(this, this._session);
                 // Any non-empty message from any validator fails the whole validation.
                 if (!String.IsNullOrEmpty(result))
 			        throw new ValidationFailure(result);
