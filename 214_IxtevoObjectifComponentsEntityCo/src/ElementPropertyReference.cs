@@ -443,9 +443,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				var errorMessage = string.Empty;
 				foreach (Func<ElementPropertyReference, ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<ElementPropertyReference, ISession, string>>())
 				{
-					// Messages are joined the same way as in the other entities: a newline is
-					// appended only after text already exists.
-					errorMessage += method(this, _session) + (string.IsNullOrEmpty(errorMessage) ? "" : System.Environment.NewLine);
+					// The messages are joined with a line break between them.
+					errorMessage += (string.IsNullOrEmpty(errorMessage) ? "" : System.Environment.NewLine) + method(this, _session);
 				}
 				if (!string.IsNullOrEmpty(errorMessage))
 				{
