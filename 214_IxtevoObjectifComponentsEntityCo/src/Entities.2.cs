@@ -199,8 +199,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<QueryProperty, ISession, string> validationMethod
                     in ValidationMethod.GetInvocationList().Cast<Func<QueryProperty, ISession, string>>())
                 {
-                    exceptionMessage += validationMethod.Invoke(this, _session) +
-                        (string.IsNullOrEmpty(exceptionMessage) ? string.Empty : System.Environment.NewLine);
+                    exceptionMessage += (string.IsNullOrEmpty(exceptionMessage) ? string.Empty : System.Environment.NewLine) +
+                        validationMethod.Invoke(this, _session);
                      
                 }
                 // One ValidationFailure carries the joined messages of all validators; when all of
@@ -535,8 +535,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<DocumentTemplateReference, ISession, string> validationMethod
                     in ValidationMethod.GetInvocationList().Cast<Func<DocumentTemplateReference, ISession, string>>())
                 {
-                    exceptionMessage += validationMethod.Invoke(this, _session) +
-                        (string.IsNullOrEmpty(exceptionMessage) ? string.Empty : System.Environment.NewLine);
+                    exceptionMessage += (string.IsNullOrEmpty(exceptionMessage) ? string.Empty : System.Environment.NewLine) +
+                        validationMethod.Invoke(this, _session);
                      
                 }
                 if (!string.IsNullOrEmpty(exceptionMessage)) { throw new NHibernate.Classic.ValidationFailure(exceptionMessage); }
@@ -986,8 +986,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 foreach (Func<DocumentReference, ISession, string> validationMethod
                     in ValidationMethod.GetInvocationList().Cast<Func<DocumentReference, ISession, string>>())
                 {
-                    exceptionMessage += validationMethod.Invoke(this, _session) +
-                        (string.IsNullOrEmpty(exceptionMessage) ? string.Empty : System.Environment.NewLine);
+                    exceptionMessage += (string.IsNullOrEmpty(exceptionMessage) ? string.Empty : System.Environment.NewLine) +
+                        validationMethod.Invoke(this, _session);
                      
                 }
                 if (!string.IsNullOrEmpty(exceptionMessage)) { throw new NHibernate.Classic.ValidationFailure(exceptionMessage); }
