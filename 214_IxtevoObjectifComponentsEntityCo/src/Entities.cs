@@ -180,8 +180,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // validator returning null or an empty string adds nothing to the message.
                 foreach (Func<ResourcePool, ISession, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<ResourcePool, ISession, string>>())
                 {
-                    message = message + validationMethod.Invoke(this, _session)
-                        + (String.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+                    message = message + (String.IsNullOrEmpty(message) ? "" : System.Environment.NewLine)
+                        + validationMethod.Invoke(this, _session);
                 }
                 // Any non-empty text from any validator aborts validation. With no validators
                 // registered, the ValidationMethod check above skips this block entirely.
@@ -741,8 +741,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     // so every result is collected rather than only the last delegate's return
                     // value. A validator returning null or an empty string adds nothing to the
                     // message.
-                    message = message + validationMethod.Invoke(this, _session)
-                        + (String.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+                    message = message + (String.IsNullOrEmpty(message) ? "" : System.Environment.NewLine)
+                        + validationMethod.Invoke(this, _session);
                 }
                 // Any non-empty text from any validator aborts validation. With no validators
                 // registered, the ValidationMethod check above skips this block entirely.
