@@ -512,7 +512,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 List<Func<GeographicalRegion, NHibernate.ISession, String>> invocationList = ValidationMethod.GetInvocationList().Cast<Func<GeographicalRegion, NHibernate.ISession, String>>().ToList();
                 foreach (Func<GeographicalRegion, NHibernate.ISession, String> validationMethod in invocationList)
                 {
-                    validationResult+=validationMethod(this, _session)+(String.IsNullOrEmpty(validationResult)?"":Environment.NewLine);
+                    validationResult+=(String.IsNullOrEmpty(validationResult)?"":Environment.NewLine)+validationMethod(this, _session);
                 }
                 if(!String.IsNullOrEmpty(validationResult))
                 {
