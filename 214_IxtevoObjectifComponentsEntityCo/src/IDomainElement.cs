@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (ValidationMethod != null) {
                 string validationFailures = string.Empty;
                 foreach (System.Func<IDomainElement, NHibernate.ISession, string> item in ValidationMethod.GetInvocationList().Cast<System.Func<IDomainElement, NHibernate.ISession, string>>()) {
-                                       validationFailures +=  item(this, _session) + (string.IsNullOrEmpty(validationFailures)? "" : System.Environment.NewLine);
+                                       validationFailures +=  (string.IsNullOrEmpty(validationFailures)? "" : System.Environment.NewLine) + item(this, _session);
                         }
 
                  if(!string.IsNullOrEmpty(validationFailures)) {
