@@ -484,10 +484,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
               // failure. A validator returning an empty string adds nothing, and any non-empty
               // result rejects the operation.
               foreach (System.Func<IDomainElementProperty, NHibernate.ISession, string> item in ValidationMethod.GetInvocationList().Cast<System.Func<IDomainElementProperty, NHibernate.ISession, string>>()) {
-                                     // The newline is added after a message only when earlier text
-                                     // exists. With three non-empty results A, B and C this gives
-                                     // "AB\nC\n".
-                                     validationFailures +=  item(this, _session) + (string.IsNullOrEmpty(validationFailures)? "" : System.Environment.NewLine);
+                                     // The messages are joined with a line break between them.
+                                     validationFailures +=  (string.IsNullOrEmpty(validationFailures)? "" : System.Environment.NewLine) + item(this, _session);
                       }
 
                if(!string.IsNullOrEmpty(validationFailures)) {
