@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // Messages are combined the same way as in the base class: an empty string from a
                 // validator means it passed.
-                result += function(this, _session) + ( string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+                result += ( string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + function(this, _session);
             }
 
             if (!string.IsNullOrEmpty(result) )
