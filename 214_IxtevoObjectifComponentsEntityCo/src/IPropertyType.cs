@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// delegate would return only the last validator's message.
 				foreach (var validateDel in ValidationMethod.GetInvocationList().Cast<Func<IPropertyType, ISession, string>>())
 				{
-					errors += validateDel(this, _session) + (String.IsNullOrEmpty(errors) ? "" : Environment.NewLine);
+					errors += (String.IsNullOrEmpty(errors) ? "" : Environment.NewLine) + validateDel(this, _session);
 				}
 				// Any non-empty collected text fails validation. Validators report success by
 				// returning null or an empty string.
