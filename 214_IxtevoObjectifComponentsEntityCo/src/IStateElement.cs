@@ -125,11 +125,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // the last one's return value.
                 foreach (var func in ValidationMethod.GetInvocationList().Cast<Func<IStateElement, ISession, string>>())
                 {
-                    // The newline goes after a message only once earlier text exists, so the first
-                    // message is joined to the second without a break.
-                    succeededValidationResult += func(this, _session)
-                        + (string.IsNullOrEmpty(succeededValidationResult) ?
-                        string.Empty : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    succeededValidationResult += (string.IsNullOrEmpty(succeededValidationResult) ?
+                        string.Empty : Environment.NewLine)
+                        + func(this, _session);
                 }
 
                 // An empty combined result means every callback passed.
