@@ -140,13 +140,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // would return only the last callback's result.
                 foreach (var func in ValidationMethod.GetInvocationList().Cast<Func<IStateMachine, ISession, string>>())
                 {
-                    // The separator is added after a message only once the accumulated text is
-                    // non-empty. So the first message gets no newline and the next messages are
-                    // joined onto it. For example, "A" and then "B" gives "AB" followed by a
-                    // newline. A callback that returns empty before any failure adds nothing.
-                    succeededValidationResult += func(this, _session)
-                        + (string.IsNullOrEmpty(succeededValidationResult) ?
-                        string.Empty : Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    succeededValidationResult += (string.IsNullOrEmpty(succeededValidationResult) ?
+                        string.Empty : Environment.NewLine)
+                        + func(this, _session);
                 }
 
                 // A single combined ValidationFailure is thrown, so the save is rejected with
