@@ -910,12 +910,8 @@ using System.Collections.Generic;
                 // combined delegate would return only the last handler's string and drop the rest.
                 foreach (Func<IUseCase, ISession, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<IUseCase, ISession, string>>())
                 {
-                    // Each result is appended first and a newline is added only once errorMessage
-                    // is already non-empty, so the separator lands after a message rather than
-                    // between two. With handlers that return "A" then "B" the text becomes "A"
-                    // then "B" plus a newline, which is "AB" and a trailing newline. A handler
-                    // that returns null or "" adds nothing on its first turn.
-                    errorMessage += validationMethod(this, _session) + (string.IsNullOrEmpty(errorMessage) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    errorMessage += (string.IsNullOrEmpty(errorMessage) ? "" : System.Environment.NewLine) + validationMethod(this, _session);
                 }
                 
                 // Validation fails only when at least one handler returned text. An empty combined
