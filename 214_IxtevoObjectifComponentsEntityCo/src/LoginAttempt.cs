@@ -751,11 +751,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// combined ValidationFailure is thrown, rather than stopping at the first failure.
 				foreach (var method in validationMethod.GetInvocationList().Cast<Func<LoginAttempt, ISession, string>>())
 				{
-					// A newline goes after a message only when earlier text exists. For example,
-					// "X", "Y", "Z" gives "X", then "Y" + newline, then "Z" + newline.
-					validationMessage += method(this, _session) + (String.IsNullOrEmpty(validationMessage)
+					// The messages are joined with a line break between them.
+					validationMessage += (String.IsNullOrEmpty(validationMessage)
 																	? ""
-						                               				: System.Environment.NewLine);
+						                               				: System.Environment.NewLine) + method(this, _session);
 				}
 				if (!String.IsNullOrEmpty(validationMessage))
 				{
