@@ -702,13 +702,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// the combined delegate would return only the last result.
 				foreach (var method in validationMethod.GetInvocationList().Cast<Func<LoginAttemptHistory, ISession, string>>())
 				{
-					// The separator is chosen from the text gathered before this call, so it
-					// follows the message it is appended to. For example, "A" then "B" gives "A" +
-					// newline + "B". A null or empty result adds nothing; the next message then
-					// gets no leading separator.
-					validationMessage += method(this, _session) + (String.IsNullOrEmpty(validationMessage)
+					// The messages are joined with a line break between them.
+					validationMessage += (String.IsNullOrEmpty(validationMessage)
 																	? ""
-						                               				: System.Environment.NewLine);
+						                               				: System.Environment.NewLine) + method(this, _session);
 				}
 				// Only a non-empty combined message counts as a failure. When every validator
 				// returns null or empty, the check passes.
