@@ -677,10 +677,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // Every registered validator runs, even after one of them has returned a message.
                 foreach (Func<ObjectifTaskConfiguration, NHibernate.ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<ObjectifTaskConfiguration, NHibernate.ISession, string>>())
                 {
-                    // The newline is added after a validator's text only if some text was already
-                    // collected before that call. With results "A" then "B", message becomes
-                    // "AB\r\n" on Windows. Validators that return null or "" add nothing.
-                    message = message + method(this, _session) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message = message + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + method(this, _session);
                 }
                 if (!string.IsNullOrEmpty(message))
                 {
