@@ -806,13 +806,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				// problem, so the thrown message can collect several failures.
 				foreach (Func<PatternElementConfiguration, ISession, string> del in ValidationMethod.GetInvocationList())
 				{
-					// The separator is decided from the message built so far, before the current
-					// result is added. A newline is therefore appended after each result only when
-					// earlier results were non-empty, which means it trails the current text
-					// rather than coming before it. For example, with two results "A" and "B" the
-					// message is "AB\n". Validators that return null or an empty string add
-					// nothing.
-					message = message + del(this, _session) + (string.IsNullOrEmpty(message) ? string.Empty : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					message = message + (string.IsNullOrEmpty(message) ? string.Empty : Environment.NewLine) + del(this, _session);
 				}
 				if (!string.IsNullOrEmpty(message))
 				{
