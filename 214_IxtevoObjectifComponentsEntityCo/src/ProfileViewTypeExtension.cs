@@ -450,7 +450,7 @@ private System.Guid _ouid;
 				{
 					// Validators that return empty results add nothing. Any non-empty text fails
 					// the check below.
-					validationMessage = validationMessage + eachValidationMethod(this, this._session) + (string.IsNullOrEmpty(validationMessage) ? string.Empty : System.Environment.NewLine);
+					validationMessage = validationMessage + (string.IsNullOrEmpty(validationMessage) ? string.Empty : System.Environment.NewLine) + eachValidationMethod(this, this._session);
 				}
 				if (!string.IsNullOrEmpty(validationMessage))
 				{
