@@ -773,7 +773,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // to the message.
         foreach (System.Func<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectBudget, global::NHibernate.ISession, string> invocation in ProjectBudget.ValidationMethod.GetInvocationList().Cast<System.Func<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectBudget, global::NHibernate.ISession, string>>())
         {
-          message += invocation(this, _session) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+          message += (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + invocation(this, _session);
         }
         // Any non-empty text fails validation, and the exception aborts the NHibernate operation
         // that called Validate.
