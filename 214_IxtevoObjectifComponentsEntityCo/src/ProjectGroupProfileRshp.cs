@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				{
 					// Validators that return null or an empty string add nothing to the message,
 					// so returning empty means the check passed.
-					validationMessage = validationMessage + eachValidationMethod(this, this._session) + (string.IsNullOrEmpty(validationMessage) ? string.Empty : System.Environment.NewLine);
+					validationMessage = validationMessage + (string.IsNullOrEmpty(validationMessage) ? string.Empty : System.Environment.NewLine) + eachValidationMethod(this, this._session);
 				}
 				// Any non-empty text from any validator vetoes the operation by throwing.
 				if (!string.IsNullOrEmpty(validationMessage))
