@@ -720,7 +720,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // returning null or an empty string contributes nothing to the message.
         foreach (System.Func<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectGroupTransitionTypeAvailibility, global::NHibernate.ISession, string> invocation in ProjectGroupTransitionTypeAvailibility.ValidationMethod.GetInvocationList().Cast<System.Func<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectGroupTransitionTypeAvailibility, global::NHibernate.ISession, string>>())
         {
-          message += invocation(this, _session) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+          message += (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + invocation(this, _session);
         }
         // Any non-empty combined text counts as a failure. NHibernate's ValidationFailure then
         // aborts the flush or delete that triggered it.
