@@ -71,10 +71,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (ProjectUserProfileRshp.ValidationMethod != null)
             {
                 string result = string.Empty;
-                // Messages from all of this type's validators are joined; a newline is added only
-                // after the text is non-empty, and empty results are skipped.
+                // The messages are joined with a line break between them.
                 foreach (Func<ProjectUserProfileRshp, ISession, string> d in ProjectUserProfileRshp.ValidationMethod.GetInvocationList().Cast<Func<ProjectUserProfileRshp, ISession, string>>())
-                    result = result + d(this, this._session) + (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine);
+                    result = result + (string.IsNullOrEmpty(result) ? string.Empty : Environment.NewLine) + d(this, this._session);
                 if (!String.IsNullOrEmpty(result))
 			        throw new ValidationFailure(result);
             }
