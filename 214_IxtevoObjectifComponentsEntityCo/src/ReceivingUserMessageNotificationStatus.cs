@@ -502,7 +502,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // other text is collected and thrown together.
                 foreach (Func<ReceivingUserMessageNotificationStatus, NHibernate.ISession, string> validation in ValidationMethod.GetInvocationList().Cast<Func<ReceivingUserMessageNotificationStatus, NHibernate.ISession, string>>())
                 {
-                    validationErrorText += validation(this, _session) + (string.IsNullOrEmpty(validationErrorText) ? string.Empty : Environment.NewLine);
+                    validationErrorText += (string.IsNullOrEmpty(validationErrorText) ? string.Empty : Environment.NewLine) + validation(this, _session);
                 }
                 if (!string.IsNullOrEmpty(validationErrorText))
                 {
