@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// are appended in registration order.
 				foreach (Func<Release, ISession, string> action in ValidationMethod.GetInvocationList().Cast<Func<Release, ISession, string>>())
 				{
-					message += action(this, _session) + (string.IsNullOrEmpty(message) ? String.Empty : Environment.NewLine);
+					message += (string.IsNullOrEmpty(message) ? String.Empty : Environment.NewLine) + action(this, _session);
 				}
 				// The save or delete is rejected only when at least one validator returned
 				// non-empty text. If all validators return null or empty, the instance passes.
