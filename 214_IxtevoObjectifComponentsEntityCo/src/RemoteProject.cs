@@ -453,7 +453,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// throw.
 				foreach (Func<RemoteProject, ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<RemoteProject, ISession, string>>())
 				{
-					validationResult += method(this,_session) +(String.IsNullOrEmpty(validationResult)?"":Environment.NewLine);
+					validationResult += (String.IsNullOrEmpty(validationResult)?"":Environment.NewLine) +method(this,_session);
 				}
 				if (!String.IsNullOrEmpty(validationResult))
 				{
