@@ -445,7 +445,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// and any other text throws a single ValidationFailure.
 				foreach (Func<RemoteServiceAuthentication, ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<RemoteServiceAuthentication, ISession, string>>())
 				{
-					validationResult += method(this,_session) +(String.IsNullOrEmpty(validationResult)?"":Environment.NewLine);
+					validationResult += (String.IsNullOrEmpty(validationResult)?"":Environment.NewLine) +method(this,_session);
 				}
 				if (!String.IsNullOrEmpty(validationResult))
 				{
