@@ -273,9 +273,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 string message = string.Empty;
                 foreach (Func<Review, NHibernate.ISession, string> method in ValidationMethod.GetInvocationList().Cast<Func<Review, NHibernate.ISession, string>>())
                 {
-                    // This joins messages by the same rule as the base: a newline is added after a
-                    // result only if earlier text exists.
-                    message = message + method(this, _session) + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+                    // The messages are joined with a line break between them.
+                    message = message + (string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + method(this, _session);
                 }
                 if (!string.IsNullOrEmpty(message))
                 {
