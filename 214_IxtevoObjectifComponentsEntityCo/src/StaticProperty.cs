@@ -349,10 +349,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // combined Func directly would return only the last validator's result.
                 foreach (var function in ValidationMethod.GetInvocationList().Cast<Func<StaticProperty, ISession, string>>() )
                 {
-                    // Each validator's message is appended and a newline is added only once
-                    // something is already collected, so an empty string from a validator counts
-                    // as a pass; any non-empty text from any validator fails the whole check.
-                    result += function(this, _session) + ( string.IsNullOrEmpty(result) ? "" : Environment.NewLine);                    
+                    // The messages are joined with a line break between them.
+                    result += ( string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + function(this, _session);                    
                 }
 
                 if (!string.IsNullOrEmpty(result) )
