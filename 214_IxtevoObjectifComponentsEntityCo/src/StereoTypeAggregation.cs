@@ -575,7 +575,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 {
                     // Handlers run in registration order, and each one's text is appended to the
                     // message.
-                    buildValidationMessage += handler(this, _session) + (string.IsNullOrEmpty(buildValidationMessage) ? "" : System.Environment.NewLine);
+                    buildValidationMessage += (string.IsNullOrEmpty(buildValidationMessage) ? "" : System.Environment.NewLine) + handler(this, _session);
                 }
                 
 				// If no handler returns text, the entity passes.
