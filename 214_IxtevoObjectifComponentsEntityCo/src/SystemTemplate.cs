@@ -169,7 +169,7 @@ public virtual void Touch()
 			// result throws ValidationFailure.
 			foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<SystemTemplate, ISession, string>>())
 			{
-				jalvonor += method(this, _session) + (string.IsNullOrEmpty(jalvonor) ? "" : System.Environment.NewLine);
+				jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : System.Environment.NewLine) + method(this, _session);
 			}
 
 			if (!string.IsNullOrEmpty(jalvonor))
