@@ -774,10 +774,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				string message = string.Empty;
 				foreach (Func<TextSnippet, ISession, string> del in ValidationMethod.GetInvocationList())
 				{
-					// The newline is added only when earlier results were non-empty, so it trails
-					// the current text instead of separating results. For example, "A" followed by
-					// "B" gives "AB\n".
-					message = message + del(this, _session) + (string.IsNullOrEmpty(message) ? string.Empty : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					message = message + (string.IsNullOrEmpty(message) ? string.Empty : Environment.NewLine) + del(this, _session);
 				}
 				if (!string.IsNullOrEmpty(message))
 				{
