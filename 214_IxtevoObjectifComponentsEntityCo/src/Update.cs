@@ -178,11 +178,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // Each delegate in the combined list is invoked separately; calling the multicast delegate
         // directly would return only the last validator's string.
         foreach(Func<Update, ISession, string> singleValidationMethod in ValidationMethod.GetInvocationList().Cast<Func<Update, ISession, string>>()) {
-          // The separator is appended after a message only when earlier text exists, so the first
-          // message has no newline. With messages "a", "b" and "c" the result is "a" + "b\n" +
-          // "c\n". A validator that returns null or an empty string adds nothing, so when every
-          // validator returns empty no exception is thrown.
-          result += singleValidationMethod(this, _session) + (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine);
+          // The messages are joined with a line break between them.
+          result += (string.IsNullOrEmpty(result) ? "" : System.Environment.NewLine) + singleValidationMethod(this, _session);
         }
         if (! string.IsNullOrEmpty(result)) {
           // Any non-empty combined text fails validation, so a validator signals success only by
