@@ -674,13 +674,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// delegate directly would return only the last callback's string.
 				foreach (Func<ViewType, NHibernate.ISession, string> _iter in ValidationMethod.GetInvocationList().Cast<Func<ViewType, NHibernate.ISession, string>>())
 				{
-					// Each callback's message is appended, then a newline is added only if text
-					// was already collected before this call. So the separator lands after the
-					// second and later messages rather than between them. Example: with messages
-					// "A" and "B" the result is "AB" followed by a newline. A callback returning
-					// null or "" adds nothing but still adds the newline once text exists, and any
-					// non-empty total makes validation fail.
-					_errorMessages += _iter(this, _session) + (string.IsNullOrEmpty(_errorMessages) ? "" : System.Environment.NewLine);
+					// The messages are joined with a line break between them.
+					_errorMessages += (string.IsNullOrEmpty(_errorMessages) ? "" : System.Environment.NewLine) + _iter(this, _session);
 				}
 
 				if (!string.IsNullOrEmpty(_errorMessages))
