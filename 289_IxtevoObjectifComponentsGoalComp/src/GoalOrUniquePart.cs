@@ -400,12 +400,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 				// the other messages.
 				foreach (Func<RiaSession, GoalOrUniquePart, string> handler in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, GoalOrUniquePart, string>>())
 				{
-					// The newline test reads the result from before this handler ran, so the
-					// separator goes after each message except the first. For example, handlers
-					// returning "A", "B" and "C" give "A", then "AB" plus a newline, then "AB",
-					// newline, "C", newline. A handler returning an empty string adds nothing, and
-					// while the result is still empty no newline is added.
-					result = result + handler(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					result = result + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + handler(this.RiaSession, this);
 				}
 
 				return result;
