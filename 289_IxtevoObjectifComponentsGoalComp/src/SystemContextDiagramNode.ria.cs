@@ -94,10 +94,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper {
 				// message is kept. Invoking the combined delegate directly would return only the
 				// last one.
 				foreach (global::System.Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagramNode, global::System.String> i in ValidationMethod.GetInvocationList().Cast<global::System.Func<global::Ixtevo.RiaFramework.RiaServices.RiaSession, global::Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagramNode, global::System.String>>()) {
-					// Each registered validator runs in registration order, and every validator's
-					// text is joined into one result. The newline is placed only when some text
-					// has already been gathered.
-					result = result + i(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+					// The messages are joined with a line break between them.
+					result = result + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + i(this.RiaSession, this);
 				}
 					
 				return result;
