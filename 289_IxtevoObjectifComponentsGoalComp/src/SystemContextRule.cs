@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 // would return only the last handler's result.
                 foreach (Func<RiaSession, SystemContextRule, String> del in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, SystemContextRule, String>>())
                 {
-                    errorString = errorString + del(RiaSession, this) + (String.IsNullOrEmpty(errorString) ? "" : Environment.NewLine);
+                    errorString = errorString + (String.IsNullOrEmpty(errorString) ? "" : Environment.NewLine) + del(RiaSession, this);
                 }
 
                 return errorString;
