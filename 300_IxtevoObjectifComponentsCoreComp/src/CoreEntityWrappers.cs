@@ -91,12 +91,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 			if (ValidationMethod != null)
 			{
 				var message = String.Empty;
-				// Each hook's result is appended, and a newline follows every result except the
-				// first. For results "A", "B" and "C" the message is "AB\nC\n". An empty string
-				// means that every hook returned an empty string.
+				// The messages are joined with a line break between them.
 				foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, FileProductSetting, string>>())
 				{
-					message += method(RiaSession, this) + (String.IsNullOrEmpty(message) ? "" : System.Environment.NewLine);
+					message += (String.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + method(RiaSession, this);
 				}
 				return message;
 			}
