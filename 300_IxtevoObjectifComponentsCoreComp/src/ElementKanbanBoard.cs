@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 // return only the last handler's string.
                 foreach (Func<RiaSession, ElementKanbanBoard, String> evt in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ElementKanbanBoard, String>>())
                 {
-                    res = res + evt.Invoke(RiaSession , this) + (String.IsNullOrEmpty(res) ? "" : Environment.NewLine);
+                    res = res + (String.IsNullOrEmpty(res) ? "" : Environment.NewLine) + evt.Invoke(RiaSession , this);
                 }
                 return res;
             }
