@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
         // collected instead of only the last one's return value.
         foreach (var singleMethod in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, ViewSettings, string>>())
         {
-          result += singleMethod(this.RiaSession, this) + (string.IsNullOrEmpty(result) ? "" : Environment.NewLine);
+          result += (string.IsNullOrEmpty(result) ? "" : Environment.NewLine) + singleMethod(this.RiaSession, this);
         }
         return result;
       }
