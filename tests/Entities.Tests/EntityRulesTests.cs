@@ -60,6 +60,17 @@ namespace Entities.Tests
         }
 
         [Fact]
+        public void PlainValueAsStringIsItsOwnPlainText()
+        {
+            var property = new IProperty();
+
+            property.ValueAsString = "first";
+            property.ValueAsString = "second";
+
+            Assert.Equal("second", property.ValueAsStringAsPlainText);
+        }
+
+        [Fact]
         public void RevisionVetoesWritesOutsideARevisionSession()
         {
             var cfg = new Configuration();
