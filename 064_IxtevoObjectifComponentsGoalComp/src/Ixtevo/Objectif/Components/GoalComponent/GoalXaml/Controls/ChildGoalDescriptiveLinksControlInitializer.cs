@@ -48,8 +48,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalXaml.Controls
                 return ControlFactory.CreateDummy(parentGrid, out addedToParentGrid, formWindowModel, controlViewModel);
             }
 
-            // Read once here only to decide below whether the grid is enabled; the bindings track
-            // later changes of this path.
+            // Read here to decide below whether the grid is enabled; a links view model that
+            // arrives later enables it through the content control's DataContextChanged.
             GoalDialogGoalDescriptiveLinksViewModel _goalDialogGoalDescriptiveLinksViewModel = formControlViewModel.FormDataExtensionChildGoalDescriptiveLinksView?.
                 GoalDialogGoalDescriptiveLinksView;
 
@@ -82,6 +82,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalXaml.Controls
             {
                 grid.IsEnabled = false;
             }
+
+            contentControl.DataContextChanged += (s, e) => grid.IsEnabled = formControlViewModel.FormDataExtensionChildGoalDescriptiveLinksView?.GoalDialogGoalDescriptiveLinksView != null || formControlViewModel.IsDesignerContext;
 
             return grid;
         }
