@@ -47,8 +47,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Contro
 
          FormControlReqDescriptiveLinksViewModel reqDescriptiveLinksControlViewModel = (FormControlReqDescriptiveLinksViewModel)controlViewModel;
 
-         // Read once here only to decide the enabled state; the bindings below follow later
-         // changes to the same path.
+         // Read here to decide the enabled state; a links view that arrives later enables the
+         // field through the edit control's DataContextChanged.
          RequirementDialogReqDescriptiveLinksViewModel reqDescriptiveLinksView = reqDescriptiveLinksControlViewModel.ReqDescriptiveLinksDataExtension?.RequirementDialogReqDescriptiveLinksView;
 
          ContentControl editControl = new ContentControl()
@@ -80,6 +80,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Contro
          {
             returnControl.IsEnabled = false;
          }
+
+         editControl.DataContextChanged += (s, e) => returnControl.IsEnabled = reqDescriptiveLinksControlViewModel.ReqDescriptiveLinksDataExtension?.RequirementDialogReqDescriptiveLinksView != null || reqDescriptiveLinksControlViewModel.IsDesignerContext;
 
          return returnControl;
       }
