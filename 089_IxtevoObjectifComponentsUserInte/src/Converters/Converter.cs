@@ -356,10 +356,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
             }
 
             double convert;
-            // Parsing uses the current thread culture, not the binding culture, so a decimal
-            // separator that differs between the two can misread the text; unparsable text becomes
-            // 0.
-            var convertedResult = Double.TryParse(value.ToString(), out convert);
+            // Parsed with the binding culture the text was shown in; unparsable text becomes 0.
+            var convertedResult = Double.TryParse(value.ToString(), NumberStyles.Float | NumberStyles.AllowThousands, culture, out convert);
             if (convertedResult == false)
             {
                 convert = 0;
