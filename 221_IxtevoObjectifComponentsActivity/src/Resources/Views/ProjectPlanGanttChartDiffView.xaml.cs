@@ -539,12 +539,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                             }
                             break;
                         case "Completion":
-                            // PercentageDone is taken from the bar only while the centre thumb is
-                            // dragged on the activity whose timing is changing. This stops a
-                            // Completion change caused by a Start or Finish change from
+                            // PercentageDone is taken from the bar only while the completion thumb
+                            // is dragged on the activity whose timing is changing. This stops a
+                            // Completion change caused by a Start, Finish or move change from
                             // overwriting the stored percentage.
                             if (activityViewModel == _ganttChartItemsConverter.TimingChangingActivity
-                                && myGanttChart.CurrentDragTaskThumbRole == DragTaskThumbRole.Center)
+                                && myGanttChart.CurrentDragTaskThumbRole == DragTaskThumbRole.Completion)
                             {
                                 activityViewModel.PercentageDone =
                                     _ganttChartItemsConverter.CompletionToPercentageDone(ganttChartItem.Completion);
