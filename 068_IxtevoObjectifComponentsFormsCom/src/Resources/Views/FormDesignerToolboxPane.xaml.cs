@@ -16,6 +16,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
         public FormDesignerToolboxPane()
         {
             InitializeComponent();
+            // Loaded attaches the handler again when the pane comes back.
+            Unloaded += (sender, e) => LocalizationManager.Instance.CultureChanged -= LocalizationManager_CultureChanged;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
