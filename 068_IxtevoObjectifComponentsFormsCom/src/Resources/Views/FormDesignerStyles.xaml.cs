@@ -13,6 +13,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 		public FormDesignerOutlinePane()
 		{
 			this.InitializeComponent();
+			// Loaded attaches the handler again when the pane comes back.
+			this.Unloaded += (sender, e) => LocalizationManager.Instance.CultureChanged -= LocalizationManager_CultureChanged;
 		}
 
 		private void OutlinePane_Loaded(object sender, RoutedEventArgs e)
