@@ -21,6 +21,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
         public FormDesignerPropertiesPane()
         {
             InitializeComponent();
+            // Loaded attaches the handler again when the pane comes back.
+            Unloaded += (sender, e) => LocalizationManager.Instance.CultureChanged -= LocalizationManager_CultureChanged;
         }
 
         private void PropertiesPane_Loaded(object sender, RoutedEventArgs e)
