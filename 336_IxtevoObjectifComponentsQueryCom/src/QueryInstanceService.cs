@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
 
             var resultViewData = new ResultViewData() { BooleanResult = false };
 
-            if (queryType.ContextStereoType != null && queryType.ContextStereoType.SuperStereotype.Name == "ArtifactRelationship")
+            if (queryType.ContextStereoType != null && queryType.ContextStereoType.SuperStereotype?.Name == "ArtifactRelationship")
             {
                 resultViewData.BooleanResult = true;
                 return resultViewData;
