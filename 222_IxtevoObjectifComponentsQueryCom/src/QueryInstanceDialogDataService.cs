@@ -69,7 +69,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       }
       else
       {
-        resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+        if (sourceEntity.StereoType != null)
+          resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
         Pattern owningPattern = (Pattern) sourceEntity.GetOwningPattern();
         resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, (object) owningPattern) : (EntityId) null;
         resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string) null;
