@@ -242,10 +242,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 			data.Element = Element != null ? Element.GetViewData<ElementViewData>() : null;
 			data.ElementVariation = ElementVariation != null ? ElementVariation.GetViewData<ElementVariationViewData>() : null;
 			data.TabPositionSettings = TabPositionSettings;
-			// declaration is read through the field, not the property, so it must already have
-			// been built by an earlier Declaration or IsValid read, or this throws.
-			data.Name = declaration.SemanticName;
-			data.Signature = declaration.DeclarationAsString;
+			// Read through the Declaration property, which rebuilds the declaration if it has not
+			// been read since the last load.
+			data.Name = Declaration.SemanticName;
+			data.Signature = Declaration.DeclarationAsString;
 			data.AssignedLanguage = AssignedLanguage;
 		}
 		protected override IEnumerable<EntityId> GetObservedEntityIds()
