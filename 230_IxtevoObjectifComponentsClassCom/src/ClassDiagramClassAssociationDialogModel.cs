@@ -396,6 +396,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
                         FirstIsStandard = true;
                 }
 
+                Validate();
                 FirePropertyChanged(nameof(FirstIsAttribute));
             }
         }
@@ -422,6 +423,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
                         SecondIsStandard = true;
                 }
 
+                Validate();
                 FirePropertyChanged(nameof(SecondIsAttribute));
             }
         }
