@@ -28,10 +28,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
 		public override void Execute(SystemClassViewModel contextViewModel, object contextView)
 		{
-			// The dialog model is initialised against the owning class, so the new delegate is
-			// created under it.
-			DelegateDialogModel delegateDialogModel = ViewModelService.InitViewModel<DelegateDialogModel>(contextViewModel, DialogModelQueryDepth);
-			ViewModelService.ViewService.ShowDialog(delegateDialogModel, contextView);
+			// The base flow initialises the dialog model against the owning class, so the new
+			// delegate is created under it, and handles the dialog result.
+			base.Execute(contextViewModel, contextView);
 		}
 
 		public override bool CanExecute(SystemClassViewModel contextViewModel)
