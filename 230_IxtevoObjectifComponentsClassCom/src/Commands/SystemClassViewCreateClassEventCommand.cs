@@ -27,10 +27,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
 		public override void Execute(SystemClassViewModel contextViewModel, object contextView)
 		{
-			// The class event dialog model is initialised under the owning class, so whatever the
-			// dialog creates belongs to it.
-			ClassEventDialogModel classEventDialogModel = ViewModelService.InitViewModel<ClassEventDialogModel>(contextViewModel, DialogModelQueryDepth);
-			ViewModelService.ViewService.ShowDialog(classEventDialogModel, contextView);
+			// The base flow initialises the class event dialog model under the owning class, so
+			// whatever the dialog creates belongs to it, and handles the dialog result.
+			base.Execute(contextViewModel, contextView);
 		}
 
 		public override bool CanExecute(SystemClassViewModel contextViewModel)
