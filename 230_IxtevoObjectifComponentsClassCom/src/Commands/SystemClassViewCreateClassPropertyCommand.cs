@@ -27,11 +27,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         /// </summary>
         public override void Execute(SystemClassViewModel contextViewModel, object contextView)
         {
-            // The dialog model is initialised with the class as its context, so the new property
-            // is created under that class.
-            ClassPropertyDialogModel dialogModel =
-                ViewModelService.InitViewModel<ClassPropertyDialogModel>(contextViewModel, DialogModelQueryDepth);
-            ViewModelService.ViewService.ShowDialog(dialogModel, contextView);
+            // The base flow initialises the dialog model with the class as its context, so the new
+            // property is created under that class, and handles the dialog result.
+            base.Execute(contextViewModel, contextView);
         }
 
         /// <summary>
