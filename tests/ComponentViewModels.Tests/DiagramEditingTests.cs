@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas;
 using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels;
+using Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
 using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Handlers;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
@@ -89,6 +90,43 @@ namespace ComponentViewModels.Tests
             var waypoints = new UseCaseIncludesLinkViewModel { WaypointsAsString = link.WaypointsAsString }.WaypointsAsArray;
             Assert.Equal(220, waypoints.First().X);
             Assert.Equal(400, waypoints.Last().X);
+        }
+
+        /// <summary>
+        /// The extends tool on a class diagram, driven as the includes tool above: the class the
+        /// drag starts on extends the class it ends on, and the stored relationship says so.
+        /// </summary>
+        [Fact]
+        public void ClassExtendsTool_StoresTheClassItStartedOnAsTheExtendingClass()
+        {
+            ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+            const string Entities = "Ixtevo.Objectif.Components.EntityComponent.Entities.";
+            ClassDiagramClassNodeViewData Node(string id, double x) => new ClassDiagramClassNodeViewData
+            {
+                EntityId = new EntityId(Entities + "ClassDiagramClassNode", id, 1) { ElementAccessKind = AccessKind.Write },
+                Class = new ClassNodeClassViewData { EntityId = new EntityId(Entities + "IClass", id + "0", 1) { ElementAccessKind = AccessKind.Create }, Name = "Class " + id },
+                X = x, Y = 100, Width = 120, Height = 120, IsExpanded = true
+            };
+            var diagram = Component.Loaded<ClassDiagramWindowModel>(new ClassDiagramWindowData
+            {
+                EntityId = new EntityId(Entities + "ClassDiagram", "3", 1) { ElementAccessKind = AccessKind.Write },
+                ClassNodes = new ViewDataCollection<ClassDiagramClassNodeViewData>(new List<ClassDiagramClassNodeViewData> { Node("4", 100), Node("5", 400) })
+            });
+            var extending = diagram.Nodes.OfType<ClassDiagramClassNodeViewModel>().Single(node => node.X == 100);
+            var extended = diagram.Nodes.OfType<ClassDiagramClassNodeViewModel>().Single(node => node.X == 400);
+            var tool = diagram.AvailableMasterSMs.OfType<AddClassDiagramClassExtendsRelationshipLinkStateMachine>().Single();
+            ((IDiagramAddEdgeStateMachine)tool).Init(diagram);
+            ((IDiagramAddEdgeStateMachine)tool).SetPotentialClickTargets();
+
+            tool.Enter(new BaseAddEdgeStateMachine.EnterEventParams { ViewModel = extending });
+            tool.PreviewLeftButtonDown(new BaseAddEdgeStateMachine.LeftButtonDownEventParams { ViewModel = extending });
+            tool.Leave(new BaseAddEdgeStateMachine.LeaveEventParams { ViewModel = extending });
+            tool.Enter(new BaseAddEdgeStateMachine.EnterEventParams { ViewModel = extended });
+            tool.PreviewLeftButtonDown(new BaseAddEdgeStateMachine.LeftButtonDownEventParams { ViewModel = extended });
+
+            var link = Assert.IsType<ClassDiagramClassExtendsRelationshipLinkViewData>(Component.Server.Inserted.Single());
+            Assert.Equal(extending.SemanticElementId, link.ClassExtendsRelationship.ExtendingClassId);
+            Assert.Equal(extended.SemanticElementId, link.ClassExtendsRelationship.ExtendedClassId);
         }
 
         /// <summary>
