@@ -154,8 +154,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         /// <summary>
         /// When ActionType is set, the saved XML comes from ActionType.SaveAsXml, so edits made
-        /// through the type model win over XmlConfiguration. With no ActionType the XML is saved as
-        /// null, even if XmlConfiguration held a value.
+        /// through the type model win over XmlConfiguration. With no ActionType the XmlConfiguration
+        /// just copied is kept.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData)
         {
@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             else
             {
-                data.XmlConfiguration = null;
+                data.XmlConfiguration = XmlConfiguration;
             }
         }
 
