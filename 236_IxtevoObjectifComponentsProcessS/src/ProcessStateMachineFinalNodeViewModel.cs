@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         }
 
         /// <summary>
-        /// IntermediaryId is read from the server but never written back.
+        /// IntermediaryId is read from the server and written back.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData) {            
             ProcessStateMachineFinalNodeViewData data = (ProcessStateMachineFinalNodeViewData)viewData;
@@ -232,6 +232,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             data.X = X;
             data.Y = Y;
             data.Height = Height;
+            data.IntermediaryId = IntermediaryId;
             data.SemanticElement = (SemanticElement != null) ? SemanticElement.GetViewData<ProcessStateMachineFinalNodeSemanticViewData>() : null;
         }
         #endregion CopyData
