@@ -291,6 +291,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			processStateMachineTransitionLinkViewData.CurrentEdgeJoinKind = this.CurrentEdgeJoinKind;
 			processStateMachineTransitionLinkViewData.SourceNodeId = this.SourceNodeId;
 			processStateMachineTransitionLinkViewData.TargetNodeId = this.TargetNodeId;
+			processStateMachineTransitionLinkViewData.SourceNodeIntermediaryId = this.SourceNodeIntermediaryId;
+			processStateMachineTransitionLinkViewData.TargetNodeIntermediaryId = this.TargetNodeIntermediaryId;
 			// The child's view data is written back, or null when there is no transition type.
 			processStateMachineTransitionLinkViewData.TransitionType = this.TransitionType != null ? this.TransitionType.GetViewData<ProcessStateMachineTransitionLinkSemanticViewData>() : null;
         }
