@@ -12,10 +12,20 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Comparer
 
         public int Compare(ViewModel x, ViewModel y)
         {
-            // If either row has no value the pair counts as equal.
-            if (TryGetProperty(x, out var xValue) && TryGetProperty(y, out var yValue))
+            // Rows without a value sort after rows with one and are equal to each other.
+            bool hasX = TryGetProperty(x, out var xValue);
+            bool hasY = TryGetProperty(y, out var yValue);
+            if (hasX && hasY)
             {
                 return xValue.CompareTo(yValue);
+            }
+            if (hasX)
+            {
+                return -1;
+            }
+            if (hasY)
+            {
+                return 1;
             }
             return 0;
         }
