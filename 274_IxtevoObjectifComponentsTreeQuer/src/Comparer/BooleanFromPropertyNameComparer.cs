@@ -13,14 +13,23 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Comparer
 
         public int Compare(ViewModel x, ViewModel y)
         {
-            // If either row has no value the pair counts as equal, so rows without a value stay
-            // where the sort leaves them.
-            if (TryGetProperty(x, out var xValue) && TryGetProperty(y, out var yValue))
+            // Rows without a value sort after rows with one and are equal to each other.
+            bool hasX = TryGetProperty(x, out var xValue);
+            bool hasY = TryGetProperty(y, out var yValue);
+            if (hasX && hasY)
             {
                 // Passes the bools to the natural sort comparer, which decides how true and false
                 // order.
                 var naturalSortComparer = new NaturalSortComparer();
                 return naturalSortComparer.Compare(xValue, yValue);
+            }
+            if (hasX)
+            {
+                return -1;
+            }
+            if (hasY)
+            {
+                return 1;
             }
             return 0;
         }
