@@ -69,5 +69,19 @@ namespace TreeQueryServices.Tests
 
             Assert.Equal("contextEntity", error.Message);
         }
+
+        // A derived table's subtype name filters on the base table's subtype column; a table with
+        // no subtype name is not filtered.
+        [Fact]
+        public void TheFromFragmentFiltersOnTheSubTypeNameOnlyWhenOneIsGiven()
+        {
+            var baseTable = new TreeQueryTable("IElement", "IElement", "t01", false) { TableIdentifierField = "IElementID", EntitySubTypeNameField = "SubTypeName" };
+            var table = new TreeQueryTable("IRequirement", "IRequirement", "t0", false) { TableIdentifierField = "IElementID", BaseTable = baseTable, EntitySubTypeName = "Requirement" };
+
+            Assert.Contains("'Requirement'", TreeQuerySqlStatement.BuildFromFragmentForTable(table));
+
+            table.EntitySubTypeName = null;
+            Assert.DoesNotContain("SubTypeName", TreeQuerySqlStatement.BuildFromFragmentForTable(table));
+        }
     }
 }
