@@ -121,11 +121,14 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                 sourceViewData.ServerElementId = sourceViewData.OwnerEntityId;
             }
 
-            // All four links are replaced on every save, taking whatever QueryEntity returns for
-            // each id, so ids left unset in the view data end up as whatever QueryEntity returns
-            // for them.
-            targetEntity.ParentSuccessorTestCase =
-                session.QueryEntity<TestCase>(sourceViewData.ParentSuccessorTestCaseId);
+            // The parent link is kept when the view data carries no parent id; the other three links
+            // are replaced on every save, taking whatever QueryEntity returns for each id, so ids
+            // left unset in the view data end up as whatever QueryEntity returns for them.
+            if (sourceViewData.ParentSuccessorTestCaseId != null)
+            {
+                targetEntity.ParentSuccessorTestCase =
+                    session.QueryEntity<TestCase>(sourceViewData.ParentSuccessorTestCaseId);
+            }
             targetEntity.SuccessorTestCase = session.QueryEntity<TestCase>(sourceViewData.SuccessorTestCaseId);
             targetEntity.Instance.ClientElement = session.QueryEntity<IElement>(sourceViewData.ClientElementId);
             targetEntity.Instance.ServerElement = session.QueryEntity<IElement>(sourceViewData.ServerElementId);
