@@ -136,10 +136,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 
             var targetElement = targetEntity.CastToIElement();
             // A step flagged as deleted is removed from the session only while no artifact
-            // relationship refers to it; otherwise it stays stored with IsDeleted set.
+            // relationship refers to it, and is then left untouched; otherwise it stays stored
+            // with IsDeleted set.
             if (sourceViewData.IsDeleted && !targetElement.ArtifactRelationships.Any())
             {
                 session.Delete(targetEntity);
+                return;
             }
 
             targetEntity.IsDeleted = sourceViewData.IsDeleted;
