@@ -99,11 +99,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         /// </summary>
         protected override void CopyFromEntityRevision(RiaSession session, VerifyingTestCaseViewData resultViewData, object parentEntity, TestCaseVerifyReqRshpRevision sourceEntity, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.SourceTestCase != null && sourceEntity.SourceTestCase.StereoType != null)
             {
-                // Reads the stereotype from the revision itself, where CopyFromEntity reads it
-                // from the source test case.
-                resultViewData.TestCaseStereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                // Reads the stereotype from the source test case, like CopyFromEntity.
+                resultViewData.TestCaseStereoTypeHierarchy = sourceEntity.SourceTestCase.StereoType.GetStereoTypeHierarchy(session);
             }
             if (sourceEntity != null)
             {
