@@ -26,10 +26,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         {
             if (sourceEntity != null)
             {
-                // This calls GetStereoTypeHierarchy on StereoType while only ServerElement is
-                // checked, so a use case with no stereotype depends on that extension's null
-                // handling.
-                if (sourceEntity.Instance.ServerElement != null)
+                // The hierarchy is read only when the use case has a StereoType, like the id and
+                // name below.
+                if (sourceEntity.Instance.ServerElement != null && sourceEntity.Instance.ServerElement.StereoType != null)
                 {
                     resultViewData.UseCaseStereoTypeHierarchy = sourceEntity.Instance.ServerElement.StereoType.GetStereoTypeHierarchy(session);
                 }
@@ -65,7 +64,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         {
             if (sourceEntity != null)
             {
-                if (sourceEntity.Instance.ServerElement != null)
+                if (sourceEntity.Instance.ServerElement != null && sourceEntity.Instance.ServerElement.StereoType != null)
                 {
                     resultViewData.UseCaseStereoTypeHierarchy = sourceEntity.Instance.ServerElement.StereoType.GetStereoTypeHierarchy(session);
                 }
