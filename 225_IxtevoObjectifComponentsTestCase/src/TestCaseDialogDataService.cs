@@ -217,8 +217,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 
             // The order of the checks matters. A parent that is both an IPackage and an IElement
             // becomes ParentPackage and never the Instance parent. A parent matching none of the
-            // branches yields null. parentEntity must not be null, because a null fails every "is"
-            // test and then reaches GetType() in the last branch.
+            // branches yields null. A null parent gives a test case without a parent.
             if (parentEntity is IPackage)
             {
                 var package = (IPackage)parentEntity;
@@ -245,6 +244,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                         Parent = parentPackage
                     }
                 };
+            }
+            else if (parentEntity == null)
+            {
+                entity = new TestCase(session);
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
