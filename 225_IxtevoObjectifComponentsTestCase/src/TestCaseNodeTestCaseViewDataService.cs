@@ -76,8 +76,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
         }
 
         /// <summary>
-        /// Returns null when the parent is none of the handled kinds; a null parent fails at
-        /// GetType in the last branch.
+        /// Returns null when the parent is none of the handled kinds; a null parent gives a test
+        /// case without a parent.
         /// </summary>
         protected override TestCase CreateEntity(RiaSession session, object parentEntity)
         {
@@ -100,6 +100,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                 EntityComponent.Entities.IElement parentElement = (EntityComponent.Entities.IElement)parentEntity;
                 testCase = new TestCase(session);
                 testCase.Instance.Parent = parentElement;
+            }
+            else if (parentEntity == null)
+            {
+                testCase = new TestCase(session);
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
