@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
       {
          TestCase result = null;
          // Order matters: a parent that is both a package and a pattern or element becomes a
-         // package child. A null parent matches no branch and fails at GetType on the last test.
+         // package child. A null parent gives a test case without a parent.
          if (parentEntity is IPackage parentEntityAsPackage)
          {
             result = new TestCase(session);
@@ -85,6 +85,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
          {
             result = new TestCase(session);
             result.Instance.Parent = parentEntityAsElement;
+         }
+         else if (parentEntity == null)
+         {
+            result = new TestCase(session);
          }
          else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
          {
