@@ -110,9 +110,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // node.
             targetEntity.Instance.Name = "";
             targetEntity.Instance.StereoType = session.GetGlobalStereoTypeByName("UseCaseNode");
-            // The view data carries only the owner's id; it must resolve to a UseCaseDiagram,
-            // otherwise the cast throws and nothing is saved.
-            targetEntity.Instance.Owner = ((UseCaseDiagram)EntityService.QueryEntity(session, sourceViewData.OwnerEntityId)).Instance;
+            // The view data carries only the owner's id; the owner is set only when it resolves
+            // to a UseCaseDiagram.
+            var ownerDiagram = EntityService.QueryEntity(session, sourceViewData.OwnerEntityId) as UseCaseDiagram;
+            if (ownerDiagram != null)
+            {
+                targetEntity.Instance.Owner = ownerDiagram.Instance;
+            }
             targetEntity.Instance.ZIndex = sourceViewData.ZIndex;
             targetEntity.Instance.X = sourceViewData.X;
             targetEntity.Instance.Y = sourceViewData.Y;
