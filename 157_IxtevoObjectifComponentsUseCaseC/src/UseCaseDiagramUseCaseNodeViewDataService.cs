@@ -96,9 +96,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // stereotype, whatever the client sent.
             targetEntity.Instance.Name = string.Empty;
             targetEntity.Instance.StereoType = session.GetGlobalStereoTypeByName("UseCaseNode");
-            // The owner is resolved from the id the client sent, so OwnerEntityId must name a
-            // UseCaseDiagram. Any other entity type makes this cast throw.
-            targetEntity.Instance.Owner = ((UseCaseDiagram)EntityService.QueryEntity(session, sourceViewData.OwnerEntityId)).Instance;
+            // The owner is resolved from the id the client sent, and set only when it names a
+            // UseCaseDiagram.
+            var ownerDiagram = EntityService.QueryEntity(session, sourceViewData.OwnerEntityId) as UseCaseDiagram;
+            if (ownerDiagram != null)
+            {
+                targetEntity.Instance.Owner = ownerDiagram.Instance;
+            }
 
             targetEntity.Instance.ZIndex = sourceViewData.ZIndex;
             targetEntity.Instance.RelativeCompartmentHeightsAsString = sourceViewData.CompartmentHeightsAsString;
