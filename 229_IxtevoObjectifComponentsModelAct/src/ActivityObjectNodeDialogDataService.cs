@@ -71,9 +71,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
         protected override void CopyToEntity(RiaSession session, ActivityObjectNode targetEntity, ActivityObjectNodeDialogData sourceViewData)
         {
-            // The owner id must point to an ActivityDiagram; any other entity makes the cast
-            // throw.
-            targetEntity.Instance.Owner = ((ActivityDiagram)EntityService.QueryEntity(session, sourceViewData.OwnerEntityId)).Instance;
+            // The owner is set only when the owner id points to an ActivityDiagram.
+            var ownerDiagram = EntityService.QueryEntity(session, sourceViewData.OwnerEntityId) as ActivityDiagram;
+            if (ownerDiagram != null)
+            {
+                targetEntity.Instance.Owner = ownerDiagram.Instance;
+            }
 
             if (sourceViewData.BaseNodeDialog != null)
             {
