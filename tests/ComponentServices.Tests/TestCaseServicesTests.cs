@@ -12,6 +12,7 @@ namespace ComponentServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper;
     using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices;
+    using Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -97,6 +98,48 @@ namespace ComponentServices.Tests
 
                 Assert.Equal(5, order.Position);
                 session.Rollback();
+            }
+        }
+    }
+
+    /// <summary>
+    /// Rows of 225's test case dialog, written through the view-data factory as the client's
+    /// insert reaches it.
+    /// </summary>
+    public class TestCaseDialogRowTests : IClassFixture<PostgreSqlDatabase>
+    {
+        [DatabaseFact]
+        public void ASuccessorRowAddedInTheDialogStaysWithTheTestCaseItWasAddedTo()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            EntityId testCaseId;
+            EntityId successorId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var testCase = new TestCase(session) { Name = "Login", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(TestCase)) };
+                var successor = new TestCase(session) { Name = "Logout", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(TestCase)) };
+                session.Save(testCase);
+                session.Save(successor);
+                session.Commit();
+                testCaseId = EntityService.GetEntityId(session, testCase);
+                successorId = EntityService.GetEntityId(session, successor);
+            }
+
+            EntityId flowId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                flowId = ViewDataServiceFactory.InsertViewData(session, new TestCaseDialogSuccessorTestCasesViewData { OwnerEntityId = testCaseId, SuccessorTestCaseId = successorId, ClientElementId = successorId });
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var flow = session.QueryEntity<TestCaseControlFlow>(flowId);
+                Assert.NotNull(flow.ParentSuccessorTestCase);
+                Assert.True(EntityService.GetEntityId(session, flow.ParentSuccessorTestCase).EqualsIgnoreVersion(testCaseId));
             }
         }
     }
