@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         {
             // Base checks must pass and the session must have revisions enabled; the cast assumes
             // the session info is always an ObjectifSessionInfo.
-            return base.CanExecute(contextViewModel) && ((ObjectifSessionInfo)(object)ViewModelService.SessionInfo).CreateRevisions;
+            return base.CanExecute(contextViewModel) && ViewModelService.SessionInfo != null && ((ObjectifSessionInfo)(object)ViewModelService.SessionInfo).CreateRevisions;
             }
     }
 }
