@@ -18,6 +18,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 		public override bool CanExecute(ResourcePoolHistoryEntryViewModel contextViewModel)
 	    {
 			return base.CanExecute(contextViewModel)
+			    && ViewModelService.SessionInfo != null
 			    && ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
 	    }
 
