@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 
         public override bool CanExecute(ProjectHistoryEntryViewModel contextViewModel)
         {
-            return base.CanExecute(contextViewModel) && ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
+            return base.CanExecute(contextViewModel) && ViewModelService.SessionInfo != null && ((ObjectifSessionInfo)ViewModelService.SessionInfo).CreateRevisions;
         }
 
         public override ProjectDialogModel QueryViewModelToProceed(ProjectHistoryEntryViewModel contextViewModel)
