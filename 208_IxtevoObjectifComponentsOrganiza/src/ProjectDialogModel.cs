@@ -93,6 +93,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         /// </summary>
         private ViewModelCollection<ViewModel> _hourlyRates = new ViewModelCollection<ViewModel>();
         private readonly ViewModelCollection<ProjectBudgetViewModel> _budgets = new ViewModelCollection<ProjectBudgetViewModel>();
+        private GeographicalRegionViewModel _emptyGeographicalRegion;
 
         public ProjectDialogModel()
         {
@@ -555,6 +556,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             if (data.ElementVariationConfiguration != null) ElementVariationConfiguration = ViewModelFactory.GetOrCreate<ElementVariationConfigurationViewModel>(this, data.ElementVariationConfiguration);
             else ElementVariationConfiguration = null;
             _resourceRequests.CopyFromViewDataCollection(this, data.ResourceRequests);
+            if (_emptyGeographicalRegion != null)
+                _allAvailableGeographicalRegions.Remove(_emptyGeographicalRegion);
             _allAvailableGeographicalRegions.CopyFromViewDataCollection(this, data.AllAvailableGeographicalRegions);
             if (data.Element != null) Element = ViewModelFactory.GetOrCreate<ElementStateViewModel>(this, data.Element);
             else Element = null;
@@ -589,9 +592,11 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             IsTutorialOriginalValue = data.IsTutorial;
 
             // The "uninitialized" region entry is appended after the regions are copied from the
-            // data, so it is always the last item in the list.
+            // data, so it is always the last item in the list. It replaces the entry added by the
+            // previous call.
             var emptyGeographicalRegion = CreateItemInAllAvailableGeographicalRegions(true);
             emptyGeographicalRegion.Name = LocalizationService.Localize("GeographicalRegion_Uninitialized");
+            _emptyGeographicalRegion = emptyGeographicalRegion;
 
             if ( _costCategories.Count > 0 )
             {
@@ -667,7 +672,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             data.GridPagingDefaultSize = GridPagingDefaultSize;
             data.ElementVariationConfiguration = ElementVariationConfiguration == null ? null : ElementVariationConfiguration.GetViewData<ElementVariationConfigurationViewData>();
             data.ResourceRequests = _resourceRequests.GetViewDataCollection<ProjectDialogResourceRequestViewData>();
-            data.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>();
+            // The local "uninitialized" region entry is left out of the region list written back.
+            data.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>(vm => vm != _emptyGeographicalRegion);
             data.Element = Element == null ? null : Element.GetViewData<ElementStateViewData>();
             data.RemoteProjectReferences = _remoteProjectReferences.GetViewDataCollection<RemoteProjectViewData>();
             data.ProjectReferences = _projectReferences.GetViewDataCollection<ProjectReferenceViewData>();
