@@ -21,6 +21,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       private EntityId _geographicalRegionId;
       private ProjectUserDialogDatabaseUserViewModel _databaseUser;
       private readonly ViewModelCollection<GeographicalRegionViewModel> _allAvailableGeographicalRegions = new ViewModelCollection<GeographicalRegionViewModel>();
+      private GeographicalRegionViewModel _noRegionEntry;
 
       #endregion
 
@@ -235,12 +236,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
          GeographicalRegionId = projectUserViewData.GeographicalRegionId;
          DatabaseUser = projectUserViewData.DatabaseUser == null ? null : ViewModelFactory.GetOrCreate<ProjectUserDialogDatabaseUserViewModel>(this, projectUserViewData.DatabaseUser);
 
+         if (_noRegionEntry != null)
+            _allAvailableGeographicalRegions.Remove(_noRegionEntry);
          _allAvailableGeographicalRegions.CopyFromViewDataCollection(this, projectUserViewData.AllAvailableGeographicalRegions);
 
          // Created with local initialization, so this entry is built here and does not come from
-         // the view data.
+         // the view data. It replaces the entry added by the previous call.
          var noRegionEntry = CreateItemInAllAvailableGeographicalRegions(true);
          noRegionEntry.Name = LocalizationService.Localize("GeographicalRegion_Uninitialized");
+         _noRegionEntry = noRegionEntry;
 
          GeographicalRegionId = projectUserViewData.GeographicalRegionId;
       }
@@ -254,7 +258,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
          projectUserViewData.GeographicalRegionId = GeographicalRegionId;
          // Null-conditional, so a user with no database account sends null back to the view data.
          projectUserViewData.DatabaseUser = DatabaseUser?.GetViewData<ProjectUserDialogDatabaseUserViewData>();
-         projectUserViewData.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>();
+         // The local "no region" entry is left out of the region list written back.
+         projectUserViewData.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>(vm => vm != _noRegionEntry);
       }
 
       protected override IEnumerable<EntityId> GetObservedEntityIds()
