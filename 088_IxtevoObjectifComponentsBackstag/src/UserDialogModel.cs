@@ -48,6 +48,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         private readonly ViewModelCollection<ResourcePoolUserViewModel> _resourcePoolUsers = new ViewModelCollection<ResourcePoolUserViewModel>();
         private readonly ViewModelCollection<ProjectAssignmentModel> _projectAssignments = new ViewModelCollection<ProjectAssignmentModel>();
         private readonly ViewModelCollection<GeographicalRegionViewModel> _allAvailableGeographicalRegions = new ViewModelCollection<GeographicalRegionViewModel>();
+        private GeographicalRegionViewModel _placeholderGeographicalRegion;
         private ViewModelCollection<ViewModel> _hourlyRates = new ViewModelCollection<ViewModel>();
         private bool _hourlyRatesAreValid;
         private readonly ViewModelCollection<PasswordHistoryViewModel> _passwordHistories = new ViewModelCollection<PasswordHistoryViewModel>();
@@ -300,6 +301,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             ValidationPeriodOfStoredPasswordHistoryInDays = data.ValidationPeriodOfStoredPasswordHistoryInDays;
             _resourcePoolUsers.CopyFromViewDataCollection<ResourcePoolUserViewData>(this, data.ResourcePoolUsers);
             _projectAssignments.CopyFromViewDataCollection<ProjectAssignmentData>(this, data.ProjectAssignments);
+            if (_placeholderGeographicalRegion != null)
+                _allAvailableGeographicalRegions.Remove(_placeholderGeographicalRegion);
             _allAvailableGeographicalRegions.CopyFromViewDataCollection<GeographicalRegionViewData>(this, data.AllAvailableGeographicalRegions);
             Element = data.Element == null ? null : ViewModelFactory.GetOrCreate<ElementStateViewModel>(this, data.Element);
             _passwordHistories.CopyFromViewDataCollection<PasswordHistoryViewData>(this, data.PasswordHistories);
@@ -307,9 +310,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
             // The placeholder region is added after the region list has been copied from the view
             // data. The id is then assigned again so the selection is resolved against a list that
-            // now holds the placeholder.
+            // now holds the placeholder. It replaces the placeholder added by the previous call.
             var item = CreateItemInAllAvailableGeographicalRegions(true);
             item.Name = LocalizationService.Localize("GeographicalRegion_Uninitialized");
+            _placeholderGeographicalRegion = item;
             GeographicalRegionId = data.GeographicalRegionId;
 
             // Typed passwords are never loaded from view data. Reloading drops anything entered in
@@ -389,7 +393,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             data.DatabaseUserPhone = DatabaseUserPhone;
             data.DatabaseUserMobile = DatabaseUserMobile;
             data.DatabaseUserIsDisabled = DatabaseUserIsDisabled;
-            data.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>();
+            // The local placeholder region is left out of the region list written back.
+            data.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>(vm => vm != _placeholderGeographicalRegion);
             data.Element = Element == null ? null : Element.GetViewData<ElementStateViewData>();
             data.PasswordHistories = _passwordHistories.GetViewDataCollection<PasswordHistoryViewData>();
             data.TabPositionSettings = TabPositionSettings;
