@@ -35,6 +35,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         private string _xMIFilePath;
         private readonly ViewModelCollection<GeographicalRegionViewModel> _allAvailableGeographicalRegions =
             new ViewModelCollection<GeographicalRegionViewModel>();
+        private GeographicalRegionViewModel _placeholderGeographicalRegion;
 
         private readonly ViewModelCollection<OrganizationViewModel> _organizations =
             new ViewModelCollection<OrganizationViewModel>();
@@ -416,6 +417,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             IsMigrationFromOtherSystem = createOrganizationViewData.IsMigrationFromOtherSystem;
             _organizations.CopyFromViewDataCollection(this, createOrganizationViewData.Organizations);
             _organizationTemplates.CopyFromViewDataCollection(this, createOrganizationViewData.OrganizationTemplates);
+            if (_placeholderGeographicalRegion != null)
+                _allAvailableGeographicalRegions.Remove(_placeholderGeographicalRegion);
             _allAvailableGeographicalRegions.CopyFromViewDataCollection(this, createOrganizationViewData.AllAvailableGeographicalRegions);
 
             OnCopyFromViewData(createOrganizationViewData);
@@ -440,7 +443,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             createOrganizationViewData.IsMigrationFromOtherSystem = IsMigrationFromOtherSystem;
             createOrganizationViewData.Organizations = _organizations.GetViewDataCollection<OrganizationViewData>();
             createOrganizationViewData.OrganizationTemplates = _organizationTemplates.GetViewDataCollection<OrganizationTemplateViewData>();
-            createOrganizationViewData.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>();
+            // The local placeholder region is left out of the region list written back.
+            createOrganizationViewData.AllAvailableGeographicalRegions = _allAvailableGeographicalRegions.GetViewDataCollection<GeographicalRegionViewData>(vm => vm != _placeholderGeographicalRegion);
 
             OnCopyToViewData(createOrganizationViewData);
         }
@@ -947,15 +951,16 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
         /// <summary>
         /// Runs after every CopyFromViewData. Template creation becomes the default whatever the
-        /// view data held. A placeholder "uninitialized" region is also appended on each call, so
-        /// repeated loads add repeated placeholders.
+        /// view data held. A placeholder "uninitialized" region is also appended on each call, in
+        /// place of the one the previous load added.
         /// </summary>
         private void OnCopyFromViewData(CreateOrganizationViewData createOrganizationViewData)
         {
             // Because this is set after the copied flags, template mode is always on after a load.
             // Migration mode is then off until CreateFromTemplate is cleared.
             CreateFromTemplate = true;
-            CreateItemInAllAvailableGeographicalRegions(true).Name = LocalizationService.Localize("GeographicalRegion_Uninitialized");
+            _placeholderGeographicalRegion = CreateItemInAllAvailableGeographicalRegions(true);
+            _placeholderGeographicalRegion.Name = LocalizationService.Localize("GeographicalRegion_Uninitialized");
             // Validates again now that the collections and defaults are filled. The property
             // setters validated earlier, while the organization tree was still empty.
             Validate();
