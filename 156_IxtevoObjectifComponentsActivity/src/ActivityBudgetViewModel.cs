@@ -126,6 +126,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // Both dates carry the same error, so each field is marked whichever of the two was
             // edited.
             SetValidationError("ValidTo", validationError);
+            FirePropertyChanged("ErrorMessage");
         }
         private void ValidateBudget()
         {
