@@ -183,6 +183,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
       }
 
       SetValidationError(nameof(ValidToDate), error);
+      FirePropertyChanged("ErrorMessage");
     }
 
     #endregion
