@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 }
                 else if(nhibernateDialect is NHibernate.Dialect.Oracle10gDialect)
                 {
-                    sql = "EXECUTE \"CreateRevisionOnDemand\"(:RevisionPointID, :RevisionPointTime, :RevisionPointDescription, :RevisionPointUserId, :EntityId, :EntityTypeName, :BaseTypeName, :SystemUuid, :FilterUnchangedElementsSinceLastRevision, :PublishRevision);";
+                    sql = "BEGIN \"CreateRevisionOnDemand\"(:RevisionPointID, :RevisionPointTime, :RevisionPointDescription, :RevisionPointUserId, :EntityId, :EntityTypeName, :BaseTypeName, :SystemUuid, :FilterUnchangedElementsSinceLastRevision, :PublishRevision); END;";
                 }
                 else
                 {
