@@ -77,5 +77,21 @@ namespace ComponentViewModels.Tests
             dialog.GridPagingKind = GridPagingKind.Default;
             Assert.Null(dialog.GridPagingIsEnabled);
         }
+
+        [Fact]
+        public void OrganizationDialog_KeepsOneUninitializedRegionWhenRefreshedFromItsOwnData()
+        {
+            var dialog = Component.Loaded<OrganizationDialogModel>(new OrganizationDialogData
+            {
+                EntityId = OrganizationId,
+                Name = "Sales",
+                ShortName = "SALES",
+                AllAvailableGeographicalRegions = new ViewDataCollection<GeographicalRegionViewData>(),
+            });
+
+            Ixtevo.RiaFramework.RiaViewModel.ViewModelService.RefreshViewModel(dialog, query: false);
+
+            Assert.Single(dialog.AllAvailableGeographicalRegions);
+        }
     }
 }
