@@ -595,7 +595,13 @@ namespace Ixtevo.RiaFramework.RiaServices
                 if (existing.HasValue)
                 {
                     service.Update(session, existing.Value.Value, viewData);
-                    session.SaveOrUpdate(existing.Value.Value);
+                    // An update may delete the entity (a step flagged deleted); saving it again
+                    // would store it anew.
+                    var wrapper = existing.Value.Value as AbstractDomainEntityWrapper;
+                    if (wrapper == null || !wrapper.IsEntityDeleted)
+                    {
+                        session.SaveOrUpdate(existing.Value.Value);
+                    }
                     kept.Add(existing.Value.Key);
                 }
                 else
