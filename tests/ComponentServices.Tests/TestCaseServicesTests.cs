@@ -4,6 +4,7 @@ namespace ComponentServices.Tests
     using System.Collections.Generic;
     using System.Linq;
 
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
@@ -140,6 +141,50 @@ namespace ComponentServices.Tests
                 var flow = session.QueryEntity<TestCaseControlFlow>(flowId);
                 Assert.NotNull(flow.ParentSuccessorTestCase);
                 Assert.True(EntityService.GetEntityId(session, flow.ParentSuccessorTestCase).EqualsIgnoreVersion(testCaseId));
+            }
+        }
+
+        [DatabaseFact]
+        public void AStepFlaggedDeletedInTheDialogIsDeletedOnSaveNotStoredAgain()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            EntityId userId, testCaseId, stepId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var user = new DatabaseUser { Name = string.Empty, Login = "tester" };
+                session.Save(user);
+                userId = EntityService.GetEntityId(session, user);
+                // The dialog's view type, which the component's view definitions register.
+                session.Save(new ViewType { Name = "TestCaseDialog", FullyQualifiedName = typeof(TestCaseDialogData).FullName, ViewUuid = Guid.NewGuid() });
+                var testCase = new TestCase(session) { Name = "Login", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(TestCase)) };
+                session.Save(testCase);
+                testCaseId = EntityService.GetEntityId(session, testCase);
+                stepId = ViewDataServiceFactory.InsertViewData(session, new TestCaseDialogTestCaseStepViewData { OwnerEntityId = testCaseId, Name = "Enter password" });
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = userId }))
+            {
+                session.BeginTransaction();
+                // The step's row as the dialog shows it, sent back flagged deleted.
+                var step = ViewDataServiceFactory.QueryViewData<TestCaseDialogTestCaseStepViewData>(session, session.QueryEntity<TestCaseStep>(stepId));
+                step.IsDeleted = true;
+                ViewDataServiceFactory.UpdateViewData(session, new TestCaseDialogData
+                {
+                    EntityId = testCaseId,
+                    Name = "Login",
+                    DialogSettings = new DialogSettingsViewData(),
+                    TestCaseSteps = new ViewDataCollection<TestCaseDialogTestCaseStepViewData>(new List<TestCaseDialogTestCaseStepViewData> { step })
+                });
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Empty(session.QueryEntity<TestCase>(testCaseId).TestCaseSteps);
+                Assert.Null(session.QueryEntity<TestCaseStep>(stepId));
             }
         }
     }
