@@ -169,8 +169,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
 		{
 			List<object> targetGroupItems = this.GetGroupItemsSortedByPosition(_targetGroupId);
 			// Drop the dragged item from the list if it already sits in the target group, so it is
-			// not counted twice. reduceList records whether that happened.
-			bool reduceList = targetGroupItems.RemoveAll(item => EntityService.GetEntityId(session, item).Id == this._draggedViewData.EntityId.Id) > 0;
+			// not counted twice.
+			targetGroupItems.RemoveAll(item => EntityService.GetEntityId(session, item).Id == this._draggedViewData.EntityId.Id);
 			int targetNewIndex = 0;
 			 
 			if (_targetItem == null)
@@ -221,24 +221,6 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices
             {
                 ((DashBoardView)item).Position = position;
             }
-        }
-
-        private long GetItemPosition(object item)
-        {
-            if (item is DashBoardKPI)
-            {
-                return ((DashBoardKPI)item).Position;
-            }
-            else if (item is DashBoardChart)
-            {
-                return ((DashBoardChart)item).Position;
-            }
-            else if (item is DashBoardView)
-            {
-                return ((DashBoardView)item).Position;
-            }
-            // Types other than the three tile entities read as position 0.
-            return 0;
         }
 
         private void SetItemGroupId(object item, string groupId)
