@@ -100,9 +100,9 @@ public class ConfigurableAiAssistantConfigurableCommandExtension : IGenericDynam
     {
         if (IsValidContext(contextViewModel, devianceEntityId))
         {
-            // A single id, possibly null, is wrapped in a list. IsValidContext has already
-            // resolved a null id, but the list still holds the null as passed.
-            return InternallyGetDynamicCommands(contextViewModel, [devianceEntityId]);
+            // A single id, possibly null, is wrapped in a list. A null id is resolved to the
+            // context view model's own entity, as IsValidContext does.
+            return InternallyGetDynamicCommands(contextViewModel, [devianceEntityId ?? contextViewModel.EntityId]);
         }
 
         return Enumerable.Empty<DynamicViewModelCommand>();
