@@ -460,10 +460,9 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     // dropped as well.
                     foreach (var commandCreatingType in CommandCreatingTypesAttribute.GetFromType(configurableCommand.GetType()))
                     {
-                        // Dictionary.Add throws ArgumentException for a key that is already
-                        // present. A command carrying a second CommandCreatingTypes attribute
-                        // would make this throw on the second pass of this inner loop.
-                        availableCommands.Add(availableCommand.Key, availableCommand.Value);
+                        // The indexer stores the same entry again on a further pass, so a
+                        // command carrying a second CommandCreatingTypes attribute is kept once.
+                        availableCommands[availableCommand.Key] = availableCommand.Value;
                     }
                 }
             }
