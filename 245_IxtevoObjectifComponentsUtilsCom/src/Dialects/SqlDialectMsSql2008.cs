@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.SqlUtils.Dialects
             // The day.month.year text and style id 104 must stay in step. Changing one without the
             // other breaks the CONVERT.
             return string.Format("CONVERT(datetime, '{0}', {1})",
-                                 dateTime.ToString("dd.MM.yyyy HH:mm:ss"),
+                                 dateTime.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture),
                                  SqlServerDateTimeFormatId(SqlDateTimeFormat.GermanDateTime));
         }
 
