@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.SqlUtils.Dialects
             // The C# format and the Oracle mask describe the same layout, including the 24-hour
             // clock, and must be changed together.
             return string.Format("TO_DATE('{0}', 'DD.MM.YYYY HH24:MI:SS')",
-                                 dateTime.ToString("dd.MM.yyyy HH:mm:ss"));
+                                 dateTime.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture));
         }
 
         public override string ConvertToSqlString(decimal decimalValue, int precision, int decimalDigits)
