@@ -60,6 +60,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
 			Chat targetEntity,
 			CreateChatViewData sourceViewData)
 		{
+			targetEntity.Name = sourceViewData.Name;
 			session.SaveOrUpdate(targetEntity);
 
 			ViewDataServiceFactory.SaveOwnedEntityList<ChatProjectGroup, ChatProjectGroupViewData>(session, targetEntity, targetEntity.ChatProjectGroups, sourceViewData.ChatProjectGroups);
