@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
             // The current user is needed to tell which participant is the other one.
             DatabaseUser currentUser = ServerExtensions.SessionExtension.GetDatabaseUser(session);
 
-            if (String.IsNullOrEmpty(resultViewData.Name))
+            if (sourceEntity != null && String.IsNullOrEmpty(resultViewData.Name))
             {
                 // The first participant that is not the current user is picked, and a participant
                 // with no database user also counts as the other one. For example, in a chat
