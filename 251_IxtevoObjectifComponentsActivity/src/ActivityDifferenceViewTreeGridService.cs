@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                     // In a filtered customized view type, a baseline root with no current root of
                     // the same original id is dropped before matching and never shows as Deleted.
                     if (isFilteredCvt
-                        && sortedCurrentViewDatas.All(activity => TreeGridServiceBase.GetOriginalId(activity.EntityId) != TreeGridServiceBase.GetOriginalId(rootActivity.EntityId)))
+                        && (sortedCurrentViewDatas == null || sortedCurrentViewDatas.All(activity => TreeGridServiceBase.GetOriginalId(activity.EntityId) != TreeGridServiceBase.GetOriginalId(rootActivity.EntityId))))
                     {
                         sortedBaselineViewDatas.Remove(rootActivity);
                         continue;
