@@ -58,9 +58,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             }
 
             var cvt = entity as CustomizedViewType;
-            // In this path only the query's own Filter counts, while QueryTreeGrid looks at the
-            // filters of the child view types instead.
-            bool isFiltered = cvt != null && !String.IsNullOrEmpty (cvt.Filter);
+            // As in QueryTreeGrid, the filters of the child view types decide the flag.
+            bool isFiltered = cvt != null && cvt.ChildCustomizedViewTypeCompositions.Any (comp => !string.IsNullOrEmpty (comp.ChildCustomizedViewType.Filter));
             return CreateViewDatas (session, currentPpViewData, baselinePpViewData, isFiltered).FirstOrDefault();
         }
 
