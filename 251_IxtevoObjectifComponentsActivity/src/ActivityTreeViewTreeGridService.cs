@@ -523,14 +523,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                             viewData.DistributedBudget = childActivities.Sum(child => child.CumulatedBudget);
                         }
                     }
-
-                    // These three remaining planned figures are only set inside this branch. Rows
-                    // that fail the condition above keep whatever value they already had. For
-                    // example, 1000 planned minus 400 planned cumulated gives 600.
-                    viewData.RemainingInternalPersonalPlannedCosts = viewData.InternalPersonalPlannedCosts - viewData.InternalPersonalPlannedCumulatedCosts;
-                    viewData.RemainingExternalPersonalPlannedCosts = viewData.ExternalPersonalPlannedCosts - viewData.ExternalPersonalPlannedCumulatedCosts;
-                    viewData.AdditionalPlannedRemainingCosts = viewData.AdditionalPlannedCosts - viewData.AdditionalPlannedCumulatedCosts;
                 }
+
+                // These three remaining planned figures are set for every row. For example, 1000
+                // planned minus 400 planned cumulated gives 600.
+                viewData.RemainingInternalPersonalPlannedCosts = viewData.InternalPersonalPlannedCosts - viewData.InternalPersonalPlannedCumulatedCosts;
+                viewData.RemainingExternalPersonalPlannedCosts = viewData.ExternalPersonalPlannedCosts - viewData.ExternalPersonalPlannedCumulatedCosts;
+                viewData.AdditionalPlannedRemainingCosts = viewData.AdditionalPlannedCosts - viewData.AdditionalPlannedCumulatedCosts;
 
                 // The free budget is the cumulated budget less the part handed down to children.
                 // For example, 800 minus 500 gives 300. The result is negative when the children
