@@ -183,12 +183,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices.Cos
                 // bounded end is kept.
                 if (startDate == DateTime.MinValue || endDate == DateTime.MaxValue)
                 {
-                    var project = customizedViewType.GetElementContext(session) as Project;
-                    if (startDate == DateTime.MinValue)
+                    var project = customizedViewType?.GetElementContext(session) as Project;
+                    if (project != null && startDate == DateTime.MinValue)
                     {
                         startDate = project.RootActivities.Min(activity => activity.StartDate);
                     }
-                    if (endDate == DateTime.MaxValue)
+                    if (project != null && endDate == DateTime.MaxValue)
                     {
                         endDate = project.RootActivities.Max(activity => activity.EndDate);
                     }
