@@ -165,6 +165,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // 検索条件から使用行の日付範囲を抽出する
             var conditions = queryResult.TreeQuery.WhereCondition as CombinedCondition;
 
+            // The date conditions come inside a CombinedCondition. A where condition that is
+            // absent or a single condition gives no working dates.
+            if (conditions == null)
+            {
+                return Enumerable.Empty<DateTime>();
+            }
+
             // Only SimpleCondition entries directly inside the top-level CombinedCondition are
             // searched. A date condition nested deeper is not found, and the matching bound keeps
             // its default.
