@@ -152,9 +152,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
       foreach (ProjectCalendarViewData viewData in viewDatas)
       {
           // RootActivities is only set when a "RootActivities" composition returned a sub-result,
-          // so this line assumes that composition is always present on the view type; with no
-          // activities both project dates keep their default values.
-          if( viewData.RootActivities.Items.Count > 0 )
+          // so an unset collection is skipped; with no activities both project dates keep their
+          // default values.
+          if( viewData.RootActivities != null && viewData.RootActivities.Items.Count > 0 )
           {
             // The project spans from the earliest root activity start to the latest root activity
             // end, e.g. activities 3 Mar–10 Mar and 1 Mar–5 Mar give 1 Mar–10 Mar. Only top-level
