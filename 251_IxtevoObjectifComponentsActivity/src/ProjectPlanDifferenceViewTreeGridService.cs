@@ -91,15 +91,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             var ser = TreeQueryServiceFactory.GetTreeQueryService(session, 
                 typeof(ProjectPlanViewData).FullName);
 
-            // A null current revision queries at revision point 0. The baseline revision id is
-            // cast without a null check.
+            // A null current or baseline revision queries at revision point 0.
             var rev1 = queryDifferenceViewData.CurrentActivityRevisionId == null ? 0 :
                         ((RevisionEntityId)queryDifferenceViewData.CurrentActivityRevisionId).RevisionPointId;
             var currentQueryResult = (ProjectPlanViewData)ser.QueryTreeGrid(session, querySourceEntity,
                 rev1,
                 contextViewData: null, filter: filter);
 
-            var rev2 = ((RevisionEntityId)queryDifferenceViewData.BaselineActivityRevisionId).RevisionPointId;
+            var rev2 = queryDifferenceViewData.BaselineActivityRevisionId == null ? 0 :
+                        ((RevisionEntityId)queryDifferenceViewData.BaselineActivityRevisionId).RevisionPointId;
             // The baseline is queried at its revision with the where condition ignored. The flag
             // is set on the shared service after the current query and is not reset here.
             ser.IgnoreWhereCondition = true;
