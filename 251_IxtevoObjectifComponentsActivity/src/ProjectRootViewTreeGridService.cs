@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                             }
                             else
                             {
-                                viewAttributes = viewTypeComposition.ChildViewType.ViewAttributes.Where(attr => (base.Context as CustomizedViewType).CustomizedViewAttributes.Any(cusAttr => cusAttr.AttributeUuid == attr.AttributeUuid));
+                                viewAttributes = viewTypeComposition.ChildViewType.ViewAttributes.Where(attr => base.Context is CustomizedViewType && (base.Context as CustomizedViewType).CustomizedViewAttributes.Any(cusAttr => cusAttr.AttributeUuid == attr.AttributeUuid));
                             }
 
                             foreach(ViewAttribute viewAttribute in viewAttributes)
@@ -407,12 +407,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 }
             }
 
-            // If no hierarchy was resolved in the loop, the SQL service sets it for all view datas
+            // For view datas whose hierarchy was not resolved in the loop, the SQL service sets it
             // in one pass, reading each StereoTypeId and writing StereoTypeHierarchy.
-            if(!stereoTypeHierarchies.Any())
+            var viewDatasWithoutHierarchy = viewDatas.Where(vd => ((ProjectRootViewData)vd).StereoTypeHierarchy == null).ToList();
+            if(viewDatasWithoutHierarchy.Any())
             {
                 var sqlSvc = new StereoTypeSqlService(session.GetNHibernateSession());
-                sqlSvc.SetStereotypeHierarchy(viewDatas, "StereoTypeId", "StereoTypeHierarchy");
+                sqlSvc.SetStereotypeHierarchy(viewDatasWithoutHierarchy, "StereoTypeId", "StereoTypeHierarchy");
             }
 
             return viewDatas;
