@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// The id is compared as a string both here and against EntityId.Id later, so both
 				// must render the number in the same form.
 				var id = resultRow[entityIdAlias].ToString();
-				var hierachicalOwnerIds = (string)resultRow[entityHierarchicalOwnerIdAlias];
+				var hierachicalOwnerIds = resultRow[entityHierarchicalOwnerIdAlias] as string;
 				if (!string.IsNullOrWhiteSpace(hierachicalOwnerIds))
 				{
 					// RemoveEmptyEntries drops the empty pieces from leading, trailing or doubled
