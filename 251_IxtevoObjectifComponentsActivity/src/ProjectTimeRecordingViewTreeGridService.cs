@@ -508,11 +508,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         private IEnumerable<DateTime> GetWorkingDatesBySubQuery(ViewType viewType, TreeQuerySqlResult queryResult)
         {
             // The working dates are read back from the where condition of the RootCollection
-            // sub-query, so this method expects that composition to exist, its sub-result to be
-            // present, and its where condition to be a CombinedCondition.
+            // sub-query, so this method expects that composition to exist and its where condition
+            // to be a CombinedCondition. Without a sub-result, no working dates are returned.
             ViewTypeComposition composition = viewType.ChildViewTypeCompositions.FirstOrDefault(comp => comp.ChildRoleName == "RootCollection");
             string subKey = GetQueryKey(queryResult.TreeQuery, composition);
-            CombinedCondition condition = SubQueryResult(queryResult, subKey).TreeQuery.WhereCondition as CombinedCondition;
+            TreeQuerySqlResult subResult = SubQueryResult(queryResult, subKey);
+            if (subResult == null)
+            {
+                return Enumerable.Empty<DateTime>();
+            }
+            CombinedCondition condition = subResult.TreeQuery.WhereCondition as CombinedCondition;
             // Only direct SimpleCondition children named "StartDate" and "EndDate" are looked at.
             // Nested conditions and other property names are ignored.
             SimpleCondition startCondition = condition.SubConditions.FirstOrDefault(c => c is SimpleCondition && ((SimpleCondition)(c)).PropertyName == "StartDate") as SimpleCondition;
