@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         viewDatas.Add( viewData );
       }
    
-      var project = customizedViewType.GetElementContext( session ) as Project;
+      var project = customizedViewType?.GetElementContext( session ) as Project;
       // DefaultWorkingTimePerDay is taken only from a Project context; for any other context
       // element it keeps its default value.
       if ( project != null )
