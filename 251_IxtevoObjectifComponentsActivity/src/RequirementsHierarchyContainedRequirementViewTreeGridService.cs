@@ -367,6 +367,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // guards the typed foreach cast.
             foreach (RequirementsHierarchyContainedRequirementViewData viewData in viewDatas.Where(vd => vd is RequirementsHierarchyContainedRequirementViewData))
             {
+                if (viewData.TargetRequirement == null)
+                {
+                    continue;
+                }
+
                 var projectUserNames = new System.Collections.Generic.List<string>();
 
                 // A blank or whitespace-only user name does not skip its entry. It repeats the
