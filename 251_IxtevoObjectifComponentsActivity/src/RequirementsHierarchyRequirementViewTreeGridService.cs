@@ -368,9 +368,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			{
 				List<string> associatedUserNames = new List<string>();
 				// AssociatedProjectUserViews is only assigned when the AssociatedProjectUserViews
-				// sub query produced a result. This check on Items assumes the collection object
-				// itself is present.
-				if (item.AssociatedProjectUserViews.Items != null)
+				// sub query produced a result, so both the collection object and its Items are
+				// checked.
+				if (item.AssociatedProjectUserViews != null && item.AssociatedProjectUserViews.Items != null)
 				{
 					foreach (var associatedProjectUserView in item.AssociatedProjectUserViews.Items)
 					{
