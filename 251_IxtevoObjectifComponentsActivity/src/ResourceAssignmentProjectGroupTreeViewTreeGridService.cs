@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
             // This flattens the activity resources of all groups, so a single date range and a
             // single calculation serve every group in the result.
-            var resources = projectGroupViewDatas.SelectMany(pu => pu.ActivityResources.Items.Select(cur => cur));
+            var resources = projectGroupViewDatas.Where(pu => pu.ActivityResources != null).SelectMany(pu => pu.ActivityResources.Items.Select(cur => cur));
 
             // With no activity resources there is nothing to spread over days, so WorkloadsPerDay
             // stays unset.
@@ -176,6 +176,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             foreach (var entity in resultViewDatas)
             {                
+                if (entity.ActivityResources == null)
+                {
+                    continue;
+                }
                 // Each group gets only its own per-day values, selected by its entity id and its
                 // own activity resources.
                 entity.WorkloadsPerDay = new ViewDataCollection<ActivityResourceWorkloadPerDayViewData>(
