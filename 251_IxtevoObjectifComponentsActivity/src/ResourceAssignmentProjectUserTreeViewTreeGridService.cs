@@ -155,10 +155,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 projectUserViewDatas.Select(cur => cur.EntityId).ToList();
             
             // Deferred query: it is enumerated again by Count, Min and Max, and it reads
-            // ActivityResources, which is only set when the sub-query returned rows, so a user
-            // without that sub-result would make it fail.
+            // ActivityResources, which is only set when the sub-query returned rows, so users
+            // without that sub-result are skipped.
             IEnumerable<ResourceAssignmentActivityResourceTreeViewData> resources =
-                projectUserViewDatas.SelectMany(pu => pu.ActivityResources.Items.Select(cur => cur));
+                projectUserViewDatas.Where(pu => pu.ActivityResources != null).SelectMany(pu => pu.ActivityResources.Items.Select(cur => cur));
             
             // Min and Max below throw on an empty sequence, so this return is what keeps users
             // without any assignment from failing the calculation.
@@ -207,6 +207,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             foreach (ResourceAssignmentProjectUserTreeViewData projectUserViewData in resultViewDatas)
             {
+                if (projectUserViewData.ActivityResources == null)
+                {
+                    continue;
+                }
                 // The workload per day is built from the common calculation result for this one
                 // user and the user's own assignments.
                 var activityResourceWorkloadPerDay = ActivityResourceWorkloadPerDayService.CreateWorkloadPerDayValues(session, workloads, projectUserViewData.EntityId, projectUserViewData.ActivityResources.Items);
