@@ -197,8 +197,8 @@ public class UserResourceAssignmentUserTreeViewTreeGridService : TreeGridService
 				dateIntervalEnd = new DateTime(Math.Max(dateIntervalEnd.Ticks, projectUser.Project.RootActivities.Max(act => act.EndDate).Ticks));
 			}
 			// This adds every day in the project user's interval, in steps of one day from the
-			// start value. A 3 Jan to 5 Jan interval adds 3, 4 and 5 Jan.
-			for (DateTime workloadDate = dateIntervalStart; workloadDate <= dateIntervalEnd; workloadDate = workloadDate.AddDays(1)) {
+			// start day. A 3 Jan to 5 Jan interval adds 3, 4 and 5 Jan.
+			for (DateTime workloadDate = dateIntervalStart.Date; workloadDate <= dateIntervalEnd; workloadDate = workloadDate.AddDays(1)) {
 				// The Contains check keeps a day that an activity resource or an earlier project
 				// user already listed from being added twice. The comparison is on the full
 				// DateTime value.
