@@ -127,6 +127,13 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         if (curOrg == null || curOrg.ParentOrganization == targetOrganization ||
             curOrg.ParentOrganization == null)
           continue;
+        // An organization cannot be placed under itself or one of its own descendants.
+        if (IsParentOrganization(curOrg, targetOrganization))
+        {
+          throw new InvalidOperationException(string.Format(
+            "Organization {0} cannot be moved under itself or its descendant {1}",
+            curOrg.Name, targetOrganization.Name));
+        }
         if (!user.IsAdminInContext(curOrg.ParentOrganization) || !isAdminInTarget)
         {
           throw new InvalidOperationException(string.Format(
