@@ -76,11 +76,10 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             }
             catch (Exception)
             {
-                // The exception is swallowed here and null is returned, so the outer handler never
-                // sees failures from the operation itself.
+                // The failure is recorded on the output line and passed on to the outer handler.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
     }
 }
