@@ -236,6 +236,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             }
             catch (NullReferenceException)
             {
+                throw;
             }
 
             return Enumerable.Empty<string>();
