@@ -215,8 +215,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         }
 
         /// <summary>
-        /// True when added or changed elements were selected and an added entity is a hierarchical
-        /// query for a stereotype. Both checks look at AddedConflictEntityViewModels.
+        /// True when added or changed elements were selected and an added or changed entity is a
+        /// hierarchical query for a stereotype.
         /// </summary>
         private bool RefreshStereoTypeCacheOnComplete(
             ConflictBrowserViewModel conflictBrowserViewModel)
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
             // Workspaces have to be stereotype cache refreshed for changed hierarchical queries
             if (conflictBrowserViewModel.SelectedChangedElements > 0 && 
-                ContainsRelevantEntitiesForRefreshOfStereoTypeCache(conflictBrowserViewModel.AddedConflictEntityViewModels) )
+                ContainsRelevantEntitiesForRefreshOfStereoTypeCache(conflictBrowserViewModel.ChangedConflictEntityViewModels) )
             {
                 return true;
             }
