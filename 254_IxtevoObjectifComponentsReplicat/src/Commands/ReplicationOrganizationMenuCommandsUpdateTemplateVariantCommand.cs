@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// </summary>
     [CommandContextAttribute("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.OrganizationSettingsMenuViewModel")]
     [CommandPositionAttribute(100)]
-    [CommandRequiredAccessRightAttribute(AccessKind.None)]
+    [CommandRequiredAccessRightAttribute(AccessKind.All)]
     public class ReplicationOrganizationMenuCommandsUpdateTemplateVariantCommand
       : ViewModelCommand<ViewModel>
     {
