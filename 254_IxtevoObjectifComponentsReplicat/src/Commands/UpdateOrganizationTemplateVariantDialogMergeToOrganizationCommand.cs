@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
     /// conversation.
     /// </summary>
     [CommandPositionAttribute(200)]
-    [CommandRequiredAccessRightAttribute(AccessKind.None)]
+    [CommandRequiredAccessRightAttribute(AccessKind.Read)]
     public class UpdateOrganizationTemplateVariantDialogMergeToOrganizationCommand
       : ViewModelCommand<UpdateOrganizationTemplateVariantDialogModel>
     {
