@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         /// <inheritdoc cref="GenericViewModelCommand.CanExecute(ViewModel)" />
         public override bool CanExecute(ViewModel contextViewModel)
         {
-            // Only a null view model is rejected; EntityId is read below without a null check.
-            if (contextViewModel == null)
+            // A null view model or one without an entity id is rejected.
+            if (contextViewModel == null || contextViewModel.EntityId == null)
             {
                 return false;
             }
