@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             // The count before the change is compared with the count after; only a change between
             // zero and nonzero matters here, since "subtreeCountAsBool < subtreeCount" below is
             // passed on as the new disabled flag for the next delete conflict in the chain.
-            if (subtreeCountAsBool == subtreeCount)
+            if ((subtreeCountAsBool == 0) == (subtreeCount == 0))
             {
                 return;
             }
@@ -114,6 +114,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             switch (context.SelectionState)
             {
                 case SelectionState.NOT_MARKED:
+                    return SelectionState.MARKED;
+                case SelectionState.MARKED:
                     return SelectionState.MARKED;
                 case SelectionState.INDIRECT_CASCADED:
                     return SelectionState.CASCADED;
