@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
         private bool _isFullSystemExport;
         private bool _isExportInProgress;
 
-        private static bool _updateOnSynchronized;
+        private static readonly HashSet<ViewModel> _updateOnSynchronized = new HashSet<ViewModel>();
 
         private static bool _suspendIsMarkedThreeStateUpdate;
 
@@ -286,12 +286,12 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             System.ComponentModel.PropertyChangedEventArgs e)
         {
             var model = (ViewModel)sender;
-            // Lazy children are loaded in two steps: this property arrives first and only arms the
-            // flag. The new children are wired up later, when the node next reports the
+            // Lazy children are loaded in two steps: this property arrives first and only marks the
+            // node. The new children are wired up later, when the node next reports the
             // Synchronized state.
             if (e.PropertyName == "AreLazyChildrenLoaded")
             {
-                _updateOnSynchronized = true;
+                _updateOnSynchronized.Add(model);
                 return;
             }
             
@@ -301,7 +301,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
                 // so checking a collapsed package also covers the children loaded later. Each
                 // child is subscribed here, which is why changes to nested nodes reach this
                 // handler at all.
-                if (_updateOnSynchronized &&
+                if (_updateOnSynchronized.Contains(model) &&
                     model.ViewModelState == ViewModelState.Synchronized)
                 {
                     foreach (var child in model.GetAllChildren())
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
                         }
                         child.PropertyChanged += ViewModelPropertyChanged;
                     }
-                    _updateOnSynchronized = false;
+                    _updateOnSynchronized.Remove(model);
                     return;
                 }
             }
@@ -380,7 +380,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             
             if (viewModel != null  && !(viewModel is ExportPackagesDialogModel))
             {
-                var children = viewModel.GetAllChildren();
+                var children = viewModel.GetAllChildren().Where(c => c != null).ToList();
                 // A parent with no children meets the first All check, so it becomes false.
                 if (children.All(c => c.IsMarkedThreeState.HasValue && !c.IsMarkedThreeState.Value))
                 {
