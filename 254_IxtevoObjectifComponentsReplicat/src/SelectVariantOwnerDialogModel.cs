@@ -33,13 +33,14 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 
       /// <summary>
       /// Merges root activities and the system package roots into one list for the tree.
-      /// SystemPackagesView must be set first, otherwise this throws on null.
+      /// SystemPackagesView must be set first; when it is null only the root activities are listed.
       /// </summary>
       private void InitSubElements()
       {
          ObservableCompositeList subElements = new ObservableCompositeList();
          subElements.AddList(RootActivities);
-         subElements.AddList(SystemPackagesView.RootPackages);
+         if (SystemPackagesView != null)
+            subElements.AddList(SystemPackagesView.RootPackages);
          _subElements = subElements;
       }
 
