@@ -31,6 +31,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             {
                 throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
             }
+            if (wrapper.Instance == null)
+            {
+                return null;
+            }
             IDomainDependencyRevision revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // Aggregations share the dependency revision interface with port relationships; the
             // literal full type name is the only discriminator here and must match the wrapper
