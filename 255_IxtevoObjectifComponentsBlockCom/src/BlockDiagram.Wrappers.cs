@@ -33,6 +33,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 			if(revisionPointId == 0) {
 				throw new System.ArgumentException("RevisionPointId is not set.", "revisionPointId");
 			}	
+			if(wrapper.Instance == null) {
+				return null;
+			}
 			var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
 			// Only an exact BlockDiagram subtype name is wrapped; a revision of another subtype
 			// gives null.
