@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // The lookup is not limited to one element kind, so the subtype check below filters
             // the result.
-            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+            var revision = wrapper.Instance?.GetRevisionByRevisionPointId(session, revisionPointId);
 
             // The exact, case-sensitive, namespace-qualified FlowPortPart name must match the
             // stored subtype, so renaming or moving the class stops matches for old versions.
