@@ -36,6 +36,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
             }
 
+            if (wrapper.Instance == null)
+            {
+                return null;
+            }
+
             // Null comes back both when no version exists and when the version found belongs to
             // another subtype. Callers cannot tell these cases apart.
             var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
