@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             {
                 throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
             }
-            IAbstractDiagramNodeRevision revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
+            IAbstractDiagramNodeRevision revision = wrapper.Instance == null ? null : wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // Node revisions of every subtype share one interface, so the literal type name is
             // what separates them; it must follow any rename of the wrapper class.
             if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortNode")
