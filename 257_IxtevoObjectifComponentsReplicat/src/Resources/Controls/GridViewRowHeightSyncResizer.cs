@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Resour
             foreach (GridViewRowHeightSyncResizer grdResizer in GetResizers(true))
             {
                 FrameworkElement element = grdResizer;
-                element.Height = InitialActualHeight;
+                element.Height = grdResizer.InitialActualHeight;
                 element.Width = double.NaN;
             }
         }
