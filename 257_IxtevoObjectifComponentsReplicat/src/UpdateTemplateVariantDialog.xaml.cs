@@ -236,9 +236,10 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml
 
                   if (!string.IsNullOrEmpty(quickLoadUrl))
                   {
-                    // Drops the six characters of "url=//", so the page is loaded from
-                    // "host/page.html". Only the first matching meta tag is followed.
-                    htmlDoc = web.Load(quickLoadUrl.Remove(0, 6));
+                    // Drops the four characters of "url=" and prefixes the scheme of the description
+                    // page, so the page is loaded from "scheme://host/page.html". Only the first
+                    // matching meta tag is followed.
+                    htmlDoc = web.Load(detailsUrlBuilder.Scheme + ":" + quickLoadUrl.Remove(0, 4));
                     break;
                   }
                 }
