@@ -62,9 +62,9 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.MTUTIL
                 throw new Exception("invalid index");
             }
 
-            // Inserts before the given position rather than replacing it, so Count grows by one.
-            // For example, putref_Item(1, x) on [a, b] gives [x, a, b].
-            _vector.Insert(in_lIndex-1, newVal);
+            // Replaces the item at the given position, so Count stays the same.
+            // For example, putref_Item(1, x) on [a, b] gives [x, b].
+            _vector[in_lIndex-1] = newVal;
         }
 
         public int Count

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.MTUTIL
     }
 
     /// <summary>
-    /// List addressed by 1-based positions. Unlike ObjectArrayList, put and putref replace the
+    /// List addressed by 1-based positions. As in ObjectArrayList, put and putref replace the
     /// element in place.
     /// </summary>
     public class VariantArrayList : IVariantArrayList
