@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.MTUTIL
             get
             {
 
-                ICollection keys = new Collection();
+                Collection keys = new Collection();
                 foreach (string keyName in i_pHKey.GetSubKeyNames())
                 {
                     keys.Add(keyName, keyName, keyName);
