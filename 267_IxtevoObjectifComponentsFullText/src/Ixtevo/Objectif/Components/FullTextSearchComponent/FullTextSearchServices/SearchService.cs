@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchServi
 			Type entityType = EntityService.GetKnownEntityTypes().FirstOrDefault(t => t.FullName == contextStereoType.ObjectiFType);
 
 			// Property types are searched as class properties.
-			if (entityType != null && entityType.IsAssignableFrom(typeof(IProperty)))
+			if (entityType != null && typeof(IProperty).IsAssignableFrom(entityType))
 			{
 				return typeof(IClassProperty);
 			}
