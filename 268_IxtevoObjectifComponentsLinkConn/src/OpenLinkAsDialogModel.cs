@@ -88,12 +88,15 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
         }
 
         /// <summary>
-        /// Only Name is written back to the view data; OpenAsGoToDefinitionElement and
-        /// IsDiagramLink are read from it but never returned.
+        /// Writes OpenAsGoToDefinitionElement, Name and IsDiagramLink back to the view data.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData)
         {
-            ((OpenLinkAsDialogData)viewData).Name = Name;
+            var data = ((OpenLinkAsDialogData)viewData);
+
+            data.OpenAsGoToDefinitionElement = OpenAsGoToDefinitionElement;
+            data.Name = Name;
+            data.IsDiagramLink = IsDiagramLink;
         }
 
         protected override IEnumerable<EntityId> GetObservedEntityIds()
