@@ -489,10 +489,10 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
                         ContextName = contextName
                     };
 
-                    // For projects and organizations use the context entityId
-                    if (productlineLink.ReferencedElement.EntitySuperTypeId == ProjectTypeId || productlineLink.ReferencedElement.EntitySuperTypeId == OrganizationTypeId)
+                    // A project or organization is its own context (ContextEntityId is null for one that is linked directly)
+                    if (productlineLink.ReferencedElement.EntityTypeId == ProjectTypeId || productlineLink.ReferencedElement.EntityTypeId == OrganizationTypeId)
                     {
-                        productlineLink.Context = elementLink.ContextEntityId;
+                        productlineLink.Context = productlineLink.ReferencedElement;
                         productlineLink.ContextName = elementLink.Name;
                     }
 
