@@ -75,11 +75,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml
             
             // Filterkriterium ist nur ein Wert,
             // x mit Name und Initial, y nur ein Wert -> Wenn x == y dann ist der Eintrag erfüllt
-            if (xValues.Length == 2 && yValues.Length == 1)
+            if (xValues.Length >= 2 && yValues.Length == 1)
             {
                 // Example: "ab,anna" against "anna" matches on the name part and returns 0.
-                if (nsComparer.Compare(xValues[0], yValues[0]) == 0 || 
-                    nsComparer.Compare(xValues[1], yValues[0]) == 0)
+                if (xValues.Any(xValue => nsComparer.Compare(xValue, yValues[0]) == 0))
                 {
                     return 0;
                 }
