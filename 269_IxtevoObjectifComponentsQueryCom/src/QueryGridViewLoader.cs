@@ -660,9 +660,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
 
                     unboundField.Settings.EditorType = typeof(XamDateTimeEditor);
                     unboundField.Settings.EditAsType = typeof(DateTime);
-                    // DateTime columns always use the date-only selector here, while Date columns
-                    // below use the column's own DateTimeFormat.
-                    unboundField.Settings.EditorStyleSelector = GetDateTimeStyleSelector(DateTimeFormat.Date, columnViewModel.ReadOnly);
+                    // DateTime columns use the column's own DateTimeFormat, as Date columns below do.
+                    unboundField.Settings.EditorStyleSelector = GetDateTimeStyleSelector(columnViewModel.DateTimeFormat, columnViewModel.ReadOnly);
 
                     // UTC values are shown converted to local time.
                     if (columnViewModel.IsUtc) {
