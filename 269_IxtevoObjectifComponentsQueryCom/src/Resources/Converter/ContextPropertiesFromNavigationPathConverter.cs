@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Converte
                 // reads the result, not during Convert.
                 var properties = (values[0] as ListCollectionView).SourceCollection
                                                     .Cast<KeyValuePair<string, ContextFilterPropertyViewModel>>()
-                                                    .Where(p => p.Key == navigationPath.Value)
+                                                    .Where(p => navigationPath != null && p.Key == navigationPath.Value)
                                                     .OrderBy(p => p.Value.PropertyName);
                 return properties.Select(p => p.Value.PropertyName);
             }
