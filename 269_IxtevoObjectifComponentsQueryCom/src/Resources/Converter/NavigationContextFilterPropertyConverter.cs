@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Converte
 
 		protected override Freezable CreateInstanceCore()
 		{
-			return new NavigationPropertyConverter();
+			return new NavigationContextFilterPropertyConverter();
 		}
 	}
 }
