@@ -20,12 +20,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Converte
             // other shape gives null.
             if (values.Count() == 2 && values[1] is IEnumerable<XmlNode> navPaths && values[0] is ListCollectionView collections)
             {
-                // An empty node list yields null here and makes the filter throw when it reads
-                // Value.
+                // An empty node list yields null here, and then no property matches.
                 var navigationPath = navPaths.FirstOrDefault();
                 return collections
                     .SourceCollection.Cast<KeyValuePair<string, QueryPropertyViewModel>>()
-                    .Where(p => p.Key == navigationPath.Value)
+                    .Where(p => navigationPath != null && p.Key == navigationPath.Value)
                     .OrderBy(p => p.Value.PropertyName);
             }
 
