@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Views
             }
             // Store the selection as it was before the change, as an attached value on the grid
             // itself.
-            SetPreviouslySelectedRecords(xamDataGrid, xamDataGrid.SelectedItems.Records.OfType<DataRecord>());
+            SetPreviouslySelectedRecords(xamDataGrid, xamDataGrid.SelectedItems.Records.OfType<DataRecord>().ToList());
         }
 
         private void XamDataGridSelectedItemsChanged(object sender, SelectedItemsChangedEventArgs e)
