@@ -61,9 +61,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Active
                 // The default filter keeps person objects of class user. objectClass=user alone
                 // would also match computer accounts, because the computer class derives from
                 // user.
-                string filter = string.IsNullOrEmpty (usersFilter) ? "(&(objectClass=user)(objectCategory=CN=Person,CN=Schema,CN=Configuration))" : usersFilter;
+                string filter = string.IsNullOrEmpty (usersFilter) ? "(&(objectClass=user)(objectCategory=person))" : usersFilter;
                 _logger.Info ("Filter = " + filter);
-                string [] propertiesToLoad = new string [] { "sAMAccountName", "Name", "cn", "member", "objectSid" };
+                string [] propertiesToLoad = new string [] { "sAMAccountName", "Name", "cn", "member", "objectSid", "userAccountControl" };
                 List<DomainUserInfo> users = new List<DomainUserInfo> ();
 
                 using (DirectoryEntry entry = new DirectoryEntry ("LDAP://" + domainInfo.DomainName))
@@ -645,6 +645,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Active
         }
         private static void AddFoundADUsers (Dictionary<string, string> importPropertyMappings, DirectorySearcher findDomainUserDirectorySearcher, List<DomainUserInfo> domainUsers)
         {
+            AddFoundADUsers (importPropertyMappings, findDomainUserDirectorySearcher, domainUsers, new HashSet<string> (StringComparer.OrdinalIgnoreCase));
+        }
+
+        private static void AddFoundADUsers (Dictionary<string, string> importPropertyMappings, DirectorySearcher findDomainUserDirectorySearcher, List<DomainUserInfo> domainUsers, HashSet<string> visitedMembers)
+        {
             SearchResultCollection searchResults;
             try
             {
@@ -674,9 +679,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Active
                     if (isAlreadySaved) { continue; }
 
                     // CreateDomainUserInfo returns null when the result has no distinguishedName
-                    // value. That null is added to the list as it stands.
+                    // value. Such a result is not added to the list.
                     var newDomainUserInfo = CreateDomainUserInfo(groupOrUser);
-                    domainUsers.Add (newDomainUserInfo);
+                    if (newDomainUserInfo != null) domainUsers.Add (newDomainUserInfo);
                 }
 
                 // (&(objectCategory=group)(groupType:1.2.840.113556.1.4.803:=2))
@@ -688,6 +693,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Active
                     {
                         var memberStr = (string) member;
                         if (memberStr == null) continue;
+                        if (!visitedMembers.Add (memberStr)) continue;
                         if (domainUsers.Select (name => name.Name).Contains (memberStr)) continue;
                         
                         // Each member value is used as the path of a new search root, so a nested
@@ -698,7 +704,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.Active
                         findDomainUserDirectorySearcher2.Filter = "(|(&(objectCategory=group)(groupType:1.2.840.113556.1.4.803:=2)(member=*))(&(objectCategory=person)(objectClass=user)))";
                         ActiveDirectoryImportHelper.InitAdditionalActiveDirectoryPropertiesToLoad (findDomainUserDirectorySearcher2, importPropertyMappings);
                         findDomainUserDirectorySearcher2.SearchScope = SearchScope.Subtree;
-                        AddFoundADUsers (importPropertyMappings, findDomainUserDirectorySearcher2, domainUsers);
+                        AddFoundADUsers (importPropertyMappings, findDomainUserDirectorySearcher2, domainUsers, visitedMembers);
                     }
                 }
             }
