@@ -136,29 +136,31 @@ public partial class BackstageService
     }
 
     /// <summary>
-    /// Checks the tree depth first and returns true as soon as a nested organisation or this list
-    /// holds a project. Only the first organisation in the list is examined before returning, and
-    /// that one is removed when neither it nor its children have projects.
+    /// Checks the tree depth first and returns true when a nested organisation or this list
+    /// holds a project. Every organisation in the list is examined, and each one is removed when
+    /// neither it nor its children have projects.
     /// </summary>
     static bool RemoveOrganizationsWithoutProjects(List<SelectProjectsOrganizationViewData> organizations)
     {
+        bool anyHasProjects = false;
         // Iterates over a copy because the list can be changed inside the loop.
         foreach (var subOrg in organizations.ToList())
         {
             if (RemoveOrganizationsWithoutProjects(subOrg.ChildOrganizations.Items))
             {
-                return true;
+                anyHasProjects = true;
+                continue;
             }
 
             if (subOrg.ChildProjects.Items.Any())
             {
-                return true;
+                anyHasProjects = true;
+                continue;
             }
 
             organizations.Remove(subOrg);
-            return false;
         }
-        return false;
+        return anyHasProjects;
     }
 
     internal static List<Filter> GetOrganizationFilterForCreateOfProjectOrOrganization(DatabaseUser databaseUser, User user)
