@@ -537,7 +537,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             selectedTemplate = session.QueryEntity<Organization>(createOrganizationViewData.SelectedTemplateId);
             Guid selectedTemplateParentGuid = selectedTemplate.ParentOrganization != null ? selectedTemplate.ParentOrganization.Uuid : Guid.Empty;
 
-            var organizationToOwnerOrganizationMapping = InitCreateOrganizationToOwnerOrganizationMapping(selectedTemplate.Uuid.ToString(), topmostOrganization);
+            var organizationToOwnerOrganizationMapping = InitCreateOrganizationToOwnerOrganizationMapping(selectedTemplate.Uuid.ToString(), ownerOrganization);
 
             var organizationCreationInfo = InitOrganizationCreationInfo(createOrganizationViewData
                                                                         , topmostOrganization
