@@ -2504,6 +2504,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 throw new ArgumentNullException("contextEntity");
             }
 
+            var editDatabaseUser = SessionExtension.GetDatabaseUser(session);
+            if (!editDatabaseUser.CanEditDatabaseUsers() && editDatabaseUser != databaseUser)
+            {
+                throw new Exception(string.Format("_MESSAGE_|CoreComponent_Exceptions_UserHasInsufficientRightsForOperation|{0}", editDatabaseUser.Login));
+            }
+
             var dialogViewData = inputViewDatas.FirstOrDefault() as DatabaseUserPasswordResetRequestViewData;
             var newPassword = dialogViewData?.NewPassword;
             if (string.IsNullOrEmpty(newPassword))
@@ -2626,6 +2632,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             if (databaseUser == null)
             {
                 throw new ArgumentException("Context must be database user", nameof(contextEntity));
+            }
+
+            var editDatabaseUser = SessionExtension.GetDatabaseUser(session);
+            if (!editDatabaseUser.CanEditDatabaseUsers() && editDatabaseUser != databaseUser)
+            {
+                throw new Exception(string.Format("_MESSAGE_|CoreComponent_Exceptions_UserHasInsufficientRightsForOperation|{0}", editDatabaseUser.Login));
             }
 
             if (inputViewDatas == null)
