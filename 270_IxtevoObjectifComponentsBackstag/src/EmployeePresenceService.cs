@@ -154,6 +154,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 throw new ArgumentException("current user is null");
             }
 
+            if (currentUser != session.GetDatabaseUserOrDefault())
+            {
+                throw new Exception("EmployeePresenceService_Exception_NoGrantedRights");
+            }
+
             if (createEntity)
             {
                 if (currentUser.EmployeePresence == null)
