@@ -121,6 +121,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             Project project)
         {
             AddSelectedHolidaysToProjectEntity(session, importRegionHolidaysDialogData, project);
+            RecalculateProjectActivities(session, project);
         }
 
         private void RecalculateUserCalendar(RiaSession session, ImportRegionHolidaysDialogData importRegionHolidaysDialogData,
