@@ -116,6 +116,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             var userBoards = user.GetUserBoards(session);
             UserBoard userBoard = userBoards.FirstOrDefault();
+            if (userBoard == null)
+            {
+                throw new Exception("_MESSAGE_|UserBoardService_Exceptions_NoUserBoard"); 
+            }
 
             RemoveNotAccessibleProjectsFromUserBoard(session, user, userBoard);
 
@@ -518,7 +522,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                     };
                     session.SaveOrUpdate(tileGroup);
                     isNew = true;
-                    tileIndex = 0;
                 }
             }
             else
