@@ -52,6 +52,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
                 else
                 {
                     projectUser = EntityService.QueryEntity<ProjectUser>(session, replacingUser.ProjectUserId);
+                    if (projectUser != null && !currentUser.CanEditProjectUsers(projectUser.Project))
+                    {
+                        throw new Exception(string.Format("_MESSAGE_|CoreComponent_Exceptions_UserHasInsufficientRightsForOperation|{0}", currentUser.Login));
+                    }
                 }
 
                 ViewDataServiceFactory.SaveOwnedEntityList(session, projectUser, projectUser.Calendars,
