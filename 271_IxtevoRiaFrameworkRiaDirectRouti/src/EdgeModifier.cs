@@ -149,7 +149,7 @@ namespace Ixtevo.RiaFramework.RiaDirectRouting
             if (waypointIndexToPreserve < tempList.Count - 2)
             {
                 int lastIndex = -1;
-                for (int i = tempList.Count - 1; i > waypointIndexToPreserve; i--)
+                for (int i = tempList.Count - 2; i > waypointIndexToPreserve; i--)
                 {
                     if (CanRemoveOtherWaypoint(newMovedWaypointPosition, tempList[i], 1))
                     {
