@@ -322,12 +322,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalServices
                 {
                     stakeholder.Instance.AssertWriteAccessKind(session);
 
-                    // The element context is re-resolved and its create right re-checked only when
-                    // a stakeholder's hierarchical owner id does not start with the last checked
-                    // context's id; stakeholders under the same context reuse the earlier check.
-                    if (context == null || !stakeholder.Instance.HierarchicalOwnerId.StartsWith(context.HierarchicalOwnerId))
+                    // The element context is resolved for every stakeholder and its create right
+                    // re-checked only when it differs from the last checked context; stakeholders
+                    // under the same context reuse the earlier check.
+                    var stakeholderContext = stakeholder.Instance.GetElementContext(session);
+                    if (context == null || stakeholderContext.Id != context.Id)
                     {
-                        context = stakeholder.Instance.GetElementContext(session);
+                        context = stakeholderContext;
                         context.AssertStereoTypeHasCreateAccessKind(session, stereotypeToCreateRelationship);
                     }
 
@@ -411,9 +412,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalServices
                     var stakeholder = EntityService.QueryEntity<Stakeholder>(session, inputViewData.EntityId);
                     stakeholder.Instance.AssertWriteAccessKind(session);
 
-                    if (context == null || !stakeholder.Instance.HierarchicalOwnerId.StartsWith(context.HierarchicalOwnerId))
+                    var stakeholderContext = stakeholder.Instance.GetElementContext(session);
+                    if (context == null || stakeholderContext.Id != context.Id)
                     {
-                        context = stakeholder.Instance.GetElementContext(session);
+                        context = stakeholderContext;
                         context.AssertStereoTypeHasCreateAccessKind(session, stereotypeToCreateRelationship);
                     }
 
