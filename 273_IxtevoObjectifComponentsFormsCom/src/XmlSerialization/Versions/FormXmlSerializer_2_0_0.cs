@@ -851,6 +851,20 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                 formControl.MinHeight = minHeight;
             }
 
+            attribute = reader.GetAttribute("MaxWidth");
+            formControl.MaxWidth = null;
+            if (long.TryParse(attribute, NumberStyles.Integer, CultureInfo.InvariantCulture, out long maxWidth))
+            {
+                formControl.MaxWidth = maxWidth;
+            }
+
+            attribute = reader.GetAttribute("MaxHeight");
+            formControl.MaxHeight = null;
+            if (long.TryParse(attribute, NumberStyles.Integer, CultureInfo.InvariantCulture, out long maxHeight))
+            {
+                formControl.MaxHeight = maxHeight;
+            }
+
             formControl.ToolTip = reader.GetAttribute("ToolTip");
             if (strict && formControl.ToolTip == null)
             {
@@ -1891,9 +1905,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
                     // Only TabPage elements are expected after the TabControl's binding blocks.
                     // The cast fails if the recursion returns a Panel or GroupBox here.
+                    var isEmptyTabControl = reader.IsEmptyElement;
                     reader.ReadStartElement("TabControl");
-                    DeserializeAllBindingTypes(tabControl, reader, strict);
-                    while (reader.NodeType != XmlNodeType.EndElement)
+                    if (!isEmptyTabControl)
+                    {
+                        DeserializeAllBindingTypes(tabControl, reader, strict);
+                    }
+
+                    while (!isEmptyTabControl && reader.NodeType != XmlNodeType.EndElement)
                     {
                         tabControl.TabPages.Add((FormControlTabPageViewData)DeserializeRecursive(reader, deserializeDesignerProperties, strict));
                     }
