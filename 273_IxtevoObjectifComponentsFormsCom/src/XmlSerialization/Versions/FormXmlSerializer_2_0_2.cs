@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 				: "Bindings");
 			foreach (BindingViewData binding in formControl.Bindings.Items.Where(binding => !string.IsNullOrEmpty(binding.Key) && !string.IsNullOrEmpty(binding.Name)))
 			{
-				if (binding.Key.StartsWith("AlwaysRequestedProperty_") && (formControl.Bindings.Items.FirstOrDefault(bind => bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) != binding))
+				if (binding.Key.StartsWith("AlwaysRequestedProperty_") && (formControl.Bindings.Items.FirstOrDefault(bind => bind.Key != null && bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) != binding))
 					continue;
 
 				writer.WriteStartElement("Binding");
@@ -851,6 +851,20 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 				{
 					formControl.MinHeight = tryParseResultMinHeight;
 				}
+			}
+			string sMaxWidth = reader.GetAttribute("MaxWidth");
+			formControl.MaxWidth = null;
+			Int64 tryParseResultMaxWidth;
+			if (Int64.TryParse(sMaxWidth, System.Globalization.NumberStyles.Integer, CultureInfo.InvariantCulture, out tryParseResultMaxWidth))
+			{
+				formControl.MaxWidth = tryParseResultMaxWidth;
+			}
+			string sMaxHeight = reader.GetAttribute("MaxHeight");
+			formControl.MaxHeight = null;
+			Int64 tryParseResultMaxHeight;
+			if (Int64.TryParse(sMaxHeight, System.Globalization.NumberStyles.Integer, CultureInfo.InvariantCulture, out tryParseResultMaxHeight))
+			{
+				formControl.MaxHeight = tryParseResultMaxHeight;
 			}
 			formControl.ToolTip = reader.GetAttribute("ToolTip");
 			if ( strict && formControl.ToolTip == null ) throw new XmlException("Could not read attribute ToolTip.", null, ((IXmlLineInfo)reader).LineNumber, ((IXmlLineInfo)reader).LinePosition);
@@ -1726,10 +1740,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
 					// The element-name check makes this throw if the reader is not positioned on
 					// the TabControl start element.
+					bool isEmptyTabControl = reader.IsEmptyElement;
 					reader.ReadStartElement("TabControl");
-					DeserializeAllBindingTypes(tabControl, reader, strict);
+					if ( !isEmptyTabControl ) DeserializeAllBindingTypes(tabControl, reader, strict);
 
-					while ( reader.NodeType != XmlNodeType.EndElement)
+					while ( !isEmptyTabControl && reader.NodeType != XmlNodeType.EndElement)
 					{
 						// Every child of a TabControl goes through the panel factory and is then
 						// cast to a tab page. A Panel or GroupBox child therefore fails the cast,
