@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 				// Use only one selected binding rule (the first) for an AlwaysRequestedProperty.
 				if (binding.Key.StartsWith("AlwaysRequestedProperty_") &&
 					formControl.Bindings.Items.FirstOrDefault(
-						bind => bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) != binding)
+						bind => bind.Key != null && bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) != binding)
 				{
 					continue;
 				}
@@ -649,8 +649,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 			// instead of failing.
 			formControl.Width = DeserializeProperty<long?>("Width", null, null, reader, false);
 			formControl.MinWidth = DeserializeProperty<long?>("MinWidth", null, null, reader, false);
+			formControl.MaxWidth = DeserializeProperty<long?>("MaxWidth", null, null, reader, false);
 			formControl.Height = DeserializeProperty<long?>("Height", null, null, reader, false);
 			formControl.MinHeight = DeserializeProperty<long?>("MinHeight", null, null, reader, false);
+			formControl.MaxHeight = DeserializeProperty<long?>("MaxHeight", null, null, reader, false);
 			formControl.ToolTip = DeserializeProperty<string>("ToolTip", null, null, reader, strict);
 		}
 
