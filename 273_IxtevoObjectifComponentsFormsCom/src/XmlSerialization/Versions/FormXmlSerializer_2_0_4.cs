@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                 // first one for each Name is written. The comparison is by reference, so a later
                 // binding with the same Name is skipped even if it is otherwise identical.
                 if (binding.Key.StartsWith("AlwaysRequestedProperty_") &&
-                    formControl.Bindings.Items.FirstOrDefault(bind => bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) != binding)
+                    formControl.Bindings.Items.FirstOrDefault(bind => bind.Key != null && bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) != binding)
                 {
                     // Only serialize the first always requested property with the same name. The other ones will not have any meaning anyway.
                     continue;
@@ -739,6 +739,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
             formControl.MinWidth = this.DeserializeProperty<long?>("MinWidth", null, null, reader, strict: false);
             formControl.Height = this.DeserializeProperty<long?>("Height", null, null, reader, strict: false);
             formControl.MinHeight = this.DeserializeProperty<long?>("MinHeight", null, null, reader, strict: false);
+            formControl.MaxWidth = this.DeserializeProperty<long?>("MaxWidth", null, null, reader, strict: false);
+            formControl.MaxHeight = this.DeserializeProperty<long?>("MaxHeight", null, null, reader, strict: false);
             formControl.ToolTip = this.DeserializeProperty<string>("ToolTip", null, null, reader, strict);
         }
 
@@ -1351,13 +1353,17 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                                                                     };
                     }
 
-                    // This requires a non-empty TabControl element. The bindings and TabPage
-                    // children follow inside it.
+                    // For a non-empty TabControl element, the bindings and TabPage children
+                    // follow inside it.
+                    var isEmptyTabControl = reader.IsEmptyElement;
                     reader.ReadStartElement("TabControl");
 
-                    this.DeserializeAllBindingTypes(tabControl, reader, strict);
+                    if (!isEmptyTabControl)
+                    {
+                        this.DeserializeAllBindingTypes(tabControl, reader, strict);
+                    }
 
-                    while (reader.NodeType != XmlNodeType.EndElement)
+                    while (!isEmptyTabControl && reader.NodeType != XmlNodeType.EndElement)
                     {
                         // Every remaining child is cast to a tab page. A Panel or GroupBox here
                         // would fail the cast and abort deserialization.
