@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.FilterOper
         public string PropertyName { get; set; }
         public string AdditionalValueName { get; set; }
 
-        protected override string DefaultDisplayName => "cotains";
+        protected override string DefaultDisplayName => "does not contain";
 
         public override bool RequiresFilteringInput => true;
 
