@@ -191,6 +191,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
             }
 
             var columnKey = gridColumnViewModel.Key;
+            index = Math.Min(index, _dataGridColumns.Count);
             // A key starting with '|' gives IndexOf 0 and is treated as an ungrouped column.
             if (columnKey.IndexOf("|") > 0)
             {
@@ -253,8 +254,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                         else
                         {
                             var secondGroupKey = $"{columnKeyParts[0]}|{columnKeyParts[1]};{columnKey}";
-                            secondGroupColumn = firstGroupColumn.Columns.FirstOrDefault(c => c.Key.StartsWith(secondGroupKey)) as GroupColumn;
-                            GroupColumnAdded?.Invoke(secondGroupColumn);
+                            secondGroupColumn = firstGroupColumn.Columns.FirstOrDefault(c => c.Key.StartsWith($"{columnKeyParts[0]}|{columnKeyParts[1]};")) as GroupColumn;
                             if (secondGroupColumn == null)
                             {
                                 secondGroupColumn = new GroupColumn
@@ -264,6 +264,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                                     HeaderText = columnKeyParts[1],
                                     CellStyle = currentColumn.CellStyle
                                 };
+
+                                GroupColumnAdded?.Invoke(secondGroupColumn);
 
                                 firstGroupColumn.Columns.Add(secondGroupColumn);
                             }
@@ -282,7 +284,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                         if (firstGroupColumn == null || !firstGroupColumn.Key.StartsWith(columnKeyParts[0]))
                         {
                             var firstNestedGroupKey = $"{columnKeyParts[0]};{columnKey}";
-                            firstGroupColumn = _dataGridColumns.FirstOrDefault(grpCol => grpCol.Key == firstNestedGroupKey) as GroupColumn;
+                            firstGroupColumn = _dataGridColumns.FirstOrDefault(grpCol => grpCol is GroupColumn && grpCol.Key.StartsWith($"{columnKeyParts[0]};")) as GroupColumn;
                             if (firstGroupColumn == null)
                             {
                                 firstGroupColumn = new GroupColumn
