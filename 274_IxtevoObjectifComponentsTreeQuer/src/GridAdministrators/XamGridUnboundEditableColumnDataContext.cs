@@ -60,8 +60,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
         }
 
         /// <summary>
-        /// Raises this class's own PropertyChanged event, so listeners must subscribe to this event
-        /// rather than one declared on the base class.
+        /// Raises this class's own PropertyChanged event and the one declared on the base class,
+        /// so listeners on either event are notified.
         /// </summary>
         protected override void OnPropertyChanged(string propertyName)
         {
@@ -69,6 +69,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
+            base.OnPropertyChanged(propertyName);
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
