@@ -385,8 +385,9 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
 
         private XamGridColumnFeatures GetOrCreateXamGridColumnFeatures(TColumnType column)
         {
-            // A missing key leaves xamGridColumnFeatures null.
-            ColumnKeyToFeatureMapping.TryGetValue(column.Key, out XamGridColumnFeatures xamGridColumnFeatures);
+            // A missing key or mapping leaves xamGridColumnFeatures null.
+            XamGridColumnFeatures xamGridColumnFeatures = null;
+            ColumnKeyToFeatureMapping?.TryGetValue(column.Key, out xamGridColumnFeatures);
 
             // Numeric additional values always get a fresh default feature set with double
             // filtering, and any mapped features for that key are discarded. Groupable, filterable
