@@ -49,6 +49,14 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumn
             else
             {
                 _button.ContentTemplate = _column.Content as DataTemplate;
+                if (_column.ContentBinding != null)
+                {
+                    _button.SetBinding(ContentControl.ContentProperty, _column.ContentBinding);
+                }
+                else if (_column.Content is not DataTemplate)
+                {
+                    _button.Content = _column.Content;
+                }
                 // CellStyleResolved wins over CellStyle; if neither is set the cell keeps its
                 // current style.
                 if (_column.CellStyleResolved != null)
