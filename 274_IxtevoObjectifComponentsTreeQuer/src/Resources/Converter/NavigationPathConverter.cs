@@ -27,11 +27,11 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Resources.
                 (values[2] is IEnumerable<XmlNode>)) {
                 IEnumerable<KeyValuePair<string, ViewTypePropertyViewModel>> sourceCollection =
                     (values[0] as ListCollectionView).SourceCollection.Cast<KeyValuePair<string, ViewTypePropertyViewModel>>();
-                // FirstOrDefault can return null for an empty node list, and .Value would then
-                // throw inside the lambda.
+                // FirstOrDefault can return null for an empty node list, so both nodes are checked
+                // before .Value is read inside the lambda.
                 XmlNode navPath = (values[1] as IEnumerable<XmlNode>).FirstOrDefault();
                 XmlNode propertyName = (values[2] as IEnumerable<XmlNode>).FirstOrDefault();
-                KeyValuePair<string, ViewTypePropertyViewModel> result = sourceCollection.FirstOrDefault(p => (p.Key == navPath.Value) && (p.Value.PropertyName == propertyName.Value));
+                KeyValuePair<string, ViewTypePropertyViewModel> result = sourceCollection.FirstOrDefault(p => (navPath != null) && (propertyName != null) && (p.Key == navPath.Value) && (p.Value.PropertyName == propertyName.Value));
                 // A KeyValuePair cannot be null, so "not found" is detected by comparing with the
                 // default pair (null key, null value).
                 if (!result.Equals(default(KeyValuePair<string, ViewTypePropertyViewModel>))) {
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Resources.
                     (values[0] as ListCollectionView).SourceCollection.Cast<KeyValuePair<string, ViewTypePropertyViewModel>>();
                 // Returns the properties under the given navigation path, sorted by localized
                 // name. The result is evaluated lazily at each enumeration.
-                return sourceCollection.Where(p => p.Key == navigationPath.Value).OrderBy(p => p.Value.LocalizedName);
+                return sourceCollection.Where(p => (navigationPath != null) && (p.Key == navigationPath.Value)).OrderBy(p => p.Value.LocalizedName);
             }
 
             return null;
