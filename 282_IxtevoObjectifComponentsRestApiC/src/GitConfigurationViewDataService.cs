@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
             if (sourceEntity != null)
             {
                 resultViewData.Url = sourceEntity.Url;
-                resultViewData.Password = sourceEntity.Password;
+                resultViewData.Password = null;
                 resultViewData.Name = sourceEntity.Instance.Name;
                 
 
@@ -37,7 +37,10 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDataServices
         protected override void CopyToEntity(RiaSession session, GitConfiguration targetEntity, GitConfigurationViewData sourceViewData)
         {
             targetEntity.Url = sourceViewData.Url;
-            targetEntity.Password = sourceViewData.Password;
+            if (!string.IsNullOrEmpty(sourceViewData.Password))
+            {
+                targetEntity.Password = sourceViewData.Password;
+            }
             targetEntity.Instance.Name = sourceViewData.Name;
 
             session.SaveOrUpdate(targetEntity);
