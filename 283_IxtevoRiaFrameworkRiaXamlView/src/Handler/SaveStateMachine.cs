@@ -17,8 +17,8 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Handler
 
 		public SaveStateMachine()
 		{
-			// Candidate names in search order; exactly one matching visible, enabled button may
-			// exist in the container.
+			// Candidate names in search order; the first matching visible, enabled button in the
+			// container is used.
 			SaveButtonNames = new List<string>()
 			{
 				"SaveButton",
@@ -67,10 +67,10 @@ namespace Ixtevo.RiaFramework.RiaXamlView.Handler
 
 		private Button GetEnabledSaveButton(DependencyObject dpo)
 		{
-			// SingleOrDefault throws when two listed buttons are both visible and enabled; that
-			// error reaches the caller.
+			// When several listed buttons are visible and enabled, the first in search order is
+			// used.
 			return SaveButtonNames.Select(n => FindButtonByName(dpo, n)).OfType<Button>()
-				.SingleOrDefault(b => b != null && b.IsVisible && b.IsEnabled);
+				.FirstOrDefault(b => b != null && b.IsVisible && b.IsEnabled);
 		}
 
 		private SaveCommand GetSaveCommand(Button button)
