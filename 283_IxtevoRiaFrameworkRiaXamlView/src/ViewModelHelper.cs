@@ -169,9 +169,9 @@ namespace Ixtevo.RiaFramework.RiaXamlView {
         }
 
         private static void SaveViewModelEventHandler(object sender, RoutedEventArgs e) {
-            // Only a model whose lazy children are not yet loaded is saved; once
-            // AreLazyChildrenLoaded is true this raise does nothing.
-            if (e.OriginalSource is FrameworkElement visual && visual.DataContext is ViewModel viewModel && !viewModel.AreLazyChildrenLoaded) {
+            // The model is saved on every raise, whether or not its lazy children
+            // are already loaded.
+            if (e.OriginalSource is FrameworkElement visual && visual.DataContext is ViewModel viewModel) {
                 using (new WaitCursor()) {
                     // Passed as null, so the update runs without an existing conversation.
                     ConversationData conversation = null;
