@@ -648,7 +648,7 @@ namespace Ixtevo.RiaFramework.RiaXamlView
                 }
                 catch (Exception e)
                 {
-                    actionException = e;
+                    actionException = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
                 }
             });
 
