@@ -22,8 +22,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Converters
 
             var earnedValueChartsDataPoint = new List<DashBoardEarnedValueChartsDataPoint>();
 
-            // The cast uses "as", so the source must be a sequence of data points here.
-            foreach (var curData in dashboardDataPoints.OrderBy(cur => cur.XValue))
+            // The cast uses "as", so any other source is treated as an empty sequence.
+            foreach (var curData in (dashboardDataPoints ?? Enumerable.Empty<DashBoardItemChartDataPointViewModel>()).OrderBy(cur => cur.XValue))
             {
                 // Placeholders for future dates get null SPI, CPI, EV and AC, so those lines stop
                 // at today. PV and the estimate keys still plot ahead.
