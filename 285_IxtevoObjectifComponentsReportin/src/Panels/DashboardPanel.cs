@@ -137,9 +137,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
 
                 if (count == elementPerRowList[index])
                 {
-                    // Rows advance by MinHeigth while the tile height can be larger, so taller
-                    // tiles overlap the next row.
-                    topLocation += Layout.MinHeigth;
+                    // Rows advance by the tile height, which is at least MinHeigth.
+                    topLocation += MaxElementsHeight;
 
                     leftLocation = 0;
                     count = 0;
@@ -156,8 +155,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
                 }
             }
 
-            // Panel height is the number of rows times the layout minimum height.
-            Height = elementPerRowList.Count * Layout.MinHeigth;
+            // Panel height is the number of rows times the tile height, at least the layout minimum height.
+            Height = elementPerRowList.Count * Math.Max(MaxElementsHeight, Layout.MinHeigth);
 
             return finalSize;
         }
@@ -309,6 +308,11 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
 
                 if (finalSize.Width < element.DesiredSize.Width)
                 {
+                    if (countPerRow > 0)
+                    {
+                        elementsPerRow.Add(countPerRow);
+                    }
+
                     elementsPerRow.Add(1);
                     lastWithFullWidth = true;
 
