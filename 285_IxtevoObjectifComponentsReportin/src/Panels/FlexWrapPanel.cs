@@ -149,6 +149,11 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
                 // A child wider than the panel gets a row of its own and resets the running state.
                 if (finalSize.Width < element.DesiredSize.Width)
                 {
+                    if (countPerRow > 0)
+                    {
+                        elementsPerRow.Add(countPerRow);
+                    }
+
                     elementsPerRow.Add(1);
                     lastWithFullWidth = true;
 
