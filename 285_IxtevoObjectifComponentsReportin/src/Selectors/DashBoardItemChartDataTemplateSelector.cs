@@ -36,13 +36,15 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Selectors
         public DataTemplate PerformanceTemplate { get; set; }
 
         /// <summary>
-        /// The item must be a DashBoardItemChartViewModel. The cast uses "as", so any other type
-        /// becomes null before the switch reads it.
+        /// The item must be a DashBoardItemChartViewModel. The cast uses "as", so null or any other
+        /// type gets no template.
         /// </summary>
         public override DataTemplate SelectTemplate(object item, DependencyObject container)
         {
 
             var dashBoardItemChartViewModel = item as DashBoardItemChartViewModel;
+            if (dashBoardItemChartViewModel == null)
+                return null;
 
             // Matching is an exact, case-sensitive comparison against full type names. A renamed
             // or moved chart item class stops matching silently.
