@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
 
             #region Übernahme aus Entity-Designer
 
-            if (targetEntity == null && targetEntity.Owner != null)
+            if (oldEntityId == null && targetEntity != null && targetEntity.Owner != null)
             {
                 EntityId ownerEntityId = EntityService.GetEntityId(session, targetEntity.Owner);
                 // AccessKind.None is let through; only a known right set lacking Create is
