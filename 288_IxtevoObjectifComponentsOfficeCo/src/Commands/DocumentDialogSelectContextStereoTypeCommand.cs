@@ -142,10 +142,10 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
         }
         else
         {
-          // A non-matching root still has its children checked, but the return ends the walk, so
-          // root stereotypes after it are not visited.
+          // A non-matching root still has its children checked, and the walk goes on with the
+          // root stereotypes after it.
           AddValidStereoTypes(contextViewModel, dialogModel, stereoType);
-          return;
+          continue;
         }
 
         // The message takes the name of the first valid stereotype found.
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 
     /// <summary>
     /// Walks sub stereotypes depth first with the same three rules as SetupDialog; a non-matching
-    /// child recurses and then stops its remaining siblings.
+    /// child recurses and then the walk goes on with its remaining siblings.
     /// </summary>
     private void AddValidStereoTypes(DocumentDialogModel contextViewModel, SelectStereoTypeDialogModel dialogModel, SystemStereoTypeSimpleViewModel stereoType)
     {
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
         else
         {
           AddValidStereoTypes(contextViewModel, dialogModel, childStereoType);
-          return;
+          continue;
         }
 
         if (!_localisationIsSet)
