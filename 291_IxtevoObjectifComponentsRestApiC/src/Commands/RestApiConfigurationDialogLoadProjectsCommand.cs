@@ -52,12 +52,13 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 				return;
 			}
 			
+			// The dirty flag is captured before the service call so the refreshed dialog can
+			// be given back the state it had, and loading projects alone does not count as an
+			// edit.
+			var canTriggerFinalized = contextViewModel.IsDirty;
+			
 			try
 			{
-				// The dirty flag is captured before the service call so the refreshed dialog can
-				// be given back the state it had, and loading projects alone does not count as an
-				// edit.
-				var canTriggerFinalized = contextViewModel.IsDirty;
 				var inputViewModels = GetInputViewModels(contextViewModel);
 				var viewModelsToRefresh = GetViewModelsToRefresh(contextViewModel);
 				
@@ -81,8 +82,8 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 				contextViewModel.IsLoadingJiraProjects = false;
 				contextViewModel.LoadingProjectsFailed = true;
 				contextViewModel.OperationStatus = LocalizationService.Localize(e.Message);
-				// The dirty flag is cleared here rather than restored to its earlier value.
-				contextViewModel.IsDirty = false;
+				// The dirty flag is restored to its earlier value.
+				contextViewModel.IsDirty = canTriggerFinalized;
 			}
 		}
 
