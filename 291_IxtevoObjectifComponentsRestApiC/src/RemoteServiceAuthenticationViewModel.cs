@@ -104,8 +104,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 		}
 
 		/// <summary>
-		/// Url is loaded but not copied back, so edits to it are not persisted through
-		/// CopyToViewData.
+		/// Url is loaded here and copied back in CopyToViewData like the other fields.
 		/// </summary>
 		protected override void CopyFromViewData(ViewData viewData)
 		{
@@ -128,6 +127,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 			data.Name = this.Name;
 			data.ServiceUrl = this.ServiceUrl;
 			data.ClientId = this.ClientId;
+			data.Url = this.Url;
 				
 		}
 		
