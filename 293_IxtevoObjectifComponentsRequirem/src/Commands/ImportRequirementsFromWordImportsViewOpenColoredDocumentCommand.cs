@@ -176,18 +176,15 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             try
             {
                 // The document path itself is started, so the program associated with the file
-                // type opens it. If Start returns false, that is treated as failure and reported
-                // with a localized key.
+                // type opens it. Start returns false when a running instance takes the document,
+                // so only exceptions are treated as failure and reported with a localized key.
                 var process = new Process
                 {
                     StartInfo = { FileName = filePath }
                 };
 
-                // Start Word process and check if the process is started
-                if (!process.Start())
-                {
-                    throw new Exception("Word process wasn't started");
-                }
+                // Start Word process
+                process.Start();
             }
             catch (Exception ex)
             {
