@@ -48,6 +48,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// </summary>
         public override void Execute(ReplaceRequirementContainedReqViewModel contextViewModel, object contextView)
         {
+            if (contextViewModel.TargetRequirement == null)
+                return;
+
             GotoDefinitionService.GotoDefinition(
                 contextViewModel,
                 contextEntityId: contextViewModel.TargetRequirement.EntityId,
