@@ -23,7 +23,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             try
             {
                 // Init dereferences TargetRequirement without a null check. CanExecute tolerates a
-                // null TargetRequirement, so this can still throw.
+                // null TargetRequirement, so a missing target or id returns here first.
+                if (contextViewModel.TargetRequirement?.EntityId == null)
+                    return;
                 RequirementDialogModel dialogModel = Init(contextViewModel, contextView);
                 // The open check uses the same model instance, so a requirement already shown
                 // produces the warning instead of a second pane.
@@ -65,7 +67,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         public override RequirementDialogModel QueryViewModelToProceed(
             RequirementDialogContainedViewModel contextViewModel)
         {
-            if (contextViewModel.TargetRequirement.EntityId == null)
+            if (contextViewModel.TargetRequirement?.EntityId == null)
                 return null;
 
             // The wait cursor covers the query and is reset in finally.
