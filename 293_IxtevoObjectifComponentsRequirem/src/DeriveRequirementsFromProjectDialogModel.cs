@@ -594,6 +594,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             castedViewData.ImportAssociatedAttachments = ImportAssociatedAttachments;
             castedViewData.CreatePackageStructureForRequirements = CreatePackageStructureForRequirements;
             castedViewData.SourceQueryUuid = SourceQueryUuid;
+            castedViewData.RequirementsTargetPackageId = RequirementsTargetPackageId;
+            castedViewData.RequirementsTargetPackageName = RequirementsTargetPackageName;
+            castedViewData.SourceQueryId = SourceQueryId;
+            castedViewData.SourceQueryName = SourceQueryName;
         }
 
         protected override List<ViewModel> GetChildren()
