@@ -712,10 +712,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
                     if (selectDialog.SelectedStereoTypeId == null && selectDialog.StereoTypeViews != null)
                     {
-                        // Unlike the requirement branch, this has no null-conditional, so a
-                        // stereotype list without "TestCase" throws here.
+                        // Like the requirement branch, a stereotype list without "TestCase"
+                        // leaves the selection null.
                         selectDialog.SelectedStereoTypeId = selectDialog.StereoTypeViews
-                            .FirstOrDefault(st => st.Name == "TestCase").EntityId;
+                            .FirstOrDefault(st => st.Name == "TestCase")?.EntityId;
                     }
                 }
                 else
