@@ -156,7 +156,7 @@ public class RequirementRelationshipDroppable : ViewModelDroppable<ViewModel, Vi
 	{
 		// Targets that can take a requirement link need Move access on themselves. Every other
 		// target falls back to the base rule.
-		if (targetViewModel.IsEntity("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal") || targetViewModel.IsEntity("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase") || targetViewModel.IsViewModel("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel") || targetViewModel.IsEntity("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference") || targetViewModel.IsViewModel("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel") || IsRequirementOrReqRshipViewModel(targetViewModel))
+		if (targetViewModel.IsEntity("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal") || targetViewModel.IsEntity("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase") || targetViewModel.IsViewModel("Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel") || targetViewModel.IsEntity("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference") || targetViewModel.IsViewModel("Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseDiagramUseCaseNodeViewModel") || IsRequirementOrReqRshipViewModel(targetViewModel))
 		{
 			return AccessKind.Write;
 		}
