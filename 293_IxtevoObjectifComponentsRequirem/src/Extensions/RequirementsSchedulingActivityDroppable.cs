@@ -31,9 +31,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 return false;
             }
 
-            // The relationship is checked from the dragged row's parent entity, not from the
-            // target activity.
-            var activityId = dragViewModel.ParentViewModel.EntityId;
+            // The relationship is checked from the target activity.
+            var activityId = targetViewModel.EntityId;
 
             var requirementId = GetRequirementId(dragViewModel);
             // Types with no requirement id return null and the drop is refused.
