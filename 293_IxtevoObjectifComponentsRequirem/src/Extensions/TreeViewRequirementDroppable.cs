@@ -76,8 +76,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 				return AccessKind.Write;
 			}
 
-			// Other targets fall back to the base rule for the target's access kind.
-			return base.GetRequiredTargetViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
+			// Other targets fall back to the base rule for the dragged element's access kind.
+			return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
 		}
 
 		/// <inheritdoc />
