@@ -133,9 +133,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             ReplaceRequirementContainedReqViewData myViewData = (ReplaceRequirementContainedReqViewData)viewData;
             TargetRequirement = (myViewData.TargetRequirement != null) ? ViewModelFactory.GetOrCreate<ReqDialogRequirementViewModel>(this, myViewData.TargetRequirement) : null;
             // The handler forwards each change on the target under the same property name, so the
-            // pass-through properties refresh. It is attached on every copy and runs even when the
-            // target is null.
-            TargetRequirement.PropertyChanged += (sender, e) => FirePropertyChanged(e.PropertyName);
+            // pass-through properties refresh. It is attached on every copy when the target is
+            // not null.
+            if (TargetRequirement != null)
+                TargetRequirement.PropertyChanged += (sender, e) => FirePropertyChanged(e.PropertyName);
         }
 
         protected override IEnumerable<RiaViewData.EntityId> GetObservedEntityIds()
