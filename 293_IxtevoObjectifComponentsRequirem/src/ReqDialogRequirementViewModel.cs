@@ -54,6 +54,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 {
                     _plannedWorkload = value;
                     FirePropertyChanged("PlannedWorkload");
+                    FirePropertyChanged("CurrentWorkload");
                 }
             }
         }
@@ -328,6 +329,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 					_accumulatedPlannedWorkload = value;
 					Validate();
 					FirePropertyChanged("AccumulatedPlannedWorkload");
+					FirePropertyChanged("CurrentWorkload");
 				}
 			}
 		}
@@ -352,6 +354,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				{
 					_isFixed = value;
 					FirePropertyChanged("IsFixed");
+					FirePropertyChanged("CurrentWorkload");
 				}
 			}
 		}
