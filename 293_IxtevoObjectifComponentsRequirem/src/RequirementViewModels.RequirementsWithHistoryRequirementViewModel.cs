@@ -335,6 +335,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				// Any name not matched above is stored as a dynamic value, adding a new key or
 				// overwriting an existing one. Only "Item[]" is raised, because no named property
 				// changed.
+				if (_additionalValues == null)
+				{
+					AdditionalValues = new Dictionary<string, object>();
+				}
 				_additionalValues[index] = value;
 				FirePropertyChanged("Item[]");
 			}
