@@ -842,6 +842,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                     // are stored in AdditionalValues. Because the getter checks AdditionalValues
                     // first, such an entry then shadows the real property. Only "Item[]" is raised
                     // for these writes, not a change for the named property.
+                    if (_additionalValues == null)
+                        _additionalValues = new Dictionary<string, object>();
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");                        
                 }
