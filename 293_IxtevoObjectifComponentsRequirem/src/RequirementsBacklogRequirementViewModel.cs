@@ -371,7 +371,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		/// <summary>
 		/// Whenever IsSelected changes on this row, every requirement, requirement reference, use
 		/// case and use case reference in all backlogs of the grid recomputes its relation flags
-		/// against this row's EntityId. This applies on both selection and deselection.
+		/// against this row's EntityId when it is selected, or clears them when it is deselected
+		/// and no other row is selected.
 		/// </summary>
 		private void OnIsSelectedChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
 		{
@@ -392,24 +393,31 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			var requirementReferences = treeGrid.RequirementsBacklogs.SelectMany(backlog => backlog.RequirementReferences).ToList();
 			var useCases = treeGrid.RequirementsBacklogs.SelectMany(backlog => backlog.UseCases).ToList();
 			var useCaseReferences = treeGrid.RequirementsBacklogs.SelectMany(backlog => backlog.UseCaseReferences).ToList();
+			// Another selected row already drives the highlighting, so a late deselection leaves it.
+			if (!IsSelected && requirements.OfType<ViewModel>().Concat(requirementReferences.OfType<ViewModel>())
+				.Concat(useCases.OfType<ViewModel>()).Concat(useCaseReferences.OfType<ViewModel>()).Any(vm => vm.IsSelected))
+			{
+				return;
+			}
+			var selectedItemId = IsSelected ? EntityId : null;
 			// Each row kind is dispatched as a separate action, so one long pass does not hold the
 			// view thread for all four kinds at once.
 			ViewModelService.ViewService.Dispatch(new Action(() =>
 			{
-				requirements.ForEach(requirement => { requirement.SetRequirementRelationProperties(EntityId); });
+				requirements.ForEach(requirement => { requirement.SetRequirementRelationProperties(selectedItemId); });
 			}));
 			ViewModelService.ViewService.Dispatch(new Action(() =>
 			{
-				requirementReferences.ForEach(requirement => { requirement.SetRequirementRelationProperties(EntityId); });
+				requirementReferences.ForEach(requirement => { requirement.SetRequirementRelationProperties(selectedItemId); });
 			}));
 			ViewModelService.ViewService.Dispatch(new Action(() =>
 			{
-				useCases.ForEach(requirement => { requirement.SetUseCaseRelationProperties(EntityId); });
+				useCases.ForEach(requirement => { requirement.SetUseCaseRelationProperties(selectedItemId); });
 			}));
 
 			ViewModelService.ViewService.Dispatch(new Action(() =>
 			{
-				useCaseReferences.ForEach(requirement => { requirement.SetUseCaseRelationProperties(EntityId); });
+				useCaseReferences.ForEach(requirement => { requirement.SetUseCaseRelationProperties(selectedItemId); });
 			}));
 		}
 
