@@ -160,13 +160,22 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             var useCases = requirementsBacklogViewModel.RequirementsBacklogs.SelectMany(backlog => backlog.UseCases).ToList();
             var useCaseReferences = requirementsBacklogViewModel.RequirementsBacklogs.SelectMany(backlog => backlog.UseCaseReferences).ToList();
 
+            // Another selected row already drives the highlighting, so a late deselection leaves it.
+            if (!this.IsSelected && requirements.OfType<ViewModel>().Concat(requirementReferences.OfType<ViewModel>())
+                .Concat(useCases.OfType<ViewModel>()).Concat(useCaseReferences.OfType<ViewModel>()).Any(vm => vm.IsSelected))
+            {
+                return;
+            }
+
             // Each row kind is updated in its own dispatched action, all using this row's
-            // EntityId. The handler runs on any IsSelected change, including deselection, so the
-            // rows are recomputed against this row every time.
-            ViewModelService.ViewService.Dispatch(new Action(() => requirements.ForEach(requirement => requirement.SetRequirementRelationProperties(this.EntityId))));
-            ViewModelService.ViewService.Dispatch(new Action(() => requirementReferences.ForEach(requirement => requirement.SetRequirementRelationProperties(this.EntityId))));
-            ViewModelService.ViewService.Dispatch(new Action(() => useCases.ForEach(requirement => requirement.SetUseCaseRelationProperties(this.EntityId))));
-            ViewModelService.ViewService.Dispatch(new Action(() => useCaseReferences.ForEach(requirement => requirement.SetUseCaseRelationProperties(this.EntityId))));
+            // EntityId. The handler runs on any IsSelected change, including deselection, in
+            // which case a null id is passed so the markers are cleared when no other row is
+            // selected.
+            var selectedId = this.IsSelected ? this.EntityId : (EntityId)null;
+            ViewModelService.ViewService.Dispatch(new Action(() => requirements.ForEach(requirement => requirement.SetRequirementRelationProperties(selectedId))));
+            ViewModelService.ViewService.Dispatch(new Action(() => requirementReferences.ForEach(requirement => requirement.SetRequirementRelationProperties(selectedId))));
+            ViewModelService.ViewService.Dispatch(new Action(() => useCases.ForEach(requirement => requirement.SetUseCaseRelationProperties(selectedId))));
+            ViewModelService.ViewService.Dispatch(new Action(() => useCaseReferences.ForEach(requirement => requirement.SetUseCaseRelationProperties(selectedId))));
         }
 
         #region Validation
