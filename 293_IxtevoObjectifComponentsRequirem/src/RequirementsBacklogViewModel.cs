@@ -338,8 +338,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                     StereoTypeHierarchy = (string)value;
                     return;
                 }
-                // Throws if AdditionalValues is null; unlike the getter there is no null check.
-                _additionalValues[index] = value;
+                // Creates the AdditionalValues dictionary when none was supplied yet.
+                (_additionalValues ??= new Dictionary<string, object>())[index] = value;
                 FirePropertyChanged("Item[]");
             }
         }
