@@ -380,9 +380,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			viewDataToCopyTo.Start = this.Start;
 			viewDataToCopyTo.Width = this.Width;
 			viewDataToCopyTo.Name = this.Name;
-			// TabPositionSettings and LaneHasNoveReferences are read from the data but not written
-			// back here, so edits to them do not reach the outgoing data.
+			// LaneHasNoveReferences is read from the data but not written
+			// back here, so edits to it do not reach the outgoing data.
 			viewDataToCopyTo.PackageId = this.PackageId;
+			viewDataToCopyTo.TabPositionSettings = this.TabPositionSettings;
 			viewDataToCopyTo.Element = this.Element == null ? null : this.Element.GetViewData<CoreComponent.CoreViewDatas.ElementViewData>();
 			viewDataToCopyTo.DialogSettings = this.DialogSettings == null ? null : this.DialogSettings.GetViewData<CoreComponent.CoreViewDatas.DialogSettingsViewData>();
 			viewDataToCopyTo.RemoveAllNodes = this.RemoveAllNodes;
