@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         /// <summary>
         /// A new CompositeCollection is built on every read, so each binding gets its own instance.
         /// Its CollectionContainers wrap the live read-only collections, so adds and removes still
-        /// show. Items appear as nodes, then contains links, derived links and additional children.
+        /// show. Items appear as nodes, then contains links, derived links, depends links and additional children.
         /// </summary>
         public CompositeCollection Elements
         {
@@ -195,6 +195,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                     Collection = SimpleReqDerivedLinks
                 };
                 completeCollection.Add(derivesCollection);
+                var dependsCollection = new CollectionContainer
+                {
+                    Collection = RequirementDependsLinks
+                };
+                completeCollection.Add(dependsCollection);
                 var additionalChildrenCollection = new CollectionContainer
                 {
                     Collection = AdditionalChildren
