@@ -286,14 +286,29 @@ public class RequirementsDiagramWindowModel : DiagramViewModel
 			requirementNode.PropertyChanged -= OnNodePropertyChanged;
 			requirementNode.PropertyChanged += OnNodePropertyChanged;
 		}
+		foreach (RequirementContainsLinkViewModel requirementContainsLink in _requirementContainsLinks)
+		{
+			requirementContainsLink.PropertyChanged -= OnNodePropertyChanged;
+			requirementContainsLink.PropertyChanged += OnNodePropertyChanged;
+		}
+		foreach (RequirementDerivedLinkViewModel requirementDerivedLink in _requirementDerivedLinks)
+		{
+			requirementDerivedLink.PropertyChanged -= OnNodePropertyChanged;
+			requirementDerivedLink.PropertyChanged += OnNodePropertyChanged;
+		}
+		foreach (RequirementRefinesLinkViewModel requirementRefinesLink in _requirementRefinesLinks)
+		{
+			requirementRefinesLink.PropertyChanged -= OnNodePropertyChanged;
+			requirementRefinesLink.PropertyChanged += OnNodePropertyChanged;
+		}
 	}
 
 	private void OnNodePropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
 	{
 		if (e.PropertyName == "IsSelected")
 		{
-			// Only a node's selection flag affects SelectedElementsDetails. Raising the change
-			// here makes bindings query it again, and no other property of a node does that.
+			// Only an element's selection flag affects SelectedElementsDetails. Raising the change
+			// here makes bindings query it again, and no other property of an element does that.
 			FirePropertyChanged("SelectedElementsDetails");
 		}
 	}
