@@ -395,6 +395,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 // All other keys, including display-only names such as Identifier, land in
                 // AdditionalValues. After that, the indexer getter returns the stored value for
                 // that key.
+                if (_additionalValues == null)
+                {
+                    AdditionalValues = new Dictionary<string, object>();
+                }
                 _additionalValues[index] = value;
                 FirePropertyChanged("Item[]");
             }
@@ -1046,7 +1050,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 
             // The match ignores versions, so an original loaded at an older version still counts.
             // Rows of any other type never match.
-            return referenceOfOriginalId != null && devianceId.EqualsIgnoreVersion(referenceOfOriginalId);
+            return referenceOfOriginalId != null && devianceId != null && devianceId.EqualsIgnoreVersion(referenceOfOriginalId);
         }
 
         /// <summary>
