@@ -439,6 +439,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 					    break;
 
                     default:
+                        if (_additionalValues == null)
+                            _additionalValues = new Dictionary<String, object>();
                         _additionalValues[index] = value;
                         // Firing a property changed event is required in case the presentation data was loaded from or saved to the AdditionalValues dictionary.
                         // In this case the presentation data will be serialized with the view data and thus the changes need to be communicated to the view data.
