@@ -83,6 +83,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 
 				// Writing through the indexer raises only "Item[]". It does not raise
 				// "AdditionalValues" and does not validate.
+				if (_additionalValues == null)
+				{
+					_additionalValues = new Dictionary<string, object>();
+				}
 				_additionalValues[index] = value;
 				FirePropertyChanged("Item[]");
 			}
