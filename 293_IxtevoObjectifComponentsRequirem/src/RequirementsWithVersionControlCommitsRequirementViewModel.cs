@@ -710,6 +710,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                         // Unknown keys are stored in the bag. The bag is the dictionary last
                         // assigned through AdditionalValues, normally in CopyFromViewData. Only
                         // "Item[]" is raised, because no named property changed.
+                        if (_additionalValues == null)
+                        {
+                            AdditionalValues = new Dictionary<string, object>();
+                        }
                         _additionalValues[index] = value;
                         FirePropertyChanged("Item[]");
                         break;
