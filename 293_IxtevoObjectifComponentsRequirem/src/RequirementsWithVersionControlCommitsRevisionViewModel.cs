@@ -1122,6 +1122,18 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             requirementsWithVersionControlCommitsRevisionViewData.CurrentStateName = CurrentStateName;
             requirementsWithVersionControlCommitsRevisionViewData.StereoTypeId = StereoTypeId;
             requirementsWithVersionControlCommitsRevisionViewData.CurrentStateId = CurrentStateId;
+            requirementsWithVersionControlCommitsRevisionViewData.Date = Date;
+            requirementsWithVersionControlCommitsRevisionViewData.UserName = UserName;
+            requirementsWithVersionControlCommitsRevisionViewData.Description = Description;
+            requirementsWithVersionControlCommitsRevisionViewData.StereoTypeHierarchy = StereoTypeHierarchy;
+            requirementsWithVersionControlCommitsRevisionViewData.EntityVersion = EntityVersion;
+            requirementsWithVersionControlCommitsRevisionViewData.CommitUrl = CommitUrl;
+            requirementsWithVersionControlCommitsRevisionViewData.RepositoryName = RepositoryName;
+            requirementsWithVersionControlCommitsRevisionViewData.Author = Author;
+            requirementsWithVersionControlCommitsRevisionViewData.CommitTimeStamp = CommitTimeStamp;
+            requirementsWithVersionControlCommitsRevisionViewData.CommitMessage = CommitMessage;
+            requirementsWithVersionControlCommitsRevisionViewData.VersionControlCommitName = VersionControlCommitName;
+            requirementsWithVersionControlCommitsRevisionViewData.RevisionPointId = RevisionPointId;
             requirementsWithVersionControlCommitsRevisionViewData.ElementHistoryEntryView = ElementHistoryEntryView != null ? ElementHistoryEntryView.GetViewData<ElementHistoryEntryViewData>() : null;
             requirementsWithVersionControlCommitsRevisionViewData.VersionControlCommitFiles = _versionControlCommitFiles.GetViewDataCollection<VersionControlCommitFileViewData>();
             // The same dictionary instance is handed back, so the view data and this view model
