@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         }
 
         /// <summary>
-        /// Writes back only Package, Settings and AdditionalValues. The AdditionalValues dictionary
+        /// Writes back StereoTypeHierarchy, WorkloadUnit, Package, Settings and AdditionalValues. The AdditionalValues dictionary
         /// is passed by reference, not copied, so later changes through the indexer also show up in
         /// the view data.
         /// </summary>
@@ -380,6 +380,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         {
             RequirementsWithVersionControlCommitsViewData data = (RequirementsWithVersionControlCommitsViewData)viewData;
 
+            data.StereoTypeHierarchy = this.StereoTypeHierarchy;
+            data.WorkloadUnit = this.WorkloadUnit;
             data.Package = Package != null ? Package.GetViewData<RequirementsWithVersionControlCommitsPackageViewData>() : null;
             data.Settings = Settings != null ? Settings.GetViewData<CustomizedViewTypeSettingsViewData>() : null;
             data.AdditionalValues = this.AdditionalValues;
