@@ -341,8 +341,9 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             if (doesNodeParamRefersToSoureOfEdgePart)
             {
                 // During an edge move a null array is passed, so the label helper works from the
-                // model already updated above.
-                Position[] waypointsInOriginalOrder = isEdgeMove ? null : CommonEdgeUtilities.GetReverseArray(edgeWaypoints);
+                // model already updated above. Otherwise the source-first waypoints are turned into
+                // the connection's directed order, which the label helper reads.
+                Position[] waypointsInOriginalOrder = isEdgeMove ? null : connectionInfo.DoesConnectionStartAtNode ? edgeWaypoints : CommonEdgeUtilities.GetReverseArray(edgeWaypoints);
 
                 if (CommonLabelUtilities.ConsiderLabel(ownerEdgePart, LabelType.Edge))
                 {
