@@ -181,8 +181,9 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     {
                         waypointArray = DeleteNextSegment(connectionInfo, segmentIndex);
                         // Deleting the next segment removes waypoints after the moved segment.
-                        // Only label indices strictly greater than it shift.
-                        if (considerEdgeLabel && segmentIndex < edge.EdgeLabelSegmentIndex)
+                        // The segment right after it keeps its index, so only label indices
+                        // beyond that segment shift.
+                        if (considerEdgeLabel && segmentIndex + 1 < edge.EdgeLabelSegmentIndex)
                         {
                             edge.EdgeLabelSegmentIndex = edge.EdgeLabelSegmentIndex - 2;
                         }
