@@ -172,13 +172,13 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
       if (indexEnd - indexStart + 1 < 2)
         return double.PositiveInfinity;
 
-      // The seed gap is taken without the > 0 check, so a zero-length first gap stays the minimum.
+      // The seed gap is taken without the > 0 check; a zero-length seed is replaced by the first positive gap.
       minIntervalLength = intervalPoints[indexStart + 1] - intervalPoints[indexStart];
 
       for (int i = indexStart + 1; i < indexEnd; i++)
       {
         double currentLength = intervalPoints[i + 1] - intervalPoints[i];
-        if (currentLength > 0 && currentLength < minIntervalLength)
+        if (currentLength > 0 && (currentLength < minIntervalLength || minIntervalLength <= 0))
           minIntervalLength = currentLength;
       }
 
