@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
 
 			// A description without an EntityId was never inserted, so there is nothing to show;
 			// fall back to the last entry viewed.
-			if (glossaryViewModel.SelectedGlossaryEntryDescription.EntityId == null)
+			if (glossaryViewModel.SelectedGlossaryEntryDescription?.EntityId == null)
 			{
 				glossaryViewModel.SelectedGlossaryEntryDescription = QueryPreviousGlossaryEntry(glossaryViewModel);
 			}
