@@ -294,13 +294,16 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
             OnSplitterTriggerStateMachineChanged(this, new DependencyPropertyChangedEventArgs());
 
             // The view model may have been set before the template was applied, and those updates
-            // returned early. This recomputes the layout in full. It requires LaneViewModel to be
-            // set at this point.
-            LaneOrientationKindChanged();
-            LaneStartChanged();
-            LaneWidthChanged();
-            RegionDxChanged();
-            RegionDyChanged();
+            // returned early. This recomputes the layout in full. It runs only once LaneViewModel
+            // is set.
+            if (LaneViewModel != null)
+            {
+                LaneOrientationKindChanged();
+                LaneStartChanged();
+                LaneWidthChanged();
+                RegionDxChanged();
+                RegionDyChanged();
+            }
         }
 
         /// <summary>
@@ -500,6 +503,9 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
             // value for the header offset.
             if (lvm != null && laneControl.HeaderDefaultHeight > 0) 
                 lvm.HeaderDefaultHeight = laneControl.HeaderDefaultHeight; 
+
+            if (lvm != null && lvm.Region != null)
+                laneControl.LaneOrientationKindChanged();
         }
         void OnLaneVmPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
