@@ -88,8 +88,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
             var height = Math.Round(movableLabel.DesiredSize.Height);
             var width = Math.Round(movableLabel.DesiredSize.Width);
             var edgePartVM = movableLabel.EdgePartViewModel;
-            // The text is still updated without an edge view model, but no size is reported.
-            if (edgePartVM == null) return;
+            // The text is still updated without an edge view model or parent diagram, but no size is reported.
+            if (edgePartVM == null || edgePartVM.ParentDiagram == null) return;
             var routingStrategy = edgePartVM.ParentDiagram.RoutingStrategy;
             if (edgePartVM is GraphEdgeViewModel)
             {
