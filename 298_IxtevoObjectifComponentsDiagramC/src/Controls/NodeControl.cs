@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
         /// Default ShapeKind Dependency Property
         /// </summary>
         public static readonly DependencyProperty ShapeProperty =
-            DependencyProperty.Register("ShapeProperty", typeof(ShapeKind), typeof(NodeControl),
+            DependencyProperty.Register("Shape", typeof(ShapeKind), typeof(NodeControl),
                 new UIPropertyMetadata(ShapeKind.Rectangle));
 
         public ShapeKind Shape
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
         /// Corner Margin Dependency Property
         /// </summary>
         public static readonly DependencyProperty CornerMarginProperty =
-            DependencyProperty.Register("CornerMarginProperty", typeof(double), typeof(NodeControl),
+            DependencyProperty.Register("CornerMargin", typeof(double), typeof(NodeControl),
                 new UIPropertyMetadata((double)0));
 
         public double CornerMargin
