@@ -12,10 +12,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
     {
         public int Compare(object item1, object item2)
         {
-            // There is no mirror check for the default toolbar, so when it is the second argument
-            // it is only ranked by the rules below.
+            // The default toolbar is ranked first whichever argument it is.
             if (item1 is DefaultToolbarStateMachine && item2 is not DefaultToolbarStateMachine)
                 return -1;
+            if (item1 is not DefaultToolbarStateMachine && item2 is DefaultToolbarStateMachine)
+                return 1;
             if (item1 is BaseAddElementsStateMachine && item2 is not BaseAddElementsStateMachine)
                 return -1;
             if (item1 is not BaseAddElementsStateMachine && item2 is BaseAddElementsStateMachine)
