@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
                 return null;
             }
 
-            if (values[5] != null && values[5] == DependencyProperty.UnsetValue)
+            if (values[5] == null || !(values[5] is bool))
             {
                 Trace.TraceError("WaypointsConverter: invalid input value: EdgePartViewModel={0}", values[5]);
                 return null;
@@ -80,7 +80,6 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
             string parameterString = (string)parameter;                                 // e.g. "Source"
             EdgeJoinKind joinKind = (EdgeJoinKind)values[3];
             GraphEdgePartViewModel edgePartViewModel = (GraphEdgePartViewModel)values[4];
-            // This cast throws if values[5] is null or not a bool.
             bool hasCenteredHeads = (bool)values[5];
             if (hasCenteredHeads)
             {
