@@ -50,15 +50,17 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Converters
             if (values[2] == null)
                 return Binding.DoNothing;
 
-            // Width and height are only logged when not doubles; the casts below then throw.
+            // Width and height are logged when not doubles and the label is left where it is.
             if (!(values[3] is double))
             {
                 Trace.TraceError("invalid Label Width value");
+                return Binding.DoNothing;
             }
 
             if (!(values[4] is double))
             {
                 Trace.TraceError("invalid Label Height value");
+                return Binding.DoNothing;
             }
 
             var corner = (LabelAnchorKind) values[1];
