@@ -47,10 +47,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Resources.Cont
                     // Make some room for all elements, so that all can be near the top and left of the canvas
                     child.Measure(availableSize);
 
-                    // Unset Left or Top gives NaN here, which propagates into the totals; arrange
-                    // treats NaN as zero.
+                    // Unset Left or Top gives NaN here, which is treated as zero, as arrange does.
                     var x = GetLeft(child);
                     var y = GetTop(child);
+                    x = double.IsNaN(x) ? 0d : x;
+                    y = double.IsNaN(y) ? 0d : y;
 
                     var normalizedMinX = x;
                     var normalizedMinY = y;
