@@ -290,14 +290,14 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
                 {
                     case Enums.FulltextIndexMergeStatus.Delete:
                         {
-                            // The table name here has no brackets and no escaping, unlike the
+                            // The table name here is bracketed and escaped, as on the
                             // CREATE path.
-                            dropQuery = string.Format("{0}{1}{2}", dropQuery, string.Format("DROP FULLTEXT INDEX ON {0}", index.TableName), Environment.NewLine);
+                            dropQuery = string.Format("{0}{1}{2}", dropQuery, string.Format("DROP FULLTEXT INDEX ON [{0}]", QuoteName(index.TableName)), Environment.NewLine);
                             break;
                         }
                     case Enums.FulltextIndexMergeStatus.Merge:
                         {
-                            dropQuery = string.Format("{0}{1}{2}", dropQuery, string.Format("DROP FULLTEXT INDEX ON {0}", index.TableName), Environment.NewLine);
+                            dropQuery = string.Format("{0}{1}{2}", dropQuery, string.Format("DROP FULLTEXT INDEX ON [{0}]", QuoteName(index.TableName)), Environment.NewLine);
                             createQuery = string.Format("{0}{1}{2}", createQuery, CreateFullTextIndexQuery(databaseName, index), Environment.NewLine);
                             break;
                         }
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             foreach (var index in indexesToDrop)
             {
-                dropQuery = string.Format("{0}{1}{2}", dropQuery, string.Format("DROP FULLTEXT INDEX ON {0}", index.TableName), Environment.NewLine);
+                dropQuery = string.Format("{0}{1}{2}", dropQuery, string.Format("DROP FULLTEXT INDEX ON [{0}]", QuoteName(index.TableName)), Environment.NewLine);
             }
 
             return dropQuery;
