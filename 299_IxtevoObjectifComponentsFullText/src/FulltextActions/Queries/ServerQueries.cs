@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
                            MachineName = sqlDataReader.GetString(0),
                            InstanceName = sqlDataReader.IsDBNull(1) ? string.Empty : sqlDataReader.GetString(1),
                            Edition = sqlDataReader.GetString(2),
-                           EditionId = ((ServerEditionId)Enum.ToObject(typeof(ServerEditionId), sqlDataReader.GetInt32(3))).ToString(),
+                           EditionId = ((ServerEditionId)Enum.ToObject(typeof(ServerEditionId), sqlDataReader.GetInt64(3))).ToString(),
                            EngineEdition = ((EngineEdition)Enum.ToObject(typeof(EngineEdition), sqlDataReader.GetInt32(4))).ToString(),
                            ProductVersion = sqlDataReader.GetString(5),
                            ProductLevel = sqlDataReader.GetString(6),
