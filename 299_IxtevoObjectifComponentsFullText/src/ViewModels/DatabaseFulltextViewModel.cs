@@ -434,8 +434,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
                 : result;
 
             // In the Init state there is no existing index to read settings from, so only the
-            // language list is built. InitSettings would fail on First() when no existing index
-            // has columns.
+            // language list is built. InitSettings would find no existing index with columns.
             if (FullTextIndexStatus == FulltextIndexMergeStatus.Init)
             {
                 FilterLanguages(false);
@@ -448,10 +447,15 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
         private void InitSettings()
         {
-            // First() throws when no existing index has at least one column. Callers reach this
-            // only when the status is not Init, so some existing index is expected to exist.
+            // When no existing index has at least one column there are no settings to read, so
+            // only the language list is built.
             FulltextIndexDetailInfo currentDetailInfo = _existingFulltextIndexes
-                .First(i => i.IndexColumns.Any());
+                .FirstOrDefault(i => i.IndexColumns.Any());
+            if (currentDetailInfo == null)
+            {
+                FilterLanguages(false);
+                return;
+            }
 
             FulltextIndexColumnDetailInfo currentColumnDetailInfo =
                 currentDetailInfo.IndexColumns.First();
