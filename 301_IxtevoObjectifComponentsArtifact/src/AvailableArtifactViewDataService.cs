@@ -45,10 +45,12 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDataServices
                 resultViewData.ContextElementName = queryContextInfo.ContextElement.Name;
 
 
-                // The context element is assumed to have a stereo type; a null one fails at the
-                // Name access.
-                resultViewData.ContextElementStereoTypeId = EntityService.GetEntityId(session, queryContextInfo.ContextElement.StereoType);
-                resultViewData.ContextElementStereoTypeName = queryContextInfo.ContextElement.StereoType.Name;
+                // The stereo type fields are set only when the context element has a stereo type.
+                if (queryContextInfo.ContextElement.StereoType != null)
+                {
+                    resultViewData.ContextElementStereoTypeId = EntityService.GetEntityId(session, queryContextInfo.ContextElement.StereoType);
+                    resultViewData.ContextElementStereoTypeName = queryContextInfo.ContextElement.StereoType.Name;
+                }
 
                 availableForms = GetAvailableForms(session, queryContextInfo, filter);
             }
