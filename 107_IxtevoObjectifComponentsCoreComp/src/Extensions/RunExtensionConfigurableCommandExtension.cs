@@ -132,10 +132,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 
         public IEnumerable<DynamicViewModelCommand> GetDynamicCommands(ViewModel contextViewModel, EntityId devianceEntityId)
         {
-            // A null deviance id can pass validation through the context entity, yet it is still
-            // put into the list passed on, not the context's id.
+            // A null deviance id is resolved to the context view model's own entity, as
+            // IsValidContext does.
             return (IsValidContext(contextViewModel, devianceEntityId))
-                ? InternallyGetDynamicCommands(contextViewModel, new List<EntityId> { devianceEntityId })
+                ? InternallyGetDynamicCommands(contextViewModel, new List<EntityId> { devianceEntityId ?? contextViewModel.EntityId })
                 : Enumerable.Empty<DynamicViewModelCommand>();
         }
 
