@@ -89,7 +89,7 @@ public class SqlDialect
     public static string QuoteValue(DateTime dateTime)
     {
         DateTime time = dateTime < SqlDateTime.MinValue.Value ? SqlDateTime.MinValue.Value : dateTime;
-        return $"CAST('{time:yyyy-MM-ddTHH:mm:ss}' AS datetime)";
+        return FormattableString.Invariant($"CAST('{time:yyyy-MM-ddTHH:mm:ss}' AS datetime)");
     }
 
     public static string QuoteField(string tableNameOrAlias, string fieldName)
