@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
 			DatabaseUser currentUser = session.GetDatabaseUser();
 
 			// Setting Name property on private chat based on chat user for client side sorting
-			if (string.IsNullOrEmpty(resultViewData.Name))
+			if (sourceEntity != null && string.IsNullOrEmpty(resultViewData.Name))
 			{
 				ChatUserViewData cu = resultViewData.ChatUsers.Items.FirstOrDefault(chatUser => chatUser.DatabaseUserId == null || chatUser.DatabaseUserId.Id != currentUser.Id.ToString());
 				if (cu != null)
