@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         /// <inheritdoc cref="GenericViewModelCommand.CanExecute(ViewModel)" />
         public override bool CanExecute(ViewModel contextViewModel)
         {
-            // Unlike the create command, EntityId is not checked here before its type is read.
-            if (contextViewModel == null)
+            // As in the create command, a view model without an entity id is rejected.
+            if (contextViewModel == null || contextViewModel.EntityId == null)
             {
                 return false;
             }

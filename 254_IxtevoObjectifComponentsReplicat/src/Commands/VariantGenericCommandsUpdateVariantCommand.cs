@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
         public override bool CanExecute(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel)
         {
-            if (contextViewModel == null)
+            if (contextViewModel == null || contextViewModel.EntityId == null)
                 return false;
 
             // Any element with a Pattern anywhere above it never offers the variant update,
