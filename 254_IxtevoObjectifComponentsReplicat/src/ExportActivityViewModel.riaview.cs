@@ -14,9 +14,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 	{
 		private ObservableCompositeList _subElements;
 		/// <summary>
-		/// Static flags are shared by every export tree in the process, not kept per instance.
+		/// Nodes whose lazy children have loaded and still wait for their next Synchronized state.
 		/// </summary>
-		private static bool _updateOnSynchronized;
+		private static readonly System.Collections.Generic.HashSet<ViewModel> _updateOnSynchronized = new System.Collections.Generic.HashSet<ViewModel>();
 		private TreeViewSortCriteria _subElementsSortCriteria = TreeViewSortCriteria.ViewModelTypeAndName;
 
 		/// <summary>
@@ -60,12 +60,12 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 
 			if (e.PropertyName == nameof(ViewModel.AreLazyChildrenLoaded))
 			{
-				_updateOnSynchronized = true;
+				_updateOnSynchronized.Add(viewModel);
 				return;
 			}
 
 			if (e.PropertyName == nameof(ViewModel.ViewModelState)
-				&& _updateOnSynchronized
+				&& _updateOnSynchronized.Contains(viewModel)
 				&& viewModel.ViewModelState == ViewModelState.Synchronized)
 			{
 				var children = viewModel.GetAllChildren();
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 					child.PropertyChanged += ViewModelPropertyChanged;
 				}
 				
-				_updateOnSynchronized = false;
+				_updateOnSynchronized.Remove(viewModel);
 				return;
 			}
 

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     [ViewModelAttribute(typeof(Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas.ReqIfExportDialogSelectElementsViewData))]
     public class ReqIfExportDialogSelectElementsViewModel : ValidatingViewModel {
         
-        private static bool _updateOnSynchronized;
+        private static readonly HashSet<ViewModel> _updateOnSynchronized = new HashSet<ViewModel>();
         
         private Objectif.Components.CoreComponent.CoreViewServices.ObservableCompositeList _subElements;
         
@@ -155,20 +155,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         
         /// <summary>
         /// Static handler shared by every instance: a package or child that finishes loading lazy
-        /// children pushes its checkbox state down once. "AreLazyChildrenLoaded" only arms the
-        /// flag; the copy happens on the next "ViewModelState" change to Synchronized, when the
+        /// children pushes its checkbox state down once. "AreLazyChildrenLoaded" only marks the
+        /// node; the copy happens on the next "ViewModelState" change to Synchronized, when the
         /// loaded children exist.
         /// </summary>
         private static void ViewModelPropertyChanged(object sender, PropertyChangedEventArgs e) {
             ViewModel model = ((ViewModel)(sender));
             if ((e.PropertyName == "AreLazyChildrenLoaded")) {
-                // The flag is static, so an arm raised by one tree can be consumed by the next
-                // Synchronized model of any instance; it is cleared only after a copy has run.
-                _updateOnSynchronized = true;
+                // The node is remembered until its own next Synchronized state, when the copy runs.
+                _updateOnSynchronized.Add(model);
                 return;
             }
             if (((e.PropertyName == "ViewModelState") 
-                        && (_updateOnSynchronized && (model.ViewModelState == ViewModelState.Synchronized)))) {
+                        && (_updateOnSynchronized.Contains(model) && (model.ViewModelState == ViewModelState.Synchronized)))) {
                 foreach (ViewModel child in model.GetAllChildren()) {
                     // A null (mixed) parent state is not copied, so children keep their own states
                     // when the parent is partly checked.
@@ -180,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                     // unsubscribes.
                     child.PropertyChanged += ViewModelPropertyChanged;
                 }
-                _updateOnSynchronized = false;
+                _updateOnSynchronized.Remove(model);
             }
         }
         
@@ -206,7 +205,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             ViewModel parent = model.ParentViewModel;
             if (((parent != null) 
                         && (parent is Objectif.Components.ReplicationComponent.ReplicationViewModels.ExportPackagesDialogModel) == false)) {
-                System.Collections.Generic.IEnumerable<ViewModel> allChildren = parent.GetAllChildren();
+                System.Collections.Generic.IEnumerable<ViewModel> allChildren = parent.GetAllChildren().Where((c) => (c != null)).ToList();
                 if (allChildren.All((System.Func<ViewModel, bool>)((c) => (c.IsMarkedThreeState == false)))) {
                     parent.IsMarkedThreeState = false;
                 }
