@@ -97,12 +97,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed after logging failure, so the outer Execute never
-                // shows its message box for faults raised here.
                 OutputProvider.Instance.AddToLastMessage(CoreViewServices.LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            // Null is returned on failure; callers must handle a missing result.
-            return null;
         }
 
         /// <summary>

@@ -95,12 +95,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception stops here, so the outer catch is not reached by faults from the
-                // service call.
                 OutputProvider.Instance.AddToLastMessage(CoreViewServices.LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            // On failure the result is null.
-            return null;
         }
 
         /// <summary>

@@ -97,13 +97,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             }
             catch (Exception)
             {
-                // On failure the output line is closed with "Failed" and null is returned, so
-                // callers must handle a null result; the exception is not rethrown.
                 OutputProvider.Instance.AddToLastMessage(
                     LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            return null;
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

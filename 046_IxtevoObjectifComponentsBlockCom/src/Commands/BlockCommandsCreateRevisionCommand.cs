@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         /// <summary>
         /// Writes a start line to the output, then appends "succeeded" or "failed" to that same
-        /// line; on failure the exception is swallowed and null is returned.
+        /// line; on failure the exception is passed on to the caller.
         /// </summary>
         public override Ixtevo.RiaFramework.RiaViewModel.ViewModel Execute(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel, global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.RevisionInfoDialogModel dialogModel, bool executeAsync)
         {
@@ -63,9 +63,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             catch (System.Exception)
             {
                 Ixtevo.RiaFramework.RiaViewModel.OutputProvider.Instance.AddToLastMessage(global::Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.BuildMessage(@"OutputProvider_Failed"));
+                throw;
             }
-
-            return null;
         }
 
         /// <summary>

@@ -115,10 +115,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             catch (System.Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            // Reached only on failure; null signals that no revision view model was produced.
-            return null;
         }
 
         /// <summary>

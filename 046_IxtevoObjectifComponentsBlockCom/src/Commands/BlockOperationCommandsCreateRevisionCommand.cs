@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         /// <summary>
         /// An output line is opened first and completed with success or failure. Exceptions are
-        /// swallowed and null is returned, so callers have to expect null.
+        /// passed on to the caller.
         /// </summary>
         public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
         {
@@ -76,9 +76,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             catch (Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            return null;
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

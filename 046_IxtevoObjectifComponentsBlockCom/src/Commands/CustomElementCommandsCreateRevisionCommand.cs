@@ -78,9 +78,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
          catch (Exception)
          {
             OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+            throw;
          }
-
-         return null;
       }
 
       /// <summary>

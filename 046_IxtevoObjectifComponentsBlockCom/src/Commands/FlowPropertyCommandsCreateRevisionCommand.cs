@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         /// <summary>
         /// The output message is started before the call and finished with success or failure.
-        /// Exceptions are swallowed, and a null return signals failure.
+        /// Exceptions are passed on to the caller.
         /// </summary>
         public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
         {
@@ -77,9 +77,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             catch (Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            return null;
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

@@ -117,10 +117,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             catch (System.Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            // Reached only on failure, signalling that no result view model exists.
-            return null;
         }
 
         /// <summary>

@@ -63,8 +63,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         /// <summary>
         /// The output line is opened before the call and completed with success or failure
-        /// afterwards. On failure the exception is swallowed and null is returned, so callers must
-        /// handle a null view model.
+        /// afterwards. On failure the exception is passed on to the caller.
         /// </summary>
         public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
         {
@@ -79,9 +78,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             catch (Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            return null;
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

@@ -104,13 +104,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
          }
          catch (Exception)
          {
-            // The exception is swallowed here, so the context-menu Execute's error box is not
-            // raised by failures in this step.
             OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+            throw;
          }
-
-         // Null is returned only when the revision operation failed.
-         return null;
       }
 
       /// <summary>

@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 
         /// <summary>
         /// Writes a progress line, then appends success or failure to that same line; on failure
-        /// the exception is swallowed and null is returned.
+        /// the exception is passed on to the caller.
         /// </summary>
         public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
         {
@@ -157,8 +157,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             catch (Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

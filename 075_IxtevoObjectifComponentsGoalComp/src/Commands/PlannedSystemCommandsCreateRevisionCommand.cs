@@ -93,11 +93,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
             catch (Exception)
             {
-                // The failure is recorded and the exception swallowed; the method then returns
-                // null.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         /// <summary>

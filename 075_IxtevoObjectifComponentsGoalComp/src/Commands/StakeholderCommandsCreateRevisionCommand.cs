@@ -85,13 +85,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed here, so the Execute overload above never sees it
-                // through this path; the caller gets null.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            // Reached only after a failure; a null result means no revision view model.
-            return null;
         }
 
         #endregion

@@ -94,13 +94,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed after the failure is logged, so the outer Execute
-                // never sees it and shows no error box for failures raised in this path.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            // Null is returned only when the revision failed; callers must treat null as "nothing
-            // changed".
-            return null;
         }
 
         /// <summary>

@@ -83,12 +83,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed here and the method returns null.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            // Reached only on failure.
-            return null;
         }
 
         #endregion

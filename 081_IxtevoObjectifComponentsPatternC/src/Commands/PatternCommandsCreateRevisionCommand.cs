@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             try
             {
                 // Writes a start line, then appends "Succeeded" or "Failed" to that same output
-                // line; a failure returns null and is not rethrown.
+                // line; a failure is passed on to the caller.
                 OutputProvider.Instance.AddMessage(LocalizationService.BuildMessage("Revision_CreateRevision"));
                 var result = base.Execute(contextViewModel, dialogModel, executeAsync);
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Succeeded"));
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             catch (Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
-                return null;
+                throw;
             }
         }
 

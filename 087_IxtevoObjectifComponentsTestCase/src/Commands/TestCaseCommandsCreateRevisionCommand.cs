@@ -34,12 +34,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Succeeded"));
                 return executedViewModel;
             } catch (Exception) {
-                // The exception is swallowed after logging "failed"; callers see null instead of a
-                // view model.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            // Reached only on failure, because success returns inside the try.
-            return null;
         }
         protected override List<ViewModel> GetViewModelsToRefresh(ViewModel contextViewModel, RevisionInfoDialogModel inputViewModel) { return new List<ViewModel> { contextViewModel }; }
         protected override bool GetExecuteAsync(ViewModel contextViewModel, RevisionInfoDialogModel inputViewModel) { return base.GetExecuteAsync(contextViewModel, inputViewModel); }

@@ -66,8 +66,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
 
 		/// <summary>
 		/// Writes a progress line to the output, then appends success or failure to that same line.
-		/// On failure the exception is swallowed and null is returned, so callers must accept a
-		/// null result.
+		/// On failure the exception is passed on to the caller.
 		/// </summary>
 		public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
 		{
@@ -81,8 +80,8 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
 			catch (Exception)
 			{
 				RiaFramework.RiaViewModel.OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+				throw;
 			}
-			return null;
 		}
 
 		public override bool CanExecute(ViewModel contextViewModel)

@@ -74,11 +74,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             }
             catch (System.Exception)
             {
-                // The exception is swallowed here after marking the output line failed, and null
-                // is returned, so the outer catch never sees it.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         public override bool CanExecute(ViewModel contextViewModel)

@@ -73,8 +73,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
       }
 
       /// <summary>
-      /// Writes a start line to the output, then appends success or failure to it; on failure null
-      /// is returned instead of rethrowing.
+      /// Writes a start line to the output, then appends success or failure to it; on failure the
+      /// exception is rethrown.
       /// </summary>
       public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
       {
@@ -89,8 +89,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
          catch
          {
             OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+            throw;
          }
-         return null;
       }
 
       #endregion Public methods

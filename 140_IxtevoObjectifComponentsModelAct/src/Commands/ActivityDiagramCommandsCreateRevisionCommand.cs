@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 
       /// <summary>
       /// Writes a start line to the output, then appends success or failure to that same line; on
-      /// failure null is returned instead of rethrowing.
+      /// failure the exception is rethrown.
       /// </summary>
       public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
       {
@@ -90,8 +90,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
          catch
          {
             OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+            throw;
          }
-         return null;
       }
 
       #endregion Public methods

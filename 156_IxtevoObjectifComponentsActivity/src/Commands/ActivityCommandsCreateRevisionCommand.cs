@@ -66,8 +66,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 // appended to that same output line.
                 OutputProvider.Instance.AddMessage(LocalizationService.BuildMessage("Revision_CreateRevision"));
 
-                // If this throws, the failure is appended and null is returned instead of
-                // rethrowing.
+                // If this throws, the failure is appended and the exception rethrown.
                 var result = base.Execute(contextViewModel, dialogModel, executeAsync);
 
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Succeeded"));
@@ -76,8 +75,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             catch (Exception)
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         /// <inheritdoc/>

@@ -78,12 +78,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             }
             catch( Exception )
             {
-                // Failures are swallowed after logging to the output pane, and null is returned,
-                // so callers must handle a null result.
                 OutputProvider.Instance.AddToLastMessage( LocalizationService.BuildMessage( "OutputProvider_Failed" ) );
+                throw;
             }
-
-            return null;
         }
 
         public override bool CanExecute( ViewModel contextViewModel )

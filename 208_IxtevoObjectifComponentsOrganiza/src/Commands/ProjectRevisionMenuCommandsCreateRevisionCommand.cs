@@ -77,12 +77,9 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             }
             catch (Exception)
             {   
-                // On failure the exception is swallowed after logging and null is returned, so
-                // callers must handle a null result.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            return null;
         }
         /// <summary>
         /// Requires a context, database or organization admin rights and a session; the session

@@ -66,11 +66,9 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
 			}
 			catch (Exception)
 			{
-				// The exception is swallowed after marking the output line failed, and null is
-				// returned.
 				OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+				throw;
 			}
-			return null;
 		}
 
 		public override bool CanExecute(ViewModel contextViewModel)

@@ -175,8 +175,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     }
     /// <summary>
     /// Writes a progress line to the output window, then appends "succeeded" or "failed" to that
-    /// same line. A failure is swallowed here and reported by returning null, so the UI-level catch
-    /// above only sees exceptions raised outside this path.
+    /// same line. A failure is passed on to the UI-level catch above.
     /// </summary>
     public override ViewModel Execute(ViewModel contextViewModel, RevisionInfoDialogModel dialogModel, bool executeAsync)
     {
@@ -192,8 +191,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
       catch (System.Exception)
       {
         OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+        throw;
       }
-      return null;
     }
     /// <summary>
     /// Access rights alone are not enough. The session's CreateRevisions flag must also be set.

@@ -67,9 +67,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
       catch(Exception)
       {
         OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+        throw;
       }
-
-      return null;
     }
 
     public override bool CanExecute(ViewModel contextViewModel)

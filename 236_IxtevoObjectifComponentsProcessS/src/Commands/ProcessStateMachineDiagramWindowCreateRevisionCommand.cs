@@ -74,17 +74,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 				}
 			catch(Exception)
 				{
-				// Failures are only logged to the output line; the exception is swallowed and null
-				// is returned below.
 				OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+				throw;
 				}
 			finally
 				{
 				ViewModelService.CursorService.ResetOverrideCursor();
 				}
-			// Reached only after a caught failure, so callers must expect null when the revision
-			// was not created.
-			return null;
 			}
 
         /// <see cref="ExecuteWithDialogCmd{T, T2}.CanExecute(T)"/>

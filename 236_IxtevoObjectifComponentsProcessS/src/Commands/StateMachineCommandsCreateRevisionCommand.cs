@@ -95,11 +95,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			}
 			catch (Exception)
 			{
-				// The failure is only noted in the output and null is returned, so the exception
-				// does not reach the outer Execute and its message box.
 				OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+				throw;
 			}
-			return null;
 		}
 
 		#endregion

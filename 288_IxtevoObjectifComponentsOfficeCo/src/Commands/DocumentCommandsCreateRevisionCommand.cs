@@ -96,11 +96,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
             }
             catch (Exception)
             {
-                // On failure the exception is swallowed after logging "failed", and null is
-                // returned, so callers must treat a null result as an unsuccessful revision.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         /// <summary>

@@ -92,11 +92,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
             }
             catch (Exception)
             {
-                // The exception is swallowed after logging the failure, and null is returned to
-                // signal an unsuccessful revision.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         /// <summary>

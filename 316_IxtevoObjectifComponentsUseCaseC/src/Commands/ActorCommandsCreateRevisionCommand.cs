@@ -104,13 +104,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed after logging failure, so no error box is shown for
-                // failures on this path.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            // Null signals that creating the revision failed.
-            return null;
         }
         // no manual modifications beyond this point
     }

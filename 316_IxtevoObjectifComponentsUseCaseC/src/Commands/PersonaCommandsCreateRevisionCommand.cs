@@ -104,14 +104,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed here after logging failure, so the outer Execute does
-                // not see it and no error box is shown from this path.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            // Null is returned only when the revision call failed; callers need to treat null as
-            // failure.
-            return null;
         }
         // no manual modifications beyond this point
     }

@@ -84,12 +84,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             }
             catch (Exception)
             {
-                // A failure is logged to the output and null is returned. The exception is
-                // swallowed here, so the outer Execute's error box does not fire for exceptions
-                // raised inside this method.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         #endregion

@@ -72,12 +72,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             }
             catch (Exception)
             {
-                // On failure null is returned instead of an exception, so the outer Execute shows
-                // no error box for errors caught here.
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-
-            return null;
         }
     }
 }

@@ -93,10 +93,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed, and null is returned to the caller.
                 OutputProvider.Instance.AddToLastMessage(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         /// <summary>

@@ -95,10 +95,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             }
             catch (Exception)
             {
-                // The exception is swallowed, and callers receive null instead of a view model.
                 OutputProvider.Instance.AddToLastMessage(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.BuildMessage("OutputProvider_Failed"));
+                throw;
             }
-            return null;
         }
 
         /// <summary>
