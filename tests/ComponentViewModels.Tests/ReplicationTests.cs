@@ -86,6 +86,20 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void ConflictBrowser_KeepsAMarkedChildMarkedWhenItsReferencedParentIsMarked()
+        {
+            var package = Browser(Conflict("p", ConflictKind.ChildChanged, Conflict("a", ConflictKind.Attribute), Conflict("b", ConflictKind.Attribute))).ConflictEntities.Single();
+            var marked = package.SubConflictEntities.First();
+            marked.SetIsMarkedForImport();
+            package.ReferencingEntities.Add("elsewhere");
+
+            package.SetIsMarkedForImport();
+
+            Assert.Equal(SelectionState.MARKED, marked.SelectionState);
+            Assert.True(marked.IsMarkedForImport);
+        }
+
+        [Fact]
         public void ConflictBrowser_ShowsTheDetailsTheReplicationServiceGivesForTheSelectedConflict()
         {
             var browser = Browser(Conflict("p", ConflictKind.Attribute));
