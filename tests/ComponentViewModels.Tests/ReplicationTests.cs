@@ -100,6 +100,20 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void VariantOwnerDialog_OpensWithoutASystemPackagesView()
+        {
+            var dialog = Component.Loaded<SelectVariantOwnerDialogModel>(new SelectVariantOwnerDialogData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", "5", 1),
+                SameOwner = true,
+                RootActivities = new LazyViewDataCollection<ViewData>(new List<ViewData>()),
+            });
+
+            Assert.Null(dialog.SystemPackagesView);
+            Assert.Empty(dialog.SubElements.Cast<object>());
+        }
+
+        [Fact]
         public void ConflictBrowser_ShowsTheDetailsTheReplicationServiceGivesForTheSelectedConflict()
         {
             var browser = Browser(Conflict("p", ConflictKind.Attribute));
