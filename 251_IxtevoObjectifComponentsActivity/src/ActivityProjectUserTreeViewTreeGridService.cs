@@ -348,12 +348,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                             activity.DistributedBudget = childActivities.Sum(child => child.CumulatedBudget);
                         }
                     }
-                    // These three remaining values are only set in the not-yet-loaded branch.
-                    // Example: planned 1000 and planned cumulated 400 give 600.
-                    activity.RemainingInternalPersonalPlannedCosts = activity.InternalPersonalPlannedCosts - activity.InternalPersonalPlannedCumulatedCosts;
-                    activity.RemainingExternalPersonalPlannedCosts = activity.ExternalPersonalPlannedCosts - activity.ExternalPersonalPlannedCumulatedCosts;
-                    activity.AdditionalPlannedRemainingCosts = activity.AdditionalPlannedCosts - activity.AdditionalPlannedCumulatedCosts;
                 }
+                // These three remaining values are set for every row.
+                // Example: planned 1000 and planned cumulated 400 give 600.
+                activity.RemainingInternalPersonalPlannedCosts = activity.InternalPersonalPlannedCosts - activity.InternalPersonalPlannedCumulatedCosts;
+                activity.RemainingExternalPersonalPlannedCosts = activity.ExternalPersonalPlannedCosts - activity.ExternalPersonalPlannedCumulatedCosts;
+                activity.AdditionalPlannedRemainingCosts = activity.AdditionalPlannedCosts - activity.AdditionalPlannedCumulatedCosts;
 
                 // Example: CumulatedBudget 1000 and DistributedBudget 500 give a FreeBudget of
                 // 500. When DistributedBudget was never set, FreeBudget uses its default value.

@@ -548,14 +548,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                             activity.DistributedBudget = childActivities.Sum(child => child.CumulatedBudget);
                         }
                     }
-
-                    // These three figures are planned minus planned-cumulated. For example,
-                    // InternalPersonalPlannedCosts 800 with InternalPersonalPlannedCumulatedCosts
-                    // 500 gives 300.
-                    activity.RemainingInternalPersonalPlannedCosts =  activity.InternalPersonalPlannedCosts -  activity.InternalPersonalPlannedCumulatedCosts;
-                    activity.RemainingExternalPersonalPlannedCosts = activity.ExternalPersonalPlannedCosts - activity.ExternalPersonalPlannedCumulatedCosts;
-                    activity.AdditionalPlannedRemainingCosts = activity.AdditionalPlannedCosts - activity.AdditionalPlannedCumulatedCosts;
                 }
+
+                // These three figures are planned minus planned-cumulated, for every row. For
+                // example, InternalPersonalPlannedCosts 800 with
+                // InternalPersonalPlannedCumulatedCosts 500 gives 300.
+                activity.RemainingInternalPersonalPlannedCosts =  activity.InternalPersonalPlannedCosts -  activity.InternalPersonalPlannedCumulatedCosts;
+                activity.RemainingExternalPersonalPlannedCosts = activity.ExternalPersonalPlannedCosts - activity.ExternalPersonalPlannedCumulatedCosts;
+                activity.AdditionalPlannedRemainingCosts = activity.AdditionalPlannedCosts - activity.AdditionalPlannedCumulatedCosts;
                 // FreeBudget is the part of this activity's budget not yet handed down to its
                 // children. For example, CumulatedBudget 1000 and children budgets 300 and 200
                 // give DistributedBudget 500 and FreeBudget 500. DistributedBudget is only

@@ -791,12 +791,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 							}
 						}
 					}
-					// These three "remaining planned" values are set only for parents that have
-					// children. For leaves they keep their default.
-					viewData.RemainingInternalPersonalPlannedCosts = viewData.InternalPersonalPlannedCosts - viewData.InternalPersonalPlannedCumulatedCosts;
-					viewData.RemainingExternalPersonalPlannedCosts = viewData.ExternalPersonalPlannedCosts - viewData.ExternalPersonalPlannedCumulatedCosts;
-				    viewData.AdditionalPlannedRemainingCosts = viewData.AdditionalPlannedCosts - viewData.AdditionalPlannedCumulatedCosts;
 				}
+				// These three "remaining planned" values are set for every row.
+				viewData.RemainingInternalPersonalPlannedCosts = viewData.InternalPersonalPlannedCosts - viewData.InternalPersonalPlannedCumulatedCosts;
+				viewData.RemainingExternalPersonalPlannedCosts = viewData.ExternalPersonalPlannedCosts - viewData.ExternalPersonalPlannedCumulatedCosts;
+				viewData.AdditionalPlannedRemainingCosts = viewData.AdditionalPlannedCosts - viewData.AdditionalPlannedCumulatedCosts;
 				// FreeBudget is the part of the own budget not handed down to children. A budget
 				// of 1000 with 500 distributed leaves 500. It goes negative if the children hold
 				// more than the parent.
