@@ -67,9 +67,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             //If the query root cannot fit into the CVT or CTPT filter set in the query above, its CVT and CTPT descendants should be excluded.
             //The least level of the CVTs and CTPTs result determines the relative level.
             var conn = querySourceEntity as CustomizedViewType;
-            // For Refresh, a customized view type counts as filtered only when its own Filter is
-            // set. QueryTreeGrid instead checks the filters of its child compositions.
-            var queryInCvts = conn != null && !string.IsNullOrEmpty(conn.Filter);
+            // As in QueryTreeGrid, the filters of the child compositions decide the flag.
+            var queryInCvts = conn != null &&
+                conn.ChildCustomizedViewTypeCompositions.Any(comp => !string.IsNullOrEmpty(comp.ChildCustomizedViewType.Filter));
 
             // CreateViewDatas always returns a one-element list, so FirstOrDefault yields that
             // single difference view data.
