@@ -508,8 +508,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         private IEnumerable<DateTime> GetWorkingDatesBySubQuery(ViewType viewType, TreeQuerySqlResult queryResult)
         {
             // The working dates are read back from the where condition of the RootCollection
-            // sub-query, so this method expects that composition to exist and its where condition
-            // to be a CombinedCondition. Without a sub-result, no working dates are returned.
+            // sub-query, so this method expects that composition to exist. Without a sub-result,
+            // or without a CombinedCondition as its where condition, no working dates are returned.
             ViewTypeComposition composition = viewType.ChildViewTypeCompositions.FirstOrDefault(comp => comp.ChildRoleName == "RootCollection");
             string subKey = GetQueryKey(queryResult.TreeQuery, composition);
             TreeQuerySqlResult subResult = SubQueryResult(queryResult, subKey);
@@ -518,6 +518,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 return Enumerable.Empty<DateTime>();
             }
             CombinedCondition condition = subResult.TreeQuery.WhereCondition as CombinedCondition;
+            if (condition == null)
+            {
+                return Enumerable.Empty<DateTime>();
+            }
             // Only direct SimpleCondition children named "StartDate" and "EndDate" are looked at.
             // Nested conditions and other property names are ignored.
             SimpleCondition startCondition = condition.SubConditions.FirstOrDefault(c => c is SimpleCondition && ((SimpleCondition)(c)).PropertyName == "StartDate") as SimpleCondition;
