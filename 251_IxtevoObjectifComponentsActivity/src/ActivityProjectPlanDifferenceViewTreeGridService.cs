@@ -77,9 +77,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // below treats as the live, non-revision state.
             long currentRevisionPointId = differenceViewInfoData.CurrentActivityRevisionId != null ? ((RevisionEntityId)differenceViewInfoData.CurrentActivityRevisionId).RevisionPointId : 0;
             var currentPpViewData = (ActivityProjectPlanViewData)treeGridService.QueryTreeGrid (session, entity, currentRevisionPointId, null, filter);
-            // The baseline revision id is cast without a null check, so a difference query always
-            // needs a baseline revision.
-            long baselineRevisionPointId = ((RevisionEntityId)differenceViewInfoData.BaselineActivityRevisionId).RevisionPointId;
+            // A missing baseline revision id maps to revision point 0 as well.
+            long baselineRevisionPointId = differenceViewInfoData.BaselineActivityRevisionId != null ? ((RevisionEntityId)differenceViewInfoData.BaselineActivityRevisionId).RevisionPointId : 0;
             // Set after the current query and before the baseline query, so only the baseline read
             // skips the where condition; the flag stays set on the service instance returned by
             // the factory.
