@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // last non-blank name seen before it, and entries before the first non-blank name
                 // add nothing. For example, the names "", "Ann", " ", "Bob" give Ann, Ann, Bob,
                 // which is shown as "Ann, Ann, Bob" once sorted. Duplicate names are kept.
-                if (viewData.TargetRequirement.AssociatedProjectUserViews.Items != null)
+                if (viewData.TargetRequirement.AssociatedProjectUserViews != null && viewData.TargetRequirement.AssociatedProjectUserViews.Items != null)
                 {
                     string lastResourceName = null;
                     foreach (var associatedProjectUser in viewData.TargetRequirement.AssociatedProjectUserViews.Items)
