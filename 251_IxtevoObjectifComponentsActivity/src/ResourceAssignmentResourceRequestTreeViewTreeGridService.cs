@@ -156,10 +156,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             var projectId = EntityService.GetEntityId(session, session.GetContext());
             var resourceRequestIds = resourceRequestViewDatas.Select(cur => cur.EntityId).ToList();
             // This sequence is lazy and is enumerated again by Count, Min and Max; each pass walks
-            // every request's ActivityResources afresh. It also assumes every row's
-            // ActivityResources was filled by CreateChildViewDatasForViewCompositions.
+            // every request's ActivityResources afresh. Rows whose ActivityResources was not
+            // filled by CreateChildViewDatasForViewCompositions are skipped.
             IEnumerable<ResourceAssignmentActivityResourceTreeViewData> activityResources =
-                resourceRequestViewDatas.SelectMany(ru => ru.ActivityResources.Items.Select(items => items));
+                resourceRequestViewDatas.Where(ru => ru.ActivityResources != null).SelectMany(ru => ru.ActivityResources.Items.Select(items => items));
 
             // Min and Max throw on an empty sequence, so this check must stay before them.
             if (activityResources.Count() == 0)
@@ -182,6 +182,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             foreach (ResourceAssignmentResourceRequestTreeViewData resourceData in resultViewDatas)
             {
+                if (resourceData.ActivityResources == null)
+                {
+                    continue;
+                }
                 // Each request gets its own per-day values, filtered by its EntityId and limited
                 // to its own activity resources, all taken from the shared project-wide
                 // calculation.

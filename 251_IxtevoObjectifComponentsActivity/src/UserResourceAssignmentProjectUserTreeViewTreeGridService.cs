@@ -241,10 +241,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 EntityId projectId = projectUsersGroup.First().ProjectId;
                 var projectUserIds = projectUsersGroup.Select(cur => cur.EntityId).ToList();
-                // The sequence is lazy, so Count, Min and Max each re-enumerate it. If some
-                // member's ActivityResources was never set, because no ActivityResources
-                // sub-result existed, this throws.
-                var allResources = projectUsersGroup.SelectMany(pu => pu.ActivityResources.Items.Select(cur => cur));
+                // The sequence is lazy, so Count, Min and Max each re-enumerate it. Members whose
+                // ActivityResources was never set, because no ActivityResources sub-result
+                // existed, are skipped.
+                var allResources = projectUsersGroup.Where(pu => pu.ActivityResources != null).SelectMany(pu => pu.ActivityResources.Items.Select(cur => cur));
                 // Workloads are computed only for groups that have at least one assignment.
                 // Members of a group with none keep WorkloadsPerDay unset. Min and Max would throw
                 // on an empty sequence.
@@ -344,6 +344,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             foreach (var vd in resultViewDatas)
             {
+                if (vd.ActivityResources == null)
+                {
+                    continue;
+                }
                 vd.WorkloadsPerDay = new ViewDataCollection<ActivityResourceWorkloadPerDayViewData>(
                    ActivityResourceWorkloadPerDayService.CreateWorkloadPerDayValues(
                        session,

@@ -121,7 +121,7 @@ public class UserResourceAssignmentUserTreeViewTreeGridService : TreeGridService
 		var resourceIds = userViewDatas.Select(user => user.EntityId).ToList();
 		// This is a lazy query: Any, Min and Max below each walk every user's project users and
 		// resources again.
-		var resources = userViewDatas.SelectMany(user => user.ProjectUsers.Items.SelectMany(pu => pu.ActivityResources.Items));
+		var resources = userViewDatas.SelectMany(user => user.ProjectUsers.Items.Where(pu => pu.ActivityResources != null).SelectMany(pu => pu.ActivityResources.Items));
 		// With no activity resources the range starts inverted (MaxValue to MinValue), so the
 		// first calendar or root-activity date found below replaces it. If no user has calendars
 		// or root activities either, the inverted range goes to the calculation service unchanged.
@@ -165,7 +165,7 @@ public class UserResourceAssignmentUserTreeViewTreeGridService : TreeGridService
 			if (workload != null) {
 				var workloadPerDay = CreateUserWorkloadPerDayValues(session, resultViewData, workload);
 				resultViewData.WorkloadsPerDay = new ViewDataCollection<ActivityResourceWorkloadPerDayViewData>(workloadPerDay);
-				foreach (var projectUser in resultViewData.ProjectUsers.Items) {
+				foreach (var projectUser in resultViewData.ProjectUsers.Items.Where(pu => pu.ActivityResources != null)) {
 					// Per project-user values come from the same user workload, narrowed to this
 					// project user and its own activity resources.
 					var projectUserWorkloadPerDay = ActivityResourceWorkloadPerDayService.CreateWorkloadPerDayValues(session, workload.ProjectUsers.Items, projectUser.EntityId, projectUser.ActivityResources.Items);
@@ -177,7 +177,7 @@ public class UserResourceAssignmentUserTreeViewTreeGridService : TreeGridService
 	private static List<ActivityResourceWorkloadPerDayViewData> CreateUserWorkloadPerDayValues(RiaSession session, UserResourceAssignmentUserTreeViewData user, UserWorkloadViewData userWorkload) {
 		// The candidate days start with every distinct calendar day on which any of the user's
 		// activity resources has working time.
-		var allDates = user.ProjectUsers.Items.SelectMany(pu => pu.ActivityResources.Items).SelectMany(res => res.ActivityResourceWorkingTimesPerDay.Items.Select(cur => cur.Date.Date)).Distinct().ToList();
+		var allDates = user.ProjectUsers.Items.Where(pu => pu.ActivityResources != null).SelectMany(pu => pu.ActivityResources.Items).SelectMany(res => res.ActivityResourceWorkingTimesPerDay.Items.Select(cur => cur.Date.Date)).Distinct().ToList();
 		foreach (var projectUser in session.QueryEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.User>(user.EntityId).ProjectUsers) {
 			var validFromCalendars = projectUser.Calendars.Where(cal => cal.ValidFromDate.HasValue);
 			var validToCalendars = projectUser.Calendars.Where(cal => cal.ValidToDate.HasValue);
