@@ -255,9 +255,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 }
 
                 // Aggregates are filled only when lazy children are not yet loaded and there is at
-                // least one root activity. A project with no root activities keeps default dates
-                // and gets no aggregated additional values.
-                if(!projectView.AreLazyChildrenLoaded && projectView.RootActivities.Items.Count > 0)
+                // least one root activity. A project with no root activities, or whose
+                // RootActivities sub-query gave no result, keeps default dates and gets no
+                // aggregated additional values.
+                if(!projectView.AreLazyChildrenLoaded && projectView.RootActivities != null && projectView.RootActivities.Items.Count > 0)
                 {
                     // The project's start is the earliest start among its root activities. A child
                     // whose CalculatedStartDate is still default(DateTime) counts with its
