@@ -81,8 +81,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
                     StringBuilder sb = new StringBuilder();
 
                     // A meta content value such as "0; url=//host/page" redirects the page; the
-                    // first "url=//" entry is followed by loading the text after its six-character
-                    // "url=//" prefix.
+                    // first "url=//" entry is followed by loading the text after its four-character
+                    // "url=" prefix, with the scheme of the description page put in front.
                     var metaTagCollection = doc.DocumentNode.SelectNodes("//meta");
                     if (metaTagCollection != null)
                     {
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
                                 string contentAtt = contentAttribute.Value.Split(new[] { "; " }, StringSplitOptions.RemoveEmptyEntries).FirstOrDefault(s => s.StartsWith("url=//"));
                                 if (!string.IsNullOrEmpty(contentAtt))
                                 {
-                                    doc = web.Load(contentAtt.Remove(0, 6));
+                                    doc = web.Load(descriptionUrl.Scheme + ":" + contentAtt.Remove(0, 4));
                                     // Only the first redirect is followed, and the redirected
                                     // document is not checked for further redirects.
                                     break;

@@ -86,8 +86,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 					StringBuilder stringBuilder = new StringBuilder();
 
 					// A meta tag whose content holds a "url=//" part is followed once, and the
-					// first one found wins. Removing six characters drops "url=//", so
-					// "url=//host/page" loads "host/page".
+					// first one found wins. Removing four characters drops "url=" and the scheme of
+					// the description page is prefixed, so "url=//host/page" loads "scheme://host/page".
 					var htmlMetaNodes = document.DocumentNode.SelectNodes("//meta");
 
 					if (htmlMetaNodes != null)
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 									.FirstOrDefault(s => s.StartsWith("url=//"));
 								if (!string.IsNullOrEmpty(refresh))
 								{
-									document = webGet.Load(refresh.Remove(0, 6));
+									document = webGet.Load(urlBuilder.Scheme + ":" + refresh.Remove(0, 4));
 									break;
 								}
 							}
