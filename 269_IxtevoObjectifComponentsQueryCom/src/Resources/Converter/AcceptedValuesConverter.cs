@@ -26,12 +26,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Converte
             if (values.Count() == 3 && values[0] is ListCollectionView collections && values[1] is IEnumerable<XmlNode> navPaths && values[2] is IEnumerable<XmlNode> properties)
             {
                 var propertiesDictionary = collections.SourceCollection.Cast<KeyValuePair<string, QueryPropertyViewModel>>();
-                // An empty node list gives null here and makes the lookup throw when it reads
-                // Value.
+                // An empty node list gives null here, and then no property matches.
                 var navPath = navPaths.FirstOrDefault();
                 var propertyName = properties.FirstOrDefault();
 
-                var result = propertiesDictionary.FirstOrDefault(p => p.Key == navPath.Value && p.Value.PropertyName == propertyName.Value);
+                var result = propertiesDictionary.FirstOrDefault(p => navPath != null && propertyName != null && p.Key == navPath.Value && p.Value.PropertyName == propertyName.Value);
                 // A default pair means no match; an empty list is returned so the bound list is
                 // never null.
                 if (!result.Equals(default(KeyValuePair<string, QueryPropertyViewModel>)))

@@ -37,9 +37,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Converte
                 var propertyName = ((IEnumerable<XmlNode>)values[2]).FirstOrDefault();
 
                 // Matches on both the navigation path and the property name. FirstOrDefault on the
-                // node sequences gives null when a sequence is empty, and Value is then read from
-                // it.
-                var contextProperty = contextProperties.FirstOrDefault(p => p.Key == navPath.Value && p.Value.PropertyName == propertyName.Value);
+                // node sequences gives null when a sequence is empty, and then nothing matches.
+                var contextProperty = contextProperties.FirstOrDefault(p => navPath != null && propertyName != null && p.Key == navPath.Value && p.Value.PropertyName == propertyName.Value);
                 // A pair is a struct, so "not found" is detected by comparing with the default
                 // pair rather than with null.
                 if(!contextProperty.Equals(default(KeyValuePair<string, ContextFilterPropertyViewModel>)))
