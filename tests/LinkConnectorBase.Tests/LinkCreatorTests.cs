@@ -80,5 +80,39 @@ namespace LinkConnectorBase.Tests
                 file.Delete();
             }
         }
+
+        [Fact]
+        public void TheLinkOfAProjectDraggedFromTheOpenOrganizationHasTheProjectAsItsContext()
+        {
+            var apollo = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Project", ElementSuperType, "7", 1);
+            var viewModelService = new RiaViewModelService();
+            viewModelService.Init();
+            // A project is no relationship, so the server sends its link without a context id.
+            viewModelService.SetRiaService(Stand<IRiaService>.With(("ExecuteOperation", a =>
+            {
+                a[8] = new List<ViewData>(); a[9] = new List<EntityId>(); a[10] = new List<ViewDataInstanceId>();
+                a[11] = new List<ServerMessageInfo>(); a[12] = new List<QualityAssessmentInfo>();
+                return new ElementLinksViewData { ElementLinks = new ViewDataCollection<ElementLinkViewData>(new List<ElementLinkViewData> { new ElementLinkViewData { EntityId = apollo, Name = "Apollo" } }) };
+            })), false);
+            ViewModelService.SetViewModelServiceInstance(viewModelService);
+            ViewModelFactory.SetViewModelFactoyInstance(new RiaViewModelFactory());
+            ViewModelService.SetViewService(Stand<IViewService>.With(("Dispatch", a => ((Delegate)a[0]).DynamicInvoke((object[])a[1]))));
+            var organization = new WorkspaceOrganizationViewModel();
+            organization.Init(new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", ElementSuperType, "2", 1), null);
+            WorkspaceService.SetWorkspaceServiceInstance(Stand<IWorkspaceService>.With(("GetActiveProject", a => null), ("GetActiveOrganization", a => organization)));
+            var application = Stand<IApplication>.With(
+                ("get_ConnectedEndpointBaseAddress", a => Server),
+                ("get_ApplicationSettings", a => Stand<IApplicationSettings>.With(("get_WebServiceUrl", b => "http://server/web"))),
+                ("get_ActiveDatabaseUser", a => Stand<IActiveDatabaseUser>.With(("get_FullName", b => "Anna Berg"))));
+            ApplicationService.SetApplicationServiceInstance(Stand<IApplicationService>.With(("get_Application", a => application)));
+            var project = new ElementViewModel();
+            project.Init(apollo, null);
+
+            var link = Assert.Single(LinkCreatorService.GetProductlineLinks(new[] { project }));
+
+            Assert.Equal("7", link.ReferencedElement.Id);
+            Assert.Equal("7", link.Context.Id);
+            Assert.Equal("Apollo", link.ContextName);
+        }
     }
 }
