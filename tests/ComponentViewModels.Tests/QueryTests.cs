@@ -70,6 +70,13 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void QueryGrid_FiltersAssignedResourcesCellByTheNameOfItsSecondResource()
+        {
+            // The evaluator flattens two resources to "initial,name,initial,name".
+            Assert.Equal(0, new Ixtevo.Objectif.Components.QueryComponent.QueryXaml.AssignedResourceInitialsComparer().Compare("ab,Anna,cd,Carl", "Carl"));
+        }
+
+        [Fact]
         public void QueryInstanceDialog_MovesTheSelectedCommandItemBehindTheNearestOneByPosition()
         {
             var dialog = new QueryInstanceDialogModel();
