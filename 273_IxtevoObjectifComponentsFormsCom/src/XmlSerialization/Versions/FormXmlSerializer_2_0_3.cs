@@ -1300,13 +1300,17 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 							};
 					}
 
-					// Get child nodes (TabPages).
+					// Get child nodes (TabPages); an empty TabControl element has none.
+					bool isEmptyTabControl = reader.IsEmptyElement;
 					reader.ReadStartElement("TabControl");
-					DeserializeAllBindingTypes(tabControl, reader, strict);
+					if (!isEmptyTabControl)
+					{
+						DeserializeAllBindingTypes(tabControl, reader, strict);
+					}
 					// Each child up to the end tag is read as a panel and cast to a tab page; a
 					// Panel or GroupBox child passes DeserializeRecursive but fails this cast, so
 					// only TabPage children are accepted.
-					while (reader.NodeType != XmlNodeType.EndElement)
+					while (!isEmptyTabControl && reader.NodeType != XmlNodeType.EndElement)
 					{
 						tabControl.TabPages.Add((FormControlTabPageViewData) DeserializeRecursive(
 							reader, deserializeDesignerProperties, strict));
