@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
                     // binding per Name is written. Other keys are written as they are, duplicates
                     // included.
                     if (!binding.Key.StartsWith("AlwaysRequestedProperty_") ||
-                        formControl.Bindings.Items.FirstOrDefault(bind => bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) == binding)
+                        formControl.Bindings.Items.FirstOrDefault(bind => bind.Key != null && bind.Key.StartsWith("AlwaysRequestedProperty_") && bind.Name == binding.Name) == binding)
                     {
                         writer.WriteStartElement("Binding");
                         writer.WriteAttributeString("Target", binding.Key);
