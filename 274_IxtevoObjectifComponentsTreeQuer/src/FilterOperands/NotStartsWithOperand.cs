@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.FilterOper
         public string PropertyName { get; set; }
         public string AdditionalValueName { get; set; }
 
-        protected override string DefaultDisplayName => "starts with";
+        protected override string DefaultDisplayName => "does not start with";
 
         public override bool RequiresFilteringInput => true;
 
