@@ -67,5 +67,42 @@ namespace FormsViewDatas.Tests
             Assert.Equal(CellSizingKind.Fixed, button.HorizontalSizing);
             Assert.Equal(CellSizingKind.Auto, button.VerticalSizing);
         }
+
+        [Fact]
+        public void MaxWidthAndMaxHeightReadBackAsWritten()
+        {
+            var layout = Layout(null);
+            layout.Controls.Add(new FormControlButtonViewData { Caption = "OK", MaxWidth = 200, MaxHeight = 40 });
+
+            var read = FormToXmlSerializer.Deserialize(FormToXmlSerializer.Serialize(layout, false), false);
+
+            var button = Assert.IsType<FormControlButtonViewData>(Assert.Single(read.Controls.Items));
+            Assert.Equal(200, button.MaxWidth);
+            Assert.Equal(40, button.MaxHeight);
+        }
+
+        [Fact]
+        public void TabControlWithoutPagesKeepsTheControlAfterItAsItsSibling()
+        {
+            var layout = Layout(null);
+            layout.Controls.Add(new FormControlTabControlViewData { TabPages = new ViewDataCollection<FormControlTabPageViewData>() });
+            layout.Controls.Add(new FormControlButtonViewData { Caption = "OK" });
+
+            var read = FormToXmlSerializer.Deserialize(FormToXmlSerializer.Serialize(layout, false), false);
+
+            Assert.Equal(new[] { typeof(FormControlTabControlViewData), typeof(FormControlButtonViewData) }, read.Controls.Items.Select(c => c.GetType()).ToArray());
+        }
+
+        [Fact]
+        public void BindingWithoutKeyBeforeAnAlwaysRequestedBindingDoesNotStopSaving()
+        {
+            var layout = Layout(null);
+            var button = new FormControlButtonViewData { Caption = "OK", Bindings = new ViewDataCollection<BindingViewData>() };
+            button.Bindings.Add(new BindingViewData { Name = "Name" });
+            button.Bindings.Add(new BindingViewData { Key = "AlwaysRequestedProperty_Name", Name = "Name" });
+            layout.Controls.Add(button);
+
+            Assert.Contains("AlwaysRequestedProperty_Name", FormToXmlSerializer.Serialize(layout, false));
+        }
     }
 }
