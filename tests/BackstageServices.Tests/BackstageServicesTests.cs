@@ -84,6 +84,40 @@ namespace BackstageServices.Tests
             Assert.StartsWith("Context must be database user", e.Message);
         }
 
+        /// <summary>
+        /// Two plain users: the one logged on may not set the other's password, create an access
+        /// token for them or record presence in their name (270's DatabaseUserService checks it so
+        /// for UpdateDatabaseUser, 167's presence view is read-only for another user).
+        /// </summary>
+        [DatabaseFact]
+        public void APlainUser_MayNotResetThePasswordCreateATokenOrRecordPresenceOfAnother()
+        {
+            EntityId alanId, barbaraId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var alan = new DatabaseUser { Name = "Alan", Login = "alan" };
+                var barbara = new DatabaseUser { Name = "Barbara", Login = "barbara" };
+                session.Save(alan);
+                session.Save(barbara);
+                session.Commit();
+                alanId = EntityService.GetEntityId(session, alan);
+                barbaraId = EntityService.GetEntityId(session, barbara);
+            }
+
+            using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = alanId }))
+            {
+                session.BeginTransaction();
+                var barbara = EntityService.QueryEntity<DatabaseUser>(session, barbaraId);
+                string Refusal(string service, string operation, ViewData input) =>
+                    Assert.Throws<Exception>(() => ModelServiceFactory.ExecuteCommand(session, Services + service, operation, barbara, new List<ViewData> { input })).Message;
+
+                Assert.Equal("_MESSAGE_|CoreComponent_Exceptions_UserHasInsufficientRightsForOperation|alan", Refusal("DatabaseUserService", "ResetPassword", new DatabaseUserPasswordResetRequestViewData { NewPassword = "Secret-123" }));
+                Assert.Equal("_MESSAGE_|CoreComponent_Exceptions_UserHasInsufficientRightsForOperation|alan", Refusal("DatabaseUserService", "CreateAccessToken", new DatabaseUserAccessTokenDialogData { Name = "ci", Token = "t0ken", ExpirationDateTime = DateTime.UtcNow.AddDays(1) }));
+                Assert.Equal("EmployeePresenceService_Exception_NoGrantedRights", Refusal("EmployeePresenceService", "RecordEmployeePresence", new EmployeePresenceEntryViewData { Date = DateTime.Today }));
+            }
+        }
+
         [DatabaseFact]
         public void ActivatingWithACodeOfTheNewSecret_MakesItTheUsersSecret()
         {
