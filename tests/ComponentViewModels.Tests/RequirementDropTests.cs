@@ -78,6 +78,36 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void RequirementDroppedOnAPackageWithDeriveTestCaseChosen_ShowsTheSelectTargetDialogWhenNoTestCaseStereoTypeIsOffered()
+        {
+            const string requirement = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement";
+            var view = new DropDialogView { DialogAnswer = true, Choice = "SelectDropOperation_RequirementOnPackage_CreateDerivedTestCase" };
+            ViewModelService.SetViewService(view);
+            ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+            ViewModelService.SetDragDropService(new Recorder<IDragDropService>().Object);
+            ViewModelService.SetSessionInfo(new ObjectifSessionInfo { ClientKind = ClientKind.Client });
+            var package = Component.Loaded<SystemPackageViewModel>(new SystemPackageViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", "3", 1) { ElementAccessKind = AccessKind.All } });
+            var dragged = new List<ViewModel> { Component.Loaded<SystemRequirementViewModel>(new SystemRequirementViewData { EntityId = new EntityId(requirement, "5", 1) { ElementAccessKind = AccessKind.All } }) };
+            // The settings offer stereotypes without a "TestCase" one and preselect none.
+            var stereoTypeId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType", "9", 1);
+            Component.Server.OperationAnswer = operation => operation == "QuerySelectTargetAndStereoTypeSettings"
+                ? new SelectTargetAndStereoTypeDialogData
+                {
+                    IsStereoTypeSelectable = true,
+                    StereoTypeViews = new ViewDataCollection<StereoTypeViewData>(new List<StereoTypeViewData> { new StereoTypeViewData { EntityId = stereoTypeId, Name = "Requirement" } })
+                }
+                : null;
+            var machine = new ExtendableDragDropStateMachine();
+
+            machine.DragOver(new ViewDragOverEventParams { DragViewModels = dragged, TargetViewModel = package, IsCursorWithinUpperHalf = true, IsCursorWithinMiddleThird = true, SemanticModifierKeys = SemanticModifierKeys.None });
+            machine.Drop(new ViewDropEventParams { DragViewModels = dragged, TargetViewModel = package, IsCursorWithinUpperHalf = true, IsCursorWithinMiddleThird = true, SemanticModifierKeys = SemanticModifierKeys.None });
+
+            // The user gets the select-target dialog to choose a stereotype; nothing is created without one.
+            Assert.IsType<SelectTargetAndStereoTypeDialogModel>(view.ShownDialogs[1]);
+            Assert.Equal(new[] { "Ixtevo.Objectif.Components.CoreComponent.CoreServices.SettingService/QuerySelectTargetAndStereoTypeSettings" }, Component.Server.Operations);
+        }
+
+        [Fact]
         public void PressAndMoveOnTheTreesScrollBar_PassTheDragMachineOnToTheScrollBar()
         {
             var machine = new ExtendableDragDropStateMachine();
