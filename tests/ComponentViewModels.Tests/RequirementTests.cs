@@ -49,5 +49,16 @@ namespace ComponentViewModels.Tests
             Assert.True(browser.Packages.Single(p => p.EntityId.Id == "7").IsSelected);
             Assert.False(browser.Packages.Single(p => p.EntityId.Id == "8").IsSelected);
         }
+
+        [Fact]
+        public void ReplaceDialogContainedRowWithoutTargetRequirement_Loads()
+        {
+            var row = Component.Loaded<ReplaceRequirementContainedReqViewModel>(new ReplaceRequirementContainedReqViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.ContainsReqRship", "5", 1)
+            });
+
+            Assert.Null(row.TargetRequirement);
+        }
     }
 }
