@@ -72,6 +72,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// <param name="contextView"></param>
         public override void Execute(RequirementDialogContainedViewModel contextViewModel, object contextView)
         {
+            if (contextViewModel.TargetRequirement == null)
+                return;
+
             // commandIsVisible and ignoreIsValidState are passed as fixed values; only the sync or
             // async mode comes from GetExecuteAsync.
             GotoDefinitionService.GotoDefinition(contextViewModel, contextViewModel.TargetRequirement.EntityId, this.ModelServiceId, this.OperationId, GetViewModelsToRefresh(contextViewModel), GetExecuteAsync(contextViewModel), commandIsVisible: true, ignoreIsValidState: false);
