@@ -670,6 +670,7 @@ return _currentStateId;
                     /* ProtectedRegionStart(Workload Property Postchange) */
                     /* ProtectedRegionEnd */
                     FirePropertyChanged(nameof(Workload));
+                    FirePropertyChanged(nameof(CurrentWorkload));
                 }
 			
 			      }
@@ -702,6 +703,7 @@ return _currentStateId;
                     /* ProtectedRegionStart(IsFixed Property Postchange) */
                     /* ProtectedRegionEnd */
                     FirePropertyChanged(nameof(IsFixed));
+                    FirePropertyChanged(nameof(CurrentWorkload));
                 }
 			
 			      }
@@ -733,6 +735,7 @@ return _currentStateId;
                     /* ProtectedRegionStart(AccumulatedPlannedWorkload Property Postchange) */
                     /* ProtectedRegionEnd */
                     FirePropertyChanged(nameof(AccumulatedPlannedWorkload));
+                    FirePropertyChanged(nameof(CurrentWorkload));
                 }
 			
 			      }
@@ -769,9 +772,7 @@ return _currentStateId;
 			      }
 			  }
         /// <summary>
-        /// No change notification is raised for this property; bindings only see a new value if
-        /// they are refreshed through IsFixed, Workload or AccumulatedPlannedWorkload
-        /// notifications.
+        /// Its change is raised by the IsFixed, Workload and AccumulatedPlannedWorkload setters.
         /// </summary>
         public long CurrentWorkload
 		      {

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 
         /// <summary>
         /// Setters only raise events for changed values, so a reload with equal data is silent.
-        /// CurrentWorkload raises no event of its own when its inputs change.
+        /// CurrentWorkload's change is raised by the setters of its inputs.
         /// </summary>
         protected override void CopyFromViewData(ViewData viewData)
         {
@@ -189,12 +189,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 {
                     this._requirementPlannedWorkload = value;
                     this.FirePropertyChanged(nameof(this.RequirementPlannedWorkload));
+                    this.FirePropertyChanged(nameof(this.CurrentWorkload));
                 }
             }
         }
                                 
         /// <summary>
-        /// Selects which workload CurrentWorkload returns; changing it does not raise a change
+        /// Selects which workload CurrentWorkload returns; changing it also raises a change
         /// event for CurrentWorkload.
         /// </summary>
         public bool RequirementIsFixed
@@ -209,6 +210,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 {
                     this._requirementIsFixed = value;
                     this.FirePropertyChanged(nameof(this.RequirementIsFixed));
+                    this.FirePropertyChanged(nameof(this.CurrentWorkload));
                 }
             }
         }
@@ -225,6 +227,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 {
                     this._requirementAccumulatedPlannedWorkload = value;
                     this.FirePropertyChanged(nameof(this.RequirementAccumulatedPlannedWorkload));
+                    this.FirePropertyChanged(nameof(this.CurrentWorkload));
                 }
             }
         }
