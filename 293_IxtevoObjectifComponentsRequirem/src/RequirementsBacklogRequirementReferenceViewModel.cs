@@ -66,7 +66,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         /// <summary>
         /// Runs on every PropertyChanged of this row but acts only when IsSelected changes. It then
         /// recomputes the relation flags of every requirement, reference, use case and use case
-        /// reference in all backlogs of the tree against this row's RequirementId.
+        /// reference in all backlogs of the tree against this row's RequirementId when it is
+        /// selected, or clears them when it is deselected and no other row is selected.
         /// </summary>
         private void OnIsSelectedChanged(object sender, PropertyChangedEventArgs propertyChangedEventArgs)
         {
@@ -90,13 +91,21 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             var useCases = backlogViewModel.RequirementsBacklogs.SelectMany(backlog => backlog.UseCases).ToList();
             var useCaseReferences = backlogViewModel.RequirementsBacklogs.SelectMany(backlog => backlog.UseCaseReferences).ToList();
 
+            // Another selected row already drives the highlighting, so a late deselection leaves it.
+            if (!this.IsSelected && requirements.OfType<ViewModel>().Concat(requirementReferences.OfType<ViewModel>())
+                .Concat(useCases.OfType<ViewModel>()).Concat(useCaseReferences.OfType<ViewModel>()).Any(vm => vm.IsSelected))
+            {
+                return;
+            }
+
             // Each group is posted separately through the view service dispatcher instead of being
-            // updated inline inside the property change. The actions read this.RequirementId when
-            // they run, not when they are posted.
-            ViewModelService.ViewService.Dispatch(new Action(() => requirements.ForEach(requirement => requirement.SetRequirementRelationProperties(this.RequirementId))));
-            ViewModelService.ViewService.Dispatch(new Action(() => requirementReferences.ForEach(requirement => requirement.SetRequirementRelationProperties(this.RequirementId))));
-            ViewModelService.ViewService.Dispatch(new Action(() => useCases.ForEach(useCase => useCase.SetUseCaseRelationProperties(this.RequirementId))));
-            ViewModelService.ViewService.Dispatch(new Action(() => useCaseReferences.ForEach(useCase => useCase.SetUseCaseRelationProperties(this.RequirementId))));
+            // updated inline inside the property change. A deselection passes a null id, which
+            // clears the markers.
+            var selectedItemId = this.IsSelected ? this.RequirementId : null;
+            ViewModelService.ViewService.Dispatch(new Action(() => requirements.ForEach(requirement => requirement.SetRequirementRelationProperties(selectedItemId))));
+            ViewModelService.ViewService.Dispatch(new Action(() => requirementReferences.ForEach(requirement => requirement.SetRequirementRelationProperties(selectedItemId))));
+            ViewModelService.ViewService.Dispatch(new Action(() => useCases.ForEach(useCase => useCase.SetUseCaseRelationProperties(selectedItemId))));
+            ViewModelService.ViewService.Dispatch(new Action(() => useCaseReferences.ForEach(useCase => useCase.SetUseCaseRelationProperties(selectedItemId))));
         }
 
         public string Identifier

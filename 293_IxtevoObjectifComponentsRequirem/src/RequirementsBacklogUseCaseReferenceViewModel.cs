@@ -458,7 +458,8 @@ public class RequirementsBacklogUseCaseReferenceViewModel : ValidatingViewModel,
 	/// <summary>
 	/// Runs on every PropertyChanged event of this item but acts only on "IsSelected". It
 	/// recomputes relation highlighting across every backlog in the tree grid against this use
-	/// case's id.
+	/// case's id when it is selected, or clears it when it is deselected and no other row is
+	/// selected.
 	/// </summary>
 	private void OnIsSelectedChanged(object sender, System.ComponentModel.PropertyChangedEventArgs propertyChangedEventArgs)
 	{
@@ -483,17 +484,24 @@ public class RequirementsBacklogUseCaseReferenceViewModel : ValidatingViewModel,
 		var allUseCaseReferences = parent.RequirementsBacklogs.SelectMany(backlog => backlog.UseCaseReferences)
 				.ToList();
 
+		// Another selected row already drives the highlighting, so a late deselection leaves it.
+		if (!this.IsSelected && allRequirements.OfType<ViewModel>().Concat(allRequirementReferences.OfType<ViewModel>())
+				.Concat(allUseCases.OfType<ViewModel>()).Concat(allUseCaseReferences.OfType<ViewModel>()).Any(vm => vm.IsSelected))
+			{
+				return;
+			}
+
 		// Each group is dispatched through the view service, not updated inline inside the
-		// property-changed handler. UseCaseId is read when each action executes, not when it is
-		// queued.
+		// property-changed handler. A deselection passes a null id, which clears the markers.
+		var selectedItemId = this.IsSelected ? this.UseCaseId : null;
 		ViewModelService.ViewService.Dispatch(new Action(() => allRequirements.ForEach(requirement => requirement
-				.SetRequirementRelationProperties(this.UseCaseId))));
+				.SetRequirementRelationProperties(selectedItemId))));
 		ViewModelService.ViewService.Dispatch(new Action(() => allRequirementReferences.ForEach(requirement => requirement
-				.SetRequirementRelationProperties(this.UseCaseId))));
+				.SetRequirementRelationProperties(selectedItemId))));
 		ViewModelService.ViewService.Dispatch(new Action(() => allUseCases.ForEach(requirement => requirement
-				.SetUseCaseRelationProperties(this.UseCaseId))));
+				.SetUseCaseRelationProperties(selectedItemId))));
 		ViewModelService.ViewService.Dispatch(new Action(() => allUseCaseReferences.ForEach(requirement => requirement
-				.SetUseCaseRelationProperties(this.UseCaseId))));
+				.SetUseCaseRelationProperties(selectedItemId))));
 	}
 	#endregion
 
