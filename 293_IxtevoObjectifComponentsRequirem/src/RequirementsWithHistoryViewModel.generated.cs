@@ -274,13 +274,15 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		}
 
 		/// <summary>
-		/// Only Package, Settings and AdditionalValues are written back; the dictionary is passed
-		/// by reference, not copied.
+		/// StereoTypeHierarchy, WorkloadUnit, Package, Settings and AdditionalValues are written
+		/// back; the dictionary is passed by reference, not copied.
 		/// </summary>
 		protected override void CopyToViewData(ViewData viewData)
 		{
 			var requirementsWithHistoryViewData = (RequirementsWithHistoryViewData) viewData;
 
+			requirementsWithHistoryViewData.StereoTypeHierarchy = StereoTypeHierarchy;
+			requirementsWithHistoryViewData.WorkloadUnit = WorkloadUnit;
 			requirementsWithHistoryViewData.Package = Package == null ? null : Package.GetViewData<RequirementsWithHistoryPackageViewData>();
 			requirementsWithHistoryViewData.Settings = Settings == null ? null : Settings.GetViewData<CustomizedViewTypeSettingsViewData>();
 			requirementsWithHistoryViewData.AdditionalValues = AdditionalValues;
