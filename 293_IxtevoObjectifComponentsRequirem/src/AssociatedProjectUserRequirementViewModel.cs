@@ -69,8 +69,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                     return;
                 }
 
-                // Throws if the extra values have not been copied in yet.
-                _additionalValues[index] = value;
+                // Creates the dictionary if the extra values have not been copied in yet.
+                (_additionalValues ??= new Dictionary<string, object>())[index] = value;
                 FirePropertyChanged("Item[]");
             }
         }

@@ -108,10 +108,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels 
                      return;
                 }
 
-                // Adds the key if absent and overwrites it if present. This throws when
-                // AdditionalValues has not yet been set, because the dictionary is only assigned
-                // from view data.
-                _additionalValues[index] = value;
+                // Adds the key if absent and overwrites it if present. The dictionary is created
+                // when AdditionalValues has not yet been set from view data.
+                (_additionalValues ??= new Dictionary<string, object>())[index] = value;
                 FirePropertyChanged("Item[]");
             }
         }

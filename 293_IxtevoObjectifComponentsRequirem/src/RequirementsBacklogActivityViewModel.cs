@@ -95,9 +95,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			}
 			set
 			{
-				// Throws if no extra values have been copied in yet, since the dictionary is only
-				// set from view data; writes go into that same dictionary instance.
-				_additionalValues[index] = value;
+				// Creates the dictionary if no extra values have been copied in yet; otherwise
+				// writes go into the dictionary instance set from view data.
+				(_additionalValues ??= new Dictionary<string, object>())[index] = value;
 				FirePropertyChanged("Item[]");
 			}
 		}

@@ -601,8 +601,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 }
 
                 // Any other name is stored as a dynamic column value, adding the key if it is new;
-                // this branch needs AdditionalValues to have been set first.
-                this._additionalValues[index] = value;
+                // AdditionalValues is created here if it has not been set.
+                (this._additionalValues ??= new Dictionary<string, object>())[index] = value;
                 this.FirePropertyChanged("Item[]");
             }
         }

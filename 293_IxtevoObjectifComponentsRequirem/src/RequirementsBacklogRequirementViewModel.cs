@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				}
 				// Writes straight into the dictionary. This skips the AdditionalValues setter, so
 				// Validate does not run, and only "Item[]" is raised.
-				_additionalValues[index] = value;
+				(_additionalValues ??= new Dictionary<string, object>())[index] = value;
 				FirePropertyChanged("Item[]");
 			}
 		}

@@ -139,9 +139,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				
 				#endregion
 				
-				// Throws if AdditionalValues was never loaded, because there is no dictionary to
-				// write into.
-				_additionalValues[index] = value; 
+				// Creates the dictionary if AdditionalValues was never loaded.
+				(_additionalValues ??= new Dictionary<string, object>())[index] = value; 
 				FirePropertyChanged("Item[]");
 			}
 		}

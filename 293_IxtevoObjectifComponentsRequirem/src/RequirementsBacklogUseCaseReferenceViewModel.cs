@@ -411,9 +411,9 @@ public class RequirementsBacklogUseCaseReferenceViewModel : ValidatingViewModel,
 					this.UseCaseTimeStamp = (DateTime)value;
 					break;
 				default:
-					// Writing to the dictionary requires AdditionalValues to be set, which happens
-					// in CopyFromViewData. A duplicate key overwrites the existing value.
-					_additionalValues[index] = value;
+					// The dictionary is created when CopyFromViewData has not set AdditionalValues
+					// yet. A duplicate key overwrites the existing value.
+					(_additionalValues ??= new Dictionary<string, object>())[index] = value;
 					FirePropertyChanged("Item[]");
 					break;
 			}

@@ -1338,10 +1338,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                 else
                 {
                     // Names that do not match a writable property go into AdditionalValues, which
-                    // must not be null here. Read-only properties such as StereoTypeName or
+                    // is created here if null. Read-only properties such as StereoTypeName or
                     // TimeStamp therefore land in this dictionary as extra entries, and those
                     // entries then take precedence when the same name is read back.
-                    this._additionalValues[index] = value;
+                    (this._additionalValues ??= new Dictionary<string, object>())[index] = value;
                     this.FirePropertyChanged("Item[]");
                 }
             }

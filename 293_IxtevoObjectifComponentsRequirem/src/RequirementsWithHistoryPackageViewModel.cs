@@ -196,9 +196,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 					TimeStamp = (DateTime) value;
 					return;
 				}
-				// This throws when AdditionalValues is null, for example before CopyFromViewData
-				// has run.
-				_additionalValues[index] = value;
+				// The dictionary is created when AdditionalValues is null, for example before
+				// CopyFromViewData has run.
+				(_additionalValues ??= new Dictionary<string, object>())[index] = value;
 				FirePropertyChanged("Item[]");
 			}
 		}		private string _stereoTypeHierarchy;

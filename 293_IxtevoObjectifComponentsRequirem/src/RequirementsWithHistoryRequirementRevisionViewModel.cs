@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		/// The getter reads AdditionalValues first, then the fixed property names, and returns null
 		/// for any unknown key. The setter assigns the fixed names through their properties, which
 		/// casts the value and throws on a wrong type. Any other key is written into
-		/// AdditionalValues, which must not be null at that point.
+		/// AdditionalValues, which is created if it is still null.
 		/// </summary>
 		public object this[string index]
 		{
@@ -479,8 +479,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				}
 				
 				// Writing here goes into the same dictionary instance that CopyFromViewData took
-				// from the view data, and raises only "Item[]".
-				_additionalValues[index] = value;
+				// from the view data (created here when there is none), and raises only "Item[]".
+				(_additionalValues ??= new Dictionary<string, object>())[index] = value;
 				FirePropertyChanged("Item[]");
 			}
 		}

@@ -94,8 +94,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 				return null;
 			}
 			// The named keys route to the typed properties so they validate and raise their own
-			// change events; any other key writes into AdditionalValues, which must be non-null by
-			// then.
+			// change events; any other key writes into AdditionalValues, which is created if it
+			// is still null.
 			set
 			{
 				if(index == "StereoTypeHierarchy")
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 					WorkloadUnit = (Ixtevo.Objectif.Components.EntityComponent.EntityEnums.WorkloadUnit) value;
 					return;
 				}
-				_additionalValues[index] = value;
+				(_additionalValues ??= new Dictionary<string, object>())[index] = value;
 				// "Item[]" is the name WPF bindings use for indexer changes; without it,
 				// indexer-bound cells would not refresh.
 				FirePropertyChanged("Item[]");

@@ -181,9 +181,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                     DatabaseUserId = ((EntityId) value);
                     return;
                 }
-                // Any other key goes into AdditionalValues, which throws NullReferenceException
-                // before CopyFromViewData has set the dictionary.
-                this._additionalValues[index] = value;
+                // Any other key goes into AdditionalValues, which is created when
+                // CopyFromViewData has not set the dictionary yet.
+                (this._additionalValues ??= new System.Collections.Generic.Dictionary<string, object>())[index] = value;
                 this.FirePropertyChanged("Item[]");
             }
         }

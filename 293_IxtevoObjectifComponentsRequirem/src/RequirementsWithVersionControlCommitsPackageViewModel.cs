@@ -251,10 +251,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                     StereoTypeHierarchy = (string)value;
                     return;
                 }
-                // Writing an unknown key needs AdditionalValues to be non-null; on a null
-                // dictionary this line throws NullReferenceException, while the getter just
-                // returns null. The dictionary is the one held by the view data, not a copy.
-                _additionalValues[index] = value;
+                // Writing an unknown key creates AdditionalValues when it is null. Otherwise the
+                // dictionary is the one held by the view data, not a copy.
+                (_additionalValues ??= new Dictionary<string, object>())[index] = value;
                 FirePropertyChanged("Item[]");
             }
 

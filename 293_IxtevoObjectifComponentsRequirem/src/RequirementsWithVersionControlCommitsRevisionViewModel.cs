@@ -750,8 +750,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 
                 // Any name not matched above goes into AdditionalValues, adding a new key or
                 // replacing an existing one. Only "Item[]" is raised; no AdditionalValues change
-                // is raised, because the dictionary instance stays the same.
-                _additionalValues[index] = value;
+                // is raised, because the dictionary instance stays the same once it exists.
+                (_additionalValues ??= new Dictionary<string, object>())[index] = value;
 
                 FirePropertyChanged("Item[]");
             }

@@ -131,11 +131,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
                     this.WorkloadUnit = (WorkloadUnit)value;
                 else
                 {
-                    // Throws a NullReferenceException if AdditionalValues is null, which is the
-                    // case until CopyFromViewData assigns a non-null dictionary. Keys other than
-                    // the two named properties are stored here, and only the indexer change is
-                    // raised.
-                    this._additionalValues[index] = value;
+                    // Creates AdditionalValues if it is null, which is the case until
+                    // CopyFromViewData assigns a non-null dictionary. Keys other than the two
+                    // named properties are stored here, and only the indexer change is raised.
+                    (this._additionalValues ??= new Dictionary<string, object>())[index] = value;
                     FirePropertyChanged("Item[]");
                 }
             }
