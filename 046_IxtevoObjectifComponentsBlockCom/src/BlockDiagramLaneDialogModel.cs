@@ -224,8 +224,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		}
 
 		/// <summary>
-		/// PackageName, TabPositionSettings, LaneHasNoveReferences, PackageHasChanged and Diagram
-		/// are not copied back into the view data.
+		/// PackageName, LaneHasNoveReferences, PackageHasChanged and Diagram are not copied back
+		/// into the view data.
 		/// </summary>
 		protected override void CopyToViewData(ViewData viewData)
 		{
@@ -236,6 +236,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 			data.Width = Width;
 			data.Name = Name;
 			data.PackageId = PackageId;
+			data.TabPositionSettings = TabPositionSettings;
 			data.Element = Element != null ? Element.GetViewData<Components.CoreComponent.CoreViewDatas.ElementViewData>() : null;
 			data.DialogSettings = DialogSettings != null ? DialogSettings.GetViewData<Components.CoreComponent.CoreViewDatas.DialogSettingsViewData>() : null;
 			data.RemoveAllNodes = RemoveAllNodes;
