@@ -1,7 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.FulltextActions;
 using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.FulltextActions.Definitions;
+using Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManager.ViewModels;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
 using Xunit;
 
 namespace FullTextSearchManager.Tests
@@ -35,6 +38,24 @@ namespace FullTextSearchManager.Tests
                 " STOPLIST SYSTEM, CHANGE_TRACKING AUTO;",
                 "");
             Assert.Equal(expected, FulltextManager.CreateFullTextIndexQuery("Objectif", index));
+        }
+
+        [Fact]
+        public void DatabaseWithoutIndexesAndSchemaWithoutIndexesIsUpToDateAndListsLanguages()
+        {
+            LocalizationManager.Instance = new LocalizationManager();
+            var model = new DatabaseFulltextViewModel
+            {
+                AvailableLanguages = new List<FulltextLanguageInfo> { new FulltextLanguageInfo { LanguageIdentifier = 1031, LanguageName = "German" } },
+                ExistingFulltextIndexes = new List<FulltextIndexDetailInfo>(),
+                SchemaIndexes = new List<MtIndexTableDefinition>(),
+                FulltextStoplists = new List<FulltextStoplistInfo>(),
+            };
+
+            model.EvaluateIndexDifferences();
+
+            Assert.True(model.IndexesUpToDate);
+            Assert.Equal(new[] { "German" }, model.FilteredLanguages.Select(l => l.LanguageName));
         }
     }
 }
