@@ -180,6 +180,22 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void CancelEdit_AfterTheEditedEntryWasDeleted_LeavesEditMode()
+        {
+            var window = Window(1);
+            var entry = EntryIn(window, 1);
+            Component.Command(entry, typeof(GlossaryEntryViewEditGlossaryEntryCommand)).Execute(entry, null);
+            var description = window.SelectedGlossaryEntryDescription;
+            Component.Command(entry, typeof(GlossaryEntryViewDeleteGlossaryEntryCommand)).Execute(entry, null);
+            Assert.Null(window.SelectedGlossaryEntryDescription);
+
+            Component.Command(description, typeof(GlossaryEntryDescriptionViewCancelEditCommand)).Execute(description, null);
+
+            Assert.False(window.RichTextEditorIsInEditMode);
+            Assert.Null(window.SelectedGlossaryEntryDescription);
+        }
+
+        [Fact]
         public void DeletingTheShownEntry_ShowsThePreviousOneAndDropsItFromTheHistory()
         {
             var window = Window(1, 2);
