@@ -24,8 +24,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Converters
             IEnumerable<DashBoardItemChartDataPointViewModel> inputList = value as IEnumerable<DashBoardItemChartDataPointViewModel>;
             List<DashBoardCumulativeFlowDiagramChartDataPoint> resultList = new List<DashBoardCumulativeFlowDiagramChartDataPoint>();
 
-            // The input is assumed non-null; a null or mismatched value throws here.
-            foreach(var dataPoint in inputList.OrderBy(cur => cur.XValue))
+            // A null or mismatched value is treated as an empty sequence.
+            foreach(var dataPoint in (inputList ?? Enumerable.Empty<DashBoardItemChartDataPointViewModel>()).OrderBy(cur => cur.XValue))
             {
                 // Each state reads its own key from YValues; a missing key gives null, not zero,
                 // so that series has a gap at that date rather than a zero band.

@@ -17,12 +17,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The cast uses "as", so the source must be a sequence of data points.
+            // The cast uses "as", so any other source is treated as an empty sequence.
             var dashboardDataPoints = value as IEnumerable<DashBoardItemChartDataPointViewModel>;
             
             var workloadChartDataPoints = new List<DashBoardProjectResourceWorkloadChartDataPoint>();
 
-            foreach (var curData in dashboardDataPoints.OrderBy(cur => cur.XValue))
+            foreach (var curData in (dashboardDataPoints ?? Enumerable.Empty<DashBoardItemChartDataPointViewModel>()).OrderBy(cur => cur.XValue))
             {
                 // Every workload series uses the nullable read, so a missing key leaves a gap
                 // instead of a zero.

@@ -18,12 +18,12 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // The cast uses "as", so the binding must supply a sequence of data points.
+            // The cast uses "as", so any other source is treated as an empty sequence.
             var dashboardDataPoints = value as IEnumerable<DashBoardItemChartDataPointViewModel>;
             
             var earnedValueChartsDataPoint = new List<DashBoardEarnedValueChartsDataPoint>();
             
-            foreach (var curData in dashboardDataPoints.OrderBy(cur => cur.XValue))
+            foreach (var curData in (dashboardDataPoints ?? Enumerable.Empty<DashBoardItemChartDataPointViewModel>()).OrderBy(cur => cur.XValue))
             {
                 // The unit stays empty unless the parent is a chart view model.
                 string currencyString = string.Empty;
