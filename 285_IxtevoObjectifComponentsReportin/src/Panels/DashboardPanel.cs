@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
 
                 if (count == elementPerRowList[index])
                 {
-                    topLocation += Layout.MinHeigth;
+                    topLocation += MaxElementsHeight;
 
                     leftLocation = 0;
                     count = 0;
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingXaml.Panels
                 }
             }
 
-            Height = elementPerRowList.Count * Layout.MinHeigth;
+            Height = elementPerRowList.Count * Math.Max(MaxElementsHeight, Layout.MinHeigth);
 
             return finalSize;
         }
