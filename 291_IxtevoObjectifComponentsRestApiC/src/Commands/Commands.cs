@@ -94,6 +94,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 
         private SelectEntityNamesDialogModel QueryDialog(AzureRestApiConfigurationDialogModel contextViewModel)
         {
+            var wasDirty = contextViewModel.IsDirty;
             try
             {
                 IEnumerable<ViewModel> inputViewModels = new List<ViewModel>() { contextViewModel };
@@ -137,9 +138,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 contextViewModel.IsLoadingFromAzure = false;
                 contextViewModel.LoadingFromAzureFailed = true;
                 contextViewModel.OperationStatus = ExceptionHelper.GetLocalizedExceptionsMessage(exception);
-                // IsDirty is reset because setting the loading and status properties above should
-                // not count as a user edit of the configuration.
-                contextViewModel.IsDirty = false;
+                // IsDirty is restored because setting the loading and status properties above
+                // should not count as a user edit of the configuration.
+                contextViewModel.IsDirty = wasDirty;
             }
             return null;
         }
@@ -195,6 +196,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 
         private RestApiPropertyMappingDialogModel QueryDialog(AzureRestApiConfigurationDialogModel contextViewModel)
         {
+            var wasDirty = contextViewModel.IsDirty;
             try
             {
                 IEnumerable<ViewModel> inputViewModels = new List<ViewModel>() { contextViewModel };
@@ -226,7 +228,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 contextViewModel.IsLoadingFromAzure = false;
                 contextViewModel.LoadingFromAzureFailed = true;
                 contextViewModel.OperationStatus = ExceptionHelper.GetLocalizedExceptionsMessage(exception);
-                contextViewModel.IsDirty = false;
+                contextViewModel.IsDirty = wasDirty;
             }
             return null;
         }

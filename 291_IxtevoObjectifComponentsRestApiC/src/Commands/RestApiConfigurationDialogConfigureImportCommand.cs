@@ -65,6 +65,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
         /// </summary>
         private RestApiPropertyMappingDialogModel QueryDialog(RestApiConfigurationDialogModel contextViewModel)
         {
+            var wasDirty = contextViewModel.IsDirty;
             try
             {
                 var contextViewModels = new List<ViewModel> { contextViewModel };
@@ -100,12 +101,12 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
             catch (Exception e)
             {
                 // On failure the status text comes from the exception message passed through
-                // localization. IsDirty is reset so that the failed load does not mark the
+                // localization. IsDirty is restored so that the failed load does not mark the
                 // configuration as changed.
                 contextViewModel.IsLoadingJiraProjects = false;
                 contextViewModel.LoadingProjectsFailed = true;
                 contextViewModel.OperationStatus = LocalizationService.Localize(e.Message);
-                contextViewModel.IsDirty = false;
+                contextViewModel.IsDirty = wasDirty;
             }
 
             return null;

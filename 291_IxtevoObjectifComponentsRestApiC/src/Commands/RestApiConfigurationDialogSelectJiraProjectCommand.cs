@@ -93,6 +93,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
         /// </summary>
         private SelectEntityNamesDialogModel QueryDialog(RestApiConfigurationDialogModel contextViewModel)
         {
+            var wasDirty = contextViewModel.IsDirty;
             try
             {
                 var contextViewModels = new List<ViewModel> { contextViewModel };
@@ -131,7 +132,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
                 contextViewModel.IsLoadingJiraProjects = false;
                 contextViewModel.LoadingProjectsFailed = true;
                 contextViewModel.OperationStatus = LocalizationService.Localize(e.Message);
-                contextViewModel.IsDirty = false;
+                contextViewModel.IsDirty = wasDirty;
             }
 
             return null;
