@@ -6,11 +6,17 @@ namespace ComponentServices.Tests
     using System.Net.Http;
     using System.Net.Sockets;
 
+    using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+    using Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers;
     using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas;
     using Ixtevo.Objectif.Components.RestApiComponent.RestApiViewDatas.Constants;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
 
     using Xunit;
 
@@ -67,6 +73,46 @@ namespace ComponentServices.Tests
             var result = (GitConfigurationDialogData)Execute(Services + "GitHubService", "TestGitHubApiConfiguration", configuration);
             Assert.False(result.ConfigurationTestSucceeded);
             Assert.StartsWith("_MESSAGE_|GitConfigurationDialog_Test_Other_Failure", result.OperationStatus);
+        }
+    }
+
+    /// <summary>282's row of the Git configurations pane, read and saved through the view-data factory.</summary>
+    public class GitConfigurationViewDataTests : IClassFixture<PostgreSqlDatabase>
+    {
+        [DatabaseFact]
+        public void AGitConfigurationRowCarriesNoPassword_SavingTheRowKeepsTheStoredOne()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            EntityId configurationId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Apollo", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)) };
+                var configuration = new GitConfiguration(session) { Name = "owner/repository", Url = "https://example.org", Password = "stored-token", Project = project };
+                session.Save(project);
+                session.Save(configuration);
+                session.Commit();
+                configurationId = EntityService.GetEntityId(session, configuration);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var configuration = session.QueryEntity<GitConfiguration>(configurationId);
+                var row = ViewDataServiceFactory.QueryViewData<GitConfigurationViewData>(session, configuration);
+                Assert.Null(row.Password);
+                row.Name = "owner/renamed";
+                ViewDataServiceFactory.UpdateViewData(session, configuration, row);
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var configuration = session.QueryEntity<GitConfiguration>(configurationId);
+                Assert.Equal("owner/renamed", configuration.Name);
+                Assert.Equal("stored-token", configuration.Password);
+            }
         }
     }
 }
