@@ -30,5 +30,23 @@ namespace ComponentViewModels.Tests
             Assert.True(CanSynchronize("Azure DevOps", ExportImportRights.AzureExport));
             Assert.False(CanSynchronize("Azure DevOps", ExportImportRights.JiraExport | ExportImportRights.JiraImport));
         }
+
+        [Fact]
+        public void LoadProjects_ThatFailsKeepsTheDialogsUnsavedEdits()
+        {
+            var dialog = Component.Loaded<RestApiConfigurationDialogModel>(new RestApiConfigurationDialogData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers.RestApiConfiguration", "5", 1),
+                Url = "https://jira.example.org",
+            });
+            dialog.Url = "https://jira.example.org/edited";
+            dialog.IsDirty = true;
+            Component.Server.OperationAnswer = operation => throw new System.Exception("RestApiConfigurationDialog_LoadProjects_InvalidLogin");
+
+            Component.Command(dialog, typeof(RestApiConfigurationDialogLoadProjectsCommand)).Execute(dialog, null);
+
+            Assert.True(dialog.LoadingProjectsFailed);
+            Assert.True(dialog.IsDirty);
+        }
     }
 }
