@@ -80,5 +80,26 @@ namespace ComponentViewModels.Tests
             Assert.False(droppable.IsDroppableAbove(chapter, stranger, DragDropType.Move));
             Assert.False(droppable.IsDroppableOn(chapter, sibling, DragDropType.Move));
         }
+
+        [Fact]
+        public void SelectContextStereoType_OffersEveryMatchingRootStereotype()
+        {
+            SystemStereoTypeSimpleViewData StereoType(string id, string hierarchicalId, string objectifType) => new SystemStereoTypeSimpleViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType", id, 1), Name = objectifType + id, HierarchicalSuperStereotypeId = hierarchicalId, ObjectifType = objectifType,
+            };
+            var document = Component.Loaded<DocumentDialogModel>(new DocumentDialogData
+            {
+                EntityId = ManualId, DocumentTemplateContextStereoTypeName = "Requirement", ContextStereoTypeHierarchicalId = "1,", ContextStereoTypeObjectifType = "Requirement",
+            });
+            Component.Server.OperationAnswer = operation => new SelectStereoTypeDialogData
+            {
+                StereoTypes = new ViewDataCollection<SystemStereoTypeSimpleViewData>(new List<SystemStereoTypeSimpleViewData> { StereoType("1", "1,", "Requirement"), StereoType("7", "7,", "Risk"), StereoType("3", "1,3,", "Requirement") }),
+            };
+
+            var dialog = new DocumentDialogSelectContextStereoTypeCommand().QueryDialog(document);
+
+            Assert.Equal(new[] { true, false, true }, dialog.StereoTypes.Select(dialog.IsValidStereoType));
+        }
     }
 }
