@@ -286,20 +286,10 @@ public class RequirementsDiagramWindowModel : DiagramViewModel
 			requirementNode.PropertyChanged -= OnNodePropertyChanged;
 			requirementNode.PropertyChanged += OnNodePropertyChanged;
 		}
-		foreach (RequirementContainsLinkViewModel requirementContainsLink in _requirementContainsLinks)
+		foreach (ViewModel link in _requirementContainsLinks.Cast<ViewModel>().Concat(_requirementDerivedLinks).Concat(_requirementRefinesLinks))
 		{
-			requirementContainsLink.PropertyChanged -= OnNodePropertyChanged;
-			requirementContainsLink.PropertyChanged += OnNodePropertyChanged;
-		}
-		foreach (RequirementDerivedLinkViewModel requirementDerivedLink in _requirementDerivedLinks)
-		{
-			requirementDerivedLink.PropertyChanged -= OnNodePropertyChanged;
-			requirementDerivedLink.PropertyChanged += OnNodePropertyChanged;
-		}
-		foreach (RequirementRefinesLinkViewModel requirementRefinesLink in _requirementRefinesLinks)
-		{
-			requirementRefinesLink.PropertyChanged -= OnNodePropertyChanged;
-			requirementRefinesLink.PropertyChanged += OnNodePropertyChanged;
+			link.PropertyChanged -= OnNodePropertyChanged;
+			link.PropertyChanged += OnNodePropertyChanged;
 		}
 	}
 
