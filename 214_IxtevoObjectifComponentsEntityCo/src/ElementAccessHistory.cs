@@ -26,7 +26,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         /// <summary>
         /// The sign of Version is the lifecycle state: 0 means new, above 0 means saved, below 0
-        /// means deleted. This class itself only ever writes -1, in OnDelete.
+        /// means deleted. This class itself only writes -1, in ILifecycle.OnDelete, and puts the
+        /// previous value back if OnDelete throws.
         /// </summary>
         private long _version;
 
@@ -399,7 +400,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         protected virtual void OnDelete()
         {
             // A ValidationFailure thrown here stops the method before the delete handlers run and
-            // before the user link is cleared. Version stays at -1 in that case.
+            // before the user link is cleared. ILifecycle.OnDelete then restores the previous Version.
             Validate();
 
             if(DeletedMethod != null)

@@ -40,8 +40,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         }
 
         /// <summary>
-        /// Failures from the dialog path end in an error box here. The overload below reports only
-        /// to the output, so a call through a comparison request does not show a message box.
+        /// Failures from the dialog path end in an error box here. The overload below writes to the
+        /// output and passes the failure on without a message box of its own.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView)
         {

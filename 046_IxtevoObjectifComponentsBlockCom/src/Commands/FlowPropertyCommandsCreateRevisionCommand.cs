@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         /// <summary>
         /// This entry point reports errors with a message box. The dialog-model overload logs to
-        /// the output only, so a call through a comparison request does not show a box.
+        /// the output and passes the failure on without a message box of its own.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView)
         {

@@ -42,8 +42,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         }
 
         /// <summary>
-        /// This entry point shows an error box on failure. The dialog-model overload only writes to
-        /// the output, so a call through a comparison request does not produce a message box.
+        /// This entry point shows an error box on failure. The dialog-model overload writes to the
+        /// output and passes the failure on without a message box of its own.
         /// </summary>
         public override void Execute(ViewModel contextViewModel, object contextView)
         {

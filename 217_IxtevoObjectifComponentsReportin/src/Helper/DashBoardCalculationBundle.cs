@@ -14,8 +14,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.Helper
         public DashBoardCalculationBundle(string calculationFullTypeName, IElement contextElement)
         {
             CalculationFullTypeName = calculationFullTypeName;
-            // The context element comes from the first item added; later items are grouped by
-            // calculation type only.
+            // The context element comes from the first item added; later items join the bundle
+            // only with the same calculation type and context element.
             ContextElement = contextElement;
             DashBoardItemKPIs = new List<DashBoardItemKPIViewData>();
             DashBoardItemCharts = new List<DashBoardItemChartViewData>();

@@ -279,8 +279,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
 
                         break;
                     case 2:
-                        // Falls back to searching the top-level columns for the exact group key
-                        // before creating a new group.
+                        // Falls back to searching the top-level columns for a group of the same
+                        // first key part before creating a new group.
                         if (firstGroupColumn == null || !firstGroupColumn.Key.StartsWith(columnKeyParts[0]))
                         {
                             var firstNestedGroupKey = $"{columnKeyParts[0]};{columnKey}";
