@@ -31,14 +31,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             };
             _gridAdministrator.ColumnAdded += ColumnsAdministratorColumnAdded;
 
-            Loaded += OnViewLoaded;
             Unloaded += OnViewUnloaded;
-        }
-
-        private void OnViewLoaded(object sender, RoutedEventArgs e) {
-            var localizationManager = LocalizationManager.Instance;
-            localizationManager.CultureChanged -= OnCultureChanged;
-            localizationManager.CultureChanged += OnCultureChanged;
         }
 
         private void OnViewUnloaded(object sender, RoutedEventArgs e) {
@@ -63,6 +56,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                 activityWithCostViewModel.PropertyChanged -= Reloaded;
                 activityWithCostViewModel.PropertyChanged += Reloaded;
             }
+            var localizationManager = LocalizationManager.Instance;
+            localizationManager.CultureChanged -= OnCultureChanged;
+            localizationManager.CultureChanged += OnCultureChanged;
             _horizontalScrollBar = UiHelper.FindVisualChildByName<ScrollBar>(activityWithCostView, "HorizontalScrollBar");
         }
 
