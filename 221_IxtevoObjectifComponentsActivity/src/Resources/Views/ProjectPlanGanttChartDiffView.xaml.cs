@@ -628,9 +628,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                 _ganttChartItemsConverter = null;
             }
 
-            if (_projectPlanView != null)
-                ViewModelFactory.RemoveViewModelInstanceFromFactory(_projectPlanView.AsViewModel, true);
-            _projectPlanView = null;
+            // The view model is released from the factory as on Unloaded.
+            OnUnloaded(this, null);
         }
 
         #endregion
