@@ -246,27 +246,27 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions
 		    // The as cast means a SessionInfo of another type falls through to a null context
 		    // rather than throwing.
 		    var sessionInfo = session.SessionInfo as ObjectifSessionInfo;
-		    var contextFromElement = false;
 
 		    if (element != null)
 		    {
 		        // The return value is ignored. If the element has no context of its own, context
 		        // stays null here and the session's default is used.
 		        element.TryGetElementContext(session, out context);
-		        contextFromElement = context != null;
 		    }
 		    
             // The default context is queried only when the element supplied none, so
             // ContextEntityId never overrides an element's own context.
             if (context == null)
+            {
                 context = sessionInfo == null
                               ? null
                               : session.QueryEntity(sessionInfo.ContextEntityId) as IElement;
 
-            // SearchWithoutExtendedSessionData neither reads nor writes the cache, so its result
-            // never replaces the session-wide default.
-            if (contextSearchOption != ContextSearchOption.SearchWithoutExtendedSessionData && !contextFromElement)
-                session.SetExtendedSessionData(SESSION_CONTEXT_OR_DEFAULT_PROPERTY_NAME, context);
+                // SearchWithoutExtendedSessionData neither reads nor writes the cache, so its result
+                // never replaces the session-wide default. An element's own context is not cached.
+                if (contextSearchOption != ContextSearchOption.SearchWithoutExtendedSessionData)
+                    session.SetExtendedSessionData(SESSION_CONTEXT_OR_DEFAULT_PROPERTY_NAME, context);
+            }
             // The handler is added on every call. It removes one subscription each time it runs,
             // so repeated calls stack subscriptions that are released one per clear.
             session.AfterSessionClearEvent += SessionOnAfterSessionClearEvent;
