@@ -651,7 +651,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
                         unboundField.Settings.Width = new FieldLength((double)columnViewModel.ColumnWidth);
                     }
                 }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.DateTime) {
+                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.DateTime || columnViewModel.PropertyTypeKind == PropertyTypeKind.Date) {
                     unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
                     unboundField.Settings.FilterOperatorDropDownItems = ComparisonOperatorFlags.Equals | ComparisonOperatorFlags.NotEquals
                                                                       | ComparisonOperatorFlags.LessThan | ComparisonOperatorFlags.LessThanOrEqualsTo
@@ -660,29 +660,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml {
 
                     unboundField.Settings.EditorType = typeof(XamDateTimeEditor);
                     unboundField.Settings.EditAsType = typeof(DateTime);
-                    // DateTime columns use the column's own DateTimeFormat, as Date columns below do.
+                    // DateTime and Date columns use the column's own DateTimeFormat.
                     unboundField.Settings.EditorStyleSelector = GetDateTimeStyleSelector(columnViewModel.DateTimeFormat, columnViewModel.ReadOnly);
 
                     // UTC values are shown converted to local time.
-                    if (columnViewModel.IsUtc) {
-                        unboundField.Converter = UtcToLocalTimeConverter.Instance;
-                    }
-
-                    if (columnViewModel.ColumnWidth != null) {
-                        unboundField.Settings.Width = new FieldLength((double)columnViewModel.ColumnWidth);
-                    }
-                }
-                else if (columnViewModel.PropertyTypeKind == PropertyTypeKind.Date) {
-                    unboundField.Settings.AllowRecordFiltering = allowRecordFiltering;
-                    unboundField.Settings.FilterOperatorDropDownItems = ComparisonOperatorFlags.Equals | ComparisonOperatorFlags.NotEquals
-                                                                      | ComparisonOperatorFlags.LessThan | ComparisonOperatorFlags.LessThanOrEqualsTo
-                                                                      | ComparisonOperatorFlags.GreaterThan | ComparisonOperatorFlags.GreaterThanOrEqualsTo; // all operators which are valid for numeric values
-                    unboundField.Settings.FilterOperatorDefaultValue = ComparisonOperator.Equals;
-
-                    unboundField.Settings.EditorType = typeof(XamDateTimeEditor);
-                    unboundField.Settings.EditAsType = typeof(DateTime);
-                    unboundField.Settings.EditorStyleSelector = GetDateTimeStyleSelector(columnViewModel.DateTimeFormat, columnViewModel.ReadOnly);
-
                     if (columnViewModel.IsUtc) {
                         unboundField.Converter = UtcToLocalTimeConverter.Instance;
                     }
