@@ -111,10 +111,10 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
                 return false;
             }
 
-            // The wrapper may still be null here even though true is returned.
+            // True is returned only when a wrapper is registered for the entity.
             wrapper = GetWrapperInstance(riaSession, subTypeName, instance);
 
-            return true;
+            return wrapper != null;
         }
 
         private static AbstractDomainEntityWrapper GetWrapperInstance(RiaSession session, string subTypeName, object instance)
