@@ -376,13 +376,13 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
         /// </summary>
         public IEnumerable<EntityId> GetUpdatedEntityIds()
         {
-            // Updates from every level are collected with no insert filter, so a record inserted
-            // at one level and updated at another can appear here as well.
+            // Updates from every level are collected, leaving out records inserted at any level.
             var modifiedEntityIds = new HashSet<EntityId>();
+            var allInsertedEntityIds = new HashSet<EntityId>(_transactionInsertedEntityIds.SelectMany(s => s), EntityId.VersionIndependentComparer);
 
             for (var i = 0; i < _transactionUpdatedEntityIds.Count; i++)
             {
-                MergeUpdatedEntityIds(_transactionUpdatedEntityIds[i], Enumerable.Empty<EntityId>(), modifiedEntityIds);
+                MergeUpdatedEntityIds(_transactionUpdatedEntityIds[i], allInsertedEntityIds, modifiedEntityIds);
             }
 
             return modifiedEntityIds;
@@ -449,22 +449,22 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
 
             }
 
-            var modifiedInsertedEntityIds = new HashSet<EntityId>();
-            var modifiedUpdatedEntityIds = new HashSet<EntityId>();
-            var modifiedDeletedEntityIds = new HashSet<EntityId>();
-            // Levels are merged from the innermost outward, and because the sets use the default
-            // comparer an id with a different version or deleted state can appear twice.
-            for (var i = 0; i < _transactionUpdatedEntityIds.Count; i++)
+            var modifiedInsertedEntityIds = new HashSet<EntityId>(EntityId.VersionIndependentComparer);
+            var modifiedUpdatedEntityIds = new HashSet<EntityId>(EntityId.VersionIndependentComparer);
+            var modifiedDeletedEntityIds = new HashSet<EntityId>(EntityId.VersionIndependentComparer);
+            // Levels are merged from the outermost inward, as commits would fold them, and the
+            // sets ignore versions so each record appears once.
+            for (var i = _transactionUpdatedEntityIds.Count - 1; i >= 0; i--)
             {
                 var transactionInsertedEntityIds = _transactionInsertedEntityIds[i];
                 var transactionUpdatedEntityIds = _transactionUpdatedEntityIds[i];
                 var transactionDeletedEntityIds = _transactionDeletedEntityIds[i];
 
                 MergeInsertedEntityIds(transactionInsertedEntityIds, modifiedInsertedEntityIds);
-                MergeUpdatedEntityIds(transactionUpdatedEntityIds, transactionInsertedEntityIds, modifiedUpdatedEntityIds);
-                // MergeDeletedEntityIds removes entries from the level's own inserted and updated
-                // sets, so calling this method changes the stored state.
-                MergeDeletedEntityIds(transactionDeletedEntityIds, transactionInsertedEntityIds, transactionUpdatedEntityIds, modifiedDeletedEntityIds);
+                MergeUpdatedEntityIds(transactionUpdatedEntityIds, modifiedInsertedEntityIds, modifiedUpdatedEntityIds);
+                // MergeDeletedEntityIds removes entries from the result sets gathered so far, so a
+                // delete cancels an earlier insert or update.
+                MergeDeletedEntityIds(transactionDeletedEntityIds, modifiedInsertedEntityIds, modifiedUpdatedEntityIds, modifiedDeletedEntityIds);
             }
 
             insertedEntityIds = modifiedInsertedEntityIds;
