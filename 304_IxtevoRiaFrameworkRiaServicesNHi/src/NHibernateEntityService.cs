@@ -294,7 +294,16 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
                 if (_sessionFactoryImplementor != null)
                 {
                     // Opens a provider connection just to read its connection string.
-                    connectionString = ((NHibernate.Connection.ConnectionProvider)_sessionFactoryImplementor.Settings.ConnectionProvider).GetConnection().ConnectionString;
+                    var connectionProvider = (NHibernate.Connection.ConnectionProvider)_sessionFactoryImplementor.Settings.ConnectionProvider;
+                    var connection = connectionProvider.GetConnection();
+                    try
+                    {
+                        connectionString = connection.ConnectionString;
+                    }
+                    finally
+                    {
+                        connectionProvider.CloseConnection(connection);
+                    }
                 }
             }
             catch {}
