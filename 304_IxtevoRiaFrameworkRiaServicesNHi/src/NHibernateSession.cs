@@ -507,6 +507,27 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
             catch (Exception ex)
             {
                 _logger.Error("Failed to set DB-Lock.", ex);
+
+                try
+                {
+                    if (this._dbLockTransaction != null)
+                    {
+                        this._dbLockTransaction.Dispose();
+                    }
+
+                    if (this._dbLockSession != null)
+                    {
+                        this._dbLockSession.Close();
+                        this._dbLockSession.Dispose();
+                    }
+                }
+                catch (Exception e)
+                {
+                    _logger.Fatal(e.Message, e);
+                }
+
+                this._dbLockTransaction = null;
+                this._dbLockSession = null;
             }
 
             return false;
