@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.EntityViewDataServiceExten
             // The total adds direct grandchildren and reviews of the child, so a child with 3
             // owned elements and 2 reviews in one group yields 5; reviews join on Child, not
             // GrandChild.
-            sqlBuilder.AppendFormat("COUNT (GrandChild.IElementID) + COUNT (GrandChildAsReviewElement.IElementID) as {0} ", COLUMN_GRAND_CHILD_COUNT);
+            sqlBuilder.AppendFormat("COUNT (DISTINCT GrandChild.IElementID) + COUNT (DISTINCT GrandChildAsReviewElement.IElementID) as {0} ", COLUMN_GRAND_CHILD_COUNT);
             sqlBuilder.Append("from IElement as Child ");
             sqlBuilder.Append("left join IDomainElement as ChildAsDomainElement on ChildAsDomainElement.IDomainElementID = Child.IElementID ");
             sqlBuilder.Append("left join IElement as GrandChild on GrandChild.OwnerID = Child.IElementID ");
