@@ -86,13 +86,14 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeClient
             catch (CommunicationObjectFaultedException)
             {
                 // A faulted channel cannot be reused, so a new one is built and the save tried
-                // once more; the EntityId from this retry is not copied back.
+                // once more; the EntityId from this retry is copied back as well.
                 try
                 {
                     NetNamedPipeBinding binding = new NetNamedPipeBinding();
                     binding.MaxReceivedMessageSize = MAX_RECEIVED_MESSAGE_SIZE;
                     _officeChannel = ChannelFactory<IOfficeService>.CreateChannel(binding, _endpoint);
-                    _officeChannel.SaveDocumentTemplate(documentPath, _documentInfo, false);
+                    OfficeDocumentInfo retriedDocumentInfo = _officeChannel.SaveDocumentTemplate(documentPath, _documentInfo, false);
+                    _documentInfo.EntityId = retriedDocumentInfo.EntityId;
                 }
                 catch (Exception ex)
                 {
@@ -122,7 +123,8 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeClient
                     binding.MaxReceivedMessageSize = MAX_RECEIVED_MESSAGE_SIZE;
                     _officeChannel = ChannelFactory<IOfficeService>.CreateChannel(binding, _endpoint);
 
-                    _officeChannel.SaveDocument(documentPath, _documentInfo, false);
+                    OfficeDocumentInfo retriedDocumentInfo = _officeChannel.SaveDocument(documentPath, _documentInfo, false);
+                    _documentInfo.EntityId = retriedDocumentInfo.EntityId;
                 }
                 catch (Exception ex)
                 {
@@ -314,11 +316,11 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeClient
         }
         public bool LockDocument(string documentId)
         {
-            return (bool)Invoke("LockDocument", true, documentId);
+            return Invoke("LockDocument", true, documentId) is bool locked && locked;
         }
         public bool LockDocumentTemplate(string documentTemplateId)
         {
-            return (bool)Invoke("LockDocumentTemplate", true, documentTemplateId);
+            return Invoke("LockDocumentTemplate", true, documentTemplateId) is bool locked && locked;
         }
         public void UnlockDocument(string documentId)
         {
@@ -402,8 +404,8 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeClient
                     }
                 }
             }
-            // Null means the call failed or returned nothing; callers that cast to bool, such as
-            // LockDocument, throw NullReferenceException on it.
+            // Null means the call failed or returned nothing; LockDocument and
+            // LockDocumentTemplate report it as false.
             return null;
         }
         private void RaiseOnCommunicationFaulted()
