@@ -123,9 +123,14 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             long sumTime = 0;
             foreach (var actionEntry in _availableActions.Select(a => a.Value))
             {
-                // Unlike QueryAction, there is no null check here; a discovered type without a
-                // parameterless constructor makes this call throw.
-                var action = (IAction)actionEntry.Type.GetConstructor(Type.EmptyTypes).Invoke(null);
+                // As in QueryAction, a discovered type without a parameterless constructor is
+                // skipped.
+                var constructorInfo = actionEntry.Type.GetConstructor(Type.EmptyTypes);
+                if (constructorInfo == null)
+                {
+                    continue;
+                }
+                var action = (IAction)constructorInfo.Invoke(null);
 
                 stopWatch.Reset();
                 stopWatch.Start();
