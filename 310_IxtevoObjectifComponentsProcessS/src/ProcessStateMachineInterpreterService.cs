@@ -210,8 +210,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             if (element.CurrentState == null)
             {
                 // The initial state is set and committed in its own snapshot transaction before
-                // the path search. Because the outer element is not reloaded, the search below
-                // falls back to computing the initial state again.
+                // the path search. The outer element is not reloaded and stays stale, so the search
+                // below computes the initial state again and even a single transition goes through
+                // the chain, which loads the element anew in each inner session.
                 using (var innerSession = new RiaSession(outerSession))
                 {
                     innerSession.BeginTransaction(IsolationLevel.Snapshot);
@@ -242,20 +243,22 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 }
             }
 
-            var transitions = GetTransitionStackToSetTargetState(element.CurrentState ?? element.GetInitialState(outerSession, element.GetElementContext(outerSession, outerSession.GetContext())), targetState);
+            var originalState = element.CurrentState ?? element.GetInitialState(outerSession, element.GetElementContext(outerSession, outerSession.GetContext()));
+            var transitions = GetTransitionStackToSetTargetState(originalState, targetState);
             // An empty stack means the states are the same, belong to different state machines, or
             // no path was found.
             if (!transitions.Any())
             {
                 throw new Exception("_MESSAGE_|ProcessStateMachineService_Exception_StateNotReachable");
             }
-            // A single transition runs directly in the outer session, with no inner session.
-            if (transitions.Count == 1)
+            // A single transition runs directly in the outer session, with no inner session,
+            // unless the initial state was just committed by an inner session.
+            if (transitions.Count == 1 && element.CurrentState != null)
             {
                 ExecuteTransition(outerSession, element, transitions.Pop());
                 return new ResultViewData { BooleanResult = true };
             }
-            return ExecuteTransitionChain(outerSession, element, transitions, useInnerSessionsForMultipleTransitions);
+            return ExecuteTransitionChain(outerSession, element, originalState, transitions, useInnerSessionsForMultipleTransitions);
         }
 
         /// <summary>
@@ -385,11 +388,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// <summary>
         /// Use onnly by operation 'Baton'. Only applicable if useInnerSessions==true, create a new session for each transition and use it to execute transition.
         /// </summary>
-        private static ResultViewData ExecuteTransitionChain(RiaSession outerSession, IElement element, Stack<ITransitionType> transitions, bool useInnerSessions)
+        private static ResultViewData ExecuteTransitionChain(RiaSession outerSession, IElement element, IState originalState, Stack<ITransitionType> transitions, bool useInnerSessions)
         {
             // Captured before any step runs, so a failure can be compared with the starting state
             // after inner sessions have committed.
-            var currentStateOfElmInOuterSessionId = element.CurrentState.Id;
+            var currentStateOfElmInOuterSessionId = originalState.Id;
             var resultViewData = new ResultViewData { BooleanResult = true };
             while (transitions.Count > 0)
             {
