@@ -36,9 +36,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
             // The public read-only view wraps the private collection, so the wrapper reflects
             // every later Add or Remove on it.
             CommunicatingUseCases = new ReadOnlyObservableCollection<CommunicatingUseCaseViewModel>(_communicatingUseCases);
-            // Set once here, while the collection is still empty, so it is always false at this
-            // point; nothing shown updates it afterwards.
+            // Set here, while the collection is still empty, so it is always false at this
+            // point; every later change to the collection recomputes it.
             UseCasesTabHasContent = CommunicatingUseCases.Any();
+            _communicatingUseCases.CollectionChanged += (sender, e) =>
+            {
+                UseCasesTabHasContent = CommunicatingUseCases.Any();
+                FirePropertyChanged(nameof(UseCasesTabHasContent));
+            };
             // Running validation in the constructor puts the empty-name and missing-stereotype
             // errors in place before any data is copied in.
             Validate();
@@ -368,9 +373,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
                 if (_selectedUseCase != value)
                 {
                     _selectedUseCase = value;
-                    // The change is announced under the name "SelectedActor", not SelectedUseCase,
-                    // so bindings to SelectedUseCase get no notification.
-                    FirePropertyChanged("SelectedActor", false);
+                    // The change is announced under the name SelectedUseCase.
+                    FirePropertyChanged(nameof(SelectedUseCase), false);
                 }
             }
         }
