@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
     /// location of the last choice is remembered under SETTING_KEY.
     /// </summary>
     [CommandPosition(3900)]
-    [CommandRequiredAccessRight(AccessKind.Delete)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class PersonaDialogAddPersonaScenarioCommand : SelectFromDialogAndProcessCmd<PersonaDialogModel, SelectElementsDialogModel>
     {
         public const string SETTING_KEY = "PersonaDialogAddPersonaScenarioSetting";
