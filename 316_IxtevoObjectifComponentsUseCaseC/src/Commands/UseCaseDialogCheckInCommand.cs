@@ -26,6 +26,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 
         public override ViewModel Execute(UseCaseDialogModel contextViewModel, bool executeAsync)
         {
+            bool saved = false;
+            var dialogResult = contextViewModel.DialogResult;
             try
             {
                 ViewModelService.ViewService.Dispatch(
@@ -44,18 +46,27 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 // about unsaved changes.
                 contextViewModel.DialogResult = true;
                 ViewModelService.UpdateViewModelAndQueryResult(null, contextViewModel);
+                saved = true;
 
             }
             finally
             {
-                // Read-only and unlock run in finally, so the lock is released even when the save
-                // throws.
-                contextViewModel.IsReadOnly = true;
-                ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, contextViewModel);
+                // Read-only and unlock run only after a successful save, so the lock and the
+                // unsaved edits are kept when the save throws.
+                if (saved)
+                {
+                    contextViewModel.IsReadOnly = true;
+                    ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, contextViewModel);
 
-                // Need to wait for closing of the pane until lock is released. Need to invoke it on ui thread since this is the main thread
-                ViewModelService.ViewService.Dispatch(
-                    new Action(() => { WpfViewService.PaneService.ClosePanesExceptInDocumentContentHost(contextViewModel); }));
+                    // Need to wait for closing of the pane until lock is released. Need to invoke it on ui thread since this is the main thread
+                    ViewModelService.ViewService.Dispatch(
+                        new Action(() => { WpfViewService.PaneService.ClosePanesExceptInDocumentContentHost(contextViewModel); }));
+                }
+                else
+                {
+                    // A failed save keeps the close prompt for the unsaved edits.
+                    contextViewModel.DialogResult = dialogResult;
+                }
             }
 
             return null;
