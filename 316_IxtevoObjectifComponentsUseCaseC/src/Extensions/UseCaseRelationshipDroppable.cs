@@ -83,27 +83,33 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
         }
 
         /// <summary>
-        /// Actor, test-case and requirement links are stored on the use-case side, so the dragged
-        /// use case must be writable.
+        /// Actor and test-case links are stored on the use-case side, so the dragged
+        /// use case must be writable; a requirement link is stored on the requirement, so the
+        /// dragged use case need only be readable.
         /// </summary>
         public override AccessKind GetRequiredDragViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
         {
             if (targetViewModel.IsEntity(ActorEntityName) || targetViewModel.IsViewModel(ActorNodeViewName) ||
-                targetViewModel.IsEntity(TestCaseEntityName) || targetViewModel.IsViewModel(TestCaseNodeViewName) ||
-                IsRequirementOrReqRshipViewModel(targetViewModel))
+                targetViewModel.IsEntity(TestCaseEntityName) || targetViewModel.IsViewModel(TestCaseNodeViewName))
             {
                 return AccessKind.Write;
+            }
+
+            if (IsRequirementOrReqRshipViewModel(targetViewModel))
+            {
+                return AccessKind.Read;
             }
 
             return base.GetRequiredDragViewModelAccessKindForMove(dragViewModel, targetViewModel, dropType);
         }
 
         /// <summary>
-        /// Goal links are stored on the goal, so only the goal target needs write access.
+        /// Goal and requirement links are stored on the target, so only those targets need write access.
         /// </summary>
         public override AccessKind GetRequiredTargetViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
         {
-            if (targetViewModel.IsEntity(GoalEntityName) || targetViewModel.IsViewModel(GoalNodeName))
+            if (targetViewModel.IsEntity(GoalEntityName) || targetViewModel.IsViewModel(GoalNodeName) ||
+                IsRequirementOrReqRshipViewModel(targetViewModel))
             {
                 return AccessKind.Write;
             }
