@@ -21,9 +21,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             GraphNodeViewModel targetNode)
         {
             TmpEdgeViewModel.IncludesRelationship = new UseCaseIncludesLinkSingleSemanticViewModel();
-            // Unlike the other handlers, Init here takes the source node's EntityId rather than
-            // its SemanticElementId.
-            TmpEdgeViewModel.IncludesRelationship.Init(null, SourceNode.EntityId);
+            // Init takes the source node's SemanticElementId, as in the other handlers.
+            TmpEdgeViewModel.IncludesRelationship.Init(null, SourceNode.SemanticElementId);
             // The source is the including use case and the target is the included one.
             TmpEdgeViewModel.IncludesRelationship.IncludingUseCaseId = SourceNode.SemanticElementId;
             TmpEdgeViewModel.IncludesRelationship.IncludedUseCaseId = targetNode.SemanticElementId;
