@@ -324,7 +324,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 
 		protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
 		{
-			yield return Persona.EntityId;
+			if (Persona != null)
+				yield return Persona.EntityId;
 		}
 
 		public long? StereoTypeCustomColor
