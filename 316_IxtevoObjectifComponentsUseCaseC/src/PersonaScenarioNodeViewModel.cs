@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
             Height = personaScenarioNodeViewData.Height;
             StereoTypeId = personaScenarioNodeViewData.StereoTypeId;
             IntermediaryId = personaScenarioNodeViewData.IntermediaryId;
-            // The custom colour is read here but is not written back in CopyToViewData.
+            // The custom colour is read here and written back in CopyToViewData.
             StereoTypeCustomColor = personaScenarioNodeViewData.StereoTypeCustomColor;
 
             // The child comes from the factory, so an existing view model for the same view data
@@ -324,6 +324,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
                 : null;
 
             personaScenarioNodeViewData.IntermediaryId = IntermediaryId;
+            personaScenarioNodeViewData.StereoTypeCustomColor = StereoTypeCustomColor;
         }
 
         /// <summary>
