@@ -294,8 +294,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 			data.Height = Height;
 			data.IsExpanded = IsExpanded;
 			data.ExtensionPointsVisible = ExtensionPointsVisible;
-			// StereoTypeCustomColor is read in CopyFromViewData but not written back here, so
-			// changes to it are not stored in the view data.
+			// StereoTypeCustomColor is read in CopyFromViewData and written back here.
+			data.StereoTypeCustomColor = StereoTypeCustomColor;
 			data.UseCase = UseCase?.GetViewData<UseCaseNodeUseCaseViewData>();
 			data.IntermediaryId = IntermediaryId;
 		}
