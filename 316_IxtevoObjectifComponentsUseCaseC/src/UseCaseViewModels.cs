@@ -554,7 +554,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
         #region IDevianceCommandContextViewModel Overrides
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            yield return UseCaseDiagram.EntityId;
+            if (UseCaseDiagram != null)
+            {
+                yield return UseCaseDiagram.EntityId;
+            }
         }
         #endregion
 
