@@ -87,6 +87,10 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeHost
             catch (ThreadAbortException)
             {
             }
+            catch (Exception ex)
+            {
+                Logger.Error("Error clearing temp directory: ", ex);
+            }
         }
 
         public void Stop()
