@@ -31,11 +31,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             }
 
 			// A missing type is accepted unless the session is in TraceabilityLocked mode. In that
-			// mode an untyped port falls through and passes anyway, because the type check below
-			// only runs when a type is set.
+			// mode an untyped port is rejected.
 			if ((session.Mode & RiaSessionMode.TraceabilityLocked) != RiaSessionMode.TraceabilityLocked && flowPort.Type == null)
 			{
 				return string.Empty;
+			}
+
+			if (flowPort.Type == null)
+			{
+				return "_MESSAGE_|FlowPortValidationExtension_Exceptions_FlowPortMustBeOfType";
 			}
 
 			if (flowPort.Type != null)
