@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     {
         public override EntityExtensionType GetExtensionType()
         {
-            return EntityExtensionType.Validate;
+            return EntityExtensionType.Validation;
         }
 
         public override string OnValidate(RiaSession session, StandardPort standardPort)
