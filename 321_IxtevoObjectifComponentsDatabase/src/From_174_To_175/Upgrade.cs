@@ -204,8 +204,8 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
         }
 
         /// <summary>
-        /// Declares the table variable and emits a single multi-row INSERT. The first row is
-        /// written without a leading comma and the others with one. Rows that cannot be converted
+        /// Declares the table variable and emits multi-row INSERTs of at most 1000 rows each. The first
+        /// row of each INSERT is written without a leading comma and the others with one. Rows that cannot be converted
         /// are skipped, and false is returned if none remain.
         /// </summary>
         private static bool TryGetNodeInserts(IList<NodeIdWithRelativeCompartmentHeight> nodes, string tempTable, out string insertsScript)
@@ -215,6 +215,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
             var sb = new StringBuilder();
 
             var hasValidNode = false;
+            var rowCount = 0;
 
             foreach (var node in nodes)
             {
@@ -231,7 +232,10 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
                 {
                     hasValidNode = true;
                     sb.AppendLine($"DECLARE {tempTable} TABLE (Id BIGINT, Compartment NVARCHAR(MAX))");
+                }
 
+                if (rowCount % 1000 == 0)
+                {
                     sb.AppendLine($"INSERT INTO {tempTable} VALUES");
                     sb.AppendLine($" ({node.Identifier}, '{newNodeCompartments}')");
                 }
@@ -239,6 +243,8 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
                 {
                     sb.AppendLine($",({node.Identifier}, '{newNodeCompartments}')");
                 }
+
+                rowCount++;
             }
 
             if (!hasValidNode)
