@@ -259,9 +259,9 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 
         public static string ConvertDoubleToSqlString(double value)
         {
-            // The output always uses a dot and exactly one decimal, with no grouping. For example,
-            // 1234.56 gives "1234.6" and 12 gives "12.0".
-            return value.ToString("0.0", CultureInfoEnUS);
+            // The output always uses a dot and at least one decimal, with no grouping. For example,
+            // 1234.56 gives "1234.56" and 12 gives "12.0".
+            return value.ToString("0.0##############", CultureInfoEnUS);
         }
     }
 }
