@@ -80,7 +80,26 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 				}
 			}
 
-			string updateStatement = String.Format("update {0} set ValueAsLong = @value where DomainElementID = @domainElementId",
+			// A test effort row without a development effort row takes the development name, so it
+			// is kept as the workload row.
+			using (SqlCommand renameCommand = new SqlCommand(String.Format(
+				"update {0} set PropertyName = 'PlannedDevelopmentEffort' where PropertyName = 'PlannedTestEffort' and DomainElementID not in (select DomainElementID from {0} where PropertyName = 'PlannedDevelopmentEffort')",
+				domainElementPropertyTableName), sqlSession.SqlConnection, sqlSession.SqlTransaction))
+			{
+				renameCommand.ExecuteNonQuery();
+			}
+
+			// An element with only one of the two efforts has no sum above; its row is converted
+			// to ticks on its own.
+			using (SqlCommand convertCommand = new SqlCommand(String.Format(
+				"update {0} set ValueAsLong = ValueAsLong * @factor where PropertyName = 'PlannedDevelopmentEffort' and DomainElementID not in (select DomainElementID from {0} where PropertyName = 'PlannedTestEffort')",
+				domainElementPropertyTableName), sqlSession.SqlConnection, sqlSession.SqlTransaction))
+			{
+				convertCommand.Parameters.AddWithValue("@factor", weeksFactor);
+				convertCommand.ExecuteNonQuery();
+			}
+
+			string updateStatement = String.Format("update {0} set ValueAsLong = @value where DomainElementID = @domainElementId and PropertyName = 'PlannedDevelopmentEffort'",
 				domainElementPropertyTableName);
 			foreach (KeyValuePair<long, long> workloadUpdate in workloadUpdates)
 			{
