@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
                                                   TileContentId = reader.GetInt64(0),
                                                   TileId = reader.GetInt64(1),
                                                   TileHierarchicalOwnerId = reader.IsDBNull(2) == false ? reader.GetString(2) : string.Empty,
-                                                  TileElementId = reader.GetInt64(3)
+                                                  TileElementId = reader.IsDBNull(3) == false ? reader.GetInt64(3) : 0
                                               };
                     tileContentInfos.Add(tileContentInfo);
                 }
