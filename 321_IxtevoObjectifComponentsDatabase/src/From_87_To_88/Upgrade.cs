@@ -66,6 +66,6 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
         }
 
 
-        public override long SupportedDatabaseSchemaVersion { get { return 88; } }
+        public override long SupportedDatabaseSchemaVersion { get { return 87; } }
     }
 }
