@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
     {
       // Read by reflection because only some view models expose SubElementsSortCriteria; without
       // the property the result is None.
-      var sortCriteriaProperty = targetViewModel.GetType().GetProperty(@"SubElementsSortCriteria");
+      var sortCriteriaProperty = targetViewModel == null ? null : targetViewModel.GetType().GetProperty(@"SubElementsSortCriteria");
       if (sortCriteriaProperty != null)
       {
         var sortCriteria = sortCriteriaProperty.GetValue(targetViewModel, null);
