@@ -58,10 +58,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                 byte[] bytes = null;
                 if (stream != null && stream.Length > 0L)
                 {
-                    // Reads from the stream's current position, and disposing the reader also
-                    // closes the image's source stream, so a second ConvertBack on the same image
-                    // reads from a closed stream.
-                    using (BinaryReader br = new BinaryReader(stream))
+                    // Reads from the start of the stream and leaves the image's source stream open,
+                    // so the same image can be converted back again.
+                    stream.Position = 0L;
+                    using (BinaryReader br = new BinaryReader(stream, System.Text.Encoding.UTF8, true))
                     {
                         bytes = br.ReadBytes((int)stream.Length);
                     }
