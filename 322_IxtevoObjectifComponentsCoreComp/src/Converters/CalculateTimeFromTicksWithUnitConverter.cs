@@ -141,9 +141,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       }
 
       double hours;
-      // Parsing uses the thread culture, not the binding culture. Unparsable text reports an error
+      // Parsing uses the binding culture. Unparsable text reports an error
       // and stores zero ticks.
-      if (!double.TryParse(value.ToString(), out hours))
+      if (!double.TryParse(value.ToString(), System.Globalization.NumberStyles.Float | System.Globalization.NumberStyles.AllowThousands, culture, out hours))
       {
         ErrorProvider.Instance.AddError(new GeneralError("_MESSAGE_|CalculateTimeFromTicksConverter_Exceptions_CannotConvertInputValue", null)); 
         hours = 0;
