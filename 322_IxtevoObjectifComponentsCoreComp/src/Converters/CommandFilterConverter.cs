@@ -28,6 +28,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             if (!(ignoreList is IEnumerable))
                 return value;
 
+            commands = new Dictionary<string, IViewModelCommand>(commands, commands.Comparer);
+
             // Entries are matched through ToString(), so any item whose text equals a command key
             // removes it.
             foreach (var item in (IEnumerable)ignoreList)
@@ -35,8 +37,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                 var name = item.ToString();
                 if (commands.ContainsKey(name))
                 {
-                    // The bound dictionary itself is modified, not a copy, so removed commands are
-                    // gone for every other user of it.
+                    // A copy is modified, not the bound dictionary, so removed commands remain
+                    // for every other user of it.
                     commands.Remove(name);
                 }
             }
