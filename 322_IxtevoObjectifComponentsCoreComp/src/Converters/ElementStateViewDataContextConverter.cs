@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
         {
             if (values.Length != 2)
                 return DependencyProperty.UnsetValue;
-            // This cast throws when the second value is not a bool.
-            if (!(values[0] is CurrentElementStateViewModel) && (bool) values[1])
+            // The second value is only cast when it is a bool.
+            if (!(values[0] is CurrentElementStateViewModel) && values[1] is bool && (bool) values[1])
                 return DependencyProperty.UnsetValue;
             var vm = values[0] as CurrentElementStateViewModel;
             // Without a current state there is nothing to look up.
