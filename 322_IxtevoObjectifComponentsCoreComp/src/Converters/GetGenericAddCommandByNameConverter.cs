@@ -37,8 +37,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       }
 
 
-      // A DataContext that is not a ViewModel leaves this null, and the next line throws.
+      // A DataContext that is not a ViewModel leaves this null, and no value is produced.
       ViewModel actualViewModel = backlogExpanderControl.DataContext as ViewModel;
+      if (actualViewModel == null)
+      {
+        return DependencyProperty.UnsetValue;
+      }
 
       Dictionary<string, IViewModelCommand> availableCommands = actualViewModel.Commands;
 
