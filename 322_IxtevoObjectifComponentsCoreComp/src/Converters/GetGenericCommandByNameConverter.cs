@@ -70,8 +70,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       // and names with no match are skipped.
       for (int i = 1; i < values.Length; i++)
       {
-        // A non-string value here throws InvalidCastException.
-        string commandName = (string)values[i];
+        // A non-string value here is treated as no name and skipped.
+        string commandName = values[i] as string;
         IViewModelCommand genericCommand = null;
 
         if (commandName != null)
