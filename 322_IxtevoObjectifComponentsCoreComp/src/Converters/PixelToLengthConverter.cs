@@ -26,10 +26,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             if (re.IsMatch(text))
             {
                 Match m = re.Match(text);
-                // Both '.' and ',' pass the regex, but parsing uses the binding culture, so the
-                // other separator may be read as a group separator or fail. An empty string also
-                // matches and then throws on parse.
-                var d = Double.Parse(m.Groups[1].Value, culture);
+                // Both '.' and ',' pass the regex and are read as the decimal point. An empty
+                // number also matches and gives no value.
+                double d;
+                if (!Double.TryParse(m.Groups[1].Value.Replace(',', '.'), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
+                {
+                    return (DependencyProperty.UnsetValue);
+                }
                 if (m.Groups[3].Value == "")
                 {
                     return (d) / 2.54 * 96.0;
