@@ -44,12 +44,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
             // found formatting objects
             return string.Format(
+                "{0} ({1})",
                 String.Format(
                     (
                         (Application.Current.TryFindResource(string.Format("{0}HeaderStringFormat", formattingObjects[0])) as string) ?? "{0}"
-                        ).Replace(" {0}", "rev {0}"
+                        ).Replace(" {0}", " rev {0}"
                     ), value
-                ) + " ({0})",
+                ),
                 ((DateTime)formattingObjects[1]).ToString(Thread.CurrentThread.CurrentUICulture)
             );
         }
