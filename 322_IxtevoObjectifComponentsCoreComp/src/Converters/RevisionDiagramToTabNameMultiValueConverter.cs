@@ -38,12 +38,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
             // A type-specific format like "Diagram {0}" becomes "Diagram rev {0}"; with no
             // resource, just the name is used. Then the date is appended, e.g. "Plan rev A (..)".
-            // Braces in the display name break the outer format.
-            return string.Format(string.Format(
+            // The display name is inserted as is and is never used as a format string.
+            return string.Format(
                     (Application.Current.TryFindResource($"{typeName}HeaderStringFormat") as string ?? "{0}")
-                    .Replace(" {0}", "rev {0}"),
-                    displayName) + " ({0})",
-                dateTime.ToString(Thread.CurrentThread.CurrentUICulture));
+                    .Replace(" {0}", " rev {0}"),
+                    displayName) + " (" +
+                dateTime.ToString(Thread.CurrentThread.CurrentUICulture) + ")";
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
