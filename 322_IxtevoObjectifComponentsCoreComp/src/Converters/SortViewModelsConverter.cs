@@ -39,14 +39,26 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
                     INotifyCollectionChanged sourceCollection = (INotifyCollectionChanged)value;
                     ObservableCollection<ViewModel> targetCollection = new ObservableCollection<ViewModel>();
-                    // The handler keeps the source alive for as long as the target copy lives, and
-                    // is never removed.
-                    sourceCollection.CollectionChanged += (s, e) =>
+                    // The handler holds the target copy only weakly, so the source does not keep it
+                    // alive, and removes itself on the first change after the target copy has been
+                    // collected.
+                    WeakReference weakTarget = new WeakReference(targetCollection);
+                    NotifyCollectionChangedEventHandler handler = null;
+                    handler = (s, e) =>
+                    {
+                        ObservableCollection<ViewModel> target = weakTarget.Target as ObservableCollection<ViewModel>;
+                        if (target == null)
+                        {
+                            ((INotifyCollectionChanged)s).CollectionChanged -= handler;
+                            return;
+                        }
                         OnSourceCollectionChanged(
                             (INotifyCollectionChanged)s,
-                            targetCollection,
+                            target,
                             comparer,
                             e);
+                    };
+                    sourceCollection.CollectionChanged += handler;
 
                     // Fills the target once up front; the event args are ignored by the handler,
                     // which always rebuilds everything.
