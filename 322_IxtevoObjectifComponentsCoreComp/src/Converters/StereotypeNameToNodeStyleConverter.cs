@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
             // Strips everything but ASCII letters and digits, so "My-Type" with parameter "Node"
             // looks up "MyTypeNode".
-            string styleName = Regex.Replace((string)value + (string)parameter, "[^0-9a-zA-Z]", "");
+            string styleName = Regex.Replace((value as string) + (string)parameter, "[^0-9a-zA-Z]", "");
             string baseStyleName = Regex.Replace("Base" + (string)parameter, "[^0-9a-zA-Z]", "");
             string appliedStyleName = "";
 
