@@ -50,8 +50,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                 {
                     string string1 = (string)propertyInfoName1.GetValue(item1, null);
                     string string2 = (string)propertyInfoName2.GetValue(item2, null);
-                    // A null Name on item1 throws here.
-                    return string1.CompareTo(string2);
+                    // A null Name sorts before any other name.
+                    return string.Compare(string1, string2);
                 }
             }
             // Also used when the types match but either item lacks a Name property.
