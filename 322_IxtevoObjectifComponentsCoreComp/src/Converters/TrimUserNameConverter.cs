@@ -20,8 +20,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             {
                 return Binding.DoNothing;
             }
-            // A leading space or a double space yields an empty word, and First() on it throws.
-            var words = text.Split(' ');
+            // Empty words from leading, trailing or repeated spaces are dropped.
+            var words = text.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length == 0)
+            {
+                return Binding.DoNothing;
+            }
             return (words.Length > 1 ? string.Format("{0}{1}", words.First().First(), words.Last().First()) : words.First().First().ToString()).ToUpper();
         }
 
