@@ -330,8 +330,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
                 }
 
                 // GetAssemblyName throws for a file that is not a valid assembly, and that
-                // exception ends the submit in the catch block.
-                AssemblyName assemblyName = AssemblyName.GetAssemblyName(file);
+                // component is then skipped.
+                AssemblyName assemblyName;
+                try
+                {
+                    assemblyName = AssemblyName.GetAssemblyName(file);
+                }
+                catch (BadImageFormatException)
+                {
+                    continue;
+                }
                 var componentInfo = new ComponentInfo(component.ComponentName, assemblyName.Version, component.ComponentRelativePath);
                 if (!AvailableComponents.Contains(componentInfo))
                 {
