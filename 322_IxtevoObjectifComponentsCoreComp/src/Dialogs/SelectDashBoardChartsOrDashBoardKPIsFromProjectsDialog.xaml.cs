@@ -112,9 +112,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
         private void OnApply(object sender, RoutedEventArgs e)
         {
             var model = (SelectDashBoardChartsOrDashBoardKPIsFromProjectsDialogModel) this.DataContext;
-            // When no notification settings dialog is set, the items are still processed even if
-            // validation fails.
-            if (model.ValidateSelection() || model.NotificationSettingsDialog == null)
+            // Items are processed only when validation passes and a notification settings dialog
+            // is set.
+            if (model.ValidateSelection() && model.NotificationSettingsDialog != null)
             {
                 new NotificationSettingsDialogAddDashBoardChartCommand().ProcessSelection(model.NotificationSettingsDialog, model);
                 foreach (var selectedDashBoardItemViewModel in model.SelectedDashBoardItems)
