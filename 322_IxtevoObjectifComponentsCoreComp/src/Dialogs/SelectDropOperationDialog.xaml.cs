@@ -113,8 +113,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
             targetListBox.UpdateLayout();
             ListBoxItem lbi = (ListBoxItem)targetListBox.ItemContainerGenerator.ContainerFromItem(targetListBox.SelectedItem);
             // ContainerFromItem returns null if no container exists, for example with an empty
-            // list, and Focus then throws.
-            lbi.Focus();
+            // list, and focus is then skipped.
+            lbi?.Focus();
         }
 
         /// <summary>
