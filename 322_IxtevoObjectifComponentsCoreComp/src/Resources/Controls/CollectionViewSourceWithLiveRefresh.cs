@@ -50,6 +50,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
 
 			if (oldSource is INotifyCollectionChanged source)
 				source.CollectionChanged -= SourceCollection_CollectionChanged;
+
+			if (oldSource is System.Collections.Generic.IEnumerable<INotifyPropertyChanged> oldItems)
+				foreach (INotifyPropertyChanged oldItem in oldItems)
+					oldItem.PropertyChanged -= NotifyPropertyChanged_PropertyChanged;
 		}
 
 		/// <summary>
@@ -82,7 +86,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
 		}
 
 		/// <summary>
-		/// Only Add and Remove change item subscriptions. Other actions leave the existing handlers
+		/// Only Add, Remove and Replace change item subscriptions. Other actions leave the existing handlers
 		/// as they are.
 		/// </summary>
 		private void SourceCollection_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -98,6 +102,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
 				case NotifyCollectionChangedAction.Remove:
 					foreach (INotifyPropertyChanged oldItem in e.OldItems.OfType<INotifyPropertyChanged>())
 						oldItem.PropertyChanged -= NotifyPropertyChanged_PropertyChanged;
+					break;
+				case NotifyCollectionChangedAction.Replace:
+					foreach (INotifyPropertyChanged oldItem in e.OldItems.OfType<INotifyPropertyChanged>())
+						oldItem.PropertyChanged -= NotifyPropertyChanged_PropertyChanged;
+					foreach (INotifyPropertyChanged newItem in e.NewItems.OfType<INotifyPropertyChanged>())
+						newItem.PropertyChanged += NotifyPropertyChanged_PropertyChanged;
 					break;
 			}
 		}
