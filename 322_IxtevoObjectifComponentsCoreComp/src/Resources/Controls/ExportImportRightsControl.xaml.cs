@@ -29,12 +29,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
 
 		/// <summary>
 		/// Shown instead of the edited rights whenever OverrideExportImportRights is false;
-		/// changing it raises no notification, so the checkboxes only refresh when another property
-		/// changes.
+		/// changing it shares the rights callback, so the checkboxes refresh right away.
 		/// </summary>
 		public static readonly DependencyProperty InheritedRightsProperty =
 			DependencyProperty.Register("InheritedRights", typeof(ExportImportRights),
-				typeof(ExportImportRightsControl), new UIPropertyMetadata(ExportImportRights.All));
+				typeof(ExportImportRightsControl), new UIPropertyMetadata(ExportImportRights.All, OnExportImportRightsChangedCallBack));
 
 		/// <summary>
 		/// Shares the rights callback because flipping override switches ShownRights between own
