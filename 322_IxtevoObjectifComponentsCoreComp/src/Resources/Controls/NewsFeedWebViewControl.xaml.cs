@@ -19,8 +19,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
         public NewsFeedWebViewControl()
         {
             InitializeComponent();
-            // Runs in the constructor, so each new control builds its environment before it is
-            // shown.
+            // Runs in the constructor, so each new control starts building its environment before
+            // it is shown.
             InitializeWebView2();
         }
 
@@ -44,13 +44,25 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Controls
                 OutputProvider.Instance.LogInfo("WebView2 runtime path: {0}", browserPath);
                 OutputProvider.Instance.LogInfo("WebView2 userDataFolder: {0}", userDataFolder);
 
-                // Blocks the UI thread until the environment exists; failures land in the catch
-                // below.
-                var environment = CoreWebView2Environment.CreateAsync(browserPath, userDataFolder).GetAwaiter().GetResult();
+                // The environment is built from these creation properties without blocking the UI
+                // thread, and also when a view sets Source before the core exists.
+                NewsfeedWebView.CreationProperties = new CoreWebView2CreationProperties
+                {
+                    BrowserExecutableFolder = browserPath,
+                    UserDataFolder = userDataFolder
+                };
 
                 // The callback runs after the core exists; a failure there escapes this try.
-                NewsfeedWebView.EnsureCoreWebView2Async(environment).GetAwaiter().OnCompleted(() =>
+                var initialization = NewsfeedWebView.EnsureCoreWebView2Async();
+                initialization.GetAwaiter().OnCompleted(() =>
                 {
+                    // A failed environment creation is reported as the catch below does.
+                    if (initialization.IsFaulted)
+                    {
+                        ErrorProvider.Instance.AddError(initialization.Exception.GetBaseException());
+                        return;
+                    }
+
                     // Guards the case where initialization finished without a usable core.
                     if (NewsfeedWebView.CoreWebView2 != null &&
                         NewsfeedWebView.CoreWebView2.Settings != null)
