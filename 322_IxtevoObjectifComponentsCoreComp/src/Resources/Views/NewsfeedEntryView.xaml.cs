@@ -40,6 +40,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
             // swallowed so the dialog stays open.
             Dispatcher.UnhandledException +=  
                 new DispatcherUnhandledExceptionEventHandler(HandleUnhandledException);
+            Closed += (sender, args) => Dispatcher.UnhandledException -= HandleUnhandledException;
         }
 
         //Dispatcher unhandled exception
