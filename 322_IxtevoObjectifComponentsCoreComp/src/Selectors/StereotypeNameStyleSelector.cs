@@ -12,8 +12,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Selectors
             if (property == null)
                 return null; //Let the StyleSelector base class apply the default Style
             Style style;
-            var resourceName = (((string) property.GetValue(item, null)).Replace(" ", "")) + "Style";
-            style = (Style) contentControl.TryFindResource(resourceName);
+            var stereoTypeName = (string) property.GetValue(item, null);
+            var resourceName = stereoTypeName == null ? null : (stereoTypeName.Replace(" ", "")) + "Style";
+            style = resourceName == null ? null : (Style) contentControl.TryFindResource(resourceName);
             if (style == null)
             {
                 style = (Style) contentControl.TryFindResource("StereotypeNameDefaultStyle");
