@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml
             // is honoured only when UseShellExecute is false.
             if (!showWindow)
             {
-                startInfo.CreateNoWindow = false;
+                startInfo.CreateNoWindow = true;
                 startInfo.WindowStyle = ProcessWindowStyle.Hidden;
             }
             // An empty or null argument string leaves Arguments unset.
