@@ -34,9 +34,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
             IEnumerable<Pattern> availablePatterns = new List<Pattern>();
 
             var element = sourceEntity as IElement;
-            // The element is dereferenced before the null check below, so a source that is not an
-            // IElement fails here rather than being skipped.
-            if (!element.IsInPattern())
+            // A source that is not an IElement is skipped and gets an empty list.
+            if (element != null && !element.IsInPattern())
             {
                 // Elements already inside a pattern get an empty list, so patterns cannot be
                 // applied to them.
