@@ -32,8 +32,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
       // The cast uses "as", so for an element that is not an Artifact the call receives null.
       artifactPatternTypes = (sourceEntity as Artifact).GetAvailableStereoTypeAggregations();      
 
-      // This runs before the null check on sourceEntity and reads sourceEntity.StereoType, so a
-      // null source or a source without a stereotype reaches it.
+      // This runs before the null check on sourceEntity; it checks a null source and a source
+      // without a stereotype itself.
       SetViewDataProperties(session, resultViewData, sourceEntity);
 
       if (sourceEntity != null)
@@ -108,12 +108,15 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
     {
       // Empty strings stand in for name and hierarchy when there is no source entity.
       resultViewData.NewName = sourceEntity == null ? string.Empty : sourceEntity.Name;
-      resultViewData.StereoTypeHierarchy = sourceEntity == null ? string.Empty : IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
+      resultViewData.StereoTypeHierarchy = sourceEntity == null || sourceEntity.StereoType == null ? string.Empty : IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
       resultViewData.AvailableParents = GetAvailableParentTypes(session, sourceEntity);
       resultViewData.IsPatternContextElement = ApplyPatternUtils.IsPatternContextElement(sourceEntity, session);
       resultViewData.IsPlaceholderElement = ApplyPatternUtils.IsPatternPlaceholderElement(sourceEntity, session);
-      resultViewData.HierarchicalStereoTypeId = sourceEntity.StereoType.HierarchicalSuperStereotypeId;
-      resultViewData.TypeName = IStereoTypeExtension.GetObjectifType(sourceEntity.StereoType);
+      if (sourceEntity != null && sourceEntity.StereoType != null)
+      {
+        resultViewData.HierarchicalStereoTypeId = sourceEntity.StereoType.HierarchicalSuperStereotypeId;
+        resultViewData.TypeName = IStereoTypeExtension.GetObjectifType(sourceEntity.StereoType);
+      }
 
     }
 
