@@ -24,13 +24,16 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
       IEnumerable<PatternComposition> patterns = new List<PatternComposition>();
       IEnumerable<IElement> stats = new List<IElement>();
 
-      // These lines dereference sourceEntity.ChildPattern before the null checks below.
-      patterns = sourceEntity.ChildPattern.ChildPatternCompositions.ToList();
-      // Nested compositions and variation assets are left out, since compositions are listed
-      // separately under SubPatterns.
-      stats = ((IElement)sourceEntity.ChildPattern).OwnedElements.Where(el => !(el is PatternComposition) && !(el is VariationAsset));
+      // These lines dereference sourceEntity.ChildPattern, so they run only when it is set.
+      if (sourceEntity != null && sourceEntity.ChildPattern != null)
+      {
+        patterns = sourceEntity.ChildPattern.ChildPatternCompositions.ToList();
+        // Nested compositions and variation assets are left out, since compositions are listed
+        // separately under SubPatterns.
+        stats = ((IElement)sourceEntity.ChildPattern).OwnedElements.Where(el => !(el is PatternComposition) && !(el is VariationAsset));
 
-      resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(((IElement)sourceEntity.ChildPattern).StereoType, session);
+        resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(((IElement)sourceEntity.ChildPattern).StereoType, session);
+      }
 
       if (sourceEntity != null && sourceEntity.ChildPattern != null)
       {
