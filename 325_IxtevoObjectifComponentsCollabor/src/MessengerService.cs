@@ -50,7 +50,11 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
 
                 foreach (var chatMessage in loadedChatMessages)
                 {
-                    chatMessages.Add(EntityService.QueryEntity<ChatMessage>(session, chatMessage.EntityId));
+                    var loadedChatMessage = EntityService.QueryEntity<ChatMessage>(session, chatMessage.EntityId);
+                    if (loadedChatMessage != null)
+                    {
+                        chatMessages.Add(loadedChatMessage);
+                    }
                 }
 
                 messengerViewData.InstanceId = inputThreadViewData.InstanceId;
@@ -58,7 +62,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
                 // set instance ids for all instances for client to be able to match viewdata instances correctly
                 foreach (var chatViewData in messengerViewData.Chats.Items)
                 {
-                    var chatVDInstance = messengerViewData.Chats.Items.FirstOrDefault(c => c.Id == chatViewData.Id);
+                    var chatVDInstance = inputThreadViewData.Chats?.Items?.FirstOrDefault(c => c.Id == chatViewData.Id);
 
                     if (chatVDInstance != null)
                     {
