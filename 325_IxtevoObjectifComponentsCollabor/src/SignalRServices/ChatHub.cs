@@ -17,14 +17,30 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
         private static readonly ConcurrentDictionary<Guid, TaskCompletionSource<bool>> ClientResponses
             = new ConcurrentDictionary<Guid, TaskCompletionSource<bool>>();
 
+        private static List<KeyValuePair<string, string>> SnapshotClients()
+        {
+            lock (ChatClients)
+            {
+                return ChatClients.ToList();
+            }
+        }
+
         #region Methods
 
         public string Login(string dbUserId)
         {
             var newChatClient = new KeyValuePair<string, string>(dbUserId, Context.ConnectionId);
-            if (!ChatClients.Contains(newChatClient))
+            bool added = false;
+            lock (ChatClients)
             {
-                ChatClients.Add(newChatClient);
+                if (!ChatClients.Contains(newChatClient))
+                {
+                    ChatClients.Add(newChatClient);
+                    added = true;
+                }
+            }
+            if (added)
+            {
                 UserConnected(dbUserId);
              }
             return Context.ConnectionId;
@@ -32,7 +48,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
 
         public void UserConnected(string dbUserId)
         {
-            foreach (string connectionId in ChatClients.Where(client => client.Key != dbUserId).Select(cc => cc.Value).ToList())
+            foreach (string connectionId in SnapshotClients().Where(client => client.Key != dbUserId).Select(cc => cc.Value).ToList())
             {
                 var client = Clients.Client(connectionId);
                 if (client != null)
@@ -50,7 +66,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
 
         public void UserDisconnected(string dbUserId)
         {
-            foreach (string connectionId in ChatClients.Where(client => client.Key != dbUserId).Select(cc => cc.Value).ToList())
+            foreach (string connectionId in SnapshotClients().Where(client => client.Key != dbUserId).Select(cc => cc.Value).ToList())
             {
                 var client = Clients.Client(connectionId);
                 if (client != null)
@@ -148,10 +164,14 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
 
         public override Task OnDisconnected(bool stopCalled)
         {
-            var chatClient = ChatClients.FirstOrDefault(cc => cc.Value == Context.ConnectionId);
+            KeyValuePair<string, string> chatClient;
+            lock (ChatClients)
+            {
+                chatClient = ChatClients.FirstOrDefault(cc => cc.Value == Context.ConnectionId);
+                ChatClients.Remove(chatClient);
+            }
             if (!chatClient.Equals(default(KeyValuePair<string, string>)))
             {
-                ChatClients.Remove(chatClient);
                 if (!IsUserConnected(chatClient.Key))
                 {
                     UserDisconnected(chatClient.Key);
@@ -162,7 +182,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
 
         private List<string> FindConnections(string receiverId)
         {
-            return ChatClients.Where(cc => cc.Key == receiverId && cc.Value != Context.ConnectionId).Select(cc => cc.Value).ToList();
+            return SnapshotClients().Where(cc => cc.Key == receiverId && cc.Value != Context.ConnectionId).Select(cc => cc.Value).ToList();
         }
 
         public void SendRunningConferenceIds(Dictionary<string, string> conferenceIds, string connectionId)
@@ -378,7 +398,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
 
         public bool IsUserConnected(string dbUserId)
         {
-            if (ChatClients.Any(client => client.Key == dbUserId))
+            if (SnapshotClients().Any(client => client.Key == dbUserId))
             {
                 return true;
             }
@@ -392,7 +412,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
             
             foreach (var dbUserId in dbUserIds)
             {
-                if (!ChatClients.Any(client => client.Key == dbUserId))
+                if (!SnapshotClients().Any(client => client.Key == dbUserId))
                 {
                     areConnected.Add(dbUserId);
                 }
