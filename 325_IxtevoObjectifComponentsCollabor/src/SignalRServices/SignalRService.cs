@@ -30,11 +30,16 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
 
             LogSignalR($"Connect: {signalRAddress}");
 
-            connection = new HubConnection(signalRAddress);
+            var hubConnection = new HubConnection(signalRAddress);
+            connection = hubConnection;
             connection.Closed += async () =>
             {
                 LogSignalR("Connection closed");
                 await Task.Delay(retrySpans[retryCounter / 10] * 1000);
+                if (connection != hubConnection)
+                {
+                    return;
+                }
                 await Connect(signalRAddress);
             };
 
@@ -64,7 +69,9 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
         {
             if (connection != null)
             {
-                connection.Stop();
+                var closingConnection = connection;
+                connection = null;
+                closingConnection.Stop();
             }
         }
 
