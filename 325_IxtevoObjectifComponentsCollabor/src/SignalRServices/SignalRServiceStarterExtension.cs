@@ -54,7 +54,6 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
                 CloseSignalRServer();
                 return;
             }
-            throw new Exception();
         }
         
         private void CloseSignalRServer()
