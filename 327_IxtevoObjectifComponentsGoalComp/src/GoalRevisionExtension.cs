@@ -27,6 +27,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             {
                 throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
             }
+            if (wrapper.Instance == null)
+            {
+                return null;
+            }
             var result = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The subtype name is read straight from the result, with no cast to a diagram
             // revision.
