@@ -39,6 +39,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 				throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
 			}
 
+			if (wrapper.Instance == null)
+			{
+				return null;
+			}
+
 			IDomainElementRevision elementRevision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
 
 			// Only an exact full-name match on the subtype is accepted.
