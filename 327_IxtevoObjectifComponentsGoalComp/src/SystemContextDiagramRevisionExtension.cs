@@ -42,6 +42,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 throw new ArgumentException("RevisionPointId is not set.", nameof(revisionPointId));
             }
 
+            if (wrapper.Instance == null)
+            {
+                return null;
+            }
+
             var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The subtype is compared with the full wrapper type name as an exact, case-sensitive
             // string, so renaming or moving the wrapper class makes every lookup return null. A
