@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
     /// Adds a new pattern item only once the dialog is confirmed.
     /// </summary>
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight(AccessKind.None)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class QueryInstanceDialogAddQueryPatternItemCommand : ViewModelCommand<QueryInstanceDialogModel>
     {
         public override void Execute(QueryInstanceDialogModel contextViewModel, object contextView)
