@@ -293,7 +293,8 @@ public abstract class OpenDynamicHierarchicalQueryDynamicCommandExtensionBase
             if (viewModelToShow is IDynamicHierarchicalQueryGrid)
             {
                 WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToShow);
-                // Returning here skips cleanup because the flag is still false, leaving the opened
+                viewModelToShowCleanup = false;
+                // Returning here skips cleanup because the flag is now false, leaving the opened
                 // document's view model in the factory.
                 return;
             }
