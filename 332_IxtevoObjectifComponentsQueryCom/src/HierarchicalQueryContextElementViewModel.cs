@@ -85,6 +85,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 			var data = (HierarchicalQueryContextElementViewData)viewData;
 			data.ContextElementName = ContextElementName;
 			data.ContextElementId = ContextElementId;
+			data.ContextName = ContextName;
 		}
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
