@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
                 foreach (Hashtable hashtable in rawResult)
                 {
                     var id = hashtable["IElementID"].ToString();
-                    var hierarchicalOwnerId = hashtable["HierarchicalOwnerId"].ToString();
+                    var hierarchicalOwnerId = hashtable["HierarchicalOwnerId"]?.ToString();
                     if (!string.IsNullOrWhiteSpace(hierarchicalOwnerId) && RiaContextService.TryGetContextId(hierarchicalOwnerId, out long contextId, out ContextKind contextKind))
                     {
                         result.Add(id, contextId);
