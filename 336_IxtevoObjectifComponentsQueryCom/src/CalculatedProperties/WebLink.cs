@@ -151,9 +151,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
                 foreach (var row in enumerable)
                 {
                     var id = row["IElementID"].ToString();
-                    // This ToString throws on a null owner column, unlike the blank check that
-                    // follows.
-                    var hierarchicalOwnerId = row["HierarchicalOwnerId"].ToString();
+                    // A null owner column becomes an empty string and is skipped by the blank
+                    // check that follows.
+                    var hierarchicalOwnerId = Convert.ToString(row["HierarchicalOwnerId"]);
                     if (!string.IsNullOrWhiteSpace(hierarchicalOwnerId))
                     {
                         long contextId;
