@@ -607,9 +607,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
             // A missing or whitespace-only context name leaves only the grid name. Otherwise the
             // result has the form "Grid (Context)".
             String res = String.IsNullOrWhiteSpace(dynamicQueryContextElement?.Name) ? hierarchicalGrid.Name : hierarchicalGrid.Name + " (" + dynamicQueryContextElement.Name + ")";
-            // Only invalid path characters are replaced with '_'. Characters that are invalid in
-            // file names but allowed in paths, such as '\', are not replaced.
-            foreach (char invalidChar in Path.GetInvalidPathChars())
+            // Characters that are invalid in file names, such as '\', '/' or ':', are replaced
+            // with '_'.
+            foreach (char invalidChar in Path.GetInvalidFileNameChars())
             {
                 res = res.Replace(invalidChar, '_');
             }
