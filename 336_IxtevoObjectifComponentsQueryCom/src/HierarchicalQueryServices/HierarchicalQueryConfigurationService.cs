@@ -466,7 +466,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 					{
 						checkedEntity = checkedBaseEntity;
 					}
-					else
+					else if (checkedBaseEntity != null)
 					{
 						checkedEntity = CreateDerivedEntity(elementContext, dialogKind, checkedBaseEntity, queryJoin.DerivedEntityOrWrapperTypeFullName,
 																				queryJoin.DerivedContextStereoTypeId, queryJoin.DerivedContextStereoTypeName);
