@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 				DynamicQueryContextEntityId = DynamicQueryContextEntity != null ? Session.GetEntityId(DynamicQueryContextEntity) : null,
 				Name = HierarchicalQuery.Name,
 				ShowMultiLineRTF = HierarchicalQuery.ShowMultiLineRTF,
-				ShowRTFAsPlainText = HierarchicalQuery.ShowRTFAsPlainText,
+				ShowRTFAsPlainText = this.ShowRTFAsPlainText,
 				DataServiceKind = DataServiceKind.QueryDataService,
 				Columns = new ViewDataCollection<ColumnViewData>()
 			};
