@@ -38,6 +38,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.QueryDataServi
                 exportSettings.TimeZoneId = timeZoneId;
             }
 
+            long timeZoneOffsetInMinutes;
+            if (TryGetLongSetting(variables, TimeZoneOffsetInMinutesSettingName, out timeZoneOffsetInMinutes))
+            {
+                exportSettings.TimeZoneOffsetInMinutes = timeZoneOffsetInMinutes;
+            }
+
             return exportSettings;
         }
 
