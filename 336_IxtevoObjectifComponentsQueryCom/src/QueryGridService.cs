@@ -377,7 +377,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 if (inputViewDatas != null)
                 {
                     exportSettings = inputViewDatas.OfType<ExportGridViewData>().FirstOrDefault();
-                    exportFormatKind = exportSettings.ExportMode;
+                    if (exportSettings != null)
+                    {
+                        exportFormatKind = exportSettings.ExportMode;
+                    }
                 }
 
                 // Runs whether or not inputViewDatas is null; a selected separator replaces the
