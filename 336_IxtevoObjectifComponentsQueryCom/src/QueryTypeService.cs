@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
                 if ((queryJoins.FirstOrDefault(qj =>
                     qj.NavigationProperty == wrapper.PropertyInfo.Name
                     && qj.TargetElementFullName == wrapper.PropertyType.FullName
-                    && qj.ContextStereoType == contextStereoType) == null)
+                    && qj.ContextStereoType == wrapper.ContextStereoType) == null)
                     && forbiddenEntityTypes.Contains(wrapper.PropertyType.FullName))
                 {
                     continue;
