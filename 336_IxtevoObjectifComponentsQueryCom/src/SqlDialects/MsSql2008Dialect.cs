@@ -6,8 +6,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlDialects
     {
         internal override string DateTimeToSql(DateTime dateTime)
         {
-            // Wraps the day-first date text in a datetime cast; the time of day is discarded.
-            return string.Format("CAST('{0}' AS datetime)", dateTime.ToString("dd.MM.yyyy"));
+            // Wraps the unseparated year-month-day date text in a datetime cast; the time of day is discarded.
+            return string.Format("CAST('{0}' AS datetime)", dateTime.ToString("yyyyMMdd", System.Globalization.CultureInfo.InvariantCulture));
         }
     }
 }
