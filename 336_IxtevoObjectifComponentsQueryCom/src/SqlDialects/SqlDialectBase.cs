@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlDialects
                 case JoinType.LeftOuterJoin:
                     return "LEFT OUTER JOIN";
                 case JoinType.OutJoin:
-                    return "OUTER JOIN";
+                    return "FULL OUTER JOIN";
                 case JoinType.RightOuterJoin:
                     return "RIGHT OUTER JOIN";
                 default:
