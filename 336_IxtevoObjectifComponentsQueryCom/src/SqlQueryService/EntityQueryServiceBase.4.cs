@@ -497,7 +497,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             converter.Init(Session);
 
             // Then convert it into si unit
-            return converter.ConvertBack(Session, value, null).ToString();
+            return Convert.ToString(converter.ConvertBack(Session, value, null), CultureInfo.InvariantCulture);
         }
     }
 }
