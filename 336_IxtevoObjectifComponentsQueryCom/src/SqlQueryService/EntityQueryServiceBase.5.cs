@@ -359,6 +359,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
         private string GetWhereFragmentForEditingUserQueryCondition(EditingUserQueryCondition editingUserQueryCondition)
         {
             string sqlOperator = editingUserQueryCondition.SqlOperator;
+            AssertSqlOperator(sqlOperator);
             // The parameter is quoted as a SQL string literal with single quotes doubled. A null
             // parameter becomes ''.
             string sqlCompatibleParam = string.Format("'{0}'", (((SimpleCondition)editingUserQueryCondition).Param ?? string.Empty).Replace("'", "''"));
