@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             {
                 throw new ArgumentException(string.Format("Navigation property {0} is not valid", navigationProperty));
             }
-            return queryJoins.FirstOrDefault(qj => qj.NavigationProperty == splittedPath[0] && qj.ContextStereoType.Name == splittedPath[1]);
+            return queryJoins.FirstOrDefault(qj => qj.NavigationProperty == splittedPath[0] && qj.ContextStereoType != null && qj.ContextStereoType.Name == splittedPath[1]);
         }
 
         /// <summary>
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     // other type.
                     rowViewData.EntityId = Session.CreateEntityId(contextTypeFullName, EntityService.GetTopMostSuperType(rowContextTableinfo.ContextEntityType).FullName, rowIdentifier, (long)row[rowContextTableinfo.VersionAlias], stereoTypeId, currentStateId, hierarchicalOwnerId, queryContextId, queryContextKind);
 
-                    var stereoTypeIdResult = row[rowContextTableinfo.StereoTypeIdAlias];
+                    var stereoTypeIdResult = !String.IsNullOrEmpty(rowContextTableinfo.StereoTypeIdAlias) ? row[rowContextTableinfo.StereoTypeIdAlias] : null;
                     if (stereoTypeIdResult != null)
                     {
                         // Every stereotype id present in the results must be a key of
@@ -237,7 +237,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 }
                 result.Add(rowViewData);
             }
-            result = SetProjectOrOrganizationColorsAndPerformInitialSort(result, rowContextTableinfo, sqlResultByRowViewDatas);
+            if (rowContextTableinfo != null)
+                result = SetProjectOrOrganizationColorsAndPerformInitialSort(result, rowContextTableinfo, sqlResultByRowViewDatas);
             return result;
         }
 
