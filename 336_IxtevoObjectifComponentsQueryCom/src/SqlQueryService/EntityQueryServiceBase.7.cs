@@ -208,8 +208,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             string stateId = sqlResult.ToString();
 
             // A missing or unparsable position is replaced with 32767, which sorts the state after
-            // any state with a real position. A null position cell would throw on ToString.
-            if (!long.TryParse(sqlResultRow[buildInStatePropertyInfo.PositionColumnAlias].ToString(), out long position))
+            // any state with a real position. A null position cell counts as missing.
+            if (!long.TryParse(sqlResultRow[buildInStatePropertyInfo.PositionColumnAlias]?.ToString(), out long position))
             {
                 position = 32767;
             }
