@@ -116,10 +116,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                                           ? sqlResultRow[tableInfo.Value.StereoTypeIdAlias].ToString()
                                           : null;
                 string currentStateId = GetCurrentStateIdResult(tableInfo.Value.CurrentStateIdAlias, sqlResultRow);
-                // The hierarchical owner id is read without a null guard once the alias is set.
-                // GetEntityContextId then derives both the context id and its kind from that
+                // The hierarchical owner id is null when the alias is unset or the row's value is
+                // null. GetEntityContextId then derives both the context id and its kind from that
                 // string.
-                string hierarchicalOwnerId = !string.IsNullOrEmpty(tableInfo.Value.HierarchicalOwnerIdAlias)
+                string hierarchicalOwnerId = !string.IsNullOrEmpty(tableInfo.Value.HierarchicalOwnerIdAlias) &&
+                                             sqlResultRow[tableInfo.Value.HierarchicalOwnerIdAlias] != null
                                                  ? sqlResultRow[tableInfo.Value.HierarchicalOwnerIdAlias].ToString()
                                                  : null;
                 ContextKind hierarchicalOwnerKind;
@@ -215,7 +216,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                     ids.Add(userDefinedPropertyInfo.TableInfo.IdentifierAlias);
                 }
 
-                if (!hierarchicalOwnerIdAliases.Contains(userDefinedPropertyInfo.TableInfo.HierarchicalOwnerIdAlias))
+                if (userDefinedPropertyInfo.TableInfo.HierarchicalOwnerIdAlias != null &&
+                    !hierarchicalOwnerIdAliases.Contains(userDefinedPropertyInfo.TableInfo.HierarchicalOwnerIdAlias))
                 {
                     hierarchicalOwnerIdAliases.Add(userDefinedPropertyInfo.TableInfo.HierarchicalOwnerIdAlias);
                 }
