@@ -215,8 +215,17 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
         AddForeignKeyColumnToSelectFragment(
           selectFragements, groupByFragments);
         // Tables whose HierarchicalOwnerIdAlias was set by the earlier AddMissing step are
-        // filtered out here. Because the select list was cleared, their hierarchy column is not
-        // selected again.
+        // filtered out there. Because the select list was cleared, their hierarchy column is
+        // selected again here; the group-by list still holds it.
+        foreach (var tableInfo in TableInfos.Values.Where(
+          ti => !string.IsNullOrEmpty(ti.HierarchicalOwnerIdAlias)))
+        {
+          selectFragements.Add(
+            string.Format(
+              "{0} as {1}",
+              tableInfo.HierarchicalOwnerIdField,
+              tableInfo.HierarchicalOwnerIdAlias));
+        }
         AddHierarchicalOwnerIdColumnToSelectFragment(
           selectFragements, groupByFragments);
       }
