@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.Report;
@@ -113,10 +114,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
                     // For example "1,5 h" gives "1.5" and is compared as 1.5; "12 d" gives 12.
                     string cleaned = numericalValue.FirstOrDefault()?.Replace(",", ".");
                     if (cleaned == null) break;
-                    // Only text with a point is parsed as double, so whole numbers stay long;
+                    // Text with a point is parsed as double and whole numbers as long, both returned as double;
                     // values that parse as neither fall through to the raw cell value.
-                    if (cleaned.Contains(".") && double.TryParse(cleaned, out double doubleValue)) return doubleValue;
-                    if (long.TryParse(cleaned, out long longValue)) return longValue;
+                    if (cleaned.Contains(".") && double.TryParse(cleaned, NumberStyles.Float, CultureInfo.InvariantCulture, out double doubleValue)) return doubleValue;
+                    if (long.TryParse(cleaned, out long longValue)) return (double)longValue;
                     break;
                 case PropertyTypeKind.Boolean:
                     // Matches only the exact lower-case "ja" or "yes"; any other text counts as
