@@ -28,13 +28,13 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         /// </summary>
         public IEnumerable<string> ChainOfThoughts { get; set; }
         /// <summary>
-        /// Text dump for logs; it includes the ApiKey value as it stands.
+        /// Text dump for logs; the ApiKey value is masked.
         /// </summary>
         public override string ToString()
         {
             StringBuilder sb = new StringBuilder();
             sb.AppendLine("Endpoint: " + this.Endpoint);
-            sb.AppendLine("ApiKey: " + this.ApiKey);
+            sb.AppendLine("ApiKey: " + (string.IsNullOrEmpty(this.ApiKey) ? this.ApiKey : "***"));
             sb.AppendLine("ApiVersion: " + this.ApiVersion);
             sb.AppendLine("AssistantName: " + this.AssistantName);
             sb.AppendLine("DeploymentModel: " + this.DeploymentModel);
