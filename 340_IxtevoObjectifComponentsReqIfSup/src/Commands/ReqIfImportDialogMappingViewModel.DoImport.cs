@@ -211,7 +211,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                   }
                   else
                   {
-                     // On cancel the conversation is neither committed nor rolled back here.
+                     // On cancel the conversation is rolled back here.
+                     ViewModelService.RollbackConversation(conversation);
                      dialogModel.OperationCanceled = true;
                      dialogModel.OperationStatus = (string)LocalizationService.Localize("ReqIfImportDialog_OperationCanceled");
                   }
