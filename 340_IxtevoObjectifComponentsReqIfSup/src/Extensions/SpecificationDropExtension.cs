@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Wait, targetViewModel.GetType());
 
                 ViewModelService.ExecuteOperation(ReqIfDropServiceName,
-                    dropType == DragDropType.Move
+                    dropType == DragDropType.Move && remainingDragViewModels.Any(vm => vm.IsEntity(SpecHierarchyEntityName))
                         ? MoveSpecHierarchiesOperationName
                         : AddSpecHierarchyOperationName,
                     targetViewModel,
