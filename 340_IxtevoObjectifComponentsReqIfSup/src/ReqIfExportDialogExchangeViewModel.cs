@@ -58,12 +58,15 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             get { return _SelectedMapping; }
             set
             {
-                // Unlike the exchange setter, this does not write SelectedMappingId into the
-                // export data.
+                // Like the exchange setter, this writes SelectedMappingId into the export data.
                 if(_SelectedMapping != value)
                 {
                     var oldValue = _SelectedMapping;
                     _SelectedMapping = value;
+                    if(ReqIfFileExportDataView != null)
+                    {
+                        ReqIfFileExportDataView.SelectedMappingId = _SelectedMapping == null ? null : _SelectedMapping.EntityId;
+                    }
                     Validate();
                     FirePropertyChanged("SelectedMapping");
                 }
