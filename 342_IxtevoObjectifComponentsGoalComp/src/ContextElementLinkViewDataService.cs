@@ -50,13 +50,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 
             object internParent = parentEntity;
 
-            // A new link with no source entity gets the global "GoalDemandLink" stereotype id up
-            // front, while saving falls back to "ContextElementLink"; this block only fills the
+            // A new link with no source entity gets the global "ContextElementLink" stereotype id up
+            // front, the same one saving falls back to; this block only fills the
             // view data.
             if (sourceEntity == null)
             {
                 resultViewData.StereoTypeId = EntityService.GetEntityId(session,
-                session.GetGlobalStereoTypeByName("GoalDemandLink"));
+                session.GetGlobalStereoTypeByName("ContextElementLink"));
             }
 
             if (sourceEntity != null)
