@@ -246,7 +246,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
                 resultAdditionalEdges = ViewDataServiceFactory.LoadExtendingEntities<GoalDiagramWindowData>(session, "AdditionalEdges", sourceEntity, filter);
             }
 
-            resultViewData.RevisionDateTime = sourceEntity.Instance.GetRevisionTimeOrDefault(session);
+            if (sourceEntity != null)
+            {
+                resultViewData.RevisionDateTime = sourceEntity.Instance.GetRevisionTimeOrDefault(session);
+            }
 
             //StereoTypeHierarchy CalculatedStereoTypeHierarchy
             if (sourceEntity?.Instance?.StereoType != null)
