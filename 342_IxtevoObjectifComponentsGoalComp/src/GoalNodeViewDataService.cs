@@ -28,9 +28,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             int childDepth = Math.Max(0, depth - 1);
             object childParent = parentEntity;
 
-            if (sourceEntity != null) {
-                // This reads Goal.Instance with no null check, so a stored node without a goal
-                // fails here before the later Goal null check runs.
+            if (sourceEntity != null && sourceEntity.Goal != null) {
+                // The custom color is read from the goal's instance, only when the node has a goal.
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Goal.Instance, session);
             }
             if (sourceEntity != null) {
@@ -158,7 +157,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 
             int childDepth = Math.Max(0, depth - 1);
 
-            if (sourceEntity != null) {
+            if (sourceEntity != null && sourceEntity.Goal != null) {
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Goal.Instance, session);
             }
             if (sourceEntity != null) {
