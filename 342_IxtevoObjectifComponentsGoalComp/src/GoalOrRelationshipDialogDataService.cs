@@ -111,7 +111,7 @@ SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings,
 				((IDependsRelationship)entity.Instance).Parent = elementParent;
 
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity is IDomainEntityWrapper)
 			{
                 entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
