@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				result = new Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.OwnsRelationship(session);
 				result.Instance.Parent = pElement;
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				result = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
