@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
                 entity.Instance.Parent = castedParentEntity;
             }
             // Try to traverse the parent entities
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 // Recurses on the wrapped instance until a diagram, an element or a non-wrapper is
                 // reached.
