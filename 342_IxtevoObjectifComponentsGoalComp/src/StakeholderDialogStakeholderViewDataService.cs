@@ -31,10 +31,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 		/// <param name="filter">Property filter for attributes (Properties) that should be retreaved from the database (e.g. huge objects like fileReferences).</param>
 		protected override void CopyFromEntity(RiaSession session, StakeholderDialogStakeholderViewData resultViewData, object parentEntity, Stakeholder sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null)
+			if (sourceEntity != null && ((TE.IElement)sourceEntity.Instance).StereoType != null)
 			{
-				// Assumes the element always has a stereotype: GetStereoTypeHierarchy is called
-				// without the null check used further down.
+				// GetStereoTypeHierarchy is only called when the element has a stereotype,
+				// matching the null check used further down.
 				resultViewData.StereoTypeHierarchy = ((TE.IElement)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
 			}
 			if (sourceEntity != null)
