@@ -29,10 +29,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             int newDepth = Math.Max(0, depth - 1);
             object wrapperParent = parentEntity;
 
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.Stakeholder != null)
             {
-                // This dereferences Stakeholder without a null check, though the block below does
-                // check it, so a node without a stakeholder throws here.
+                // The colour comes from the linked stakeholder, so a node without one gets no
+                // custom colour here.
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Stakeholder.Instance, session);
             }
 
@@ -205,10 +205,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         {
             int newDepth = Math.Max(0, depth - 1);
             
-            if (sourceEntity != null)
+            if (sourceEntity != null && sourceEntity.Stakeholder != null)
             {
-            	// As in the live mapping, this assumes the revision has a Stakeholder before the
-            	// null check below.
+            	// As in the live mapping, the colour is taken only when the revision has a
+            	// Stakeholder.
             	resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Stakeholder.Instance, session);
             }
 
