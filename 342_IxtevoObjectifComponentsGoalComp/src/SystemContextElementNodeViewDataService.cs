@@ -29,7 +29,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       var newParent = parentEntity;
       if (sourceEntity != null)
       {
-        resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.SystemContextElement.Instance, session);
+        if (sourceEntity.SystemContextElement != null)
+        {
+          resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.SystemContextElement.Instance, session);
+        }
         
         GrandChildCounts grandChildCounts = null;
         if (depth == 1)
@@ -191,7 +194,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       int newDepth = Math.Max(0, depth - 1);
       if (sourceEntity != null)
       {
-        resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.SystemContextElement.Instance, session);
+        if (sourceEntity.SystemContextElement != null)
+        {
+          resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.SystemContextElement.Instance, session);
+        }
         
         GrandChildCounts grandChildCounts = null;
         if (depth == 1)
