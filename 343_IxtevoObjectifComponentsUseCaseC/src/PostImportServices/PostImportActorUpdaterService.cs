@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.PostImport
                 if (element != null && !actorsWithIdentifiersUpdated.Contains(element.Id)
                     && !string.IsNullOrWhiteSpace(element.EntityTypeName) && typeof(IActor).FullName == element.EntityTypeName)
                 {
-                    var actor = new IActor();
+                    var actor = (IActor)element;
                     UpdateActorIdentifier(session, actor, ref identifierSessionDataInitialized);
                 }
             }
