@@ -95,8 +95,12 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.PostImport
                 if (element != null && !useCasesWithIdentifiersUpdated.Contains(element.Id)
                     && !string.IsNullOrWhiteSpace(element.EntityTypeName) && typeof(IUseCase).FullName == element.EntityTypeName)
                 {
-                    var useCase = new IUseCase();
-                    UpdateUseCaseIdentifier(session, useCase, ref identifierSessionDataInitialized);
+                    var useCase = element as IUseCase;
+                    if (useCase != null)
+                    {
+                        UpdateUseCaseIdentifier(session, useCase, ref identifierSessionDataInitialized);
+                        useCasesWithIdentifiersUpdated.Add(useCase.Id);
+                    }
                 }
             }
         }
