@@ -477,6 +477,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
                     throw new ArgumentException("UseCaseReference not found.");
                 }
 
+                sourceUseCaseReference.Instance.AssertReadAccessKind(session);
+                sourceUseCaseReference.UseCase.AssertReadAccessKind(session);
+
                 if (!(copyToPackage.GetUseCaseReferences(session)).Any(ucref =>
                         ucref.UseCase.Id == sourceUseCaseReference.UseCase.Id))
                 {
