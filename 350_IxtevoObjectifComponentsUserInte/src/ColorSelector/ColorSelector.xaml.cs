@@ -128,7 +128,16 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ColorSele
 
             // Setting ColorHex reparses it into CurrentColor, which in turn refreshes
             // CurrentColorInverse. The hex box in the XAML writes back here on LostFocus.
-            colorSelector.CurrentColor = colorSelector.HexColor(e.NewValue as string);
+            try
+            {
+                colorSelector.CurrentColor = colorSelector.HexColor(e.NewValue as string);
+            }
+            catch (FormatException)
+            {
+            }
+            catch (ArgumentOutOfRangeException)
+            {
+            }
         }
 
         /// <summary>
@@ -520,6 +529,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ColorSele
 
             // The stored sample position is re-applied so the picked colour and the ColorSelected
             // event follow the new hue. The sample marker itself does not move.
+            UpdateSelectedColor(_mSampleX, _mSampleY);
             UpdateSample(_mSampleX, _mSampleY);
             UpdateWheel(_mSampleX, _mSampleY);
             UpdateColorSamples();
@@ -854,7 +864,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ColorSele
             double saturation = (max == 0) ? 0 : 1d - (1d * min / max);
             double value = max / 255d;
 
-            return new ColorHsv((byte)hue, (byte)saturation, (byte)value);
+            return new ColorHsv((byte)Math.Round(hue * 255d / 360d), (byte)Math.Round(saturation * 255d), (byte)Math.Round(value * 255d));
         }
 
         public static Color ColorFromHsv(double hue, double saturation, double value)
@@ -911,7 +921,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ColorSele
 
             // Only the value part is scaled. A shiftFactor above 1 can push the channels past 255
             // before they are cast to byte.
-            return ColorSpace.ColorFromHsv(hsvValue.Hue, hsvValue.Saturation, hsvValue.Value * shiftFactor);
+            return ColorSpace.ColorFromHsv(hsvValue.Hue * 360d / 255d, hsvValue.Saturation / 255d, hsvValue.Value / 255d * shiftFactor);
         }
     }
 }
