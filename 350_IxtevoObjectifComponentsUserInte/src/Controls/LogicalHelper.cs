@@ -53,8 +53,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
 
     /// <summary>
     /// Unlike FindAncestor, this test includes the start element itself. It returns null when the
-    /// matching element is not an AncestorType, and also when GetValue yields null, because the
-    /// resulting exception is caught.
+    /// matching element is not an AncestorType; elements for which GetValue yields null are
+    /// passed over.
     /// </summary>
     public static AncestorType FindAncestorWithPropertyValue<AncestorType>(DependencyProperty property, object value, DependencyObject startElement) where AncestorType : DependencyObject
     {
@@ -62,7 +62,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
       {
         for (DependencyObject parent = startElement; parent != null; parent = LogicalTreeHelper.GetParent(parent))
         {
-          if (parent.GetValue(property).Equals(value))
+          object propertyValue = parent.GetValue(property);
+          if (propertyValue != null && propertyValue.Equals(value))
             return (parent as AncestorType);
         }
         return null;
