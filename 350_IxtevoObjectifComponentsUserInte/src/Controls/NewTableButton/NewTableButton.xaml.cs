@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls.
             }
 
             // The dialog opens with fixed width preselected. Its constructor has already set the
-            // optimal option as well.
+            // optimal option as well, so the fixed option is tested first, as the dialog does.
             var dialog = new ColumnSizeDialog
             {
                 Owner = Window.GetWindow(this),
@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls.
 
             // The optimal choice uses this control's 636 px, not the dialog's own width. Both
             // roughly agree: 16.84 cm × 37.795 ≈ 636.47 px, truncated to 636.
-            rte.TableHelper.ChangeColumnWidth(dialog.UseOptimalColumnWidth
+            rte.TableHelper.ChangeColumnWidth(!dialog.UseFixedColumnWidth && dialog.UseOptimalColumnWidth
                 ? OptimalTableWidthInPixel
                 : dialog.TableWidth);
         }
