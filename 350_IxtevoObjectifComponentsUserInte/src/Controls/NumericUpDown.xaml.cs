@@ -118,14 +118,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
     }
 
     /// <summary>
-    /// Max is tested first, so when Min is greater than Max the value ends at Min.
+    /// When Min is greater than Max the value ends at Min.
     /// </summary>
     private void ValidateValue()
     {
-      if (Value > Max)
-        Value = Max;
-      else if (Value < Min)
-        Value = Min;
+      double clamped = Math.Max(Min, Math.Min(Value, Max));
+      if (Value != clamped)
+        Value = clamped;
       else if (Value != Math.Round(Value, Numbers))
         Value = Math.Round(Value, Numbers);
     }
