@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Controls
       {
         for (DependencyObject parent = startElement; parent != null; parent = VisualTreeHelper.GetParent(parent))
         {
-          if (parent.GetValue(property).Equals(value))
+          if (object.Equals(parent.GetValue(property), value))
             return (parent as AncestorType);
         }
         return null;
