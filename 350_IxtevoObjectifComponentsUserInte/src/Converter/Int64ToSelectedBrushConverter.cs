@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Converter
             try
             {
                 // This returns a modified version of the supplied color, where each color is 20% darker.
-                System.Drawing.Color sourceColor = System.Drawing.Color.FromArgb(System.Convert.ToInt32(value));
+                System.Drawing.Color sourceColor = System.Drawing.Color.FromArgb(unchecked((int)System.Convert.ToInt64(value)));
 
                 float r = sourceColor.R;
                 float g = sourceColor.G;
