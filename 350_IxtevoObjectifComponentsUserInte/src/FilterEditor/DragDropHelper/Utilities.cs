@@ -71,9 +71,19 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEdi
                         return;
                     }
                     
+                    // drop on a descendant of the dragged node > do nothing
+                    for (XmlNode ancestor = destParentNode; ancestor != null; ancestor = ancestor.ParentNode)
+                    {
+                        if (ancestor == movedNode)
+                        {
+                            return;
+                        }
+                    }
+
                     // Read before any insert, because afterwards movedNode's ParentNode is the
                     // destination.
                     XmlNode sourceParentNode = movedNode.ParentNode;
+                    bool refNodeIsFirst = refNode.PreviousSibling == null;
 
                     // A condition moves together with the combination operator directly before it,
                     // so the operator stays with the condition it joins.
@@ -101,11 +111,12 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEdi
                         }
                     }
 
-                    // Before gives operator, moved, ref. After gives ref, operator, moved, so the
+                    // Before gives operator, moved, ref, or moved, operator, ref when ref is the
+                    // first child. After gives ref, operator, moved, so the
                     // moved node is anchored after the operator rather than after ref.
                     if (beforeRefNode)
                     {
-                        destParentNode.InsertBefore(movedNode, refNode);
+                        destParentNode.InsertBefore(movedNode, refNodeIsFirst && combinationNode != null ? combinationNode : refNode);
                     }
                     else
                     {
