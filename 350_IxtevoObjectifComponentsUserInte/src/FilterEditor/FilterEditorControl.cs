@@ -311,8 +311,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEdi
 			try
 			{
 				// Handlers are off while LoadXml and EnsureNode rebuild the tree, so these changes
-				// do not feed back into StringDataSource. If loading throws, the handlers stay
-				// detached and further edits are no longer written back.
+				// do not feed back into StringDataSource. They are attached again afterwards,
+				// even if loading throws.
 				DetachDocumentEvents(filterEditorControl);
 
 				var xmlDocument = filterEditorControl._xmlDataProvider.Document;
@@ -323,11 +323,14 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEdi
 				// Only refresh document when new document has been loaded. No need to
 				// reload the document, since XmlNode has already been created.
 				filterEditorControl._xmlDataProvider.Refresh();
-				AttachDocumentEvents(filterEditorControl);
 			}
 			catch (Exception)
 			{
 				// Ignore any invalid xml or exception
+			}
+			finally
+			{
+				AttachDocumentEvents(filterEditorControl);
 			}
 		}
 
