@@ -74,17 +74,21 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEdi
     public static XmlNode EnsureNode(XmlDocument xmlDocument, string nodeXPath)
     {
       XmlNode node = xmlDocument.SelectSingleNode("/" + nodeXPath);
-      // When the node is missing, the chain is always rebuilt from the document root, even if a
-      // leading part of the path already exists. A document holds only one root element, so
-      // appending a second top-level element fails.
+      // When the node is missing, the chain is walked from the document root, reusing any leading
+      // part of the path that already exists. A document holds only one root element, so a
+      // second top-level element is never appended.
       if (node == null)
       {
         string[] nodeNames = nodeXPath.Split('/');
         node = xmlDocument;
         foreach (string nodeName in nodeNames)
         {
-          XmlNode subNode = xmlDocument.CreateElement(nodeName);
-          node.AppendChild(subNode);
+          XmlNode subNode = node.SelectSingleNode(nodeName);
+          if (subNode == null)
+          {
+            subNode = xmlDocument.CreateElement(nodeName);
+            node.AppendChild(subNode);
+          }
           node = subNode;
         }
       }
