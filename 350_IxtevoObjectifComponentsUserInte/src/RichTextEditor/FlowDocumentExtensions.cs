@@ -97,8 +97,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
 				{
 					var paragraph = run.Paragraph();
 					var newRun = run.Clone(applyFormattingsManually);
-					paragraph.Inlines.InsertAfter(run, newRun);
-					paragraph.Inlines.Remove(run);
+					var siblingInlines = run.SiblingInlines ?? paragraph.Inlines;
+					siblingInlines.InsertAfter(run, newRun);
+					siblingInlines.Remove(run);
 				}
 			});
 
