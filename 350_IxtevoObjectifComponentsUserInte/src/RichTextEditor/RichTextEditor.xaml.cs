@@ -74,6 +74,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
         private bool _recognitionInProgress;
         private bool _isFeatureActivated;
         /// <summary>
+        /// The editor whose result handler is currently subscribed to the speech recognition service.
+        /// </summary>
+        private static RichTextEditor _speechRecognitionEditor;
+        /// <summary>
         /// Debounce timer. Every text change stops and restarts it, so the bound properties are
         /// refreshed only once typing has paused for the full delay.
         /// </summary>
@@ -1861,15 +1865,19 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
             // remove the suggestions of the previous call
             bool suggestionsRemoved = false;
             // Removes the suggestion items added by the previous opening, which sit at the top of
-            // the menu. If any were removed, the first non-item entry after them is removed too.
-            // Scanning stops at the first item that is not a suggestion.
+            // the menu. If any were removed, the separators and Ignore item after them are removed
+            // too. Scanning stops at the first item that is not a suggestion.
             while (rtbContent.ContextMenu.Items.Count > 0)
             {
                 var menuItem = rtbContent.ContextMenu.Items[0] as MenuItem;
                 if (menuItem == null)
                 {
                     if (suggestionsRemoved)
-                        rtbContent.ContextMenu.Items.RemoveAt(0);
+                    {
+                        // two separators, the Ignore item and a closing separator follow the suggestions
+                        for (int i = 0; i < 4 && rtbContent.ContextMenu.Items.Count > 0; i++)
+                            rtbContent.ContextMenu.Items.RemoveAt(0);
+                    }
                     break;
                 }
 
@@ -2623,6 +2631,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
 
         private void PastePlainTextInCurrentSelection(bool withUndo)
         {
+            bool changeBegun = false;
             try
             {
                 if (IsReadOnly)
@@ -2638,6 +2647,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
                 }
 
                 rtbContent.BeginChange();
+                changeBegun = true;
                 TrySetViewModelIsDirty();
 
                 // The text goes in as plain text with the formatting of the surrounding content.
@@ -2653,7 +2663,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
             }
             finally
             {
-                rtbContent.EndChange();
+                if (changeBegun)
+                    rtbContent.EndChange();
                 rtbContent.Focus();
                 HidePastePopup();
             }
@@ -2750,8 +2761,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
                     SpeechRecognitionService.DisableButtonEvent += HideStopButton;
 
                     // first - unsubscribe all other subscriptions
+                    if (_speechRecognitionEditor != null)
+                        SpeechRecognitionService.SpeechRecognitionResultEvent -= _speechRecognitionEditor.RecognizedHandler;
                     SpeechRecognitionService.SpeechRecognitionResultEvent -= RecognizedHandler;
                     SpeechRecognitionService.SpeechRecognitionResultEvent += RecognizedHandler;
+                    _speechRecognitionEditor = this;
 
                     // The button shows as running only if the service reports that recognition
                     // started.
@@ -2879,6 +2893,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
             try
             {
                 SpeechRecognitionService.SpeechRecognitionResultEvent -= RecognizedHandler;
+                if (_speechRecognitionEditor == this)
+                    _speechRecognitionEditor = null;
             }
             catch (Exception)
             {
