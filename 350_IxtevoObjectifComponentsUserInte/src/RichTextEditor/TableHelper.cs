@@ -154,10 +154,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
             }
 
             _richTextBox.BeginChange();
-            var selectedColumnIndices = GetSelectedColumns();
-            // Columns are removed from the highest index to the lowest only in the order they were
-            // selected, so earlier removals can shift later indices when the selection order is
-            // not ascending.
+            var selectedColumnIndices = GetSelectedColumns().OrderBy(c => c).ToList();
+            // Columns are removed from the highest index to the lowest, so earlier removals do not
+            // shift later indices.
             for (var i = selectedColumnIndices.Count - 1; i >= 0; i--)
             {
                 table.Columns.RemoveAt(selectedColumnIndices[i]);
