@@ -71,14 +71,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Signature
         ///  special characters.</param>
         private string GetRegexConformExpression(string word)
         {
-            string wordWithEscapedCharacters = word
-                .Replace("?", "\\?")
-                .Replace("+", "\\+")
-                .Replace("*", "\\*");
+            string wordWithEscapedCharacters = Regex.Escape(word);
             // Both prefixes open a group that the trailing part closes. (?i: makes only this group
             // case-insensitive.
             string leadingExpression = IsCaseSensitive ? "(\\b" : "(?i:\\b";
-            // If escaping changed the length, the word held ?, + or *. A trailing \b would then
+            // If escaping changed the length, the word held a regex metacharacter. A trailing \b would then
             // fail after such a non-word character, so (?!\w) only demands that no word character
             // follows. Example: "int+" becomes (\bint\+(?!\w)), or (?i:\bint\+(?!\w)) when
             // case-insensitive.
