@@ -62,6 +62,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.TreeListV
 
             // Clear the existing columns
             listView.Columns.Clear();
+            listView._originalColumns.Clear();
             // Add the first column, which uses the item template selector
             var templateSelector = listView.GetValue(ItemTemplateSelectorProperty) as DataTemplateSelector;
 
