@@ -68,6 +68,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.VideoPlay
 
         private DispatcherTimer _timer;
 
+        /// <summary>
+        /// True while the timer moves the slider, so that change does not seek the media.
+        /// </summary>
+        private bool _isTimerUpdate = false;
+
         public VideoPlayer()
         {
             InitializeComponent();
@@ -105,6 +110,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.VideoPlay
             videoPlayer.seekBar.ValueChanged += videoPlayer.OnSeekBarValueChanged;
 
             // Polls the playback position every 200 ms, which is five times a second.
+            if (videoPlayer._timer != null)
+            {
+                videoPlayer._timer.Stop();
+                videoPlayer._timer.Tick -= videoPlayer.OnTimerTick;
+            }
             videoPlayer._timer = new DispatcherTimer();
             videoPlayer._timer.Interval = TimeSpan.FromMilliseconds(200);
             videoPlayer._timer.Tick += videoPlayer.OnTimerTick;
@@ -117,10 +127,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.VideoPlay
 
         private void OnTimerTick(object sender, EventArgs e)
         {
-            // Setting the slider here raises ValueChanged, which writes the same position back to
-            // the media.
+            // Setting the slider here raises ValueChanged, which skips the seek for this update.
             if (!_isDragging)
+            {
+                _isTimerUpdate = true;
                 seekBar.Value = VideoPlayerMedia.Position.TotalSeconds;
+                _isTimerUpdate = false;
+            }
         }
 
         private void OnSeekBarStartDrag(object o, DragStartedEventArgs e)
@@ -138,7 +151,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.VideoPlay
         private void OnSeekBarValueChanged(object o, RoutedPropertyChangedEventArgs<double> e)
         {
             // Any value change seeks, including clicks on the track (IsMoveToPointEnabled) and
-            // keyboard steps of SmallChange or LargeChange.
+            // keyboard steps of SmallChange or LargeChange. Updates made by the timer do not seek.
+            if (_isTimerUpdate)
+                return;
             VideoPlayerMedia.Position = TimeSpan.FromSeconds(seekBar.Value);
         }
 
@@ -198,7 +213,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.VideoPlay
                 }
                 else
                 {
-                    _parentWindow.WindowStyle = _origWindowStyle;
+                    if (IsFullscreen)
+                        _parentWindow.WindowStyle = _origWindowStyle;
                     _parentWindow.WindowState = WindowState.Normal;
                     IsFullscreen = false;
                 }
@@ -212,7 +228,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.VideoPlay
             // Escape only acts on a maximized window. Otherwise the event is left unhandled.
             if (_parentWindow != null && _parentWindow.WindowState == WindowState.Maximized)
             {
-                _parentWindow.WindowStyle = _origWindowStyle;
+                if (IsFullscreen)
+                    _parentWindow.WindowStyle = _origWindowStyle;
                 _parentWindow.WindowState = WindowState.Normal;
                 IsFullscreen = false;
                 e.Handled = true;
