@@ -220,11 +220,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappersRevisions
             {
                 if(Instance==null)
                     return null;
-                // The value is a reference property; a missing property, a null reference, or a
-                // reference of another type all give null.
-                HierarchicalQueryRevision val=Instance.GetDomainProperty("DynamicHierarchicalQuery")?.ValueAsReference as HierarchicalQueryRevision;
-                if(val==null)
+                // The value is a reference property; a missing property or a null reference gives
+                // null, and a reference not already wrapped is loaded through EntityService.
+                IElementRevision referencedElementRevision=Instance.GetDomainProperty("DynamicHierarchicalQuery")?.ValueAsReference as IElementRevision;
+                if(referencedElementRevision==null)
                     return null;
+                HierarchicalQueryRevision val=referencedElementRevision as HierarchicalQueryRevision;
+                if(val==null)
+                    return EntityService.QueryEntity<HierarchicalQueryRevision>(RiaSession, referencedElementRevision.Id, referencedElementRevision.ContextRevisionPointId);
                 return val;
             }
         }
