@@ -882,24 +882,33 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
                 return;
             }
 
-            // Unlike the other collectors, these lists are added without a duplicate check, so a
-            // relationship already collected is added twice.
+            // These lists are added with a duplicate check, so a relationship already collected
+            // is not added again.
             IList<IGeneralisation> supertypeGeneralisation = placeholderClass.SuperTypes.Where(gr => IsInPattern(gr.SuperClass, pattern)).ToList();
             foreach (IGeneralisation generalisation in supertypeGeneralisation)
             {
-                placeholderBoundaryEntities.Add(generalisation);
+                if (!placeholderBoundaryEntities.Contains(generalisation))
+                {
+                    placeholderBoundaryEntities.Add(generalisation);
+                }
             }
 
             IList<IAggregation> classParts = placeholderClass.Parts.Where(aggr => IsInPattern(aggr.Part, pattern)).ToList();
             foreach (IAggregation classPart in classParts)
             {
-                placeholderBoundaryEntities.Add(classPart);
+                if (!placeholderBoundaryEntities.Contains(classPart))
+                {
+                    placeholderBoundaryEntities.Add(classPart);
+                }
             }
 
             IList<IAssociation> classAssociations = placeholderClass.SecondClasses.Where(asso => IsInPattern(asso.SecondClass, pattern)).ToList();
             foreach (IAssociation classAssociation in classAssociations)
             {
-                placeholderBoundaryEntities.Add(classAssociation);
+                if (!placeholderBoundaryEntities.Contains(classAssociation))
+                {
+                    placeholderBoundaryEntities.Add(classAssociation);
+                }
             }
         }
 
