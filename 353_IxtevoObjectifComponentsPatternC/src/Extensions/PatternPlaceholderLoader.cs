@@ -252,9 +252,9 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
         StereoTypeHierarchy = patternElement.StereoType.GetStereoTypeHierarchy(session),
         Properties = entityPropertyPlaceholders
       };
-      // Add throws if the same unique identifier is added twice, which happens if the same element
-      // is reached through two compositions.
-      patternEntityPlaceholders.AvailableEntityPlaceholders.Add(entityWithPlaceholders.UniqueIdentifier, entityWithPlaceholders);
+      // The same element may be reached through two compositions; its entry is then stored once
+      // under its unique identifier.
+      patternEntityPlaceholders.AvailableEntityPlaceholders[entityWithPlaceholders.UniqueIdentifier] = entityWithPlaceholders;
     }
 
     /// <summary>
