@@ -64,7 +64,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
       // placeholder is expanded by the later steps.
       var userPlbs = UpdateUserDefinedPlaceholders(
         isRtf ? patternInfo.AllRtfPlaceholders : patternInfo.AllPlaceholders,
-        valueToUpdate);
+        valueToUpdate,
+        replaceNotValidCharacters);
 
       var dynPlbs = UpdatePredefinedDynamicPlaceholders(patternInfo, userPlbs, isRtf, replaceNotValidCharacters);
       var additional = UpdateAdditionalDynamicPlaceholders(dynPlbs, name, identifier, isRtf, replaceNotValidCharacters);
