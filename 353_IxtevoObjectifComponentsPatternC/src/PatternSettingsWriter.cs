@@ -190,8 +190,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
       // Despite the names, extensionSettings is the list being written in this run. When extension
       // settings are persisted it holds the refinement-side settings. refinementSettings is always
       // the opposite side.
-      var extensionSettings = _persistExtensionSettings ? currentSettings.GetExtensionSettings(true) : currentSettings.GetRefinementSettings(true);
-      var refinementSettings = _persistExtensionSettings ? currentSettings.GetRefinementSettings(saveOnlyPattern) : currentSettings.GetExtensionSettings(saveOnlyPattern);
+      var extensionSettings = _persistExtensionSettings ? currentSettings.GetRefinementSettings(true) : currentSettings.GetExtensionSettings(true);
+      var refinementSettings = _persistExtensionSettings ? currentSettings.GetExtensionSettings(saveOnlyPattern) : currentSettings.GetRefinementSettings(saveOnlyPattern);
 
       // This mirrors LastPatternExecutionKind in UpdateSettingsOfPatternElements. A true flag
       // records Refinement, not Extension, so both places must change together.
