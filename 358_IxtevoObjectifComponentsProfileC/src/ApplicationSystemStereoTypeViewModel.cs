@@ -96,8 +96,8 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 
         private void InitViewGroups()
         {
-            // A fresh collection is built on each call. No change event is raised here, so
-            // bindings notice only when they re-read the property.
+            // A fresh collection is built on each call. A change event for ViewGroups is raised
+            // at the end, so bindings re-read the property.
             _viewGroups = new ObservableCollection<ViewGroup>();
 
             // With no sub-stereotypes, no group is made and the list stays empty.
@@ -110,6 +110,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
                     Views = SubStereotypes.OrderBy(a => a.Name)
                 });
             }
+            FirePropertyChanged("ViewGroups");
         }
 
         private readonly ViewModelCollection<ApplicationSystemStereoTypeViewModel> _subStereotypes = new ViewModelCollection<ApplicationSystemStereoTypeViewModel>();
