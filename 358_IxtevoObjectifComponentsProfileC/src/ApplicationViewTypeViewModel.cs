@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 	/// </summary>
 	void InitViewGroups()
 	{
-	  _viewGroups = new ObservableCollection<ViewGroup>();
+	  _viewGroups.Clear();
 
 	  if (_viewAttributes.Count > 0)
 	  {
