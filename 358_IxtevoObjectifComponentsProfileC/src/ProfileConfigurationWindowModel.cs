@@ -291,8 +291,8 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
             profileDetailViewData.IsBuildIn = IsBuildIn;
             profileDetailViewData.IsPrivate = IsPrivate;
 
-            // This collection only lives until the reassignment below, so what is saved for
-            // stereotypes never comes from _profileStereoTypes.
+            // This collection is replaced below when a stereotype view is loaded; without one it
+            // is what is saved for stereotypes.
             profileDetailViewData.ProfileStereoTypes = _profileStereoTypes.GetViewDataCollection<ProfileConfigurationStereoTypeViewData>();
 
             // The components copied here are the baseline that UpdateComponentsForSave reads to
@@ -302,16 +302,18 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 
             profileDetailViewData.TabPositionSettings = TabPositionSettings;
 
-            // ProfileStereoTypes is replaced with an empty collection here, so
-            // UpdateStereoTypesForSave starts from nothing. Only stereotypes that are deselected
+            // With a stereotype view, ProfileStereoTypes is replaced with an empty collection here,
+            // so UpdateStereoTypesForSave starts from nothing. Only stereotypes that are deselected
             // now get written, and earlier entries drop out unless they are still deselected. The
             // assignment two lines up is overwritten by this one.
-            profileDetailViewData.ProfileStereoTypes = new ViewDataCollection<ProfileConfigurationStereoTypeViewData>();
+            if (ApplicationStereotypesView != null)
+            {
+                profileDetailViewData.ProfileStereoTypes = new ViewDataCollection<ProfileConfigurationStereoTypeViewData>();
+            }
 
-            // This line has no null check on ApplicationStereotypesView. Saving a profile that was
-            // loaded without a stereotype view throws here, after the name and flags have already
-            // been copied.
-            UpdateStereoTypesForSave(profileDetailViewData, ApplicationStereotypesView.StereoTypes);
+            // ApplicationStereotypesView is null when the profile was loaded without a stereotype
+            // view. In that case the profile's stereotypes copied above are saved unchanged.
+            UpdateStereoTypesForSave(profileDetailViewData, ApplicationStereotypesView?.StereoTypes);
             UpdateComponentsForSave(profileDetailViewData);
         }
 
