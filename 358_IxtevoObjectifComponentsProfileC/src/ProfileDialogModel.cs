@@ -175,12 +175,14 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
                 {
                     _isPrivate = value;
                     // The other two flags are written through their fields, not their setters, so
-                    // no events are raised for them and bindings to those flags are not told of
+                    // their change events are raised here to tell bindings to those flags of
                     // the change.
                     _isGlobal = false;
                     _isGroupOrUserProfile = false;
                     Validate();
                     FirePropertyChanged("IsPrivate");
+                    FirePropertyChanged("IsGlobal");
+                    FirePropertyChanged("IsGroupOrUserProfile");
                 }
             }
         }
