@@ -39,8 +39,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             ViewData inputViewData_MultiEdge = inputViewDatas.ElementAt(1);
             ViewData inputViewData_PreviousPart = inputViewDatas.ElementAt(2);
 
-            // Throws unless contextEntity exposes an Instance property that holds a shared edge
-            // part.
+            // Throws unless contextEntity is a shared edge part or exposes an Instance property
+            // that holds one.
             var abstractSharedEdgePart = CastAsAbstractSharedEdgePart(contextEntity);
             // The multi-edge is read before it is cleared from this part, because its label is
             // rewritten below.
@@ -95,6 +95,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             if (entity == null)
             {
                 throw new ArgumentNullException("entity");
+            }
+
+            if (entity is IAbstractSharedEdgePart directPart)
+            {
+                return directPart;
             }
 
             var instanceProp = entity.GetType().GetProperty("Instance");
