@@ -83,8 +83,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
                             RelationshipViewDataFullName = viewDataTypeInformation[serverWrapper.GetType()],
                             OtherElementStereotypeName = serverElement.StereoType.Name,
                             OtherElementName = serverElement.Name,
-                            OtherElementId = EntityService.GetEntityId(session, serverElement),
-                            OtherElementViewDataFullName = viewDataTypeInformation[serverElement.GetType()],
+                            OtherElementId = EntityService.GetEntityId(session, serverElementWrapper),
+                            OtherElementViewDataFullName = viewDataTypeInformation[serverElementWrapper.GetType()],
                             DirectionName = "Servers"
                         };
 
@@ -148,8 +148,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
                             RelationshipViewDataFullName = viewDataTypeInformation[clientWrapper.GetType()],
                             OtherElementStereotypeName = clientElement.StereoType.Name,
                             OtherElementName = clientElement.Name,
-                            OtherElementId = EntityService.GetEntityId(session, clientElement),
-                            OtherElementViewDataFullName = viewDataTypeInformation[clientElement.GetType()],
+                            OtherElementId = EntityService.GetEntityId(session, clientElementWrapper),
+                            OtherElementViewDataFullName = viewDataTypeInformation[clientElementWrapper.GetType()],
                             DirectionName = "Clients"
                         };
 
