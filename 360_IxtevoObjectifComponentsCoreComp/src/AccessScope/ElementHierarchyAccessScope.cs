@@ -234,14 +234,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
         /// </summary>
         public void RefreshCache()
         {
-            // Only defers the refresh to the commit of the session running on this thread. When
-            // this thread has no session, nothing happens.
+            // Defers the refresh to the commit of the session running on this thread. When
+            // this thread has no session, the cache is rebuilt at once.
             var sessionId = RiaSession.GetSessionIdsByThreadId(Thread.CurrentThread.ManagedThreadId).FirstOrDefault();
             if (sessionId != Guid.Empty && RiaSession.TryGetRiaSession(sessionId, out var currentSession))
             {
                 SubscribeRefreshEvent(currentSession);
                 return;
             }
+            InitCache();
         }
 
         /// <summary>
@@ -854,6 +855,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                 {
                     currentDefaultRightsForUsers.UserRights[user.Key] = new ElementWithRight
                     {
+                        UserId = user.Key,
+                        ProjectUserId = user.Key,
                         HierarchicalOwnerId = contextHierarchicalOwnerId,
                         ElementHierarchyAccessKind = rights
                     };
@@ -899,10 +902,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                         continue;
                     }
 
-                    // Inherited entries are keyed by user id here; TryAddProjectUserRights reads
-                    // ProjectUserId, so it only succeeds when that id maps through
+                    // Inherited entries are keyed by user id here; TryAddUserRights reads
+                    // UserId, so it only succeeds when that id maps through
                     // orgUserToDbUser.
-                    if (TryAddProjectUserRights(false, contextRightsDictionary, thisHierarchicalKey, parentUser.Value, orgUserToDbUser, databaseUsersWithRights))
+                    if (TryAddUserRights(false, contextRightsDictionary, thisHierarchicalKey, parentUser.Value, orgUserToDbUser, databaseUsersWithRights))
                     {
                         updatedRightsStructure.UserRights.Add(parentUser.Key, parentUser.Value);
                     }
