@@ -47,6 +47,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// <returns>ViewModel</returns>
         public override ViewModel Execute(RequirementDialogModel contextViewModel, Boolean executeAsync)
         {
+            bool saved = false;
+            var dialogResult = contextViewModel.DialogResult;
             try
             {
                 // Dispatched to the UI thread, since Execute can run on a worker task from
@@ -66,23 +68,33 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 contextViewModel.DialogResult = true;
                 // Saves the edited requirement before the lock is released further down.
                 ViewModelService.UpdateViewModelAndQueryResult(null, contextViewModel, false);
+                saved = true;
             }
             finally
             {
-                // mark requirement as read only here to change UI editor to read only
-                // this action triggers also the UI GUI replacement
-                contextViewModel.IsReadOnly = true;
+                if (saved)
+                {
+                    // mark requirement as read only here to change UI editor to read only
+                    // this action triggers also the UI GUI replacement
+                    contextViewModel.IsReadOnly = true;
                 
-                // The unlock runs in finally, so the lock is released even if saving failed.
-                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, null, false, null);
+                    // The unlock runs only after a successful save, so the lock and the unsaved
+                    // edits are kept when saving fails.
+                    ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, null, false, null);
 
                
-                ViewModelService.ViewService.Dispatch(new Action(()=>
+                    ViewModelService.ViewService.Dispatch(new Action(()=>
+                    {
+                        // Docked editors stay open, now read-only; any other panes for this model are
+                        // closed.
+                        WpfViewService.PaneService.ClosePanesExceptInDocumentContentHost(contextViewModel);
+                    }));
+                }
+                else
                 {
-                    // Docked editors stay open, now read-only; any other panes for this model are
-                    // closed.
-                    WpfViewService.PaneService.ClosePanesExceptInDocumentContentHost(contextViewModel);
-                }));
+                    // A failed save keeps the close prompt for the unsaved edits.
+                    contextViewModel.DialogResult = dialogResult;
+                }
             }
 
             return null;
