@@ -407,12 +407,12 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
         }
 
         /// <summary>
-        /// This dereferences PersonaScenario with no null check, so the node must have a scenario
-        /// before deviance commands ask for their context.
+        /// Yields nothing when the node has no scenario.
         /// </summary>
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            yield return PersonaScenario.EntityId;
+            if (PersonaScenario != null)
+                yield return PersonaScenario.EntityId;
         }
 
         public long? StereoTypeCustomColor

@@ -356,11 +356,12 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     }
 
     /// <summary>
-    /// Reads Actor without a null check, so it must only be enumerated once an actor is set.
+    /// Yields nothing when no actor is set.
     /// </summary>
     protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
     {
-      yield return Actor.EntityId;
+      if (Actor != null)
+        yield return Actor.EntityId;
     }
 
     #region StereoTypeCustomColor

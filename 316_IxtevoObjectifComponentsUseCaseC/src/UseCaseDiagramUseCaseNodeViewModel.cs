@@ -450,9 +450,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 		/// </summary>
 		protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // UseCase is dereferenced with no null check. SemanticElementId uses ?. for the same
-            // value, but this method throws when no use case is attached.
-            yield return UseCase.EntityId;
+            // Yields nothing when no use case is attached.
+            if (UseCase != null)
+                yield return UseCase.EntityId;
         }
 	
 	
