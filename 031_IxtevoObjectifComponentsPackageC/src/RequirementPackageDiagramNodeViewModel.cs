@@ -623,14 +623,15 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
     public partial class RequirementPackageDiagramNodeViewModel
     {
         /// <summary>
-        /// Throws NullReferenceException when no package diagram is set.
+        /// Yields nothing when no package diagram is set.
         /// </summary>
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
             // Include the Package Diagram (model) as deviance command context
             // when e.g. deleting the Package Diagram Node the delete/remove commands for all
             // elements contained by the Package Diagram Node will be displayed in the same context menu.
-            yield return PackageDiagram.EntityId;
+            if (PackageDiagram != null)
+                yield return PackageDiagram.EntityId;
         }
     }
 

@@ -486,11 +486,12 @@ if (CreationSemanticElementId != null)
       SetValidationError(nameof(BlockDiagramSimpleView), validationError);
   }
         /// <summary>
-        /// Assumes BlockDiagram is set; with it null this throws when enumerated.
+        /// Yields nothing when BlockDiagram is not set.
         /// </summary>
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-          yield return this.BlockDiagram.EntityId;
+          if (this.BlockDiagram != null)
+            yield return this.BlockDiagram.EntityId;
         }
 
         	public EntityId CreationSemanticElementId

@@ -583,9 +583,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // InternalBlockDiagram is dereferenced without a null check, so this needs the diagram
-            // child to exist.
-            yield return InternalBlockDiagram.EntityId;
+            // Yields nothing when the diagram child does not exist.
+            if (InternalBlockDiagram != null)
+                yield return InternalBlockDiagram.EntityId;
         }
 
         private EntityId _creationSemanticElementId;

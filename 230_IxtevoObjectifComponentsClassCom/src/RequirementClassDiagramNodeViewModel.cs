@@ -522,12 +522,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
       {
       }
       /// <summary>
-      /// Yields the diagram's entity id unconditionally, so ClassDiagram must already be set when
-      /// this sequence is enumerated.
+      /// Yields the diagram's entity id, or nothing when ClassDiagram is not set.
       /// </summary>
       protected override System.Collections.Generic.IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
       {
-         yield return this.ClassDiagram.EntityId;
+         if (this.ClassDiagram != null)
+            yield return this.ClassDiagram.EntityId;
       }
       #region CreationSemanticElementId
       private EntityId _creationSemanticElementId;

@@ -524,11 +524,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         }
 
 		/// <summary>
-		/// Assumes RequirementsDiagram is set; with no child this throws NullReferenceException.
+		/// Yields nothing when RequirementsDiagram is not set.
 		/// </summary>
 		protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
 		{
-			yield return this.RequirementsDiagram.EntityId;
+			if (this.RequirementsDiagram != null)
+				yield return this.RequirementsDiagram.EntityId;
 		}
 
 		public EntityId CreationSemanticElementId
