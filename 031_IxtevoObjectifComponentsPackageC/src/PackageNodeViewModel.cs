@@ -170,8 +170,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 
 		protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
 		{
-			// Package must be set when this is enumerated or the access throws.
-			yield return Package.EntityId;
+			// Yields nothing when no Package is set.
+			if (Package != null)
+				yield return Package.EntityId;
 		}
 
 		public long? StereoTypeCustomColor

@@ -394,8 +394,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		}
 		protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
 		{
-			// Throws NullReferenceException if no block interface is attached.
-			yield return BlockInterface.EntityId; 
+			// Yields nothing if no block interface is attached.
+			if (BlockInterface != null)
+				yield return BlockInterface.EntityId; 
 		}
 
 		/// <summary>

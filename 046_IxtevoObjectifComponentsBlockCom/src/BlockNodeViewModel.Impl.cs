@@ -192,9 +192,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
         protected override System.Collections.Generic.IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // Throws NullReferenceException when no Block is attached, since Block is dereferenced
-            // without a null check.
-            yield return Block.EntityId;
+            // Yields nothing when no Block is attached.
+            if (Block != null)
+                yield return Block.EntityId;
         }
 
         #endregion

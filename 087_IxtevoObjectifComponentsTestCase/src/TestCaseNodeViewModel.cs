@@ -408,8 +408,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // TestCase must be set before deviance commands ask for their context, or this throws.
-            yield return TestCase.EntityId;
+            // Yields nothing when no TestCase is set.
+            if (TestCase != null)
+                yield return TestCase.EntityId;
         }
 
         public long? StereoTypeCustomColor

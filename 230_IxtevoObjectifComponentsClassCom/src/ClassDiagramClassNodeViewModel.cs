@@ -475,9 +475,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 
         protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
         {
-            // Requires Class to be set; with no class this throws when the sequence is enumerated,
-            // not when the method is called.
-            yield return Class.EntityId;
+            // Yields nothing when no class is set.
+            if (Class != null)
+                yield return Class.EntityId;
         }
 
         private void ValidateSubElementsSortCriteria()
