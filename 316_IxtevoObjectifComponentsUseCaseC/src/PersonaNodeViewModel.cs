@@ -288,6 +288,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 			explicitViewData.Height = Height;
 			explicitViewData.Persona = Persona != null ? Persona.GetViewData<PersonaNodePersonaViewData>() : null;
 			explicitViewData.IntermediaryId = IntermediaryId;
+			explicitViewData.StereoTypeCustomColor = StereoTypeCustomColor;
 		}
 
 		/// <summary>

@@ -239,8 +239,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
     }
 
     /// <summary>
-    /// StereoTypeCustomColor is read from the view data but not written back here, so changes to it
-    /// stay in this view model.
+    /// StereoTypeCustomColor is read from the view data and written back here.
     /// </summary>
     protected override void CopyToViewData(ViewData viewData)
     {
@@ -253,6 +252,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
       dataViewData.Height = this.Height;
       dataViewData.Actor = this.Actor?.GetViewData<ActorNodeActorViewData>();
       dataViewData.IntermediaryId = this.IntermediaryId;
+      dataViewData.StereoTypeCustomColor = this.StereoTypeCustomColor;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()

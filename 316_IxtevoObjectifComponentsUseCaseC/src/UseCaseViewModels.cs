@@ -372,6 +372,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
             target.StereoTypeId = StereoTypeId;
             target.IntermediaryId = IntermediaryId;
             target.CreationSemanticElementId = CreationSemanticElementId;
+            target.StereoTypeCustomColor = StereoTypeCustomColor;
         }
         #endregion
         #region EntityVersionUpdateViewModel Overrides
