@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
 using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels;
@@ -34,6 +35,22 @@ namespace ComponentViewModels.Tests
             Assert.Equal(2, sent.Count);
             Assert.All(sent, link => Assert.Equal(new[] { general.IntermediaryId, special.IntermediaryId }.OrderBy(i => i),
                 new[] { link.SourceNodeIntermediaryId, link.TargetNodeIntermediaryId }.OrderBy(i => i)));
+        }
+
+        [Fact]
+        public void UseCaseDialog_CheckInWhoseSaveFailsKeepsTheLockAndTheEdits()
+        {
+            var dialog = Component.Loaded<UseCaseDialogModel>(new UseCaseDialogData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase", "4", 1) });
+            // Checked out: editable.
+            dialog.IsReadOnly = false;
+            Component.Server.QueryAnswer = request => throw new InvalidOperationException("The save is refused.");
+
+            Assert.Throws<InvalidOperationException>(() => new UseCaseDialogCheckInCommand().Execute(dialog, false));
+
+            // The use case stays locked and editable, and closing it still asks about the edits.
+            Assert.DoesNotContain(Component.Server.Operations, operation => operation.EndsWith("/Unlock"));
+            Assert.False(dialog.IsReadOnly);
+            Assert.Null(dialog.DialogResult);
         }
 
         [Fact]
