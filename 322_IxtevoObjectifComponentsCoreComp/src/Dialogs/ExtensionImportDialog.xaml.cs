@@ -48,6 +48,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
 
                 UriBuilder descriptionUrl;
 
+                // Adds TLS 1.2 to the process-wide protocol set without removing protocols
+                // that are already enabled, before the accessibility checks below.
+                ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12; // fixes SSL issues, when loading https:// description page.
+
                 // English cultures try the localized description first and fall back to this
                 // default page when it is unreachable.
                 var defaultUrl = $"{item.BaseUrl}/Description.html";
@@ -70,10 +74,6 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
                 if (IsUrlAccessible(url))
                 {
                     descriptionUrl = new UriBuilder(url);
-
-                    // Adds TLS 1.2 to the process-wide protocol set without removing protocols
-                    // that are already enabled.
-                    ServicePointManager.SecurityProtocol |= SecurityProtocolType.Tls12; // fixes SSL issues, when loading https:// description page.
 
                     var web = new HtmlWeb();
                     var doc = web.Load(descriptionUrl.ToString());
