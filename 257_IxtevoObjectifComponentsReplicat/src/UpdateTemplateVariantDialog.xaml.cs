@@ -189,6 +189,12 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml
           }
 
           System.UriBuilder detailsUrlBuilder;
+
+          // Adds TLS 1.2 to the process-wide protocol set without removing any protocols already
+          // enabled, before the accessibility checks below. This setting affects every later
+          // request in the process.
+          System.Net.ServicePointManager.SecurityProtocol |= System.Net.SecurityProtocolType.Tls12;
+
           string standardMetaUrl = $"{selectedProjectComponent.BaseUrl}/Description.html";
 
           string determinedMetaUrl;
@@ -213,10 +219,6 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml
           if (IsUrlAccessible(determinedMetaUrl))
           {
             detailsUrlBuilder = new System.UriBuilder(determinedMetaUrl);
-
-            // Adds TLS 1.2 to the process-wide protocol set without removing any protocols already
-            // enabled. This setting affects every later request in the process.
-            System.Net.ServicePointManager.SecurityProtocol |= System.Net.SecurityProtocolType.Tls12;
             HtmlAgilityPack.HtmlWeb web = new HtmlAgilityPack.HtmlWeb();
             HtmlAgilityPack.HtmlDocument htmlDoc = web.Load(detailsUrlBuilder.ToString());
             System.Text.StringBuilder sb = new System.Text.StringBuilder();

@@ -52,6 +52,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 				}
 
 				UriBuilder urlBuilder;
+				// TLS 1.2 is added to the enabled protocols, not swapped in for them, so
+				// protocols that are already enabled stay available for other connections. It is
+				// added before the accessibility checks below.
+				ServicePointManager.SecurityProtocol = ServicePointManager.SecurityProtocol | SecurityProtocolType.Tls12;
 				string ietfLanguageTag = LocalizationManager.Instance.CurrentCulture.IetfLanguageTag;
 
 				string descriptionLanguageNeutral = string.Format("{0}/Description.html", selectedProjectTemplate.BaseUrl);
@@ -77,9 +81,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 				if (IsUrlAccessible(descriptionLocalized))
 				{
 					urlBuilder = new UriBuilder(descriptionLocalized);
-					// TLS 1.2 is added to the enabled protocols, not swapped in for them, so
-					// protocols that are already enabled stay available for other connections.
-					ServicePointManager.SecurityProtocol = ServicePointManager.SecurityProtocol | SecurityProtocolType.Tls12;
 					var webGet = new HtmlWeb();
 					var document = webGet.Load(urlBuilder.ToString());
 
