@@ -286,7 +286,15 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
                         if (!string.IsNullOrEmpty(filename))
                         {
-                            var assemblyName = AssemblyName.GetAssemblyName(filename);
+                            AssemblyName assemblyName;
+                            try
+                            {
+                                assemblyName = AssemblyName.GetAssemblyName(filename);
+                            }
+                            catch (BadImageFormatException)
+                            {
+                                continue;
+                            }
                             var comp = new ComponentInfo(componentInfo.ComponentName, assemblyName.Version, componentInfo.ComponentRelativePath);
 
                             if (!AvailableComponents.Contains(comp))
