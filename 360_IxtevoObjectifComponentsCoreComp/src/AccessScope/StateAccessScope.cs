@@ -219,13 +219,15 @@ public class StateAccessScope : IStateAccessScope
     /// </summary>
     public void RefreshCache()
     {
-        // Only the first session on the current thread is used. Without one nothing is queued and
-        // the cache is not refreshed.
+        // Only the first session on the current thread is used. Without one the cache is rebuilt
+        // at once.
         var sessionId = RiaSession.GetSessionIdsByThreadId(Thread.CurrentThread.ManagedThreadId).FirstOrDefault();
         if (sessionId != Guid.Empty && RiaSession.TryGetRiaSession(sessionId, out RiaSession currentSession))
         {
             SubscribeRefreshEvent(currentSession, null);
+            return;
         }
+        InitCache();
     }
 
     /// <summary>

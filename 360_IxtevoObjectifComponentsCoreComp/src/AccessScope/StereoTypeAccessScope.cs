@@ -176,7 +176,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             if (threadSessionId != Guid.Empty && RiaSession.TryGetRiaSession(threadSessionId, out var riaSession))
             {
                 SubscribeRefreshEvent(riaSession);
+                return;
             }
+            InitCache();
         }
 
 
