@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
                     // added to the stored short name.
                     var entityTypeName = "Ixtevo.Objectif.Components.EntityComponent.Entities." +
                                          hashtable["EntityTypeName"].ToString();
-                    var hierarchicalOwnerId = hashtable["HierarchicalOwnerId"].ToString();
+                    var hierarchicalOwnerId = hashtable["HierarchicalOwnerId"]?.ToString();
                     // Null stereotype and state ids are passed as empty strings.
                     var stereoTypeId = hashtable["StereoTypeID"] != null ? hashtable["StereoTypeID"].ToString() : String.Empty;
                     var currentStateId = hashtable["CurrentStateID"] != null ? hashtable["CurrentStateID"].ToString() : String.Empty;
