@@ -387,10 +387,10 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 							{
 								checkedEntity = checkedBaseEntity;
 							}
-							else
+							else if (checkedBaseEntity != null)
 							{
-								// CreateDerivedEntity reads fields from checkedBaseEntity without
-								// a null check, so a derived target needs a base node on the same
+								// CreateDerivedEntity reads fields from checkedBaseEntity, so a
+								// derived target is built only on a base node on the same
 								// navigation path.
 								checkedEntity = CreateDerivedEntity(elementContext, dialogKind, checkedBaseEntity, referencedParentEntity.DerivedEntityOrWrapperTypeFullName,
 														referencedParentEntity.DerivedStereoTypeId, referencedParentEntity.DerivedStereoTypeName);
@@ -416,7 +416,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 								{
 									checkedEntity = checkedBaseEntity;
 								}
-								else
+								else if (checkedBaseEntity != null)
 								{
 									checkedEntity = CreateDerivedEntity(elementContext, dialogKind, checkedBaseEntity, targetQuery.DerivedEntityOrWrapperTypeFullName,
 															targetQuery.DerivedContextStereoTypeId, targetQuery.DerivedContextStereoTypeName);
