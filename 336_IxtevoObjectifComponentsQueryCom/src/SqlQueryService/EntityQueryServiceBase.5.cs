@@ -323,6 +323,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
                 editingDateQueryCondition.NavigationPath,
                 editingDateQueryCondition.PropertyName,
                 ref sqlOperator);
+            AssertSqlOperator(sqlOperator);
 
             var tableInfo = GetTableInfo(editingDateQueryCondition.NavigationPath);
             string whereFragment;
