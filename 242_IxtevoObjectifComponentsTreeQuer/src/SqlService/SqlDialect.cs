@@ -37,7 +37,7 @@ public class SqlDialect
             }
             case SqlJoinType.OutJoin:
             {
-                return "OUTER JOIN";
+                return "FULL OUTER JOIN";
             }
             case SqlJoinType.RightOuterJoin:
             {
