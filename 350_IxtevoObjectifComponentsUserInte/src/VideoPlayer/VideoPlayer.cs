@@ -106,7 +106,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.VideoPlay
             // Enable scrubbing
             videoPlayer.VideoPlayerMedia.ScrubbingEnabled = true;
 
+            videoPlayer.VideoPlayerMedia.MediaOpened -= videoPlayer.OnMediaOpened;
             videoPlayer.VideoPlayerMedia.MediaOpened += videoPlayer.OnMediaOpened;
+            videoPlayer.seekBar.ValueChanged -= videoPlayer.OnSeekBarValueChanged;
             videoPlayer.seekBar.ValueChanged += videoPlayer.OnSeekBarValueChanged;
 
             // Polls the playback position every 200 ms, which is five times a second.
