@@ -1,6 +1,7 @@
 namespace ComponentServices.Tests
 {
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
+    using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesInterface.DataTransfer;
     using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices;
 
     using Xunit;
@@ -22,6 +23,14 @@ namespace ComponentServices.Tests
             settings.QualityAssessmentServerPort = string.Empty;
             Assert.False(SimilarityService.CheckServiceSettings(settings, out url));
             Assert.Equal(string.Empty, url);
+        }
+
+        [Fact]
+        public void TheAssistantRequestWrittenToTheLogDoesNotShowTheApiKey()
+        {
+            var content = new AiAssistantRequestContent { ApiKey = "k3y-0f-the-service", ChainOfThoughts = new string[0] };
+
+            Assert.DoesNotContain("k3y-0f-the-service", content.ToString());
         }
     }
 }
