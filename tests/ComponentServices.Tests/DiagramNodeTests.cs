@@ -1,12 +1,16 @@
 namespace ComponentServices.Tests
 {
+    using System.Collections.Generic;
     using System.Linq;
 
     using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
     using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
+    using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices;
+    using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
+    using Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers;
     using Ixtevo.RiaFramework.RiaDiagramServices;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -55,6 +59,44 @@ namespace ComponentServices.Tests
                 Assert.Equal(40, node.Instance.X);
                 Assert.Equal(60, node.Instance.Y);
                 Assert.Equal(120, node.Instance.Width);
+            }
+        }
+
+        [DatabaseFact]
+        public void APackageThatReferencesADiagramListsItUnderTheDiagramsViewData()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            EntityId packageId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Apollo", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)) };
+                var package = new IPackage { Name = "Design", Owner = project, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(IPackage)) };
+                var diagram = new PackageDiagram(session) { Name = "Overview", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(PackageDiagram)) };
+                diagram.Instance.Owner = package;
+                var reference = new PackageDiagramReference(session) { Name = "Shows", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(PackageDiagramReference)) };
+                reference.Instance.ClientElement = package;
+                reference.Instance.ServerElement = diagram.Instance;
+                reference.Instance.Owner = package;
+                session.Save(project);
+                session.Save(package);
+                session.Save(diagram);
+                session.Save(reference);
+                session.Commit();
+                packageId = EntityService.GetEntityId(session, package);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var viewDataTypes = new ViewDataTypeInformation();
+                viewDataTypes.Add(typeof(PackageDiagramReference), "ReferenceViewData");
+                viewDataTypes.Add(typeof(PackageDiagram), "DiagramViewData");
+                var entries = new List<ShowNodeContextEntryViewData>();
+
+                new PackageContextEntriesBuilder().BuildPackageEntries(session, session.QueryEntity<IPackage>(packageId), entries, viewDataTypes);
+
+                Assert.Equal("DiagramViewData", entries.Single(e => e.DirectionName == "Servers").OtherElementViewDataFullName);
             }
         }
     }
