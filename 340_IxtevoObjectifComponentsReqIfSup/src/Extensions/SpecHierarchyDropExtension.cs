@@ -131,10 +131,10 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 // operation throws.
                 ViewModelService.CursorService.StronglyOverrideCursor(RiaFramework.RiaViewModel.CursorState.Wait, typeof(SpecHierarchyViewModel));
 
-                // A move relocates the dragged hierarchies, while any other drop type adds new
-                // ones under the target.
+                // A move of dragged hierarchies relocates them, while any other drop, including a
+                // move of requirements only, adds new ones under the target.
                 ViewModelService.ExecuteOperation(ReqIfDropServiceName,
-                    dropType == DragDropType.Move
+                    dropType == DragDropType.Move && remainingDragViewModels.Any(vm => vm.IsEntity(SpecHierarchyEntityName))
                         ? MoveSpecHierarchiesOperationName
                         : AddSpecHierarchyOperationName,
                     targetViewModel,
