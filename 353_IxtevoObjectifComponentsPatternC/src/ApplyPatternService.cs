@@ -923,13 +923,19 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             IList<ICommunicatesRelationship> communicatesRelationships = placeholderActor.CommunicatesRelationships.Where(cr => IsInPattern(cr.UseCase, pattern)).ToList();
             foreach (ICommunicatesRelationship communicatesRelationship in communicatesRelationships)
             {
-                placeholderBoundaryEntities.Add(communicatesRelationship);
+                if (!placeholderBoundaryEntities.Contains(communicatesRelationship))
+                {
+                    placeholderBoundaryEntities.Add(communicatesRelationship);
+                }
             }
 
             IList<IActorGeneralization> actorGeneralisations = placeholderActor.Generalizations.Where(gr => IsInPattern(gr.GeneralizedActor, pattern)).ToList();
             foreach (IActorGeneralization actorGeneralisation in actorGeneralisations)
             {
-                placeholderBoundaryEntities.Add(actorGeneralisation);
+                if (!placeholderBoundaryEntities.Contains(actorGeneralisation))
+                {
+                    placeholderBoundaryEntities.Add(actorGeneralisation);
+                }
             }
         }
 
@@ -944,19 +950,28 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
             IList<IExtendsRelationship> extendedRelationships = placeholderUseCase.ExtendedRelationships.Where(er => IsInPattern(er.ExtendedUseCase, pattern)).ToList();
             foreach (IExtendsRelationship extendedRelationship in extendedRelationships)
             {
-                placeholderBoundaryEntities.Add(extendedRelationship);
+                if (!placeholderBoundaryEntities.Contains(extendedRelationship))
+                {
+                    placeholderBoundaryEntities.Add(extendedRelationship);
+                }
             }
 
             IList<IUseCaseGeneralization> useCaseGeneralisations = placeholderUseCase.Generalizations.Where(gr => IsInPattern(gr.GeneralizedUseCase, pattern)).ToList();
             foreach (IUseCaseGeneralization useCaseGeneralisation in useCaseGeneralisations)
             {
-                placeholderBoundaryEntities.Add(useCaseGeneralisation);
+                if (!placeholderBoundaryEntities.Contains(useCaseGeneralisation))
+                {
+                    placeholderBoundaryEntities.Add(useCaseGeneralisation);
+                }
             }
 
             IList<IUsesRelationship> includedRelationships = placeholderUseCase.IncludedRelationships.Where(ir => IsInPattern(ir.IncludedUseCase, pattern)).ToList();
             foreach (IUsesRelationship includedRelationship in includedRelationships)
             {
-                placeholderBoundaryEntities.Add(includedRelationship);
+                if (!placeholderBoundaryEntities.Contains(includedRelationship))
+                {
+                    placeholderBoundaryEntities.Add(includedRelationship);
+                }
             }
         }
 
