@@ -207,6 +207,8 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
                     _isPrivate = false;
                     Validate();
                     FirePropertyChanged("IsGroupOrUserProfile");
+                    FirePropertyChanged("IsGlobal");
+                    FirePropertyChanged("IsPrivate");
                 }
             }
         }
@@ -227,6 +229,8 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
                     _isGroupOrUserProfile = false;
                     Validate();
                     FirePropertyChanged("IsGlobal");
+                    FirePropertyChanged("IsPrivate");
+                    FirePropertyChanged("IsGroupOrUserProfile");
                 }
             }
         }
