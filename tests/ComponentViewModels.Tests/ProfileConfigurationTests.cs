@@ -103,6 +103,20 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void Window_LoadedWithoutAStereotypeView_SavesTheStereotypesTheProfileHides()
+        {
+            var profile = Profile();
+            profile.ApplicationStereotypesView = null;
+            Component.Server.QueryAnswer = request => profile;
+            var window = Component.Loaded<ProfileConfigurationWindowModel>(profile);
+
+            Component.Command(window, typeof(ProfileConfigurationWindowSaveCommand)).Execute(window, null);
+
+            var saved = Assert.IsType<ProfileConfigurationWindowData>(Component.Server.Updated.Single());
+            Assert.Equal(new[] { UseCase }, saved.ProfileStereoTypes.Items.Select(s => s.StereoTypeId));
+        }
+
+        [Fact]
         public void Window_ClosesItsPanes()
         {
             var window = Component.Loaded<ProfileConfigurationWindowModel>(Profile());
