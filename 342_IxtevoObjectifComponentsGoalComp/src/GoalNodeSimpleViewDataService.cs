@@ -36,9 +36,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         /// <param name="filter">subpackage filter</param>
         protected override void CopyFromEntity(RiaSession session, GoalNodeSimpleViewData resultViewData, object parentEntity, GoalNode sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            // The colour comes from the wrapped goal, so sourceEntity.Goal must be set whenever a
-            // source is given.
-            if (sourceEntity != null)
+            // The colour comes from the wrapped goal, so it is only read when the node has a goal.
+            if (sourceEntity != null && sourceEntity.Goal != null)
             {
                 // custom colors
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Goal.Instance, session);
@@ -101,8 +100,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         /// <param name="filter">subpackage filter</param>
         protected override void CopyFromEntityRevision(RiaSession session, GoalNodeSimpleViewData resultViewData, object parentEntity, GoalNodeRevision sourceEntity, int depth, IEnumerable<Filter> filter)
         {
-            // Revisions need Goal to be set as well, because the colour is read from it.
-            if (sourceEntity != null)
+            // As for the live node, the colour is only read when the revision has a Goal.
+            if (sourceEntity != null && sourceEntity.Goal != null)
             {
                 // custom colors
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Goal.Instance, session);

@@ -91,9 +91,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         /// <param name="filter">subpackage filter specification</param>
         protected override void CopyFromEntity(RiaSession session, StakeholderNodeSimpleViewData resultViewData, object parentEntity, StakeholderNode sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            // The colour is read from the wrapped stakeholder, not the node, so
-            // sourceEntity.Stakeholder must be set whenever a source is given.
-            if (sourceEntity != null)
+            // The colour is read from the wrapped stakeholder, not the node, so it is only read
+            // when the node has a stakeholder.
+            if (sourceEntity != null && sourceEntity.Stakeholder != null)
             {
                 // custom colors
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Stakeholder.Instance, session);
@@ -165,9 +165,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         /// <param name="filter">subpackage filter</param>
         protected override void CopyFromEntityRevision(RiaSession session, StakeholderNodeSimpleViewData resultViewData, object parentEntity, StakeholderNodeRevision sourceEntity, int depth, IEnumerable<Filter> filter)
         {
-            // The stakeholder colour is also taken for revisions, so Stakeholder must be set on
-            // the revision as well.
-            if (sourceEntity != null)
+            // The stakeholder colour is also taken for revisions, only when the revision has a
+            // Stakeholder.
+            if (sourceEntity != null && sourceEntity.Stakeholder != null)
             {
                 // custom colors
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Stakeholder.Instance, session);
