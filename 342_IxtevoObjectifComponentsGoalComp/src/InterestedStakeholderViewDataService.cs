@@ -19,10 +19,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 	{
 		protected override void CopyFromEntity(RiaSession session, InterestedStakeholderViewData resultViewData, object parentEntity, StakeholderReqInterestRelationship sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null && sourceEntity.Stakeholder != null)
+			if (sourceEntity != null && sourceEntity.Stakeholder != null && sourceEntity.Stakeholder.StereoType != null)
 			{
-				// The stereotype hierarchy is only read when a stakeholder is linked, since the
-				// stakeholder is dereferenced.
+				// The stereotype hierarchy is only read when a stakeholder with a stereotype is
+				// linked, since both are dereferenced.
 				resultViewData.StakeholderStereoTypeHierarchy = sourceEntity.Stakeholder.StereoType.GetStereoTypeHierarchy(session);
 			}
 			if (sourceEntity != null)
@@ -89,10 +89,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 		/// </summary>
 		protected override void CopyFromEntityRevision(RiaSession session, InterestedStakeholderViewData resultViewData, object parentEntity, StakeholderReqInterestRelationshipRevision sourceEntity, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null)
+			if (sourceEntity != null && sourceEntity.StereoType != null)
 			{
-				// Unlike the current-entity path, the stereotype is read without a null check, so
-				// a revision without a stereotype throws here.
+				// As in the current-entity path, the hierarchy is only read when there is a
+				// stereotype.
 				resultViewData.StakeholderStereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 			}
 			if (sourceEntity != null)
