@@ -4,6 +4,7 @@ namespace ViewDataServicesDatabase.Tests
 
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
     using Ixtevo.RiaFramework.RiaEntityAttributes;
@@ -78,6 +79,20 @@ namespace ViewDataServicesDatabase.Tests
 
                 Assert.IsType<FormDataExtensionReqDescriptiveLinksViewData>(viewData);
                 Assert.Equal(element.Id.ToString(), viewData.EntityId.Id);
+            }
+        }
+
+        // 342's context element link of a system context diagram, as its view starts for a new
+        // link: with the global ContextElementLink stereotype, the one its save falls back to.
+        [DatabaseFact]
+        public void ANewContextElementLinkStartsWithTheContextElementLinkStereotype()
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var viewData = ViewDataServiceFactory.InitViewData(session, "Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.ContextElementLinkViewData", null, 1, null);
+                var stereoTypeId = (EntityId)viewData.GetType().GetProperty("StereoTypeId").GetValue(viewData, null);
+
+                Assert.Equal(IStereoTypeExtension.GetGlobalStereoTypeByName(session, "ContextElementLink").Id.ToString(), stereoTypeId.Id);
             }
         }
 
