@@ -118,9 +118,14 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             long sumTime = 0;
             foreach (var guardEntry in _availableGuards.Select(a => a.Value))
             {
-                // No null check on the constructor; a type without a parameterless constructor
-                // throws here.
-                var guard = (IGuard)guardEntry.Type.GetConstructor(Type.EmptyTypes).Invoke(null);
+                // As in QueryGuard, a discovered type without a parameterless constructor is
+                // skipped.
+                var constructorInfo = guardEntry.Type.GetConstructor(Type.EmptyTypes);
+                if (constructorInfo == null)
+                {
+                    continue;
+                }
+                var guard = (IGuard)constructorInfo.Invoke(null);
 
                 stopWatch.Reset();
                 stopWatch.Start();
