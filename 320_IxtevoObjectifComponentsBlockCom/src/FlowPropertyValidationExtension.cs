@@ -37,10 +37,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             }
 
 			// A null type is only accepted here outside TraceabilityLocked mode. Inside that mode
-			// it still passes, because the type check below needs a non-null Type.
+			// it is rejected.
 			if ((session.Mode & RiaSessionMode.TraceabilityLocked) != RiaSessionMode.TraceabilityLocked && flowProperty.Type == null)
 			{
 				return string.Empty;
+			}
+
+			if (flowProperty.Type == null)
+			{
+				return "_MESSAGE_|FlowPropertyValidationExtension_Exceptions_FlowPropertyMustBeOfType";
 			}
 
 			if (flowProperty.Type != null)

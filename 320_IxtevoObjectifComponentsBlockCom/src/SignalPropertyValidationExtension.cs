@@ -31,10 +31,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             }
 
 			// Without TraceabilityLocked, an untyped signal property is valid and skips the type
-			// check.
+			// check; with it, an untyped signal property is rejected.
 			if ((session.Mode & RiaSessionMode.TraceabilityLocked) != RiaSessionMode.TraceabilityLocked && signalProperty.Type == null)
 			{
 				return string.Empty;
+			}
+
+			if (signalProperty.Type == null)
+			{
+				return "_MESSAGE_|SignalPropertyValidationExtension_Exceptions_SignalPropertyType";
 			}
 
 			if (signalProperty.Type != null)
