@@ -1,6 +1,7 @@
 namespace RiaServices.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
 
@@ -55,6 +56,30 @@ namespace RiaServices.Tests
                 session.Rollback();
             }
             Assert.Null(Stored.Name(id));
+        }
+
+        [DatabaseFact]
+        public void AnElementInsertedInOneTransactionAndRenamedInTheNextIsReportedAsInsertedOnly()
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var element = new IElement { Name = "first" };
+                session.Save(element);
+                session.Commit();
+
+                session.BeginTransaction();
+                element.Name = "second";
+                session.Flush();
+                var inserted = new List<EntityId>();
+                var updated = new List<EntityId>();
+                var modified = session.GetModifiedEntityIds(inserted, updated, new List<EntityId>());
+
+                Assert.Contains(inserted, id => id.Id == element.Id.ToString());
+                Assert.DoesNotContain(updated, id => id.Id == element.Id.ToString());
+                Assert.Single(modified, id => id.Id == element.Id.ToString());
+                session.Commit();
+            }
         }
     }
 }
