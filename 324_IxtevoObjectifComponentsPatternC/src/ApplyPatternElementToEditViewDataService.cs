@@ -18,11 +18,13 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
         protected override void CopyFromEntity(RiaSession session, ApplyPatternElementToEditViewData resultViewData, object parentEntity, IElement sourceEntity, Type entityType, int depth,
             IEnumerable<Filter> filter)
         {
-            // Dereferences StereoType without a null check, so a source element must carry a
-            // stereotype here.
+            // A source element without a stereotype gets no stereotype hierarchy.
             if (sourceEntity != null)
             {
-                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                if (sourceEntity.StereoType != null)
+                {
+                    resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
+                }
                 resultViewData.IsElementToEditDiagramEntity = sourceEntity is IAbstractDiagram;
             }
 
