@@ -412,7 +412,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
             
             foreach (var dbUserId in dbUserIds)
             {
-                if (!SnapshotClients().Any(client => client.Key == dbUserId))
+                if (!IsUserConnected(dbUserId))
                 {
                     areConnected.Add(dbUserId);
                 }
