@@ -33,10 +33,6 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
         stats = ((IElement)sourceEntity.ChildPattern).OwnedElements.Where(el => !(el is PatternComposition) && !(el is VariationAsset));
 
         resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(((IElement)sourceEntity.ChildPattern).StereoType, session);
-      }
-
-      if (sourceEntity != null && sourceEntity.ChildPattern != null)
-      {
         resultViewData.Name = sourceEntity.ChildPattern.Name;
         if (sourceEntity.ChildPattern.ContextStereoType != null)
         {
