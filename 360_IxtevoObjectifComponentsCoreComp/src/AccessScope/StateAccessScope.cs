@@ -581,9 +581,9 @@ public class StateAccessScope : IStateAccessScope
 
         foreach (var org in organizationRefreshRequests)
         {
-            // No wildcard is added here, so each pattern matches the organization id as written by
-            // that LIKE.
-            orDisjunction.Add(Restrictions.Like("HierarchicalOwnerId", org.HierarchicalOwnerId));
+            // A trailing wildcard is added here, so each pattern matches every project whose id
+            // begins with the organization id.
+            orDisjunction.Add(Restrictions.Like("HierarchicalOwnerId", org.HierarchicalOwnerId, MatchMode.Start));
         }
 
         return currentSession.CreateCriteria<Project>()
