@@ -674,10 +674,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                     else
                     {
                         long temp;
-                        // The parse uses the current thread culture, not ImportingDataCultureInfo.
+                        // The parse uses ImportingDataCultureInfo.
                         // A value that fails to parse leaves the property unchanged and counts as
                         // no change.
-                        if (!long.TryParse(valueAsString, out temp))
+                        if (!long.TryParse(valueAsString, NumberStyles.Integer, ImportingDataCultureInfo, out temp))
                         {
                             return false;
                         }
@@ -694,9 +694,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                     else
                     {
                         double temp;
-                        // Also parsed with the thread culture. For example, "1,5" may parse
-                        // differently from the import culture's reading.
-                        if (!double.TryParse(valueAsString, out temp))
+                        // Also parsed with the import culture.
+                        if (!double.TryParse(valueAsString, NumberStyles.Float | NumberStyles.AllowThousands, ImportingDataCultureInfo, out temp))
                         {
                             return false;
                         }
