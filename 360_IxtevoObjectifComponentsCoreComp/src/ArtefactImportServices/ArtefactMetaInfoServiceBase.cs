@@ -113,6 +113,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ArtefactImportSe
                 if (artefactPropertyInfo != null)
                 {
                     yield return artefactPropertyInfo;
+                    continue;
                 }
 
                 // the default case
