@@ -786,8 +786,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
         }
 
         /// <summary>
-        /// Hierarchy is tested by string prefix on HierarchicalOwnerId. For example, "1/4" matches
-        /// "1/4/9", and it would also match "1/42".
+        /// Hierarchy is tested by string prefix on HierarchicalOwnerId. Each id in it ends in ",",
+        /// so "1,4," matches "1,4,9," but not "1,42,".
         /// </summary>
         protected bool IsElementInHierarchyOf(IElement parentElement, IElement childElement)
         {
