@@ -79,9 +79,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Converter
         {
             if (unit == null)
             {
-                // With a null unit this overload uses the session's context and ignores
-                // elementContext, unlike ConvertToString, which passes it on.
-                return Convert(session, value, Unit);
+                // With a null unit this overload uses the default unit and passes
+                // elementContext on, like ConvertToString.
+                return Convert(session, elementContext, value, Unit);
             }
 
             if (!(unit is TUnitType))
