@@ -50,6 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         public ViewData InsertViewData(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             ViewData inputViewData = inputViewDatas.First();
+            inputViewData.AssertHasCreateAccessKind(session);
             if (inputViewData.OwnerEntityId != null)
             {
                 RiaContextService.GetElementContext<object>(session, inputViewData.OwnerEntityId);
