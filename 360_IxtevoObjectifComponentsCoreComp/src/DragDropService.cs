@@ -240,8 +240,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 #region perform set parent
 
-                // Any error while reassigning the owner or creating the revision is swallowed; the
-                // child is still saved below.
+                // Any error while reassigning the owner or creating the revision is passed on; the
+                // child is then not saved.
                 try
                 {
                     var dependsRelationship = childEntity as IDependsRelationship;
@@ -258,6 +258,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 }
                 catch
                 {
+                    throw;
                 }
 
                 #endregion
@@ -344,9 +345,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// <param name="childElement">Element that we want to make the child.</param>
         public static bool IsParentInChildHierarchy(IElement parentElement, IElement childElement)
         {
-            // Only the element itself and its direct children are compared with the target; deeper
-            // descendants are not examined here.
-            return childElement.Id == parentElement.Id || childElement.OwnedElements.Any(cur => cur.Id == parentElement.Id);
+            // The element itself and all of its descendants are compared with the target.
+            return childElement.Id == parentElement.Id || childElement.OwnedElements.Any(cur => IsParentInChildHierarchy(parentElement, cur));
         }
 
         #endregion
@@ -673,13 +673,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             }
             catch
             {
-                // Returning here still runs the finally block, which fixes positions, resets the
+                // Rethrowing here still runs the finally block, which fixes positions, resets the
                 // mode and deletes the temp file.
-                return;
+                throw;
             }
             finally
             {
-                // Runs even when the catch returns early, so positions under the target are
+                // Runs even when the catch rethrows, so positions under the target are
                 // corrected after a failed or partial import too.
                 SortService.EnsureChildrenHavePositionsAndCorrectPositions(session, targetElementInstance, null, false);
 
@@ -1374,6 +1374,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                 foreach (var navigableBoundary in navigableBoundaries)
                 {
+                    if (patternBoundaryToParentMapping.ContainsKey(navigableBoundary.Uuid.ToString()))
+                    {
+                        continue;
+                    }
+
                     // Owner Uuids are deduplicated here, whereas CollectPatternBoundaryEntities
                     // appends one per entity even if owners repeat.
                     if (!oldOwnerUuids.Contains(navigableBoundary.Owner.Uuid))
