@@ -31,9 +31,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             foreach (var newOwnerId in newEntityIds)
             {
                 // Distinct removes repeats within one owner only. The same element returned for
-                // two owners reaches the mapping Adds twice.
+                // a second owner is already mapped and is skipped.
                 foreach (var missingSemanticElement in GetDependenciesToImport(hibernateSession, newOwnerId, newEntityIds).Distinct().ToList())
                 {
+                    if (patternBoundaryToParentMapping.ContainsKey(missingSemanticElement.Uuid.ToString()))
+                        continue;
+
                     // Each outside owner is recorded once, however many of its relationships are
                     // carried along.
                     if (!oldOwnerUuids.Contains(missingSemanticElement.Owner.Uuid))
