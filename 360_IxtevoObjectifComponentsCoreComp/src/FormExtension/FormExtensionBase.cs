@@ -34,9 +34,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormExtension
     /// </summary>
     public virtual IEnumerable<RequestedProperty> GetAlwaysRequestedProperties(RiaSession session, object contextEntity, string contextTag)
     {
-      // Returns an empty list, not null. Because the factory stops at the first non-null result,
-      // an extension that keeps this default hides the extensions registered after it.
-      return new List<RequestedProperty>();
+      // Returns null, so the factory goes on and asks the next extension registered for the same type.
+      return null;
     }
 
     /// <summary>
@@ -44,7 +43,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormExtension
     /// </summary>
     public virtual IEnumerable<RequestedProperty> GetAlwaysRequestedPropertiesForEdit(RiaSession session, object contextEntity, string contextTag)
     {
-      return new List<RequestedProperty>();
+      return null;
     }
     
     public virtual void AfterQueryFormDialog(RiaSession session, object contextEntity, string contextTag, ViewData queryPropertiesViewData)
