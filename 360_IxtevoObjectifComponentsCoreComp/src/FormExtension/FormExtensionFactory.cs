@@ -108,9 +108,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormExtension
     {
       formExtension = null;
       // Match rule: the direct base type's first generic argument must equal templateType. A type
-      // with a non-generic base makes GetGenericArguments return an empty array, and indexing it
-      // throws IndexOutOfRangeException.
+      // with a non-generic base has no generic arguments and is skipped.
       if (typeInfo.Type.BaseType == null ||
+          !typeInfo.Type.BaseType.IsGenericType ||
           typeInfo.Type.BaseType.GetGenericArguments()[0] != templateType ||
           (formExtension = (IFormExtension)typeInfo.InvokeDefaultConstructor()) == null)
       {
