@@ -354,8 +354,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyS
 		private static void CalculateFormulaProperty(RiaSession session, IElement element, IPropertyType propertyType, Dictionary<IPropertyType, IFormulaPropertyType> cachedFormulaPropertyTypes)
 		{
 			// A property type without a formula configuration is cached as null, and this call
-			// then fails on null.
-			var calculatedValue = GetFormulaPropertyType(propertyType, cachedFormulaPropertyTypes).CalculateValue(session, element);
+			// then skips it.
+			var formulaPropertyType = GetFormulaPropertyType(propertyType, cachedFormulaPropertyTypes);
+			if (formulaPropertyType == null)
+			{
+				return;
+			}
+			var calculatedValue = formulaPropertyType.CalculateValue(session, element);
 
 			var property = element.AllProperties.FirstOrDefault(p => p.PropertyType == propertyType);
 			if (property == null)
