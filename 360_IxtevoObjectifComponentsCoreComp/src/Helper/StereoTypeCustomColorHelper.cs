@@ -213,8 +213,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
                 }
 
                 // A class sub-stereotype listed above overrides defaultColor and stops the walk.
-                if (stereoType.SuperStereotype != null && stereoType.SuperStereotype.ObjectiFType == "Ixtevo.Objectif.Components.EntityComponent.Entities.IClass" && ClassSubStereoTypesWithCustomColor.TryGetValue(stereoType.Name, out defaultColor))
+                string subStereoTypeColor;
+                if (stereoType.SuperStereotype != null && stereoType.SuperStereotype.ObjectiFType == "Ixtevo.Objectif.Components.EntityComponent.Entities.IClass" && ClassSubStereoTypesWithCustomColor.TryGetValue(stereoType.Name, out subStereoTypeColor))
                 {
+                    defaultColor = subStereoTypeColor;
                     stereoType = null;
                 }
                 else
