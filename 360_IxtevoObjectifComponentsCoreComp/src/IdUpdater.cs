@@ -35,15 +35,24 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             if (extractedPIDs.Count == 0)
                 return output;
 
+            var newPIDs = new Dictionary<string, string>();
             foreach (var extractedPID in extractedPIDs)
             {
                 var newPID = GetNewPID(extractedPID, getNewEntityId);
                 if (newPID != extractedPID)
                 {
-                    // Replace rewrites every occurrence of the reference text, so repeated
-                    // references are handled on the first pass.
-                    output = output.Replace(extractedPID, newPID);
+                    // Every occurrence of a whole reference is rewritten in a single pass below,
+                    // so repeated references are handled together.
+                    newPIDs[extractedPID] = newPID;
                 }
+            }
+
+            if (newPIDs.Count > 0)
+            {
+                var keys = new List<string>(newPIDs.Keys);
+                keys.Sort((a, b) => b.Length.CompareTo(a.Length));
+                var pattern = "(?<![\\p{L}_])(?:" + string.Join("|", keys.ConvertAll(k => Regex.Escape(k))) + ")(?!\\p{N})";
+                output = Regex.Replace(output, pattern, m => newPIDs[m.Value]);
             }
 
             return output;
@@ -122,13 +131,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 addSpace = true;
             }
 
-            oldPIDExtended = oldPIDExtended.Replace("_ID= ", "_");
-            // The split relies on the table name having no underscore: "Element_ID= 42" becomes
-            // "Element_42", giving "Element" and 42.
-            string[] arr = oldPIDExtended.Split('_');
-            long oldId = long.Parse(arr[1]);
-            long newId = getNewEntityId(arr[0], oldId);
-            string tableName = arr[0];
+            int idIndex = oldPIDExtended.LastIndexOf("_ID");
+            // The text before the last "_ID" is the table name and the digits after the '=' and
+            // whitespace are the id: "Element_ID= 42" gives "Element" and 42.
+            string tableName = oldPIDExtended.Substring(0, idIndex);
+            long oldId = long.Parse(oldPIDExtended.Substring(idIndex + 3).Replace("=", string.Empty).Trim());
+            long newId = getNewEntityId(tableName, oldId);
             if (newId != oldId)
             {
                 if (addSpace)
