@@ -60,10 +60,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 // reverse.
                 if (dependsRelationship.ServerElement.ElementId == queryElementLinkViewData.EntityId.Id)
                 {
-                    // Only the server end is tested for being a diagram, even when the client end
-                    // is the one returned. A diagram is reported through its parent, so the link
-                    // goes to the element that owns it.
-                    if (dependsRelationship.ServerElement is IAbstractDiagram)
+                    // The end that is returned is tested for being a diagram. A diagram is
+                    // reported through its parent, so the link goes to the element that owns it.
+                    if (dependsRelationship.ClientElement is IAbstractDiagram)
                     {
                         var target = dependsRelationship.ClientElement as IAbstractDiagram;
                         result.ContextEntityId = EntityService.GetEntityId(session, target.Parent);
@@ -122,7 +121,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     // entity id of the diagram itself, while the name still comes from its parent.
                     if (dependency.ServerElement.ElementId == queryElementLinkViewData.EntityId.Id)
                     {
-                        if (dependency.ServerElement is IAbstractDiagram)
+                        if (dependency.ClientElement is IAbstractDiagram)
                         {
                             var target = dependency.ClientElement as IAbstractDiagram;
                             result.ContextEntityId = EntityService.GetEntityId(session, target);
@@ -187,7 +186,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                                 // link names and targets the client end.
                                 if (dependsRelationship.ServerElement.ElementId == input.ParentViewModelEntityId.Id)
                                 {
-                                    if (dependsRelationship.ServerElement is IAbstractDiagram)
+                                    if (dependsRelationship.ClientElement is IAbstractDiagram)
                                     {
                                         var target = dependsRelationship.ClientElement as IAbstractDiagram;
                                         output.ContextEntityId = EntityService.GetEntityId(session, target.Parent);
@@ -228,7 +227,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                                 {
                                     if (dependency.ServerElement.ElementId == input.ParentViewModelEntityId.Id)
                                     {
-                                        if (dependency.ServerElement is IAbstractDiagram)
+                                        if (dependency.ClientElement is IAbstractDiagram)
                                         {
                                             var target = dependency.ClientElement as IAbstractDiagram;
                                             output.ContextEntityId = EntityService.GetEntityId(session, target);
