@@ -894,9 +894,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
         private void AddPropertyType(RiaSession session, string propertyTypeName, string propertyTypeKey, IPropertyType propertyType,
                                      StereoTypePropertyNavigationInfo navigationPropertyInfo)
         {
-            // A property is skipped when its name is already recorded as a getter, or when it is
+            // A property is skipped when its key is already recorded as a getter, or when it is
             // one of the hidden user-defined names.
-            if (_publicGetters.ContainsKey(propertyTypeName) || HiddenUserDefinedProperties.Contains(propertyType.Name))
+            if (_publicGetters.ContainsKey(propertyTypeKey) || HiddenUserDefinedProperties.Contains(propertyType.Name))
             {
                 return;
             }
