@@ -183,9 +183,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
                 _entityTypeInfoByFullTypeName[knownEntityOrWrapperType.FullName] = wrapperTypeInfo;
                 ProcessWrapperProperties(knownEntityOrWrapperType, wrapperTypeInfo, nhPropertiesOfEntity);
-                // Extension methods are added to the wrapped entity's info, not to the wrapper's,
-                // while the wrapper's context types decide which extensions are found.
-                ProcessExtensionMethods(knownEntityOrWrapperType, knownEntityTypeInfo, knownExtensions, nhPropertiesOfEntity);
+                // Extension methods are added to the wrapper's info, and the wrapper's context
+                // types decide which extensions are found.
+                ProcessExtensionMethods(knownEntityOrWrapperType, wrapperTypeInfo, knownExtensions, nhPropertiesOfEntity);
             }
         }
 
