@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.MetamodelService
 
             // remove the entity types that will not be allowed in filtering anyway
             // but the entities that will be always allowed in filtering override the dynamic block
-            IList<string> forbiddenEntityTypes = GetForbiddenEntityTypes(session).ToList();
+            IList<string> forbiddenEntityTypes = GetForbiddenEntityTypes(session).Distinct().ToList();
             // Types passed as not filterable are taken off the blocked list first, so profile
             // blocking can never hide them.
             notFilterableEntityTypes.ForEach(et => forbiddenEntityTypes.Remove(et));
