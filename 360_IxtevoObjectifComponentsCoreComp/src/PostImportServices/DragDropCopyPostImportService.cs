@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
 
                     // Each pass handles at most one group. If that handling removes nothing, for
                     // example when its shared part is null or already deleted, the same parts come
-                    // back and the loop repeats.
+                    // back and the loop stops.
                     if (!uniqueGroupBySharedPart.Any())
                     {
                         // nothing changed in previous loop run -> stop loop
@@ -100,8 +100,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
                     var uniqueGroup = uniqueGroupBySharedPart.First();
                     RemoveObsoleteUniqueParts(session, uniqueGroup);
 
+                    var previousNotValidUniqueEdgeParts = notValidUniqueEdgeParts;
                     notValidUniqueEdgeParts = GetNotValidUniqueEdgeParts(edge);
-                    hasNotValidUniqueEdgeParts = notValidUniqueEdgeParts.Any();
+                    hasNotValidUniqueEdgeParts = notValidUniqueEdgeParts.Any() && !notValidUniqueEdgeParts.SequenceEqual(previousNotValidUniqueEdgeParts);
                 }
             }
         }
@@ -409,8 +410,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PostImportServic
             var multiEdge = parentSharedPart.MultiEdge;
             var uniquePartsCountToDeleted = sharedPartUniquePartsGroup.Count();
             // Unique parts are removed only while this shared part keeps at least one other unique
-            // part. Otherwise the part dissolves into its single following shared part.
-            if (parentSharedPart.UniqueParts.Count > uniquePartsCountToDeleted)
+            // part or more than one following shared part. Otherwise the part dissolves into its
+            // single following shared part.
+            if (parentSharedPart.UniqueParts.Count > uniquePartsCountToDeleted || followingSharedParts > 1)
             {
                 foreach (var uniquePart in sharedPartUniquePartsGroup)
                 {
