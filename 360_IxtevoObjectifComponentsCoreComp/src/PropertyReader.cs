@@ -445,9 +445,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     }
                     break;
                 case PropertyTypeType.PTT_ENUMPROPERTY:
-                    // Throws if no enum value is set, since Name is read without a null check.
+                    // An unset enum value reads as null.
                     // Enum values are returned as their name whatever the stringify flag.
-                    propertyValue = userDefinedProperty.ValueAsEnumValue.Name;
+                    propertyValue = userDefinedProperty.ValueAsEnumValue?.Name;
                     break;
                 case PropertyTypeType.PTT_DATEPROPERTY:
                 case PropertyTypeType.PTT_DATETIMEPROPERTY:
