@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                 case "ServerArtifactRelationships":
                     return propertyOwnerElement.ServerArtifactRelationships.GetType();
                 // The when guards make order matter: the first case whose guard holds wins.
-                case "ArtifactParent" when sourceArtifact != null:
+                case "ArtifactParent" when sourceArtifact != null || artifactRelationship != null:
                     // The requested stereotype decides the type of a single related element.
                     return contextStereoType.GetObjectifTypeType();
                 case "ArtifactRshipClient"
