@@ -589,8 +589,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// </summary>
         private static void SetPropertyStringValue(RiaSession session, IElement context, object entityOrWrapper, string propertyName, string value, Func<PropertyInfo, bool> builtInAccessRestrictionPredicate = null)
         {
-            // A null value is not guarded: reaching a matched property or the default comparison
-            // with null throws.
+            // A null value is not guarded: reaching a matched property with null throws.
             entityOrWrapper = EntityService.QueryEntity(session, EntityService.GetEntityId(session, entityOrWrapper));
 
             var element = entityOrWrapper as IElement ?? (entityOrWrapper as IDomainEntityWrapper)?.GetInstance() as IElement;
@@ -616,7 +615,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 var property = element.AllProperties.FirstOrDefault(p => p.PropertyType.Name.Equals(propertyName));
                 // Text equal to the default text is skipped when the property is not yet stored.
-                if (value.ToString().Equals(propertyDefaultValue) && property == null)
+                if (value != null && value.Equals(propertyDefaultValue) && property == null)
                 {
                     return;
                 }
