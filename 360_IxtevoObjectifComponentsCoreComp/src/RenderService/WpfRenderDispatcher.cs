@@ -237,6 +237,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenderService
                 }
             }
 
+            // Called from the render thread itself: run the action directly, as waiting here
+            // would block the only thread that can signal completion.
+            if (Thread.CurrentThread == _wpfRenderThread)
+            {
+                if (action != null)
+                {
+                    action.Invoke();
+                }
+
+                return;
+            }
+
             // Only one caller at a time may hand over an action and wait, since action, exception
             // and both events are shared static state.
             lock (DispatchLockObject)
