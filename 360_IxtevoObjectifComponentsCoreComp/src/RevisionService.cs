@@ -597,6 +597,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             if (contextEntity is ElementGroup)
             {
                 CreateElementGroupRevision(session, (ElementGroup) contextEntity, createWithInnerSession);
+                return;
             }
 
             InternalCreateRevision(session, new List<object> { contextEntity }, string.Empty, false, createWithInnerSession, false, false);
