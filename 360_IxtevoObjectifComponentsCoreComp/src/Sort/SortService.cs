@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Sort
         /// </summary>
         public static void EnsureChildrenHavePositionsAndCorrectPositions(RiaSession session, IElement parent, string childTypeOrSubtypeFullName = null, bool forceUpdate = false)
         {
-            EnsureChildrenHavePositions(session, GetSiblingElementCollectionsToSort(parent, childTypeOrSubtypeFullName), true);
+            EnsureChildrenHavePositions(session, GetSiblingElementCollectionsToSort(parent, childTypeOrSubtypeFullName), true, forceUpdate);
         }
 
         /// <summary>
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Sort
         /// </summary>
         public static void EnsureChildrenHavePositionsAndCorrectPositions(RiaSession session, IDomainEntityWrapper parent, string childTypeOrSubtypeFullName = null, bool forceUpdate = false)
         {
-            EnsureChildrenHavePositions(session, GetSiblingElementCollectionsToSort(parent, childTypeOrSubtypeFullName), true);
+            EnsureChildrenHavePositions(session, GetSiblingElementCollectionsToSort(parent, childTypeOrSubtypeFullName), true, forceUpdate);
         }
 
         private static void EnsureChildrenHavePositions(RiaSession session, IList<IEnumerable<IElement>> siblingElementCollections, bool correctChildPositions, bool forceUpdate = false)
