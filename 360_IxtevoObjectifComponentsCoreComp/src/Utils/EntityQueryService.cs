@@ -90,9 +90,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             stringBuilder.AppendLine("FROM " + entityType.Name + " elType");
 
             // Owner ids in the path are comma terminated, so 'id,' keeps id 12 from also matching
-            // 112 at a segment end. It still matches any path that contains the id as a substring
-            // ending in a comma.
-            stringBuilder.AppendLine($"WHERE {"elType"}.HierarchicalOwnerId LIKE '%{contextElement.Id},%'");
+            // 120. The id must also start the path or follow a comma, so 12 does not match 112
+            // either.
+            stringBuilder.AppendLine($"WHERE ({"elType"}.HierarchicalOwnerId LIKE '{contextElement.Id},%' OR {"elType"}.HierarchicalOwnerId LIKE '%,{contextElement.Id},%')");
             AddReferenceByNameFilters(stringBuilder, "elType", "StereoType", stereoTypeNames);
             AddReferenceByNameFilters(stringBuilder, "elType", "CurrentState", currentStateNames);
 
