@@ -64,13 +64,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
 			// correct old invalid values
 			if (!string.IsNullOrWhiteSpace(currentCulture))
 			{
-				// Only "EN" in any letter case maps to "en-US"; every other non-blank culture,
-				// including a valid "en-GB" or "fr-FR", becomes "de-DE".
+				// Only "EN" in any letter case maps to "en-US"; every other non-blank culture
+				// without a region part becomes "de-DE", while a full name such as "fr-FR" stays.
 				if (string.Equals(currentCulture, "EN", System.StringComparison.InvariantCultureIgnoreCase))
 				{
 					currentCulture = "en-US";
 				}
-				else
+				else if (currentCulture.IndexOf('-') < 0)
 				{
 					currentCulture = "de-DE";
 				}
