@@ -176,15 +176,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             var pathItems = path.Split(new[] { DefaultPathSplitter }).ToList();
 
             long? id = null;
-            foreach (var name in pathItems)
+            for (int index = 0; index < pathItems.Count; index++)
             {
+                var name = pathItems[index];
                 System.Type type = elementType;
 
                 if (ownerType != null)
                 {
-                    // Compares by value, so a non-final segment with the same name as the last one
-                    // is also matched with elementType instead of ownerType.
-                    if (name != pathItems.Last())
+                    // Compares by position, so only the final segment is matched with elementType.
+                    if (index != pathItems.Count - 1)
                     {
                         type = ownerType;
                     }
@@ -286,9 +286,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             builder.AppendLine(string.Format("WHERE elType.Id = el.Id"));
             builder.AppendLine("AND elType.Identifier = :identifier");
             // HierarchicalOwnerId is matched as text containing the context id followed by a
-            // comma, so any descendant of the context matches. An id such as 12 also matches an
-            // owner 112.
-            builder.AppendLine(string.Format("AND el.HierarchicalOwnerId LIKE '%{0},%'", contextId));
+            // comma, so any descendant of the context matches. The id must start the text or
+            // follow a comma, so an id such as 12 does not match an owner 112.
+            builder.AppendLine(string.Format("AND (el.HierarchicalOwnerId LIKE '{0},%' OR el.HierarchicalOwnerId LIKE '%,{0},%')", contextId));
 
             var result = session.CreateQuery(builder.ToString())
                 .SetParameter("identifier", identifier ?? string.Empty)
@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils
             // rather than as a column.
             builder.AppendLine(string.Format("AND prop.PropertyName = 'Identifier'"));
             builder.AppendLine(string.Format("AND dom.SubtypeName = '{0}'", elementType.FullName));
-            builder.AppendLine(string.Format("AND el.HierarchicalOwnerId LIKE '%{0},%'", contextId));
+            builder.AppendLine(string.Format("AND (el.HierarchicalOwnerId LIKE '{0},%' OR el.HierarchicalOwnerId LIKE '%,{0},%')", contextId));
             builder.AppendLine("AND prop.ValueAsString = :identifier");
             
             var result = session.CreateQuery(builder.ToString())
