@@ -59,9 +59,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             LocatedSessionInfoContextElementInfoData resultData = new LocatedSessionInfoContextElementInfoData();
             resultData.EntityId = contextElementId;
 
-            // A non-null id with an empty Id string still takes this branch and is queried as an
-            // element.
-            if (contextElementId != null)
+            // A non-null id with an empty Id string is treated like a missing id and lists the
+            // alternatives.
+            if (contextElementId != null && !string.IsNullOrEmpty(contextElementId.Id))
             {
                 IElement element = EntityService.QueryEntity<IElement>(session, contextElementId);
                 resultData.Name = element.Name;
