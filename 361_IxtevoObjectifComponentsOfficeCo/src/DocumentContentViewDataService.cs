@@ -28,41 +28,40 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
             resultViewData.ContextStereoTypeName = Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreConstants.OFFICEDOCUMENT.UNSET_VALUE;
 
             // bookmarkname and name of referenced entity (template or queryinstance or dashboarditem)
+            IEnumerable<DocumentReference> references = sourceEntity != null ? sourceEntity.DocumentTemplateReferences : Enumerable.Empty<DocumentReference>();
             resultViewData.ExistingBookmarks = new Dictionary<string, string>();
-            foreach (DocumentReference r in sourceEntity.DocumentTemplateReferences.Where(r => r.DocumentTemplate != null))
+            foreach (DocumentReference r in references.Where(r => r.DocumentTemplate != null))
             {
                 // Dictionary.Add throws on a repeated key, so two references sharing a bookmark
                 // name fail the whole copy.
                 resultViewData.ExistingBookmarks.Add(r.BookmarkName, r.DocumentTemplate.Uuid.ToString());
             }
 
-            // ExistingQueryInstances is created but left empty here; query and hierarchical query
-            // ids go into ExistingBookmarks, keyed by bookmark name.
+            // Query and hierarchical query ids go into ExistingQueryInstances, keyed by bookmark name.
             resultViewData.ExistingQueryInstances = new Dictionary<string, string>();
-            foreach (DocumentReference r in sourceEntity.DocumentTemplateReferences)
+            foreach (DocumentReference r in references)
             {
                 if (r.QueryInstance != null)
                 {
-                    // A reference with both a query instance and a hierarchical query adds its
-                    // bookmark name twice, and the second Add throws.
-                    resultViewData.ExistingBookmarks.Add(r.BookmarkName, r.QueryInstance.Id.ToString());
+                    // A reference with both a query instance and a hierarchical query keeps the
+                    // hierarchical query id for its bookmark name.
+                    resultViewData.ExistingQueryInstances[r.BookmarkName] = r.QueryInstance.Id.ToString();
                 }
                 if (r.HierarchicalQuery != null)
                 {
-                    resultViewData.ExistingBookmarks.Add(r.BookmarkName, r.HierarchicalQuery.Id.ToString());
+                    resultViewData.ExistingQueryInstances[r.BookmarkName] = r.HierarchicalQuery.Id.ToString();
                 }
             }
 
             resultViewData.ExistingDashBoardItems = new Dictionary<string, string>();
             // IsDashBoardItem is called on ReferencedContentElement for every reference, including
             // references with no referenced element.
-            foreach (DocumentReference r in sourceEntity.DocumentTemplateReferences.Where(r => r.ReferencedContentElement.IsDashBoardItem()))
+            foreach (DocumentReference r in references.Where(r => r.ReferencedContentElement.IsDashBoardItem()))
             {
                 resultViewData.ExistingDashBoardItems.Add(r.BookmarkName, r.ReferencedContentElement.Id.ToString());
             }
 
-            // sourceEntity is dereferenced by the loops above, so this null branch only matters if
-            // that order changes.
+            // With no source entity the loops above see no references and the maps stay empty.
             if (sourceEntity != null)
             {
                 resultViewData.DataFormat = sourceEntity.DataFormat;
