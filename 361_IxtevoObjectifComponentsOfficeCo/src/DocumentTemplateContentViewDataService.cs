@@ -27,28 +27,27 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 
             // bookmarkname and name of referenced entity (template or queryinstance or dashboarditem)
             resultViewData.ExistingBookmarks = new Dictionary<string, string>();
-            foreach (DocumentTemplateReference r in sourceEntity.ChildDocumentTemplateReferences.Where(r => r.ChildTemplate != null))
+            foreach (DocumentTemplateReference r in (sourceEntity != null ? sourceEntity.ChildDocumentTemplateReferences : Enumerable.Empty<DocumentTemplateReference>()).Where(r => r.ChildTemplate != null))
             {
                 // Dictionary.Add throws on a repeated bookmark name, so each reference must use a
                 // distinct bookmark.
                 resultViewData.ExistingBookmarks.Add(r.BookmarkName, r.ChildTemplate.Uuid.ToString());
             }
-            // ExistingQueryInstances is left empty; query instance ids go into ExistingBookmarks
-            // with the template ids.
+            // Query instance ids go into ExistingQueryInstances, keyed by bookmark name.
             resultViewData.ExistingQueryInstances = new Dictionary<string, string>();
-            foreach (DocumentTemplateReference r in sourceEntity.ChildDocumentTemplateReferences.Where(r => r.QueryInstance != null))
+            foreach (DocumentTemplateReference r in (sourceEntity != null ? sourceEntity.ChildDocumentTemplateReferences : Enumerable.Empty<DocumentTemplateReference>()).Where(r => r.QueryInstance != null))
             {
-                resultViewData.ExistingBookmarks.Add(r.BookmarkName, r.QueryInstance.Id.ToString());
+                resultViewData.ExistingQueryInstances.Add(r.BookmarkName, r.QueryInstance.Id.ToString());
             }
             resultViewData.ExistingDashBoardItems = new Dictionary<string, string>();
             // IsDashBoardItem is called on ReferencedContentElement for every reference, including
             // references with no referenced element.
-            foreach (DocumentTemplateReference r in sourceEntity.ChildDocumentTemplateReferences.Where(r => r.ReferencedContentElement.IsDashBoardItem()))
+            foreach (DocumentTemplateReference r in (sourceEntity != null ? sourceEntity.ChildDocumentTemplateReferences : Enumerable.Empty<DocumentTemplateReference>()).Where(r => r.ReferencedContentElement.IsDashBoardItem()))
             {
                 resultViewData.ExistingDashBoardItems.Add(r.BookmarkName, r.ReferencedContentElement.Id.ToString());
             }
-            // sourceEntity is dereferenced by the loops above, so this null branch only matters if
-            // that order changes.
+            // The loops above skip a null sourceEntity, so a new template takes its owner from the
+            // parent.
             if (sourceEntity != null)
             {
                 resultViewData.DataFormat = sourceEntity.DataFormat;
