@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.CommonUtils
 			sectionKeys = new List<List<string>>();
 			sectionValues = new List<List<string>>();
 
-			string[] lines = content.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
+			string[] lines = content.Split(new string[] { "\r\n", "\n", "\r" }, StringSplitOptions.RemoveEmptyEntries);
 
 			int currentSectionIndex = -1;
 
