@@ -588,14 +588,14 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         public virtual string ReplaceVariables(string input, Dictionary<string, string> variables)
         {
             // With no variables, the input comes back unchanged, including null.
-            if (variables == null || !variables.Any())
+            if (input == null || variables == null || !variables.Any())
             {
                 return input;
             }
 
             // Each key is escaped, so it matches literally, and it matches regardless of case.
             // Every key is applied to the whole text in turn.
-            variables.ForEach(kvp => input = Regex.Replace(input, Regex.Escape(kvp.Key), kvp.Value, RegexOptions.IgnoreCase));
+            variables.ForEach(kvp => input = Regex.Replace(input, Regex.Escape(kvp.Key), m => kvp.Value ?? string.Empty, RegexOptions.IgnoreCase));
 
             return input;
         }
