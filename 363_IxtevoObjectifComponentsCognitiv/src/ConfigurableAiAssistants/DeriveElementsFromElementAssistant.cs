@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     if (propertyName.ToLower().Equals("name") ||
                         propertyName.ToLower().Equals("generatedaiguid") ||
                         propertyName.ToLower().Equals("generatedaiassistantid") ||
-                        propertyName.ToLower().Equals(ConfigurableAiAssistant.TargetElementDescriptionPropertyName.ToLower()))
+                        propertyName.ToLower().Equals(ConfigurableAiAssistant.TargetElementDescriptionPropertyName?.ToLower()))
                     {
                         continue;
                     }
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     if (propertyTypeKind == PropertyTypeKind.Enum)
                     {
                         propertyViewData.Value = cachedTypeInfo.EnumValues.FirstOrDefault(ev =>
-                            ev.Value.Equals(propertyViewData.Value.ToString(), StringComparison.InvariantCultureIgnoreCase))?.Key;
+                            ev.Value.Equals(propertyViewData.Value?.ToString(), StringComparison.InvariantCultureIgnoreCase))?.Key;
                         _logger.Info($"Property: {propertyViewData.PropertyTypeKind} {propertyViewData.Key}: (Type={propertyViewData.Value?.GetType().Name}): {(propertyViewData.Value as EnumPropertyValueViewData)?.Value}");
                     }
                     else
@@ -444,7 +444,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 // suggestion can arrive with a changed name when it collides with an existing one.
                 elementItemViewData.Name = ImportUpdateNameHelper.GetUniqueName(elementNames, nameProperty?.Value?.ToString());
 
-                var descriptionProperty = children.FirstOrDefault(prop => prop.Name.ToLower().Equals(ConfigurableAiAssistant.TargetElementDescriptionPropertyName.ToLower()));
+                var descriptionProperty = children.FirstOrDefault(prop => prop.Name.ToLower().Equals(ConfigurableAiAssistant.TargetElementDescriptionPropertyName?.ToLower()));
                 elementItemViewData.Description = descriptionProperty?.Value?.ToString();
                 elementItemViewData.Properties = new ViewDataCollection<AiAssistantItemElementPropertyViewData>();
 
@@ -456,7 +456,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     // skip array or object properties
                     if (prop.Name.ToLower().Equals("name") || 
                         prop.Name.ToLower().Equals("generatedaiguid") || 
-                        prop.Name.ToLower().Equals(ConfigurableAiAssistant.TargetElementDescriptionPropertyName.ToLower()) || 
+                        prop.Name.ToLower().Equals(ConfigurableAiAssistant.TargetElementDescriptionPropertyName?.ToLower()) || 
                         prop.Value.Type == JTokenType.Array || 
                         prop.Value.Type== JTokenType.Object)
                     {
@@ -1051,7 +1051,13 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             newRShip = null;
             newRShipAsEntityWrapper = null;
 
-            var relType = TargetRshipStereoType.GetObjectifTypeType();
+            var rshipStereoType = TargetRshipStereoType;
+            if (rshipStereoType == null && EntityService.TryGetKnownEntityOrEntityWrapperTypeByFullName(RShipEntityOrWrapperTypeFullName, out Type rshipType))
+            {
+                rshipStereoType = Session.GetGlobalStereoTypeByType(rshipType);
+            }
+
+            var relType = rshipStereoType.GetObjectifTypeType();
             if (typeof(IDependsRelationship).IsAssignableFrom(relType))
             {
                 newRShip = (IDependsRelationship)Activator.CreateInstance(relType);
@@ -1067,7 +1073,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             }
 
             newRShip.Name = string.Empty;
-            newRShip.StereoType = TargetRshipStereoType;
+            newRShip.StereoType = rshipStereoType;
             newRShip.Owner = client;
             newRShip.ClientElement = client;
             newRShip.ServerElement = server;
@@ -1551,7 +1557,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
             foreach (var ownerProperty in ownerProperties)
             {
-                if (storageLocationAsEntityBaseType.IsAssignableFrom(ownerProperty.PropertyType) || storageLocationBaseType.IsAssignableFrom(ownerProperty.PropertyType))
+                if (ownerProperty.PropertyType.IsAssignableFrom(storageLocationAsEntityBaseType) || ownerProperty.PropertyType.IsAssignableFrom(storageLocationBaseType))
                 {
                     return true;
                 }
