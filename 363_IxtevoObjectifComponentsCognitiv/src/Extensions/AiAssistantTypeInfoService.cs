@@ -155,13 +155,13 @@ public class AiAssistantTypeInfoService
             var relationshipsAsSource = _contextType.StereoType.GetArtifactRelationshipsAsSource(_session, _elementContext);
             foreach (var relationStereoType in relationshipsAsSource)
             {
-                TryAddArtifactRelationships(relationStereoType, _contextType.StereoType, _targetType.StereoType, addedRelationships);
+                TryAddArtifactRelationships(relationStereoType, _contextType.StereoType, _targetType?.StereoType ?? relationStereoType.RshipTargetStereotype, addedRelationships);
             }
         
             var relationshipsAsTarget = _contextType.StereoType.GetArtifactRelationshipsAsTarget(_session, _elementContext);
             foreach (var relationStereoType in relationshipsAsTarget)
             {
-                TryAddArtifactRelationships(relationStereoType, _contextType.StereoType, _targetType.StereoType, addedRelationships);
+                TryAddArtifactRelationships(relationStereoType, _targetType?.StereoType ?? relationStereoType.RshipSourceStereoType, _contextType.StereoType, addedRelationships, false);
             }
         }
         else
@@ -182,7 +182,8 @@ public class AiAssistantTypeInfoService
     }
 
     private void TryAddArtifactRelationships(IStereoType relationStereoType, IStereoType relationshipSourceStereoType,
-                                             IStereoType relationshipTargetStereoType, HashSet<long> addedRelationships)
+                                             IStereoType relationshipTargetStereoType, HashSet<long> addedRelationships,
+                                             bool isContextSource = true)
     {
         if (addedRelationships.Contains(relationStereoType.Id))
         {
@@ -209,9 +210,11 @@ public class AiAssistantTypeInfoService
         }
         
         // A missing context or target falls back to the relationship's own end, so each entry
-        // always has both types.
-        var contextType = _contextType ?? new AiAssistantTypeInfo(relationshipSourceStereoType.GetObjectifTypeType(), relationshipSourceStereoType);
-        var targetType = _targetType ?? new AiAssistantTypeInfo(relationshipTargetStereoType.GetObjectifTypeType(), relationshipTargetStereoType);
+        // always has both types. With the context at the target end, the target is the source end.
+        var contextStereoType = isContextSource ? relationshipSourceStereoType : relationshipTargetStereoType;
+        var targetStereoType = isContextSource ? relationshipTargetStereoType : relationshipSourceStereoType;
+        var contextType = _contextType ?? new AiAssistantTypeInfo(contextStereoType.GetObjectifTypeType(), contextStereoType);
+        var targetType = _targetType ?? new AiAssistantTypeInfo(targetStereoType.GetObjectifTypeType(), targetStereoType);
 
         addedRelationships.Add(relationStereoType.Id);
 
@@ -254,19 +257,14 @@ public class AiAssistantTypeInfoService
         {
             foreach (var relationshipToTargetProperty in relationshipToTargetPropertyInfos)
             {
-                // The match flags are never reset, so once a pair has matched, every later pair in
-                // the loop passes this check too.
-                fromContextRelationToTargetMatch = fromContextRelationToTargetMatch ||
-                                                   SubsetsSupportsType(relationshipToContextProperty, _contextType);
+                // The match flags are worked out afresh for each pair.
+                fromContextRelationToTargetMatch = SubsetsSupportsType(relationshipToContextProperty, _contextType);
 
-                fromContextRelationToSourceMatch = fromContextRelationToSourceMatch ||
-                                                   SubsetsSupportsType(relationshipToTargetProperty, _contextType);
+                fromContextRelationToSourceMatch = SubsetsSupportsType(relationshipToTargetProperty, _contextType);
 
-                fromTargetRelationToSourceMatch = fromTargetRelationToSourceMatch ||
-                                                  SubsetsSupportsType(relationshipToTargetProperty, _targetType);
+                fromTargetRelationToSourceMatch = SubsetsSupportsType(relationshipToTargetProperty, _targetType);
 
-                fromTargetRelationToContextMatch = fromTargetRelationToContextMatch ||
-                                                   SubsetsSupportsType(relationshipToContextProperty, _targetType);
+                fromTargetRelationToContextMatch = SubsetsSupportsType(relationshipToContextProperty, _targetType);
 
                 // The relationship is accepted either way round: context at the client end and
                 // target at the server end, or the reverse.
