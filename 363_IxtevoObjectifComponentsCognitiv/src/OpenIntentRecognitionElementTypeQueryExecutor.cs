@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         static OpenIntentRecognitionElementTypeQueryExecutor()
         {
             ContextPackageIdPerHidQuery = "SELECT ctxP.[IPackageID] FROM [IPackage] ctxP JOIN [IElement] ctxE ON ctxP.[IPackageID] = ctxE.[IElementID]";
-            ContextProjectIdPerHidQuery = "SELECT ctxP.[ID] FROM [PROJECT] ctxP JOIN [IElement] ctxE ON ctxP.[IPackageID] = ctxE.[IElementID]";
+            ContextProjectIdPerHidQuery = "SELECT ctxP.[ID] FROM [PROJECT] ctxP JOIN [IElement] ctxE ON ctxP.[ID] = ctxE.[IElementID]";
             // Prefix match on the hierarchical owner id: every element whose id starts with the
             // context's id lies in that context's subtree, the context itself included. The id is
             // formatted into the SQL text, not bound as a parameter.
