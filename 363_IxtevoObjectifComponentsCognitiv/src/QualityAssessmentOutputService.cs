@@ -137,12 +137,10 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
 			resultViewData.QualifiedTechnicalName = contextElement.GetQualifiedTechnicalName();
 
-			// Fetch the description of the element.
-			string contentString = string.Empty;
+			// Fetch the similarity search string of the element.
 			if (session.ToMostInheritedEntityOrWrapperType(contextElement) is ISimilaritySearchElement similaritySearchElement)
 			{
 				resultViewData.SimilaritySearchString = similaritySearchElement.GetSimilaritySearchString();
-				contentString = similaritySearchElement.GetContentString();
 			}
 
 			// Add the similarity results
@@ -167,7 +165,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 						EntityId = session.GetEntityId(similarElement),
 						TimeStamp = similarElement.TimeStamp,
 						PercentageScore = (long)similarityCheckResponse.Similar.First(s => s.Id == similarElement.Id).PercentageScore,
-						Description = contentString
+						Description = string.Empty
 					};
 					if (similarElement.StereoType != null)
 					{
@@ -192,6 +190,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 					if (session.ToMostInheritedEntityOrWrapperType(similarElement) is ISimilaritySearchElement similaritySearchCheckElement)
 					{
 						similarElementViewData.SimilaritySearchString = similaritySearchCheckElement.GetSimilaritySearchString();
+						similarElementViewData.Description = similaritySearchCheckElement.GetContentString();
 					}
 
 					tempSimilarElements.Add(similarElementViewData);
