@@ -58,18 +58,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands
                 return false;
             }
 
-            // Throws for any attributed command not derived from ViewModelCommand<T>, which makes
-            // type initialization fail.
+            // Null for any attributed command not derived from ViewModelCommand<T>; such a command
+            // qualifies only through its CommandContextAttribute.
             Type commandContextViewModelType = GetCommandContextViewModelType(viewModelCommand);
             CommandContextAttribute[] commandContextAttributes = CommandContextAttribute.GetFromType(viewModelCommandType).ToArray();
-            bool isControlCommand = commandContextViewModelType.FullName == viewModelTypeName ||
+            bool isControlCommand = (commandContextViewModelType != null && commandContextViewModelType.FullName == viewModelTypeName) ||
                                     commandContextAttributes.Any(attr => attr.ContextTypeId == viewModelTypeName);
             return isControlCommand;
         }
 
         /// <summary>
-        /// Walks up the base types to the first closed ViewModelCommand&lt;T&gt; and returns T. The
-        /// command's own type is never tested, only its ancestors.
+        /// Walks up the base types to the first closed ViewModelCommand&lt;T&gt; and returns T, or null
+        /// if there is none. The command's own type is never tested, only its ancestors.
         /// </summary>
         private static Type GetCommandContextViewModelType(IViewModelCommand viewModelCommand)
         {
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands
                 }
             }
 
-            throw new InvalidOperationException("Base type was not found");
+            return null;
         }
 
         public static IEnumerable<ViewModelCommandInfo> GetProjectWorkspaceMenuCommandInfos()
