@@ -123,9 +123,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             args = e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
             break;
           case NotifyCollectionChangedAction.Move:
-            // Move keeps the contained list's indices, which match the composite index only for
-            // the first list.
-            args = e.OldItems.Count == 1 && e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.NewStartingIndex, e.OldStartingIndex) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
+            // Move shifts the contained list's indices by the item count of the lists in front of
+            // it, giving the composite index.
+            var offset = _containedLists.TakeWhile(list => !ReferenceEquals(list, sender)).Sum(list => list.Count);
+            args = e.OldItems.Count == 1 && e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.NewStartingIndex + offset, e.OldStartingIndex + offset) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
             break;
           case NotifyCollectionChangedAction.Remove:
             args = e.OldItems.Count == 1 ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
@@ -195,8 +196,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
     public void CopyTo(Array array, int index)
     {
       if (array == null) throw new ArgumentNullException("array");
-      // Finds the list holding the starting composite index. Example with lists of sizes 3 and 4
-      // and index 5: the first list is skipped (5 >= 3), index becomes 2 in the second list.
+      var arrayIndex = index;
+      var count = Count;
+      index = 0;
+      // Finds the first list holding an item; empty lists in front of it are skipped.
       IList list = null;
       foreach (var item in _containedLists)
       {
@@ -207,15 +210,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
         }
         index -= item.Count;
       }
-      // If the index lies past the end, the loop leaves list at the last list and the out-of-range
-      // index reaches the indexer below.
+      // If all lists are empty, the loop leaves list at the last list and the copy loop below
+      // copies nothing.
       if (list == null) throw new ArgumentException("Item at index position not found.");
-      // The loop fills the whole destination array from position 0, so the array length, not the
-      // array index parameter, decides how many items are copied.
-      for (var i = 0; i < array.Length; i++)
+      // The loop copies every item of the union, writing from the array index parameter onwards.
+      for (var i = arrayIndex; i < arrayIndex + count; i++)
       {
         array.SetValue(list[index], i);
-        if (i != array.Length - 1)
+        if (i != arrayIndex + count - 1)
         {
           index++;
           if (index >= list.Count)
@@ -291,6 +293,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
       if (value is ViewModel && ((ViewModel)value).EntityId == null)
       {
         return 0;
+      }
+
+      if (_sortFunction != null)
+      {
+        var position = 0;
+        foreach (var item in this)
+        {
+          if (Equals(item, value)) return position;
+          position++;
+        }
+        return -1;
       }
 
       var index = 0;
