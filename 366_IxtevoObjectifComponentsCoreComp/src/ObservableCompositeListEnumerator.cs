@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
     public bool MoveNext()
     {
       ++_position;
-      return (_position < Length);
+      return (_position < (_sortedList != null ? _sortedList.Count : Length));
     }
 
     public void Reset()
@@ -71,8 +71,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
         }
         else
         {
-          // The sorted snapshot is taken once at construction, while MoveNext bounds use the live
-          // Length.
+          // The sorted snapshot is taken once at construction, and MoveNext bounds use its count.
           return _sortedList[position];
         }
 
