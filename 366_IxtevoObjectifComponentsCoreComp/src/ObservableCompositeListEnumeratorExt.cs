@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
         }
 
         /// <summary>
-        /// Recomputed on every MoveNext from the live lists, so the count can change while
+        /// Recomputed on every unsorted MoveNext from the live lists, so the count can change while
         /// enumeration is in progress.
         /// </summary>
         private long Length
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
         {
             _position++;
 
-            return (_position < Length);
+            return (_position < (_sortedList != null ? _sortedList.Count : Length));
         }
 
         public void Reset()
