@@ -39,6 +39,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             // changes raise no event here.
             _containedLists.Add(list);
             AttachToCollectionChanged(list);
+            FirePropertyChanged("Count");
             EmitReset();
         }
 
@@ -54,6 +55,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             // composite.
             DetachFromCollectionChanged(list);
             _containedLists.Remove(list);
+            FirePropertyChanged("Count");
             EmitReset();
         }
 
@@ -82,6 +84,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             var notifyList = list as INotifyCollectionChanged;
             if (notifyList != null)
                 notifyList.CollectionChanged += OnContainedCollectionChanged;
+        }
+
+        private int GetOffsetOf(object list)
+        {
+            var offset = 0;
+            foreach (var containedList in _containedLists)
+            {
+                if (ReferenceEquals(containedList, list))
+                    return offset;
+                offset += containedList.Count;
+            }
+            return offset;
         }
 
         /// <summary>
@@ -121,8 +135,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
                         break;
 
                     case NotifyCollectionChangedAction.Move:
-                        args = e.OldItems.Count == 1 && e.NewItems.Count == 1
-                            ? new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.NewStartingIndex, e.OldStartingIndex)
+                        var offset = GetOffsetOf(sender);
+                        args = SortFunction == null && e.OldItems.Count == 1 && e.NewItems.Count == 1
+                            ? new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.NewStartingIndex + offset, e.OldStartingIndex + offset)
                             : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
                         break;
 
@@ -196,34 +211,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
         {
             if (array == null)
                 throw new ArgumentNullException("array");
-            // Finds the contained list holding the start position and rebases the index into that
-            // list, then copies items across later lists, skipping empty ones.
-            IList<ViewModel> list = null;
-            foreach (var containedList in _containedLists)
-            {
-                list = containedList;
-                if (index < containedList.Count)
-                    break;
-                index -= containedList.Count;
-            }
-            if (list == null)
-                throw new ArgumentException("Item at index position not found.");
-            for (var i = 0; i < array.Length; i++)
-            {
-                array.SetValue(list[index], i);
-                if (i != array.Length - 1)
-                {
-                    index++;
-                    if (index >= list.Count)
-                    {
-                        index = 0;
-                        do
-                        {
-                            list = _containedLists[_containedLists.IndexOf(list) + 1];
-                        } while (list.Count == 0); // could go beyond count
-                    }
-                }
-            }
+            // Copies every item of the union, writing from the array index parameter onwards.
+            foreach (var item in (IEnumerable<ViewModel>)this)
+                array.SetValue(item, index++);
         }
 
         public bool Remove(ViewModel item)
@@ -272,32 +262,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
         {
             if (array == null)
                 throw new ArgumentNullException("array");
-            IList<ViewModel> list = null;
-            foreach (var containedList in _containedLists)
-            {
-                list = containedList;
-                if (arrayIndex < containedList.Count)
-                    break;
-                arrayIndex -= containedList.Count;
-            }
-            if (list == null)
-                throw new ArgumentException("Item at index position not found.");
-            for (var i = 0; i < array.Length; i++)
-            {
-                array.SetValue(list[arrayIndex], i);
-                if (i != array.Length - 1)
-                {
-                    arrayIndex++;
-                    if (arrayIndex >= list.Count)
-                    {
-                        arrayIndex = 0;
-                        do
-                        {
-                            list = _containedLists[_containedLists.IndexOf(list) + 1];
-                        } while (list.Count == 0); // could go beyond count
-                    }
-                }
-            }
+            foreach (var item in (IEnumerable<ViewModel>)this)
+                array[arrayIndex++] = item;
         }
 
         public bool Contains(ViewModel value)
@@ -322,6 +288,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             if (value is ViewModel && ((ViewModel)value).EntityId == null)
             {
                 return 0;
+            }
+            if (SortFunction != null)
+            {
+                var position = 0;
+                foreach (var sortedItem in (IEnumerable<ViewModel>)this)
+                {
+                    if (Equals(sortedItem, value))
+                        return position;
+                    position++;
+                }
+                return -1;
             }
 
             // The index is the sum of the counts of every list before the one holding the item,
@@ -358,6 +335,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             if (item.EntityId== null)
             {
                 return 0;
+            }
+            if (SortFunction != null)
+            {
+                var position = 0;
+                foreach (var sortedItem in (IEnumerable<ViewModel>)this)
+                {
+                    if (Equals(sortedItem, item))
+                        return position;
+                    position++;
+                }
+                return -1;
             }
             var i = 0;
             foreach (var list in _containedLists)
