@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
         /// </summary>
         public static IEnumerable<Type> GetAdditionalKnownTypes()
         {
-            // The lock only guards the check of the shared cache and the replay of its contents.
+            // The lock guards the check of the shared cache, the replay of its contents and each add.
             lock( _additionalKnownTypesLockObject )
             {
                 // An empty cache means no call has run yet, so the reflection pass below fills it.
@@ -154,9 +154,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas
                 {
                     // Only distinct types go into the cache, so two members of the same type store
                     // it once.
-                    if( !_additionalKnownTypes.Contains( property.PropertyType ) )
+                    lock( _additionalKnownTypesLockObject )
                     {
-                        _additionalKnownTypes.Add( property.PropertyType );
+                        if( !_additionalKnownTypes.Contains( property.PropertyType ) )
+                        {
+                            _additionalKnownTypes.Add( property.PropertyType );
+                        }
                     }
 
                     // Yielded even when the type was already cached, so the first call may return
