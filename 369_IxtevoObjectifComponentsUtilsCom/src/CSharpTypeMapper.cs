@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       AddTypeMapping(_reverseTypeMapDE, "int", ".Ganzzahl");
       AddTypeMapping(_reverseTypeMapDE, "byte", ".Ganzzahl");
       AddTypeMapping(_reverseTypeMapDE, "short", ".Ganzzahl");
-      AddTypeMapping(_reverseTypeMapDE, "System.Globalization.Calendar", ".DatumZeit");
+      AddTypeMapping(_reverseTypeMapDE, "System.DateTime", ".DatumZeit");
       AddTypeMapping(_reverseTypeMapDE, "bool", ".Wahrheitswert");
       AddTypeMapping(_reverseTypeMapDE, "void", "void");
 
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
       AddTypeMapping(_reverseTypeMap, "int", ".Number");
       AddTypeMapping(_reverseTypeMap, "byte", ".Number");
       AddTypeMapping(_reverseTypeMap, "short", ".Number");
-      AddTypeMapping(_reverseTypeMap, "System.Globalization.Calendar", ".DateTime");
+      AddTypeMapping(_reverseTypeMap, "System.DateTime", ".DateTime");
       AddTypeMapping(_reverseTypeMap, "bool", ".LogicalValue");
       AddTypeMapping(_reverseTypeMap, "void", "void");
     }
