@@ -236,8 +236,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
         /// </summary>
         public JavaTypeMapper() : base()
         {
-            // The prefix starts as an empty string, not null.
-            _semanticDataTypesPkgPrefix = "";
+            // The prefix starts as null, so the package search runs on first use.
+            _semanticDataTypesPkgPrefix = null;
         }
 
         /// <summary>
