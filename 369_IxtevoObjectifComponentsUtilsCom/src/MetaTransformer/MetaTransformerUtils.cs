@@ -115,8 +115,9 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils.Met
         public static string GetInterfaceName(IClass cls)
         {
            
-            // This check mirrors GetElementType, so metaclasses map to an empty interface name.
-            if (GetMetaClassType(cls) != MetaClassType.None)
+            // This check mirrors GetElementType, so classes that are no metaclass map to an empty
+            // interface name.
+            if (GetMetaClassType(cls) == MetaClassType.None)
             {
                 return string.Empty;
             }
@@ -125,13 +126,13 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils.Met
         }
 
         /// <summary>
-        /// Returns an empty string for classes that are stereotyped Element, Stereotype or
-        /// XSDElement, or that derive from one of them. For any other class, the name of its
+        /// Returns an empty string for classes that are not stereotyped Element, Stereotype or
+        /// XSDElement and do not derive from one of them. For any metaclass, the name of its
         /// topmost superclass is taken as the element type.
         /// </summary>
         public static string GetElementType(IClass cls)
         {
-            if (GetMetaClassType(cls) != MetaClassType.None)
+            if (GetMetaClassType(cls) == MetaClassType.None)
             {
                 return string.Empty;
             }
