@@ -503,7 +503,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
           targetTechnicalName = targetClass.TechnicalName;
           targetType = targetClass;
         }
-        if (source.Type is IEnumeration)
+        else if (source.Type is IEnumeration)
         {
           IEnumeration target = GetPsmEnumerationAndImportParentPackage(session, source.Type, targetClass);
           targetTechnicalName = target.GetNamespaceName();
