@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices
                 result = new ExplainsLink(session);
                 result.Instance.Parent = parentElement;
             }
-            else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+            else if ((parentEntity != null) && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
                 result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
