@@ -1563,7 +1563,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
             {
                 DetachContentFromContentPane(control);
                 contentPane = new ContentPane() { Content = control };
-                contentPane.DataContext = control.DataContext;
+                contentPane.DataContext = control?.DataContext;
             }
             else
             {
