@@ -44,6 +44,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Configurat
 				// Positions start at 1, with the connected endpoint always at 1.
 				var pos = 1;
 				
+				clientConfigFile.Directory.Create();
 				var xmlWriter = XmlWriter.Create(clientConfigFile.FullName, settings);
 
 				//<configuration>
@@ -69,11 +70,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Configurat
 				
 				xmlWriter.WriteEndDocument();
 				// Close flushes the file; an exception before it leaves the writer open and the
-				// error is swallowed.
+				// error is logged, not passed on, so a failed save stops neither a connect nor the
+				// startup selection.
 				xmlWriter.Close();
 			}
-			catch (Exception)
-			{ }
+			catch (Exception ex)
+			{
+				Trace.TraceError(ex.ToString());
+			}
 		}
 		
 		/// <summary>
