@@ -7,6 +7,7 @@ using Infragistics.Windows.DataPresenter.Events;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
 using Ixtevo.RiaFramework.RiaViewModel;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 {
@@ -166,7 +167,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
                             // changes.
                             UpdateUserVisibleFlags(UsersDataGrid);
                             dialogModel.UpdateAllElementsAreChecked(dialogModel.SelectedDomain);
-                        });
+                        }, TaskScheduler.FromCurrentSynchronizationContext());
         }
 
         private void UsersDataGrid_RecordFilterChanged(object sender, RecordFilterChangedEventArgs e)
