@@ -27,6 +27,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
     {
         #region ExecuteEndpointEntryViewConnectCommand
 
+        private static AsyncBackgroundCommand<EndpointEntryViewModel, EndpointEntryViewModel> _executeEndpointEntryViewConnectCommand;
+
         /// <summary>
         /// The execute command of the view.
         /// </summary>
@@ -34,9 +36,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
         {
             get
             {
-                // Each read of this property builds a new command, so HasErrors and IsWorking read
-                // elsewhere in this class come from a fresh instance, not the one that ran.
-                return new AsyncBackgroundCommand<EndpointEntryViewModel, EndpointEntryViewModel>(
+                // The command is built once and reused, so HasErrors and IsWorking read elsewhere
+                // in this class come from the instance that ran.
+                return _executeEndpointEntryViewConnectCommand ??= new AsyncBackgroundCommand<EndpointEntryViewModel, EndpointEntryViewModel>(
                 ExecuteEndpointEntryViewConnectHandler, ExecuteEndpointEntryViewConnectCompleted, CanExecuteExecuteEndpointEntryViewConnectPredicate);
             }
         }
@@ -216,6 +218,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
         #region ExecutePasswordResetCommand
 
+        private static AsyncBackgroundCommand<DatabaseUserPasswordResetViewModel, DatabaseUserPasswordResetViewModel> _executePasswordResetCommand;
+
         /// <summary>
         /// The execute password reset command for the database user.
         /// </summary>
@@ -223,7 +227,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
         {
             get
             {
-                return new AsyncBackgroundCommand<DatabaseUserPasswordResetViewModel, DatabaseUserPasswordResetViewModel>(
+                return _executePasswordResetCommand ??= new AsyncBackgroundCommand<DatabaseUserPasswordResetViewModel, DatabaseUserPasswordResetViewModel>(
                 ExecutePasswordResetHandler, ExecutePasswordResetCompleted, CanExecutePasswordResetPredicate);
             }
         }
