@@ -12,6 +12,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
     {
         #region ExecuteTilePinToUserBoardCommand
 
+        private static AsyncBackgroundCommand<UserBoardAvailableItemViewModel, UserBoardAvailableItemViewModel> _executeTilePinToUserBoardCommand;
+
         /// <summary>
         /// The execute to pin a tile command of the view.
         /// </summary>
@@ -19,9 +21,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
         {
             get
             {
-                return new AsyncBackgroundCommand<UserBoardAvailableItemViewModel, UserBoardAvailableItemViewModel>(
+                return _executeTilePinToUserBoardCommand ?? (_executeTilePinToUserBoardCommand = new AsyncBackgroundCommand<UserBoardAvailableItemViewModel, UserBoardAvailableItemViewModel>(
                     ExecuteTilePinToUserBoardCommandHandler, ExecuteTilePinToUserBoardCommandCompleted,
-                    CanExecuteTilePinToUserBoardCommandPredicate);
+                    CanExecuteTilePinToUserBoardCommandPredicate));
             }
         }
 
@@ -48,6 +50,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
         #region ExecuteTileRemoveFromUserBoardCommand
 
+        private static AsyncBackgroundCommand<UserBoardAvailableItemViewModel, UserBoardAvailableItemViewModel> _executeTileRemoveFromUserBoardCommand;
+
         /// <summary>
         /// The execute to remove a tile from the user board command of the view.
         /// </summary>
@@ -56,9 +60,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
         {
             get
             {
-                return new AsyncBackgroundCommand<UserBoardAvailableItemViewModel, UserBoardAvailableItemViewModel>(
+                return _executeTileRemoveFromUserBoardCommand ?? (_executeTileRemoveFromUserBoardCommand = new AsyncBackgroundCommand<UserBoardAvailableItemViewModel, UserBoardAvailableItemViewModel>(
                     ExecuteTileRemoveFromUserBoardCommandHandler, ExecuteTileRemoveFromUserBoardCommandCompleted,
-                    CanExecuteTileRemoveFromUserBoardCommandPredicate);
+                    CanExecuteTileRemoveFromUserBoardCommandPredicate));
             }
         }
 
