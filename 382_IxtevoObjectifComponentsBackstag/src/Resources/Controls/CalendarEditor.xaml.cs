@@ -201,6 +201,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 		private void CalendarEditorUserControlDataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
 			_monthViewDataManager = this.CalendarMonthView.DataManager;
+			if (DataContext == null) return;
 			ReadOnlyObservableCollection<WorkingDayViewModel> workingDays;
 			if (DataContext is ProjectWorkingDaysViewModel)
 			{
@@ -219,6 +220,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 			_monthViewDataManager.CurrentUserId = workingDayScheduleDataConnector.CurrentUserResource.Id;
 			// The connector's first calendar is added to the single group declared in XAML.
 			// CalendarGroups[0] relies on that group being present.
+			_monthViewDataManager.CalendarGroups[0].Calendars.Clear();
 			_monthViewDataManager.CalendarGroups[0].Calendars.Add(workingDayScheduleDataConnector.CurrentUserResource.Calendars.FirstOrDefault());
 			_monthViewDataManager.CalendarGroups[0].SelectedCalendar = _monthViewDataManager.CalendarGroups[0].Calendars.FirstOrDefault();
 			if(this.DataContext is UserWorkingDaysViewModel)ViewModelService.RefreshViewModel(this.DataContext as ViewModel,LoadState.Partially, false);
