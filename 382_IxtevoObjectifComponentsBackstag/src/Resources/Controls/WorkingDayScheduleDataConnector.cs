@@ -491,9 +491,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                 }
             }
 
-            // This branch is reached only if the interval has no WorkingDayViewModel parent. A
-            // non-interval DataItem with no day would make the cast throw.
-            if (workingDay == null)
+            // This branch is reached for a time-interval appointment.
+            if (timeInterval != null)
             {
                 itemToRemove = (WorkingDayTimeIntervalViewModel)activity.DataItem;
                 workingDay = (WorkingDayViewModel)itemToRemove.ParentViewModel;
@@ -552,8 +551,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    ErrorProvider.Instance.AddError(ex);
+                    return new ActivityOperationResult(activity, true);
                 }
             }
 
@@ -790,10 +791,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
             if (timeInterval != null)
             {
                 // Only the time of day comes from the dragged appointment. The date stays the
-                // interval's own, and the end is placed on the start's date, so an interval never
-                // spans midnight.
+                // interval's own, and the end keeps its offset from the start's date, so an end
+                // at midnight falls on the following day.
                 timeInterval.StartTime = timeInterval.StartTime.Date + activity.Start.TimeOfDay;
-                timeInterval.EndTime = timeInterval.StartTime.Date + activity.End.TimeOfDay;
+                timeInterval.EndTime = timeInterval.StartTime.Date + (activity.End - activity.Start.Date);
                 if (!isNewTimeInterval)
                 {
                     activity.Start = timeInterval.StartTime;
@@ -849,7 +850,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
         /// <summary>
         /// A concurrent delete of the day removes its appointment as well. The error is recorded in
-        /// all multi-user cases, and other exceptions are ignored.
+        /// all multi-user cases, and other exceptions are recorded too.
         /// </summary>
         private void TryUpdateWorkingDayViewModel(WorkingDayViewModel workingDayViewModel)
         {
@@ -870,8 +871,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                ErrorProvider.Instance.AddError(ex);
             }
         }
 
