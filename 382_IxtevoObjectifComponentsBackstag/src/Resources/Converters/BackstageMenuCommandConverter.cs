@@ -503,7 +503,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
 		private static void RemoveApplicationMenuCommand(Dictionary<string, IViewModelCommand> viewModelCommands, string commandName)
 		{
-			if (viewModelCommands.ContainsKey(ORGANIZATION_MENU_EDIT_CONFIGURATION_COMMAND))
+			if (viewModelCommands.ContainsKey(commandName))
 			{
 				viewModelCommands.Remove(commandName);
 			}
