@@ -106,9 +106,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
             }
 
             visualElement = retrievedVisualElement;
-            // This cast throws when the DataContext is of another type. The safe check below is
-            // reached only when the DataContext is null or already a TViewModel.
-            viewModel = (TViewModel)visualElement.DataContext;
+            // This conversion yields null when the DataContext is of another type, so the check
+            // below then returns false.
+            viewModel = visualElement.DataContext as TViewModel;
 
             var retrievedViewModel = visualElement.DataContext as TViewModel;
             if (retrievedViewModel == null)
