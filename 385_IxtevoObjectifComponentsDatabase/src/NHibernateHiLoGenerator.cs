@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             {
                 // Selecting the value from the database
                 // **********************************************************
-                string selectStatement = string.Format("select {1} from {0}",
+                string selectStatement = string.Format("select {1} from {0} with (updlock, holdlock)",
                     NHibernateIdTable,
                     NextHiColumn);
 
