@@ -316,25 +316,25 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // Normalizing the texts must come before the placeholder loops. Keys are normalized
             // the same way below, so a localized placeholder containing non-breaking spaces still
             // matches the edited text.
-            mailContent.EmailSubject = mailContent.EmailSubject.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space
-            mailContent.EmailContent = mailContent.EmailContent.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space
-            mailContent.SystemNotificationContent = mailContent.SystemNotificationContent.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space
+            mailContent.EmailSubject = mailContent.EmailSubject?.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space
+            mailContent.EmailContent = mailContent.EmailContent?.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space
+            mailContent.SystemNotificationContent = mailContent.SystemNotificationContent?.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space
 
             foreach (var kvPair in mailContent.Placeholders)
             {
                 string placeholder = kvPair.Key.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space;
                 string value = kvPair.Value;
-                mailContent.EmailSubject = mailContent.EmailSubject.Replace(placeholder, value);
-                mailContent.EmailContent = mailContent.EmailContent.Replace(placeholder, value);
-                mailContent.SystemNotificationContent = mailContent.SystemNotificationContent.Replace(placeholder, value);
+                mailContent.EmailSubject = mailContent.EmailSubject?.Replace(placeholder, value);
+                mailContent.EmailContent = mailContent.EmailContent?.Replace(placeholder, value);
+                mailContent.SystemNotificationContent = mailContent.SystemNotificationContent?.Replace(placeholder, value);
             }
             foreach (var kvPair in mailContent.PlaceholdersForProperties)
             {
                 string placeholder = kvPair.Key.Replace((char)0xA0, (char)0x20); //replace non-breaking space (HTML &nbsp) with regular space;
                 string value = kvPair.Value;
-                mailContent.EmailSubject = mailContent.EmailSubject.Replace(placeholder, value);
-                mailContent.EmailContent = mailContent.EmailContent.Replace(placeholder, value);
-                mailContent.SystemNotificationContent = mailContent.SystemNotificationContent.Replace(placeholder, value);
+                mailContent.EmailSubject = mailContent.EmailSubject?.Replace(placeholder, value);
+                mailContent.EmailContent = mailContent.EmailContent?.Replace(placeholder, value);
+                mailContent.SystemNotificationContent = mailContent.SystemNotificationContent?.Replace(placeholder, value);
             }
 
             // Only inputs present in the parent context are written back. For a missing input,
