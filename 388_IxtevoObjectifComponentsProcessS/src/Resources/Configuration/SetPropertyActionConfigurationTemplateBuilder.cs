@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -31,6 +32,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
     public DataTemplate DateTimeTemplate { get; set; }
 
+    private readonly ConditionalWeakTable<ContentPresenter, Tuple<ProcessActionViewModel, PropertyChangedEventHandler>> _handlersByPresenter =
+      new ConditionalWeakTable<ContentPresenter, Tuple<ProcessActionViewModel, PropertyChangedEventHandler>>();
+
     /// <inheritdoc />
     public override DataTemplate SelectTemplate(object item, DependencyObject container)
     {
@@ -55,6 +59,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       // needs a localized sentence with both "Property" and "Value" placeholders filled from the
       // loaded context.
       var template = BuildConditionTemplate(new ObservableCollection<TextElement>(ConfigurationInlineFormatter.FormatWith(LocalizationManager.Instance.Localize(key) as string, loadedContext)));
+      if (_handlersByPresenter.TryGetValue(presenter, out var previous))
+      {
+        previous.Item1.PropertyChanged -= previous.Item2;
+        _handlersByPresenter.Remove(presenter);
+      }
       if (itemModel == null) return template;
 
       // The handler removes itself before forcing reselection, so each selection subscribes at
@@ -73,6 +82,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         presenter.ContentTemplateSelector = this;
       };
       itemModel.PropertyChanged += action;
+      _handlersByPresenter.Add(presenter, Tuple.Create(itemModel, action));
       return template;
     }
 
