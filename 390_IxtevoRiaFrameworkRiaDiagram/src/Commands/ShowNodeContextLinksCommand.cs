@@ -163,12 +163,17 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
                 contextViewModel,
                 allBuilderInformation);
 
+            if (nodeContextDialogViewModel == null)
+            {
+                return null;
+            }
+
             // Besides the diagram, this dialog also receives the context node, which the
             // node-context command does not set.
             this.SetDiagramPropertyOnDialog(diagramViewModel, nodeContextDialogViewModel);
 
             // Both setters use reflection and skip silently when the dialog lacks the property. A
-            // null dialog throws here, before Execute's null test.
+            // null dialog is returned before this point, for Execute's null test.
             this.SetContextNodePropertyOnDialog((GraphNodeViewModel) contextViewModel, nodeContextDialogViewModel);
 
             return nodeContextDialogViewModel;
