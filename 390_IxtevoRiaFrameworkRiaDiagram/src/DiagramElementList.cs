@@ -86,8 +86,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram
         }
 
         /// <summary>
-        /// Forwards a contained list's change. Single-item changes pass through with their items,
-        /// but indexes are local to the contained list. Multi-item changes become Reset, since many
+        /// Forwards a contained list's change. Single-item changes pass through with their items;
+        /// a Move's indexes are shifted into the joined list. Multi-item changes become Reset, since many
         /// WPF views reject range actions.
         /// </summary>
         private void OnContainedCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
@@ -102,9 +102,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram
                         args = e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, e.NewItems) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
                         break;
                     case NotifyCollectionChangedAction.Move:
-                        // The indexes forwarded here are positions in the contained list, not in
-                        // this joined list.
-                        args = e.OldItems.Count == 1 && e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, e.NewItems, e.NewStartingIndex, e.OldStartingIndex) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
+                        // The indexes forwarded here are shifted by the counts of the lists before
+                        // the contained list, giving positions in this joined list.
+                        var moveOffset = _containedLists.TakeWhile(l => !ReferenceEquals(l, sender)).Sum(l => l.Count);
+                        args = e.OldItems.Count == 1 && e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Move, e.NewItems, e.NewStartingIndex + moveOffset, e.OldStartingIndex + moveOffset) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
                         break;
                     case NotifyCollectionChangedAction.Remove:
                         args = e.OldItems.Count == 1 ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
@@ -142,8 +143,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram
         #region ICollection Members
 
         /// <summary>
-        /// Copies from the item at joined position index until the target array is full. The array
-        /// length, not the list count, sets how many items are read.
+        /// Copies all items of the joined list into the target array, starting at array position
+        /// index.
         /// </summary>
         public void CopyTo(Array array, int index)
         {
@@ -151,6 +152,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram
             {
                 throw new ArgumentNullException("array");
             }
+
+            var offset = index;
+            var count = Count;
+            index = 0;
 
             // skip collections to the last index
             IList list = null;
@@ -173,13 +178,13 @@ namespace Ixtevo.RiaFramework.RiaDiagram
 
             // copy item from target index and go on copying adding items from
             // the container lists
-            for (int i = 0; i < array.Length; i++)
+            for (int i = 0; i < count; i++)
             {
-                array.SetValue(list[index], i);
+                array.SetValue(list[index], offset + i);
 
                 // Do not move to the next list if this is the last
                 // element to be copied
-                if (i != array.Length - 1)
+                if (i != count - 1)
                 {
                     index++;
                     if (index >= list.Count)
