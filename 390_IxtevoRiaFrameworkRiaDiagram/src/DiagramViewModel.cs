@@ -948,15 +948,18 @@ namespace Ixtevo.RiaFramework.RiaDiagram
       {
         // A node with no semantic element is always visible. Otherwise it needs list access on
         // that element.
-        n.IsVisible = n.SemanticElementId == null || (n.SemanticElementId.HasListAccessKind());
-        if (n.IsVisible)
+        if (!n.IsSubNode())
         {
-          visibleNodes.Add(n.EntityId.Id);
+          n.IsVisible = n.SemanticElementId == null || (n.SemanticElementId.HasListAccessKind());
+          if (n.IsVisible)
+          {
+            visibleNodes.Add(n.EntityId.Id);
+          }
         }
         foreach (GraphNodeViewModel subnode in n.GetSubNodes())
         {
           // IsVisible is true if its parent element is visible
-          subnode.IsVisible = n.IsVisible && (n.SemanticElementId == null || (n.SemanticElementId.HasListAccessKind()));
+          subnode.IsVisible = n.IsVisible && (subnode.SemanticElementId == null || (subnode.SemanticElementId.HasListAccessKind()));
           if (subnode.IsVisible)
           {
             visibleNodes.Add(subnode.EntityId.Id);
