@@ -219,8 +219,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram
         }
 
         var topmostSharedPart = TopmostSharedPart;
-        // The topmost shared part is owned directly by the edge.
-        return topmostSharedPart != null ? topmostSharedPart.ParentViewModel as GraphEdgeViewModel : null;
+        // The topmost part of the chain (a shared part, or else this part) is owned directly by the edge.
+        return (topmostSharedPart ?? (GraphEdgePartViewModel)this).ParentViewModel as GraphEdgeViewModel;
       }
     }
     #endregion Properties
@@ -258,12 +258,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram
     {
       sibling = null;
 
-      if (this is GraphEdgeViewModel || IsTopmostSharedPart)
+      if (this is GraphEdgeViewModel || IsTopmostSharedPart || PreviousSharedPart == null)
       {
         return false;
       }
 
-      // Not null here, since both the edge case and the topmost case have already returned.
+      // Not null here, since the edge case, the topmost case and a part owned by the edge have already returned.
       var sharedPart = PreviousSharedPart;
       var parts = sharedPart.FollowingSharedParts.Cast<GraphEdgePartViewModel>().Concat(sharedPart.UniqueParts.Cast<GraphEdgePartViewModel>());
       if (parts.Count() != 2)
