@@ -510,14 +510,20 @@ namespace Ixtevo.RiaFramework.RiaDiagram {
 		public bool HasEdgeBetween<TEdgeViewModelType>(GraphNodeViewModel targetOrSourceNode) where TEdgeViewModelType : GraphEdgeViewModel {
 			// 1) Store collection in a dictionary
 			// --> Use dictionary to get objects from in memory collection (not DB access!)
-			var dictionary = ParentDiagram.GetNodes().ToDictionary(n => n.EntityId.Id, n => n);
+			var dictionary = ParentDiagram.GetNodes().Where(n => n.EntityId != null).ToDictionary(n => n.EntityId.Id, n => n);
 			// 2) link/rsh
 			foreach (TEdgeViewModelType edge in ParentDiagram.GetEdges<TEdgeViewModelType>().ToList()) {
 				if (!edge.IsMultiEdge) {
 					// An unresolved id leaves the node null, and HasRshTo or HasRshFrom then
 					// return false for that edge.
-					dictionary.TryGetValue(edge.SourceNodeId.Id, out GraphNodeViewModel sourceNode);
-					dictionary.TryGetValue(edge.TargetNodeId.Id, out GraphNodeViewModel targetNode);
+					GraphNodeViewModel sourceNode = null;
+					GraphNodeViewModel targetNode = null;
+					if (edge.SourceNodeId != null) {
+						dictionary.TryGetValue(edge.SourceNodeId.Id, out sourceNode);
+					}
+					if (edge.TargetNodeId != null) {
+						dictionary.TryGetValue(edge.TargetNodeId.Id, out targetNode);
+					}
 					if (HasRshBetween(this, targetOrSourceNode, sourceNode, targetNode)) {
 						return true;
 					}
@@ -585,7 +591,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram {
 		}
 
 		private static bool HasRshSourceAndTargetNode(GraphEdgeViewModel link, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode) {
-			return link.GetSourceNode().SemanticElementId.EqualsIgnoreVersion(sourceNode.SemanticElementId) && link.GetTargetNode().SemanticElementId.EqualsIgnoreVersion(targetNode.SemanticElementId);
+			return link.GetSourceNode().SemanticElementId != null && link.GetSourceNode().SemanticElementId.EqualsIgnoreVersion(sourceNode.SemanticElementId) && link.GetTargetNode().SemanticElementId != null && link.GetTargetNode().SemanticElementId.EqualsIgnoreVersion(targetNode.SemanticElementId);
 		}
 
 		private static bool HasLinkSourceAndTargetNodeInversed(GraphEdgeViewModel link, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode) {
@@ -593,7 +599,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram {
 		}
 
 		private static bool HasRshSourceAndTargetNodeInversed(GraphEdgeViewModel link, GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode) {
-			return link.GetSourceNode().SemanticElementId.EqualsIgnoreVersion(targetNode.SemanticElementId) && link.GetTargetNode().SemanticElementId.EqualsIgnoreVersion(sourceNode.SemanticElementId);
+			return link.GetSourceNode().SemanticElementId != null && link.GetSourceNode().SemanticElementId.EqualsIgnoreVersion(targetNode.SemanticElementId) && link.GetTargetNode().SemanticElementId != null && link.GetTargetNode().SemanticElementId.EqualsIgnoreVersion(sourceNode.SemanticElementId);
 		}
 
 		private static bool HasRshBetween(GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode, GraphNodeViewModel rshSourceNode, GraphNodeViewModel rshTargetNode) {
@@ -608,11 +614,11 @@ namespace Ixtevo.RiaFramework.RiaDiagram {
 				return false;
 			}
 			// A node-id match is tried first. If it fails, the semantic elements are compared.
-			// This second test needs both SemanticElementIds to be non-null on the source side.
+			// Nodes without a semantic element never match in this second test.
 			if (sourceNode.EntityId.EqualsIgnoreVersion(rshSourceNode.EntityId) && targetNode.EntityId.EqualsIgnoreVersion(rshTargetNode.EntityId)) {
 				return true;
 			}
-			return sourceNode.SemanticElementId.EqualsIgnoreVersion(rshSourceNode.SemanticElementId) && targetNode.SemanticElementId.EqualsIgnoreVersion(rshTargetNode.SemanticElementId);
+			return sourceNode.SemanticElementId != null && sourceNode.SemanticElementId.EqualsIgnoreVersion(rshSourceNode.SemanticElementId) && targetNode.SemanticElementId != null && targetNode.SemanticElementId.EqualsIgnoreVersion(rshTargetNode.SemanticElementId);
 		}
 
 		private static bool HasRshFrom(GraphNodeViewModel sourceNode, GraphNodeViewModel targetNode, GraphNodeViewModel rshSourceNode, GraphNodeViewModel rshTargetNode) {
@@ -622,7 +628,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram {
 			if (sourceNode.EntityId.EqualsIgnoreVersion(rshTargetNode.EntityId) && targetNode.EntityId.EqualsIgnoreVersion(rshSourceNode.EntityId)) {
 				return true;
 			}
-			return sourceNode.SemanticElementId.EqualsIgnoreVersion(rshTargetNode.SemanticElementId) && targetNode.SemanticElementId.EqualsIgnoreVersion(rshSourceNode.SemanticElementId);
+			return sourceNode.SemanticElementId != null && sourceNode.SemanticElementId.EqualsIgnoreVersion(rshTargetNode.SemanticElementId) && targetNode.SemanticElementId != null && targetNode.SemanticElementId.EqualsIgnoreVersion(rshSourceNode.SemanticElementId);
 		}
 
 		public virtual void SetSubNodeOffsetPosition(DirectedSemanticPoint directedSemanticPoint) {
