@@ -323,9 +323,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                         ViewModelService.CursorService.ResetOverrideCursor();
                         ErrorProvider.Instance.AddError(e);
                     }
-                    catch
+                    catch (Exception e)
                     {
                         ViewModelService.CursorService.ResetOverrideCursor();
+                        ErrorProvider.Instance.AddError(e);
                     }
                     
                     finally
