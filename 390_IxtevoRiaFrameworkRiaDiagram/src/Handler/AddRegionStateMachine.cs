@@ -349,12 +349,12 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
             bool isResized = false;
 
-            // If either side is too small, both sides are reset to the minimum, not just the short
-            // one.
+            // If either side is too small, only that side is raised to the minimum; the other
+            // side keeps its size.
             if (_selectRectangle.Height < RegionViewModel.MinHeight || _selectRectangle.Width < RegionViewModel.MinWidth)
             {
-                _selectRectangle.Width = RegionViewModel.MinWidth;
-                _selectRectangle.Height = RegionViewModel.MinHeight;
+                _selectRectangle.Width = (RegionViewModel.MinWidth > _selectRectangle.Width) ? RegionViewModel.MinWidth : _selectRectangle.Width;
+                _selectRectangle.Height = (RegionViewModel.MinHeight > _selectRectangle.Height) ? RegionViewModel.MinHeight : _selectRectangle.Height;
                 isResized = true;
             }
             //Überprüfe nur bei unserer Größenoption (MinWidth/MinHeight).
