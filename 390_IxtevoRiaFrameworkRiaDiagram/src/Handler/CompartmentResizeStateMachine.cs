@@ -324,6 +324,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         this.IsActive = false;
         _virtualDelta = 0;
         ViewModel viewModel = this._nodeViewModel;
+        _isReady = false;
         PersistDiagramElements(viewModel);
       }
 
@@ -333,11 +334,16 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     }
     public void PersistDiagramElements(ViewModel contextViewModel)
     {
-      // Busy cursor during the save; an exception in the update leaves the override in place
-      // because there is no finally.
+      // Busy cursor during the save; the override is reset even if the update throws.
       ViewModelService.CursorService.StronglyOverrideCursor(CursorState.NoModification, contextViewModel.GetType());
-      ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel);
-      ViewModelService.CursorService.ResetOverrideCursor();
+      try
+      {
+        ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel);
+      }
+      finally
+      {
+        ViewModelService.CursorService.ResetOverrideCursor();
+      }
     }
     #endregion
   }
