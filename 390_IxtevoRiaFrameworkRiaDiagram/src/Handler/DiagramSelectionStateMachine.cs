@@ -225,11 +225,14 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     {
       if (_diagram.SelectRectangle.Contains(sharedPart.ForkWaypoint, true))
       {
-        // A new pseudo node is made on every hit, so Contains checks elsewhere do not stop
-        // repeats.
-        var pseudoNode = new MultiEdgePseudoNode(sharedPart);
-        _diagram.SelectedElements.Add(pseudoNode);
-        pseudoNode.IsSelected = true;
+        // A pseudo node is added only when the selection holds none for this shared part yet,
+        // so a repeated rectangle does not add the fork point twice.
+        if (!_diagram.SelectedElements.OfType<MultiEdgePseudoNode>().Any(pn => pn.ParentSharedPart == sharedPart))
+        {
+          var pseudoNode = new MultiEdgePseudoNode(sharedPart);
+          _diagram.SelectedElements.Add(pseudoNode);
+          pseudoNode.IsSelected = true;
+        }
       }
       foreach (var part in sharedPart.FollowingSharedParts)
       {
