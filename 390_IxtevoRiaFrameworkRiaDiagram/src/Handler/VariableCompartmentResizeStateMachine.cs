@@ -212,11 +212,18 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                         }
                     }
 
-                    // The compartment below the divider gains exactly what was taken from above.
+                    // The nearest visible compartment below the divider gains exactly what was taken from above.
                     // Any movement that could not be absorbed is left out.
                     if ((deltaForNextCompartment - rest) != 0)
                     {
-                        compartmentHeights[SliderIndex + 1] = compartmentHeights[SliderIndex + 1] + (deltaForNextCompartment - rest);
+                        for (int i = SliderIndex + 1; i < compartmentViewModels.Count; i++)
+                        {
+                            if (compartmentViewModels[i].IsVisible == true)
+                            {
+                                compartmentHeights[i] = compartmentHeights[i] + (deltaForNextCompartment - rest);
+                                break;
+                            }
+                        }
                     }
                 }
             }
