@@ -167,7 +167,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram
             if (ParentViewModel is LaneViewModel)
             {
                var upStairs = (ParentViewModel as LaneViewModel).PreviousSiblingLanesRecursiveUpStairs;
-               return PreviousSiblingLanes.Concat(upStairs);
+               return upStairs == null ? null : PreviousSiblingLanes.Concat(upStairs);
             }
             return null;
          }
@@ -208,7 +208,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram
             if (ParentViewModel is LaneViewModel)
             {
                var upStairs = (ParentViewModel as LaneViewModel).FollowingSiblingLanesRecursiveUpStairs;
-               return FollowingSiblingLanes.Concat(upStairs);
+               return upStairs == null ? null : FollowingSiblingLanes.Concat(upStairs);
             }
             return null;
          }
