@@ -90,7 +90,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram
 		/// <summary>
 		/// Returns the array index of the waypoint returned by the ForkWaypoint property.
 		/// </summary>
-		public int ForkIndex => Edge.CurrentEdgeJoinKind == EdgeJoinKind.Source
+		public int ForkIndex => Edge != null &&
+			(IsTemporary ? Edge.TmpEdgeJoinKind : Edge.CurrentEdgeJoinKind) == EdgeJoinKind.Source
 			? WaypointsAsArray.Length - 1
 			: 0;
 
