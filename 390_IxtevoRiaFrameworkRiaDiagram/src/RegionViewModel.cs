@@ -939,7 +939,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram
                         }
                     }
                 }
-                else
+                else if (cumulativeLanesAndRegions.Count == 0)
                 {
                     cumulativeLanesAndRegions.Add(this);
                 }
