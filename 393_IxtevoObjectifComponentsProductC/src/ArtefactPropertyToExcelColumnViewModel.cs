@@ -125,6 +125,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         public void RemoveItemFromExistingValueMappings(PropertyValueToExcelValueMappingViewModel item)
         {
             _existingValueMappings.Remove(item);
+            UpdateConfigurationStatus();
+            ValidateArePropertyValuesNotMapped();
+            NotifyConfigurationChanged();
         }
 
         #endregion // ExistingValueMappings Property
