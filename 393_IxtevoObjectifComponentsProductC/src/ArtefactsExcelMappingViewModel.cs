@@ -709,7 +709,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         {
             get
             {
-                return (base.IsValid && HasInvalidConfiguration);
+                return (base.IsValid && !HasInvalidConfiguration);
             }
         }
 
