@@ -66,9 +66,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 			ConversationData conversation;
 			try
 			{
-				// The conversation is opened read-only, so the Update branch in the worker is not
-				// taken here and the import runs as one synchronous call.
-				conversation = ViewModelService.StartConversation(ConversationMode.ReadOnly);
+				// The conversation is opened read-write, so the worker takes the asynchronous
+				// ReadWrite branch and the import can be committed afterwards.
+				conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
 				var bw = new BackgroundWorker { WorkerSupportsCancellation = true };
 				bw.DoWork += (s, e) => this.ExecuteDispatched(contextViewModel, conversation, e);
 				bw.RunWorkerCompleted += (s, e) => ExecuteDispatchedCompleted(contextViewModel, conversation, e);
