@@ -32,12 +32,16 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 			{
                 var ownerViewModel = new EntityContextViewModel();
 		        ownerViewModel.Init(contextViewModel.OwnerEntityId, null);
-                UploadService.UploadFromFileSystem(
+                var uploaded = UploadService.UploadFromFileSystem(
 		            ownerViewModel,
 		            new List<string> { contextViewModel.LocalPath },
 		            contextViewModel.Recursive,
 		            contextViewModel.EmptyDirectories,
 		            contextViewModel.CreateRootDirectory);
+                if (!uploaded)
+                {
+                    return null;
+                }
 			}
 			catch (Exception ex)
 			{
@@ -66,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
 		{
 		    var newDialogViewModel = SaveDialogAndInitNew(contextViewModel);
 
-		    // The upload failed and was already reported, so the window and factory entry stay
+		    // The upload did not complete, so the window and factory entry stay
 		    // unchanged.
 		    if (newDialogViewModel == null)
             {
