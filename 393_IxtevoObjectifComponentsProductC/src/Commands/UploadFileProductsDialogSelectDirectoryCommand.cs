@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                 // The directory keeps both the selected entity id and its owner id.
                 directory.Init(dialogModel.SelectedElement.EntityId, dialogModel.SelectedElement.OwnerEntityId);
 
-                var dynProperty = contextViewModel.GetType().GetProperty("Name");
+                var dynProperty = dialogModel.SelectedElement.GetType().GetProperty("Name");
                 directory.SetName(dynProperty.GetValue(dialogModel.SelectedElement, null).ToString());
                 // This command adds the directory without a duplicate check or a count limit,
                 // unlike the per-view selection commands.
