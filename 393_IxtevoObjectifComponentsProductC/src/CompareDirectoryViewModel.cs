@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
                     }
 
                     // Files with no create, remove or change flag keep their current value.
-                    if (file.IsCreated || file.HasChanges)
+                    if (file.IsCreated || file.IsRemoved || file.HasChanges)
                     {
                         file.IsSelectedThreeState = IsSelectedThreeState;
                     }
