@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             this.StereoTypeHierarchy = data.StereoTypeHierarchy;
             // Changes is copied before IsLockedByCurrentUser, so the
             // NotModifiedCheckedOutByCurrentUser event may fire while the lock value is still the
-            // old one, and no new event fires when the lock value changes.
+            // old one; another event fires when the lock value changes.
             this.Changes = data.Changes;
             this.IsCreated = data.IsCreated;
             this.IsRemoved = data.IsRemoved;
@@ -437,8 +437,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
         public bool NotModifiedCheckedOutByCurrentUser
         {
-            // True for a file the current user has checked out but not modified; this updates only
-            // when Changes fires, not when the lock flag changes.
+            // True for a file the current user has checked out but not modified; this updates
+            // when Changes fires and when the lock flag changes.
             get { return !HasChanges && IsLockedByCurrentUser; }
         }
 
@@ -610,6 +610,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
                     _isLockedByCurrentUser = value;
                     Validate();
                     FirePropertyChanged("IsLockedByCurrentUser");
+                    FirePropertyChanged("NotModifiedCheckedOutByCurrentUser");
+                    FirePropertyChanged("IsLocked");
                 }
             }
         }
