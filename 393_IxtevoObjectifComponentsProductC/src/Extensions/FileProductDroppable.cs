@@ -43,9 +43,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Extensio
                 return false;
             }
 
-            // targetViewModel.EntityId is dereferenced without a null check here and at the copy
-            // case, unlike the directory checks below.
-            if (targetViewModel.EntityId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity" && dropType == DragDropType.Move)
+            // targetViewModel.EntityId is checked for null here, as in the directory checks below.
+            if (targetViewModel.EntityId != null && targetViewModel.EntityId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity" && dropType == DragDropType.Move)
             {
                 return DragDropElementExtensions.HasFunctionScopeRightToCreateActivityPort();
             }
@@ -117,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Extensio
 
             // Dropping a file product on an activity creates a port and also requires Create
             // access.
-            if (dragViewModel.IsViewModel(FileProductModelName) && targetViewModel.EntityId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")
+            if (dragViewModel.IsViewModel(FileProductModelName) && targetViewModel.EntityId != null && targetViewModel.EntityId.EntityTypeId == "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")
             {
                 return AccessKind.Create;
             }
