@@ -222,6 +222,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             var result = new ObservableCompositeList();
             result.AddList(AdditionalChildren);
             _subElements = result;
+            FirePropertyChanged(nameof(SubElements));
         }
 
         public TreeViewSortCriteria SubElementsSortCriteria
