@@ -259,10 +259,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             }
             set
             {
-                // Recursive is taken from the mode held before the new value is stored. Download
+                // Recursive is taken from the mode being set. Download
                 // mode gives RecursiveDownload and check-out mode gives RecursiveCheckOut. This
                 // runs even when the value is unchanged.
-                Recursive = ((!_isCheckOutDialog) ? RecursiveDownload : RecursiveCheckOut);
+                Recursive = ((!value) ? RecursiveDownload : RecursiveCheckOut);
                 if (_isCheckOutDialog != value)
                 {
                     _isCheckOutDialog = value;
