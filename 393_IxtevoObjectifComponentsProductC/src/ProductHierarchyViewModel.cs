@@ -143,7 +143,11 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
                 }
                 else
                 {
-                    // Throws if AdditionalValues was never set, because the dictionary is null.
+                    // Creates the dictionary if AdditionalValues was never set.
+                    if (_additionalValues == null)
+                    {
+                        _additionalValues = new Dictionary<string, object>();
+                    }
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
                 }
