@@ -71,8 +71,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 
                 var commitConversation = DownloadService.DownloadDirectory(directoryProductId, dialogModel.LocalPath, dialogModel.Recursive, dialogModel.EmptyDirectories, false, dialogModel.UseWorkingFolders, conversation);
 
-                // When the download reports false, the conversation is neither committed nor
-                // rolled back and stays registered in ProductConversationService.
+                // The download reports false only when the user cancelled, after DownloadService
+                // has already rolled the conversation back (HandleUserCancel).
                 if (commitConversation)
                 {
                     ProductConversationService.CommitProductConversation(conversation);
