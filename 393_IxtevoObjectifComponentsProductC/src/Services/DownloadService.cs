@@ -790,7 +790,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			{
 				return GetQueryDirectoryProduct(
 					queryDirectoryProduct.QueryDirectoryProducts.First(
-						dir => dir.Name == splittedString[1])
+						dir => dir.Name.Split('\\').Last() == splittedString[1])
 					, relativeFileName.Substring(splittedString[1].Length + 1));
 			}
 
