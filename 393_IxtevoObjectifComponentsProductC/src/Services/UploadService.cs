@@ -1593,6 +1593,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             {
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Canceled"));
                 OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationService.BuildMessage("DirectoryImportService_MergeDirectories_CanceledByUser"));
+                throw;
             }
             catch (Exception)
             {
