@@ -167,10 +167,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         }
 
         /// <summary>
-        /// Throws NullReferenceException when StereoTypeId is null, unlike the pattern command,
-        /// which returns an empty string.
+        /// Returns an empty string when StereoTypeId is null, like the pattern command.
         /// </summary>
-        public string RequiredStereoTypeId => StereoTypeId.Id;
+        public string RequiredStereoTypeId => StereoTypeId?.Id ?? string.Empty;
 
         public EntityId StereoTypeId
         {
