@@ -381,9 +381,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         public bool IsTopLevelCommandInContextMenu => true;
 
         /// <summary>
-        /// This throws NullReferenceException when StereoTypeId is null. It relies on the cached
-        /// view data always supplying a stereotype.
+        /// This returns null when StereoTypeId is null, that is, when the cached view data
+        /// supplies no stereotype.
         /// </summary>
-        public string RequiredStereoTypeId => this.StereoTypeId.Id;
+        public string RequiredStereoTypeId => this.StereoTypeId?.Id;
     }
 }
