@@ -49,8 +49,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         public override IEnumerable<ViewModel> ProcessSelection(ViewGroupCommandItemViewModel contextViewModel, SelectViewGroupCommandItemContextElementDialogModel dialogModel)
         {
             var selectedElement = dialogModel.SelectedElement;
-            // A null selection clears the element and four of the command lists. The extension and
-            // AI assistant lists are left as they were in this branch.
+            // A null selection clears the element and all six command lists.
             if (selectedElement == null)
             {
                 contextViewModel.CommandContextElementId = null;
@@ -59,6 +58,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
                 contextViewModel.AvailableCreateWithFormViewGroupCommandCommands = new List<KeyValuePair<string, ConfigurableCommandInfo>>();
                 contextViewModel.AvailableDynamicHierarchicalQueryCommands = new List<KeyValuePair<string, ConfigurableCommandInfo>>();
                 contextViewModel.AvailableDynamicDocumentTemplateCommands = new List<KeyValuePair<string, ConfigurableCommandInfo>>();
+                contextViewModel.AvailableExtensionCommands = new List<KeyValuePair<string, ConfigurableCommandInfo>>();
+                contextViewModel.AvailableConfigurableAiAssistantCommands = new List<KeyValuePair<string, ConfigurableCommandInfo>>();
                 return null;
             }
 
