@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
       // The lookup runs against the pane's content, not the pane view model itself.
       ViewModel vm = contextViewModel.Content;
-      EntityId entityId = GetGotoEntityId(contextViewModel);
+      EntityId entityId = GetGotoEntityId(vm);
       // Panes with no resolvable entity, such as excluded types or no content, do nothing.
       if (entityId == null)
         return;
@@ -49,9 +49,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
     public override bool CanExecute(WorkspacePaneContentViewModel contextViewModel)
     {
-      // The type check runs before the base access check, so excluded entity types disable the
-      // command regardless of rights.
-      if (!CanShowGotoDefinition(contextViewModel))
+      // The type check runs on the pane's content before the base access check, so excluded
+      // entity types disable the command regardless of rights.
+      if (!CanShowGotoDefinition(contextViewModel?.Content))
         return false;
 
       return base.CanExecute(contextViewModel);
