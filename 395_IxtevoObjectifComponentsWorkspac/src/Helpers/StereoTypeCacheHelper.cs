@@ -18,15 +18,15 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
         private const string ArtifactRelationshipStereoTypeName = "ArtifactRelationship";
 
         /// <summary>
-        /// Walks every child hierarchy under each root id; each top-level child starts with no
-        /// inherited icon, so one without its own icon ends up with null.
+        /// Walks every child hierarchy under each root id; each top-level child inherits the given
+        /// icon, so one without its own icon ends up with that icon.
         /// </summary>
         internal static void UpdateIconInStereoTypeHierarchies(ReadOnlyObservableCollection<CachedStereoTypeViewModel> stereoTypeCache,
                                                                IList<EntityId> rootStereoTypeIds, byte[] icon = null)
         {
             foreach (EntityId parentEntityId in rootStereoTypeIds)
             {
-                UpdateStereoTypeIcons(stereoTypeCache, parentEntityId, null);
+                UpdateStereoTypeIcons(stereoTypeCache, parentEntityId, icon);
             }
         }
 
