@@ -92,8 +92,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
         }
 
         /// <summary>
-        /// Only some fields are written back. LastProfileId and DefaultPreviousLayout keep whatever
-        /// the view data already held.
+        /// Every field, including LastProfileId and DefaultPreviousLayout, is written back to the
+        /// view data.
         /// </summary>
         protected override void CopyToViewData(ViewData viewData) {
             var theViewData = (OrganizationSettingsViewData)viewData;
@@ -102,6 +102,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
             theViewData.OrganizationId = OrganizationId;
             theViewData.DefaultLayout = DefaultLayout;
             theViewData.LastAccessDate = LastAccessDate;
+            theViewData.LastProfileId = LastProfileId;
+            theViewData.DefaultPreviousLayout = DefaultPreviousLayout;
         }
         /// <summary>
         /// LastProfileId is observed, so a change to that profile entity triggers a refresh.
