@@ -119,6 +119,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             var typedViewData = (ProfileSettingsViewData)viewData;
             typedViewData.ProfileId = ProfileId;
             typedViewData.Layout = Layout;
+            typedViewData.PreviousLayout = PreviousLayout;
         }
 
         #endregion
