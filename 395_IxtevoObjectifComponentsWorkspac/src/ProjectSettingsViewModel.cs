@@ -252,6 +252,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             typedViewData.ProjectId = ProjectId;
             typedViewData.LastProfileId = LastProfileId;
             typedViewData.DefaultLayout = DefaultLayout;
+            typedViewData.DefaultPreviousLayout = DefaultPreviousLayout;
+            typedViewData.CustomColor = CustomColor;
             typedViewData.LastAccessDate = LastAccessDate;
             typedViewData.ShowNavigationBarWhenOpeningProject = ShowNavigationBarWhenOpeningProject;
             typedViewData.DontLoadLayoutSettingsWhenOpeningProject = DontLoadLayoutSettingsWhenOpeningProject;
