@@ -264,7 +264,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 
             // The selection can only be resolved when the parent is a stereotype property type of
             // enumeration type with a loaded enumeration view; otherwise
-            // SelectedEnumPropertyValueViewModel keeps its previous value.
+            // SelectedEnumPropertyValueViewModel keeps its previous value, unless the id is null,
+            // which clears it.
+            if (ValueAsEnumValueId == null)
+            {
+                SelectedEnumPropertyValueViewModel = null;
+            }
+
             if (ParentViewModel is StereoTypePropertyTypeViewModel)
             {
                 var stpvm = (StereoTypePropertyTypeViewModel)ParentViewModel;
