@@ -203,12 +203,12 @@ public static class WorkspacePaneService
             {
                 var newPaneContent = targetPane.CreatePaneContent(paneContent.Content);
                 ViewModelCache.CacheViewModel(newPaneContent);
-                movedPaneContent = newPaneContent;
+                movedPaneContent = paneContent.InstanceId == paneContentToMove.InstanceId ? newPaneContent : movedPaneContent;
             }
             else
             {
                 targetPane.AddPaneContentAsChild(paneContent);
-                movedPaneContent = paneContent;
+                movedPaneContent = paneContent.InstanceId == paneContentToMove.InstanceId ? paneContent : movedPaneContent;
             }
         }
 
@@ -221,7 +221,7 @@ public static class WorkspacePaneService
 
             if (createNewPaneContent)
             {
-                WorkspacePaneContentViewModel newPaneContent = targetPane.CreatePaneContent(paneContentToMove);
+                WorkspacePaneContentViewModel newPaneContent = targetPane.CreatePaneContent(paneContentToMove.Content);
                 ViewModelCache.CacheViewModel(newPaneContent);
                 movedPaneContent = newPaneContent;
 
@@ -426,7 +426,7 @@ public static class WorkspacePaneService
             return paneViewModel;
         }
 
-        WorkspacePaneViewModel? childPane = getFirstPane ? paneViewModel.WorkspacePanes.Where(pane => validTargetPaneKinds.Contains(pane.PaneKind)).OrderBy(pane => pane.Position).First() : paneViewModel.WorkspacePanes.Where(pane => validTargetPaneKinds.Contains(pane.PaneKind)).OrderBy(pane => pane.Position).Last();
+        WorkspacePaneViewModel? childPane = getFirstPane ? paneViewModel.WorkspacePanes.Where(pane => validTargetPaneKinds.Contains(pane.PaneKind)).OrderBy(pane => pane.Position).FirstOrDefault() : paneViewModel.WorkspacePanes.Where(pane => validTargetPaneKinds.Contains(pane.PaneKind)).OrderBy(pane => pane.Position).LastOrDefault();
 
         if (childPane == null)
         {
