@@ -645,8 +645,9 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 				stereoTypeDetailViewData.AvailableHierarchicalQueries);
 			
 			// Removed query view models from an earlier edit session must not be restored into
-			// freshly loaded data. The removed document template map is not cleared here.
+			// freshly loaded data. The removed document template map is cleared as well.
 			_removedHierarchicalQueryViewModels.Clear();
+			_removedDocumentTemplateViewModels.Clear();
 
 			// ex ViewDataLoaded
 			IsReadOnly = !HasWriteAccessKind;
@@ -929,11 +930,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 		/// </summary>
 		private void OnLayoutFileContentChanged(string fileName)
 		{
-			if (LayoutStaticProperty.IsValid)
+			var layoutStaticProperty = LayoutStaticProperty;
+			if (layoutStaticProperty != null && layoutStaticProperty.IsValid)
 			{
 				try
 				{
-					LayoutStaticProperty.ValueAsString = File.ReadAllText(fileName, System.Text.Encoding.UTF8);
+					layoutStaticProperty.ValueAsString = File.ReadAllText(fileName, System.Text.Encoding.UTF8);
 				}
 				catch
 				{
