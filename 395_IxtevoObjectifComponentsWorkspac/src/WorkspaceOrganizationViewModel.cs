@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         public bool IsShowCommandAvailable(IViewModelCommand commandToCheck, string commandGroupName)
         {
             // Commands that not allowed in functional scope.
-            if (!IsCommandAvailableInFunctionalScopes(commandGroupName, EntityId.StereoTypeId))
+            if (!IsCommandAvailableInFunctionalScopes(commandToCheck.Name, EntityId.StereoTypeId))
             {
                 return false;
             }
