@@ -315,7 +315,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         /// <summary>
         /// position may equal Count and must not be negative. Values outside that range, or content
         /// that is not in this pane, are ignored without error. ObservableCollection.Move treats
-        /// position as the index after the item is removed, so position == Count makes Move throw.
+        /// position as the index after the item is removed, so position == Count moves to the end.
         /// </summary>
         public void MovePaneContent(WorkspacePaneContentViewModel paneContentViewModel, int position)
         {
@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
                 return;
             }
 
-            _workspacePaneContents.Move(oldIndex, position);
+            _workspacePaneContents.Move(oldIndex, Math.Min(position, _workspacePaneContents.Count - 1));
         }
 
         private void ValidateSplitterOrientation()
