@@ -122,6 +122,28 @@ namespace CoreServices.Tests
             }
         }
 
+        // A package dropped onto a package below its own child would own itself in a circle.
+        [DatabaseFact]
+        public void APackageIsNotMovedIntoAPackageBelowItsChild()
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Apollo", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)) };
+                session.Save(project);
+                var stereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(IPackage));
+                var top = new IPackage { Name = "Top", StereoType = stereoType, Owner = project };
+                session.Save(top);
+                var child = new IPackage { Name = "Child", StereoType = stereoType, Owner = top };
+                session.Save(child);
+                var grandchild = new IPackage { Name = "Grandchild", StereoType = stereoType, Owner = child };
+                session.Save(grandchild);
+
+                Assert.False(DragDropService.IsValidParent(session, grandchild, top, true, out var error));
+                Assert.StartsWith("_MESSAGE_|DragDropService_Exception_ParentIsInChildHierarchy|", error);
+            }
+        }
+
         [Fact]
         public void HtmlAnswerBecomesPlainText()
         {
