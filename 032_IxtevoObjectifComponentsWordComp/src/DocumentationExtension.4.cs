@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
             }
             if (property.PropertyType.Type == PropertyTypeType.PTT_ENUMPROPERTY)
             {
-                return property.ValueAsEnumValue.Name;
+                return property.ValueAsEnumValue?.Name;
             }
             if (property.PropertyType.Type == PropertyTypeType.PTT_DATEPROPERTY)
             {

@@ -585,9 +585,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return propertyRevision.ValueAsBool;
                 case PropertyTypeType.PTT_ENUMPROPERTY:
-                    // Assumes an enum property always has an enum value set; a null value here
-                    // would throw.
-                    return propertyRevision.ValueAsEnumValue.Name;
+                    // An unset enum value reads as null.
+                    return propertyRevision.ValueAsEnumValue?.Name;
                 case PropertyTypeType.PTT_NUMERICPROPERTY:
                 case PropertyTypeType.Hierarchical:
                     return propertyRevision.ValueAsLong;

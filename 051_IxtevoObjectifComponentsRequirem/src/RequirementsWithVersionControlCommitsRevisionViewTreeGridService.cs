@@ -382,7 +382,7 @@ private RequirementsWithVersionControlCommitsRevisionViewData CreateVersionContr
                 case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return propertyRevision.ValueAsBool;
                 case PropertyTypeType.PTT_ENUMPROPERTY:
-                    return propertyRevision.ValueAsEnumValue.Name;
+                    return propertyRevision.ValueAsEnumValue?.Name;
                 case PropertyTypeType.Types:
                 case PropertyTypeType.InternalRefHierarchyId:
                     return propertyRevision.ValueAsLong;

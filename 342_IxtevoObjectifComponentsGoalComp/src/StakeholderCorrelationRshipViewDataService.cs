@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         {
             var result = string.Empty;
             var roleProperty = sourceEntity.AllProperties.FirstOrDefault(cur => cur.PropertyType.Name == "Role");
-            if (roleProperty != null)
+            if (roleProperty != null && roleProperty.ValueAsEnumValue != null)
             {
                 result = roleProperty.ValueAsEnumValue.Name;
             }
