@@ -85,6 +85,25 @@ namespace CoreServices.Tests
             Assert.Null(resolver.GetPropertyValue(element, "Effort", PropertyTypeKind.Number));
         }
 
+        [DatabaseFact]
+        public void AnEnumPropertyWithoutAValueReadsAsNone()
+        {
+            var element = new IElement { Owner = new Project() };
+            new IProperty { PropertyType = new IPropertyType { Name = "Priority", Type = PropertyTypeType.PTT_ENUMPROPERTY }, Parent = element };
+
+            Assert.True(PropertyReader.TryGetPropertyValue(new RiaSession(new SessionInfo()), element, "Priority", out object priority));
+            Assert.Null(priority);
+        }
+
+        // The general settings store a region's culture by its full name.
+        [DatabaseFact]
+        public void AProjectInAnEnglishRegionHasTheEnglishCulture()
+        {
+            var project = new Project { GeographicalRegion = new GeographicalRegion { Culture = "en-US" } };
+
+            Assert.Equal("en-US", LanguageService.GetContextCulture(new RiaSession(new SessionInfo()), project));
+        }
+
         // The sort service orders the view groups of a view group (its embedded sort
         // configuration): C, dropped above A, takes A's place and A and B move down one.
         [DatabaseFact]
