@@ -1,8 +1,11 @@
 namespace ComponentServices.Tests
 {
+    using System.Collections.Generic;
+
     using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
     using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesInterface.DataTransfer;
     using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices;
+    using Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveServicesServices.ConfigurableAiAssistants;
 
     using Xunit;
 
@@ -31,6 +34,16 @@ namespace ComponentServices.Tests
             var content = new AiAssistantRequestContent { ApiKey = "k3y-0f-the-service", ChainOfThoughts = new string[0] };
 
             Assert.DoesNotContain("k3y-0f-the-service", content.ToString());
+        }
+
+        [Fact]
+        public void APromptTakesAProjectWithoutDescriptionAndADollarSignAsPlainText()
+        {
+            var variables = new Dictionary<string, string> { { "{$project.Name}", "Costs $0" }, { "{$project.Description}", null } };
+
+            var prompt = new DeriveElementsFromElementAssistant().ReplaceVariables("Project '{$project.Name}': '{$project.Description}'", variables);
+
+            Assert.Equal("Project 'Costs $0': ''", prompt);
         }
     }
 }
