@@ -49,6 +49,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
 
       AttachToCollectionChanged(list);
 
+      FirePropertyChanged("Count");
+
       // A Reset is raised because the new items land in the middle of the composite index range,
       // which a single Add event cannot describe.
       EmitReset();
@@ -68,6 +70,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
       // List.Remove drops only the first occurrence; a list added twice keeps one copy and, after
       // this detach, one remaining subscription.
       _containedLists.Remove(list);
+
+      FirePropertyChanged("Count");
 
       EmitReset();
     }
@@ -124,9 +128,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
             break;
           case NotifyCollectionChangedAction.Move:
             // Move shifts the contained list's indices by the item count of the lists in front of
-            // it, giving the composite index.
+            // it, giving the composite index; with a sort function the order differs, so a Reset is
+            // raised instead.
             var offset = _containedLists.TakeWhile(list => !ReferenceEquals(list, sender)).Sum(list => list.Count);
-            args = e.OldItems.Count == 1 && e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.NewStartingIndex + offset, e.OldStartingIndex + offset) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
+            args = _sortFunction == null && e.OldItems.Count == 1 && e.NewItems.Count == 1 ? new NotifyCollectionChangedEventArgs(e.Action, e.NewItems, e.NewStartingIndex + offset, e.OldStartingIndex + offset) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
             break;
           case NotifyCollectionChangedAction.Remove:
             args = e.OldItems.Count == 1 ? new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, e.OldItems) : new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset);
