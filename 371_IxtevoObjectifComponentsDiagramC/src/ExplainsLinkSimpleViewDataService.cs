@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices
 				entity = new ExplainsLink(session);
 				entity.Instance.Parent = owner;
 			}
-			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
+			else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				// A wrapper that matched none of the diagram names above is unwrapped to its
 				// domain instance and passed through again, so it ends up in the IElement branch
