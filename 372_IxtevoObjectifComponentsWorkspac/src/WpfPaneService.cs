@@ -1164,7 +1164,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
                     DetachContentFromContentPane(control);
 
                     targetPane = new ContentPane() { Content = control };
-                    targetPane.DataContext = control.DataContext;
+                    targetPane.DataContext = control?.DataContext;
 
                     // A revision header is used only when a real revisionDate was passed. The
                     // overloads without a date pass new DateTime(), which equals
