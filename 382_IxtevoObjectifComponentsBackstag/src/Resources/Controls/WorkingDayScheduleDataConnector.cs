@@ -362,6 +362,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
                 newAppointment.End = date.Date.AddHours(timeInterval.EndTime.Hour);
                 newAppointment.End = newAppointment.End.AddMinutes(timeInterval.EndTime.Minute);
+                // An interval that ends after its start but at an earlier time of day, such as at
+                // midnight, ends on the following day.
+                if (newAppointment.End <= newAppointment.Start && timeInterval.EndTime > timeInterval.StartTime)
+                {
+                    newAppointment.End = newAppointment.End.AddDays(1);
+                }
                 var parentWorkingDay = (WorkingDayViewModel)timeInterval.ParentViewModel;
                 newAppointment.Subject = parentWorkingDay.ShortDescription;
 
@@ -976,7 +982,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                         appointment.Start = (appointment.Start.Date + timeInterval.StartTime.TimeOfDay);
                         break;
                     case "EndTime":
-                        appointment.End = (appointment.End.Date + timeInterval.EndTime.TimeOfDay);
+                        // The end is placed on the appointment's own start date, or on the day after
+                        // when the interval ends after its start but at an earlier time of day.
+                        appointment.End = (appointment.Start.Date + timeInterval.EndTime.TimeOfDay);
+                        if (appointment.End <= appointment.Start && timeInterval.EndTime > timeInterval.StartTime)
+                        {
+                            appointment.End = appointment.End.AddDays(1);
+                        }
                         break;
                 }
             }
