@@ -149,9 +149,14 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
                 contextViewModel,
                 allBuilderInformation);
 
+            if (nodeContextDialogViewModel == null)
+            {
+                return null;
+            }
+
             // Set by reflection because the dialog type is only known as ViewModel. Dialogs
-            // without a public DiagramViewModel property are skipped silently. The call has no
-            // null check, so a null dialog would throw here, before Execute's null test.
+            // without a public DiagramViewModel property are skipped silently. A null dialog is
+            // returned before this point, for Execute's null test.
             this.SetDiagramPropertyOnDialog(diagramViewModel, nodeContextDialogViewModel);
 
             return nodeContextDialogViewModel;
