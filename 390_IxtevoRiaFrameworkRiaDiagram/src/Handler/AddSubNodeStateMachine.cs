@@ -171,8 +171,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			{
 				ErrorProvider.Instance.AddError(exception);
 			}
-			catch
-			{ }
+			catch (Exception exception)
+			{
+				ErrorProvider.Instance.AddError(exception);
+			}
 			finally
 			{
 				// delete temp node in any case (avoid garbage)
@@ -593,9 +595,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					ViewModelService.CursorService.ResetOverrideCursor();
 					ErrorProvider.Instance.AddError(exception);
 				}
-				catch
+				catch (Exception exception)
 				{
 					ViewModelService.CursorService.ResetOverrideCursor();
+					ErrorProvider.Instance.AddError(exception);
 				}
 				finally
 				{
