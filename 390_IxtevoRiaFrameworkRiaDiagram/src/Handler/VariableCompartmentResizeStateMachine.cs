@@ -339,6 +339,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 IsActive = false;
                 // Overshoot is not kept past the end of a drag.
                 _virtualDelta = 0;
+                _isReady = false;
 
                 this.PersistDiagramElements(_nodeViewModel);
             }
@@ -349,10 +350,16 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 
         public void PersistDiagramElements(ViewModel contextViewModel)
         {
-            // The busy cursor is set before the update and reset after it.
+            // The busy cursor is set before the update and reset after it, even if the update throws.
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, contextViewModel.GetType());
-            ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, false, null);
-            ViewModelService.CursorService.ResetOverrideCursor();
+            try
+            {
+                ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, false, null);
+            }
+            finally
+            {
+                ViewModelService.CursorService.ResetOverrideCursor();
+            }
         }
     }
 }
