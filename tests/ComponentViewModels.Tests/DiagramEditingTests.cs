@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -48,6 +49,27 @@ namespace ComponentViewModels.Tests
             var note = Assert.IsType<NoteNodeViewData>(Component.Server.Inserted.Single());
             Assert.Equal(170, note.X);
             Assert.Equal(35, note.Y);
+        }
+
+        /// <summary>
+        /// A note the server refuses to store: the user is told why, rather than left with a click
+        /// that silently did nothing.
+        /// </summary>
+        [Fact]
+        public void NoteTool_ReportsWhyTheServerDidNotStoreTheNote()
+        {
+            ViewModelService.SetCursorService(new Recorder<ICursorService>().Object);
+            ErrorProvider.Instance = new ErrorProvider();
+            var reported = 0;
+            ErrorProvider.Instance.NewError += () => reported++;
+            Component.Server.InsertAnswer = request => throw new InvalidOperationException("The diagram cannot be changed now.");
+            var diagram = Component.Loaded<UseCaseDiagramWindowModel>(new UseCaseDiagramWindowData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.UseCaseDiagram", "3", 1) });
+            var tool = diagram.AvailableMasterSMs.OfType<AddNoteNodeStateMachine>().Single();
+
+            tool.Move(new BaseAddNodeStateMachine.MouseMoveEventParams { ViewModel = diagram, SemanticPoint = new SemanticPoint(40, 20) });
+            tool.LeftButtonDown(new BaseAddNodeStateMachine.LeftButtonDownEventParams { ViewModel = diagram, SemanticPoint = new SemanticPoint(40, 20) });
+
+            Assert.True(reported > 0);
         }
 
         /// <summary>
