@@ -222,8 +222,11 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
                 }
                 else
                 {
-                    // Throws when AdditionalValues is null, which happens if it was never copied
-                    // from view data.
+                    // Creates the dictionary if AdditionalValues was never copied from view data.
+                    if (_additionalValues == null)
+                    {
+                        _additionalValues = new Dictionary<string, object>();
+                    }
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
                 }

@@ -396,8 +396,12 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 					case "CurrentStateId":
 						this.CurrentStateId = (Ixtevo.RiaFramework.RiaViewData.EntityId)value; break;
 					// Unknown names are stored in the additional values and read back first by the
-					// getter. When AdditionalValues is null this throws NullReferenceException.
+					// getter. When AdditionalValues is null the dictionary is created first.
 					default:
+						if (_additionalValues == null)
+						{
+							_additionalValues = new Dictionary<String, Object>();
+						}
 						_additionalValues[index] = value;
 						FirePropertyChanged("Item[]");
 						break;

@@ -150,8 +150,12 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
                     StereoTypeHierarchy = (string)value;
                 else
                 {
-                    // Throws when AdditionalValues is null, because the dictionary is written
-                    // directly. Assigning an existing key overwrites it without error.
+                    // Creates the dictionary if AdditionalValues was never set. Assigning an
+                    // existing key overwrites it without error.
+                    if (_additionalValues == null)
+                    {
+                        _additionalValues = new Dictionary<string, object>();
+                    }
                     _additionalValues[index] = value;
                     FirePropertyChanged("Item[]");
                 }
