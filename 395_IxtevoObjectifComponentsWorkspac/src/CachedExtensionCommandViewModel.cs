@@ -498,13 +498,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         #region ICachedUserDefinedCommandInfo Members
 
         /// <summary>
-        /// Reads StereoTypeId.Id directly, so StereoTypeId must be set before this is read.
+        /// Returns null when StereoTypeId is null, that is, for a command without a stereotype.
         /// </summary>
         public string RequiredStereoTypeId
         {
             get
             {
-                return this.StereoTypeId.Id;
+                return this.StereoTypeId?.Id;
             }
         }
 
