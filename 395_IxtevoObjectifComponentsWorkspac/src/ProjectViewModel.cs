@@ -311,15 +311,15 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
         }
 
         /// <summary>
-        /// Checks a single command without looking it up in a menu group. The group name is what
-        /// gets tested against the hidden functional-scope names.
+        /// Checks a single command without looking it up in a menu group. The command's name is
+        /// what gets tested against the hidden functional-scope names.
         /// </summary>
         public bool IsShowCommandAvailable(Ixtevo.RiaFramework.RiaViewModel.IViewModelCommand commandToCheck, string commandGroupName) {
             if (!HasUserRightsToExecuteCommand(this.EntityId, commandToCheck, this.CurrentUserIsAdminInContext)) {
                 return false;
             }
 
-            if (!IsCommandAvailableInFunctionalScopes(commandGroupName, this.EntityId.StereoTypeId)) {
+            if (!IsCommandAvailableInFunctionalScopes(commandToCheck.Name, this.EntityId.StereoTypeId)) {
                 return false;
             }
 
