@@ -119,6 +119,20 @@ namespace WorkspaceViewModels.Tests
             Assert.Same(center, Assert.Single(workspace.WorkspacePanes));
         }
 
+        // Splitting off the middle one of three documents hands back that document in its new pane.
+        [Fact]
+        public void SplittingOffADocumentReturnsThatDocument()
+        {
+            var documents = NewWorkspace().GetOrCreateContentPane();
+            documents.CreatePaneContent(NewContent());
+            var middle = documents.CreatePaneContent(NewContent());
+            documents.CreatePaneContent(NewContent());
+
+            var moved = WorkspacePaneService.SplitPaneIntoSubPanes(documents, middle);
+
+            Assert.Same(middle.Content, moved.Content);
+        }
+
         [Fact]
         public void CloseAllButThisClosesTheOtherDocumentsOfEverySplitAndKeepsTheNavigation()
         {
