@@ -585,7 +585,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 case PropertyTypeType.PTT_BOOLEANPROPERTY:
                     return propertyRevision.ValueAsBool;
                 case PropertyTypeType.PTT_ENUMPROPERTY:
-                    // An unset enum value reads as null.
+                    // An enum property may have no value set; it then reads as null instead
+                    // of throwing.
                     return propertyRevision.ValueAsEnumValue?.Name;
                 case PropertyTypeType.PTT_NUMERICPROPERTY:
                 case PropertyTypeType.Hierarchical:
