@@ -242,24 +242,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                 // Any error while reassigning the owner or creating the revision is passed on; the
                 // child is then not saved.
-                try
+                var dependsRelationship = childEntity as IDependsRelationship;
+                // A relationship that was its own client element keeps that pattern after the
+                // move: the new parent also becomes the client.
+                if (dependsRelationship != null && dependsRelationship.Owner == dependsRelationship.ClientElement)
                 {
-                    var dependsRelationship = childEntity as IDependsRelationship;
-                    // A relationship that was its own client element keeps that pattern after the
-                    // move: the new parent also becomes the client.
-                    if (dependsRelationship != null && dependsRelationship.Owner == dependsRelationship.ClientElement)
-                    {
-                        dependsRelationship.ClientElement = parentEntity;
-                    }
+                    dependsRelationship.ClientElement = parentEntity;
+                }
 
-                    childEntity.Owner = parentEntity;
-                    childEntity.Touch();
-                    CreateRevisionService.HandleElementMoved(session, childEntity, oldOwner);
-                }
-                catch
-                {
-                    throw;
-                }
+                childEntity.Owner = parentEntity;
+                childEntity.Touch();
+                CreateRevisionService.HandleElementMoved(session, childEntity, oldOwner);
 
                 #endregion
             }
