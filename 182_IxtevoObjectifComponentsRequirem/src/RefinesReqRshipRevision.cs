@@ -151,21 +151,21 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_aytTx0L = Instance?.Parent;
-            if (tempRiaAttribVAlue_aytTx0L == null)
+            var owner = Instance?.Parent;
+            if (owner == null)
             {
                 return null;
             }
             // The owner may already be an element revision. If it is not, it is fetched again by
             // Id at its own ContextRevisionPointId, so the result stays in the same revision
             // context rather than the latest state.
-            var tempRiaAttribVAlue_aytTx0L_v = tempRiaAttribVAlue_aytTx0L as IElementRevision;
-            if (tempRiaAttribVAlue_aytTx0L_v != null)
+            var ownerRevision = owner as IElementRevision;
+            if (ownerRevision != null)
             {
-                return tempRiaAttribVAlue_aytTx0L_v;
+                return ownerRevision;
             }
             // This may return null when the query finds nothing, and callers must allow for that.
-            return RiaFramework.RiaServices.EntityService.QueryEntity<IElementRevision>(RiaSession, tempRiaAttribVAlue_aytTx0L.Id, tempRiaAttribVAlue_aytTx0L.ContextRevisionPointId);
+            return RiaFramework.RiaServices.EntityService.QueryEntity<IElementRevision>(RiaSession, owner.Id, owner.ContextRevisionPointId);
         }
     }
 
@@ -177,19 +177,19 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_j19lP3AC = Instance?.ClientElement;
-            if (tempRiaAttribVAlue_j19lP3AC == null)
+            var source = Instance?.ClientElement;
+            if (source == null)
             {
                 return null;
             }
             // Unlike the Source*Diagram properties, there is no subtype filter here, so any
             // element on the client end is returned.
-            var tempRiaAttribVAlue_j19lP3AC_v = tempRiaAttribVAlue_j19lP3AC as IElementRevision;
-            if (tempRiaAttribVAlue_j19lP3AC_v != null)
+            var sourceRevision = source as IElementRevision;
+            if (sourceRevision != null)
             {
-                return tempRiaAttribVAlue_j19lP3AC_v;
+                return sourceRevision;
             }
-            return RiaFramework.RiaServices.EntityService.QueryEntity<IElementRevision>(RiaSession, tempRiaAttribVAlue_j19lP3AC.Id, tempRiaAttribVAlue_j19lP3AC.ContextRevisionPointId);
+            return RiaFramework.RiaServices.EntityService.QueryEntity<IElementRevision>(RiaSession, source.Id, source.ContextRevisionPointId);
         }
     }
 
@@ -201,23 +201,23 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_GlgxaHn3 = Instance?.ServerElement;
-            if (tempRiaAttribVAlue_GlgxaHn3 == null)
+            var element = Instance?.ServerElement;
+            if (element == null)
             {
                 return null;
             }
             // The server end is resolved to a domain element first, and the query is only a
             // fallback for when the cast fails.
-            var tempRiaAttribVAlue_GlgxaHn3_v = tempRiaAttribVAlue_GlgxaHn3 as IDomainElementRevision;
-            if (tempRiaAttribVAlue_GlgxaHn3_v == null)
+            var domainElement = element as IDomainElementRevision;
+            if (domainElement == null)
             {
-                tempRiaAttribVAlue_GlgxaHn3_v = RiaFramework.RiaServices.EntityService.QueryEntity<IDomainElementRevision>(RiaSession, tempRiaAttribVAlue_GlgxaHn3.Id, tempRiaAttribVAlue_GlgxaHn3.ContextRevisionPointId);
+                domainElement = RiaFramework.RiaServices.EntityService.QueryEntity<IDomainElementRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
             }
             // Only a server end whose subtype name is the Requirement wrapper gives a
             // RequirementRevision. Any other target gives null, not an exception.
-            if (tempRiaAttribVAlue_GlgxaHn3_v != null && tempRiaAttribVAlue_GlgxaHn3_v.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
+            if (domainElement != null && domainElement.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
             {
-                return new RequirementRevision(RiaSession, tempRiaAttribVAlue_GlgxaHn3_v);
+                return new RequirementRevision(RiaSession, domainElement);
             }
             return null;
         }
@@ -231,31 +231,31 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_502narPr = Instance?.ClientElement;
-            if (tempRiaAttribVAlue_502narPr == null)
+            var element = Instance?.ClientElement;
+            if (element == null)
             {
                 return null;
             }
             // Each Source*Diagram property follows the same pattern. It resolves the client end to
             // a diagram element revision and then checks one specific diagram subtype, so for a
             // given client end at most one of these properties returns non-null.
-            IDiagramElementRevision tempRiaAttribVAlue_502narPr_v = null;
-            var tempRiaAttribVAlue_502narPr_v1 = tempRiaAttribVAlue_502narPr as IDiagramElementRevision;
-            if (tempRiaAttribVAlue_502narPr_v1 != null)
+            IDiagramElementRevision diagram = null;
+            var diagramElement = element as IDiagramElementRevision;
+            if (diagramElement != null)
             {
-                tempRiaAttribVAlue_502narPr_v = tempRiaAttribVAlue_502narPr_v1;
+                diagram = diagramElement;
             }
             else
             {
-                tempRiaAttribVAlue_502narPr_v = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, tempRiaAttribVAlue_502narPr.Id, tempRiaAttribVAlue_502narPr.ContextRevisionPointId);
+                diagram = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
             }
             // The null-conditional makes a failed query fall through to return null.
-            if (tempRiaAttribVAlue_502narPr_v?.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")
+            if (diagram?.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")
             {
                 // The wrapper is built by type name through the entity service, not constructed
                 // directly, so this class needs no compile-time reference to the package
                 // component. A typo in the name only shows up at run time.
-                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.PackageDiagramRevision", tempRiaAttribVAlue_502narPr_v);
+                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.PackageDiagramRevision", diagram);
             }
             return null;
         }
@@ -269,26 +269,26 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_5Nb5reTB = Instance?.ClientElement;
-            if (tempRiaAttribVAlue_5Nb5reTB == null)
+            var element = Instance?.ClientElement;
+            if (element == null)
             {
                 return null;
             }
-            IDiagramElementRevision tempRiaAttribVAlue_5Nb5reTB_v = null;
-            var tempRiaAttribVAlue_5Nb5reTB_v1 = tempRiaAttribVAlue_5Nb5reTB as IDiagramElementRevision;
-            if (tempRiaAttribVAlue_5Nb5reTB_v1 != null)
+            IDiagramElementRevision diagram = null;
+            var diagramElement = element as IDiagramElementRevision;
+            if (diagramElement != null)
             {
-                tempRiaAttribVAlue_5Nb5reTB_v = tempRiaAttribVAlue_5Nb5reTB_v1;
+                diagram = diagramElement;
             }
             else
             {
-                tempRiaAttribVAlue_5Nb5reTB_v = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, tempRiaAttribVAlue_5Nb5reTB.Id, tempRiaAttribVAlue_5Nb5reTB.ContextRevisionPointId);
+                diagram = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
             }
-            if (tempRiaAttribVAlue_5Nb5reTB_v?.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")
+            if (diagram?.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")
             {
                 // The wrapper type is looked up by name, as in SourcePackageDiagram. The subtype
                 // string and the wrapper name must stay paired.
-                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision", tempRiaAttribVAlue_5Nb5reTB_v);
+                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision", diagram);
             }
             return null;
         }
@@ -302,26 +302,26 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_2EaSsmEa = Instance?.ClientElement;
-            if (tempRiaAttribVAlue_2EaSsmEa == null)
+            var element = Instance?.ClientElement;
+            if (element == null)
             {
                 return null;
             }
-            IDiagramElementRevision tempRiaAttribVAlue_2EaSsmEa_v = null;
-            var tempRiaAttribVAlue_2EaSsmEa_v1 = tempRiaAttribVAlue_2EaSsmEa as IDiagramElementRevision;
-            if (tempRiaAttribVAlue_2EaSsmEa_v1 != null)
+            IDiagramElementRevision diagram = null;
+            var diagramElement = element as IDiagramElementRevision;
+            if (diagramElement != null)
             {
-                tempRiaAttribVAlue_2EaSsmEa_v = tempRiaAttribVAlue_2EaSsmEa_v1;
+                diagram = diagramElement;
             }
             else
             {
-                tempRiaAttribVAlue_2EaSsmEa_v = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, tempRiaAttribVAlue_2EaSsmEa.Id, tempRiaAttribVAlue_2EaSsmEa.ContextRevisionPointId);
+                diagram = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
             }
-            if (tempRiaAttribVAlue_2EaSsmEa_v?.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
+            if (diagram?.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
             {
                 // The wrapper type is looked up by name, as in SourcePackageDiagram. The subtype
                 // string and the wrapper name must stay paired.
-                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.UseCaseDiagramRevision", tempRiaAttribVAlue_2EaSsmEa_v);
+                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.UseCaseDiagramRevision", diagram);
             }
             return null;
         }
@@ -335,26 +335,26 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_CnkHSeoe = Instance?.ClientElement;
-            if (tempRiaAttribVAlue_CnkHSeoe == null)
+            var element = Instance?.ClientElement;
+            if (element == null)
             {
                 return null;
             }
-            IDiagramElementRevision tempRiaAttribVAlue_CnkHSeoe_v = null;
-            var tempRiaAttribVAlue_CnkHSeoe_v1 = tempRiaAttribVAlue_CnkHSeoe as IDiagramElementRevision;
-            if (tempRiaAttribVAlue_CnkHSeoe_v1 != null)
+            IDiagramElementRevision diagram = null;
+            var diagramElement = element as IDiagramElementRevision;
+            if (diagramElement != null)
             {
-                tempRiaAttribVAlue_CnkHSeoe_v = tempRiaAttribVAlue_CnkHSeoe_v1;
+                diagram = diagramElement;
             }
             else
             {
-                tempRiaAttribVAlue_CnkHSeoe_v = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, tempRiaAttribVAlue_CnkHSeoe.Id, tempRiaAttribVAlue_CnkHSeoe.ContextRevisionPointId);
+                diagram = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
             }
-            if (tempRiaAttribVAlue_CnkHSeoe_v?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
+            if (diagram?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
             {
                 // Block and internal block diagrams are told apart only by the subtype name, and
                 // each is checked by exact string equality.
-                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockDiagramRevision", tempRiaAttribVAlue_CnkHSeoe_v);
+                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockDiagramRevision", diagram);
             }
             return null;
         }
@@ -368,26 +368,26 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_lYZVlB4z = Instance?.ClientElement;
-            if (tempRiaAttribVAlue_lYZVlB4z == null)
+            var element = Instance?.ClientElement;
+            if (element == null)
             {
                 return null;
             }
-            IDiagramElementRevision tempRiaAttribVAlue_lYZVlB4z_v = null;
-            var tempRiaAttribVAlue_lYZVlB4z_v1 = tempRiaAttribVAlue_lYZVlB4z as IDiagramElementRevision;
-            if (tempRiaAttribVAlue_lYZVlB4z_v1 != null)
+            IDiagramElementRevision diagram = null;
+            var diagramElement = element as IDiagramElementRevision;
+            if (diagramElement != null)
             {
-                tempRiaAttribVAlue_lYZVlB4z_v = tempRiaAttribVAlue_lYZVlB4z_v1;
+                diagram = diagramElement;
             }
             else
             {
-                tempRiaAttribVAlue_lYZVlB4z_v = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, tempRiaAttribVAlue_lYZVlB4z.Id, tempRiaAttribVAlue_lYZVlB4z.ContextRevisionPointId);
+                diagram = RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
             }
-            if (tempRiaAttribVAlue_lYZVlB4z_v?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
+            if (diagram?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
             {
                 // The wrapper type is looked up by name, as in SourcePackageDiagram. The subtype
                 // string and the wrapper name must stay paired.
-                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.InternalBlockDiagramRevision", tempRiaAttribVAlue_lYZVlB4z_v);
+                return RiaFramework.RiaServices.EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.InternalBlockDiagramRevision", diagram);
             }
             return null;
         }
@@ -415,24 +415,24 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
     {
         get
         {
-            var tempRiaAttribVAlue_XSlMNZW0 = Instance?.ClientElement;
-            if (tempRiaAttribVAlue_XSlMNZW0 == null)
+            var element = Instance?.ClientElement;
+            if (element == null)
             {
                 return null;
             }
             // This differs from the other diagram sources because it resolves to an abstract
             // diagram revision and constructs the wrapper directly, since
             // RequirementsDiagramRevision is in the same namespace.
-            var tempRiaAttribVAlue_XSlMNZW0_v = tempRiaAttribVAlue_XSlMNZW0 as IAbstractDiagramRevision;
-            if (tempRiaAttribVAlue_XSlMNZW0_v == null)
+            var diagram = element as IAbstractDiagramRevision;
+            if (diagram == null)
             {
-                tempRiaAttribVAlue_XSlMNZW0_v = RiaFramework.RiaServices.EntityService.QueryEntity<IAbstractDiagramRevision>(RiaSession, tempRiaAttribVAlue_XSlMNZW0.Id, tempRiaAttribVAlue_XSlMNZW0.ContextRevisionPointId);
+                diagram = RiaFramework.RiaServices.EntityService.QueryEntity<IAbstractDiagramRevision>(RiaSession, element.Id, element.ContextRevisionPointId);
             }
             // The subtype name must match the RequirementsDiagram wrapper exactly. Anything else,
             // including a failed query, gives null.
-            if (tempRiaAttribVAlue_XSlMNZW0_v != null && tempRiaAttribVAlue_XSlMNZW0_v.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")
+            if (diagram != null && diagram.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")
             {
-                return new RequirementsDiagramRevision(RiaSession, tempRiaAttribVAlue_XSlMNZW0_v);
+                return new RequirementsDiagramRevision(RiaSession, diagram);
             }
             return null;
         }
