@@ -120,7 +120,7 @@ namespace ClientComponent.Tests
         [Fact]
         public void EveryHandlerOfTheClientIsNamedByAViewOrAConfiguration()
         {
-            // The handlers that fit no view the client has (issue 52.5: no view is written for them).
+            // The handlers that fit no view the client has: no view is written for them.
             var fitNoView = new[]
             {
                 "Ixtevo.RiaFramework.RiaViewModel.Handler.KeyboardStateMachine", // empty (only the base's Escape cancel), with no adapter of its own
