@@ -1,3 +1,0 @@
-namespace Ixtevo.Objectif.Components.RestApiComponent.AzureDevOpsInterface.Responses
-{
-}
