@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappers
             {
                 var validationMessage = String.Empty;
                 // Every registered validator runs, not only the last one; non-empty messages are
-                // joined with newlines, so two failures give "jalvonorA" + NewLine + "jalvonorB" and
+                // joined with newlines, so two failures give "msgA" + NewLine + "msgB" and
                 // all-empty results give an empty string.
                 foreach (var func in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, QueryInstanceSettings, string>>())
                 {

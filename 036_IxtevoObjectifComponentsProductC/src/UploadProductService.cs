@@ -861,8 +861,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 fileSizeInMB = maxFileSizeInMB + 0.01;
             }
 
-            var exceptionJalvonor = "_MESSAGE_|ValidationError_MaxFileSizeLimit_UploadWithNameAndSizeException|{0}|{1}|{2}";
-            throw new Exception(string.Format(exceptionJalvonor,
+            var exceptionMsg = "_MESSAGE_|ValidationError_MaxFileSizeLimit_UploadWithNameAndSizeException|{0}|{1}|{2}";
+            throw new Exception(string.Format(exceptionMsg,
                                              queryFileProductViewData.Name,
                                              fileSizeInMB,
                                              maxFileSizeInMB));

@@ -214,11 +214,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
                 });
             }
 
-            foreach (var jalvonor in issueImportResult.ExternalRequirements)
+            foreach (var msg in issueImportResult.ExternalRequirements)
             {
                 warningMessages.Add(new OutputMessageViewData()
                 {
-                    Message = $"_MESSAGE_|JIRA_Import_Error_ExternalRequirementWarning|{jalvonor.Value}",
+                    Message = $"_MESSAGE_|JIRA_Import_Error_ExternalRequirementWarning|{msg.Value}",
                     MessageType = OutputMessageType.Warning
                 });
             }

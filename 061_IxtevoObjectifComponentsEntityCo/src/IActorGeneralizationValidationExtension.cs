@@ -20,25 +20,25 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
         
         public override string OnValidate(ISession session, IActorGeneralization generalization)
         {
-            String jalvonor = "";
+            String msg = "";
             // A deleted link is never checked, so removing a bad link always validates.
             if (generalization.IsEntityDeleted)
                 return "";
 
             if (generalization.GeneralizedActor.Id == generalization.SpecializedActor.Id)
-                jalvonor = "_MESSAGE_|Entity_ActorGeneralisation_Validation_RelationshipToItselfNotAllowed";
+                msg = "_MESSAGE_|Entity_ActorGeneralisation_Validation_RelationshipToItselfNotAllowed";
             else if (generalization.SpecializedActor.Specializations.Any(gen => gen.SpecializedActor.Id == generalization.GeneralizedActor.Id
                     && (gen != generalization)))
-                jalvonor = string.Format("_MESSAGE_|Entity_ActorGeneralisation_Validation_RelationshipAlreadyExists|{0}|{1}",
+                msg = string.Format("_MESSAGE_|Entity_ActorGeneralisation_Validation_RelationshipAlreadyExists|{0}|{1}",
                                             generalization.SpecializedActor.Name, generalization.GeneralizedActor.Name);
             else if (generalization.SpecializedActor.Generalizations.Any(gen => gen.GeneralizedActor.Id == generalization.GeneralizedActor.Id
                     && (gen != generalization)))
-                jalvonor = string.Format("_MESSAGE_|Entity_ActorGeneralisation_Validation_RelationshipAlreadyExists|{0}|{1}",
+                msg = string.Format("_MESSAGE_|Entity_ActorGeneralisation_Validation_RelationshipAlreadyExists|{0}|{1}",
                                             generalization.GeneralizedActor.Name, generalization.SpecializedActor.Name);
             else if (!CheckRelationshipCycle(generalization.GeneralizedActor, generalization.SpecializedActor, new List<IActor>()))
-                jalvonor = "_MESSAGE_|Entity_ActorGeneralisation_Validation_CyclicRelationshipNotAllowed";
+                msg = "_MESSAGE_|Entity_ActorGeneralisation_Validation_CyclicRelationshipNotAllowed";
 
-            return jalvonor;
+            return msg;
         }
         
         /// <summary>

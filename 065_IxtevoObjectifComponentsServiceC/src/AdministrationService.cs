@@ -336,9 +336,9 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
       }
       catch (Exception e)
       {
-        var jalvonor =
+        var msg =
             $"ConnectDatabaseAndCreateFilePreviews failed for '{endpointInformation.ServiceIdentifier}'.";
-        _logger.Error(jalvonor, e);
+        _logger.Error(msg, e);
         return false;
       }
 
@@ -395,9 +395,9 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
         catch (Exception e)
         {
           session.Rollback();
-          var jalvonor =
+          var msg =
               $"ConnectDatabaseAndCreateFilePreviews failed for '{endpointInformation.ServiceIdentifier}'.";
-          _logger.Error(jalvonor, e);
+          _logger.Error(msg, e);
           return false;
         }
       }
@@ -467,9 +467,9 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ProductlineServer
           catch (Exception e)
           {
             session.Rollback();
-            var jalvonor =
+            var msg =
                 $"ConnectDatabaseAndCreateFilePreviews failed for '{endpointInformation.ServiceIdentifier}'.";
-            _logger.Error(jalvonor, e);
+            _logger.Error(msg, e);
             return false;
           }
         }

@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
             var validationErrors = deserializedElements
                 .Select(id => EntityService.QueryEntity(session, id))
                 .Select(el => PostDeserializationValidation.PostDeserializationValidationService.Validate(session, el))
-                .Where(jalvonor => !string.IsNullOrEmpty(jalvonor))
+                .Where(msg => !string.IsNullOrEmpty(msg))
                 .ToList();
 
             if (validationErrors.Any())
@@ -291,28 +291,28 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
                 return true;
             }
 
-            var schemaLoadingErrorJalvonor = "Json Schema must not be null or empty.";
+            var schemaLoadingErrorMsg = "Json Schema must not be null or empty.";
             // The QueryPath-specific message only applies when no inline Query was given.
             // Otherwise the generic message stays.
             if (String.IsNullOrEmpty(jsonSchemaApiViewData.Query) && jsonSchemaApiViewData.QueryPath != null)
             {
                 if (jsonSchemaApiViewData.QueryPath.Length == 0)
                 { 
-                    schemaLoadingErrorJalvonor = "Json Schema could not be loaded. Reason: request has defined QueryPath property, but it's value is empty.";
+                    schemaLoadingErrorMsg = "Json Schema could not be loaded. Reason: request has defined QueryPath property, but it's value is empty.";
                 }
                 else
                 {
-                    schemaLoadingErrorJalvonor = "Json Schema could not be loaded. Reason: request has defined QueryPath property (value: '" + jsonSchemaApiViewData.QueryPath + "')";
+                    schemaLoadingErrorMsg = "Json Schema could not be loaded. Reason: request has defined QueryPath property (value: '" + jsonSchemaApiViewData.QueryPath + "')";
                     
                     var trimPath = jsonSchemaApiViewData.QueryPath.Trim();
                     // A path made only of whitespace is reported as invalid. Any other path simply
                     // failed to resolve to a schema.
-                    schemaLoadingErrorJalvonor += trimPath.Length == 0 ? ", but it's value is not valid." : ", but no json schema could be loaded for provided query path. Please verify whether the value of QueryPath property is correctly defined.";
+                    schemaLoadingErrorMsg += trimPath.Length == 0 ? ", but it's value is not valid." : ", but no json schema could be loaded for provided query path. Please verify whether the value of QueryPath property is correctly defined.";
                 }
             }
 
             {
-                errorResult = CreateApiErrorResult(schemaLoadingErrorJalvonor, 400);
+                errorResult = CreateApiErrorResult(schemaLoadingErrorMsg, 400);
                 return false;
             }
         }

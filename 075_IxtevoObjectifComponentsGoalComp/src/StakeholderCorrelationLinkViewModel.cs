@@ -596,134 +596,134 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         private void ValidateSemanticElement()
         {
-            string jalvonor = null;
-            SetValidationError("SemanticElement", jalvonor);
+            string msg = null;
+            SetValidationError("SemanticElement", msg);
         }
 
         private void ValidateIsEdgeLabelVisible()
         {
-            string jalvonor = null;
-            SetValidationError("IsEdgeLabelVisible", jalvonor);
+            string msg = null;
+            SetValidationError("IsEdgeLabelVisible", msg);
         }
 
         private void ValidateIsSourceLabelVisible()
         {
-            string jalvonor = null;
-            SetValidationError("IsSourceLabelVisible", jalvonor);
+            string msg = null;
+            SetValidationError("IsSourceLabelVisible", msg);
         }
 
         private void ValidateIsTargetLabelVisible()
         {
-            string jalvonor = null;
-            SetValidationError("IsTargetLabelVisible", jalvonor);
+            string msg = null;
+            SetValidationError("IsTargetLabelVisible", msg);
         }
 
         private void ValidateWaypointsAsString()
         {
-            string jalvonor = null;
-            SetValidationError("WaypointsAsString", jalvonor);
+            string msg = null;
+            SetValidationError("WaypointsAsString", msg);
         }
 
         private void ValidateEdgeLabelX()
         {
-            string jalvonor = null;
-            SetValidationError("EdgeLabelX", jalvonor);
+            string msg = null;
+            SetValidationError("EdgeLabelX", msg);
         }
 
         private void ValidateEdgeLabelY()
         {
-            string jalvonor = null;
-            SetValidationError("EdgeLabelY", jalvonor);
+            string msg = null;
+            SetValidationError("EdgeLabelY", msg);
         }
 
         private void ValidateSourceLabelX()
         {
-            string jalvonor = null;
-            SetValidationError("SourceLabelX", jalvonor);
+            string msg = null;
+            SetValidationError("SourceLabelX", msg);
         }
 
         private void ValidateSourceLabelY()
         {
-            string jalvonor = null;
-            SetValidationError("SourceLabelY", jalvonor);
+            string msg = null;
+            SetValidationError("SourceLabelY", msg);
         }
 
         private void ValidateTargetLabelX()
         {
-            string jalvonor = null;
-            SetValidationError("TargetLabelX", jalvonor);
+            string msg = null;
+            SetValidationError("TargetLabelX", msg);
         }
 
         private void ValidateTargetLabelY()
         {
-            string jalvonor = null;
-            SetValidationError("TargetLabelY", jalvonor);
+            string msg = null;
+            SetValidationError("TargetLabelY", msg);
         }
 
         private void ValidateSourceLabelAnchor()
         {
-            string jalvonor = null;
-            SetValidationError("SourceLabelAnchor", jalvonor);
+            string msg = null;
+            SetValidationError("SourceLabelAnchor", msg);
         }
 
         private void ValidateTargetLabelAnchor()
         {
-            string jalvonor = null;
-            SetValidationError("TargetLabelAnchor", jalvonor);
+            string msg = null;
+            SetValidationError("TargetLabelAnchor", msg);
         }
 
         private void ValidateEdgeLabelAnchor()
         {
-            string jalvonor = null;
-            SetValidationError("EdgeLabelAnchor", jalvonor);
+            string msg = null;
+            SetValidationError("EdgeLabelAnchor", msg);
         }
 
         private void ValidateCurrentEdgeJoinKind()
         {
-            string jalvonor = null;
-            SetValidationError("CurrentEdgeJoinKind", jalvonor);
+            string msg = null;
+            SetValidationError("CurrentEdgeJoinKind", msg);
         }
 
         private void ValidateStereoTypeName()
         {
-            string jalvonor = null;
-            SetValidationError("StereoTypeName", jalvonor);
+            string msg = null;
+            SetValidationError("StereoTypeName", msg);
         }
 
         private void ValidateTargetNodeId()
         {
-            string jalvonor = null;
-            SetValidationError("TargetNodeId", jalvonor);
+            string msg = null;
+            SetValidationError("TargetNodeId", msg);
         }
 
         private void ValidateSourceNodeId()
         {
-            string jalvonor = null;
-            SetValidationError("SourceNodeId", jalvonor);
+            string msg = null;
+            SetValidationError("SourceNodeId", msg);
         }
 
         private void ValidateStereoTypeId()
         {
-            string jalvonor = null;
-            SetValidationError("StereoTypeId", jalvonor);
+            string msg = null;
+            SetValidationError("StereoTypeId", msg);
         }
 
         private void ValidateSourceNodeIntermediaryId()
         {
-            string jalvonor = null;
-            SetValidationError("SourceNodeIntermediaryId", jalvonor);
+            string msg = null;
+            SetValidationError("SourceNodeIntermediaryId", msg);
         }
 
         private void ValidateTargetNodeIntermediaryId()
         {
-            string jalvonor = null;
-            SetValidationError("TargetNodeIntermediaryId", jalvonor);
+            string msg = null;
+            SetValidationError("TargetNodeIntermediaryId", msg);
         }
 
         private void ValidateStakeholderCorrelationRship()
         {
-            string jalvonor = null;
-            SetValidationError("StakeholderCorrelationRship", jalvonor);
+            string msg = null;
+            SetValidationError("StakeholderCorrelationRship", msg);
         }
 
         /// <summary>
@@ -877,8 +877,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         #endregion
         private void ValidateLinkEdgeLabelView()
         {
-            string jalvonor = null;
-            SetValidationError("LinkEdgeLabelView", jalvonor);
+            string msg = null;
+            SetValidationError("LinkEdgeLabelView", msg);
         }
     }
 }

@@ -91,8 +91,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         private void ValidateElement()
         {
-            string jalvonor = null;
-            SetValidationError("Element", jalvonor);
+            string msg = null;
+            SetValidationError("Element", msg);
         }
 
         protected override List<ViewModel> GetChildren()
@@ -242,32 +242,32 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
         private void ValidateContent()
         {
-            string jalvonor = null;
-            SetValidationError("Content", jalvonor);
+            string msg = null;
+            SetValidationError("Content", msg);
         }
 
         private void ValidateEffect()
         {
-            string jalvonor = null;
-            SetValidationError("Effect", jalvonor);
+            string msg = null;
+            SetValidationError("Effect", msg);
         }
 
         private void ValidateName()
         {
-            string jalvonor = null;
-            SetValidationError("Name", jalvonor);
+            string msg = null;
+            SetValidationError("Name", msg);
         }
 
         private void ValidateFilteredPropertyTypes()
         {
-            string jalvonor = null;
-            SetValidationError("FilteredPropertyTypes", jalvonor);
+            string msg = null;
+            SetValidationError("FilteredPropertyTypes", msg);
         }
 
         private void ValidateHasFilteredUserPropertyValues()
         {
-            string jalvonor = null;
-            SetValidationError("HasFilteredUserPropertyValues", jalvonor);
+            string msg = null;
+            SetValidationError("HasFilteredUserPropertyValues", msg);
         }
 
         #region IsReadOnly
@@ -294,8 +294,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         #endregion
         private void ValidateIsReadOnly()
         {
-            string jalvonor = null;
-            SetValidationError("IsReadOnly", jalvonor);
+            string msg = null;
+            SetValidationError("IsReadOnly", msg);
         }
     }
 }

@@ -750,7 +750,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 
         private void ValidateApplyCreateFromPattern()
         {
-            string jalvonor = null;
+            string msg = null;
 
             // ElementToEdit
             if (null != PatternElements)
@@ -764,12 +764,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
                 }
             }
 
-            SetValidationError("ApplyCreateFromPattern", jalvonor);
+            SetValidationError("ApplyCreateFromPattern", msg);
         }
 
         private void ValidateApplyExtendByPattern()
         {
-            string jalvonor = null;
+            string msg = null;
 
             // ElementToEdit
             if (null != PatternElements)
@@ -781,175 +781,175 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
                 }
             }
 
-            SetValidationError("ApplyExtendByPattern", jalvonor);
+            SetValidationError("ApplyExtendByPattern", msg);
         }
 
         private void ValidateApplyWithoutDialog()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("ApplyWithoutDialog", jalvonor);
+            SetValidationError("ApplyWithoutDialog", msg);
         }
 
         private void ValidateElementToEdit()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("ElementToEdit", jalvonor);
+            SetValidationError("ElementToEdit", msg);
         }
 
         private void ValidateElementToEditAfterApplyPatternName()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("ElementToEditAfterApplyPatternName", jalvonor);
+            SetValidationError("ElementToEditAfterApplyPatternName", msg);
         }
 
         private void ValidateElementToEditAfterApplyPatternId()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("ElementToEditAfterApplyPatternId", jalvonor);
+            SetValidationError("ElementToEditAfterApplyPatternId", msg);
         }
 
         private void ValidateElementToEditAfterApplyPatternStereotypeHierarchy()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("ElementToEditAfterApplyPatternStereotypeHierarchy", jalvonor);
+            SetValidationError("ElementToEditAfterApplyPatternStereotypeHierarchy", msg);
         }
 
         private void ValidateFormToEditAfterApplyPatternContextStereoTypeName()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("FormToEditAfterApplyPatternContextStereoTypeName", jalvonor);
+            SetValidationError("FormToEditAfterApplyPatternContextStereoTypeName", msg);
         }
 
         private void ValidateFormToEditAfterApplyPatternContextStereoTypeId()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("FormToEditAfterApplyPatternContextStereoTypeId", jalvonor);
+            SetValidationError("FormToEditAfterApplyPatternContextStereoTypeId", msg);
         }
 
         private void ValidateFormToEditAfterApplyPatternFormExecutionKind()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError(nameof(FormToEditAfterApplyPatternFormExecutionKind), jalvonor);
+            SetValidationError(nameof(FormToEditAfterApplyPatternFormExecutionKind), msg);
         }
 
         private void ValidateFormToEditAfterApplyPatternId()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("FormToEditAfterApplyPatternId", jalvonor);
+            SetValidationError("FormToEditAfterApplyPatternId", msg);
         }
 
         private void ValidateFormToEditAfterApplyPatternName()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("FormToEditAfterApplyPatternName", jalvonor);
+            SetValidationError("FormToEditAfterApplyPatternName", msg);
         }
 
         private void ValidateIsCreatePattern()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("IsCreatePattern", jalvonor);
+            SetValidationError("IsCreatePattern", msg);
         }
 
         private void ValidateIsExtendPattern()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("IsExtendPattern", jalvonor);
+            SetValidationError("IsExtendPattern", msg);
         }
 
         private void ValidateNamePlaceholders()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("NamePlaceholders", jalvonor);
+            SetValidationError("NamePlaceholders", msg);
         }
 
         private void ValidateOnSuccessAction()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("OnSuccessAction", jalvonor);
+            SetValidationError("OnSuccessAction", msg);
         }
 
         private void ValidatePatternElements()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("PatternElements", jalvonor);
+            SetValidationError("PatternElements", msg);
         }
 
         private void ValidatePatternKind()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("PatternKind", jalvonor);
+            SetValidationError("PatternKind", msg);
         }
 
         private void ValidatePatternName()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("PatternName", jalvonor);
+            SetValidationError("PatternName", msg);
         }
 
         private void ValidatePlaceholderSubElementsSortCriteria()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("PlaceholderSubElementsSortCriteria", jalvonor);
+            SetValidationError("PlaceholderSubElementsSortCriteria", msg);
         }
 
         private void ValidatePropertyPlaceholders()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("PropertyPlaceholders", jalvonor);
+            SetValidationError("PropertyPlaceholders", msg);
         }
 
         private void ValidateRationale()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("Rationale", jalvonor);
+            SetValidationError("Rationale", msg);
         }
 
         private void ValidateSelectPatternDialogSelectedElement()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("SelectPatternDialogSelectedElement", jalvonor);
+            SetValidationError("SelectPatternDialogSelectedElement", msg);
         }
 
         private void ValidateSelectPatternDialogContextViewModel()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("SelectPatternDialogContextViewModel", jalvonor);
+            SetValidationError("SelectPatternDialogContextViewModel", msg);
         }
 
         private void ValidateSubElementsSortCriteria()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("SubElementsSortCriteria", jalvonor);
+            SetValidationError("SubElementsSortCriteria", msg);
         }
 
         private void ValidateSubPatterns()
         {
-            string jalvonor = null;
+            string msg = null;
 
-            SetValidationError("SubPatterns", jalvonor);
+            SetValidationError("SubPatterns", msg);
         }
 
         #endregion

@@ -53,9 +53,9 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int KeyIns = 45;
 	public const int errCreateObjects = 49;
 	public const int inStepSystem = 50;
-	public const int jalvonorFileNotFound = 51;
-	public const int jalvonorEnterValidNumber = 52;
-	public const int jalvonorEnterValidNumberBetween = 53;
+	public const int msgFileNotFound = 51;
+	public const int msgEnterValidNumber = 52;
+	public const int msgEnterValidNumberBetween = 53;
 	public const int wndArrangeCascade = 54;
 	public const int wndArrangeTileHor = 55;
 	public const int wndArrangeTileVert = 56;
@@ -74,21 +74,21 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int and_ = 69;
 	public const int or_ = 70;
 	public const int errPleaseEnterAName = 71;
-	public const int jalvonorDirNotExistsQCreate = 72;
+	public const int msgDirNotExistsQCreate = 72;
 	public const int errDirCouldNotBeCreated = 73;
 	public const int errInitializingComponent = 74;
 	public const int errConfigureComponent = 75;
 	public const int YesAll = 76;
 	public const int NoAll = 77;
-	public const int jalvonorCharsNotAllowedForName = 78;
+	public const int msgCharsNotAllowedForName = 78;
 	public const int wndCloseAll = 79;
 	public const int Search = 80;
 	public const int Refresh = 81;
-	public const int jalvonorErrReadingXML = 82;
-	public const int jalvonorNotAValidFileName = 83;
-	public const int jalvonorXMLValidationOfDialogDataFailed = 84;
+	public const int msgErrReadingXML = 82;
+	public const int msgNotAValidFileName = 83;
+	public const int msgXMLValidationOfDialogDataFailed = 84;
 	public const int errExecutePlugIn = 85;
-	public const int jalvonorErrReadingXMLWLine = 86;
+	public const int msgErrReadingXMLWLine = 86;
 	public const int viewElementToShowNotFound = 87;
 	/// <summary>
 	/// These three members differ only by the German article ending, so each grammatical form gets
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int Today_Text = 96; //fixed Value
 	public const int Start_Text = 97; //fixed Value
 	public const int End_Text = 98; //fixed Value
-	public const int jalvonorFileReadOnly = 99;
+	public const int msgFileReadOnly = 99;
 	public const int UserDefinedProperties = 100; //fixed value
 	public const int UserDefinedPropertiesName = 101; //fixed value
 	public const int UserDefinedPropertiesValue = 102; //fixed Value
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int ProductRoleInterestResponsible = 136;
 	public const int errRoleInterestNotFound = 137;
 	public const int errAccessingRegistry = 138;
-	public const int jalvonorPleaseContactYourSystemAdmin = 139;
+	public const int msgPleaseContactYourSystemAdmin = 139;
 	/// <summary>
 	/// Edition names take 140 to 158. Later editions continue at 8001, so code that lists every
 	/// edition must cover both ranges.
@@ -193,12 +193,12 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgLoginSepSystem = 169;
 	public const int dlgLoginSepLogin = 170;
 	public const int dlgLoginCreateSystem = 171;
-	public const int dlgLoginJalvonorErrConnectToServer = 172;
-	public const int dlgLoginJalvonorErrLogOn = 173;
-	public const int dlgLoginJalvonorCreateSystem = 174;
-	public const int dlgLoginJalvonorSystemReadOnly = 175;
-	public const int dlgLoginJalvonorErrLoginUpgrade = 176;
-	public const int dlgLoginJalvonorErrSystemNotExists = 177;
+	public const int dlgLoginMsgErrConnectToServer = 172;
+	public const int dlgLoginMsgErrLogOn = 173;
+	public const int dlgLoginMsgCreateSystem = 174;
+	public const int dlgLoginMsgSystemReadOnly = 175;
+	public const int dlgLoginMsgErrLoginUpgrade = 176;
+	public const int dlgLoginMsgErrSystemNotExists = 177;
 	public const int dlgLogInLblLocaltion = 178;
 	public const int dlgLogInLocalNetwork = 179;
 	public const int dlgChooseSystemTitle = 180;
@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgLogInSavePasswordGlobal = 185;
 	public const int dlgLogInExclusive = 186;
 	public const int LoginType = 187;//fixed value
-	public const int dlgLoginJalvonorErrLoginUpgradeWinAuth = 188;
+	public const int dlgLoginMsgErrLoginUpgradeWinAuth = 188;
 	public const int dlgGenericViewErrorNotSelectable = 189;
 	public const int Abort = 190;
 	public const int Retry = 191;
@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int PrintToolTip = 195;
 	public const int errStartingProgram = 196;
 	public const int errNoWorkday = 197;
-	public const int jalvonorDirNotExists = 198;
+	public const int msgDirNotExists = 198;
 	public const int cmdNotAvailable = 199;
 	public const int dlgMainMenuSystem = 200;
 	public const int dlgMainMenuExtras = 201;
@@ -272,7 +272,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgMainMenuProcessSettings = 247;
 	public const int dlgMainErrOpenViewNotAllowed = 248;
 	public const int dlgMainErrOpenViewNotAllowedWithName = 249;
-	public const int dlgMainJalvonorReOpenEditedView = 250;
+	public const int dlgMainMsgReOpenEditedView = 250;
 	public const int dlgMainMenuCopyProject = 251;
 	public const int WordWrapToolbarMaxLines = 252;
 	public const int WordWrapToolbarMaxLinesAll = 253;
@@ -285,11 +285,11 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int WordWrapLinesDlgCaption = 260;
 	public const int WordWrapLinesDlgLines = 261;
 	public const int dlgMainMenuProjectManualCP = 262;
-	public const int dlgMainJalvonorSaveEditedGridValues = 263;
-	public const int dlgMainJalvonorSaveEditedGridValuesSingleView = 264;
-	public const int jalvonorFilePathToLongMaxPath = 265;
-	public const int jalvonorFilePathToLongCreateProduct = 266;
-	public const int jalvonorFilePathToLongContinue = 267;
+	public const int dlgMainMsgSaveEditedGridValues = 263;
+	public const int dlgMainMsgSaveEditedGridValuesSingleView = 264;
+	public const int msgFilePathToLongMaxPath = 265;
+	public const int msgFilePathToLongCreateProduct = 266;
+	public const int msgFilePathToLongContinue = 267;
 	public const int dlgMainTabLoggedUsersSystem = 268;
 	public const int dlgMainTabLoggedUsersProject = 269;
 	public const int dlgMainMenuOpenProject = 270;
@@ -393,7 +393,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 
 	public const int TaskPanelMnuUseTaskPanel = 450;
 	public const int TaskPanelMnuTaskPanelLayout = 451;
-	public const int TaskPanelJalvonorUseTaskPanelForProject = 452;
+	public const int TaskPanelMsgUseTaskPanelForProject = 452;
 	public const int TaskPanelDlgCaption = 453;
 	public const int TaskPanelDlgTheme = 454;
 	public const int TaskPanelDlgColors = 455;
@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 
 	public const int ToolbarSave = 470;
 	public const int ToolbarUndo = 471;
-	public const int ToolbarUndoJalvonor = 472;
+	public const int ToolbarUndoMsg = 472;
 
 	public const int dlgCOMRegisteredComponents = 500;
 	public const int dlgCOMDelete = 501;
@@ -427,7 +427,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgCOMTVQueries = 522;
 	public const int dlgCOMTVViewFilter = 523;
 	public const int dlgCOMTVCommandServer = 524;
-	public const int dlgCOMJalvonorDelete = 525;
+	public const int dlgCOMMsgDelete = 525;
 	public const int dlgCOMTVViews = 526;
 	public const int dlgCOMTVConsistencyChecks = 527;
 	public const int dlgCOMTVPlugIns = 528;
@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgActivitiesInputProducts2 = 701;
 	public const int dlgActivitiesOutputProducts1 = 702;
 	public const int dlgActivitiesOutputProducts2 = 703;
-	public const int dlgActivitiesJalvonorSaveNotes = 704;
+	public const int dlgActivitiesMsgSaveNotes = 704;
 	public const int dlgActivitiesActivities = 705;
 	public const int dlgActivitiesNotes = 706;
 	public const int dlgActivitiesState = 707;
@@ -454,10 +454,10 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgSelectProjectsCaption = 803;
 	public const int dlgSelectProjectsCaptionSelectOrgUnit = 804;
 	public const int dlgSelectProjectsCaptionSelectOrgUnitOrProject = 805;
-	public const int dlgSelectProjectsJalvonorLoadingList = 806;
+	public const int dlgSelectProjectsMsgLoadingList = 806;
 	public const int dlgSelectProjectsGridColName = 807;
 
-	public const int cmdOutlookExportJalvonorReady = 808;	//Products xx and yy have been exported successfully.
+	public const int cmdOutlookExportMsgReady = 808;	//Products xx and yy have been exported successfully.
 
 	public const int dlgSettingsCaption = 900;
 	public const int dlgSettingsTabGeneral = 901;
@@ -471,7 +471,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgSettingsProjPlGridColor = 909;
 	public const int dlgSettingsMessagesOnReply = 910;
 	public const int dlgSettingsMessagesOnForward = 911;
-	public const int dlgSettingsMessagesIncludeJalvonor = 912;
+	public const int dlgSettingsMessagesIncludeMsg = 912;
 	public const int dlgSettingsMessagesHeader = 913;
 	public const int dlgSettingsMessagesPrefix = 914;
 	public const int dlgSettingsMessagesOriginallyMessage = 915;
@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgSettingsFont = 921;
 	public const int dlgSettingsFontSize = 922;
 	public const int dlgSettingsFontName = 923;
-	public const int dlgSettingsJalvonorFontChanged = 924;
+	public const int dlgSettingsMsgFontChanged = 924;
 	public const int dlgSettingsTabProjectCaption = 925; //Project Plan
 	/// <summary>
 	/// The numbers jump from 925 to 928. 926 and 927 are not used.
@@ -504,10 +504,10 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgCreateSystemOtherXML = 1005;
 	public const int dlgCreateSystemChooseXML = 1006;
 	public const int dlgCreateSystemXMLFiles = 1007;
-	public const int dlgCreateSystemJalvonorEnterFilename = 1008;
-	public const int dlgCreateSystemJalvonorDefineXML = 1009;
-	public const int dlgCreateSystemJalvonorFileExists = 1010;
-	public const int jalvonorFileNotExists = 1011;
+	public const int dlgCreateSystemMsgEnterFilename = 1008;
+	public const int dlgCreateSystemMsgDefineXML = 1009;
+	public const int dlgCreateSystemMsgFileExists = 1010;
+	public const int msgFileNotExists = 1011;
 
 	public const int expwizEnterExportPath = 1100;
 	public const int expwizFile = 1101;
@@ -525,16 +525,16 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int expwizOptionExportProcess = 1111;
 	public const int expwizOptionSingleProject = 1112;
 	public const int expwizOptionSystem = 1113;
-	public const int expwizJalvonorChooseProject = 1114;
-	public const int expwizJalvonorEnterFilename = 1115;
-	public const int expwizJalvonorSuccessNoData = 1116;
-	public const int expwizJalvonorSuccessData = 1117;
+	public const int expwizMsgChooseProject = 1114;
+	public const int expwizMsgEnterFilename = 1115;
+	public const int expwizMsgSuccessNoData = 1116;
+	public const int expwizMsgSuccessData = 1117;
 	public const int expwizOnUpdateProcess = 1118;
 	public const int expwizOnUpdateProcessActivityTypes = 1119;
 	public const int expwizOnUpdateProcessProductTypes = 1120;
 	public const int expwizOnUpdateProcessMapByName = 1121;
 	public const int expwizOnUpdateProcessMapByID = 1122;
-	public const int expwizJalvonorErr = 1123;
+	public const int expwizMsgErr = 1123;
 
 	public const int dlgAboutCaption = 1200;
 	public const int dlgAboutVersion = 1201;
@@ -554,7 +554,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int ActivityTypes = 1228;
 	public const int Products = 1229;
 	public const int ProductTypes = 1230;
-	public const int JalvonorTypeAbstractOrReference = 1231;
+	public const int MsgTypeAbstractOrReference = 1231;
 	public const int errStartActivation = 1232;
 	public const int errStartRegistration = 1233;
 	public const int errChangeProject = 1234;
@@ -562,7 +562,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int errViewContentProjectOrOE = 1236;
 
 	public const int errProjectOrOENotInitialized = 1237;
-	public const int jalvonorPleaseWaitFormsLoading = 1238;
+	public const int msgPleaseWaitFormsLoading = 1238;
 	
 	public const int dlgFiltersCaption = 1401;
 	public const int dlgFiltersAllFilters = 1402;
@@ -577,7 +577,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int frmNewVersionSkip = 1441;
 	public const int frmNewVersionDownload = 1442;
 	public const int frmNewVersionCheckAgain = 1443;
-	public const int frmNewVersionJalvonorLocalPath = 1444;
+	public const int frmNewVersionMsgLocalPath = 1444;
 
 	public const int dlgVersionsCaption = 1446;
 	public const int dlgVersionsHeader = 1447;
@@ -639,7 +639,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int MessageStateNew = 1507;
 	public const int MessageStateRead = 1508;
 	public const int MessageStateDesign = 1509;
-	public const int jalvonorFileExistsOverwrite = 1510;
+	public const int msgFileExistsOverwrite = 1510;
 	public const int MessageMessages = 1511;
 	public const int MessageSubject = 1512;
 	public const int MessageFrom = 1513;
@@ -652,7 +652,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int WordPublisherCouldNotBeOpened = 1554;
 	public const int WordPublisherGenerateHeading = 1555;
 	public const int WordPublisherErrReportNameNotFound = 1556;
-	public const int WordPublisherJalvonorInsertReport = 1557;
+	public const int WordPublisherMsgInsertReport = 1557;
 	public const int WordPublisherErrReportNotFound = 1558;
 	public const int WordPublisherMacroButtonText = 1559;
 	public const int WordPublisherSelectContent = 1560;
@@ -666,7 +666,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int WordPublisherErrNoProject = 1568;
 	public const int WordPublisherErrNoRightForViewProducts = 1569;
 
-	public const int dlgChecksJalvonorChooseChecks = 1604;
+	public const int dlgChecksMsgChooseChecks = 1604;
 	public const int dlgChecksSave = 1605;
 	public const int dlgChecksAll = 1606;
 	public const int dlgChecksNone = 1607;
@@ -725,7 +725,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 
 	public const int UpgradeDlgUpgradeComplete1 = 1800;
 	public const int UpgradeDlgUpgradeComplete2 = 1801;
-	public const int UpgradeDlgOracleJalvonorNewSchema = 1802;
+	public const int UpgradeDlgOracleMsgNewSchema = 1802;
 
 	/// <summary>
 	/// These licence-type texts are marked as needing no language coding. The other licence texts
@@ -737,8 +737,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgAboutLicenceType = 1903;
 	public const int dlgAboutLicenceServer = 1904;
 	public const int dlgAboutLicenceNumber = 1905;
-	public const int jalvonorLicenceBroadcast = 1906;
-	public const int jalvonorNoLicence = 1907;
+	public const int msgLicenceBroadcast = 1906;
+	public const int msgNoLicence = 1907;
 	public const int LicenceTypeInvalid = 1908;
 	public const int dlgAboutVMXTLicenceApache = 1909;
 	public const int dlgAboutVMXTLicence1 = 1910;
@@ -766,7 +766,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgCalendarDefault = 2502;
 	public const int dlgCalendarWorkday = 2503;
 	public const int dlgCalendarHoliday = 2504;
-	public const int dlgCalendarJalvonorDefineWorkdays = 2505;
+	public const int dlgCalendarMsgDefineWorkdays = 2505;
 	public const int dlgCalendarHolidays = 2506;
 	public const int dlgCalendarPeriodType = 2507;
 	public const int dlgCalendarPeriodTypeDescription = 2508;
@@ -775,7 +775,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 
 	public const int dlgHolidaysCaption = 2551;
 	public const int dlgHolidaysYear = 2552;
-	public const int dlgHolidaysJalvonorSave = 2553;
+	public const int dlgHolidaysMsgSave = 2553;
 	public const int dlgHolidaysColName = 2554;
 	public const int dlgHolidaysColDate = 2555;
 
@@ -872,7 +872,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgGenericViewSelectProductTypeCaption = 2738;
 	public const int dlgSettingsWindowRefresh = 2739;
 	public const int cmdCheckOutCaption = 2740;
-	public const int cmdCheckOutJalvonorBeginActivity = 2741;
+	public const int cmdCheckOutMsgBeginActivity = 2741;
 	public const int CheckOutError = 2742;
 	public const int DirMustBeCreated = 2743;
 	public const int pbCheckOutStep1 = 2744;
@@ -889,7 +889,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	
 	public const int cmdGetLatestRevisionSuccess1 = 2755;
 	public const int cmdGetLatestRevisionSuccessN = 2756;
-	public const int jalvonorSpecifyPath = 2757;
+	public const int msgSpecifyPath = 2757;
 	public const int DirCouldNotBeCreated = 2758;
 	public const int frmCheckOutFiles = 2759;
 	public const int frmCheckOutTo = 2760;
@@ -927,7 +927,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int errOperationNotAllowedNow = 2805;
 	public const int ChangeProject = 2806;
 	public const int errMainWindowNotShown = 2807;
-	public const int jalvonorCloseIfExternalReferencesExist = 2808;
+	public const int msgCloseIfExternalReferencesExist = 2808;
 	public const int ShowView = 2809;
 	public const int errViewNotFound = 2810;
 	public const int dlgSettingsLblOnOpenProjectSettings = 2818;
@@ -963,12 +963,12 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgControlflowColRelationship = 2910;
 	public const int dlgControlflowAdd = 2911;
 	public const int dlgControlflowRemove = 2912;
-	public const int dlgControlflowJalvonorFlowExists = 2913;
-	public const int dlgControlflowJalvonorFlowNotAllowed = 2914;
+	public const int dlgControlflowMsgFlowExists = 2913;
+	public const int dlgControlflowMsgFlowNotAllowed = 2914;
 	public const int dlgControlflowGoTo = 2915;
-	public const int dlgControlflowJalvonorSaveBeforeGotoActivity = 2916;
-	public const int dlgControlflowJalvonorSaveBeforeGotoActivityType = 2917;
-	public const int dlgControlflowJalvonorRemoveProductFlowTypes = 2918;
+	public const int dlgControlflowMsgSaveBeforeGotoActivity = 2916;
+	public const int dlgControlflowMsgSaveBeforeGotoActivityType = 2917;
+	public const int dlgControlflowMsgRemoveProductFlowTypes = 2918;
 
 /* End of ControlFlow 2900-2999*/
 
@@ -981,8 +981,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgSelectProjectItemSelectProduct = 2920;
 	public const int dlgSelectProjectItemSelectActivity = 2921;
 	public const int dlgSelectProjectItemProject = 2922;
-	public const int dlgSelectProjectItemJalvonorSelectProduct = 2923;
-	public const int dlgSelectProjectItemJalvonorSelectActivity = 2924;
+	public const int dlgSelectProjectItemMsgSelectProduct = 2923;
+	public const int dlgSelectProjectItemMsgSelectActivity = 2924;
 	public const int dlgChooseUser = 2925;
 
 	public const int lblDomain = 2926;
@@ -1005,7 +1005,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgSelectTemplateState = 3052;
 	public const int dlgSelectTemplateDate = 3053;
 	public const int dlgSelectTemplateErrDirectory = 3054;
-	public const int jalvonorFilesNotFound = 3055;
+	public const int msgFilesNotFound = 3055;
 	public const int UserDefPropSetActionDescriptionSingle = 3056;
 	public const int UserDefPropSetActionDescriptionMulti = 3057;
 	public const int UserDefPropSetCaption = 3058;
@@ -1056,7 +1056,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int cmdUpdateProjectProcessXML = 3351;
 	public const int cmdUpdateProjectProcessNoProcessFile = 3352;
 	public const int cmdUpdateProjectProcessWarningBefore = 3353;
-	public const int cmdUpdateProjectProcessJalvonorSuccess = 3354;
+	public const int cmdUpdateProjectProcessMsgSuccess = 3354;
 	public const int cmdUpdateProjectProcessDlgResultCaption = 3355;
 	public const int cmdUpdateProjectProcessDlgResultDescription = 3356;
 	
@@ -1166,7 +1166,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int CreateEditActivityLargeIcons = 3916;
 	public const int CreateEditActivityDetails = 3917;
 
-	public const int CreateEditActivityJalvonorCreateAssignProduct = 3918;
+	public const int CreateEditActivityMsgCreateAssignProduct = 3918;
 	public const int CreateEditActivityErrEditProduct = 3919;
 
 	public const int CreateEditActivityDetailsPlannedState = 3920;
@@ -1182,8 +1182,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 
 	public const int CreateEditActivityBegin = 3930;
 	public const int CreateEditActivityFinish = 3931;
-	public const int CreateEditActivityJalvonorCancel = 3932;
-	public const int CreateEditActivityJalvonorBeginErr = 3933;
+	public const int CreateEditActivityMsgCancel = 3932;
+	public const int CreateEditActivityMsgBeginErr = 3933;
 	
 	public const int WordIntegrationQuestion = 4000;
 	public const int WordIntegrationErrMain = 4001;
@@ -1287,27 +1287,27 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	/* End of Calender 4500*/
 	
 	/*4600 Planning*/
-	public const int dlgPlanningJalvonorSetIgnoreChildren = 4600;
+	public const int dlgPlanningMsgSetIgnoreChildren = 4600;
 	public const int dlgPlanningCFFinishToFinish = 4601;
 	public const int dlgPlanningCFFinishToStart = 4602;
 	public const int dlgPlanningCFStartToFinish = 4603;
 	public const int dlgPlanningCFStartToStart = 4604;
 	
-	public const int dlgPlanningJalvonorBudgetSmallerActualCosts = 4605;
-	public const int dlgPlanningJalvonorBudgetSmallerBudgetCumulated = 4606;
-	public const int dlgPlanningJalvonorBudgetSmallerPlannedCosts = 4607;
-	public const int dlgPlanningJalvonorPlannedAdditionalCostsSmallerActual = 4608;
-	public const int dlgPlanningJalvonorPlannedPersonalCostsSmallerActual = 4609;
-	public const int dlgPlanningJalvonorPlannedPersonalCostsSmallerPlannedCumulated = 4610;
-	public const int dlgPlanningJalvonorPlannedWorkloadSmallerActual = 4611;
-	public const int dlgPlanningJalvonorPlannedWorkloadSmallerEstimated = 4612;
-	public const int dlgPlanningJalvonorPlannedWorkloadSmallerPlannedCumulated = 4613;
+	public const int dlgPlanningMsgBudgetSmallerActualCosts = 4605;
+	public const int dlgPlanningMsgBudgetSmallerBudgetCumulated = 4606;
+	public const int dlgPlanningMsgBudgetSmallerPlannedCosts = 4607;
+	public const int dlgPlanningMsgPlannedAdditionalCostsSmallerActual = 4608;
+	public const int dlgPlanningMsgPlannedPersonalCostsSmallerActual = 4609;
+	public const int dlgPlanningMsgPlannedPersonalCostsSmallerPlannedCumulated = 4610;
+	public const int dlgPlanningMsgPlannedWorkloadSmallerActual = 4611;
+	public const int dlgPlanningMsgPlannedWorkloadSmallerEstimated = 4612;
+	public const int dlgPlanningMsgPlannedWorkloadSmallerPlannedCumulated = 4613;
 
-	public const int dlgPlanningJalvonorChildDatesExceedParent = 4614;
+	public const int dlgPlanningMsgChildDatesExceedParent = 4614;
 
-	public const int dlgPlanningJalvonorStartDateInPast = 4615;
-	public const int dlgPlanningJalvonorEndDateInPast = 4616;
-	public const int dlgPlanningJalvonorDatesOfReferencedActivityNotActual = 4617;
+	public const int dlgPlanningMsgStartDateInPast = 4615;
+	public const int dlgPlanningMsgEndDateInPast = 4616;
+	public const int dlgPlanningMsgDatesOfReferencedActivityNotActual = 4617;
 
 	public const int dlgPlanningColumns = 4618;
 	public const int dlgPlanningShowColumns = 4619;
@@ -1329,9 +1329,9 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgPlanningViewErrCheckWorkdays = 4633;
 	public const int dlgPlanningViewErrDifferentUserWork = 4634;
 	public const int dlgPlanningViewReplaceWorkload = 4635;
-	public const int dlgPlanningViewJalvonorCannotMoveStart0 = 4636;
-	public const int dlgPlanningViewJalvonorCannotMoveStart1 = 4637;
-	public const int dlgPlanningViewJalvonorCannotMoveStartN = 4638;
+	public const int dlgPlanningViewMsgCannotMoveStart0 = 4636;
+	public const int dlgPlanningViewMsgCannotMoveStart1 = 4637;
+	public const int dlgPlanningViewMsgCannotMoveStartN = 4638;
 
 	/* End of 4600 Planning*/
 
@@ -1390,7 +1390,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	/// <summary>
 	/// This member sits between two headers that both read "Operations".
 	/// </summary>
-	public const int dlgLoginJalvonorErrLoginUpgradePersonal = 4736;
+	public const int dlgLoginMsgErrLoginUpgradePersonal = 4736;
 
 	/* Operations */
 
@@ -1402,12 +1402,12 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgCOMComponentsAlreadyRegistered = 4742;
 	public const int errNoProjectsInSystem = 4743;
 	public const int errMoreProjectsInSystem = 4744;
-	public const int jalvonorSelectAnEntry = 4745;
+	public const int msgSelectAnEntry = 4745;
 	public const int dlgCOMComponentsConfigure = 4746;
 	public const int dlgCOMComponentsRemove = 4747;
 	public const int ProductEditorsDifferentEditors = 4748;
 	public const int UserDefPropGridWrapperDifferentValues = 4749;
-	public const int jalvonorSelectMaxOneEntry = 4750;
+	public const int msgSelectMaxOneEntry = 4750;
 	public const int UserDefPropGridWrapperNoGroupAssignment = 4751;
 	public const int errProjectUserNotFound = 4752;
 
@@ -1419,7 +1419,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int frmSendMessageSend = 4757;
 	public const int errReceiveMessage = 4758;
 	public const int Messages = 4759;
-	public const int jalvonorErrDeletingFile = 4760;
+	public const int msgErrDeletingFile = 4760;
 	public const int cmdCaptionMore = 4761;
 
 
@@ -1444,8 +1444,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgColumnsSorting = 4805;
 	public const int dlgColumnsErrCaption = 4806;
 	public const int dlgColumnsCmdConfigure = 4807;
-	public const int WordBuilderJalvonorNoElementFound = 4851;
-	public const int WordBuilderJalvonorGeneratingReport = 4852;
+	public const int WordBuilderMsgNoElementFound = 4851;
+	public const int WordBuilderMsgGeneratingReport = 4852;
 
     public const int frmSendMailErrorConnect = 4900;
 	public const int frmSendMailErrorInvalidNameOrPassword = 4901;
@@ -1469,13 +1469,13 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int cmdCreateUserDefPropRefsOnSourceCaption = 5001;
 	public const int cmdCreateUserDefPropRefsCaption = 5002;
 	public const int cmdCreateUserDefPropRefsErr = 5003;
-	public const int cmdCreateUserDefPropRefJalvonorReferenceCreated = 5100;
-	public const int cmdCreateUserDefPropRefJalvonorReferencesCreated = 5101;
-	public const int cmdCreateUserDefPropRefJalvonorNoReferenceCreated = 5102;
+	public const int cmdCreateUserDefPropRefMsgReferenceCreated = 5100;
+	public const int cmdCreateUserDefPropRefMsgReferencesCreated = 5101;
+	public const int cmdCreateUserDefPropRefMsgNoReferenceCreated = 5102;
 	public const int cmdCreateUserDefPropRefQuestionReplaceReference = 5103;
 	public const int cmdCreateUserDefPropRefErr = 5104;
 	
-	public const int jalvonorErrTooMuchRevisionNumberCOMComponents = 5105;
+	public const int msgErrTooMuchRevisionNumberCOMComponents = 5105;
 	
 	public const int SelectParentProductErrorNotSelected = 5201;
 	public const int SelectParentProductCaption = 5202;
@@ -1497,8 +1497,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int PowerPointIntegrationErrMain = 5305;
 	public const int PowerPointIntegrationErrStartupPath = 5306;
 	
-	public const int EventListWrapperJalvonorSelectEvent = 5400;
-	public const int EventListWrapperJalvonorErrFireEvent = 5401;
+	public const int EventListWrapperMsgSelectEvent = 5400;
+	public const int EventListWrapperMsgErrFireEvent = 5401;
 	public const int EventListWrapperQuestion = 5402;
 	
 	/// <summary>
@@ -1512,16 +1512,16 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int UserFilterAnyUser_dem = 5506;
 	public const int UserFilterNoUser_der = 5507;
 	public const int UserFilterNoUser_dem = 5508;
-	public const int cmdGotoJalvonorNoElement = 5600;
-	public const int cmdGotoJalvonorNoActivity = 5601;
-	public const int cmdGotoJalvonorNoActivityType = 5602;
-	public const int cmdGotoJalvonorNoProduct = 5603;
-	public const int cmdGotoJalvonorNoProductType = 5604;
-	public const int cmdGotoJalvonorNoRole = 5605;
-	public const int cmdGotoJalvonorNoUser = 5606;
-	public const int cmdGotoJalvonorNoReferenz = 5607;
-	public const int cmdGotoJalvonorNoProcessComponent = 5608;
-	public const int cmdGotoJalvonorNoProcessModule = 5609;
+	public const int cmdGotoMsgNoElement = 5600;
+	public const int cmdGotoMsgNoActivity = 5601;
+	public const int cmdGotoMsgNoActivityType = 5602;
+	public const int cmdGotoMsgNoProduct = 5603;
+	public const int cmdGotoMsgNoProductType = 5604;
+	public const int cmdGotoMsgNoRole = 5605;
+	public const int cmdGotoMsgNoUser = 5606;
+	public const int cmdGotoMsgNoReferenz = 5607;
+	public const int cmdGotoMsgNoProcessComponent = 5608;
+	public const int cmdGotoMsgNoProcessModule = 5609;
 	
 	public const int WorkTimeTextHours = 5700;
 	public const int WorkTimeTextDays = 5701;
@@ -1609,15 +1609,15 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	
 	/*End of Logon Tool*/	 
 	public const int errOraLogonFailed= 6210;
-	public const int jalvonorOraLogonFailedOracleError= 6211;
-	public const int jalvonorOraLogonFailedUserPassword = 6212;
-	public const int jalvonorOraLogonFailedOracleConnection = 6213;
-	public const int jalvonorOraLogonFailedInStepSystem = 6214;
-	public const int jalvonorOraLogonFailedEmptySystem = 6215;
-	public const int jalvonorOraLogonFailedNoEmptySystem = 6216;
-	public const int jalvonorOraLogonFailedBuildNo = 6217;
-	public const int jalvonorOraLogonFailedNewBuildNo = 6218;
-	public const int jalvonorOraLogonLicence = 6219;
+	public const int msgOraLogonFailedOracleError= 6211;
+	public const int msgOraLogonFailedUserPassword = 6212;
+	public const int msgOraLogonFailedOracleConnection = 6213;
+	public const int msgOraLogonFailedInStepSystem = 6214;
+	public const int msgOraLogonFailedEmptySystem = 6215;
+	public const int msgOraLogonFailedNoEmptySystem = 6216;
+	public const int msgOraLogonFailedBuildNo = 6217;
+	public const int msgOraLogonFailedNewBuildNo = 6218;
+	public const int msgOraLogonLicence = 6219;
 
 	/* WordHelper */
 	public const int ConfigureWordCaption = 6300;
@@ -1771,7 +1771,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int LicenceErrWriteSettings = 7011;
 	public const int LicenceErrNoLicencesFound = 7012;
 
-	public const int jalvonorNotAValidActivityName = 7051;
+	public const int msgNotAValidActivityName = 7051;
 
 
 	public const int  frmActivationTitle = 7101;
@@ -1829,7 +1829,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int ResourceGridWrapperExToolTipTextRequest=7195;
 	public const int ResourceGridWrapperExToolTipTextRequestHeader= 7196;
 
-	public const int ResourceGridWrapperJalvonorWorkloadChanged = 7200;
+	public const int ResourceGridWrapperMsgWorkloadChanged = 7200;
 	public const int ResourceGridWrapperErrCalendarNotLoaded = 7201;
 	/// <summary>
 	/// 7202 is skipped in this block.
@@ -1889,15 +1889,15 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 
 
 	/* OFView */
-	public const int oFViewJalvonorCloseWithoutSavingQuestion = 7401;
-	public const int oFViewJalvonorReallyUndoCheckoutQuestion = 7402;
+	public const int oFViewMsgCloseWithoutSavingQuestion = 7401;
+	public const int oFViewMsgReallyUndoCheckoutQuestion = 7402;
 	public const int oFViewCmdEdit = 7403;
 	public const int oFViewCmdClose = 7404;
 	public const int oFViewCmdCheckIn = 7405;
 	public const int oFViewCmdUndoCheckOut = 7406;
-	public const int oFViewJalvonorOpenModel = 7407;
-	public const int oFViewJalvonorAlreadyOpened = 7408;
-	public const int oFViewJalvonorUndoCheckOutErrContinue = 7409;
+	public const int oFViewMsgOpenModel = 7407;
+	public const int oFViewMsgAlreadyOpened = 7408;
+	public const int oFViewMsgUndoCheckOutErrContinue = 7409;
 	public const int oFViewErrObjectiFNotInstalled = 7410;
 	public const int oFViewErrOpenReqModel = 7411;
 	public const int oFViewErrOpenObjectifSystem = 7412;
@@ -1958,7 +1958,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 
 	public const int dlgMapElementsColSource = 7650;
 	public const int dlgMapElementsColTarget = 7651;
-	public const int dlgMapElementsJalvonorAssignAll = 7652;
+	public const int dlgMapElementsMsgAssignAll = 7652;
 	public const int dlgMapElementsNone = 7653;
 
 
@@ -1968,7 +1968,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int CalendarPeriodTypeNameSickness = 7703;
 
 
-	public const int dlgSelectJalvonorSelectEntry = 7704;
+	public const int dlgSelectMsgSelectEntry = 7704;
 
 		/*FilterHelper*/
 	public const int FilterHelperErrFilterComponentNotAvailableForView = 7800;
@@ -2016,12 +2016,12 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	/* GenericView Enhancement */
 	public const int frmGenericViewProject = 8050;
 
-	public const int GenViewSelectableJalvonorNoProductEditRight = 8051;
-	public const int GenViewSelectableJalvonorWrongActivityType = 8052;
-	public const int GenViewSelectableJalvonorWrongProductType = 8053;
+	public const int GenViewSelectableMsgNoProductEditRight = 8051;
+	public const int GenViewSelectableMsgWrongActivityType = 8052;
+	public const int GenViewSelectableMsgWrongProductType = 8053;
 	
-	public const int frmGenericViewJalvonorSelectNoOpenRight = 8054;
-	public const int frmGenericViewJalvonorSelectNoViewProjectContentRight = 8055;
+	public const int frmGenericViewMsgSelectNoOpenRight = 8054;
+	public const int frmGenericViewMsgSelectNoViewProjectContentRight = 8055;
 	public const int frmGenericViewSelectProject = 8056;
 
 	/* ConfigureWordProperties */
@@ -2044,7 +2044,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int ConfWordPropsGridWrapperPropertyHierarchyPath = 8075;
 	public const int ConfWordPropsGridWrapperPropertyMoreProperties = 8076;
 	public const int ConfWordPropsGridWrapperPropertyReferringProperties = 8077;
-	public const int ConfWordPropsGridWrapperJalvonorNoPropertyTypes = 8078;
+	public const int ConfWordPropsGridWrapperMsgNoPropertyTypes = 8078;
 	public const int ConfWordPropsGridWrapperPropertyRiskMatrix = 8079;
 
 
@@ -2059,25 +2059,25 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int AvailabilityStartPrefixDate = 8106;
 	public const int AvailabilityFinishPrefixDate = 8107;
 
-	public const int EditAvailabilityJalvonorUpdated = 8110;
-	public const int EditAvailabilityJalvonorUpdatedTheStartDate = 8111;
-	public const int EditAvailabilityJalvonorUpdatedTheEndDate = 8112;
-	public const int EditAvailabilityJalvonorUpdatedToDen = 8113;
+	public const int EditAvailabilityMsgUpdated = 8110;
+	public const int EditAvailabilityMsgUpdatedTheStartDate = 8111;
+	public const int EditAvailabilityMsgUpdatedTheEndDate = 8112;
+	public const int EditAvailabilityMsgUpdatedToDen = 8113;
 
-	public const int EditAvailabilityJalvonorUpdatedToProjectStart = 8114;
-	public const int EditAvailabilityJalvonorUpdatedToProjectFinish = 8115;
-	public const int EditAvailabilityJalvonorUpdatedToOEUndefined = 8116;
-	public const int EditAvailabilityJalvonorDatesMoved = 8117;
+	public const int EditAvailabilityMsgUpdatedToProjectStart = 8114;
+	public const int EditAvailabilityMsgUpdatedToProjectFinish = 8115;
+	public const int EditAvailabilityMsgUpdatedToOEUndefined = 8116;
+	public const int EditAvailabilityMsgDatesMoved = 8117;
 
 	public const int EditAvailabilityDlgCaption = 8118;
-	public const int EditAvailabilityDlgJalvonorProjectFinish = 8119;
-	public const int EditAvailabilityDlgJalvonorProjectStart = 8120;
+	public const int EditAvailabilityDlgMsgProjectFinish = 8119;
+	public const int EditAvailabilityDlgMsgProjectStart = 8120;
 	public const int EditAvailabilityDlgUseSelectedDate = 8121;
 	public const int EditAvailabilityDlgUseProjectFinish = 8122;
 	public const int EditAvailabilityDlgUseProjectStart = 8123;
 
-	public const int EditAvailabilityJalvonorOutOfProjectInterval = 8124;
-	public const int EditAvailabilityCreateJalvonorUndefinedExists = 8125;
+	public const int EditAvailabilityMsgOutOfProjectInterval = 8124;
+	public const int EditAvailabilityCreateMsgUndefinedExists = 8125;
 
 	public const int EditAvailabilityQuestionUpdateResourcePoolAvailabilities = 8126;
 	public const int EditAvailabilityQuestionUpdateResourcePoolAvailabilitiesMultiple = 8127;
@@ -2088,8 +2088,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	/* frmProjectUsers */
 	public const int frmProjectUsersDlgCreateProjectUserCaption = 8150;
 	public const int frmProjectUsersDlgCreateProjectGridCaption = 8151;
-	public const int frmProjectUsersJalvonorNoUsersToAdd = 8152;
-	public const int frmProjectUsersJalvonorNoUsersToAddOrgUnit = 8153;
+	public const int frmProjectUsersMsgNoUsersToAdd = 8152;
+	public const int frmProjectUsersMsgNoUsersToAddOrgUnit = 8153;
 	public const int frmProjectUsersCmdCreateNewUser = 8154;
 	public const int frmProjectUsersCmdCreateProjectUserProject = 8155;
 	public const int frmProjectUsersCmdCreateProjectUserOE = 8156;
@@ -2218,7 +2218,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int dlgAvailabilityLblOrgUnit = 8347;
 	public const int dlgAvailabilityLblProjectStart = 8348;
 	public const int dlgAvailabilityLblProjectFinish = 8349;
-	public const int dlgAvailabilityJalvonorIntervalOutsideProjectDates = 8350;
+	public const int dlgAvailabilityMsgIntervalOutsideProjectDates = 8350;
 	public const int dlgAvailabilityDateFromCaption = 8351;
 	public const int dlgAvailabilityDateToCaption = 8352;
 	/* End of Availigibility */
@@ -2274,9 +2274,9 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int SearchLblSearch = 8525;
 	public const int SearchLblSearchInfoText = 8526;
 
-	public const int jalvonorAdditionalCostsMustBeEnteredSeparately = 8530;
+	public const int msgAdditionalCostsMustBeEnteredSeparately = 8530;
 
-	public const int DlgBaselineJalvonorExists = 8540;
+	public const int DlgBaselineMsgExists = 8540;
 	public const int DlgBaselineCaption = 8541;
 
 	public const int CSConfig_DlgCaption = 8545;
@@ -2328,13 +2328,13 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
 	public const int ProductEditorsColInterest = 8740;
 	public const int ProductEditorsErrNoMoreInterests = 8741;
 	public const int ProductEditorsDlgSelectEditor = 8742;
-	public const int ProductEditorsJalvonorInterestNotAllowed1 = 8743;
-	public const int ProductEditorsJalvonorInterestNotAllowedN = 8744;
-	public const int ProductEditorsJalvonorEditorNotAllowed1 = 8745;
-	public const int ProductEditorsJalvonorEditorNotAllowedN = 8746;
+	public const int ProductEditorsMsgInterestNotAllowed1 = 8743;
+	public const int ProductEditorsMsgInterestNotAllowedN = 8744;
+	public const int ProductEditorsMsgEditorNotAllowed1 = 8745;
+	public const int ProductEditorsMsgEditorNotAllowedN = 8746;
 	public const int ProductEditorsRefProductEditors = 8747;
-	public const int ProductEditorsJalvonorEditorDisabled1 = 8748;
-	public const int ProductEditorsJalvonorEditorDisabledN = 8749;
+	public const int ProductEditorsMsgEditorDisabled1 = 8748;
+	public const int ProductEditorsMsgEditorDisabledN = 8749;
 	public const int ProductEditorsWillBeKept = 8750;
 	public const int ProductEditorsKeepEditorForInterest = 8751;
 	public const int ProductEditorsDlgSelectInterestCaption = 8752;

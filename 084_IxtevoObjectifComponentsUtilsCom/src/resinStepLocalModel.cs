@@ -392,20 +392,20 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
         public const int PMM_errRoleNotFound = 18026;
         public const int PMM_errRolePIDNotFound = 18027;
         /// <summary>
-        /// From 18026 the PMM block mixes more err entries with jalvonor entries. Some related jalvonor
+        /// From 18026 the PMM block mixes more err entries with msg entries. Some related msg
         /// entries live in the 27000 block instead, at 27008 and 27009.
         /// </summary>
         public const int PMM_errWrongRoleForActivity = 18028;
         public const int PMM_errNoProjectFound = 18029;
         public const int PMM_errNoWorkForProjectUserDefined = 18030;
         public const int PMM_errPartNewCreated = 18031;
-        public const int PMM_jalvonorProjectUserCreated = 18032;
-        public const int PMM_jalvonorProjectUserMappedByLogin = 18033;
-        public const int PMM_jalvonorRoleMappedByName = 18034;
-        public const int PMM_jalvonorRoleCreated = 18035;
-        public const int PMM_jalvonorActivityMoved = 18036;
-        public const int PMM_jalvonorActivityMovedNewName = 18037;
-        public const int PMM_jalvonorActivityMovedNewType = 18038;
+        public const int PMM_msgProjectUserCreated = 18032;
+        public const int PMM_msgProjectUserMappedByLogin = 18033;
+        public const int PMM_msgRoleMappedByName = 18034;
+        public const int PMM_msgRoleCreated = 18035;
+        public const int PMM_msgActivityMoved = 18036;
+        public const int PMM_msgActivityMovedNewName = 18037;
+        public const int PMM_msgActivityMovedNewType = 18038;
         public const int PMM_LOG_SetPlannedProjectStart = 18039;
         public const int PMM_LOG_SetPlannedProjectStartFailed = 18040;
         public const int PMM_LOG_SetPlannedProjectStartSuccess = 18041;
@@ -763,8 +763,8 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
         public const int errSavingFile = 27005;
         public const int errCreatingDirectory = 27006;
         public const int errDeletingFile = 27007;
-        public const int PMM_jalvonorProjectUserMappedByName = 27008;
-        public const int PMM_jalvonorUserCreated = 27009;
+        public const int PMM_msgProjectUserMappedByName = 27008;
+        public const int PMM_msgUserCreated = 27009;
         public const int PUM_LOG_UpdateRoleAssignment = 27011;
         public const int PUM_LOG_UpdateRoleAssignmentFailed = 27012;
         public const int PUM_LOG_UpdateRoleAssignmentSuccess = 27013;

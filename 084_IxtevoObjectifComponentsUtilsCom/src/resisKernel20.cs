@@ -81,10 +81,10 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
         public const int errWrongBuildNumberInImportXMLFile = 11058;
         public const int errNotSupportedInDemo = 11059;
         /// <summary>
-        /// Carries the jalvonor prefix instead of err, so it keys a plain message text within the error
+        /// Carries the msg prefix instead of err, so it keys a plain message text within the error
         /// block. The name alone does not tell a caller whether a code reports a failure.
         /// </summary>
-        public const int jalvonorRemoveProject = 11060;
+        public const int msgRemoveProject = 11060;
         public const int errParameterTooLong = 11061;
         public const int errProcessImport = 11062;
         public const int errNoProcessXMLFile = 11063;
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
         public const int errCreateActivityTimesTimeManagerDisabledProject = 16802;
         public const int errCreateActivityTimesTimeManagerDisabledOE = 16803;
         public const int Check_Group = 17001;
-        public const int jalvonorPreloadDatabase = 17002;
+        public const int msgPreloadDatabase = 17002;
         /// <summary>
         /// Codes from 17100 on key the progress and problem messages written during process import.
         /// Names ending in Created or Replaced report a result rather than a failure.
@@ -397,14 +397,14 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ISIConstants
         /// that grouped codes by their numeric range would miss it.
         /// </summary>
         public const int INC_errCurrentUserNotOrgUnitUser = 18161;
-        public const int jalvonorImportUserLoginChanged = 18162;
-        public const int jalvonorImportUserSysAdminRemoved = 18163;
-        public const int jalvonorImportUserSysRightsRemoved = 18164;
-        public const int jalvonorImportMPPropertyReferenceNotRestored = 18165;
-        public const int jalvonorImportMPActivityReferenceNotRestored = 18166;
-        public const int jalvonorImportResourcePoolCreated = 18167;
-        public const int jalvonorImportErrPrefetchedTableNotLoaded = 18168;
-        public const int jalvonorImportErrPropertyTypeWithOtherTypeExists = 18169;
+        public const int msgImportUserLoginChanged = 18162;
+        public const int msgImportUserSysAdminRemoved = 18163;
+        public const int msgImportUserSysRightsRemoved = 18164;
+        public const int msgImportMPPropertyReferenceNotRestored = 18165;
+        public const int msgImportMPActivityReferenceNotRestored = 18166;
+        public const int msgImportResourcePoolCreated = 18167;
+        public const int msgImportErrPrefetchedTableNotLoaded = 18168;
+        public const int msgImportErrPropertyTypeWithOtherTypeExists = 18169;
         /// <summary>
         /// The 18200 block gathers user, resource pool and project membership errors up to 18206.
         /// </summary>

@@ -5,9 +5,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
     /// </summary>
     public enum BackstageMessagesEnum
     {
-        ProjectUserViewModel_JalvonorBoxCaption_DeleteUser,
-        ProjectUserViewModel_JalvonorBoxQuestion_DeleteUser,
-        ProjectUserViewModel_JalvonorBoxMessage_CouldNotDeleteUser,
-        ProjectUserViewModel_JalvonorBoxMessage_CouldNotUpdateUser,
+        ProjectUserViewModel_MsgBoxCaption_DeleteUser,
+        ProjectUserViewModel_MsgBoxQuestion_DeleteUser,
+        ProjectUserViewModel_MsgBoxMessage_CouldNotDeleteUser,
+        ProjectUserViewModel_MsgBoxMessage_CouldNotUpdateUser,
     }
 }

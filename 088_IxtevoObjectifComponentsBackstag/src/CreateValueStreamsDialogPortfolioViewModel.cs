@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                 // Empty parts are dropped, so with one new stream and two ready projects the text
                 // is two messages joined by ", ", and with nothing to create it is an empty
                 // string.
-                return string.Join(", ", new[] { message1, message2 }.Where(jalvonor => !string.IsNullOrEmpty(jalvonor)));
+                return string.Join(", ", new[] { message1, message2 }.Where(msg => !string.IsNullOrEmpty(msg)));
             }
         }
 

@@ -366,8 +366,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                     timer.Start();
                     var domains = GetForestDomains();
                     timer.Stop();
-                    var jalvonor = $"Duration for loading forest domains = {timer.Elapsed.TotalMilliseconds}ms ({timer.Elapsed})";
-                    _logger.Info(jalvonor);
+                    var msg = $"Duration for loading forest domains = {timer.Elapsed.TotalMilliseconds}ms ({timer.Elapsed})";
+                    _logger.Info(msg);
                     // The found domains are added on the UI dispatcher, because the bound
                     // collection must not be changed from the worker thread.
                     ViewModelService.ViewService.Dispatch(new Action(() =>
@@ -590,8 +590,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                     timer.Start();
                     var resultUsers = LoadCurrentDomains();
                     timer.Stop();
-                    var jalvonor = $"Duration for loading current domains = {timer.Elapsed.TotalMilliseconds}ms ({timer.Elapsed})";
-                    _logger.Info(jalvonor);
+                    var msg = $"Duration for loading current domains = {timer.Elapsed.TotalMilliseconds}ms ({timer.Elapsed})";
+                    _logger.Info(msg);
                     ViewModelService.ViewService.Dispatch(new Action(() =>
                     {
                         foreach (var domainUsersViewModel in resultUsers)

@@ -363,19 +363,19 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
           return string.Empty;
         }
 
-        StringBuilder errorJalvonor = new StringBuilder();
+        StringBuilder errorMsg = new StringBuilder();
 
         // The overlap message takes precedence; only one message is ever returned.
         if (hasOverlap)
         {
-          errorJalvonor.Append(LocalizationService.Localize("HourlyRateEditor_Overlap_Error").ToString());
+          errorMsg.Append(LocalizationService.Localize("HourlyRateEditor_Overlap_Error").ToString());
         }
         else if (intervalIsValid)
         {
-          errorJalvonor.Append(LocalizationService.Localize("HourlyRateEditor_Interval_Error").ToString());
+          errorMsg.Append(LocalizationService.Localize("HourlyRateEditor_Interval_Error").ToString());
         }
         
-          return errorJalvonor.ToString();
+          return errorMsg.ToString();
       }
     }
     #endregion

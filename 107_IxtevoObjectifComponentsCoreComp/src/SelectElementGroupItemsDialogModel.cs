@@ -89,13 +89,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 				{
 					// A result starting with "@" is treated as an unresolved key and replaced by
 					// the English fallback.
-					var defaultErrorJalvonor = (string)LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection");
-					if (defaultErrorJalvonor.StartsWith("@"))
+					var defaultErrorMsg = (string)LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection");
+					if (defaultErrorMsg.StartsWith("@"))
 					{
-						defaultErrorJalvonor = "Please select valid elements";
+						defaultErrorMsg = "Please select valid elements";
 					}
 
-					return defaultErrorJalvonor;
+					return defaultErrorMsg;
 				}
 
 				return _invalidSelectionErrorMessage;

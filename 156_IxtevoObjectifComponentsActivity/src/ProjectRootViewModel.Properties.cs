@@ -316,8 +316,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateFixedPlannedWorkloadInTicks()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(FixedPlannedWorkloadInTicks), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(FixedPlannedWorkloadInTicks), msg);
         }
 
         partial void OnWorkloadFromRequirementsChanging(long value);
@@ -326,8 +326,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateWorkloadFromRequirements()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(WorkloadFromRequirements), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(WorkloadFromRequirements), msg);
         }
 
         partial void OnDurationUnitChanging(TimeUnit value);
@@ -336,8 +336,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateDurationUnit()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(DurationUnit), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(DurationUnit), msg);
         }
 
         partial void OnWorkloadUnitChanging(WorkloadUnit value);
@@ -346,8 +346,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateWorkloadUnit()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(WorkloadUnit), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(WorkloadUnit), msg);
         }
 
         partial void OnDurationInTicksChanging(long value);
@@ -356,8 +356,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateDurationInTicks()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(DurationInTicks), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(DurationInTicks), msg);
         }
 
         partial void OnWorkloadInResourceTicksChanging(long value);
@@ -366,8 +366,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateWorkloadInResourceTicks()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(WorkloadInResourceTicks), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(WorkloadInResourceTicks), msg);
         }
 
         private string _parentOrganizationName;
@@ -416,8 +416,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateParentOrganizationName()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(ParentOrganizationName), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(ParentOrganizationName), msg);
         }
 
         partial void OnParentOrganizationIdChanging(EntityId value);
@@ -426,8 +426,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateParentOrganizationId()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(ParentOrganizationId), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(ParentOrganizationId), msg);
         }
 
         partial void OnCustomColorChanging(long? value);
@@ -436,8 +436,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCustomColor()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CustomColor), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CustomColor), msg);
         }
 
         partial void OnStereoTypeCustomColorChanging(long? value);
@@ -446,8 +446,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateStereoTypeCustomColor()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(StereoTypeCustomColor), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(StereoTypeCustomColor), msg);
         }
 
         partial void OnSchedulingKindChanging(ActivitySchedulingKind value);
@@ -456,8 +456,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateSchedulingKind()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(SchedulingKind), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(SchedulingKind), msg);
         }
 
         partial void OnRestrictionDateChanging(DateTime? value);
@@ -466,8 +466,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateRestrictionDate()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(RestrictionDate), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(RestrictionDate), msg);
         }
 
         partial void OnCalculationModeChanging(ActivityCalculationMode value);
@@ -476,8 +476,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCalculationMode()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CalculationMode), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CalculationMode), msg);
         }
 
         partial void OnRestrictionChanging(ActivityRestrictionKind value);
@@ -486,8 +486,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateRestriction()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(Restriction), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(Restriction), msg);
         }
 
         /// <summary>
@@ -574,8 +574,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCurrentStateId()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CurrentStateId), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CurrentStateId), msg);
         }
 
         partial void OnCurrentStateIconChanging(byte[] value);
@@ -584,8 +584,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCurrentStateIcon()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CurrentStateIcon), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CurrentStateIcon), msg);
         }
 
         partial void OnCurrentStateNameChanging(string value);
@@ -594,8 +594,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCurrentStateName()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CurrentStateName), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CurrentStateName), msg);
         }
 
         private Guid _topMostCustomizedViewTypeUuid;
@@ -630,8 +630,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateTopMostCustomizedViewTypeUuid()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(TopMostCustomizedViewTypeUuid), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(TopMostCustomizedViewTypeUuid), msg);
         }
 
         partial void OnPrevSingleRootActivityIdChanging(EntityId value);
@@ -640,8 +640,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidatePrevSingleRootActivityId()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(PrevSingleRootActivityId), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(PrevSingleRootActivityId), msg);
         }
 
         private bool _isEditable;
@@ -666,8 +666,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateIsEditable()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(IsEditable), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(IsEditable), msg);
         }
 
         public IProjectPlanView ProjectPlanView => GanttViewModel as IProjectPlanView;
@@ -795,14 +795,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateActivityStereoTypeIdsWithCreateRights()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(ActivityStereoTypeIdsWithCreateRights), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(ActivityStereoTypeIdsWithCreateRights), msg);
         }
 
         private void ValidateActivityStereoTypeIdsWithEditRights()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(ActivityStereoTypeIdsWithEditRights), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(ActivityStereoTypeIdsWithEditRights), msg);
         }
 
         partial void OnCanHaveInlineActivityButtonChanging(bool value);
@@ -811,8 +811,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCanHaveInlineActivityButton()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CanHaveInlineActivityButton), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CanHaveInlineActivityButton), msg);
         }
 
         /// <summary>
@@ -825,22 +825,22 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateAvailableStereoTypesForCreationOfActivities()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(AvailableStereoTypesForCreationOfActivities), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(AvailableStereoTypesForCreationOfActivities), msg);
         }
 
         public HashSet<string> StereoTypesWithHiddenCreateActivityCommand { get; set; }
 
         private void ValidateAvailableStereoTypesForEditOfActivities()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(AvailableStereoTypesForEditOfActivities), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(AvailableStereoTypesForEditOfActivities), msg);
         }
 
         private void ValidateStereoTypesWithHiddenCreateActivityCommand()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(StereoTypesWithHiddenCreateActivityCommand), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(StereoTypesWithHiddenCreateActivityCommand), msg);
         }
 
         private bool _areAvailableStereoTypesInitialized;
@@ -924,8 +924,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateAreAvailableStereoTypesInitialized()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(AreAvailableStereoTypesInitialized), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(AreAvailableStereoTypesInitialized), msg);
         }
 
         public bool CanInitCreateActivityViewModel
@@ -1013,8 +1013,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCreateActivityViewModel()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CreateActivityViewModel), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CreateActivityViewModel), msg);
         }
 
         private void InitStereoTypesForCreateActivityView(ReadOnlyObservableCollection<ProjectContextStereoTypeViewModel> contextStereoTypes)

@@ -26,8 +26,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// </summary>
         private void ValidateName()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(Name), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(Name), msg);
         }
 
         partial void OnRootActivitiesCollectionChanging(ViewModelCollection<ActivityViewModel> value);
@@ -36,8 +36,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateRootActivities()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(RootActivities), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(RootActivities), msg);
         }
 
         partial void OnAdditionalValuesChanging(Dictionary<string, object> value);
@@ -46,8 +46,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateAdditionalValues()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(AdditionalValues), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(AdditionalValues), msg);
         }
 
         partial void OnIsExpandedChanging(bool value);
@@ -56,8 +56,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateIsExpanded()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(IsExpanded), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(IsExpanded), msg);
         }
 
         partial void OnUuidChanging(Guid value);
@@ -66,8 +66,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateUuid()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(Uuid), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(Uuid), msg);
         }
 
         partial void OnStereoTypeHierarchyChanging(string value);
@@ -76,8 +76,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateStereoTypeHierarchy()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(StereoTypeHierarchy), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(StereoTypeHierarchy), msg);
         }
 
         partial void OnStereoTypeNameChanging(string value);
@@ -86,8 +86,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateStereoTypeName()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(StereoTypeName), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(StereoTypeName), msg);
         }
 
         partial void OnStereoTypeIdChanging(EntityId value);
@@ -96,8 +96,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateStereoTypeId()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(StereoTypeId), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(StereoTypeId), msg);
         }
 
         partial void OnProjectKindChanging(ProjectKind value);
@@ -106,8 +106,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateProjectKind()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(ProjectKind), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(ProjectKind), msg);
         }
 
         partial void OnCalculatedStartDateChanging(DateTime value);
@@ -116,8 +116,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCalculatedStartDate()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CalculatedStartDate), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CalculatedStartDate), msg);
         }
 
         partial void OnCalculatedEndDateChanging(DateTime value);
@@ -126,8 +126,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCalculatedEndDate()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(CalculatedEndDate), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(CalculatedEndDate), msg);
         }
 
         partial void OnStartDateChanging(DateTime? value);
@@ -136,8 +136,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateStartDate()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(StartDate), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(StartDate), msg);
         }
 
         partial void OnEndDateChanging(DateTime? value);
@@ -146,8 +146,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateEndDate()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(EndDate), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(EndDate), msg);
         }
 
         partial void OnPercentageDoneChanging(long value);
@@ -156,8 +156,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidatePercentageDone()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(PercentageDone), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(PercentageDone), msg);
         }
 
         partial void OnSingleRootActivityIdChanging(EntityId value);
@@ -166,8 +166,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateSingleRootActivityId()
         {
-            string jalvonor = null;
-            SetValidationError(nameof(SingleRootActivityId), jalvonor);
+            string msg = null;
+            SetValidationError(nameof(SingleRootActivityId), msg);
         }
 
         /// <summary>

@@ -306,26 +306,26 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateStereoTypeId()
         {
-            string jalvonor = null;
-            SetValidationError( "StereoTypeId", jalvonor );
+            string msg = null;
+            SetValidationError( "StereoTypeId", msg );
         }
 
         private void ValidateName()
         {
-            string jalvonor = null;
-            SetValidationError( "Name", jalvonor );
+            string msg = null;
+            SetValidationError( "Name", msg );
         }
 
         private void ValidateDatabaseUserId()
         {
-            string jalvonor = null;
-            SetValidationError( "DatabaseUserId", jalvonor );
+            string msg = null;
+            SetValidationError( "DatabaseUserId", msg );
         }
 
         private void ValidateStereoTypeHierarchy()
         {
-            string jalvonor = null;
-            SetValidationError( "StereoTypeHierarchy", jalvonor );
+            string msg = null;
+            SetValidationError( "StereoTypeHierarchy", msg );
         }
 
         /// <summary>
@@ -351,38 +351,38 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateActualWorkingTime()
         {
-            string jalvonor = null;
-            SetValidationError( "ActualWorkingTime", jalvonor );
+            string msg = null;
+            SetValidationError( "ActualWorkingTime", msg );
         }
 
         private void ValidatePlannedWorkingTime()
         {
-            string jalvonor = null;
-            SetValidationError( "PlannedWorkingTime", jalvonor );
+            string msg = null;
+            SetValidationError( "PlannedWorkingTime", msg );
         }
 
         private void ValidateWorkingTimeDifference()
         {
-            string jalvonor = null;
-            SetValidationError( "WorkingTimeDifference", jalvonor );
+            string msg = null;
+            SetValidationError( "WorkingTimeDifference", msg );
         }
 
         private void ValidateActivityResources()
         {
-            string jalvonor = null;
-            SetValidationError( "ActivityResources", jalvonor );
+            string msg = null;
+            SetValidationError( "ActivityResources", msg );
         }
 
         private void ValidateWorkingTimePerInterval()
         {
-            string jalvonor = null;
-            SetValidationError( "WorkingTimePerInterval", jalvonor );
+            string msg = null;
+            SetValidationError( "WorkingTimePerInterval", msg );
         }
 
         private void ValidateAdditionalValues()
         {
-            string jalvonor = null;
-            SetValidationError( "AdditionalValues", jalvonor );
+            string msg = null;
+            SetValidationError( "AdditionalValues", msg );
         }
 
         /// <summary>
@@ -586,8 +586,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateIsExpanded()
         {
-            string jalvonor = null;
-            SetValidationError( "IsExpanded", jalvonor );
+            string msg = null;
+            SetValidationError( "IsExpanded", msg );
         }
 
         #endregion
@@ -636,14 +636,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateIsDisabled()
         {
-            string jalvonor = null;
-            SetValidationError( "IsDisabled", jalvonor );
+            string msg = null;
+            SetValidationError( "IsDisabled", msg );
         }
 
         private void ValidateIsActive()
         {
-            string jalvonor = null;
-            SetValidationError( "IsActive", jalvonor );
+            string msg = null;
+            SetValidationError( "IsActive", msg );
         }
 
         #region Bool-Eigenschaft UserIsDisabled
@@ -721,20 +721,20 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateUserIsDisabled()
         {
-            string jalvonor = null;
-            SetValidationError( "UserIsDisabled", jalvonor );
+            string msg = null;
+            SetValidationError( "UserIsDisabled", msg );
         }
 
         private void ValidateDatabaseUserIsDisabled()
         {
-            string jalvonor = null;
-            SetValidationError( "DatabaseUserIsDisabled", jalvonor );
+            string msg = null;
+            SetValidationError( "DatabaseUserIsDisabled", msg );
         }
 
         private void ValidateUserId()
         {
-            string jalvonor = null;
-            SetValidationError( "UserId", jalvonor );
+            string msg = null;
+            SetValidationError( "UserId", msg );
         }
 
         public void RemoveItemFromActivityResources( ProjectTimeRecordingReportingActivityResourceTreeViewModel item )
@@ -785,8 +785,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateActivities()
         {
-            string jalvonor = null;
-            SetValidationError( "Activities", jalvonor );
+            string msg = null;
+            SetValidationError( "Activities", msg );
         }
 
         /// <summary>
@@ -818,8 +818,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateCostCenters()
         {
-            string jalvonor = null;
-            SetValidationError( "CostCenters", jalvonor );
+            string msg = null;
+            SetValidationError( "CostCenters", msg );
         }
 
         #region WorkingTimePerInterval

@@ -262,22 +262,22 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
 		private void ValidateSubElementsSortCriteria()
 		{
-			string errorJalvonor = null;
-			SetValidationError(nameof(SubElementsSortCriteria), errorJalvonor);
+			string errorMsg = null;
+			SetValidationError(nameof(SubElementsSortCriteria), errorMsg);
 		}
 
 		private void ValidateSelectedElements()
 		{
-			string errorJalvonor = null;
+			string errorMsg = null;
 
-			SetValidationError("SelectedElements", errorJalvonor);
+			SetValidationError("SelectedElements", errorMsg);
 		}
 
 		private void ValidateActivities()
 		{
-			string errorJalvonor = null;
+			string errorMsg = null;
 
-			SetValidationError(nameof(Activities), errorJalvonor);
+			SetValidationError(nameof(Activities), errorMsg);
 		}
 		/// <summary>
 		/// Das aktuell angezeigte untergeordnete View Model.
@@ -293,9 +293,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		/// </summary>
 		private void ValidateDisplayedChildViewModel()
 		{
-			string errorJalvonor = null;
+			string errorMsg = null;
 
-			SetValidationError(nameof(DisplayedChildViewModel), errorJalvonor);
+			SetValidationError(nameof(DisplayedChildViewModel), errorMsg);
 		}
 		#endregion
 	}

@@ -392,14 +392,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateAdditionalValues()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(AdditionalValues), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(AdditionalValues), errorMsg);
         }
 
         private void ValidateName()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(Name), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(Name), errorMsg);
         }
 
         protected override List<ViewModel> GetChildren()
@@ -499,26 +499,26 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateIntervalStartDate()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(IntervalStartDate), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(IntervalStartDate), errorMsg);
         }
 
         private void ValidateIntervalEndDate()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(IntervalEndDate), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(IntervalEndDate), errorMsg);
         }
 
         private void ValidateRememberCalculationModeDecision()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(RememberCalculationModeDecision), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(RememberCalculationModeDecision), errorMsg);
         }
 
         private void ValidateCalculationModeDecisionIsFixedWorkload()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(CalculationModeDecisionIsFixedWorkload), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(CalculationModeDecisionIsFixedWorkload), errorMsg);
         }
 
         private CustomizedViewTypeSettingsViewModel _settings;
@@ -543,8 +543,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateSettings()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(Settings), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(Settings), errorMsg);
         }
 
         public IEnumerable<ViewModel> GetSettings()
@@ -553,8 +553,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         }
         private void ValidateUsers()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(Users), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(Users), errorMsg);
         }
 
         private Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ObservableCompositeList _subElements;
@@ -591,8 +591,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 
         private void ValidateStereoTypeHierarchy()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StereoTypeHierarchy), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StereoTypeHierarchy), errorMsg);
         }
     }
 }

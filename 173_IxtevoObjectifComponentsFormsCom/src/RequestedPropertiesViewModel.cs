@@ -132,8 +132,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateRequestedProperties()
         {
-            string jalvonor = null;
-            this.SetValidationError("RequestedProperties", jalvonor);
+            string msg = null;
+            this.SetValidationError("RequestedProperties", msg);
         }
 
         /// <summary>
@@ -222,8 +222,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// <summary>ValidateContextStereoTypeId</summary>
         private void ValidateContextStereoTypeId()
         {
-            string jalvonor = null;
-            this.SetValidationError("ContextStereoTypeId", jalvonor);
+            string msg = null;
+            this.SetValidationError("ContextStereoTypeId", msg);
         }
 
         /// <summary>
@@ -254,8 +254,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// <summary>ValidateDisableAvailableInStereotypeSearch</summary>
         private void ValidateDisableAvailableInStereotypeSearch()
         {
-            string jalvonor = null;
-            this.SetValidationError("DisableAvailableInStereotypeSearch", jalvonor);
+            string msg = null;
+            this.SetValidationError("DisableAvailableInStereotypeSearch", msg);
         }
 
         /// <summary>gets the collection
@@ -301,8 +301,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateRequestedDataExtensions()
         {
-            string jalvonor = null;
-            this.SetValidationError("RequestedDataExtensions", jalvonor);
+            string msg = null;
+            this.SetValidationError("RequestedDataExtensions", msg);
         }
     }
 }

@@ -106,8 +106,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidatePropertyName()
         {
-            string jalvonor = null;
-            this.SetValidationError("PropertyName", jalvonor);
+            string msg = null;
+            this.SetValidationError("PropertyName", msg);
         }
 
         /// <summary>
@@ -141,8 +141,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateContextIsSource()
         {
-            string jalvonor = null;
-            this.SetValidationError("ContextIsSource", jalvonor);
+            string msg = null;
+            this.SetValidationError("ContextIsSource", msg);
         }
 
         /// <summary>Copy to a view data from an object</summary>
@@ -193,8 +193,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             // Validate never calls this method, so the IsRelationshipProperty key is never cleared
             // or set through Validate.
-            string jalvonor = null;
-            this.SetValidationError("IsRelationshipProperty", jalvonor);
+            string msg = null;
+            this.SetValidationError("IsRelationshipProperty", msg);
         }
 
         /// <summary>
@@ -202,8 +202,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateRelationshipPropertyType()
         {
-            string jalvonor = null;
-            this.SetValidationError("RelationshipPropertyType", jalvonor);
+            string msg = null;
+            this.SetValidationError("RelationshipPropertyType", msg);
         }
 
         /// <summary>
@@ -233,8 +233,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateRecursiveSearch()
         {
-            string jalvonor = null;
-            this.SetValidationError("RecursiveSearch", jalvonor);
+            string msg = null;
+            this.SetValidationError("RecursiveSearch", msg);
         }
 
         /// <summary>
@@ -267,8 +267,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateQueryInstanceId()
         {
-            string jalvonor = null;
-            this.SetValidationError("QueryInstanceId", jalvonor);
+            string msg = null;
+            this.SetValidationError("QueryInstanceId", msg);
         }
 
         /// <summary>
@@ -301,8 +301,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateRequestedAdditionalProperties()
         {
-            string jalvonor = null;
-            this.SetValidationError("RequestedAdditionalProperties", jalvonor);
+            string msg = null;
+            this.SetValidationError("RequestedAdditionalProperties", msg);
         }
 
         /// <summary>
@@ -332,8 +332,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateGetAllReachableStates()
         {
-            string jalvonor = null;
-            this.SetValidationError("GetAllReachableStates", jalvonor);
+            string msg = null;
+            this.SetValidationError("GetAllReachableStates", msg);
         }
 
         /// <summary>
@@ -363,8 +363,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateIsReadOnlyBinding()
         {
-            string jalvonor = null;
-            this.SetValidationError("IsReadOnlyBinding", jalvonor);
+            string msg = null;
+            this.SetValidationError("IsReadOnlyBinding", msg);
         }
 
         /// <summary>
@@ -394,8 +394,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         /// </summary>
         private void ValidateIsBoundToMultipleValueControl()
         {
-            string jalvonor = null;
-            this.SetValidationError("IsBoundToMultipleValueControl", jalvonor);
+            string msg = null;
+            this.SetValidationError("IsBoundToMultipleValueControl", msg);
         }
 
         // End Form Template Objects

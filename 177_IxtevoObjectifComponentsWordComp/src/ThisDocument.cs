@@ -502,7 +502,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
 
         private void SaveLocally()
         {
-            if (MessageBox.Show(Localize("Jalvonor_Question_SaveDocumentLocally"), Localize("Caption_Question_SaveDocument"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+            if (MessageBox.Show(Localize("Msg_Question_SaveDocumentLocally"), Localize("Caption_Question_SaveDocument"), MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
                 var dialog = Application.Dialogs[WdWordDialog.wdDialogFileSaveAs];
                 object missing = Type.Missing;
@@ -629,7 +629,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
 
                 if (!IsSavedToObjectif)
                 {
-                    switch (System.Windows.Forms.MessageBox.Show(String.Format(Localize("Jalvonor_Question_SaveDocument"), Name), Localize("Caption_Question_SaveDocument"), System.Windows.Forms.MessageBoxButtons.YesNoCancel))
+                    switch (System.Windows.Forms.MessageBox.Show(String.Format(Localize("Msg_Question_SaveDocument"), Name), Localize("Caption_Question_SaveDocument"), System.Windows.Forms.MessageBoxButtons.YesNoCancel))
                     {
                         case System.Windows.Forms.DialogResult.Yes:
                             {
@@ -665,7 +665,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                     if (!clientExists)
                     {
                         WordService.RestartClient();
-                        var result = MessageBox.Show(Localize("Jalvonor_Question_WaitForClientStart"), Localize("Caption_Question_WaitForClientStart"), MessageBoxButton.OK, MessageBoxImage.Warning);
+                        var result = MessageBox.Show(Localize("Msg_Question_WaitForClientStart"), Localize("Caption_Question_WaitForClientStart"), MessageBoxButton.OK, MessageBoxImage.Warning);
                         if (result == MessageBoxResult.OK)
                         {
                             WordService.EnsureSystemIsOpen();
@@ -736,7 +736,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
             {
                 Action NoPermissionsAction = () =>
                     {
-                        System.Windows.Forms.MessageBox.Show(Localize("Jalvonor_DocumentAlreadyLockedOrChanged"), Localize("Jalvonor_UnprotectFailed"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                        System.Windows.Forms.MessageBox.Show(Localize("Msg_DocumentAlreadyLockedOrChanged"), Localize("Msg_UnprotectFailed"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
                         _isSavedToObjectif = false;
                         _canBeSavedToObjectif = false;
                         var dialog = Application.Dialogs[WdWordDialog.wdDialogFileSaveAs];
@@ -780,7 +780,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
             {
                 _isSavedToObjectif = false;
                 _canBeSavedToObjectif = false;
-                System.Windows.Forms.MessageBox.Show(ex.Message, Localize("Jalvonor_UnprotectFailed"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
+                System.Windows.Forms.MessageBox.Show(ex.Message, Localize("Msg_UnprotectFailed"), System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
             }
         }
 
@@ -849,7 +849,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
         {
             if (exception.InnerException is FaultException<SystemChangedFault>)
             {
-                var result = MessageBox.Show(Localize("Jalvonor_Question_OpenProject"), Localize("Caption_Question_OpenProject"),
+                var result = MessageBox.Show(Localize("Msg_Question_OpenProject"), Localize("Caption_Question_OpenProject"),
                                              MessageBoxButton.YesNo, MessageBoxImage.Question);
                 if (result == MessageBoxResult.Yes)
                 {
@@ -868,7 +868,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 WordService.CheckConnection(out clientExists, out connected);
                 if (clientExists && connected)
                 {
-                    var result = MessageBox.Show(Localize("Jalvonor_Question_ReconnectToClient"), Localize("Caption_Question_ReconnectToClient"),
+                    var result = MessageBox.Show(Localize("Msg_Question_ReconnectToClient"), Localize("Caption_Question_ReconnectToClient"),
                                             MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (result == MessageBoxResult.Yes)
                     {
@@ -882,11 +882,11 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 }
                 else
                 {
-                    var result = MessageBox.Show(Localize("Jalvonor_Question_StartNewClient"), Localize("Caption_Question_StartNewClient"), MessageBoxButton.YesNo, MessageBoxImage.Question);
+                    var result = MessageBox.Show(Localize("Msg_Question_StartNewClient"), Localize("Caption_Question_StartNewClient"), MessageBoxButton.YesNo, MessageBoxImage.Question);
                     if (result == MessageBoxResult.Yes)
                     {
                         WordService.RestartClient();
-                        result = MessageBox.Show(Localize("Jalvonor_Question_WaitForClientStart"), Localize("Caption_Question_WaitForClientStart"), MessageBoxButton.OK, MessageBoxImage.Warning);
+                        result = MessageBox.Show(Localize("Msg_Question_WaitForClientStart"), Localize("Caption_Question_WaitForClientStart"), MessageBoxButton.OK, MessageBoxImage.Warning);
                         if (result == MessageBoxResult.OK)
                         {
                             WordService.EnsureSystemIsOpen();
@@ -1302,7 +1302,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 else
                 {
                     _canBeSavedToObjectif = false;
-                    System.Windows.Forms.MessageBox.Show(Localize("Jalvonor_DocumentAlreadyLockedOrChanged"), Localize("Jalvonor_UnprotectFailed"),
+                    System.Windows.Forms.MessageBox.Show(Localize("Msg_DocumentAlreadyLockedOrChanged"), Localize("Msg_UnprotectFailed"),
                                                          System.Windows.Forms.MessageBoxButtons.OK,
                                                          System.Windows.Forms.MessageBoxIcon.Error);
                 }
@@ -1310,7 +1310,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
             }
             catch (Exception ex)
             {
-                System.Windows.Forms.MessageBox.Show(ex.Message, Localize("Jalvonor_UnprotectFailed"),
+                System.Windows.Forms.MessageBox.Show(ex.Message, Localize("Msg_UnprotectFailed"),
                                                      System.Windows.Forms.MessageBoxButtons.OK,
                                                      System.Windows.Forms.MessageBoxIcon.Error);
             }

@@ -455,18 +455,18 @@ public class AiAssistantThreadIdMapping : ILifecycle, IValidatable
 		var vm = ValidationMethod;
 		if (vm != null)
 		{
-			string errorJalvonor = string.Empty;
+			string errorMsg = string.Empty;
 			foreach (Func<AiAssistantThreadIdMapping, ISession, string>
 				@delegate
 				in vm.GetInvocationList().Cast<Func<AiAssistantThreadIdMapping, ISession, string>>())
 			{
 				// The messages are joined with a line break between them.
-				errorJalvonor +=
-					(string.IsNullOrEmpty(errorJalvonor) ? "" : Environment.NewLine) + @delegate(this, _session);
+				errorMsg +=
+					(string.IsNullOrEmpty(errorMsg) ? "" : Environment.NewLine) + @delegate(this, _session);
 			}
-			if (!string.IsNullOrEmpty(errorJalvonor))
+			if (!string.IsNullOrEmpty(errorMsg))
 			{
-				throw new ValidationFailure(errorJalvonor);
+				throw new ValidationFailure(errorMsg);
 			}
 		}
 	}

@@ -563,15 +563,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             if (ValidationMethod != null)
             {
-                var jalvonor = string.Empty;
+                var msg = string.Empty;
                 foreach (Func<AvailableDocumentTemplateForStereotype, NHibernate.ISession, string> validationMethod in ValidationMethod.GetInvocationList().Cast<Func<AvailableDocumentTemplateForStereotype, NHibernate.ISession, string>>())
                 {
                     // The messages are joined with a line break between them.
-                    jalvonor = jalvonor + (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + validationMethod(this, _session);
+                    msg = msg + (string.IsNullOrEmpty(msg) ? "" : Environment.NewLine) + validationMethod(this, _session);
                 }
-                if (!string.IsNullOrEmpty(jalvonor))
+                if (!string.IsNullOrEmpty(msg))
                 {
-                    throw new NHibernate.Classic.ValidationFailure(jalvonor);
+                    throw new NHibernate.Classic.ValidationFailure(msg);
                 }
             }
         }

@@ -376,12 +376,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             if (ValidationMethod != null)
             {
-                string jalvonor = string.Empty;
+                string msg = string.Empty;
                 foreach (var item in ValidationMethod.GetInvocationList().Cast<Func<CostCenterWorkingTime, ISession, string>>())
-                    jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + item(this, _session);
+                    msg += (string.IsNullOrEmpty(msg) ? "" : Environment.NewLine) + item(this, _session);
 
-                if (!string.IsNullOrEmpty(jalvonor))
-                    throw new ValidationFailure(jalvonor);
+                if (!string.IsNullOrEmpty(msg))
+                    throw new ValidationFailure(msg);
             }
         }
         #endregion

@@ -141,17 +141,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             base.Validate();
             if (ValidationMethod != null)
             {
-                string validationJalvonor = string.Empty;
+                string validationMsg = string.Empty;
                 foreach (System.Func<CustomizedViewTypeComposition, NHibernate.ISession, string> validationMethod in ValidationMethod.GetInvocationList())
                 {
                     // Each validator's message is joined with a newline once a non-empty message
                     // exists. A validator returning null or "" adds nothing until something is
                     // already collected. For example, "A", "" and "B" give "A", then "A\n", then
                     // "A\n\nB".
-                    validationJalvonor += (string.IsNullOrEmpty(validationJalvonor) ? "" : System.Environment.NewLine) + validationMethod(this, _session);
+                    validationMsg += (string.IsNullOrEmpty(validationMsg) ? "" : System.Environment.NewLine) + validationMethod(this, _session);
                 }
-                if (!string.IsNullOrEmpty(validationJalvonor))
-                    throw new NHibernate.Classic.ValidationFailure(validationJalvonor);
+                if (!string.IsNullOrEmpty(validationMsg))
+                    throw new NHibernate.Classic.ValidationFailure(validationMsg);
             }
         }
             

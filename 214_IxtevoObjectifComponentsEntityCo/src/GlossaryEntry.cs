@@ -155,12 +155,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             base.Validate();
             if (ValidationMethod != null)
             {
-                string jalvonor = string.Empty;
+                string msg = string.Empty;
                 foreach (ValidationMethodDelegate method in ValidationMethod.GetInvocationList().Cast<ValidationMethodDelegate>())
                 {
-                    jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + method(this, _session);
+                    msg += (string.IsNullOrEmpty(msg) ? "" : Environment.NewLine) + method(this, _session);
                 }
-                if (!string.IsNullOrEmpty(jalvonor)) throw new NHibernate.Classic.ValidationFailure(jalvonor);
+                if (!string.IsNullOrEmpty(msg)) throw new NHibernate.Classic.ValidationFailure(msg);
             }
         }
 

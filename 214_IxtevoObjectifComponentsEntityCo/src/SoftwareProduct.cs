@@ -151,19 +151,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		base.Validate();
 		if (ValidationMethod != null)
 		{
-			string jalvonor = string.Empty;
+			string msg = string.Empty;
 
 			// Each handler in the chain is called separately, because invoking the combined
 			// delegate directly would return only the last handler's result.
 			foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<SoftwareProduct, ISession, string>>())
 			{
 				string message = method(this, _session);
-				jalvonor += (string.IsNullOrEmpty(jalvonor) || string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + message;
+				msg += (string.IsNullOrEmpty(msg) || string.IsNullOrEmpty(message) ? "" : System.Environment.NewLine) + message;
 			}
 
-			if (!string.IsNullOrEmpty(jalvonor))
+			if (!string.IsNullOrEmpty(msg))
 			{
-				throw new NHibernate.Classic.ValidationFailure(jalvonor);
+				throw new NHibernate.Classic.ValidationFailure(msg);
 			}
 		}
 	}

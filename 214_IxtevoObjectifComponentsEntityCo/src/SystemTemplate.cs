@@ -163,18 +163,18 @@ public virtual void Touch()
 	{
 		if (ValidationMethod != null)
 		{
-			string jalvonor = string.Empty;
+			string msg = string.Empty;
 
 			// Each handler is called separately so that every message is collected. Any non-empty
 			// result throws ValidationFailure.
 			foreach (var method in ValidationMethod.GetInvocationList().Cast<Func<SystemTemplate, ISession, string>>())
 			{
-				jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : System.Environment.NewLine) + method(this, _session);
+				msg += (string.IsNullOrEmpty(msg) ? "" : System.Environment.NewLine) + method(this, _session);
 			}
 
-			if (!string.IsNullOrEmpty(jalvonor))
+			if (!string.IsNullOrEmpty(msg))
 			{
-				throw new NHibernate.Classic.ValidationFailure(jalvonor);
+				throw new NHibernate.Classic.ValidationFailure(msg);
 			}
 		}
 	}

@@ -282,16 +282,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             if (ValidationMethod != null)
             {
-                string jalvonor = string.Empty;
+                string msg = string.Empty;
                 // Each validator runs in registration order; its returned text is collected, and a
                 // null or empty return means no error.
                 foreach (ValidationMethodDelegate method in ValidationMethod.GetInvocationList().Cast<ValidationMethodDelegate>())
                 {
                     // The messages are joined with a line break between them.
-                    jalvonor += (string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine) + method(this, _session);
+                    msg += (string.IsNullOrEmpty(msg) ? "" : Environment.NewLine) + method(this, _session);
                 }
                 // Any non-empty collected text throws, which vetoes the NHibernate operation.
-                if (!string.IsNullOrEmpty(jalvonor)) throw new NHibernate.Classic.ValidationFailure(jalvonor);
+                if (!string.IsNullOrEmpty(msg)) throw new NHibernate.Classic.ValidationFailure(msg);
             }
         }
 

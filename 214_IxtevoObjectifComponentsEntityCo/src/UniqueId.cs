@@ -368,13 +368,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         {
             if (ValidationMethod != null)
             {
-                string validationJalvonor = string.Empty;
+                string validationMsg = string.Empty;
                 foreach (System.Func<Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueId, NHibernate.ISession, string> validationMethod in ValidationMethod.GetInvocationList())
                 {
-                    validationJalvonor += (string.IsNullOrEmpty(validationJalvonor) ? "" : System.Environment.NewLine) + validationMethod(this, _session);
+                    validationMsg += (string.IsNullOrEmpty(validationMsg) ? "" : System.Environment.NewLine) + validationMethod(this, _session);
                 }
-                if (!string.IsNullOrEmpty(validationJalvonor))
-                    throw new NHibernate.Classic.ValidationFailure(validationJalvonor);
+                if (!string.IsNullOrEmpty(validationMsg))
+                    throw new NHibernate.Classic.ValidationFailure(validationMsg);
             }
         }
 

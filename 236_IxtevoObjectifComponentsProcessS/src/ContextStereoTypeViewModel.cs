@@ -36,11 +36,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         private void ValidateName()
         {
 			#line hidden
-			string errorJalvonor = null;
+			string errorMsg = null;
 
 			#line default
 
-            SetValidationError("Name", errorJalvonor);
+            SetValidationError("Name", errorMsg);
         }
 		protected override void CopyFromViewData(ViewData viewData)
 		{

@@ -180,44 +180,44 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		/// </summary>
 		private void ValidateValueAsString()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("ValueAsString", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("ValueAsString", errorMsg);
 		}
 
 		private void ValidateValueAsBool()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("ValueAsBool", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("ValueAsBool", errorMsg);
 		}
 
 		private void ValidateValueAsLong()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("ValueAsLong", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("ValueAsLong", errorMsg);
 		}
 
 		private void ValidateValueAsReferenceName()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("ValueAsReferenceName", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("ValueAsReferenceName", errorMsg);
 		}
 
 		private void ValidateValueAsEnumValueName()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("ValueAsEnumValueName", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("ValueAsEnumValueName", errorMsg);
 		}
 
 		private void ValidateValueAsReferenceId()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("ValueAsReferenceId", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("ValueAsReferenceId", errorMsg);
 		}
 
 		private void ValidateValueAsEnumValueId()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("ValueAsEnumValueId", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("ValueAsEnumValueId", errorMsg);
 		}
 
 		/// <summary>

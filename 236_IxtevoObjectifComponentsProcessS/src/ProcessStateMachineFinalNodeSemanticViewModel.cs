@@ -78,20 +78,20 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		private void ValidatePseudoStateName()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("PseudoStateName", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("PseudoStateName", errorMsg);
 		}
 
 		private void ValidateStereoTypeName()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("StereoTypeName", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("StereoTypeName", errorMsg);
 		}
 
 		private void ValidateStereoTypeId()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("StereoTypeId", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("StereoTypeId", errorMsg);
 		}
 
 		protected override void CopyFromViewData(ViewData viewData)

@@ -84,20 +84,20 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		private void ValidateStateName()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("StateName", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("StateName", errorMsg);
 		}
 
 		private void ValidateStereoTypeName()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("StereoTypeName", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("StereoTypeName", errorMsg);
 		}
 
 		private void ValidateStereoTypeId()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("StereoTypeId", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("StereoTypeId", errorMsg);
 		}
 
 		/// <summary>
@@ -158,8 +158,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		private void ValidateIcon()
 		{
-			var errorJalvonor = (string)null;
-			SetValidationError("Icon", errorJalvonor);
+			var errorMsg = (string)null;
+			SetValidationError("Icon", errorMsg);
 		}
 	}
 }

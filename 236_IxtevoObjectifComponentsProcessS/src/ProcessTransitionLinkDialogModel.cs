@@ -70,8 +70,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateSemanticElement()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(SemanticElement), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(SemanticElement), errorMsg);
         }
 
         // --- ViewModel relations and children integration ---

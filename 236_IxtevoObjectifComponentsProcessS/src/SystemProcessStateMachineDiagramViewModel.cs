@@ -111,8 +111,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateName()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(Name), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(Name), errorMsg);
         }
 
         /// <summary>
@@ -120,8 +120,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateStereoTypeName()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StereoTypeName), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StereoTypeName), errorMsg);
         }
 
         /// <summary>
@@ -129,8 +129,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateStereoTypeId()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StereoTypeId), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StereoTypeId), errorMsg);
         }
 
         // --- Database integration ---
@@ -207,8 +207,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateStereoTypeHierarchy()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StereoTypeHierarchy), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StereoTypeHierarchy), errorMsg);
         }
     }
 }

@@ -191,8 +191,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateName()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(Name), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(Name), errorMsg);
         }
 
         /// <summary>
@@ -200,8 +200,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateStereoTypeName()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StereoTypeName), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StereoTypeName), errorMsg);
         }
 
         /// <summary>
@@ -209,8 +209,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateStereoTypeId()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StereoTypeId), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StereoTypeId), errorMsg);
         }
 
         // --- ViewModel relations and children integration ---
@@ -320,9 +320,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
         private void ValidateSubElementsSortCriteria()
         {
-            string errorJalvonor = null;
+            string errorMsg = null;
 
-            SetValidationError(nameof(SubElementsSortCriteria), errorJalvonor);
+            SetValidationError(nameof(SubElementsSortCriteria), errorMsg);
         }
 
         private void InitSubElements()
@@ -414,8 +414,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateStereoTypeHierarchy()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StereoTypeHierarchy), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StereoTypeHierarchy), errorMsg);
         }
 
         /// <summary>
@@ -423,8 +423,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateStateMachineDiagrams()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(StateMachineDiagrams), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(StateMachineDiagrams), errorMsg);
         }
 
         /// <summary>
@@ -437,8 +437,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateAdditionalChildren()
         {
-            string errorJalvonor = null;
-            SetValidationError(nameof(AdditionalChildren), errorJalvonor);
+            string errorMsg = null;
+            SetValidationError(nameof(AdditionalChildren), errorMsg);
         }
 
         /// <summary>
@@ -467,9 +467,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateIsExpanded()
         {
-            string errorJalvonor = null;
+            string errorMsg = null;
 
-            SetValidationError(nameof(IsExpanded), errorJalvonor);
+            SetValidationError(nameof(IsExpanded), errorMsg);
         }
 
         /// <summary>
@@ -477,9 +477,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private void ValidateCurrentElementStateView()
         {
-            string errorJalvonor = null;
+            string errorMsg = null;
 
-            SetValidationError(nameof(CurrentElementStateView), errorJalvonor);
+            SetValidationError(nameof(CurrentElementStateView), errorMsg);
         }
     }
 }

@@ -614,7 +614,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
         {
             if (ProductExtensions.GetProductName() == objectiFRMProductName && xmiFileProjectInfo.ExportProductName == objectiFRPMProductName)
             {
-                throw new Exception("CreateProjectViewModel_JalvonorBoxMessage_CreationFailed_RPM_to_RM");
+                throw new Exception("CreateProjectViewModel_MsgBoxMessage_CreationFailed_RPM_to_RM");
             }
         }
 

@@ -116,8 +116,8 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels
 		{
 			return(DialogResult)ViewModelService.ViewService.ConfirmOrCancel
 			       (
-				       question: LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxQuestion_ConfirmCancelEditing"),
-				       caption: LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxCaption_ConfirmCancelEditing")
+				       question: LocalizationService.Localize("GlossaryWindowModel_MsgBoxQuestion_ConfirmCancelEditing"),
+				       caption: LocalizationService.Localize("GlossaryWindowModel_MsgBoxCaption_ConfirmCancelEditing")
 			       );
 		}
 

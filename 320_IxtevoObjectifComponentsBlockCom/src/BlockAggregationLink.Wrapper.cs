@@ -330,19 +330,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
     {
       if ((ValidationMethod != null))
       {
-        string jalvonor = string.Empty;
+        string msg = string.Empty;
         // Each validator is called on its own through the invocation list so that every message is
         // collected. Calling the combined delegate directly would return only the last validator's
         // result.
         foreach (Func<RiaSession, BlockAggregationLink, string> method in ValidationMethod.GetInvocationList())
         {
-          // Messages are joined with a newline, which is added only once jalvonor is non-empty. For
+          // Messages are joined with a newline, which is added only once msg is non-empty. For
           // example, validators returning "A" and then "B" give "A" + NewLine + "B".
-          jalvonor = (jalvonor 
-                + ((string.IsNullOrEmpty(jalvonor) ? "" : Environment.NewLine)) 
+          msg = (msg 
+                + ((string.IsNullOrEmpty(msg) ? "" : Environment.NewLine)) 
                 + method(this.RiaSession, this));
         }
-        return jalvonor;
+        return msg;
       }
       return string.Empty;
     }

@@ -37,8 +37,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 			}
 			else
 			{
-				string jalvonor = "Unknown operation id: {0}";
-				throw new Exception(string.Format(jalvonor, operationId));
+				string msg = "Unknown operation id: {0}";
+				throw new Exception(string.Format(msg, operationId));
 			}
 			return result;
 		}

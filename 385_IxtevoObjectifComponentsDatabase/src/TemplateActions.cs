@@ -67,9 +67,9 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
         /// <param name="templateFileName">Name of the template file.</param>
         public static void ImportXmi(string connectionString, string databaseName, string templateFileName)
         {
-			string jalvonor = string.Format("_MESSAGE_|DatabaseInstallDialog_Info_StartImportingDatabaseTemplates|{0}", databaseName);
-			jalvonor = LocalizationManager.Instance.Localize(jalvonor, true, false, false) as string;
-			_logger.Info(jalvonor);
+			string msg = string.Format("_MESSAGE_|DatabaseInstallDialog_Info_StartImportingDatabaseTemplates|{0}", databaseName);
+			msg = LocalizationManager.Instance.Localize(msg, true, false, false) as string;
+			_logger.Info(msg);
 
 			FileInfo importFileInfo;
             // A missing file is raised as the same localized error as a failed import, keeping the
@@ -77,10 +77,10 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             if (!GetTemplateFileInfo(templateFileName, out importFileInfo))
             {
                 var ex = new Exception(string.Format("Templatefile <{0}> not found.", templateFileName));
-                string errJalvonor = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
-                errJalvonor = LocalizationManager.Instance.Localize(errJalvonor, true, false, false) as string;
-				_logger.Error(errJalvonor, ex);
-                throw new Exception(errJalvonor, ex);
+                string errMsg = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
+                errMsg = LocalizationManager.Instance.Localize(errMsg, true, false, false) as string;
+				_logger.Error(errMsg, ex);
+                throw new Exception(errMsg, ex);
             }
 
 			try
@@ -100,16 +100,16 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
 					session.BeginTransaction(IsolationLevel.Serializable);
 					using (ExportImportEncryptedStream sr = new ExportImportEncryptedStream(importFileInfo.FullName, ExportImportEncryptedStream.TransformType.Decrypt))
 					{
-                    	jalvonor = string.Format("_MESSAGE_|DatabaseInstallDialog_Info_StartImportingTemplateX|{0}", importFileInfo.FullName);
-						jalvonor = LocalizationManager.Instance.Localize(jalvonor, true, false, false) as string;
-						_logger.Info(jalvonor);
+                    	msg = string.Format("_MESSAGE_|DatabaseInstallDialog_Info_StartImportingTemplateX|{0}", importFileInfo.FullName);
+						msg = LocalizationManager.Instance.Localize(msg, true, false, false) as string;
+						_logger.Info(msg);
 
 						var entitiesExportImport = new EntitiesExportImport();
 						entitiesExportImport.CreateDatabaseFromXmiStream(sr, session);
 
-                        jalvonor = string.Format("_MESSAGE_|DatabaseInstallDialog_Hint_TemplateXSuccessfullyImported|{0}", importFileInfo.FullName);
-						jalvonor = LocalizationManager.Instance.Localize(jalvonor, true, false, false) as string;
-						_logger.Info(jalvonor);
+                        msg = string.Format("_MESSAGE_|DatabaseInstallDialog_Hint_TemplateXSuccessfullyImported|{0}", importFileInfo.FullName);
+						msg = LocalizationManager.Instance.Localize(msg, true, false, false) as string;
+						_logger.Info(msg);
 				    }
 					// Commit comes after the decrypting stream is disposed, so the file is
 					// released before the transaction ends.
@@ -118,14 +118,14 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
 			}
 			catch (Exception ex)
 			{
-                string errJalvonor = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
-                errJalvonor = LocalizationManager.Instance.Localize(errJalvonor, true, false, false) as string;
-				_logger.Error(errJalvonor, ex);
-                throw new Exception(errJalvonor, ex);
+                string errMsg = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
+                errMsg = LocalizationManager.Instance.Localize(errMsg, true, false, false) as string;
+				_logger.Error(errMsg, ex);
+                throw new Exception(errMsg, ex);
 			}
-            jalvonor = "_MESSAGE_|DatabaseInstallDialog_Hint_TemplatesSuccessfullyImported";
-			jalvonor = LocalizationManager.Instance.Localize(jalvonor, true, false, false) as string;
-			_logger.Info(jalvonor);
+            msg = "_MESSAGE_|DatabaseInstallDialog_Hint_TemplatesSuccessfullyImported";
+			msg = LocalizationManager.Instance.Localize(msg, true, false, false) as string;
+			_logger.Info(msg);
         }
 
         /// <summary>
@@ -191,10 +191,10 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             if (!GetTemplateFileInfo(templateFileName, out importFileInfo))
             {
                 var ex = new Exception(string.Format("Templatefile <{0}> not found.", templateFileName));
-				string errJalvonor = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
-				errJalvonor = LocalizationManager.Instance.Localize(errJalvonor, true, false, false) as string;
-                _logger.Error(errJalvonor, ex);
-                throw new Exception(errJalvonor, ex);
+				string errMsg = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
+				errMsg = LocalizationManager.Instance.Localize(errMsg, true, false, false) as string;
+                _logger.Error(errMsg, ex);
+                throw new Exception(errMsg, ex);
             }
 
             try
@@ -322,14 +322,14 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             }
             catch (Exception ex)
             {
-                string errJalvonor = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
-                errJalvonor = LocalizationManager.Instance.Localize(errJalvonor, true, false, false) as string;
-                _logger.Error(errJalvonor, ex);
-                throw new Exception(errJalvonor, ex);
+                string errMsg = string.Format("_MESSAGE_|DatabaseInstaller_Exception_NotAllTemplatesImported");
+                errMsg = LocalizationManager.Instance.Localize(errMsg, true, false, false) as string;
+                _logger.Error(errMsg, ex);
+                throw new Exception(errMsg, ex);
             }
-            string jalvonor = "_MESSAGE_|DatabaseInstallDialog_Hint_TemplatesSuccessfullyImported";
-			jalvonor = LocalizationManager.Instance.Localize(jalvonor, true, false, false) as string;
-			_logger.Info(jalvonor);
+            string msg = "_MESSAGE_|DatabaseInstallDialog_Hint_TemplatesSuccessfullyImported";
+			msg = LocalizationManager.Instance.Localize(msg, true, false, false) as string;
+			_logger.Info(msg);
         }
 
         /// <summary>

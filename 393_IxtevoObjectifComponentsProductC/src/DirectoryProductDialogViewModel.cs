@@ -161,13 +161,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
 		private void ValidateDefaultWorkingFolderPath()
 		{
-			string jalvonor = null;
-			SetValidationError("DefaultWorkingFolderPath", jalvonor);
+			string msg = null;
+			SetValidationError("DefaultWorkingFolderPath", msg);
 		}
 
 		private void ValidateCurrentUserWorkingFolderPath()
 		{
-			string jalvonor = null;
+			string msg = null;
 			// Path syntax is only checked for absolute paths on an existing entity whose id is of
 			// kind Main; new entities and other id kinds skip this check.
 			if(!IsRelativeWorkingFolderPath && !(EntityId == null || EntityId.EntityIdKind != EntityIdKind.Entity)) // shortcut evaluation
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 				}
 				catch (Exception ex)
 				{
-					jalvonor = ex.Message;
+					msg = ex.Message;
 				}
 			}
 
@@ -194,27 +194,27 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 				// padded path reports the whitespace error rather than the path exception.
 				if (string.IsNullOrWhiteSpace(_currentUserWorkingFolderPath))
 				{
-					jalvonor = LocalizationService.Localize("DirectoryProductValidationExtension_NameIsNullOrEmpty");
+					msg = LocalizationService.Localize("DirectoryProductValidationExtension_NameIsNullOrEmpty");
 				}
 				else if (_currentUserWorkingFolderPath != _currentUserWorkingFolderPath.Trim())
 				{
-					jalvonor = LocalizationService.Localize("DirectoryProductValidationExtension_NameHasLeadingOrTrailingWhitespace");
+					msg = LocalizationService.Localize("DirectoryProductValidationExtension_NameHasLeadingOrTrailingWhitespace");
 				}
 			}
 
-			SetValidationError("CurrentUserWorkingFolderPath", jalvonor);
+			SetValidationError("CurrentUserWorkingFolderPath", msg);
 		}
 
 		private void ValidateIsRelativeWorkingFolderPath()
 		{
-			string jalvonor = null;
-			SetValidationError("IsRelativeWorkingFolderPath", jalvonor);
+			string msg = null;
+			SetValidationError("IsRelativeWorkingFolderPath", msg);
 		}
 
 		private void ValidateElement()
 		{
-			string jalvonor = null;
-			SetValidationError("Element", jalvonor);
+			string msg = null;
+			SetValidationError("Element", msg);
 		}
 
 		#region ViewModel implementation
@@ -383,15 +383,15 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
 		private void ValidateIsReadOnly()
 		{
-			string jalvonor = null;
-			SetValidationError("IsReadOnly", jalvonor);
+			string msg = null;
+			SetValidationError("IsReadOnly", msg);
 		}
 
 
 		private void ValidateDirectoryDescription()
 		{
-			string jalvonor = null;
-			SetValidationError("DirectoryDescription", jalvonor);
+			string msg = null;
+			SetValidationError("DirectoryDescription", msg);
 		}
 
 		public ReadOnlyObservableCollection<ViewModel> AdditionalChildren { get; private set; }
@@ -412,24 +412,24 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
 		private void ValidateName()
 		{
-			string jalvonor = null;
+			string msg = null;
 			// Only null and empty are rejected here; a name of spaces passes this check.
 			if (string.IsNullOrEmpty(_name))
 			{
-				jalvonor = LocalizationService.Localize("DirectoryProductValidationExtension_NameIsNullOrEmpty");
+				msg = LocalizationService.Localize("DirectoryProductValidationExtension_NameIsNullOrEmpty");
 			}
 			else if (_name.IndexOfAny(Path.GetInvalidPathChars()) != -1 || _name.IndexOfAny(Path.GetInvalidFileNameChars()) != -1)
 			{
-				jalvonor = String.Format(LocalizationService.Localize("CoreComponent_Validation_NameContainsInvalidCharacters"), _name);
+				msg = String.Format(LocalizationService.Localize("CoreComponent_Validation_NameContainsInvalidCharacters"), _name);
 			}
 
-			SetValidationError("Name", jalvonor);
+			SetValidationError("Name", msg);
 		}
 
 		private void ValidateCalculatedDefaultWorkingFolderPath()
 		{
-			string jalvonor = null;
-			SetValidationError("CalculatedDefaultWorkingFolderPath", jalvonor);
+			string msg = null;
+			SetValidationError("CalculatedDefaultWorkingFolderPath", msg);
 		}
 
 		public string Name
@@ -451,14 +451,14 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
 		private void ValidateInitialIsRelativeWorkingFolderPath()
 		{
-			string jalvonor = null;
-			SetValidationError("InitialIsRelativeWorkingFolderPath", jalvonor);
+			string msg = null;
+			SetValidationError("InitialIsRelativeWorkingFolderPath", msg);
 		}
 
 		private void ValidateInitialCurrentUserWorkingFolderPath()
 		{
-			string jalvonor = null;
-			SetValidationError("InitialCurrentUserWorkingFolderPath", jalvonor);
+			string msg = null;
+			SetValidationError("InitialCurrentUserWorkingFolderPath", msg);
 		}
 
 		public string TabPositionSettings
@@ -478,20 +478,20 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
 		private void ValidateTabPositionSettings()
 		{
-			string jalvonor = null;
-			SetValidationError("TabPositionSettings", jalvonor);
+			string msg = null;
+			SetValidationError("TabPositionSettings", msg);
 		}
 
 		private void ValidateAdditionalChildren()
 		{
-			string jalvonor = null;
-			SetValidationError("AdditionalChildren", jalvonor);
+			string msg = null;
+			SetValidationError("AdditionalChildren", msg);
 		}
 		
 		private void ValidateElementVariation()
 		{
-			string jalvonor = null;
-			SetValidationError("ElementVariation", jalvonor);
+			string msg = null;
+			SetValidationError("ElementVariation", msg);
 		}
 
 		#region AdditionalIgnoredPropertiesForSettingDirtyFlag
@@ -580,8 +580,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
 		private void ValidateDialogSettings()
 		{
-			string jalvonor = null;
-			SetValidationError("DialogSettings", jalvonor);
+			string msg = null;
+			SetValidationError("DialogSettings", msg);
 		}
 
 		#region IResizableDialogModel Members
@@ -678,8 +678,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
 		private void ValidateElementDialogHistoryView()
 		{
-			string jalvonor = null;
-			SetValidationError("ElementDialogHistoryView", jalvonor);
+			string msg = null;
+			SetValidationError("ElementDialogHistoryView", msg);
 		}
 	}
 }

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 // The conversation's session is cleared once the operation completes.
                 conversationDate.ClearSessionAfterOperationCompleted = true;
 
-                string jalvonor;
+                string msg;
                 try
                 {
                     var asynchronous = this.GetExecuteAsync(contextViewModel);
@@ -72,15 +72,15 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 {
                     // "Failed" is appended to the last output line, which is expected to be the
                     // start message of the generation.
-                    jalvonor = LocalizationService.BuildMessage("OutputProvider_Failed");
-                    OutputProvider.Instance.AddToLastMessage(jalvonor);
+                    msg = LocalizationService.BuildMessage("OutputProvider_Failed");
+                    OutputProvider.Instance.AddToLastMessage(msg);
 
-                    var errorJalvonor = LocalizationService.BuildMessage(
+                    var errorMsg = LocalizationService.BuildMessage(
                         "PackageComponent_Messages_GeneratingXFailed",
                         contextViewModel.Name);
 
                     ErrorProvider.Instance.AddError(
-                        new GeneralError(errorJalvonor, ex.Message));
+                        new GeneralError(errorMsg, ex.Message));
                     // A conversation that was already committed is never rolled back.
                     if (!conversationCommited)
                     {
@@ -92,8 +92,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                     // The duration is written whether generation succeeds or fails, for example as
                     // "00:00:12.3456789".
                     var duration = DateTime.Now - start;
-                    jalvonor = LocalizationService.BuildMessage("OutputProvider_Duration", duration.ToString());
-                    OutputProvider.Instance.AddMessage(jalvonor);
+                    msg = LocalizationService.BuildMessage("OutputProvider_Duration", duration.ToString());
+                    OutputProvider.Instance.AddMessage(msg);
                 }
             });
             task.Start();

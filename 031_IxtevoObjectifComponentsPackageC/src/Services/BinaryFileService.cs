@@ -70,8 +70,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
         if (ByteArraysEqual(contentViewModel.Content, readFileContent))
         {
           var caption = (string)LocalizationService.Localize("BinaryFileViewReverseEngineeringCommand_ConfirmCaption_ForceReverseEngineering");
-          var jalvonor = (string)LocalizationService.Localize("BinaryFileViewReverseEngineeringCommand_ConfirmQuestion_ForceReverseEngineering");
-          if (!ViewModelService.ViewService.Confirm(jalvonor, caption, contextView))
+          var msg = (string)LocalizationService.Localize("BinaryFileViewReverseEngineeringCommand_ConfirmQuestion_ForceReverseEngineering");
+          if (!ViewModelService.ViewService.Confirm(msg, caption, contextView))
           {
             cancel = true;
             return;
@@ -135,8 +135,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
         if (!ByteArraysEqual(contentViewModel.Content, readFileContent))
         {
           var tempCaption = (string)LocalizationService.Localize("BinaryFileViewGenerateCommand_ConfirmCaption_OverwriteLocalFile");
-          var tempJalvonor = (string)LocalizationService.Localize("BinaryFileViewGenerateCommand_ConfirmQuestion_OverwriteLocalFile");
-          if (!ViewModelService.ViewService.Confirm(tempJalvonor, tempCaption, null))
+          var tempMsg = (string)LocalizationService.Localize("BinaryFileViewGenerateCommand_ConfirmQuestion_OverwriteLocalFile");
+          if (!ViewModelService.ViewService.Confirm(tempMsg, tempCaption, null))
           {
             return;
           }

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
     // Public Methods (2) 
 
     /// <summary>
-    /// Shows JalvonorBox asking if contents of package directory should be used for reverse engineering.
+    /// Shows MsgBox asking if contents of package directory should be used for reverse engineering.
     /// </summary>
     /// <param name="contextViewModel">The context view model.</param>
     /// <param name="resultViewModels">The result view models.</param>
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
     }
 
     /// <summary>
-    /// Shows JalvonorBox asking if contents of package directory should be used for reverse engineering.
+    /// Shows MsgBox asking if contents of package directory should be used for reverse engineering.
     /// </summary>
     /// <param name="contextViewModel">The context view model.</param>
     /// <param name="packageName">Name of the package.</param>
@@ -65,13 +65,13 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
     public static void Reverse(ViewModel contextViewModel, string packageName, string assignedLanguage, string absolutePath, List<ViewModel> resultViewModels, bool executeAsync, object contextView)
     {
       string caption = (string)LocalizationService.Localize("SystemPackageViewReverseEngineeringFromFileSystemCommand_ConfirmCaption");
-      string jalvonor = (string)LocalizationService.Localize("SystemPackageViewReverseEngineeringFromFileSystemCommand_ConfirmQuestion");
+      string msg = (string)LocalizationService.Localize("SystemPackageViewReverseEngineeringFromFileSystemCommand_ConfirmQuestion");
 
       var viewService = ViewModelService.ViewService;
 
       // Declining the prompt returns before any conversation is started, so nothing has to be
       // rolled back and no duration is written.
-      if (!viewService.Confirm(jalvonor, caption, contextView))
+      if (!viewService.Confirm(msg, caption, contextView))
       {
         return;
       }

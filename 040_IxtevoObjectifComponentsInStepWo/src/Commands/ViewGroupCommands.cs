@@ -86,14 +86,14 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             ViewGroupSeparatorItemViewModel viewGroupSeparatorItemViewModel = contextViewModel as ViewGroupSeparatorItemViewModel;
             PatternViewGroupViewModel patternViewGroupViewModel = contextViewModel.ParentViewModel as PatternViewGroupViewModel;
 
-            string jalvonor = string.Format(
+            string msg = string.Format(
                 Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ViewGroupRemovePatternViewGroup_ConfirmQuestion").ToString(),
                 viewGroupSeparatorItemViewModel.Name);
 
-            string jalvonorCaption = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ViewGroupRemovePatternViewGroup_ConfirmCaption").ToString();
+            string msgCaption = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ViewGroupRemovePatternViewGroup_ConfirmCaption").ToString();
             // The message and caption are built before the null check, so a context that is not a
             // ViewGroupSeparatorItemViewModel throws here rather than doing nothing.
-            if (viewGroupSeparatorItemViewModel != null && patternViewGroupViewModel != null && ViewModelService.ViewService.Confirm(jalvonor, jalvonorCaption, contextView))
+            if (viewGroupSeparatorItemViewModel != null && patternViewGroupViewModel != null && ViewModelService.ViewService.Confirm(msg, msgCaption, contextView))
             {
                 // The separator view model itself is deleted, not removed through the parent as in
                 // the personal or shared group command.

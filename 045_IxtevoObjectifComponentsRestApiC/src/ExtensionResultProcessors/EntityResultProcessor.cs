@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
                 var postDeserializationValidationErrorMessages = modifiedOrCreatedEntityIds
                     .Select(id => (object)EntityService.QueryEntity(session, id))
                     .Select(entity => PostDeserializationValidationService.Validate(session, entity))
-                    .Where(jalvonor => !string.IsNullOrEmpty(jalvonor)).ToList();
+                    .Where(msg => !string.IsNullOrEmpty(msg)).ToList();
                 if (postDeserializationValidationErrorMessages.Any())
                 {
                     // The message key and the joined validation texts are separated by '|' for the

@@ -523,11 +523,11 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml.Resources {
             {
                 if (!isConnectedToServer)
                 {
-                    MessageBox.Show(Localize("Jalvonor_Question_Reconnect_NotConnectedToServer"), Localize("Caption_Question_Reconnect_NotConnectedToServer"), MessageBoxButton.OK);
+                    MessageBox.Show(Localize("Msg_Question_Reconnect_NotConnectedToServer"), Localize("Caption_Question_Reconnect_NotConnectedToServer"), MessageBoxButton.OK);
                 }
                 else
                 {
-                    MessageBox.Show(Localize("Jalvonor_Question_Reconnect"), Localize("Caption_Question_Reconnect"), MessageBoxButton.OK);                    
+                    MessageBox.Show(Localize("Msg_Question_Reconnect"), Localize("Caption_Question_Reconnect"), MessageBoxButton.OK);                    
                 }
             }
         }

@@ -110,15 +110,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Dialogs
             {
                 // show a message box to warn the user.
 
-                string jalvonor = LocalizationService.Localize("SelectElementDialog_NoSelectedElement").ToString();
+                string msg = LocalizationService.Localize("SelectElementDialog_NoSelectedElement").ToString();
                 // A text starting with "@" means the key was not resolved, so the built-in English
                 // text is shown.
-                if (jalvonor.StartsWith("@")) //Localization Cache has not been updated
+                if (msg.StartsWith("@")) //Localization Cache has not been updated
                 {
-                    jalvonor = "Please select an element.";
+                    msg = "Please select an element.";
                 }
 
-                MessageBox.Show(jalvonor);
+                MessageBox.Show(msg);
             }
             else
             {

@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         return null;
 
       // Null or empty messages mean success and are dropped.
-      var validations = GetValidations(element.GetType()).Select(v => v.Validate(session, element)).Where(jalvonor => !String.IsNullOrEmpty(jalvonor)).ToList();
+      var validations = GetValidations(element.GetType()).Select(v => v.Validate(session, element)).Where(msg => !String.IsNullOrEmpty(msg)).ToList();
 
       if (!validations.Any())
         return null;

@@ -61,8 +61,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 var caption = (string)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // This resource key is spelled "Connot" and must match the resource entry exactly.
-                var jalvonor = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
-                ViewService.ShowErrorMessageBox(jalvonor, caption, contextViewModel);
+                var msg = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                ViewService.ShowErrorMessageBox(msg, caption, contextViewModel);
             }
         }
 

@@ -60,8 +60,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 var caption = (string)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // The key is spelled "Connot" and must match the resource entry.
-                var jalvonor = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
-                ViewService.ShowErrorMessageBox(jalvonor, caption, contextViewModel);
+                var msg = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                ViewService.ShowErrorMessageBox(msg, caption, contextViewModel);
             }
         }
 

@@ -132,10 +132,10 @@ namespace Ixtevo.Objectif.Components.ClientComponent.ProductlineClient
         /// it. Always returns zero; for every other message handled stays false and WPF processes
         /// it normally.
         /// </summary>
-        private IntPtr HookProc(IntPtr hwnd, int jalvonor, IntPtr wParam, IntPtr lParam, ref Boolean handled)
+        private IntPtr HookProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam, ref Boolean handled)
         {
             const int WM_NCHITTEST = 0x0084;
-            if (jalvonor == WM_NCHITTEST)
+            if (msg == WM_NCHITTEST)
             {
                 try
                 {

@@ -40,13 +40,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         /// </summary>
         protected override string GetConfirmQuestion(TestCaseNodeViewModel contextViewModel, object contextView)
         {
-            string jalvonor = LocalizationService.Localize("TestCaseNodeViewRemoveSymbolCommand_ConfirmQuestion") as string;
-            if (jalvonor.StartsWith("@"))
+            string msg = LocalizationService.Localize("TestCaseNodeViewRemoveSymbolCommand_ConfirmQuestion") as string;
+            if (msg.StartsWith("@"))
             {
-                jalvonor = "Do you really want to delete {0}?";
+                msg = "Do you really want to delete {0}?";
             }
-            jalvonor = string.Format(jalvonor, contextViewModel.TestCase.Name);
-            return jalvonor;
+            msg = string.Format(msg, contextViewModel.TestCase.Name);
+            return msg;
         }
         #endregion
 

@@ -21,13 +21,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         }
         protected override string GetConfirmQuestion(TestCaseScenarioViewModel contextViewModel, object contextView)
         {
-            string jalvonor = LocalizationService.Localize("TestCaseScenarioViewDeleteCommand_ConfirmQuestion") as string;
-            if (jalvonor.StartsWith("@"))
+            string msg = LocalizationService.Localize("TestCaseScenarioViewDeleteCommand_ConfirmQuestion") as string;
+            if (msg.StartsWith("@"))
             {
-                jalvonor = "Are you sure you want to delete {0}?";
+                msg = "Are you sure you want to delete {0}?";
             }
             // The scenario name fills the {0} placeholder of the confirmation question.
-            return string.Format(jalvonor, contextViewModel.Name);
+            return string.Format(msg, contextViewModel.Name);
         }
         public override void Execute(TestCaseScenarioViewModel contextViewModel, object contextView)
         {

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         protected override string GetConfirmCaption(DatabaseUserViewModel contextViewModel, object contextView)
         {
             var confirmDeleteMessageCaption =
-                LocalizationService.Localize("DatabaseUsersViewModel_JalvonorBoxCaption_DeleteUser");
+                LocalizationService.Localize("DatabaseUsersViewModel_MsgBoxCaption_DeleteUser");
 
             // Missing resources come back starting with "@", in which case a built-in English text
             // is used.
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         protected override string GetConfirmQuestion(DatabaseUserViewModel contextViewModel, object contextView)
         {
             var confirmDeleteMessageQuestion =
-                LocalizationService.Localize("DatabaseUsersViewModel_JalvonorBoxQuestion_DeleteUser");
+                LocalizationService.Localize("DatabaseUsersViewModel_MsgBoxQuestion_DeleteUser");
 
             if (confirmDeleteMessageQuestion.StartsWith("@"))
             {
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 {
                     messageText =
                         LocalizationService.Localize(LocalizationService.BuildMessage(
-                            "DatabaseUsersViewModel_JalvonorBoxMessage_CouldNotDeleteUser", contextViewModel.Login));
+                            "DatabaseUsersViewModel_MsgBoxMessage_CouldNotDeleteUser", contextViewModel.Login));
                 }
 
                 ErrorProvider.Instance.AddError(

@@ -141,18 +141,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                     // The disconnect runs before the message is built, so it happens even if
                     // localizing or formatting fails.
                     CancelConnection();
-                    string errorJalvonor = string.Format(LocalizationService.Localize("Server_Exceptions_ClientVersionConflict"), ex.ServerProductVersion);
-                    _logger.Error($"{errorJalvonor} {ex.Message}", ex); 
+                    string errorMsg = string.Format(LocalizationService.Localize("Server_Exceptions_ClientVersionConflict"), ex.ServerProductVersion);
+                    _logger.Error($"{errorMsg} {ex.Message}", ex); 
                     // ErrorMessage was cleared in Execute, so the shown text starts with a line
                     // break.
-                    contextViewModel.ErrorMessage = contextViewModel.ErrorMessage + Environment.NewLine + errorJalvonor;
+                    contextViewModel.ErrorMessage = contextViewModel.ErrorMessage + Environment.NewLine + errorMsg;
                 }
                 catch (DatabaseVersionConflictException ex)
                 {
                     CancelConnection();
-                    string errorJalvonor = string.Format(LocalizationService.Localize("Server_Exceptions_DatabaseVersionConflict"));
-                    _logger.Error($"{errorJalvonor} {ex.Message}", ex); 
-                    contextViewModel.ErrorMessage = contextViewModel.ErrorMessage + Environment.NewLine + errorJalvonor;
+                    string errorMsg = string.Format(LocalizationService.Localize("Server_Exceptions_DatabaseVersionConflict"));
+                    _logger.Error($"{errorMsg} {ex.Message}", ex); 
+                    contextViewModel.ErrorMessage = contextViewModel.ErrorMessage + Environment.NewLine + errorMsg;
                 }
                 catch (LicenseException ex)
                 {

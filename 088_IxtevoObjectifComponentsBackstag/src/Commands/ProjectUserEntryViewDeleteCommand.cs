@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         /// <returns>caption</returns>
         protected override string GetConfirmCaption(ProjectUserEntryViewModel contextViewModel, object contextView)
         {
-            string caption = LocalizationService.Localize(BackstageMessagesEnum.ProjectUserViewModel_JalvonorBoxCaption_DeleteUser.ToString());
+            string caption = LocalizationService.Localize(BackstageMessagesEnum.ProjectUserViewModel_MsgBoxCaption_DeleteUser.ToString());
 
             // A result starting with "@" is taken as a missing translation, and an English
             // fallback is used instead.
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         /// <returns>question</returns>
         protected override string GetConfirmQuestion(ProjectUserEntryViewModel contextViewModel, object contextView)
         {
-            string question = LocalizationService.Localize(BackstageMessagesEnum.ProjectUserViewModel_JalvonorBoxQuestion_DeleteUser.ToString());
+            string question = LocalizationService.Localize(BackstageMessagesEnum.ProjectUserViewModel_MsgBoxQuestion_DeleteUser.ToString());
 
             if (question.StartsWith("@"))
             {
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
                 if (string.IsNullOrEmpty(message))
                 {
-                    message = LocalizationService.Localize(LocalizationService.BuildMessage(BackstageMessagesEnum.ProjectUserViewModel_JalvonorBoxMessage_CouldNotDeleteUser.ToString(), contextViewModel.DatabaseUserLogin));
+                    message = LocalizationService.Localize(LocalizationService.BuildMessage(BackstageMessagesEnum.ProjectUserViewModel_MsgBoxMessage_CouldNotDeleteUser.ToString(), contextViewModel.DatabaseUserLogin));
                 }
 
                 ErrorProvider.Instance.AddError(new GeneralError(message, string.Empty));

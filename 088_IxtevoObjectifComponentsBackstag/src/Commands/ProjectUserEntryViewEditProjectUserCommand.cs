@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
                 if (string.IsNullOrEmpty(message))
                 {
-                    message = LocalizationService.Localize(LocalizationService.BuildMessage(BackstageMessagesEnum.ProjectUserViewModel_JalvonorBoxMessage_CouldNotUpdateUser.ToString(), contextViewModel.DatabaseUserLogin));
+                    message = LocalizationService.Localize(LocalizationService.BuildMessage(BackstageMessagesEnum.ProjectUserViewModel_MsgBoxMessage_CouldNotUpdateUser.ToString(), contextViewModel.DatabaseUserLogin));
                 }
 
                 ErrorProvider.Instance.AddError(new GeneralError(message, string.Empty));

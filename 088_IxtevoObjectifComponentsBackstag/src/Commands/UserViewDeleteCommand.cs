@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         /// </summary> 
         protected override string GetConfirmCaption(UserViewModel contextViewModel, object contextView)
         {
-            string caption = LocalizationService.Localize("UserViewModel_JalvonorBoxCaption_DeleteUser");
+            string caption = LocalizationService.Localize("UserViewModel_MsgBoxCaption_DeleteUser");
             // A localized result starting with "@" is treated as a missing key, and the English
             // fallback is used instead.
             if (caption.StartsWith("@"))
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         /// </summary> 
         protected override string GetConfirmQuestion(UserViewModel contextViewModel, object contextView)
         {
-            string question = LocalizationService.Localize("UserViewModel_JalvonorBoxQuestion_DeleteUser");
+            string question = LocalizationService.Localize("UserViewModel_MsgBoxQuestion_DeleteUser");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete the user {0}?";
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 string errorMessage = LocalizationService.Localize(e.Message, false);
                 if (string.IsNullOrEmpty(errorMessage))
                 {
-                    errorMessage = LocalizationService.Localize(string.Format("UserViewModel_JalvonorBoxMessage_CouldNotDeleteUser", contextViewModel.DatabaseUserLogin));
+                    errorMessage = LocalizationService.Localize(string.Format("UserViewModel_MsgBoxMessage_CouldNotDeleteUser", contextViewModel.DatabaseUserLogin));
                 }
                 ErrorProvider.Instance.AddError(new GeneralError(errorMessage, string.Empty));
             }

@@ -86,13 +86,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
         public string GetConfirmRemoveResourcePoolUserQuestion()
         {
-            var result = LocalizationService.Localize("UserViewMoveCommand_JalvonorBoxCaption_RemoveFromResourcePool_Question");
+            var result = LocalizationService.Localize("UserViewMoveCommand_MsgBoxCaption_RemoveFromResourcePool_Question");
             return (string) result;
         }
 
         public string GetConfirmRemoveResourcePoolUserCaption()
         {
-            var result = LocalizationService.Localize("UserViewMoveCommand_JalvonorBoxCaption_RemoveFromResourcePool_Caption");
+            var result = LocalizationService.Localize("UserViewMoveCommand_MsgBoxCaption_RemoveFromResourcePool_Caption");
             return (string) result;
         }
 

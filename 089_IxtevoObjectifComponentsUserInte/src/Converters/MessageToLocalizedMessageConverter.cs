@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
         }
 
         /// <summary>
-        /// Convert value to jalvonor
+        /// Convert value to msg
         /// </summary>
         /// <param name="values">
         /// values to convert

@@ -96,9 +96,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
                         }
                         catch (Exception)
                         {
-                            string jalvonor = $"Pre-validation of Activity {artefact.Name} failed. Workload would not be set, because there is no equal property for {valueAsString}. ";
-                            Logger.WarnFormat(jalvonor);
-                            artefactImportLogEntry.Messages.Add(jalvonor);
+                            string msg = $"Pre-validation of Activity {artefact.Name} failed. Workload would not be set, because there is no equal property for {valueAsString}. ";
+                            Logger.WarnFormat(msg);
+                            artefactImportLogEntry.Messages.Add(msg);
                         }
                     }
                     return true;
@@ -119,9 +119,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
                         ProjectUser activityUser = GetUserForActivityResource(resourceNameTrimmed);
                         if (activityUser == null)
                         {
-                            string jalvonor = $"Project user \"{resourceNameTrimmed}\" could not be found and set as activity resource.";
-                            Logger.WarnFormat(jalvonor);
-                            artefactImportLogEntry.Messages.Add(jalvonor);
+                            string msg = $"Project user \"{resourceNameTrimmed}\" could not be found and set as activity resource.";
+                            Logger.WarnFormat(msg);
+                            artefactImportLogEntry.Messages.Add(msg);
                             continue;
                         }
                         activityService.CreateActivityResource(artefact, activityUser.Project.DefaultWorkingTimePerDay, TimeUnit.Hour, activityUser);

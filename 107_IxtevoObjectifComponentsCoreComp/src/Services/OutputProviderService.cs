@@ -19,18 +19,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
 
 	        // Messages must not be null once the result exists; only null results are caught
 	        // above.
-	        foreach (var jalvonor in resultOutputMessages.Messages)
+	        foreach (var msg in resultOutputMessages.Messages)
             {
-                switch (jalvonor.MessageType)
+                switch (msg.MessageType)
                 {
                     case OutputMessageType.Info:
-                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Info, jalvonor.Message);
+                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Info, msg.Message);
                         break;
                     case OutputMessageType.Warning:
-                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Warning, jalvonor.Message);
+                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Warning, msg.Message);
                         break;
                     case OutputMessageType.Error:
-                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Error, jalvonor.Message);
+                        OutputProvider.Instance.AddMessage(Ixtevo.RiaFramework.RiaServiceInterface.MessageType.Error, msg.Message);
                         break;
                 }
                 // Set for every message, even one whose type matched no case and was not shown.

@@ -198,27 +198,27 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
       try
       {
-        string jalvonor = LocalizationService.BuildMessage("WordComponent_Messages_GeneratingDocument", documentViewModel.Name);
-        OutputProvider.Instance.AddMessage(jalvonor);
+        string msg = LocalizationService.BuildMessage("WordComponent_Messages_GeneratingDocument", documentViewModel.Name);
+        OutputProvider.Instance.AddMessage(msg);
 
         // The generation runs through the base command using ModelServiceId and OperationId; this
         // wrapper only adds progress output and error reporting around it.
         base.Execute(documentViewModel, executeAsync);
 
-        jalvonor = LocalizationService.BuildMessage("WordComponent_Messages_FinishedGenerateDocument");
-        OutputProvider.Instance.AddToLastMessage(jalvonor);
+        msg = LocalizationService.BuildMessage("WordComponent_Messages_FinishedGenerateDocument");
+        OutputProvider.Instance.AddToLastMessage(msg);
 
         ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, documentViewModel);
       }
       catch (InsufficientAccessRightsException)
       {
-        string errorJalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateDocument", documentViewModel.Name);
-        ErrorProvider.Instance.AddError(new GeneralError(errorJalvonor, LocalizationManager.Instance.LocalizeString("InsufficientAccessRightsException")));
+        string errorMsg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateDocument", documentViewModel.Name);
+        ErrorProvider.Instance.AddError(new GeneralError(errorMsg, LocalizationManager.Instance.LocalizeString("InsufficientAccessRightsException")));
       }
       catch (Exception ex)
       {
-        string errorJalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateDocument", documentViewModel.Name);
-        ErrorProvider.Instance.AddError(new GeneralError(errorJalvonor, ex.Message));
+        string errorMsg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateDocument", documentViewModel.Name);
+        ErrorProvider.Instance.AddError(new GeneralError(errorMsg, ex.Message));
       }
       // Errors are reported here and swallowed, so callers always get null and cannot tell success
       // from failure by the return value.
@@ -279,8 +279,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
       }
       catch (Exception ex)
       {
-        string errorJalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToEditDocument", documentViewModel.Name);
-        ErrorProvider.Instance.AddError(new GeneralError(errorJalvonor, ex.Message));
+        string errorMsg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToEditDocument", documentViewModel.Name);
+        ErrorProvider.Instance.AddError(new GeneralError(errorMsg, ex.Message));
         ViewModelService.RollbackConversation(convData);
       }
     }
@@ -360,15 +360,15 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
       try
       {
-        string jalvonor = LocalizationService.BuildMessage("WordComponent_Messages_GeneratingDocument", documentViewModel.Name);
-        OutputProvider.Instance.AddMessage(jalvonor);
+        string msg = LocalizationService.BuildMessage("WordComponent_Messages_GeneratingDocument", documentViewModel.Name);
+        OutputProvider.Instance.AddMessage(msg);
 
         // Generation and opening share one write conversation, so a failure while opening also
         // rolls back the generated content.
         WordViewService.DocumentGenerator.GenerateDocument(documentViewModel, convData, false);
 
-        jalvonor = LocalizationService.BuildMessage("WordComponent_Messages_FinishedGenerateDocument");
-        OutputProvider.Instance.AddToLastMessage(jalvonor);
+        msg = LocalizationService.BuildMessage("WordComponent_Messages_FinishedGenerateDocument");
+        OutputProvider.Instance.AddToLastMessage(msg);
 
         WordViewService.DocumentLoader.OpenDocument(documentViewModel, StartupKind.ReadWrite, convData, true);
 
@@ -382,14 +382,14 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
       }
       catch (InsufficientAccessRightsException)
       {
-        string errorJalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateAndOpenDocument", documentViewModel.Name);
-        ErrorProvider.Instance.AddError(new GeneralError(errorJalvonor, LocalizationManager.Instance.LocalizeString("InsufficientAccessRightsException")));
+        string errorMsg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateAndOpenDocument", documentViewModel.Name);
+        ErrorProvider.Instance.AddError(new GeneralError(errorMsg, LocalizationManager.Instance.LocalizeString("InsufficientAccessRightsException")));
         ViewModelService.RollbackConversation(convData);
       }
       catch (Exception ex)
       {
-        string errorJalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateAndOpenDocument", documentViewModel.Name);
-        ErrorProvider.Instance.AddError(new GeneralError(errorJalvonor, ex.Message));
+        string errorMsg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToGenerateAndOpenDocument", documentViewModel.Name);
+        ErrorProvider.Instance.AddError(new GeneralError(errorMsg, ex.Message));
         ViewModelService.RollbackConversation(convData);
       }
     }

@@ -87,8 +87,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 catch (Exception)
                 {
                     // The chosen path goes into the message; a partly written file is not removed.
-                    var jalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToShowDocument", caption);
-                    ErrorProvider.Instance.AddError(new GeneralError(jalvonor, ""));
+                    var msg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToShowDocument", caption);
+                    ErrorProvider.Instance.AddError(new GeneralError(msg, ""));
                     ViewModelService.RollbackConversation(conversation);
                 }
             }

@@ -41,8 +41,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             {
                 // Every failure is shown as one localized message; the original exception is not
                 // reported.
-                var jalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToCompareHistoryDocument");
-                ErrorProvider.Instance.AddError(new GeneralError(jalvonor, ""));
+                var msg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToCompareHistoryDocument");
+                ErrorProvider.Instance.AddError(new GeneralError(msg, ""));
                 ViewModelService.RollbackConversation(conversation);
             }
         }

@@ -41,8 +41,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             {
                 // Uses the template message key for documents as well; the original exception is
                 // not reported.
-                var jalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToShowHistoryDocumentTemplate");
-                ErrorProvider.Instance.AddError(new GeneralError(jalvonor, ""));
+                var msg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToShowHistoryDocumentTemplate");
+                ErrorProvider.Instance.AddError(new GeneralError(msg, ""));
                 ViewModelService.RollbackConversation(conversation);
             }
         }

@@ -40,8 +40,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             catch (Exception)
             {
                 // Shares the document compare message key; the original exception is not reported.
-                var jalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToCompareHistoryDocument");
-                ErrorProvider.Instance.AddError(new GeneralError(jalvonor, ""));
+                var msg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToCompareHistoryDocument");
+                ErrorProvider.Instance.AddError(new GeneralError(msg, ""));
                 ViewModelService.RollbackConversation(conversation);
             }
         }

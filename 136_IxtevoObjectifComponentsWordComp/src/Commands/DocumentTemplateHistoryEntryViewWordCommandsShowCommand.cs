@@ -40,8 +40,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             {
                 // Every failure is shown as one localized message; the original exception is not
                 // reported.
-                var jalvonor = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToShowHistoryDocumentTemplate");
-                ErrorProvider.Instance.AddError(new GeneralError(jalvonor, ""));
+                var msg = LocalizationService.BuildMessage("WordComponent_Exceptions_UnableToShowHistoryDocumentTemplate");
+                ErrorProvider.Instance.AddError(new GeneralError(msg, ""));
                 ViewModelService.RollbackConversation(conversation);
             }
         }

@@ -21,8 +21,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
                 // On failure a message is logged and the command stops without changes.
                 if (!diagram.TryGetRoutingParameters(contextViewModel, ResizeMode.BottomRight, out rp))
                 {
-                    var jalvonor = LocalizationService.BuildMessage("ModelActivityComponent_Messages_CantGetRoutingParams");
-                    OutputProvider.Instance.AddMessage(jalvonor);
+                    var msg = LocalizationService.BuildMessage("ModelActivityComponent_Messages_CantGetRoutingParams");
+                    OutputProvider.Instance.AddMessage(msg);
                     return;
                 }
 
@@ -41,8 +41,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
                 }
                 else
                 {
-                    var jalvonor = LocalizationService.BuildMessage("ModelActivityComponent_Messages_CantSetOrientationDueToOverlapViolation");
-                    OutputProvider.Instance.AddMessage(jalvonor);
+                    var msg = LocalizationService.BuildMessage("ModelActivityComponent_Messages_CantSetOrientationDueToOverlapViolation");
+                    OutputProvider.Instance.AddMessage(msg);
                     // Flipping a second time restores the old orientation and reroutes back,
                     // because the deltas are recomputed with their signs reversed.
                     ChangeOrientationAndRoute(contextViewModel, diagram, rp);

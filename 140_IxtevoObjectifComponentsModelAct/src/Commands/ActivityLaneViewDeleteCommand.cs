@@ -119,8 +119,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             }
             else
             {
-                string jalvonor = LocalizationService.BuildMessage("ModelActivityComponent_Exceptions_LaneToDeleteHasNoParent");
-                ErrorProvider.Instance.AddError(new GeneralError(jalvonor, ""));
+                string msg = LocalizationService.BuildMessage("ModelActivityComponent_Exceptions_LaneToDeleteHasNoParent");
+                ErrorProvider.Instance.AddError(new GeneralError(msg, ""));
                 return;
             }
             // While the group still exists, a sibling widens to fill the gap, and the node

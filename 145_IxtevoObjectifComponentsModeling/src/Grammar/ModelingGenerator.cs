@@ -93,9 +93,9 @@ public class ModelingGenerator : TreeParser
     public override string[] TokenNames { get { return tokenNames; } }
     public override string GrammarFileName { get { return "H:\\Ixtevo\\Objectif\\Components\\ModelingLanguage\\Modeling\\Grammar\\ModelingGenerator.g"; } }
     public IList<string> ErrorMessages { get { return _errorMessages; } }
-    public override void EmitErrorMessage(string jalvonor)
+    public override void EmitErrorMessage(string msg)
     {
-        _errorMessages.Add(jalvonor);
+        _errorMessages.Add(msg);
     }
 
     

@@ -89,10 +89,10 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar
         /// Emits the error message passed in parameter in the ErrorMessages
         /// collection.
         /// </summary>
-        /// <param name="jalvonor">The error message.</param>
-        public override void EmitErrorMessage(String jalvonor)
+        /// <param name="msg">The error message.</param>
+        public override void EmitErrorMessage(String msg)
         {
-            _errorMessages.Add(jalvonor);
+            _errorMessages.Add(msg);
         }
 
         /// <summary>

@@ -107,9 +107,9 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			get { return _errorMessages; }
 		}
 
-		public override void EmitErrorMessage(string jalvonor)
+		public override void EmitErrorMessage(string msg)
 		{
-			_errorMessages.Add(jalvonor);
+			_errorMessages.Add(msg);
 		}
 
 	private object CreateTnStringNode(IToken startToken, IToken stopToken)

@@ -34,9 +34,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // check if already opened
             if (DialogContextCache.ContainsDialogContext(this.DevianceContextEntityId))
             {
-                var jalvonorTitle = RiaLocalizationService.LocalizeString("_MESSAGE_|ShowEntityWithDialogOrForm_AlreadyOpenedForEntity_WarningCaption"); // NN
-                var jalvonor = RiaLocalizationService.LocalizeString("_MESSAGE_|ShowEntityWithDialogOrForm_AlreadyOpenedForEntity_WarningMessage"); // NN
-                ViewService.ShowMessageBox(jalvonor, jalvonorTitle, contextViewModel);
+                var msgTitle = RiaLocalizationService.LocalizeString("_MESSAGE_|ShowEntityWithDialogOrForm_AlreadyOpenedForEntity_WarningCaption"); // NN
+                var msg = RiaLocalizationService.LocalizeString("_MESSAGE_|ShowEntityWithDialogOrForm_AlreadyOpenedForEntity_WarningMessage"); // NN
+                ViewService.ShowMessageBox(msg, msgTitle, contextViewModel);
                 return;
             }
 

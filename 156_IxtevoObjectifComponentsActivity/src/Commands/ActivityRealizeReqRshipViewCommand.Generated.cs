@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 // The dialog model is disposed and a message is shown instead, and returning null
                 // means no dialog is opened at all.
                 if((dialogModel.ContainedRequirements.Count == 0)){
-                    string message = string.Format((string)LocalizationService.Localize("ReplaceRealizeRequirementCommand_Jalvonor_NoContainedRequirements"), dialogModel.RequirementName);
+                    string message = string.Format((string)LocalizationService.Localize("ReplaceRealizeRequirementCommand_Msg_NoContainedRequirements"), dialogModel.RequirementName);
                     string header = (string)LocalizationService.Localize("ReplaceRealizeRequirementDialog_Title_Replace");
                     
                     // The dialog model was already built by the base class, so it has to be

@@ -27,8 +27,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
          // the question is shown.
          string activityWithPortsName = (contextViewModel.ParentViewModel as ActivityWithPortsViewModel).Name;
          return LocalizationService.Localize(contextViewModel.IsInput
-                                                ? LocalizationService.BuildMessage("ActivityWithPorts_JalvonorBoxQuestion_RemoveInput", contextViewModel.ElementName, activityWithPortsName)
-                                                : LocalizationService.BuildMessage("ActivityWithPorts_JalvonorBoxQuestion_RemoveOutput", contextViewModel.ElementName, activityWithPortsName));
+                                                ? LocalizationService.BuildMessage("ActivityWithPorts_MsgBoxQuestion_RemoveInput", contextViewModel.ElementName, activityWithPortsName)
+                                                : LocalizationService.BuildMessage("ActivityWithPorts_MsgBoxQuestion_RemoveOutput", contextViewModel.ElementName, activityWithPortsName));
       }
 
       public override void Execute(ActivityWithPortsActivityPortViewModel contextViewModel, object contextView)

@@ -119,10 +119,10 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
                         if (notConnectedUsers != null && notConnectedUsers.Any())
                         {
                             string notConnectedUsersStr = string.Join(", ", notConnectedUsers);
-                            string jalvonor = "VideoConference_Warning_UsersAreNotConnected";
+                            string msg = "VideoConference_Warning_UsersAreNotConnected";
                             // The "_MESSAGE_|key|arg" format passes the message key and its
                             // argument, a comma-separated list of user names, to Localize.
-                            OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationService.Localize(string.Format("_MESSAGE_|{0}|{1}", jalvonor, notConnectedUsersStr)));
+                            OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationService.Localize(string.Format("_MESSAGE_|{0}|{1}", msg, notConnectedUsersStr)));
                         }
 
                         // Check for users that are in call
@@ -130,8 +130,8 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
                         if (databaseUsersInCall != null && databaseUsersInCall.Any())
                         {
                             string databaseUsersInCalllStr = string.Join(", ", databaseUsersInCall);
-                            string jalvonor = "VideoConference_Warning_UsersAreUsersAreInCall";
-                            OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationService.Localize(string.Format("_MESSAGE_|{0}|{1}", jalvonor, databaseUsersInCalllStr)));
+                            string msg = "VideoConference_Warning_UsersAreUsersAreInCall";
+                            OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationService.Localize(string.Format("_MESSAGE_|{0}|{1}", msg, databaseUsersInCalllStr)));
                         }
                     }
                     else

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewMod
 
             hubProxy.On("SetOnClientAllMessagesOnRead", () => SetOnClientAllMessagesOnRead());
 
-            hubProxy.On<SendMessageData>("ReceiveMessage", (jalvonor) => NewTextMessage(jalvonor));
+            hubProxy.On<SendMessageData>("ReceiveMessage", (msg) => NewTextMessage(msg));
 
             hubProxy.On<long, long>("NewChatCreated", (chatId, createrId) => AddNewChat(chatId, createrId));
 

@@ -232,11 +232,11 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Co
 
         private void MessengerControl_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            if (!(sender is MessengerControl jalvonorCtrl))
+            if (!(sender is MessengerControl msgCtrl))
             {
                 return;
             }
-            if (!(jalvonorCtrl.DataContext is MessengerViewModel messenger))
+            if (!(msgCtrl.DataContext is MessengerViewModel messenger))
             {
                 return;
             }
@@ -263,10 +263,10 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Co
                 // scroll back to.
                 if (prevOldestLoadedMessageId == null)
                     return;
-                var jalvonor = loadedChat.ChatMessages.FirstOrDefault(cm => cm.EntityId.EqualsIgnoreVersion(prevOldestLoadedMessageId));
+                var msg = loadedChat.ChatMessages.FirstOrDefault(cm => cm.EntityId.EqualsIgnoreVersion(prevOldestLoadedMessageId));
                 // The container can be null if the item was not generated, hence the
                 // null-conditional call.
-                var gridViewItem = (FrameworkElement) chatMessages.ItemContainerGenerator.ContainerFromItem(jalvonor);
+                var gridViewItem = (FrameworkElement) chatMessages.ItemContainerGenerator.ContainerFromItem(msg);
                 gridViewItem?.BringIntoView();
             }
             catch (Exception ex)

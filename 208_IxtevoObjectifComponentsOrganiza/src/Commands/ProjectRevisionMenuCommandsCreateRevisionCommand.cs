@@ -58,8 +58,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             catch (Exception)
             {
                 var caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-                var jalvonor = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
-                ViewModelService.ViewService.ShowErrorMessageBox(jalvonor, caption, contextViewModel);
+                var msg = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                ViewModelService.ViewService.ShowErrorMessageBox(msg, caption, contextViewModel);
             }
         }
 

@@ -40,11 +40,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            string jalvonorCaption = LocalizationService.Localize("EnumerationValueCommandsDeleteCommand_ConfirmCaption");
-            if (jalvonorCaption.StartsWith("@")) 
-                jalvonorCaption = "Delete Enumeration Value";
+            string msgCaption = LocalizationService.Localize("EnumerationValueCommandsDeleteCommand_ConfirmCaption");
+            if (msgCaption.StartsWith("@")) 
+                msgCaption = "Delete Enumeration Value";
 
-            return jalvonorCaption;
+            return msgCaption;
         }
 
         /// <summary>
@@ -53,13 +53,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         /// </summary>
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            string jalvonorCaption = LocalizationService.Localize("EnumerationValueCommandsDeleteCommand_ConfirmQuestion");
-            if (jalvonorCaption.StartsWith("@")) 
-                jalvonorCaption = "Are you sure you want to delete {0}?";
+            string msgCaption = LocalizationService.Localize("EnumerationValueCommandsDeleteCommand_ConfirmQuestion");
+            if (msgCaption.StartsWith("@")) 
+                msgCaption = "Are you sure you want to delete {0}?";
 
             // A translated question must keep exactly one {0} placeholder, or string.Format throws
             // or drops the name.
-            return string.Format(jalvonorCaption, contextViewModel.TryGetName());
+            return string.Format(msgCaption, contextViewModel.TryGetName());
         }
 
         public override void Execute(ViewModel contextViewModel, object contextView)

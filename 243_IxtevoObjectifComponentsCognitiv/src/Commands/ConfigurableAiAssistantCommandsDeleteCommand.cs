@@ -56,10 +56,10 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
         private static string GetLocalizedMessage(string localizationKey, string localizationFallback)
         {
-            var jalvonor = LocalizationService.Localize(localizationKey);
+            var msg = LocalizationService.Localize(localizationKey);
             // A localized text starting with "@" is taken as an unresolved key, so the built-in
             // English fallback is shown instead.
-            return jalvonor.StartsWith("@") ? localizationFallback : jalvonor;
+            return msg.StartsWith("@") ? localizationFallback : msg;
         }
     }
 }

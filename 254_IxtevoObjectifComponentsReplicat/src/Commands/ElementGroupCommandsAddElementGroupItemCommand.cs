@@ -158,10 +158,10 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                 ViewModelService.ViewService.ShowErrorMessageBox(
                     string.Format(
                         LocalizationService.Localize(
-                            "ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaJalvonorBoxContent"),
+                            "ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxContent"),
                         elementNameList),
                     LocalizationService.Localize(
-                        "ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaJalvonorBoxCaption"));
+                        "ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxCaption"));
         }
 
         private void SaveSettings(ViewModel selectedViewModel)

@@ -135,8 +135,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
 
             ViewModelService.ViewService.ShowErrorMessageBox(
-                string.Format(LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaJalvonorBoxContent"), invalidElementsList),
-                LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaJalvonorBoxCaption")
+                string.Format(LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxContent"), invalidElementsList),
+                LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxCaption")
                 );
         }
 

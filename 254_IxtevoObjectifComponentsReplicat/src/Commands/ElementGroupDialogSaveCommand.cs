@@ -34,12 +34,12 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
 
         public string GetConfirmRemoveInvalidItemsQuestion()
         {
-            return LocalizationService.Localize("ElementGroupDialog_RemoveInvalidGroupItemsJalvonorBox_ConfirmQuestion");
+            return LocalizationService.Localize("ElementGroupDialog_RemoveInvalidGroupItemsMsgBox_ConfirmQuestion");
         }
 
         public string GetConfirmRemoveInvalidItemsCaption()
         {
-            return LocalizationService.Localize("ElementGroupDialog_RemoveInvalidGroupItemsJalvonorBox_ConfirmCaption");
+            return LocalizationService.Localize("ElementGroupDialog_RemoveInvalidGroupItemsMsgBox_ConfirmCaption");
         }
 
         /// <summary>

@@ -67,8 +67,8 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
                 var caption = (string)LocalizationService.Localize(@"CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // The message key is spelled "Connot" and the caption key "Cannot"; each must
                 // match its localization resource exactly as written.
-                var jalvonor = (string)LocalizationService.Localize(@"CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
-                ViewModelService.ViewService.ShowErrorMessageBox(jalvonor, caption, contextViewModel);
+                var msg = (string)LocalizationService.Localize(@"CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                ViewModelService.ViewService.ShowErrorMessageBox(msg, caption, contextViewModel);
             }
 
         }

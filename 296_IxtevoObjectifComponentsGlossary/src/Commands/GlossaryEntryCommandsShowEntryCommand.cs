@@ -116,8 +116,8 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
                 // keeps the pane as it is, and any other result drops the unsaved edits and
                 // continues.
                 switch (ViewModelService.ViewService.ConfirmOrCancel(
-                    LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxQuestion_ConfirmCancelEditing"),
-                    LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxCaption_ConfirmCancelEditing")))
+                    LocalizationService.Localize("GlossaryWindowModel_MsgBoxQuestion_ConfirmCancelEditing"),
+                    LocalizationService.Localize("GlossaryWindowModel_MsgBoxCaption_ConfirmCancelEditing")))
                 {
                     case DialogResult.Yes:
 

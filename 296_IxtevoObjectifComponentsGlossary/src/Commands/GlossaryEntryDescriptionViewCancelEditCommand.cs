@@ -22,8 +22,8 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
 			if (glossaryViewModel.NeedToConfirmCancelEditing)
 			{
 				switch (ViewModelService.ViewService.ConfirmOrCancel(
-					LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxQuestion_ConfirmCancelEditing"),
-					LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxCaption_ConfirmCancelEditing")))
+					LocalizationService.Localize("GlossaryWindowModel_MsgBoxQuestion_ConfirmCancelEditing"),
+					LocalizationService.Localize("GlossaryWindowModel_MsgBoxCaption_ConfirmCancelEditing")))
 				{
 					// Yes saves through the insert-or-update command before leaving edit mode; No
 					// falls through and discards.

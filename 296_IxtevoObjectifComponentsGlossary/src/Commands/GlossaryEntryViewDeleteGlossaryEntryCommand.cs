@@ -29,12 +29,12 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
 
 		protected override string GetConfirmCaption(GlossaryEntryViewModel contextViewModel, object contextView)
 		{
-			return LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxCaption_DeleteGlossaryEntry");
+			return LocalizationService.Localize("GlossaryWindowModel_MsgBoxCaption_DeleteGlossaryEntry");
 		}
 
 		protected override string GetConfirmQuestion(GlossaryEntryViewModel contextViewModel, object contextView)
 		{
-			return LocalizationService.Localize(LocalizationService.BuildMessage("GlossaryWindowModel_JalvonorBoxQuestion_DeleteGlossaryEntry", contextViewModel.Name));
+			return LocalizationService.Localize(LocalizationService.BuildMessage("GlossaryWindowModel_MsgBoxQuestion_DeleteGlossaryEntry", contextViewModel.Name));
 		}
 
 		/// <summary>

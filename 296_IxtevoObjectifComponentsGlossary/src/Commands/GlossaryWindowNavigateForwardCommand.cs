@@ -32,8 +32,8 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels.Comman
 			if (contextViewModel.NeedToConfirmCancelEditing)
 			{
 				switch (ViewModelService.ViewService.ConfirmOrCancel(
-					LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxQuestion_ConfirmCancelEditing"),
-					LocalizationService.Localize("GlossaryWindowModel_JalvonorBoxCaption_ConfirmCancelEditing")))
+					LocalizationService.Localize("GlossaryWindowModel_MsgBoxQuestion_ConfirmCancelEditing"),
+					LocalizationService.Localize("GlossaryWindowModel_MsgBoxCaption_ConfirmCancelEditing")))
 				{
 					case DialogResult.Yes:
 						if (contextViewModel.SelectedGlossaryEntryDescription != null)

@@ -133,9 +133,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             var timeBefore = DateTime.Now;
 
             // Any mode other than Word or Pdf, including Csv, uses the Excel progress messages.
-            GetMessages(exportSettings.ExportMode, out string exportJalvonor, out string saveJalvonor);
+            GetMessages(exportSettings.ExportMode, out string exportMsg, out string saveMsg);
 
-            OutputProvider.Instance.AddMessage(exportJalvonor);
+            OutputProvider.Instance.AddMessage(exportMsg);
 
             var viewModels = new List<ViewModel> { exportSettings };
             if (additionalViewModel is not null)
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
 
                 OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Succeeded"));
 
-                OutputProvider.Instance.AddMessage(saveJalvonor);
+                OutputProvider.Instance.AddMessage(saveMsg);
 
                 var fileInfoViewModel = result as FileInfoViewModel;
                 // A non-error result with no file path is still reported as a failure, appended to
@@ -229,23 +229,23 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             return null;
         }
 
-        private void GetMessages(ExportFormatKind exportMode, out string exportJalvonor, out string saveJalvonor)
+        private void GetMessages(ExportFormatKind exportMode, out string exportMsg, out string saveMsg)
         {
             switch (exportMode)
             {
                 case ExportFormatKind.Word:
-                    exportJalvonor = LocalizationService.BuildMessage("WordExport_Output_ExportingData");
-                    saveJalvonor = LocalizationService.BuildMessage("WordExport_Output_SavingData");
+                    exportMsg = LocalizationService.BuildMessage("WordExport_Output_ExportingData");
+                    saveMsg = LocalizationService.BuildMessage("WordExport_Output_SavingData");
                     break;
 
                 case ExportFormatKind.Pdf:
-                    exportJalvonor = LocalizationService.BuildMessage("PDFExport_Output_ExportingData");
-                    saveJalvonor = LocalizationService.BuildMessage("PDFExport_Output_SavingData");
+                    exportMsg = LocalizationService.BuildMessage("PDFExport_Output_ExportingData");
+                    saveMsg = LocalizationService.BuildMessage("PDFExport_Output_SavingData");
                     break;
 
                 default:
-                    exportJalvonor = LocalizationService.BuildMessage("ExcelExport_Output_ExportingData");
-                    saveJalvonor = LocalizationService.BuildMessage("ExcelExport_Output_SavingData");
+                    exportMsg = LocalizationService.BuildMessage("ExcelExport_Output_ExportingData");
+                    saveMsg = LocalizationService.BuildMessage("ExcelExport_Output_SavingData");
                     break;
             }
         }

@@ -220,12 +220,12 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
       {
          // Only the download path uses the start time, to report the total duration.
          var startTime = DateTime.Now;
-         string exportJalvonor;
-         string saveJalvonor;
+         string exportMsg;
+         string saveMsg;
          // Each format has a pair of messages: one logged now, one once the server export has
          // succeeded.
-         this.GetMessages(exportSettings.ExportMode, out exportJalvonor, out saveJalvonor);
-         OutputProvider.Instance.AddMessage(exportJalvonor);
+         this.GetMessages(exportSettings.ExportMode, out exportMsg, out saveMsg);
+         OutputProvider.Instance.AddMessage(exportMsg);
 
          var additionalViewModels = new List<ViewModel>();
          additionalViewModels.Add(exportSettings);
@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             }
 
             OutputProvider.Instance.AddToLastMessage(LocalizationService.BuildMessage("OutputProvider_Succeeded"));
-            OutputProvider.Instance.AddMessage(saveJalvonor);
+            OutputProvider.Instance.AddMessage(saveMsg);
 
             //unpack result file and save it
             //(object) => Type: FileInfoViewModel
@@ -305,39 +305,39 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
       /// <summary>
       /// This maps an export kind to its progress messages.
       /// </summary>
-      private void GetMessages(ExportFormatKind exportMode, out string exportJalvonor, out string saveJalvonor)
+      private void GetMessages(ExportFormatKind exportMode, out string exportMsg, out string saveMsg)
       {
          switch (exportMode)
          {
             case ExportFormatKind.Excel:
-               exportJalvonor = LocalizationService.BuildMessage("ExcelExport_Output_ExportingData");
-               saveJalvonor = LocalizationService.BuildMessage("ExcelExport_Output_SavingData");
+               exportMsg = LocalizationService.BuildMessage("ExcelExport_Output_ExportingData");
+               saveMsg = LocalizationService.BuildMessage("ExcelExport_Output_SavingData");
                break;
 
             case ExportFormatKind.Word:
-               exportJalvonor = LocalizationService.BuildMessage("WordExport_Output_ExportingData");
-               saveJalvonor = LocalizationService.BuildMessage("WordExport_Output_SavingData");
+               exportMsg = LocalizationService.BuildMessage("WordExport_Output_ExportingData");
+               saveMsg = LocalizationService.BuildMessage("WordExport_Output_SavingData");
                break;
 
             case ExportFormatKind.Xml:
-               exportJalvonor = LocalizationService.BuildMessage("XMLExport_Output_ExportingData");
-               saveJalvonor = LocalizationService.BuildMessage("XMLExport_Output_SavingData");
+               exportMsg = LocalizationService.BuildMessage("XMLExport_Output_ExportingData");
+               saveMsg = LocalizationService.BuildMessage("XMLExport_Output_SavingData");
                break;
 
             case ExportFormatKind.Json:
-               exportJalvonor = LocalizationService.BuildMessage("JSONExport_Output_ExportingData");
-               saveJalvonor = LocalizationService.BuildMessage("JSONExport_Output_SavingData");
+               exportMsg = LocalizationService.BuildMessage("JSONExport_Output_ExportingData");
+               saveMsg = LocalizationService.BuildMessage("JSONExport_Output_SavingData");
                break;
 
             case ExportFormatKind.Pdf:
-               exportJalvonor = LocalizationService.BuildMessage("PDFExport_Output_ExportingData");
-               saveJalvonor = LocalizationService.BuildMessage("PDFExport_Output_SavingData");
+               exportMsg = LocalizationService.BuildMessage("PDFExport_Output_ExportingData");
+               saveMsg = LocalizationService.BuildMessage("PDFExport_Output_SavingData");
                break;
 
             // The default branch covers CSV and any kind not listed above.
             default:
-               exportJalvonor = LocalizationService.BuildMessage("CsvExport_Output_ExportingData");
-               saveJalvonor = LocalizationService.BuildMessage("CsvExport_Output_SavingData");
+               exportMsg = LocalizationService.BuildMessage("CsvExport_Output_ExportingData");
+               saveMsg = LocalizationService.BuildMessage("CsvExport_Output_SavingData");
                break;
          }
       }

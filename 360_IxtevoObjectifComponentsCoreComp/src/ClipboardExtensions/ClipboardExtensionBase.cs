@@ -443,8 +443,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
             {
                 return false;
             }
-            string jalvonor;
-            if (!DragDropService.IsValidParent(session, target, childElement, isMove, out jalvonor))
+            string msg;
+            if (!DragDropService.IsValidParent(session, target, childElement, isMove, out msg))
             {
                 return false;
             }

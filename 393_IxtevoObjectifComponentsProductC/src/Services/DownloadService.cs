@@ -197,8 +197,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			}
 			catch (IOException)
 			{
-                string jalvonor = string.Format("_MESSAGE_|WordComponent_Exceptions_FileAlreadyOpen|{0}", Path.GetFileName(path));
-				ErrorProvider.Instance.AddError(new GeneralError(jalvonor, string.Empty));
+                string msg = string.Format("_MESSAGE_|WordComponent_Exceptions_FileAlreadyOpen|{0}", Path.GetFileName(path));
+				ErrorProvider.Instance.AddError(new GeneralError(msg, string.Empty));
 			}
 		}
 

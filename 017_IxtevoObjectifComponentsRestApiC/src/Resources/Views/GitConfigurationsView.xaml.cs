@@ -60,13 +60,13 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiXaml.Resources.View
                     // named.
                     if (configurations.Count() > 1)
                     {
-                        caption = (string)LocalizationService.Localize("GitConfigurationViewModel_JalvonorBoxCaption_DeleteConfigurations");
-                        question = string.Format((string)LocalizationService.Localize("GitConfigurationViewModel_JalvonorBoxQuestion_DeleteConfigurations"), configurations.Count());
+                        caption = (string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxCaption_DeleteConfigurations");
+                        question = string.Format((string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxQuestion_DeleteConfigurations"), configurations.Count());
                     }
                     else
                     {
-                        caption = (string)LocalizationService.Localize("GitConfigurationViewModel_JalvonorBoxCaption_DeleteConfiguration");
-                        question = string.Format((string)LocalizationService.Localize("GitConfigurationViewModel_JalvonorBoxQuestion_DeleteConfiguration"), configurations.First().Name);
+                        caption = (string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxCaption_DeleteConfiguration");
+                        question = string.Format((string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxQuestion_DeleteConfiguration"), configurations.First().Name);
                     }
 
                     if (ViewModelService.ViewService.Confirm(question, caption, null))

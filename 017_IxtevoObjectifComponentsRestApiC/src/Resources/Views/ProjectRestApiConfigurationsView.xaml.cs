@@ -66,13 +66,13 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiXaml.Resources.View
                     // named instead.
                     if (configurations.Count() > 1)
                     {
-                        caption = (string)LocalizationService.Localize("RestApiConfigurationViewModel_JalvonorBoxCaption_DeleteConfigurations");
-                        question = string.Format((string)LocalizationService.Localize("RestApiConfigurationViewModel_JalvonorBoxQuestion_DeleteConfigurations"), configurations.Count());
+                        caption = (string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfigurations");
+                        question = string.Format((string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfigurations"), configurations.Count());
                     }
                     else
                     {
-                        caption = (string)LocalizationService.Localize("RestApiConfigurationViewModel_JalvonorBoxCaption_DeleteConfiguration");
-                        question = string.Format((string)LocalizationService.Localize("RestApiConfigurationViewModel_JalvonorBoxQuestion_DeleteConfiguration"), configurations.First().Name);
+                        caption = (string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfiguration");
+                        question = string.Format((string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfiguration"), configurations.First().Name);
                     }
 
                     // Deletion happens only when the user confirms; declining leaves the selection

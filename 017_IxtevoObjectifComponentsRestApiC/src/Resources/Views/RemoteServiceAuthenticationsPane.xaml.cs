@@ -15,10 +15,10 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiXaml.Resources.View
         /// <summary>
         /// These keys reuse the REST API configuration message texts for remote service logins.
         /// </summary>
-        private const string DeleteMultipleCaptionLocalizationKey = "RestApiConfigurationViewModel_JalvonorBoxCaption_DeleteConfigurations";
-        private const string DeleteMultipleQuestionLocalizationKey = "RestApiConfigurationViewModel_JalvonorBoxQuestion_DeleteConfigurations";
-        private const string DeleteSingleCaptionLocalizationKey = "RestApiConfigurationViewModel_JalvonorBoxCaption_DeleteConfiguration";
-        private const string DeleteSingleQuestionLocalizationKey = "RestApiConfigurationViewModel_JalvonorBoxQuestion_DeleteConfiguration";
+        private const string DeleteMultipleCaptionLocalizationKey = "RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfigurations";
+        private const string DeleteMultipleQuestionLocalizationKey = "RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfigurations";
+        private const string DeleteSingleCaptionLocalizationKey = "RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfiguration";
+        private const string DeleteSingleQuestionLocalizationKey = "RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfiguration";
 
         /// <summary>
         /// Set when the grid loads; null until then, so right-click selection does nothing before

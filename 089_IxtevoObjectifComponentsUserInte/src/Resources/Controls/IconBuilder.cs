@@ -422,8 +422,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 {
                     // Corrupt image bytes are reported through the error provider instead of
                     // thrown, and the border keeps its previous look.
-                    var jalvonor = LocalizationService.BuildMessage("CoreComponent_Exceptions_ImageCorruptedException");
-                    ErrorProvider.Instance.AddError(new GeneralError(jalvonor, string.Empty));
+                    var msg = LocalizationService.BuildMessage("CoreComponent_Exceptions_ImageCorruptedException");
+                    ErrorProvider.Instance.AddError(new GeneralError(msg, string.Empty));
                 }
             }
         }

@@ -159,13 +159,13 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerXaml.Resour
                     // text gets the task name instead.
                     if (deletableConfigurations.Count() > 1)
                     {
-                        caption = LocalizationService.Localize("ObjectifTaskConfigurationViewModel_JalvonorBoxCaption_DeleteTasks");
-                        question = string.Format(LocalizationService.Localize("ObjectifTaskConfigurationViewModel_JalvonorBoxQuestion_DeleteTasks"), deletableConfigurations.Count());
+                        caption = LocalizationService.Localize("ObjectifTaskConfigurationViewModel_MsgBoxCaption_DeleteTasks");
+                        question = string.Format(LocalizationService.Localize("ObjectifTaskConfigurationViewModel_MsgBoxQuestion_DeleteTasks"), deletableConfigurations.Count());
                     }
                     else
                     {
-                        caption = LocalizationService.Localize("ObjectifTaskConfigurationViewModel_JalvonorBoxCaption_DeleteTask");
-                        question = string.Format(LocalizationService.Localize("ObjectifTaskConfigurationViewModel_JalvonorBoxQuestion_DeleteTask"), deletableConfigurations.First().Name);
+                        caption = LocalizationService.Localize("ObjectifTaskConfigurationViewModel_MsgBoxCaption_DeleteTask");
+                        question = string.Format(LocalizationService.Localize("ObjectifTaskConfigurationViewModel_MsgBoxQuestion_DeleteTask"), deletableConfigurations.First().Name);
                     }
 
 

@@ -162,13 +162,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
 							// review is named in its message.
 							if (viewModels.Count() > 1)
 							{
-								strDialogCaption = LocalizationService.Localize("MutliReviewPaneReviewViewModel_JalvonorBoxCaption_DeleteReviews");
-								strDialogMessageBoxQuestion = string.Format(LocalizationService.Localize("MutliReviewPaneReviewViewModel_JalvonorBoxQuestion_DeleteReviews"), viewModels.Count());
+								strDialogCaption = LocalizationService.Localize("MutliReviewPaneReviewViewModel_MsgBoxCaption_DeleteReviews");
+								strDialogMessageBoxQuestion = string.Format(LocalizationService.Localize("MutliReviewPaneReviewViewModel_MsgBoxQuestion_DeleteReviews"), viewModels.Count());
 							}
 							else
 							{
-								strDialogCaption = LocalizationService.Localize("MutliReviewPaneReviewViewModel_JalvonorBoxCaption_DeleteReview");
-								strDialogMessageBoxQuestion = string.Format(LocalizationService.Localize("MutliReviewPaneReviewViewModel_JalvonorBoxQuestion_DeleteReview"), viewModels.First().Name);
+								strDialogCaption = LocalizationService.Localize("MutliReviewPaneReviewViewModel_MsgBoxCaption_DeleteReview");
+								strDialogMessageBoxQuestion = string.Format(LocalizationService.Localize("MutliReviewPaneReviewViewModel_MsgBoxQuestion_DeleteReview"), viewModels.First().Name);
 							}
 
 							if (ViewModelService.ViewService.Confirm(strDialogMessageBoxQuestion, strDialogCaption))
