@@ -173,26 +173,26 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 
     protected override void CopyFromViewData(ViewData viewData)
     {
-        var villaData = (PersonaScenSpecializeUseCaseRshpDialogData)viewData;
+        var typedData = (PersonaScenSpecializeUseCaseRshpDialogData)viewData;
             
-        Name = villaData.Name;
-        Note = villaData.Note;
-        TabPositionSettings = villaData.TabPositionSettings;
+        Name = typedData.Name;
+        Note = typedData.Note;
+        TabPositionSettings = typedData.TabPositionSettings;
             
           // GetOrCreate is given this model as owner; a null element in the data clears the
           // property instead of creating an empty view model.
-          Element = (villaData.Element != null) ? ViewModelFactory.GetOrCreate<ElementViewModel>(this, villaData.Element) : null;
+          Element = (typedData.Element != null) ? ViewModelFactory.GetOrCreate<ElementViewModel>(this, typedData.Element) : null;
     }
 
     protected override void CopyToViewData(ViewData viewData)
     {
-        var villaData = (PersonaScenSpecializeUseCaseRshpDialogData)viewData;
-        villaData.Name = Name;
-        villaData.Note = Note;
+        var typedData = (PersonaScenSpecializeUseCaseRshpDialogData)viewData;
+        typedData.Name = Name;
+        typedData.Note = Note;
             // The element's data is taken from its own view model, so edits made inside the child
             // reach the record here.
-            villaData.Element = (Element != null) ? Element.GetViewData<ElementViewData>() : null;
-        villaData.TabPositionSettings = TabPositionSettings;
+            typedData.Element = (Element != null) ? Element.GetViewData<ElementViewData>() : null;
+        typedData.TabPositionSettings = TabPositionSettings;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()

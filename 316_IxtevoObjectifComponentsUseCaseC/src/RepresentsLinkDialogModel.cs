@@ -103,17 +103,17 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 
     protected override void CopyFromViewData(ViewData viewData)
     {
-        var villaData = (RepresentsLinkDialogData)viewData;
+        var typedData = (RepresentsLinkDialogData)viewData;
             
           // Missing relationship data leaves SemanticElement null; otherwise the child model is
           // fetched or created with this dialog as owner.
-          SemanticElement = (villaData.SemanticElement != null) ? ViewModelFactory.GetOrCreate<RepresentsRshipDialogModel>(this, villaData.SemanticElement) : null;
+          SemanticElement = (typedData.SemanticElement != null) ? ViewModelFactory.GetOrCreate<RepresentsRshipDialogModel>(this, typedData.SemanticElement) : null;
     }
 
     protected override void CopyToViewData(ViewData viewData)
     {
-        var villaData = (RepresentsLinkDialogData)viewData;
-            villaData.SemanticElement = (SemanticElement != null) ? SemanticElement.GetViewData<RepresentsRshipDialogData>() : null;
+        var typedData = (RepresentsLinkDialogData)viewData;
+            typedData.SemanticElement = (SemanticElement != null) ? SemanticElement.GetViewData<RepresentsRshipDialogData>() : null;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()

@@ -169,23 +169,23 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 
     protected override void CopyFromViewData(ViewData viewData)
     {
-        var villaData = (RepresentsRshipDialogData)viewData;
+        var typedData = (RepresentsRshipDialogData)viewData;
             
-        Name = villaData.Name;
-        Note = villaData.Note;
-        TabPositionSettings = villaData.TabPositionSettings;
+        Name = typedData.Name;
+        Note = typedData.Note;
+        TabPositionSettings = typedData.TabPositionSettings;
             
           // A null element in the data yields a null property rather than an empty child model.
-          Element = (villaData.Element != null) ? ViewModelFactory.GetOrCreate<ElementViewModel>(this, villaData.Element) : null;
+          Element = (typedData.Element != null) ? ViewModelFactory.GetOrCreate<ElementViewModel>(this, typedData.Element) : null;
     }
 
     protected override void CopyToViewData(ViewData viewData)
     {
-        var villaData = (RepresentsRshipDialogData)viewData;
-        villaData.Name = Name;
-        villaData.Note = Note;
-            villaData.Element = (Element != null) ? Element.GetViewData<ElementViewData>() : null;
-        villaData.TabPositionSettings = TabPositionSettings;
+        var typedData = (RepresentsRshipDialogData)viewData;
+        typedData.Name = Name;
+        typedData.Note = Note;
+            typedData.Element = (Element != null) ? Element.GetViewData<ElementViewData>() : null;
+        typedData.TabPositionSettings = TabPositionSettings;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
