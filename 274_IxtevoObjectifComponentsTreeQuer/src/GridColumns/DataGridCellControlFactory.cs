@@ -109,25 +109,24 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumn
             };
             // This changes the binding object the caller passed in, not a copy, so its converter
             // and parameter are replaced for every user of it.
-            var darktaBinding = binding;
             // A caller converter runs first and its result goes through the enum value converter,
             // so both conversions apply.
-            if (darktaBinding.Converter != null)
+            if (binding.Converter != null)
             {
-                darktaBinding.Converter = new CombiningConverter
+                binding.Converter = new CombiningConverter
                 {
-                    Converter1 = darktaBinding.Converter,
+                    Converter1 = binding.Converter,
                     Converter2 = ComboBoxItemsToEnumValueConverter.Instance,
                 };
             }
             else
             {
-                darktaBinding.Converter = ComboBoxItemsToEnumValueConverter.Instance;
+                binding.Converter = ComboBoxItemsToEnumValueConverter.Instance;
             }
             // The converter gets the provider's item list so it can match the bound value to an
             // entry in the list.
-            darktaBinding.ConverterParameter = itemsProvider.Items;
-            enumEditor.SetBinding(XamComboEditor.SelectedItemProperty, darktaBinding);
+            binding.ConverterParameter = itemsProvider.Items;
+            enumEditor.SetBinding(XamComboEditor.SelectedItemProperty, binding);
 
             Interaction.GetBehaviors(enumEditor).Add(new FocusOnLoadedControlBehavior());
             return enumEditor;
@@ -158,10 +157,9 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridColumn
             };
             // As in the other overload, the caller's binding is changed; here any existing
             // converter is replaced.
-            var darktaBinding = binding;
-            darktaBinding.Converter = UserDefinedPropertiesEnumToEnumValueConverter.Instance;
-            darktaBinding.ConverterParameter = itemsProvider.Items;
-            enumEditor.SetBinding(XamComboEditor.SelectedItemProperty, darktaBinding);
+            binding.Converter = UserDefinedPropertiesEnumToEnumValueConverter.Instance;
+            binding.ConverterParameter = itemsProvider.Items;
+            enumEditor.SetBinding(XamComboEditor.SelectedItemProperty, binding);
             return enumEditor;
         }
 
