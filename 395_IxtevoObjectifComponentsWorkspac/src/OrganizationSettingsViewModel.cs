@@ -70,8 +70,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
 
         private void ValidateOrganizationId() {
             // No rule is applied. Passing null records that this field has no error.
-            string errorMateiralxxcs = null;
-            SetValidationError(nameof(OrganizationId), errorMateiralxxcs);
+            string validationError = null;
+            SetValidationError(nameof(OrganizationId), validationError);
         }
 
         /// <summary>
@@ -168,13 +168,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
                     _profileSettings.Remove(item);
                 }
         private void ValidateDefaultLayout() {
-            string errorMateiralxxcs = null;
-            SetValidationError(nameof(DefaultLayout), errorMateiralxxcs);
+            string validationError = null;
+            SetValidationError(nameof(DefaultLayout), validationError);
         }
 
         private void ValidateLastProfileId() {
-            string errorMateiralxxcs = null;
-            SetValidationError(nameof(LastProfileId), errorMateiralxxcs);
+            string validationError = null;
+            SetValidationError(nameof(LastProfileId), validationError);
         }
                 protected override List<ViewModel> GetChildren() {
                     List<ViewModel> children = base.GetChildren();
@@ -194,8 +194,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
                     childViewModel.SetParentViewModel(this);
                 }
         private void ValidateProfileSettings() {
-            string errorMateiralxxcs = null;
-            SetValidationError(nameof(ProfileSettings), errorMateiralxxcs);
+            string validationError = null;
+            SetValidationError(nameof(ProfileSettings), validationError);
         }
 
 
@@ -217,8 +217,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
         #endregion
 
         private void ValidateIsNavigationPinned() {
-            string errorMateiralxxcs = null;
-            SetValidationError(nameof(IsNavigationPinned), errorMateiralxxcs);
+            string validationError = null;
+            SetValidationError(nameof(IsNavigationPinned), validationError);
         }
 
 
@@ -240,8 +240,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
         #endregion
 
         private void ValidateDefaultPreviousLayout() {
-            string errorMateiralxxcs = null;
-            SetValidationError(nameof(DefaultPreviousLayout), errorMateiralxxcs);
+            string validationError = null;
+            SetValidationError(nameof(DefaultPreviousLayout), validationError);
         }
 
 
@@ -265,8 +265,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
         #endregion
 
         private void ValidateLastAccessDate() {
-            string errorMateiralxxcs = null;
-            SetValidationError(nameof(LastAccessDate), errorMateiralxxcs);
+            string validationError = null;
+            SetValidationError(nameof(LastAccessDate), validationError);
         }
     }
 }
