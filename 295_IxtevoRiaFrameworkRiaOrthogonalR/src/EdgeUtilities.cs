@@ -166,21 +166,21 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
             Direction direction;
             // For the end of the path the last waypoint is the anchor, and the orientation is read
             // from the final segment, which begins at Length - 2.
-            int waypowIndex = atStart ? 0 : waypoints.Length - 1;
+            int waypointIndex = atStart ? 0 : waypoints.Length - 1;
             int next = atStart ? 1 : waypoints.Length - 2;
             int orientationIndex = atStart ? 0 : waypoints.Length - 2;
             // Two identical waypoints means the part has no visible length, so the side is
             // inferred from which box border the point lies on instead of from a segment.
-            if (waypoints.Length == 2 && waypoints[waypowIndex] == waypoints[next])
+            if (waypoints.Length == 2 && waypoints[waypointIndex] == waypoints[next])
             {
                 //The edgePart is hidden behind a node. 
-                if (waypoints[waypowIndex].Y == nodeY || waypoints[waypowIndex].Y == nodeY + nodeHeight)
+                if (waypoints[waypointIndex].Y == nodeY || waypoints[waypointIndex].Y == nodeY + nodeHeight)
                 {
-                    direction = (waypoints[waypowIndex].Y == nodeY) ? Direction.Top : Direction.Bottom;
+                    direction = (waypoints[waypointIndex].Y == nodeY) ? Direction.Top : Direction.Bottom;
                 }
                 else
                 {
-                    direction = (waypoints[waypowIndex].X == nodeX) ? Direction.Left : Direction.Right;
+                    direction = (waypoints[waypointIndex].X == nodeX) ? Direction.Left : Direction.Right;
                 }
             }
             else
@@ -195,27 +195,27 @@ namespace Ixtevo.RiaFramework.RiaOrthogonalRouting
                     {
                         // Snaps the end waypoint onto the point-box. This writes into the array
                         // passed in, which is why the public overload clones the waypoints first.
-                        waypoints[waypowIndex].X = nodeX;
-                        waypoints[waypowIndex].Y = nodeY;
+                        waypoints[waypointIndex].X = nodeX;
+                        waypoints[waypointIndex].Y = nodeY;
                     }
-                    if (waypoints[waypowIndex].X != waypoints[next].X)
+                    if (waypoints[waypointIndex].X != waypoints[next].X)
                     {
-                        direction = waypoints[waypowIndex].X < waypoints[next].X ? Direction.Right : Direction.Left;
+                        direction = waypoints[waypointIndex].X < waypoints[next].X ? Direction.Right : Direction.Left;
                     }
                     else
                     {
-                        direction = waypoints[waypowIndex].Y < waypoints[next].Y ? Direction.Bottom : Direction.Top;
+                        direction = waypoints[waypointIndex].Y < waypoints[next].Y ? Direction.Bottom : Direction.Top;
                     }
                 }
-                else if (waypoints[waypowIndex].X == nodeX && orientation == Orientation.Horizontal)
+                else if (waypoints[waypointIndex].X == nodeX && orientation == Orientation.Horizontal)
                 {
                     direction = Direction.Left;
                 }
-                else if (waypoints[waypowIndex].X == nodeX + nodeWidth && orientation == Orientation.Horizontal)
+                else if (waypoints[waypointIndex].X == nodeX + nodeWidth && orientation == Orientation.Horizontal)
                 {
                     direction = Direction.Right;
                 }
-                else if (waypoints[waypowIndex].Y == nodeY && orientation == Orientation.Vertical)
+                else if (waypoints[waypointIndex].Y == nodeY && orientation == Orientation.Vertical)
                 {
                     direction = Direction.Top;
                 }
