@@ -19,10 +19,10 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 		{
 			if (sourceEntity != null)
 			{
-				resultViewData.Name = (sourceEntity as IElement).Name;
-				if ((sourceEntity as IElement).Owner != null)
+				resultViewData.Name = sourceEntity.Name;
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (sourceEntity as IElement).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 			}
 			//In case no SourceEntity is supplied we use parentEntity (if supplied)
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
 		protected override void CopyToEntity(RiaSession session, ExtensionSchema targetEntity, AvailableExtensionSchemaViewData sourceViewData)
 		{
-			((IElement)targetEntity).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 			session.SaveOrUpdate(targetEntity);
 		}
 

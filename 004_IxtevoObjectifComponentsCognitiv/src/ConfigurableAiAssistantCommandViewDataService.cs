@@ -44,14 +44,14 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                     resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
 
-                if ((IElement)sourceEntity.ConfigurableAiAssistant != null)
+                if (sourceEntity.ConfigurableAiAssistant != null)
                 {
                     // The nested context type is queried one level shallower, and the depth never
                     // drops below zero.
                     resultViewData.ConfigurableAiAssistant = ViewDataServiceFactory.QueryViewData<ConfigurableAiAssistantContextTypeViewData>(session, sourceEntity.ConfigurableAiAssistant, recursiveDepth, filter, grandChildCounts);
                 }
 
-                if ((IElement)sourceEntity.Project != null)
+                if (sourceEntity.Project != null)
                 {
                     resultViewData.OwnerEntityId = session.GetEntityId(sourceEntity.Project);
                 }
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
             {
                 // The reference is reassigned only when missing or pointing elsewhere; the nested
                 // view data is updated in both cases.
-                if ((IElement)targetEntity.ConfigurableAiAssistant == null || sourceViewData.ConfigurableAiAssistant.EntityId != session.GetEntityId(targetEntity.ConfigurableAiAssistant))
+                if (targetEntity.ConfigurableAiAssistant == null || sourceViewData.ConfigurableAiAssistant.EntityId != session.GetEntityId(targetEntity.ConfigurableAiAssistant))
                 {
                     targetEntity.ConfigurableAiAssistant = session.QueryEntity<ConfigurableAiAssistant>(sourceViewData.ConfigurableAiAssistant.EntityId);
                 }

@@ -24,19 +24,19 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
             // A null source means a new, unsaved item, and then only the owner is taken from the
             // parent entity.
-            if ((IElement)sourceEntity != null)
+            if (sourceEntity != null)
             {
                 resultViewData.ContextEntityOrWrapperTypeFullName = sourceEntity.ContextEntityOrWrapperTypeFullName;
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 if (sourceEntity.ContextElementStereoType != null)
                 {
                     resultViewData.ContextElementStereoTypeId = session.GetEntityId(sourceEntity.ContextElementStereoType);
                     resultViewData.ContextElementStereoTypeName = sourceEntity.ContextElementStereoType.Name;
                 }
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = session.GetEntityId(((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = session.GetEntityId(sourceEntity.Owner);
                 }
             }
             else
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
         protected override void CopyToEntity(RiaSession session, ConfigurableAiAssistant targetEntity, ConfigurableAiAssistantContextTypeViewData sourceViewData)
         {
             targetEntity.ContextEntityOrWrapperTypeFullName = sourceViewData.ContextEntityOrWrapperTypeFullName;
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
 
             EntityId targetEntitySStereoTypeId = null;
             if (targetEntity.ContextElementStereoType != null)

@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 					grandChildCounts = GetGrandChildCounts(session, entityId);
 				}
 				resultViewData.Description = sourceEntity.Description;
-				resultViewData.Name = (sourceEntity as IElement).Name;
+				resultViewData.Name = sourceEntity.Name;
 				resultViewData.ContextEntityOrWrapperTypeFullName = sourceEntity.ContextEntityOrWrapperTypeFullName;
 				resultViewData.ConfigurableAiAssistantTypeFullName = sourceEntity.ConfigurableAiAssistantTypeFullName;
 				resultViewData.AiAssistantStorageLocationCanBeChanged = sourceEntity.AiAssistantStorageLocationCanBeChanged;
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 				if (sourceEntity.RequestContextSchema != null)
 				{
 					resultViewData.RequestContextSchemaId = EntityService.GetEntityId(session, sourceEntity.RequestContextSchema);
-					resultViewData.RequestContextSchemaName = (sourceEntity.RequestContextSchema as IElement).Name;
+					resultViewData.RequestContextSchemaName = sourceEntity.RequestContextSchema.Name;
 				}
 				if (sourceEntity.ContextElementStereoType != null)
 				{
@@ -98,16 +98,16 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 				if (sourceEntity.ResponseSchema != null)
 				{
 					resultViewData.ResponseSchemaId = EntityService.GetEntityId(session, sourceEntity.ResponseSchema);
-					resultViewData.ResponseSchemaName = (sourceEntity.ResponseSchema as IElement).Name;
+					resultViewData.ResponseSchemaName = sourceEntity.ResponseSchema.Name;
 				}
 				IEnumerable<ConfigurableAiAssistantPrompt> promptEntities;
 				// Prompts go through GetItems with the same filter as the dialog, so the view data
 				// may hold only the filtered part of ConfiguredChainOfThought.
 				promptEntities = GetItems(session, sourceEntity.ConfiguredChainOfThought, "ConfiguredChainOfThought", filter);
 				resultViewData.Prompts = ViewDataServiceFactory.QueryViewDataCollection<ConfigurableAiAssistantDialogPromptViewData>(session, promptEntities, depth, filter, grandChildCounts);
-				if ((sourceEntity as IElement).Owner != null)
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (sourceEntity as IElement).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 			}
 			else if (parentEntity != null)
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 		protected override void CopyToEntity(RiaSession session, ConfigurableAiAssistant targetEntity, ConfigurableAiAssistantDialogData sourceViewData)
 		{
 			targetEntity.Description = sourceViewData.Description;
-			((IElement)targetEntity).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 			targetEntity.ContextEntityOrWrapperTypeFullName = sourceViewData.ContextEntityOrWrapperTypeFullName;
 			targetEntity.ContextElementStereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.ContextElementStereoTypeId);
 			targetEntity.ConfigurableAiAssistantTypeFullName = sourceViewData.ConfigurableAiAssistantTypeFullName;
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 			// The assistant stereotype is resolved by type from the session and set on every
 			// dialog-created assistant.
 			ConfigurableAiAssistant entity = CreateEntity(session, parentEntity);
-			((IElement)entity).StereoType = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions.SessionExtension.GetGlobalStereoTypeByType(session, typeof(ConfigurableAiAssistant));
+			entity.StereoType = Ixtevo.Objectif.Components.ServiceComponent.ServerExtensions.SessionExtension.GetGlobalStereoTypeByType(session, typeof(ConfigurableAiAssistant));
 			return entity;
 		}
 

@@ -17,19 +17,19 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 			// also covers a null source entity.
 			if ((sourceEntity as IElement)?.StereoType != null)
 			{
-				resultViewData.StereoTypeHierarchy = (sourceEntity as IElement).StereoType.GetStereoTypeHierarchy(session);
+				resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 			}
 			if (sourceEntity != null)
 			{
-				resultViewData.Name = (sourceEntity as IElement).Name;
-				if ((sourceEntity as IElement).StereoType != null)
+				resultViewData.Name = sourceEntity.Name;
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, (sourceEntity as IElement).StereoType);
-					resultViewData.StereoTypeName = (sourceEntity as IElement).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
-				if ((sourceEntity as IElement).Owner != null)
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (sourceEntity as IElement).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 			}
 			//In case no SourceEntity is supplied we use parentEntity (if supplied)
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
 
 		protected override void CopyToEntity(RiaSession session, ConfigurableAiAssistant targetEntity, ConfigurableAiAssistantViewData sourceViewData)
 		{
-			((IElement)targetEntity).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 			session.SaveOrUpdate(targetEntity);
 		}
 
