@@ -35,17 +35,17 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDataService
                     grandChildNumbers = GetGrandChildCounts(session, entityId);
                 }
 
-                resultViewData.Name = ((IElement)sourceEntity.Instance).Name;
+                resultViewData.Name = sourceEntity.Instance.Name;
                 var chapters = GetItems(session, sourceEntity.Chapters, "Chapters", filter);
                 resultViewData.Chapters = ViewDataServiceFactory.QueryViewDataCollection<GuidelineChapterViewData>(session, chapters, depth, filter, grandChildNumbers);
 
                 // Project takes precedence over organization as owner; if neither is set,
                 // OwnerEntityId keeps its prior value.
-                if ((IElement)sourceEntity.Project != null)
+                if (sourceEntity.Project != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Project);
                 }
-                else if ((IElement)sourceEntity.Organization != null)
+                else if (sourceEntity.Organization != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Organization);
                 }
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDataService
         /// </summary>
         protected override void CopyToEntity(RiaSession session, Guideline targetEntity, GuidelineDialogData sourceViewData)
         {
-            ((IElement)targetEntity.Instance).Name = sourceViewData.Name;
+            targetEntity.Instance.Name = sourceViewData.Name;
             session.SaveOrUpdate(targetEntity);
             ViewDataServiceFactory.SaveOwnedEntityList(session, targetEntity, targetEntity.Chapters, sourceViewData.Chapters);
         }

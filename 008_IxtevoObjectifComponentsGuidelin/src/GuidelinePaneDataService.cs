@@ -44,11 +44,11 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewDataService
                 resultViewData.Chapters = ViewDataServiceFactory.QueryViewDataCollection<GuidelinePaneChapterViewData>(session, chapters, depth, filter, grandChildNumbers);
 
                 // Project wins over organization; with neither, OwnerEntityId is not assigned.
-                if ((IElement)sourceEntity.Project != null)
+                if (sourceEntity.Project != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Project);
                 }
-                else if ((IElement)sourceEntity.Organization != null)
+                else if (sourceEntity.Organization != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Organization);
                 }
