@@ -4,7 +4,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers
 {
 	[Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainEntityWrapperAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute((Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionKind)(0))]
+	[Ixtevo.RiaFramework.RiaEntityAttributes.QueryAccessRestrictionAttribute(0)]
 	public class ActivityBacklogItemSettings : Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
 	{
 		private static Func<Ixtevo.RiaFramework.RiaServices.RiaSession, ActivityBacklogItemSettings, string> _validationMethod = null;
@@ -529,7 +529,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 				// The parent is reassigned only when it differs, so setting the same user again
 				// causes no change on the element.
 				if (Instance.Parent == null ||
-					!((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance.Parent).Equals(value))
+					!Instance.Parent.Equals(value))
 				{
 					Instance.Parent = value;
 				}

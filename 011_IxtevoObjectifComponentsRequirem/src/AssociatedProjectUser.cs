@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				return ((IElement)this.Instance).IsEntityTransient; 
+				return Instance.IsEntityTransient; 
 			} 
 		}
 		#endregion IsEntityTransient
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				return ((IElement)this.Instance).IsEntityPersistent; 
+				return Instance.IsEntityPersistent; 
 			} 
 		}
 		#endregion IsEntityPersistent
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				return ((IElement)this.Instance).IsEntityDeleted; 
+				return Instance.IsEntityDeleted; 
 			} 
 		}
 		#endregion IsEntityDeleted
@@ -69,11 +69,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return 0;
 				}
-				return ((IElement)this.Instance).Id; 
+				return Instance.Id; 
 			} 
 		}
 		#endregion Id
@@ -84,11 +84,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return 0;
 				}
-				return ((IElement)this.Instance).Version; 
+				return Instance.Version; 
 			} 
 		}
 
@@ -243,11 +243,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{
 			get 
 			{
-				return ((IElement)this.Instance).Name; 
+				return Instance.Name; 
 			} 
 			set
 			{
-				((IElement)this.Instance).Name = value;
+				Instance.Name = value;
 			}
 		}
 		#endregion Name
@@ -258,11 +258,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{
 			get 
 			{
-				return ((IElement)this.Instance).StereoType; 
+				return Instance.StereoType; 
 			} 
 			set
 			{
-				((IElement)this.Instance).StereoType = value;
+				Instance.StereoType = value;
 			}
 		}
 		#endregion StereoType
@@ -273,18 +273,18 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				return ((IElement)this.Instance).AllProperties; 
+				return Instance.AllProperties; 
 			} 
 		}
 
 		public void AddItemToAllProperties(IProperty item) 
 		{
-			((IElement)this.Instance).AddItemToAllProperties(item); 
+			Instance.AddItemToAllProperties(item); 
 		}
 
 		public void RemoveItemFromAllProperties(IProperty item) 
 		{
-			((IElement)this.Instance).RemoveItemFromAllProperties(item); 
+			Instance.RemoveItemFromAllProperties(item); 
 		}
 		#endregion AllProperties
 			
@@ -360,14 +360,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 					// Update handlers run and the element is touched when the row is created, even
 					// if the value is 0.
 					EntityUpdated(@"WorkingTime");
-					((IElement)this.Instance).Touch();
+					Instance.Touch();
 
 				}
 				else if(valueContainer.ValueAsLong != value)
 				{
 					valueContainer.ValueAsLong = value;
 					EntityUpdated(@"WorkingTime");
-					((IElement)this.Instance).Touch();
+					Instance.Touch();
 				}
 			} 
 
@@ -380,14 +380,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return null;
 				}
-				var e = ((IDependsRelationship)this.Instance).GetParentAs<IDomainElement>();				
+				var e = Instance.GetParentAs<IDomainElement>();				
 				// Returns a wrapper only when the owner is tagged as a Requirement. An owner of
 				// any other subtype reads as null, even though it is set.
-				if (((IElement)e != null) && (e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"))
+				if ((e != null) && (e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"))
 				{
 					// Each read builds a new wrapper, so two reads give different objects for the
 					// same owner.
@@ -397,17 +397,17 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 			} 
 			set 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return;
 				}				
 				if ((value == null))
 				{
-					((IDependsRelationship)this.Instance).Parent = null;
+					Instance.Parent = null;
 				}
-				else if ((((IDependsRelationship)this.Instance).Parent == null) || !(((IDependsRelationship)this.Instance).Parent.Equals(value.Instance))) 
+				else if ((Instance.Parent == null) || !(Instance.Parent.Equals(value.Instance))) 
 				{
-					((IDependsRelationship)this.Instance).Parent = value.Instance;
+					Instance.Parent = value.Instance;
 				}
 			} 
 		}
@@ -419,13 +419,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return null;
 				}
-				var e = ((IDependsRelationship)this.Instance).GetClientElementAs<IDomainElement>();				
+				var e = Instance.GetClientElementAs<IDomainElement>();				
 				// Same subtype filter as Parent: a client element of another kind reads as null.
-				if (((IElement)e != null) && (e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"))
+				if ((e != null) && (e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement"))
 				{
 					return new Requirement(this.RiaSession, e);
 				}				
@@ -433,17 +433,17 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 			} 
 			set 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return;
 				}				
 				if ((value == null))
 				{
-					((IDependsRelationship)this.Instance).ClientElement = null;
+					Instance.ClientElement = null;
 				}
-				else if ((((IDependsRelationship)this.Instance).ClientElement == null) || !(((IDependsRelationship)this.Instance).ClientElement.Equals(value.Instance))) 
+				else if ((Instance.ClientElement == null) || !(Instance.ClientElement.Equals(value.Instance))) 
 				{
-					((IDependsRelationship)this.Instance).ClientElement = value.Instance;
+					Instance.ClientElement = value.Instance;
 				}
 			} 
 		}
@@ -455,27 +455,27 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{ 
 			get 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return null;
 				}
 				// No subtype check here. The server element is returned as a ProjectUser entity
 				// directly, not wrapped.
-				return ((IDependsRelationship)this.Instance).GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectUser>();				
+				return Instance.GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectUser>();				
 			} 
 			set 
 			{ 
-				if (((IElement)this.Instance == null))
+				if ((Instance == null))
 				{
 					return;
 				}				
 					if ((value == null))
 				{
-					((IDependsRelationship)this.Instance).ServerElement = null;
+					Instance.ServerElement = null;
 				}
-				else if ((((IDependsRelationship)this.Instance).ServerElement == null) || !(((IDependsRelationship)this.Instance).ServerElement.Equals(value))) 
+				else if ((Instance.ServerElement == null) || !(Instance.ServerElement.Equals(value))) 
 				{
-					((IDependsRelationship)this.Instance).ServerElement = value;
+					Instance.ServerElement = value;
 				}
 			} 
 		}

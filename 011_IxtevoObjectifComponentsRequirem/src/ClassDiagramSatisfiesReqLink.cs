@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 			get
 			{
 				IDiagramElement e = Instance == null ? null : Instance.GetParentAs<IDiagramElement>();
-				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram", e) : null;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram", e) : null;
 			}
 			set
 			{
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 			get
 			{
 				IDiagramElement e = Instance == null ? null : Instance.Source;
-				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode", e) : null;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode", e) : null;
 			}
 			set
 			{

@@ -87,9 +87,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 // Only a client element whose subtype name marks it as a Requirement is wrapped.
                 // Any other element gives null, as does a missing one. A new wrapper is made on
                 // every read, so two reads never return the same object.
-                var instance = (Instance as IDependsRelationship).GetClientElementAs<IDomainElement>();
+                var instance = Instance.GetClientElementAs<IDomainElement>();
                 if ((instance != null) && instance.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
-                    return new Requirement(RiaSession, (IDomainElement)instance);
+                    return new Requirement(RiaSession, instance);
 
                 return null;
             }
@@ -98,13 +98,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 if (Instance == null) return;
 
                 if (value == null)
-                    (Instance as IDependsRelationship).ClientElement = null;
+                    Instance.ClientElement = null;
                 else
                 {
                     // The link is reassigned only when it points at a different element. A null
                     // current link makes the test false, so the new value is assigned.
-                    if (!((Instance as IDependsRelationship).ClientElement?.Equals(value.Instance) ?? false))
-                        (Instance as IDependsRelationship).ClientElement = value.Instance;
+                    if (!(Instance.ClientElement?.Equals(value.Instance) ?? false))
+                        Instance.ClientElement = value.Instance;
                 }
             }
         }
@@ -117,9 +117,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 
                 // The server element is filtered the same way as the source: only a Requirement
                 // subtype is wrapped, and a new wrapper is made on every read.
-                var instance = (Instance as IDependsRelationship).GetServerElementAs<IDomainElement>();
+                var instance = Instance.GetServerElementAs<IDomainElement>();
                 if ((instance != null) && instance.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
-                    return new Requirement(RiaSession, (IDomainElement)instance);
+                    return new Requirement(RiaSession, instance);
 
                 return null;
             }
@@ -128,11 +128,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 if (Instance == null) return;
 
                 if (value == null)
-                    (Instance as IDependsRelationship).ServerElement = null;
+                    Instance.ServerElement = null;
                 else
                 {
-                    if (!((Instance as IDependsRelationship).ServerElement?.Equals(value.Instance) ?? false))
-                        (Instance as IDependsRelationship).ServerElement = value.Instance;
+                    if (!(Instance.ServerElement?.Equals(value.Instance) ?? false))
+                        Instance.ServerElement = value.Instance;
                 }
             }
         }
@@ -180,9 +180,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 
                 // The owner is returned only when it is a Requirement. A parent of any other
                 // subtype reads as null even though it is set.
-                var instance = (Instance as IDependsRelationship).GetParentAs<IDomainElement>();
+                var instance = Instance.GetParentAs<IDomainElement>();
                 if ((instance != null) && instance.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
-                    return new Requirement(RiaSession, (IDomainElement)instance);
+                    return new Requirement(RiaSession, instance);
 
                 return null;
             }
@@ -191,11 +191,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 if (Instance == null) return;
 
                 if (value == null)
-                    (Instance as IDependsRelationship).Parent = null;
+                    Instance.Parent = null;
                 else
                 {
-                    if (!((Instance as IDependsRelationship).Parent?.Equals(value.Instance) ?? false))
-                        (Instance as IDependsRelationship).Parent = value.Instance;
+                    if (!(Instance.Parent?.Equals(value.Instance) ?? false))
+                        Instance.Parent = value.Instance;
                 }
             }
         }

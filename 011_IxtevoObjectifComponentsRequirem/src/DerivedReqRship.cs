@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         
         public override bool IsEntityTransient
         {
-            get { return ((IElement)this.Instance).IsEntityTransient; }
+            get { return Instance.IsEntityTransient; }
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         
         public override bool IsEntityPersistent
         {
-            get { return ((IElement)this.Instance).IsEntityPersistent; }
+            get { return Instance.IsEntityPersistent; }
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         
         public override bool IsEntityDeleted
         {
-            get { return ((IElement)this.Instance).IsEntityDeleted; }
+            get { return Instance.IsEntityDeleted; }
         }
 
         #region Attribute Id
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         [DomainElementInstanceProperty]
 		public long Id 
 		{
-			get { return ((IElement)this.Instance == null) ? 0 : ((IElement)this.Instance).Id; }
+			get { return (Instance == null) ? 0 : Instance.Id; }
 		}
 
         #endregion
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         [DomainElementInstanceProperty]
 		public long Version
 		{
-			get { return ((IElement)this.Instance == null) ? 0 : ((IElement)this.Instance).Version; }
+			get { return (Instance == null) ? 0 : Instance.Version; }
 		}
 
         #endregion
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             // The incoming instance may be a session proxy; the wrapper keeps the unproxied entity
             // from the given session, so equality checks in the reference setters compare against
             // that entity rather than the proxy.
-            this.Instance = (IDomainDependency)EntityService.UnproxyEntity<IDomainDependency>(session, instance);
+            this.Instance = EntityService.UnproxyEntity<IDomainDependency>(session, instance);
         }
 
         /// <summary>
@@ -256,10 +256,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{
 			// Unlike Id, Version and Note, this accessor has no null guard and throws when
 			// Instance is null.
-			get { return ((IElement)this.Instance).Name; }
+			get { return Instance.Name; }
 			set 
-			{ 
-				((IElement)this.Instance).Name = value; 
+			{
+				Instance.Name = value; 
 			}
 		}
 
@@ -273,10 +273,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         [Subsets(typeof(IElement), "StereoType")]
 		public IStereoType StereoType
 		{
-			get { return ((IElement)this.Instance).StereoType; }
+			get { return Instance.StereoType; }
 			set 
-			{ 
-				((IElement)this.Instance).StereoType = value; 
+			{
+				Instance.StereoType = value; 
 			}
 		}
 
@@ -290,17 +290,17 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         [Subsets(typeof(IElement), "AllProperties")]
 		public System.Collections.ObjectModel.ReadOnlyCollection<IProperty> AllProperties
 		{
-			get { return ((IElement)this.Instance).AllProperties; }
+			get { return Instance.AllProperties; }
 		}
 
 		public void AddItemToAllProperties(IProperty item)
 		{
-			((IElement)this.Instance).AddItemToAllProperties(item);
+			Instance.AddItemToAllProperties(item);
 		}
 		
 		public void RemoveItemFromAllProperties(IProperty item)
 		{
-			((IElement)this.Instance).RemoveItemFromAllProperties(item);
+			Instance.RemoveItemFromAllProperties(item);
 		}
 
         #endregion
@@ -423,13 +423,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{
 			// The Note is kept as RTF per the attribute; NoteAsPlainText gives the text without
 			// formatting.
-			get { return ((IElement)this.Instance == null) ? null : ((IDependsRelationship)this.Instance).Note; }
+			get { return (Instance == null) ? null : Instance.Note; }
 			set 
 			{ 
 				// Writes are ignored when no instance is wrapped.
-				if((IElement)this.Instance != null)
+				if(Instance != null)
                 {
-					((IDependsRelationship)this.Instance).Note = value;
+					Instance.Note = value;
 				}
 			}
 		}
@@ -761,7 +761,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 		{
 			// Read-only and barred from queries by the access restriction; returns null when no
 			// instance is wrapped.
-			get { return ((IElement)this.Instance == null) ? null : ((IDependsRelationship)this.Instance).NoteAsPlainText; }
+			get { return (Instance == null) ? null : Instance.NoteAsPlainText; }
 		}
 
         #endregion

@@ -194,15 +194,15 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                     // Clearing goes through the IDiagramElement view of the instance; if the
                     // instance does not implement it, the cast yields null and the assignment
                     // throws.
-                    Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement myRelInstance = this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement;
+                    Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement myRelInstance = Instance;
                     myRelInstance.SemanticElement = null;
                 }
                 else if (this.Instance.SemanticElement == null || !this.Instance.SemanticElement.Equals(value.Instance))
                 {
-                    Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement myRelInstance = this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement;
+                    Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement myRelInstance = Instance;
                     // A value whose instance is not an IElement is stored as null, which silently
                     // detaches the relationship.
-                    myRelInstance.SemanticElement = value.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement;
+                    myRelInstance.SemanticElement = value.Instance;
                 }
             }
         }
@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 else if (this.Instance.Source == null || !this.Instance.Source.Equals(value.Instance))
                 {
                     // A node whose instance is not an IDiagramElement is stored as null.
-                    this.Instance.Source = value.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement;
+                    this.Instance.Source = value.Instance;
                 }
             }
         }

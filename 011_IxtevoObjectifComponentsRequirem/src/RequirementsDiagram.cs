@@ -969,7 +969,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                 // makes no write.
                 if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value))
                 {
-                  Instance.SemanticElement = value as IElement;
+                  Instance.SemanticElement = value;
                 }
             }
         }

@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 				// The parent counts as a requirement only when its SubtypeName matches exactly;
 				// any other owner reads as null even though a parent exists.
 				if (ret != null && ret.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
-					return new Requirement(this.RiaSession, (IDomainElement) ret);
+					return new Requirement(this.RiaSession, ret);
 
 				return null;
 			}
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 				// Same subtype check as ParentRequirement: a client of another subtype reads as
 				// null.
 				if (ret != null && ret.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
-					return new Requirement(this.RiaSession, (IDomainElement) ret);
+					return new Requirement(this.RiaSession, ret);
 
 				return null;
 			}
