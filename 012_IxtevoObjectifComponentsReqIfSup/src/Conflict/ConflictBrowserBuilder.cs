@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
                     // SpecHierarchy or RelationGroup. Any other type throws on the cast.
                     var spec = (SpecHierarchy)conflictEntity;
                     // -1 marks an element without a stored position.
-                    targetValue = ((IElement)spec.Instance).ElementPosition?.Position ?? -1L;
+                    targetValue = spec.Instance.ElementPosition?.Position ?? -1L;
                     localizationKey = $"{typeof(IElement).FullName}|ElementPosition";
                 }
                 else if (attribute.Key == "Object")

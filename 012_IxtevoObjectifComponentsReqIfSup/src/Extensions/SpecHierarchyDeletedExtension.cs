@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 			SpecHierarchy parentSpecHierarchy = entity.ParentSpecHierarchy;
 			// A non-editable parent blocks deletion unless that parent is itself being deleted, as
 			// in a cascading delete.
-			if (parentSpecHierarchy != null && !parentSpecHierarchy.IsEditable && !((AbstractDomainEntityWrapper)parentSpecHierarchy).IsEntityDeleted)
+			if (parentSpecHierarchy != null && !parentSpecHierarchy.IsEditable && !parentSpecHierarchy.IsEntityDeleted)
 			{
 				// The "_MESSAGE_|key|arg" text is a message key plus argument.
 				throw new Exception($"_MESSAGE_|ReqIfSupportComponent_Exceptions_SpecHierarchyNotEditable|{parentSpecHierarchy.Name}");

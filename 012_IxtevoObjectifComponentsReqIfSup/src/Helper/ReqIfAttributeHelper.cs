@@ -538,7 +538,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 
          // If DefaultValue is not itself an enumeration value (i.e. it's unset)
          // return true if the current value corresponds to the first value (= default value)
-         var defaultValue = ((IPropertyType)propertyType).DefaultValue;
+         var defaultValue = propertyType.DefaultValue;
          var defaultEnumValue = defaultValue != null ? defaultValue.ValueAsEnumValue : null;
          // A set default wins; otherwise the first sorted value counts as the default. A property
          // holding that value is treated like an empty one when no ReqIF value exists.

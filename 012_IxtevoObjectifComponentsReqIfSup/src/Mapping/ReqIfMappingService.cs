@@ -1543,19 +1543,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             {
                 var boolAttributeDefinition = (AttributeDefinitionBoolean)attributeDefinition;
                 changed = boolAttributeDefinition.DefaultValue != null;
-                defaultProperty.ValueAsBool = changed ? (bool?)boolAttributeDefinition.DefaultValue.TheValue : (bool?)null;
+                defaultProperty.ValueAsBool = changed ? boolAttributeDefinition.DefaultValue.TheValue : null;
             }
             else if (attributeDefinition is AttributeDefinitionDate)
             {
                 var dateAttributeDefinition = (AttributeDefinitionDate)attributeDefinition;
                 changed = dateAttributeDefinition.DefaultValue != null;
-                defaultProperty.ValueAsDateTime = changed ? (DateTime?)dateAttributeDefinition.DefaultValue.TheValue : (DateTime?)null;
+                defaultProperty.ValueAsDateTime = changed ? dateAttributeDefinition.DefaultValue.TheValue : null;
             }
             else if (attributeDefinition is AttributeDefinitionInteger)
             {
                 var integerAttributeDefinition = (AttributeDefinitionInteger)attributeDefinition;
                 changed = integerAttributeDefinition.DefaultValue != null;
-                defaultProperty.ValueAsLong = changed ? (long?)integerAttributeDefinition.DefaultValue.TheValue : (long?)null;
+                defaultProperty.ValueAsLong = changed ? integerAttributeDefinition.DefaultValue.TheValue : null;
             }
             else if (attributeDefinition is AttributeDefinitionString)
             {
@@ -1567,7 +1567,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
             {
                 var realAttributeDefinition = (AttributeDefinitionReal)attributeDefinition;
                 changed = realAttributeDefinition.DefaultValue != null;
-                defaultProperty.ValueAsDouble = changed ? (double?)realAttributeDefinition.DefaultValue.TheValue : (double?)null;
+                defaultProperty.ValueAsDouble = changed ? realAttributeDefinition.DefaultValue.TheValue : null;
             }
             else if (attributeDefinition is AttributeDefinitionXHTML)
             {

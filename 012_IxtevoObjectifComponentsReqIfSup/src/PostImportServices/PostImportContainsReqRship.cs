@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 		/// </summary>
 		private void DeleteDomainProperty(IDomainDependency entity, string propertyName)
 		{
-			if (((IEnumerable<IDomainDependencyProperty>)entity.DomainDependencyProperties).FirstOrDefault((IDomainDependencyProperty p) => p.PropertyName == propertyName) is IDomainDependencyProperty domainDependencyProperty)
+			if (entity.DomainDependencyProperties.FirstOrDefault((IDomainDependencyProperty p) => p.PropertyName == propertyName) is IDomainDependencyProperty domainDependencyProperty)
 			{
 				domainDependencyProperty.Remove();
 			}
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 
 		private void DeleteDomainProperty(IDomainElement entity, string propertyName)
 		{
-			if (((IEnumerable<IDomainElementProperty>)entity.DomainElementProperties).FirstOrDefault((IDomainElementProperty p) => p.PropertyName == propertyName) is IDomainElementProperty domainElementProperty)
+			if (entity.DomainElementProperties.FirstOrDefault((IDomainElementProperty p) => p.PropertyName == propertyName) is IDomainElementProperty domainElementProperty)
 			{
 				domainElementProperty.Remove();
 			}

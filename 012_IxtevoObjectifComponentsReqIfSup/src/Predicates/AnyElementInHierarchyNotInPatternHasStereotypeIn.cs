@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 			NHibernate.ISQLQuery patternQuery = session.GetNHibernateSession().CreateSQLQuery(sql);
 			// "_%" demands at least one more character, so the project element itself is not
 			// treated as a pattern.
-			patternQuery.SetString("projectOwnerIdPrefix", ((IElement)projectOrDefault).HierarchicalOwnerId + "_%");
+			patternQuery.SetString("projectOwnerIdPrefix", projectOrDefault.HierarchicalOwnerId + "_%");
 			IEnumerable<string> patternOwnerIds = patternQuery.List().OfType<string>().ToList();
 			// An owner id starting with a pattern's owner id lies inside that pattern. With no
 			// patterns, any hit returns true.

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
       // Get elements to exclude.
       var elementIdsToExclude = sections[1].Split(new[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
 
-      if (System.Linq.Enumerable.Count<string>((System.Collections.Generic.IEnumerable<string>)specParams) != 2)
+      if (System.Linq.Enumerable.Count<string>(specParams) != 2)
       {
         throw new ArgumentException("param must define two specification ids.");
       }
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.
 
       sqlString += $"AND ({validRelationsipTypes}) ";
 
-      if (System.Linq.Enumerable.Any<string>((IEnumerable<string>)elementIdsToExclude))
+      if (System.Linq.Enumerable.Any<string>(elementIdsToExclude))
       {
         sqlString += "AND e.IElementId not In (:elementIdsToExclude)";
       }
