@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.SystemUtils
             cx509CertificateRequestCertificate.NotBefore = DateTime.Now.Date;
             cx509CertificateRequestCertificate.NotAfter = cx509CertificateRequestCertificate.NotBefore + expirationLength;
             cx509CertificateRequestCertificate.HashAlgorithm = cobjectId;
-            cx509CertificateRequestCertificate.X509Extensions.Add((CERTENROLLLib.CX509Extension)cx509ExtensionEnhancedKeyUsage);
+            cx509CertificateRequestCertificate.X509Extensions.Add(cx509ExtensionEnhancedKeyUsage);
             cx509CertificateRequestCertificate.Encode();
             CERTENROLLLib.CX509Enrollment cx509Enrollment = new CERTENROLLLib.CX509Enrollment();
             cx509Enrollment.InitializeFromRequest(cx509CertificateRequestCertificate);
