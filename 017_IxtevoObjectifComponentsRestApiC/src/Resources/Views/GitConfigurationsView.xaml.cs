@@ -60,13 +60,13 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiXaml.Resources.View
                     // named.
                     if (configurations.Count() > 1)
                     {
-                        caption = (string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxCaption_DeleteConfigurations");
-                        question = string.Format((string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxQuestion_DeleteConfigurations"), configurations.Count());
+                        caption = LocalizationService.Localize("GitConfigurationViewModel_MsgBoxCaption_DeleteConfigurations");
+                        question = string.Format(LocalizationService.Localize("GitConfigurationViewModel_MsgBoxQuestion_DeleteConfigurations"), configurations.Count());
                     }
                     else
                     {
-                        caption = (string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxCaption_DeleteConfiguration");
-                        question = string.Format((string)LocalizationService.Localize("GitConfigurationViewModel_MsgBoxQuestion_DeleteConfiguration"), configurations.First().Name);
+                        caption = LocalizationService.Localize("GitConfigurationViewModel_MsgBoxCaption_DeleteConfiguration");
+                        question = string.Format(LocalizationService.Localize("GitConfigurationViewModel_MsgBoxQuestion_DeleteConfiguration"), configurations.First().Name);
                     }
 
                     if (ViewModelService.ViewService.Confirm(question, caption, null))

@@ -66,13 +66,13 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiXaml.Resources.View
                     // named instead.
                     if (configurations.Count() > 1)
                     {
-                        caption = (string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfigurations");
-                        question = string.Format((string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfigurations"), configurations.Count());
+                        caption = LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfigurations");
+                        question = string.Format(LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfigurations"), configurations.Count());
                     }
                     else
                     {
-                        caption = (string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfiguration");
-                        question = string.Format((string)LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfiguration"), configurations.First().Name);
+                        caption = LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxCaption_DeleteConfiguration");
+                        question = string.Format(LocalizationService.Localize("RestApiConfigurationViewModel_MsgBoxQuestion_DeleteConfiguration"), configurations.First().Name);
                     }
 
                     // Deletion happens only when the user confirms; declining leaves the selection

@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiXaml.Resources.View
 
         private static string Localize(string key)
         {
-            return (string)LocalizationService.Localize(key);
+            return LocalizationService.Localize(key);
         }
     }
 }
