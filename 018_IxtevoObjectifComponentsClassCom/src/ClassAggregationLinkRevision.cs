@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
     [DomainElementInstanceProperty]
     public long Version => Instance != null ? Instance.Version : 0;
 
-    public override object GetInstance() => (object) this.Instance;
+    public override object GetInstance() => Instance;
 
     /// <summary>
     /// Name, StereoType and AllProperties dereference Instance directly and depend on the
@@ -61,10 +61,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
     {
       get
       {
-        IDiagramElementRevision instance = (IDiagramElementRevision) this.Instance;
-        IElementRevision instance1 = instance != null ? instance.SemanticElement : (IElementRevision)null;
+        IDiagramElementRevision instance = Instance;
+        IElementRevision instance1 = instance != null ? instance.SemanticElement : null;
         if (instance1 == null)
-          return (IAggregationRevision) null;
+          return null;
         // Returns the semantic element directly when it is already an aggregation revision,
         // otherwise queries it by id at its own revision point; a failed query yields null.
         return instance1 as IAggregationRevision ?? EntityService.QueryEntity<IAggregationRevision>(this.RiaSession, instance1.Id, instance1.ContextRevisionPointId);
@@ -79,13 +79,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
         // Null when the edge has no topmost shared part, which this getter passes on as null.
         IAbstractSharedEdgePartRevision instance = this.Instance?.TopmostSharedPart;
         if (instance == null)
-          return (ClassAggregationSharedPartRevision) null;
+          return null;
         // The shared part is reloaded at its own revision point if it is not already the expected
         // revision type.
-        IAbstractSharedEdgePartRevision entity = instance as IAbstractSharedEdgePartRevision ?? EntityService.QueryEntity<IAbstractSharedEdgePartRevision>(this.RiaSession, instance.Id, instance.ContextRevisionPointId);
+        IAbstractSharedEdgePartRevision entity = instance ?? EntityService.QueryEntity<IAbstractSharedEdgePartRevision>(this.RiaSession, instance.Id, instance.ContextRevisionPointId);
         // Wrapped only when the subtype name equals the ClassAggregationSharedPart wrapper's full
         // name; any other part kind gives null.
-        return entity != null && ((IDiagramElementRevision) entity).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationSharedPart" ? new ClassAggregationSharedPartRevision(this.RiaSession, entity) : (ClassAggregationSharedPartRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationSharedPart" ? new ClassAggregationSharedPartRevision(this.RiaSession, entity) : null;
       }
     }
 
@@ -94,13 +94,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
     {
       get
       {
-        IDiagramElementRevision instance = (IDiagramElementRevision) this.Instance;
-        IElementRevision parent = instance != null ? instance.Parent : (IElementRevision)null;
+        IDiagramElementRevision instance = Instance;
+        IElementRevision parent = instance != null ? instance.Parent : null;
         if (parent == null)
-          return (ClassDiagramRevision) null;
+          return null;
         IAbstractDiagramRevision entity = parent as IAbstractDiagramRevision ?? EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, parent.Id, parent.ContextRevisionPointId);
         // A parent that is not exactly a ClassDiagram by subtype name yields null.
-        return entity != null && ((IDiagramElementRevision) entity).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? new ClassDiagramRevision(this.RiaSession, entity) : (ClassDiagramRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? new ClassDiagramRevision(this.RiaSession, entity) : null;
       }
     }
 
@@ -112,10 +112,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
         // absent.
         IDiagramElementRevision p = Instance?.CommonElement;
         if (p == null)
-          return (ClassNodeRevision) null;
+          return null;
         IAbstractDiagramNodeRevision entity = p as IAbstractDiagramNodeRevision ?? EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
         // The common element is wrapped only if it is a ClassNode by subtype name, otherwise null.
-        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : (ClassNodeRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : null;
       }
     }
 
@@ -125,10 +125,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       {
         IDiagramElementRevision p = Instance?.Source;
         if (p == null)
-          return (ClassNodeRevision) null;
+          return null;
         // Source and target are resolved like the common node, each at its own revision point.
         IAbstractDiagramNodeRevision entity = p as IAbstractDiagramNodeRevision ?? EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
-        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : (ClassNodeRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : null;
       }
     }
 
@@ -138,10 +138,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       {
         IDiagramElementRevision p = Instance?.Target;
         if (p == null)
-          return (ClassNodeRevision) null;
+          return null;
         // Returns null both when the end is missing and when it is not a ClassNode.
         IAbstractDiagramNodeRevision entity = p as IAbstractDiagramNodeRevision ?? EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
-        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : (ClassNodeRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : null;
       }
     }
 

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
     [DomainElementInstanceProperty]
     public long Version => Instance != null ? Instance.Version : 0;
 
-    public override object GetInstance() => (object) this.Instance;
+    public override object GetInstance() => Instance;
 
     /// <summary>
     /// Unlike Id and Version this reads Instance without a null check, so it relies on the
@@ -62,10 +62,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
     {
       get
       {
-        IDiagramElementRevision instance = (IDiagramElementRevision) this.Instance;
-        IElementRevision instance1 = instance != null ? instance.SemanticElement : (IElementRevision)null;
+        IDiagramElementRevision instance = Instance;
+        IElementRevision instance1 = instance != null ? instance.SemanticElement : null;
         if (instance1 == null)
-          return (IAssociationRevision) null;
+          return null;
         // A semantic element that already is an association revision is returned as is; otherwise
         // it is reloaded by id at its own revision point, and the query result may itself be null.
         return instance1 as IAssociationRevision ?? EntityService.QueryEntity<IAssociationRevision>(this.RiaSession, instance1.Id, instance1.ContextRevisionPointId);
@@ -77,16 +77,16 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
     {
       get
       {
-        IDiagramElementRevision instance = (IDiagramElementRevision) this.Instance;
-        IElementRevision parent = instance != null ? instance.Parent : (IElementRevision)null;
+        IDiagramElementRevision instance = Instance;
+        IElementRevision parent = instance != null ? instance.Parent : null;
         if (parent == null)
-          return (ClassDiagramRevision) null;
+          return null;
         // The parent is reloaded at the parent's revision point, not this link's, so the diagram
         // matches the state it was stored with.
         IAbstractDiagramRevision entity = parent as IAbstractDiagramRevision ?? EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, parent.Id, parent.ContextRevisionPointId);
         // Only a parent whose subtype name is exactly the ClassDiagram wrapper's full type name is
         // wrapped; any other diagram kind yields null rather than an exception.
-        return entity != null && ((IDiagramElementRevision) entity).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? new ClassDiagramRevision(this.RiaSession, entity) : (ClassDiagramRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram" ? new ClassDiagramRevision(this.RiaSession, entity) : null;
       }
     }
 
@@ -96,13 +96,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       {
         IDiagramElementRevision p = Instance?.Source;
         if (p == null)
-          return (ClassNodeRevision) null;
+          return null;
         // End nodes are resolved the same way as the parent: used directly when already a node
         // revision, otherwise queried at their own revision point.
         IAbstractDiagramNodeRevision entity = p as IAbstractDiagramNodeRevision ?? EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
         // An end attached to anything but a ClassNode gives null, so callers must handle a link
         // whose ends are of another kind.
-        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : (ClassNodeRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : null;
       }
     }
 
@@ -112,9 +112,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       {
         IDiagramElementRevision p = Instance?.Target;
         if (p == null)
-          return (ClassNodeRevision) null;
+          return null;
         IAbstractDiagramNodeRevision entity = p as IAbstractDiagramNodeRevision ?? EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
-        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : (ClassNodeRevision) null;
+        return entity != null && entity.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode" ? new ClassNodeRevision(this.RiaSession, entity) : null;
       }
     }
 

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       IAbstractDiagramEdgeRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
       // The subtype name must match the full wrapper type name exactly, so renaming or moving the
       // wrapper class silently stops all matches.
-      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDependsRelationshipLink" ? new ClassDependsRelationshipLinkRevision(session, revisionByRevisionPointId) : (ClassDependsRelationshipLinkRevision) null;
+      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDependsRelationshipLink" ? new ClassDependsRelationshipLinkRevision(session, revisionByRevisionPointId) : null;
     }
 
     /// <summary>
@@ -52,12 +52,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       // Equal start and end times are allowed; only a reversed span is rejected.
       if (startRevisionTime > endRevisionTime)
         throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
-      IList<ClassDependsRelationshipLinkRevision> relationshipLinkRevisionList = (IList<ClassDependsRelationshipLinkRevision>) new List<ClassDependsRelationshipLinkRevision>();
+      IList<ClassDependsRelationshipLinkRevision> relationshipLinkRevisionList = new List<ClassDependsRelationshipLinkRevision>();
       if (wrapper.Instance == null)
         return relationshipLinkRevisionList;
       // Other diagram edge kinds, such as extends links, share this revision type and are filtered
       // out by subtype name.
-      foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>) wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime)).Where<IAbstractDiagramEdgeRevision>((Func<IAbstractDiagramEdgeRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDependsRelationshipLink")))
+      foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IAbstractDiagramEdgeRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDependsRelationshipLink"))
         relationshipLinkRevisionList.Add(new ClassDependsRelationshipLinkRevision(session, diagramEdgeRevision));
       return relationshipLinkRevisionList;
     }

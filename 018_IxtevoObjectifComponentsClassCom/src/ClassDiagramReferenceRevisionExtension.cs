@@ -30,11 +30,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       if (revisionPointId == 0L)
         throw new ArgumentException("RevisionPointId is not set.", "revisionPointId");
       if (wrapper.Instance == null)
-        return (ClassDiagramReferenceRevision) null;
+        return null;
       IDomainDependencyRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
       // The subtype name must match the full wrapper type name exactly, so renaming or moving the
       // wrapper class silently stops all matches.
-      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference" ? new ClassDiagramReferenceRevision(session, revisionByRevisionPointId) : (ClassDiagramReferenceRevision) null;
+      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference" ? new ClassDiagramReferenceRevision(session, revisionByRevisionPointId) : null;
     }
 
     /// <summary>
@@ -54,10 +54,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       // Equal start and end times are allowed; only a reversed span is rejected.
       if (startRevisionTime > endRevisionTime)
         throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
-      IList<ClassDiagramReferenceRevision> referenceRevisionList = (IList<ClassDiagramReferenceRevision>) new List<ClassDiagramReferenceRevision>();
+      IList<ClassDiagramReferenceRevision> referenceRevisionList = new List<ClassDiagramReferenceRevision>();
       if (wrapper.Instance == null)
         return referenceRevisionList;
-      foreach (IDomainDependencyRevision domainDependencyRevision in ((IEnumerable<IDomainDependencyRevision>) wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime)).Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference")))
+      foreach (IDomainDependencyRevision domainDependencyRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IDomainDependencyRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference"))
         referenceRevisionList.Add(new ClassDiagramReferenceRevision(session, domainDependencyRevision));
       return referenceRevisionList;
     }

@@ -43,7 +43,7 @@ public static class ClassDiagramRevisionHistoryExtension
 		var revisions = new List<ClassDiagramRevision>();
 		// An existing wrapper with no underlying instance returns an empty list instead of
 		// throwing.
-		if ((IElementRevision)wrapper.Instance == null)
+		if (wrapper.Instance == null)
 		{
 			return revisions;
 		}
@@ -53,7 +53,7 @@ public static class ClassDiagramRevisionHistoryExtension
 		IEnumerable<IAbstractDiagramRevision> entityRevisions = IAbstractDiagramRevisionExtension.GetRevisionsByRevisionTime(wrapper.Instance, session, startRevisionTime, endRevisionTime);
 		// The lookup can return other diagram kinds, so only revisions whose SubtypeName is
 		// exactly ClassDiagram are kept.
-		foreach (var instance in entityRevisions.Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram"))
+		foreach (var instance in entityRevisions.Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram"))
 		{
 			// Wrappers are bound to the passed session, which should match the one used to fetch
 			// the diagram.

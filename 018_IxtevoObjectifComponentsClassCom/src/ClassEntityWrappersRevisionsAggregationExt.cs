@@ -31,7 +31,7 @@ public static class ClassEntityWrappersRevisionsAggregationExt
 		// Matching is by exact SubtypeName string, so renaming or moving the ClassAggregationLink
 		// type makes this return nothing. Elements that are not IAbstractDiagramEdgeRevision are
 		// dropped before the name check.
-		foreach (var entityClassAggregationLink in iAggregationRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationLink"))
+		foreach (var entityClassAggregationLink in iAggregationRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationLink"))
 		{
 			// Each wrapper is bound to the given session, so callers must pass the session that
 			// fetched the owner.
@@ -56,7 +56,7 @@ public static class ClassEntityWrappersRevisionsAggregationExt
 		var list = new List<ClassAggregationUniquePartRevision>();
 		// Unique parts are IAbstractUniqueEdgePartRevision, not edges, so they are filtered by a
 		// different interface and a different SubtypeName string.
-		foreach (var entityClassAggregationUniquePart in iAggregationRevision.DiagramElements.OfType<IAbstractUniqueEdgePartRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationUniquePart"))
+		foreach (var entityClassAggregationUniquePart in iAggregationRevision.DiagramElements.OfType<IAbstractUniqueEdgePartRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationUniquePart"))
 		{
 			list.Add(new ClassAggregationUniquePartRevision(session, entityClassAggregationUniquePart));
 		}

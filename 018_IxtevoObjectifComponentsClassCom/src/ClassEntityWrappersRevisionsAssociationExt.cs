@@ -19,10 +19,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       this IAssociationRevision iAssociationRevision,
       RiaSession session)
     {
-      IList<ClassAssociationLinkRevision> associationLinkRevisionList = (IList<ClassAssociationLinkRevision>) new List<ClassAssociationLinkRevision>();
+      IList<ClassAssociationLinkRevision> associationLinkRevisionList = new List<ClassAssociationLinkRevision>();
       // Only diagram edges whose subtype is the association link wrapper are kept; other edge
       // kinds and non-edge elements are skipped, giving an empty list when none match.
-      foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision1 in ((System.Collections.IEnumerable) iAssociationRevision.DiagramElements).OfType<IAbstractDiagramEdgeRevision>().Where<IAbstractDiagramEdgeRevision>((System.Func<IAbstractDiagramEdgeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAssociationLink")))
+      foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision1 in iAssociationRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAssociationLink"))
       {
         ClassAssociationLinkRevision associationLinkRevision = new ClassAssociationLinkRevision(session, diagramEdgeRevision1);
         associationLinkRevisionList.Add(associationLinkRevision);

@@ -19,10 +19,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       this IClassRevision iClassRevision,
       RiaSession session)
     {
-      IList<ClassNodeRevision> classNodeRevisionList = (IList<ClassNodeRevision>) new List<ClassNodeRevision>();
+      IList<ClassNodeRevision> classNodeRevisionList = new List<ClassNodeRevision>();
       // Only diagram nodes whose subtype is the class node wrapper are kept; other node kinds and
       // non-node elements are skipped.
-      foreach (IAbstractDiagramNodeRevision diagramNodeRevision1 in ((System.Collections.IEnumerable) iClassRevision.DiagramElements).OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>((System.Func<IAbstractDiagramNodeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode")))
+      foreach (IAbstractDiagramNodeRevision diagramNodeRevision1 in iClassRevision.DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode"))
       {
         ClassNodeRevision diagramNodeRevision2 = new ClassNodeRevision(session, diagramNodeRevision1);
         classNodeRevisionList.Add(diagramNodeRevision2);

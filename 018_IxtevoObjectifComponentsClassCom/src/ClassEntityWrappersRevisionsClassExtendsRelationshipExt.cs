@@ -29,7 +29,7 @@ public static class ClassEntityWrappersRevisionsClassExtendsRelationshipExt
 		var list = new List<ClassExtendsRelationshipLinkRevision>();
 		// The wrapper is cast to IElementRevision to reach DiagramElements; only edges whose
 		// SubtypeName is exactly the ClassExtendsRelationshipLink name are kept.
-		foreach (var entityClassExtendsRelationshipLink in ((IElementRevision)classExtendsRelationshipRevision).DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassExtendsRelationshipLink"))
+		foreach (var entityClassExtendsRelationshipLink in classExtendsRelationshipRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassExtendsRelationshipLink"))
 		{
 			// Each match gets a new wrapper bound to the caller's session.
 			list.Add(new ClassExtendsRelationshipLinkRevision(session, entityClassExtendsRelationshipLink));

@@ -28,7 +28,7 @@ public static class ClassEntityWrappersRevisionsDependsRelationshipExt
 		var list = new List<ClassDependsRelationshipLinkRevision>();
 		// Filters by the exact ClassDependsRelationshipLink SubtypeName; a mismatch in this string
 		// silently gives an empty list.
-		foreach (var entityClassDependsRelationshipLink in iDependsRelationshipRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDependsRelationshipLink"))
+		foreach (var entityClassDependsRelationshipLink in iDependsRelationshipRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDependsRelationshipLink"))
 		{
 			// Wrappers share the passed session, which should be the one that fetched the owner.
 			list.Add(new ClassDependsRelationshipLinkRevision(session, entityClassDependsRelationshipLink));

@@ -28,7 +28,7 @@ public static class ClassEntityWrappersRevisionsElementExt
 		var list = new List<ClassDiagramRevision>();
 		// Diagrams come from the element's DiagramElements and are matched by exact ClassDiagram
 		// SubtypeName; other diagram types are ignored.
-		foreach (var entityClassDiagram in iElementRevision.DiagramElements.OfType<IAbstractDiagramRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram"))
+		foreach (var entityClassDiagram in iElementRevision.DiagramElements.OfType<IAbstractDiagramRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram"))
 		{
 			// The wrapper uses the given session, which should be the one that fetched the
 			// element.

@@ -28,7 +28,7 @@ public static class ClassEntityWrappersRevisionsGeneralizationExt
 		var list = new List<ClassGeneralisationLinkRevision>();
 		// Only edge revisions whose SubtypeName is exactly the ClassGeneralisationLink full name
 		// are kept; the string must track that type's full name.
-		foreach (var entityClassGeneralisationLink in iGeneralisationRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationLink"))
+		foreach (var entityClassGeneralisationLink in iGeneralisationRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationLink"))
 		{
 			// Wraps with the caller's session; a different session from the one that fetched the
 			// owner mixes entity contexts.
@@ -52,7 +52,7 @@ public static class ClassEntityWrappersRevisionsGeneralizationExt
 		var list = new List<ClassGeneralisationUniquePartRevision>();
 		// Unique parts are selected by IAbstractUniqueEdgePartRevision plus their own SubtypeName,
 		// so links and unique parts never appear in each other's lists.
-		foreach (var entityClassGeneralisationUniquePart in iGeneralisationRevision.DiagramElements.OfType<IAbstractUniqueEdgePartRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationUniquePart"))
+		foreach (var entityClassGeneralisationUniquePart in iGeneralisationRevision.DiagramElements.OfType<IAbstractUniqueEdgePartRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationUniquePart"))
 		{
 			// The list holds one new wrapper per matching element, built on every call.
 			list.Add(new ClassGeneralisationUniquePartRevision(session, entityClassGeneralisationUniquePart));

@@ -24,10 +24,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       this IPackageRevision iPackageRevision,
       RiaSession session)
     {
-      IList<ClassDiagramRevision> diagramRevisionList = (IList<ClassDiagramRevision>) new List<ClassDiagramRevision>();
+      IList<ClassDiagramRevision> diagramRevisionList = new List<ClassDiagramRevision>();
       // OfType skips elements that are not diagram revisions before the subtype check, so other
       // element kinds in the collection are ignored rather than failing.
-      foreach (IAbstractDiagramRevision diagramRevision1 in ((System.Collections.IEnumerable) iPackageRevision.ChildDiagramElements).OfType<IAbstractDiagramRevision>().Where<IAbstractDiagramRevision>((System.Func<IAbstractDiagramRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")))
+      foreach (IAbstractDiagramRevision diagramRevision1 in iPackageRevision.ChildDiagramElements.OfType<IAbstractDiagramRevision>().Where<IAbstractDiagramRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram"))
       {
         ClassDiagramRevision diagramRevision2 = new ClassDiagramRevision(session, diagramRevision1);
         diagramRevisionList.Add(diagramRevision2);
@@ -45,9 +45,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       this IPackageRevision iPackageRevision,
       RiaSession session)
     {
-      IList<ClassDiagramReferenceRevision> referenceRevisionList = (IList<ClassDiagramReferenceRevision>) new List<ClassDiagramReferenceRevision>();
+      IList<ClassDiagramReferenceRevision> referenceRevisionList = new List<ClassDiagramReferenceRevision>();
       // Dependencies of other kinds are skipped; the result is empty, not null, when none match.
-      foreach (IDomainDependencyRevision domainDependencyRevision in ((System.Collections.IEnumerable) iPackageRevision.Dependencies).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((System.Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference")))
+      foreach (IDomainDependencyRevision domainDependencyRevision in iPackageRevision.Dependencies.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference"))
       {
         ClassDiagramReferenceRevision referenceRevision = new ClassDiagramReferenceRevision(session, domainDependencyRevision);
         referenceRevisionList.Add(referenceRevision);
@@ -65,8 +65,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       this IPackageRevision iPackageRevision,
       RiaSession session)
     {
-      IList<ClassDiagramReferenceRevision> referenceRevisionList = (IList<ClassDiagramReferenceRevision>) new List<ClassDiagramReferenceRevision>();
-      foreach (IDomainDependencyRevision domainDependencyRevision in ((System.Collections.IEnumerable) iPackageRevision.Servers).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((System.Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference")))
+      IList<ClassDiagramReferenceRevision> referenceRevisionList = new List<ClassDiagramReferenceRevision>();
+      foreach (IDomainDependencyRevision domainDependencyRevision in iPackageRevision.Servers.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagramReference"))
       {
         ClassDiagramReferenceRevision referenceRevision = new ClassDiagramReferenceRevision(session, domainDependencyRevision);
         referenceRevisionList.Add(referenceRevision);

@@ -28,7 +28,7 @@ public static class ClassEntityWrappersRevisionsPatternExt
 		var list = new List<ClassDiagramRevision>();
 		// Keeps only diagram revisions whose SubtypeName is exactly ClassDiagram; other diagram
 		// kinds under the pattern are skipped.
-		foreach (var entityClassDiagram in ((IElementRevision)patternRevision).ChildDiagramElements.OfType<IAbstractDiagramRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram"))
+		foreach (var entityClassDiagram in patternRevision.ChildDiagramElements.OfType<IAbstractDiagramRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram"))
 		{
 			// Each wrapper is bound to the caller's session.
 			list.Add(new ClassDiagramRevision(session, entityClassDiagram));

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       IAbstractDiagramEdgeRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
       // The subtype name must match the full wrapper type name exactly, so renaming or moving the
       // wrapper class silently stops all matches.
-      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassExtendsRelationshipLink" ? new ClassExtendsRelationshipLinkRevision(session, revisionByRevisionPointId) : (ClassExtendsRelationshipLinkRevision) null;
+      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassExtendsRelationshipLink" ? new ClassExtendsRelationshipLinkRevision(session, revisionByRevisionPointId) : null;
     }
 
     /// <summary>
@@ -52,12 +52,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       // Equal start and end times are allowed; only a reversed span is rejected.
       if (startRevisionTime > endRevisionTime)
         throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
-      IList<ClassExtendsRelationshipLinkRevision> relationshipLinkRevisionList = (IList<ClassExtendsRelationshipLinkRevision>) new List<ClassExtendsRelationshipLinkRevision>();
+      IList<ClassExtendsRelationshipLinkRevision> relationshipLinkRevisionList = new List<ClassExtendsRelationshipLinkRevision>();
       if (wrapper.Instance == null)
         return relationshipLinkRevisionList;
       // Other diagram edge kinds, such as depends links, share this revision type and are filtered
       // out by subtype name.
-      foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>) wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime)).Where<IAbstractDiagramEdgeRevision>((Func<IAbstractDiagramEdgeRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassExtendsRelationshipLink")))
+      foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IAbstractDiagramEdgeRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassExtendsRelationshipLink"))
         relationshipLinkRevisionList.Add(new ClassExtendsRelationshipLinkRevision(session, diagramEdgeRevision));
       return relationshipLinkRevisionList;
     }

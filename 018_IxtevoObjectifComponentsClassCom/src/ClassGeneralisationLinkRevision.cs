@@ -25,10 +25,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
 		/// so in practice they always come from the wrapped revision.
 		/// </summary>
 		[DomainElementInstanceProperty] public Int64 Id { 
-			get { return (this.Instance != null) ? this.Instance.Id : (Int64)0; } 
+			get { return (this.Instance != null) ? this.Instance.Id : 0; } 
 		}
 		[DomainElementInstanceProperty] public Int64 Version { 
-			get { return (this.Instance != null) ? this.Instance.Version : (Int64)0; } 
+			get { return (this.Instance != null) ? this.Instance.Version : 0; } 
 		}
 		
 		public override object GetInstance() { return this.Instance; }

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       IAbstractSharedEdgePartRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
       // The subtype name must match the full wrapper type name exactly, so renaming or moving the
       // wrapper class silently stops all matches.
-      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationSharedPart" ? new ClassGeneralisationSharedPartRevision(session, revisionByRevisionPointId) : (ClassGeneralisationSharedPartRevision) null;
+      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationSharedPart" ? new ClassGeneralisationSharedPartRevision(session, revisionByRevisionPointId) : null;
     }
 
     /// <summary>
@@ -52,12 +52,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       // Equal start and end times are allowed; only a reversed span is rejected.
       if (startRevisionTime > endRevisionTime)
         throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
-      IList<ClassGeneralisationSharedPartRevision> partRevisionList = (IList<ClassGeneralisationSharedPartRevision>) new List<ClassGeneralisationSharedPartRevision>();
+      IList<ClassGeneralisationSharedPartRevision> partRevisionList = new List<ClassGeneralisationSharedPartRevision>();
       if (wrapper.Instance == null)
         return partRevisionList;
       // Revisions of other subtypes stored on the same instance are dropped here, in the order the
       // instance returned them.
-      foreach (IAbstractSharedEdgePartRevision sharedEdgePartRevision in ((IEnumerable<IAbstractSharedEdgePartRevision>) wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime)).Where<IAbstractSharedEdgePartRevision>((Func<IAbstractSharedEdgePartRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationSharedPart")))
+      foreach (IAbstractSharedEdgePartRevision sharedEdgePartRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IAbstractSharedEdgePartRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationSharedPart"))
         partRevisionList.Add(new ClassGeneralisationSharedPartRevision(session, sharedEdgePartRevision));
       return partRevisionList;
     }

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       IAbstractUniqueEdgePartRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
       // The subtype name must match the full wrapper type name exactly, so renaming or moving the
       // wrapper class silently stops all matches.
-      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationUniquePart" ? new ClassGeneralisationUniquePartRevision(session, revisionByRevisionPointId) : (ClassGeneralisationUniquePartRevision) null;
+      return revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationUniquePart" ? new ClassGeneralisationUniquePartRevision(session, revisionByRevisionPointId) : null;
     }
 
     /// <summary>
@@ -52,12 +52,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
       // Equal start and end times are allowed; only a reversed span is rejected.
       if (startRevisionTime > endRevisionTime)
         throw new ArgumentException("Start revision time can't be bigger than end date.", "startRevisionTime");
-      IList<ClassGeneralisationUniquePartRevision> partRevisionList = (IList<ClassGeneralisationUniquePartRevision>) new List<ClassGeneralisationUniquePartRevision>();
+      IList<ClassGeneralisationUniquePartRevision> partRevisionList = new List<ClassGeneralisationUniquePartRevision>();
       if (wrapper.Instance == null)
         return partRevisionList;
       // Revisions of other subtypes stored on the same instance are dropped here, in the order the
       // instance returned them.
-      foreach (IAbstractUniqueEdgePartRevision uniqueEdgePartRevision in ((IEnumerable<IAbstractUniqueEdgePartRevision>) wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime)).Where<IAbstractUniqueEdgePartRevision>((Func<IAbstractUniqueEdgePartRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationUniquePart")))
+      foreach (IAbstractUniqueEdgePartRevision uniqueEdgePartRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IAbstractUniqueEdgePartRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassGeneralisationUniquePart"))
         partRevisionList.Add(new ClassGeneralisationUniquePartRevision(session, uniqueEdgePartRevision));
       return partRevisionList;
     }
