@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 					resultViewData.CurrentStateName = currentState.Name;
 					// The cast assumes every state here is also an IStateElement; any other state
 					// type throws an InvalidCastException.
-					outgoingTransitions = ((IStateElement)currentState).OutgoingTransitions;
+					outgoingTransitions = currentState.OutgoingTransitions;
 				}
 			}
 

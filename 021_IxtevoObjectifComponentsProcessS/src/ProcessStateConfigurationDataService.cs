@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 {
                     // The state is cast to IStateElement to reach its state machine; this query
                     // runs only when depth is above zero.
-                    actionTypeChildEntities = ActionFactory.QueryAvailableActions(session, ((IStateElement)sourceEntity).StateMachine).Items.Cast<object>().ToList();
+                    actionTypeChildEntities = ActionFactory.QueryAvailableActions(session, sourceEntity.StateMachine).Items.Cast<object>().ToList();
                     resultViewData.AreActionsLoaded = true;
                 }
 
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 IStateMachine stateMachine = (IStateMachine)parentEntity;
                 state = new IState();
-                ((IStateElement)state).StateMachine = stateMachine;
+                state.StateMachine = stateMachine;
             }
             else if (parentEntity is IElement)
             {

@@ -39,9 +39,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			{
 				// The stereotype hierarchy is only set when the reference has a stereotype, so the
 				// client receives no hierarchy for an untyped reference.
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeHierarchy = ((IElement)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
+					resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
 				}
 
 				if (sourceEntity != null)
@@ -61,14 +61,14 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 							resultViewData.Name = sourceEntity.ProcessStateMachineDiagram.StateMachine.Name;
 						}
 
-						resultViewData.ProcessStateMachineDiagramName = ((IElement)sourceEntity.ProcessStateMachineDiagram.Instance).Name;
+						resultViewData.ProcessStateMachineDiagramName = sourceEntity.ProcessStateMachineDiagram.Instance.Name;
 					}
 				}
 
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 
 				// The owner is the parent package, which lets the client place the reference under
@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 				targetEntity.Name = string.Empty;
 			}
 
-			((IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 			// The diagram is always overwritten from the view data, so a null diagram id from the
 			// client clears the link.
 			targetEntity.ProcessStateMachineDiagram = EntityService.QueryEntity<ProcessStateMachineDiagram>(session, sourceViewData.ProcessStateMachineDiagramId);
@@ -212,9 +212,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			// untouched, unlike the live-entity copy.
 			if (sourceEntity != null)
 			{
-				if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeHierarchy = ((IElementRevision)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
+					resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
 				}
 
 				if (sourceEntity != null)
@@ -228,17 +228,17 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 							resultViewData.StateMachineId = EntityService.GetEntityId(session, sourceEntity.ProcessStateMachineDiagram.StateMachine);
 							// Here the name is read through IElementRevision, because the
 							// revision's state machine is accessed as a revision element.
-							resultViewData.Name = ((IElementRevision)sourceEntity.ProcessStateMachineDiagram.StateMachine).Name;
+							resultViewData.Name = sourceEntity.ProcessStateMachineDiagram.StateMachine.Name;
 						}
 
-						resultViewData.ProcessStateMachineDiagramName = ((IElementRevision)sourceEntity.ProcessStateMachineDiagram.Instance).Name;
+						resultViewData.ProcessStateMachineDiagramName = sourceEntity.ProcessStateMachineDiagram.Instance.Name;
 					}
 				}
 
-				if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 			}
 		}

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // state machine it keeps its default.
             if (sourceEntity != null && sourceEntity.StateMachine != null)
             {
-                resultViewData.Name = ((IElement) sourceEntity.StateMachine).Name;
+                resultViewData.Name = sourceEntity.StateMachine.Name;
             }
             if (sourceEntity != null)
             {
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 IElement element = (IElement) parentEntity;
                 diagram = new ProcessStateMachineDiagram(session);
-                ((IDiagramElement) diagram.Instance).Parent = element;
+                diagram.Instance.Parent = element;
                 return diagram;
             }
             // Wrapped entities are unwrapped and retried, so a wrapper around a state machine or

@@ -36,13 +36,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       
       // A null sourceEntity, or one that is not an IElement, means a new machine. In that case
       // defaults and permissions come from parentEntity.
-      if ((sourceEntity as IElement) != null)
+      if (sourceEntity != null)
       {
         contextStereoTypes = sourceEntity.StereoTypeBehaviours.Select(behaviour => behaviour.StereoType);
         states = sourceEntity.States.OfType<IState>();
 
         // Stereotypes cannot be reassigned on machines that belong to a pattern.
-        resultViewData.IsStereotypeAssignmentAllowed = !((IElement)sourceEntity).IsInPattern(session);
+        resultViewData.IsStereotypeAssignmentAllowed = !sourceEntity.IsInPattern(session);
       }
       else
       {
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       DatabaseUser dbuser = session.GetDatabaseUser();
       resultViewData.DialogSettings = SettingsServices.GetDialogSettings(session, dbuser, resultViewData.GetType());
 
-      if ((sourceEntity as IElement) != null)
+      if (sourceEntity != null)
       {
         GrandChildCounts grandChildCounts = null;
 
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           grandChildCounts = GetGrandChildCounts(session, entityId);
         }
 
-        resultViewData.Name = ((IElement)sourceEntity).Name;
+        resultViewData.Name = sourceEntity.Name;
         resultViewData.Note = sourceEntity.Note;
         resultViewData.CreateAutoRevisionForChanges = sourceEntity.CreateAutoRevisionForChanges;
         resultViewData.AllowTriggeringMultipleStateTransitionsAtOnce = sourceEntity.AllowTriggeringMultipleStateTransitionsAtOnce;
@@ -84,9 +84,9 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementStateViewData>(
           session, sourceEntity, entityType, depth, filter);
 
-        if (((IElement)sourceEntity).Owner != null)
+        if (sourceEntity.Owner != null)
         {
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
         }
       }
       else
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       // can be changed on the server by another user while the dialog is open.
       UpdateStatePositions(session, targetEntity, sourceViewData);
 
-      ((IElement)targetEntity).Name = sourceViewData.Name;
+      targetEntity.Name = sourceViewData.Name;
       targetEntity.Note = sourceViewData.Note;
       // If DefaultEventTypeId is unset or not found, this likely clears the default event type.
       // That depends on QueryEntity.
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       IStateMachine foundBehaviour = IStateMachineExtension.GetAssignedStateMachineForContext(session, stereotype, context, false);
       if (foundBehaviour != null)
       {
-        throw new Exception(String.Format("_MESSAGE_|ProcessStateMachine_Exception_StereotypeBehaviourAlreadyExists|{0}|{1}", stereotype.Name, ((IElement)foundBehaviour).Name));
+        throw new Exception(String.Format("_MESSAGE_|ProcessStateMachine_Exception_StereotypeBehaviourAlreadyExists|{0}|{1}", stereotype.Name, foundBehaviour.Name));
       }
     }
 
@@ -314,13 +314,13 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       
       // Historic revisions are read-only. Unlike the live path, no permission, dialog settings or
       // owner id is filled in.
-      if ((sourceEntity as IElementRevision) != null)
+      if (sourceEntity != null)
       {
         contextStereoTypes = sourceEntity.StereoTypeBehaviours.Select(behaviour => behaviour.StereoType);
         states = sourceEntity.States.OfType<IStateRevision>();
       }
 
-      if ((sourceEntity as IElementRevision) != null)
+      if (sourceEntity != null)
       {
         GrandChildCounts grandChildCounts = null;
 
@@ -330,7 +330,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           grandChildCounts = GetGrandChildCounts(session, entityId);
         }
 
-        resultViewData.Name = ((IElementRevision)sourceEntity).Name;
+        resultViewData.Name = sourceEntity.Name;
         resultViewData.Note = sourceEntity.Note;
         resultViewData.CreateAutoRevisionForChanges = sourceEntity.CreateAutoRevisionForChanges;
         resultViewData.AllowTriggeringMultipleStateTransitionsAtOnce = sourceEntity.AllowTriggeringMultipleStateTransitionsAtOnce;

@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
 				IDomainEntityWrapper parentWrapper = (IDomainEntityWrapper)parentEntity;
-				result = (ProcessStateMachineFinalNode)CreateEntity(session, parentWrapper.GetInstance());
+				result = CreateEntity(session, parentWrapper.GetInstance());
 			}
 			return result;
 		}
