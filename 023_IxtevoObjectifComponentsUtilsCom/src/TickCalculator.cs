@@ -155,18 +155,18 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.Conversion
                     timeUnitValue = ticks / 36000000000.0;
                     break;
                 case TimeUnit.Day:
-                    timeUnitValue = ticks / (double)ticksPerDay;
+                    timeUnitValue = ticks / ticksPerDay;
                     break;
                 case TimeUnit.Week:
                     // The long product is computed before the cast to double, so it could overflow
                     // only for a very large ticksPerDay.
-                    timeUnitValue = ticks / (double)(ticksPerDay * WORK_DAYS_PER_WEEK);
+                    timeUnitValue = ticks / (ticksPerDay * WORK_DAYS_PER_WEEK);
                     break;
                 case TimeUnit.Month:
-                    timeUnitValue = ticks / (double)(ticksPerDay * WORK_DAYS_PER_MONTH);
+                    timeUnitValue = ticks / (ticksPerDay * WORK_DAYS_PER_MONTH);
                     break;
                 case TimeUnit.Year:
-                    timeUnitValue = ticks / (double)(ticksPerDay * WORK_DAYS_PER_YEAR);
+                    timeUnitValue = ticks / (ticksPerDay * WORK_DAYS_PER_YEAR);
                     break;
                 default:
                     throw new InvalidEnumArgumentException();
