@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewModels.Comm
 
         protected override string GetConfirmCaption(VariationPointViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("VariationPointViewDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("VariationPointViewDeleteCommand_ConfirmCaption");
             // A result starting with "@" is taken as a missing translation, and English fallback
             // text is used.
             if (caption.StartsWith("@"))
@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewModels.Comm
 
         protected override string GetConfirmQuestion(VariationPointViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("VariationPointViewDeleteCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("VariationPointViewDeleteCommand_ConfirmQuestion");
             // The fallback keeps a {0} placeholder so the name is still inserted.
             if (confirmQuestion.StartsWith("@"))
             {

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewModels.Comm
 
         protected override string GetConfirmCaption(VariationViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("VariationViewDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("VariationViewDeleteCommand_ConfirmCaption");
             // A result starting with "@" is taken as a missing translation and replaced with
             // English text.
             if (caption.StartsWith("@"))
@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.VariationComponent.VariationViewModels.Comm
 
         protected override string GetConfirmQuestion(VariationViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("VariationViewDeleteCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("VariationViewDeleteCommand_ConfirmQuestion");
             // The fallback keeps {0}, which String.Format fills with the variation name.
             if (confirmQuestion.StartsWith("@"))
             {
