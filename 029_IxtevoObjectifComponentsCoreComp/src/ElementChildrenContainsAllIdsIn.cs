@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CorePredicates
 
 		private string GetKey(Project project, string stereoTypeName)
 		{
-			var projectId = project == null ? (long)0 : project.Id;
+			var projectId = project == null ? 0 : project.Id;
 			return $"{projectId}_{stereoTypeName}";
 		}
 
