@@ -31,30 +31,30 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         {
             // The transient, persistent and deleted flags are read from the wrapped element, so
             // they need a non-null instance.
-            get { return ((IElement)Instance).IsEntityTransient; }
+            get { return Instance.IsEntityTransient; }
         }
 
         public override bool IsEntityPersistent
         {
-            get { return ((IElement)Instance).IsEntityPersistent; }
+            get { return Instance.IsEntityPersistent; }
         }
 
         public override bool IsEntityDeleted
         {
-            get { return ((IElement)Instance).IsEntityDeleted; }
+            get { return Instance.IsEntityDeleted; }
         }
 
         [DomainElementInstanceProperty]
         public long Id
         {
             // An absent instance reads as id 0; Version below does the same.
-            get { return ((IElement)Instance != null) ? ((IElement)Instance).Id : 0; }
+            get { return (Instance != null) ? Instance.Id : 0; }
         }
 
         [DomainElementInstanceProperty]
         public long Version
         {
-            get { return ((IElement)Instance != null) ? ((IElement)Instance).Version : 0; }
+            get { return (Instance != null) ? Instance.Version : 0; }
         }
 
         public override string Validate()
@@ -196,15 +196,15 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         [DomainElementInstanceProperty]
         public string Name
         {
-            get { return ((IElement)Instance).Name; }
-            set { ((IElement)Instance).Name = value; }
+            get { return Instance.Name; }
+            set { Instance.Name = value; }
         }
 
         [Subsets(typeof(IElement), nameof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement.StereoType))]
         public Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType StereoType
         {
-            get { return ((IElement)Instance).StereoType; }
-            set { ((IElement)Instance).StereoType = value; }
+            get { return Instance.StereoType; }
+            set { Instance.StereoType = value; }
         }
 
         [Subsets(typeof(IElement), nameof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement.AllProperties))]
@@ -212,16 +212,16 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         {
             // The wrapped element's own read-only collection is returned; changes go through the
             // add and remove methods below.
-            get { return ((IElement)Instance).AllProperties; }
+            get { return Instance.AllProperties; }
          }
         public void AddItemToAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((IElement)Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
 
         public void RemoveItemFromAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((IElement)Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
         /// <summary>
@@ -232,14 +232,14 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         {
             // The cast to object makes this a reference check, so any == operator the session type
             // may define is bypassed.
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentNullException(nameof(session));
             }
 
             RiaSession = session;
             Instance = new Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement();
-            ((Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement)Instance).SubtypeName = "Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers.CompareDirectorySettings";
+            Instance.SubtypeName = "Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers.CompareDirectorySettings";
         }
 
         /// <summary>
@@ -247,13 +247,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         /// </summary>
         public CompareDirectorySettings(Ixtevo.RiaFramework.RiaServices.RiaSession session, Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement instance)
         {
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentNullException(nameof(session));
             }
             // The element is checked through its IElement view, the same view the state and id
             // properties read from.
-            if ((IElement)instance == null)
+            if (instance == null)
             {
                 throw new ArgumentNullException(nameof(instance));
             }
@@ -302,13 +302,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                     // Handlers run after the new value is stored, so a handler that reads this
                     // property sees the new value.
                     EntityUpdated("AllColumnsVisible");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (domainElementProperty.ValueAsBool != value)
                 {
                     domainElementProperty.ValueAsBool = value;
                     EntityUpdated("AllColumnsVisible");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         {
             get
             {
-                if ((IElement)Instance == null) { return null; }
+                if (Instance == null) { return null; }
 
                 // The owner comes from the element's parent, read as a ProjectUser; a wrapper with
                 // no instance reports no owner.
@@ -326,10 +326,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
             }
             set
             {
-                if ((IElement)Instance == null) { return; }
+                if (Instance == null) { return; }
 
                 // Setting a null owner clears the element's parent.
-                if ((IElement)value == null)
+                if (value == null)
                 {
                     Instance.Parent = null;
                 }
@@ -337,7 +337,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                 {
                     // The parent is assigned only when it differs from the value given, so setting
                     // the owner it already has leaves the element untouched.
-                    if (Instance.Parent == null || ! ((object)Instance.Parent).Equals(value))
+                    if (Instance.Parent == null || !Instance.Parent.Equals(value))
                     {
                         Instance.Parent = value;
                     }
@@ -373,13 +373,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                     domainElementProperty.DomainElement = Instance;
                     domainElementProperty.ValueAsBool = value;
                     EntityUpdated("IsFilteringUnchangedProducts");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (domainElementProperty.ValueAsBool != value)
                 {
                     domainElementProperty.ValueAsBool = value;
                     EntityUpdated("IsFilteringUnchangedProducts");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -412,13 +412,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                     domainElementProperty.DomainElement = Instance;
                     domainElementProperty.ValueAsBool = value;
                     EntityUpdated("IsRequirementsExpanded");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (domainElementProperty.ValueAsBool != value)
                 {
                     domainElementProperty.ValueAsBool = value;
                     EntityUpdated("IsRequirementsExpanded");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -451,13 +451,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                     domainElementProperty.DomainElement = Instance;
                     domainElementProperty.ValueAsString = value;
                     EntityUpdated("RecentlySatisfiedRequirements");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (domainElementProperty.ValueAsString != value)
                 {
                     domainElementProperty.ValueAsString = value;
                     EntityUpdated("RecentlySatisfiedRequirements");
-                    ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }

@@ -406,7 +406,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         // False is the default, both when no property row exists and when the stored value is
         // null, so an unset flag reads as false.
         Boolean d = false;
-        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "ImportNewProducts") as objectifEntityComponentEntities::IDomainElementProperty;
+        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "ImportNewProducts");
         if(property != null) 
         {
           if(property.ValueAsBool != null)
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
       {
         // Only the first property with this name is used; any later duplicates are neither read
         // nor changed.
-        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "ImportNewProducts") as objectifEntityComponentEntities::IDomainElementProperty;
+        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "ImportNewProducts");
         if ( property == null)
         {
           // On first write the property row is created and linked to the element through
@@ -453,7 +453,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
       {
         // Same rules as ImportNewProducts: a missing row or a null value reads as false.
         Boolean d = false;
-        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "IncludeEmptyDirectories") as objectifEntityComponentEntities::IDomainElementProperty;
+        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "IncludeEmptyDirectories");
         if(property != null) 
         {
           if(property.ValueAsBool != null)
@@ -465,7 +465,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
       }
       set
       {
-        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "IncludeEmptyDirectories") as objectifEntityComponentEntities::IDomainElementProperty;
+        var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "IncludeEmptyDirectories");
         if ( property == null)
         {
           // As with ImportNewProducts, the first write creates the row and always notifies, even

@@ -182,17 +182,17 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
         {
             // Name, StereoType and AllProperties cast Instance to IElement and pass through to it
             // without a null check.
-            get { return ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Name; }
-            set { ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Name = value; }
+            get { return Instance.Name; }
+            set { Instance.Name = value; }
         }
         [global::Ixtevo.RiaFramework.RiaEntityAttributes.SubsetsAttribute(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement),nameof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement.StereoType))]
         public Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType StereoType
         {
-            get { return ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).StereoType; }
-            set { ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).StereoType = value; }
+            get { return Instance.StereoType; }
+            set { Instance.StereoType = value; }
         }
 	    [global::Ixtevo.RiaFramework.RiaEntityAttributes.SubsetsAttribute(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement),nameof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement.AllProperties))]
-	    public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty> AllProperties { get { return ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).AllProperties; }}
+	    public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty> AllProperties { get { return Instance.AllProperties; }}
 	    public void AddItemToAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item) { Instance.AddItemToAllProperties(item); }
 	    public void RemoveItemFromAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item) { Instance.RemoveItemFromAllProperties(item); }
 

@@ -437,7 +437,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductEntityWrappers
                 IDomainElementProperty property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "UploadSetting");
                 if (property != null)
                 {
-                    if (property.ValueAsString != null) result = (string)property.ValueAsString;
+                    if (property.ValueAsString != null) result = property.ValueAsString;
                 } 
 
                 return result;
