@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
             }
             else
             {
-                packageDiagramViewModel = ViewModelService.InitViewModel<PackageNodePackageDiagramViewModel>(this, 0, (ConversationData)null);
+                packageDiagramViewModel = ViewModelService.InitViewModel<PackageNodePackageDiagramViewModel>(this, 0, null);
             }
             _packageDiagrams.Add(this, packageDiagramViewModel);
             return packageDiagramViewModel;

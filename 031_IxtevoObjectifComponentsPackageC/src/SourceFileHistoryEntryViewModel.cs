@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 			SourceFileHistoryEntryViewData sourceFileHistoryEntryViewData = (SourceFileHistoryEntryViewData)viewData;
 			// GetOrCreate is used so an existing child for the same view data can be reused
 			// instead of rebuilt; a null view data clears the child.
-			ElementHistoryEntryView = ((sourceFileHistoryEntryViewData.ElementHistoryEntryView != null) ? ViewModelFactory.GetOrCreate<ElementHistoryEntryViewModel>(this, (ViewData)sourceFileHistoryEntryViewData.ElementHistoryEntryView) : null);
+			ElementHistoryEntryView = ((sourceFileHistoryEntryViewData.ElementHistoryEntryView != null) ? ViewModelFactory.GetOrCreate<ElementHistoryEntryViewModel>(this, sourceFileHistoryEntryViewData.ElementHistoryEntryView) : null);
 		}
 
         /// <summary>

@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels
 			StereoTypeHierarchy = viewGroupItemReferencedPackageDiagramViewData.StereoTypeHierarchy;
 			// A missing current state in the view data clears the child rather than leaving a
 			// stale one.
-			CurrentElementStateView = ((viewGroupItemReferencedPackageDiagramViewData.CurrentElementStateView != null) ? ViewModelFactory.GetOrCreate<CurrentElementStateViewModel>(this, (ViewData)viewGroupItemReferencedPackageDiagramViewData.CurrentElementStateView) : null);
+			CurrentElementStateView = ((viewGroupItemReferencedPackageDiagramViewData.CurrentElementStateView != null) ? ViewModelFactory.GetOrCreate<CurrentElementStateViewModel>(this, viewGroupItemReferencedPackageDiagramViewData.CurrentElementStateView) : null);
 		}
 
         /// <summary>

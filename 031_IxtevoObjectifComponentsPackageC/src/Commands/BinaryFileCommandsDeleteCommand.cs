@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         {
             // The localization lookup returns a value starting with "@" when no entry exists for
             // the key, so that case falls back to the built-in English caption.
-            string caption = (string)LocalizationService.Localize("BinaryFileCommandsDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("BinaryFileCommandsDeleteCommand_ConfirmCaption");
             if(caption.StartsWith("@"))
             {
                 caption = "Delete Binary File";
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         {
             // Same "@" fallback as the caption: an unlocalized key yields the English question
             // instead of the raw key.
-            string question = (string)LocalizationService.Localize("BinaryFileCommandsDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("BinaryFileCommandsDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete the binary file?";

@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 string newFileName = projectInfo.BuildFileInfo.Name + projectInfo.BuildFileInfo.Extension;
                 string newFilePath = Path.Combine(generateToRelativPath ? Path.Combine(fileGeneratePath, projectInfo.BuildFileInfo.RelativePath) : projectInfo.BuildFileInfo.AbsolutePath, newFileName);
                 string fileContent = projectInfo.BuildFileInfo.Content;
-                int codepage = (int)UEncoding.InternalDefaultCodePage;
+                int codepage = UEncoding.InternalDefaultCodePage;
                 bool generateCheckoutInfo = false;
                 DateTime repositoryTimestamp = DateTime.MinValue;
                 WriteTextFileToFileSystem(newFilePath, fileContent, codepage, generateCheckoutInfo, new DateTime(repositoryTimestamp.Ticks, DateTimeKind.Utc));
@@ -1093,7 +1093,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 // and the model keeps its previous content.
                 if (language.Parse(LanguageElementType.COMPILATION_UNIT, fileContent, out unit))
                 {
-                    unit = LCClient.SetCompilationUnitName(unit, language, codeInfo.Name) as IList<object>;
+                    unit = LCClient.SetCompilationUnitName(unit, language, codeInfo.Name);
                     unit = LCClient.ScanTreeFromDiskForBodies(unit, language);
                     SyntaxTreeViewModel stvm = new SyntaxTreeViewModel { SyntaxTree = (List<object>)unit};
                     stvm.InitNew();
@@ -1336,8 +1336,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 // Waits for the diff tool to exit, so the confirmation is asked only after the
                 // user has finished merging.
                 DiffFiles(localFilePath, tempFileName, true);
-                string confirmCaption = (string)LocalizationService.Localize("CmdUtilMergeFilesCommand_ConfirmCaption_MergeSuccessfull");
-                string confirmMessage = (string)LocalizationService.Localize("CmdUtilMergeFilesCommand_ConfirmQuestion_MergeSuccessfull");
+                string confirmCaption = LocalizationService.Localize("CmdUtilMergeFilesCommand_ConfirmCaption_MergeSuccessfull");
+                string confirmMessage = LocalizationService.Localize("CmdUtilMergeFilesCommand_ConfirmQuestion_MergeSuccessfull");
                 mergeSuccessful = ViewModelService.ViewService.Confirm(confirmMessage, confirmCaption);
 
             }

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         {
             // No conversation data is passed, and the cast to ConversationData picks the
             // InitViewModel overload that takes it.
-            PackageDialogModel dialogViewModel = ViewModelService.InitViewModel<PackageDialogModel>(contextViewModel, DialogModelQueryDepth, (ConversationData)null);
+            PackageDialogModel dialogViewModel = ViewModelService.InitViewModel<PackageDialogModel>(contextViewModel, DialogModelQueryDepth, null);
             // This command only runs in the organization browser, so the flag is set without
             // checking the entity's context kind.
             dialogViewModel.IsContextOrganization = true;

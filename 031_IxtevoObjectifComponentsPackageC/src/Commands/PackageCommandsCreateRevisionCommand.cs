@@ -76,8 +76,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             {
                 // The two resource keys are spelled differently ("Cannot" and "Connot"); they must
                 // match the entries in the localization resources.
-                string caption = (string)CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-                string message = (string)CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string caption = CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string message = CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
             }
         }

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
 		protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
 		{
-			string confirmCaption = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("PackageCommandsDeletePackageCommand_ConfirmCaption");
+			string confirmCaption = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("PackageCommandsDeletePackageCommand_ConfirmCaption");
 			// A localized string starting with "@" is taken as a missing resource, and the English
 			// fallback text is used instead.
 			if (confirmCaption.StartsWith("@"))
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
 		protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
 		{
-			string question = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("PackageCommandsDeletePackageCommand_ConfirmQuestion");
+			string question = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("PackageCommandsDeletePackageCommand_ConfirmQuestion");
 			// Same "@" fallback as the caption, so the question is never shown as a raw resource
 			// key.
 			if (question.StartsWith("@"))

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 return result;
             // Marks the newest history entry that is older than the selected revision.
             HistoryDialogService.HighlightNewestEntryBeforeRevision(result.HistoryEntries.Select(he => he.ElementHistoryEntryView),
-                                                  (RevisionEntityId) revisionEntityId);
+                                                  revisionEntityId);
             return result;
         }
 

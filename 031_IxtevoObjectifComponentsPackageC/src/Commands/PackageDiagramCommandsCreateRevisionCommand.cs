@@ -75,8 +75,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             {
                 // The resource keys differ ("Cannot" and "Connot"); each must exist in the
                 // localization resources.
-                string caption = (string)CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-                string message = (string)CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string caption = CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string message = CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
             }
         }

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("PackageDiagramCommandsDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("PackageDiagramCommandsDeleteCommand_ConfirmCaption");
             // A result starting with "@" is taken to mean the key was not found, so an English
             // default is used instead.
             if (caption.StartsWith("@"))
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         /// </summary>
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("PackageDiagramCommandsDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageDiagramCommandsDeleteCommand_ConfirmQuestion");
             // Same fallback as the caption: a leading "@" means no localized text was found.
             if (question.StartsWith("@"))
             {

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 return result;
             // Highlights the newest entry that came before the selected revision.
             HistoryDialogService.HighlightNewestEntryBeforeRevision(result.HistoryEntries.Select(he => he.ElementHistoryEntryView),
-                                                  (RevisionEntityId)revisionEntityId);
+                                                  revisionEntityId);
             return result;
         }
 

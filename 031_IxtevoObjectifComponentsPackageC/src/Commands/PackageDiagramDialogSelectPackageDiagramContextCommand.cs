@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 			var query = new QueryBrowserInfoModel();
 		    // The query is created with no entity id; it only carries browser settings for the
 		    // dialog, not an existing record.
-		    query.InitNew((Ixtevo.RiaFramework.RiaViewData.EntityId)null);
+		    query.InitNew(null);
 			// Asks the browser to also load the children of the preloaded entity, so its subtree
 			// can be expanded in SetupDialog.
 			query.LoadPreloadedEntityChildren = true;

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmCaption(PackageDiagramReferenceViewModel contextViewModel, object contextView) {
             // The cast throws if the localisation result is not a string.
-            var message = (string) LocalizationService.Localize("PackageDiagramReferenceViewDeleteCommand_ConfirmCaption");
+            var message = LocalizationService.Localize("PackageDiagramReferenceViewDeleteCommand_ConfirmCaption");
 
             // Default, raw-message
             if (message.StartsWith("@")) {
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         }
 
         protected override string GetConfirmQuestion(PackageDiagramReferenceViewModel contextViewModel, object contextView) {
-            var question = (string) LocalizationService.Localize("PackageDiagramReferenceViewDeleteCommand_ConfirmQuestion");
+            var question = LocalizationService.Localize("PackageDiagramReferenceViewDeleteCommand_ConfirmQuestion");
 
             // Default, raw-message
             if (question.StartsWith("@")) {

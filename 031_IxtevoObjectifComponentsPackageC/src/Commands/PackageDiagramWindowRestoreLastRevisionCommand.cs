@@ -24,8 +24,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         {
             // Restoring overwrites the current diagram, so the user must confirm first; declining
             // leaves the diagram unchanged.
-            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as String,
-                                                     LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as String, contextViewModel))
+            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion"),
+                                                     LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption"), contextViewModel))
             {
                 RevisionService.RestoreLastDiagramRevision(contextViewModel);
             }

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageImportLinkSharedPartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteCommand_ConfirmCaption");
             // A localized value that starts with "@" means no resource was found for the key. In
             // that case the built-in English caption is shown.
             if (title.StartsWith("@"))
@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         {
             // The same "@" check applies here, so the English question is used when the resource
             // key is missing.
-            string question = (string)LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
                 question = "Are you sure you want to delete this Import Relationship?";
 

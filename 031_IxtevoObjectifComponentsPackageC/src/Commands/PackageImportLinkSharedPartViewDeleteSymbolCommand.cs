@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageImportLinkSharedPartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteSymbolCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteSymbolCommand_ConfirmCaption");
             // The "@" prefix marks an unresolved resource key, so the English caption "Remove
             // element" is used.
             if (title.StartsWith("@"))
@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmQuestion(PackageImportLinkSharedPartViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageImportLinkSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
             // If the resource key does not resolve, the English question is used instead.
             if (question.StartsWith("@"))
                 question = "Are you sure you want to remove the Import Relationship?";

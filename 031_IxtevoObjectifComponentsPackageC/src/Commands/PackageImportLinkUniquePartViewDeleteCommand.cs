@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageImportLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteCommand_ConfirmCaption");
             // The "@" prefix marks a resource that was not found, so the English caption is used.
             if (title.StartsWith("@"))
                 title = "Delete element";
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmQuestion(PackageImportLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteCommand_ConfirmQuestion");
             // The English question has no placeholder, so it is returned as it is.
             if (question.StartsWith("@"))
                 question = "Are you sure you want to delete this Import Relationship?";

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageImportLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteSymbolCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteSymbolCommand_ConfirmCaption");
             // The "@" prefix marks a missing resource, so the English caption is used.
             if (title.StartsWith("@"))
                 title = "Remove element";
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmQuestion(PackageImportLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageImportLinkUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
             // The English fallback keeps "{0}", which the next line fills with the import's name.
             // For example, an import named "Core" gives "Are you sure you want to remove Core?".
             if (question.StartsWith("@"))

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageMergeLinkSharedPartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteCommand_ConfirmCaption");
             // A value that starts with "@" marks a missing resource, so the English caption is
             // used instead.
             if (title.StartsWith("@"))
@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmQuestion(PackageMergeLinkSharedPartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteCommand_ConfirmQuestion");
+            string title = LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteCommand_ConfirmQuestion");
             // The variable holds the question despite its name. The "@" prefix still means a
             // missing resource.
             if (title.StartsWith("@"))

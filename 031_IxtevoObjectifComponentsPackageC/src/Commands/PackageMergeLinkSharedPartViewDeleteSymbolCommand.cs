@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageMergeLinkSharedPartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteSymbolCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteSymbolCommand_ConfirmCaption");
             // The "@" prefix means the resource key is missing, so the English caption is used.
             if (title.StartsWith("@"))
                 title = "Remove element";
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmQuestion(PackageMergeLinkSharedPartViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageMergeLinkSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
             // When the resource is missing, the English question is shown.
             if (question.StartsWith("@"))
                 question = "Are you sure you want to remove the Merge Relationship?";

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageMergeLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteCommand_ConfirmCaption");
             // The "@" prefix means the resource was not found, so the English caption is used.
             if (title.StartsWith("@"))
                 title = "Delete element";
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmQuestion(PackageMergeLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteCommand_ConfirmQuestion");
             // The English fallback has no "{0}", so the formatting below leaves it unchanged. A
             // localized text may contain "{0}" to show the merge name.
             if (question.StartsWith("@"))

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
     {
         protected override string GetConfirmCaption(PackageMergeLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string title = (string)LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteSymbolCommand_ConfirmCaption");
+            string title = LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteSymbolCommand_ConfirmCaption");
             // The "@" prefix means the resource is missing, so the English caption is used.
             if (title.StartsWith("@"))
                 title = "Remove element";
@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 
         protected override string GetConfirmQuestion(PackageMergeLinkUniquePartViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PackageMergeLinkUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
             // The English fallback has no "{0}", so the name is shown only if the localized text
             // contains a placeholder.
             if (question.StartsWith("@"))

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
    [CommandPositionAttribute(2600)]
    public class PackageMergeLinkViewDeleteCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.DeleteViewCmd<Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.PackageMergeLinkViewModel> {
       protected override string GetConfirmCaption(PackageMergeLinkViewModel contextViewModel, object contextView) {
-         string s = (string)LocalizationService.Localize(nameof(PackageMergeLinkViewDeleteCommand) + "_ConfirmCaption");
+         string s = LocalizationService.Localize(nameof(PackageMergeLinkViewDeleteCommand) + "_ConfirmCaption");
          // A localized string starting with "@" means no translation was found, so a built-in
          // English text is used instead.
          if(s.StartsWith("@")) {
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
       }
 
       protected override string GetConfirmQuestion(PackageMergeLinkViewModel contextViewModel, object contextView) {
-         string s = (string)LocalizationService.Localize(nameof(PackageMergeLinkViewDeleteCommand) + "_ConfirmQuestion");
+         string s = LocalizationService.Localize(nameof(PackageMergeLinkViewDeleteCommand) + "_ConfirmQuestion");
          // The fallback text keeps the {0} placeholder that String.Format fills in below.
          if(s.StartsWith("@")) {
             s = "Are you sure you want to delete {0}?";

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         {
             // No conversation data is passed, and the cast to ConversationData picks the
             // InitViewModel overload that takes it.
-            PackageDialogModel dialogViewModel = ViewModelService.InitViewModel<PackageDialogModel>(contextViewModel, DialogModelQueryDepth, (ConversationData)null);
+            PackageDialogModel dialogViewModel = ViewModelService.InitViewModel<PackageDialogModel>(contextViewModel, DialogModelQueryDepth, null);
             // The organization flag follows the context kind of the pattern's entity id, so a
             // pattern inside an organization gets the organization variant of the dialog.
             dialogViewModel.IsContextOrganization = contextViewModel.EntityId.ContextKind == ContextKind.Organization;

@@ -67,11 +67,11 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
             }
             catch (Exception)
             {
-                string caption = (string)LocalizationService.Localize(
+                string caption = LocalizationService.Localize(
                     "CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // This key is spelled "Connot", unlike the caption key; the localization entry
                 // must use the same spelling or the message is not found.
-                string message = (string)LocalizationService.Localize(
+                string message = LocalizationService.Localize(
                     "CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
 
                 ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);

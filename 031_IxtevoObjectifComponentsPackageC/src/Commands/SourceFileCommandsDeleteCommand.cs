@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
             // An "@" prefix marks a missing localization entry; the English caption is used then.
-            string caption = (string)LocalizationService.Localize("SourceFileCommandsDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("SourceFileCommandsDeleteCommand_ConfirmCaption");
             if(caption.StartsWith("@"))
             {
                 caption = "Delete Source File";
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
             // Same "@" fallback for the confirmation question.
-            string question = (string)LocalizationService.Localize("SourceFileCommandsDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("SourceFileCommandsDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete the source file?";

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
                 // Invoked on a SourceFileRevision, the history entry newest before that revision
                 // is highlighted so the user sees where it sits in the history.
                 HistoryDialogService.HighlightNewestEntryBeforeRevision(model.HistoryEntries.Select(
-                    he => (ElementHistoryEntryViewModel)he.ElementHistoryEntryView), rId);
+                    he => he.ElementHistoryEntryView), rId);
 
                 return model;
             }

@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
 				codeFileInfoModel.InitNew(null);
 				codeFileInfoModel.SyntaxTreeView = syntaxTreeViewModel;
 				// Keeps the file's code page so the rewritten file uses the same encoding.
-				codeFileInfoModel.CodePage = (long)codePage;
+				codeFileInfoModel.CodePage = codePage;
 
 				bool execute_async = GetExecuteAsync(contextViewModel);
 				List<ViewModel> viewModelsToRefresh = GetViewModelsToRefresh(contextViewModel);

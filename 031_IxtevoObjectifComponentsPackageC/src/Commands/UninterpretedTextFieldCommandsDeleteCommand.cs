@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         {
             // A value starting with "@" means the key has no localization, so the English caption
             // is used.
-            string caption = (string)LocalizationService.Localize("UninterpretedTextFieldCommandsDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("UninterpretedTextFieldCommandsDeleteCommand_ConfirmCaption");
             if(caption.StartsWith("@"))
             {
                 caption = "Delete Text Field";
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Commands
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
             // Same "@" fallback for the confirmation question.
-            string question = (string)LocalizationService.Localize("UninterpretedTextFieldCommandsDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("UninterpretedTextFieldCommandsDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete the text field?";

@@ -10,12 +10,12 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Extensio
     {
       // Dropping a file onto the element that already owns it is refused, ignoring entity
       // versions, so no move is made to the same place.
-      if (((ViewModel)dragViewModel).OwnerEntityId != null && ((ViewModel)dragViewModel).OwnerEntityId.EqualsIgnoreVersion(targetViewModel.EntityId))
+      if (dragViewModel.OwnerEntityId != null && dragViewModel.OwnerEntityId.EqualsIgnoreVersion(targetViewModel.EntityId))
       {
         return false;
       }
 
-      return ((ViewModel)dragViewModel).CanExecuteMoveOnPackageOrElementGroup(targetViewModel);
+      return dragViewModel.CanExecuteMoveOnPackageOrElementGroup(targetViewModel);
     }
 
     public override AccessKind GetRequiredDragViewModelAccessKindForMove(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)

@@ -69,8 +69,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
         // the repository is updated anyway.
         if (ByteArraysEqual(contentViewModel.Content, readFileContent))
         {
-          var caption = (string)LocalizationService.Localize("BinaryFileViewReverseEngineeringCommand_ConfirmCaption_ForceReverseEngineering");
-          var msg = (string)LocalizationService.Localize("BinaryFileViewReverseEngineeringCommand_ConfirmQuestion_ForceReverseEngineering");
+          var caption = LocalizationService.Localize("BinaryFileViewReverseEngineeringCommand_ConfirmCaption_ForceReverseEngineering");
+          var msg = LocalizationService.Localize("BinaryFileViewReverseEngineeringCommand_ConfirmQuestion_ForceReverseEngineering");
           if (!ViewModelService.ViewService.Confirm(msg, caption, contextView))
           {
             cancel = true;
@@ -134,8 +134,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
         // file or identical content is written without a prompt.
         if (!ByteArraysEqual(contentViewModel.Content, readFileContent))
         {
-          var tempCaption = (string)LocalizationService.Localize("BinaryFileViewGenerateCommand_ConfirmCaption_OverwriteLocalFile");
-          var tempMsg = (string)LocalizationService.Localize("BinaryFileViewGenerateCommand_ConfirmQuestion_OverwriteLocalFile");
+          var tempCaption = LocalizationService.Localize("BinaryFileViewGenerateCommand_ConfirmCaption_OverwriteLocalFile");
+          var tempMsg = LocalizationService.Localize("BinaryFileViewGenerateCommand_ConfirmQuestion_OverwriteLocalFile");
           if (!ViewModelService.ViewService.Confirm(tempMsg, tempCaption, null))
           {
             return;

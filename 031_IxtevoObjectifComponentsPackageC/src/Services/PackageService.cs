@@ -64,8 +64,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
     [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes", Justification = "want to catch all exceptions to handle errors in one place.")]
     public static void Reverse(ViewModel contextViewModel, string packageName, string assignedLanguage, string absolutePath, List<ViewModel> resultViewModels, bool executeAsync, object contextView)
     {
-      string caption = (string)LocalizationService.Localize("SystemPackageViewReverseEngineeringFromFileSystemCommand_ConfirmCaption");
-      string msg = (string)LocalizationService.Localize("SystemPackageViewReverseEngineeringFromFileSystemCommand_ConfirmQuestion");
+      string caption = LocalizationService.Localize("SystemPackageViewReverseEngineeringFromFileSystemCommand_ConfirmCaption");
+      string msg = LocalizationService.Localize("SystemPackageViewReverseEngineeringFromFileSystemCommand_ConfirmQuestion");
 
       var viewService = ViewModelService.ViewService;
 
@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
             throw new Exception(string.Format("Cannot find local file info for file '{0}'.", codeFileInfo.FilePath));
           }
 
-          var bodies = LCClient.ScanTreeFromRepositoryForBodies((List<object>)codeFileInfo.SyntaxTreeView.SyntaxTree, fileToMergeInto.Language);
+          var bodies = LCClient.ScanTreeFromRepositoryForBodies(codeFileInfo.SyntaxTreeView.SyntaxTree, fileToMergeInto.Language);
           if (!fileToMergeInto.Language.Generate(LanguageElementType.COMPILATION_UNIT, bodies, out generatedCode))
           {
             throw new Exception("Code could not be generated!");

@@ -44,10 +44,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
             // differs from what was last written. Otherwise local edits are overwritten silently.
             if (confirmIfLocalFileHasChanged && CmdUtil.LocalFileHasChanged(outputFile, false)) {
                 var confirmCaption =
-                    (string) LocalizationService.Localize(
+                    LocalizationService.Localize(
                         "SourceFileViewGenerateCommand_ConfirmCaption_OverwriteLocalFile");
                 var confirmQuestion =
-                    (string) LocalizationService.Localize(
+                    LocalizationService.Localize(
                         "SourceFileViewGenerateCommand_ConfirmQuestion_OverwriteLocalFile");
                 if (!ViewModelService.ViewService.Confirm(confirmQuestion, confirmCaption, null))
                     return;
@@ -115,10 +115,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
                 // pointless. The user must confirm before it is forced.
                 if (!CmdUtil.LocalFileHasChanged(inputFile, true)) {
                     var confirmCaption =
-                        (string) LocalizationService.Localize(
+                        LocalizationService.Localize(
                             "SourceFileViewReverseEngineeringCommand_ConfirmCaption_ForceReverseEngineering");
                     var confirmQuestion =
-                        (string) LocalizationService.Localize(
+                        LocalizationService.Localize(
                             "SourceFileViewReverseEngineeringCommand_ConfirmQuestion_ForceReverseEngineering");
                     if (!ViewModelService.ViewService.Confirm(confirmQuestion, confirmCaption, contextView))
                         return;
@@ -222,10 +222,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewModels.Services
                         CmdUtil.DiffFiles(inputFile, tempfile, true);
                         
                         var confirmCaption =
-                            (string) LocalizationService.Localize(
+                            LocalizationService.Localize(
                                 "SourceFileViewReverseEngineeringCommand_ConfirmCaption_MergeSuccessfull");
                         var confirmQuestion =
-                            (string) LocalizationService.Localize(
+                            LocalizationService.Localize(
                                 "SourceFileViewReverseEngineeringCommand_ConfirmQuestion_MergeSuccessfull");
                         confirmMerge = ViewModelService.ViewService.Confirm(confirmQuestion, confirmCaption, contextView);
                     }
