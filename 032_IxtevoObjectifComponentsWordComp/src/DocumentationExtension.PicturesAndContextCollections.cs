@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
                 // the as-cast yields null and that null is what gets filtered.
                 IEnumerable<AbstractDomainEntityWrapper> contextEntityWrappers = InvokeExtensionMethod(session, instance, contextExtensionMethodInfo) as IEnumerable<AbstractDomainEntityWrapper>;
                 collectionDocs = ApplyFilters(session, documentOrTemplate, stereoType, FilterService.ApplyFilter(contextEntityWrappers, session, filter).ToList(), filter, sortList, cur => cur.GetInstance() as IElement)
-                    .Select(elem => ToDocument((IDomainEntityWrapper)elem, session, documentOrTemplate, bookmarkElement, bookmarkName, true, generatedBookmarksWithContextInHierarchie, generatedAndSavedDocumentsInSession, cachedTemplates)).ToList();
+                    .Select(elem => ToDocument(elem, session, documentOrTemplate, bookmarkElement, bookmarkName, true, generatedBookmarksWithContextInHierarchie, generatedAndSavedDocumentsInSession, cachedTemplates)).ToList();
             }
             else
             {

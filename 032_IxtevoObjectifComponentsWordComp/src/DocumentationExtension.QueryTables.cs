@@ -429,7 +429,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordServices
 
             foreach (var rowViewData in rows)
             {
-                var rowValues = rowViewData.CellValues.Items.ToDictionary(r => r.ColumnKey, r => (object)r.CellValue);
+                var rowValues = rowViewData.CellValues.Items.ToDictionary(r => r.ColumnKey, r => r.CellValue);
 
                 SetTableStyle(rowIndex, rowCount, builder, tableStyle);
                 foreach (var column in columns)
