@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
                 using (var spreadsheetStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(
                                                                      string.Join(
                                                                          Environment.NewLine,
-                                                                         importLogDialog.LogEntriesList.Items.Select(entry => LocalizationService.Localize(entry.LogText) as string)
+                                                                         importLogDialog.LogEntriesList.Items.Select(entry => LocalizationService.Localize(entry.LogText))
                                                                      )
                                                                  )))
                 {

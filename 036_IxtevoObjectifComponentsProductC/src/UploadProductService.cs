@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
 
                 foreach (EntityId entityId in EntityService.GetModifiedEntityIds(session).Where(id => id.EntityTypeId == typeof(FileProduct).FullName))
                 {
-                    CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (IElement)EntityService.QueryEntity<FileProduct>(session, entityId), createInterimAutoRevision: false, isNeededAutoRevisionOnExportXmiModel: true);
+                    CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, EntityService.QueryEntity<FileProduct>(session, entityId), createInterimAutoRevision: false, isNeededAutoRevisionOnExportXmiModel: true);
                 }
 
                 if (isCheckIn)
@@ -1340,7 +1340,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
 
         private static void CreateSatisfiesRship(RiaSession session, IElement product, Type satisfiesReqRshipType, IDomainElement requirementAsElement)
         {
-            if (product == null || product.Dependencies.OfType<IDomainDependency>().Any(dep => dep.SubtypeName == satisfiesReqRshipType.FullName && dep.ServerElement == (IElement)requirementAsElement))
+            if (product == null || product.Dependencies.OfType<IDomainDependency>().Any(dep => dep.SubtypeName == satisfiesReqRshipType.FullName && dep.ServerElement == requirementAsElement))
                 return;
 
             AbstractDomainEntityWrapper satisfiesReqRship = (AbstractDomainEntityWrapper)Activator.CreateInstance(satisfiesReqRshipType, session);
@@ -1348,7 +1348,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             satisfiesReqRshipType.GetProperty("Element").SetValue(satisfiesReqRship, product, null);
 
             IDomainDependency satisfiesReqRshipInstance = (IDomainDependency)satisfiesReqRshipType.GetProperty("Instance").GetValue(satisfiesReqRship, null);
-            satisfiesReqRshipInstance.ServerElement = (IElement)requirementAsElement;
+            satisfiesReqRshipInstance.ServerElement = requirementAsElement;
             satisfiesReqRshipInstance.Name = string.Empty;
             satisfiesReqRshipInstance.StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, satisfiesReqRshipType);
 
@@ -1533,7 +1533,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductServices
             fileProduct.FileAccessDate = now;
             fileProduct.FileModificationDate = now;
 
-            CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (IElement)fileProduct,
+            CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, fileProduct,
                 createInterimAutoRevision: false, isNeededAutoRevisionOnExportXmiModel: true);
 
             return null;
