@@ -523,7 +523,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             }
             else
             {
-                publicViewGroup = ViewModelService.InitViewModel<NavigationBarDialogViewGroupViewModel>(this, 0, (ConversationData)null);
+                publicViewGroup = ViewModelService.InitViewModel<NavigationBarDialogViewGroupViewModel>(this, 0, null);
             }
 
             // New groups take the current admin flag, matching the stamping done in
@@ -561,7 +561,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
             }
             else
             {
-                privateViewGroup = ViewModelService.InitViewModel<NavigationBarDialogViewGroupViewModel>(this, 0, (ConversationData)null);
+                privateViewGroup = ViewModelService.InitViewModel<NavigationBarDialogViewGroupViewModel>(this, 0, null);
             }
 
             privateViewGroup.IsAdmin = this.IsAdmin;

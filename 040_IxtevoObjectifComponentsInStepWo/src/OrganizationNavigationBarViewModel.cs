@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         {
             get
             {
-                string localizedName = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(GetType().FullName);
+                string localizedName = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(GetType().FullName);
                 // A localized value that starts with "@" is treated as not found, and an empty
                 // name is shown instead.
                 if (!localizedName.StartsWith("@"))
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 
             // This always queries the full hierarchy depth so that the whole group tree is loaded,
             // whatever depth the caller would ask for.
-            ViewModelService.QueryViewModel(this, 32767, (ConversationData)null);
+            ViewModelService.QueryViewModel(this, 32767, null);
 
             return this;
         }

@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 			var children = base.GetChildren();
 
 			// The element is added even when null, so callers may get a null entry.
-			children.Add((ViewModel)_element);
+			children.Add(_element);
 			children.AddRange(_projectGroups.Cast<ViewModel>());
 
 			return children;

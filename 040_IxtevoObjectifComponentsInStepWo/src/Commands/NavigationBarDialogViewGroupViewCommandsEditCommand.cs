@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       // When the direct parent is another view group, the group is nested, so the owning dialog is
       // found further up, trying the personal bar first and then the organisation bar.
       if (parentViewModel is NavigationBarDialogViewGroupViewModel)
-        parentViewModel = (ViewModel) contextViewModel.GetParentViewModel<NavigationBarDialogModel>() ?? (ViewModel) contextViewModel.GetParentViewModel<OrganizationNavigationBarDialogModel>();
+        parentViewModel = (ViewModel) contextViewModel.GetParentViewModel<NavigationBarDialogModel>() ?? contextViewModel.GetParentViewModel<OrganizationNavigationBarDialogModel>();
       // Any other parent leaves the command without effect.
       switch (parentViewModel)
       {
@@ -69,16 +69,16 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       ViewGroupDialogModel viewGroupDialogModel = this.InitDialog(viewGroup, navigationBarDialogModel);
       // The dialog model is dropped from the factory on both outcomes, so each run builds a fresh
       // one from the service.
-      if (ViewModelService.ViewService.ShowDialog((ViewModel) viewGroupDialogModel, contextView))
+      if (ViewModelService.ViewService.ShowDialog(viewGroupDialogModel, contextView))
       {
-        ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel) viewGroupDialogModel);
+        ViewModelFactory.RemoveViewModelInstanceFromFactory(viewGroupDialogModel);
         // The private or public flag is compared before it is overwritten, because the current
         // value decides which list the group leaves.
         if (viewGroup.IsPrivate != viewGroupDialogModel.IsPrivate)
         {
           // Only top-level groups sit in the private and public lists; a nested group just takes
           // the new flag and stays under its parent.
-          if (!(((ViewModel) viewGroup).ParentViewModel is NavigationBarDialogViewGroupViewModel))
+          if (!(viewGroup.ParentViewModel is NavigationBarDialogViewGroupViewModel))
           {
             if (viewGroup.IsPrivate)
             {
@@ -86,13 +86,13 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
               navigationBarDialogModel.AddPublicViewGroup(viewGroup);
               // The moved group goes to the end of its new list, so with three public groups after
               // the add its position becomes 2.
-              viewGroup.Position = (long) (navigationBarDialogModel.PublicViewGroups.Count - 1);
+              viewGroup.Position = navigationBarDialogModel.PublicViewGroups.Count - 1;
             }
             else
             {
               navigationBarDialogModel.RemovePublicViewGroup(viewGroup);
               navigationBarDialogModel.AddPrivateViewGroup(viewGroup);
-              viewGroup.Position = (long) (navigationBarDialogModel.PrivateViewGroups.Count - 1);
+              viewGroup.Position = navigationBarDialogModel.PrivateViewGroups.Count - 1;
             }
           }
           // The flag is set only after the list move, because the branch above reads the old
@@ -100,10 +100,10 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
           viewGroup.IsPrivate = viewGroupDialogModel.IsPrivate;
         }
         viewGroup.Name = viewGroupDialogModel.Name;
-        viewGroup.SetProjectGroups((IEnumerable<ViewGroupProjectGroupViewModel>) viewGroupDialogModel.ProjectGroups);
+        viewGroup.SetProjectGroups(viewGroupDialogModel.ProjectGroups);
       }
       else
-        ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel) viewGroupDialogModel);
+        ViewModelFactory.RemoveViewModelInstanceFromFactory(viewGroupDialogModel);
     }
 
     /// <summary>
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       NavigationBarDialogViewGroupViewModel viewGroup,
       NavigationBarDialogModel navigationBarDialogModel)
     {
-      ViewGroupDialogModel modelByExecuteOperation = (ViewGroupDialogModel) ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, (ViewModel) viewGroup, (ViewModel) viewGroup, (IEnumerable<ViewModel>) null, false);
+      ViewGroupDialogModel modelByExecuteOperation = (ViewGroupDialogModel) ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, viewGroup, viewGroup, null, false);
       modelByExecuteOperation.IsAdmin = navigationBarDialogModel.IsAdmin;
       // Both switches share one rule: admins, creators of a new group who may create view groups,
       // or writers of an existing group.
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       modelByExecuteOperation.Name = viewGroup.Name;
       // A nested group inherits its parent's visibility and cannot be made private on its own, so
       // the dialog is locked to the parent's flag.
-      if (((ViewModel) viewGroup).ParentViewModel is NavigationBarDialogViewGroupViewModel viewModelParent)
+      if (viewGroup.ParentViewModel is NavigationBarDialogViewGroupViewModel viewModelParent)
       {
         modelByExecuteOperation.ParentViewGroupIsPrivate = viewModelParent.IsPrivate;
         modelByExecuteOperation.CanCreatePrivateViewGroup = false;
@@ -150,33 +150,33 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       if (!(contextViewModel is NavigationBarDialogViewGroupViewModel viewGroup))
         return;
       ViewGroupDialogModel viewGroupDialogModel = this.InitDialog(viewGroup, orgNavigationBarDialogModel);
-      if (ViewModelService.ViewService.ShowDialog((ViewModel) viewGroupDialogModel, contextView))
+      if (ViewModelService.ViewService.ShowDialog(viewGroupDialogModel, contextView))
       {
-        ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel) viewGroupDialogModel);
+        ViewModelFactory.RemoveViewModelInstanceFromFactory(viewGroupDialogModel);
         if (viewGroup.IsPrivate != viewGroupDialogModel.IsPrivate)
         {
-          if (!(((ViewModel) viewGroup).ParentViewModel is NavigationBarDialogViewGroupViewModel))
+          if (!(viewGroup.ParentViewModel is NavigationBarDialogViewGroupViewModel))
           {
             if (viewGroup.IsPrivate)
             {
               orgNavigationBarDialogModel.RemovePrivateViewGroup(viewGroup);
               orgNavigationBarDialogModel.AddPublicViewGroup(viewGroup);
-              viewGroup.Position = (long) (orgNavigationBarDialogModel.PublicViewGroups.Count - 1);
+              viewGroup.Position = orgNavigationBarDialogModel.PublicViewGroups.Count - 1;
             }
             else
             {
               orgNavigationBarDialogModel.RemovePublicViewGroup(viewGroup);
               orgNavigationBarDialogModel.AddPrivateViewGroup(viewGroup);
-              viewGroup.Position = (long) (orgNavigationBarDialogModel.PrivateViewGroups.Count - 1);
+              viewGroup.Position = orgNavigationBarDialogModel.PrivateViewGroups.Count - 1;
             }
           }
           viewGroup.IsPrivate = viewGroupDialogModel.IsPrivate;
         }
         viewGroup.Name = viewGroupDialogModel.Name;
-        viewGroup.SetProjectGroups((IEnumerable<ViewGroupProjectGroupViewModel>) viewGroupDialogModel.ProjectGroups);
+        viewGroup.SetProjectGroups(viewGroupDialogModel.ProjectGroups);
       }
       else
-        ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel) viewGroupDialogModel);
+        ViewModelFactory.RemoveViewModelInstanceFromFactory(viewGroupDialogModel);
     }
 
     /// <summary>
@@ -189,15 +189,15 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       NavigationBarDialogViewGroupViewModel viewGroup,
       OrganizationNavigationBarDialogModel orgNavigationBarDialogModel)
     {
-      ViewGroupDialogModel modelByExecuteOperation = (ViewGroupDialogModel) ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, (ViewModel) viewGroup, (ViewModel) viewGroup, (IEnumerable<ViewModel>) null, false);
+      ViewGroupDialogModel modelByExecuteOperation = (ViewGroupDialogModel) ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, viewGroup, viewGroup, null, false);
       modelByExecuteOperation.IsAdmin = orgNavigationBarDialogModel.IsAdmin;
       // In the organisation bar only admins may change the group kind; project group assignment is
       // not set here.
       modelByExecuteOperation.CanEditGroupKind = orgNavigationBarDialogModel.IsAdmin;
       modelByExecuteOperation.CanCreatePrivateViewGroup = orgNavigationBarDialogModel.ArePrivateViewGroupsEnabled;
-      modelByExecuteOperation.IsReadOnly = !((ViewModel) modelByExecuteOperation).HasWriteAccessKind;
+      modelByExecuteOperation.IsReadOnly = !modelByExecuteOperation.HasWriteAccessKind;
       modelByExecuteOperation.Name = viewGroup.Name;
-      if (((ViewModel) viewGroup).ParentViewModel is NavigationBarDialogViewGroupViewModel viewModelParent)
+      if (viewGroup.ParentViewModel is NavigationBarDialogViewGroupViewModel viewModelParent)
       {
         modelByExecuteOperation.ParentViewGroupIsPrivate = viewModelParent.IsPrivate;
         modelByExecuteOperation.CanCreatePrivateViewGroup = false;
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       if (dialogModel.IsAdmin)
         return true;
       // Without a workspace menu a new group is treated as not editable.
-      return ((ViewModel) viewGroupViewModel).EntityId == null ? ApplicationService.WorkspaceMenu != null && ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfContextStereoType("ViewGroup") : ((ViewModel) viewGroupViewModel).HasWriteAccessKind;
+      return viewGroupViewModel.EntityId == null ? ApplicationService.WorkspaceMenu != null && ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfContextStereoType("ViewGroup") : viewGroupViewModel.HasWriteAccessKind;
     }
   }
 }

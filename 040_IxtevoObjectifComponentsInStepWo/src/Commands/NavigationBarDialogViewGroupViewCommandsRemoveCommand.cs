@@ -30,8 +30,8 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     {
       if (!(contextViewModel is NavigationBarDialogViewGroupViewModel viewModelToRemove))
         return;
-      Action removeGroup = (Action) null;
-      Action removePrivateGroup = (Action) null;
+      Action removeGroup = null;
+      Action removePrivateGroup = null;
       bool isOrgContext = false;
       // The remove actions depend on who owns the group; they stay null when the parent is none of
       // the three known kinds, and then nothing is removed.
@@ -50,23 +50,23 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       ref Action removePrivateGroup,
       ref bool isOrgContext)
     {
-      switch (((ViewModel) viewGroup).ParentViewModel)
+      switch (viewGroup.ParentViewModel)
       {
         case NavigationBarDialogModel navigationBarDialogModel:
-          removeGroup = (Action) (() => navigationBarDialogModel.RemovePublicViewGroup(viewGroup));
-          removePrivateGroup = (Action) (() => navigationBarDialogModel.RemovePrivateViewGroup(viewGroup));
+          removeGroup = () => navigationBarDialogModel.RemovePublicViewGroup(viewGroup);
+          removePrivateGroup = () => navigationBarDialogModel.RemovePrivateViewGroup(viewGroup);
           isOrgContext = false;
           break;
         case OrganizationNavigationBarDialogModel orgNavigationBarDialogModel:
-          removeGroup = (Action) (() => orgNavigationBarDialogModel.RemovePublicViewGroup(viewGroup));
-          removePrivateGroup = (Action) (() => orgNavigationBarDialogModel.RemovePrivateViewGroup(viewGroup));
+          removeGroup = () => orgNavigationBarDialogModel.RemovePublicViewGroup(viewGroup);
+          removePrivateGroup = () => orgNavigationBarDialogModel.RemovePrivateViewGroup(viewGroup);
           isOrgContext = true;
           break;
         // Nested groups are removed from their parent group's children whether private or not, so
         // both actions are the same.
         case NavigationBarDialogViewGroupViewModel viewGroupViewModel:
-          removeGroup = (Action) (() => viewGroupViewModel.RemoveItemFromChildViewGroups(viewGroup));
-          removePrivateGroup = (Action) (() => viewGroupViewModel.RemoveItemFromChildViewGroups(viewGroup));
+          removeGroup = () => viewGroupViewModel.RemoveItemFromChildViewGroups(viewGroup);
+          removePrivateGroup = () => viewGroupViewModel.RemoveItemFromChildViewGroups(viewGroup);
           isOrgContext = false;
           break;
       }
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       {
         // Groups with no entity id or version 0 are skipped for confirmation, because nothing
         // stored for other users is lost.
-        if (!(((ViewModel) groupToRemove).EntityId == null || ((ViewModel) groupToRemove).EntityId.Version == 0L) && !this.ConfirmDeleteOfGroup(groupToRemove.Name, isOrgContext))
+        if (!(groupToRemove.EntityId == null || groupToRemove.EntityId.Version == 0L) && !this.ConfirmDeleteOfGroup(groupToRemove.Name, isOrgContext))
           return;
         Action action = removeGroup;
         if (action == null)
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     {
       string confirmCaption = this.GetConfirmCaption();
       string confirmQuestion = this.GetConfirmQuestion(isOrgContext);
-      return ViewModelService.ViewService.ConfirmOrCancel(string.Format(confirmQuestion, (object) viewGroupName), confirmCaption) == DialogResult.OK;
+      return ViewModelService.ViewService.ConfirmOrCancel(string.Format(confirmQuestion, viewGroupName), confirmCaption) == DialogResult.OK;
     }
 
     /// <summary>Gets confirm question</summary>
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     /// </summary>
     private string LocalizeMessage(string localizationString, string fallbackValue)
     {
-      string str = (string) LocalizationService.Localize(localizationString);
+      string str = LocalizationService.Localize(localizationString);
       if (str.StartsWith("@"))
         str = fallbackValue;
       return str;

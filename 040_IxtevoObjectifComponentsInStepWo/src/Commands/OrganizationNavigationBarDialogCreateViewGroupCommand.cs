@@ -45,12 +45,12 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 					// New groups are appended at the end: with three private groups after
 					// creation, Count - 1 gives position 2. This assumes positions are dense and
 					// zero-based.
-					navigationBarDialogViewGroupViewModel.Position = (long)(contextViewModel.PrivateViewGroups.Count - 1);
+					navigationBarDialogViewGroupViewModel.Position = contextViewModel.PrivateViewGroups.Count - 1;
 				}
 				else
 				{
 					navigationBarDialogViewGroupViewModel = contextViewModel.CreateItemInPublicViewGroups(true);
-					navigationBarDialogViewGroupViewModel.Position = (long)(contextViewModel.PublicViewGroups.Count - 1);
+					navigationBarDialogViewGroupViewModel.Position = contextViewModel.PublicViewGroups.Count - 1;
 				}
 				navigationBarDialogViewGroupViewModel.Name = viewGroupDialogModel.Name;
 				navigationBarDialogViewGroupViewModel.IsPrivate = viewGroupDialogModel.IsPrivate;

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
     {
       // The caption and question both take the group name as {0}, so the localized texts must use
       // that placeholder.
-      return string.Format((string) LocalizationService.Localize("PatternViewGroupViewDeleteCommand_ConfirmCaption"), (object) contextViewModel.Name);
+      return string.Format(LocalizationService.Localize("PatternViewGroupViewDeleteCommand_ConfirmCaption"), contextViewModel.Name);
     }
 
     /// <summary>Confirmation method to delete the desired object</summary>
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       PatternViewGroupViewModel contextViewModel,
       object contextView)
     {
-      return string.Format((string) LocalizationService.Localize("PatternViewGroupViewDeleteCommand_ConfirmQuestion"), (object) contextViewModel.Name);
+      return string.Format(LocalizationService.Localize("PatternViewGroupViewDeleteCommand_ConfirmQuestion"), contextViewModel.Name);
     }
 
     /// <summary>Delete command execution method</summary>

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       base.SetupDialog(contextViewModel, dialogModel);
       // Without write access the dialog still opens, but read-only, so the group can be viewed and
       // not changed.
-      if (((ViewModel) dialogModel).HasWriteAccessKind)
+      if (dialogModel.HasWriteAccessKind)
         return;
       dialogModel.IsReadOnly = true;
     }

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       // A nested view group is resolved to the enclosing personal or organisation bar; any other
       // parent stops the command.
       if (contextViewModel.ParentViewModel is ViewGroupViewModel)
-        parentViewModel = (ViewModel) contextViewModel.GetParentViewModel<NavigationBarViewModel>() ?? (ViewModel) contextViewModel.GetParentViewModel<OrganizationNavigationBarViewModel>();
+        parentViewModel = (ViewModel) contextViewModel.GetParentViewModel<NavigationBarViewModel>() ?? contextViewModel.GetParentViewModel<OrganizationNavigationBarViewModel>();
       if (!(parentViewModel is NavigationBarViewModel) && !(parentViewModel is OrganizationNavigationBarViewModel))
         return;
       ViewModel viewModel = this.InitDialog(contextViewModel, parentViewModel);
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         viewModelsToRefresh.Add(parentViewModel);
         // The final true argument, unlike the false in the dialog queries, presumably requests
         // asynchronous execution of the update.
-        ViewModelService.ExecuteOperation(modelServiceId, operationId, parentViewModel, viewModel, (IEnumerable<ViewModel>) viewModelsToRefresh, true);
+        ViewModelService.ExecuteOperation(modelServiceId, operationId, parentViewModel, viewModel, viewModelsToRefresh, true);
       }
       else
         ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModel);
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       Filter typesFilter = NavigationBarViewEditNavigationBarCommand.BuildTypeFilter();
       if (flag)
       {
-        NavigationBarDialogModel parentViewModel1 = (NavigationBarDialogModel) ViewModelService.InitViewModelByExecuteOperation(this.ModelServiceId, this.OperationId, parentViewModel, parentViewModel, (IEnumerable<Filter>) new Filter[2]
+        NavigationBarDialogModel parentViewModel1 = (NavigationBarDialogModel) ViewModelService.InitViewModelByExecuteOperation(this.ModelServiceId, this.OperationId, parentViewModel, parentViewModel, new Filter[2]
         {
           typesFilter,
           filter
@@ -106,9 +106,9 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
         // The clicked group is pre-expanded so the dialog opens at the group the user started
         // from.
         parentViewModel1.SetPreExpandedViewGroup(contextViewModel);
-        return (ViewModel) parentViewModel1;
+        return parentViewModel1;
       }
-      OrganizationNavigationBarDialogModel parentViewModel2 = (OrganizationNavigationBarDialogModel) ViewModelService.InitViewModelByExecuteOperation(this.ModelServiceId, "QueryEditOrganizationNavigationBarDialog", parentViewModel, parentViewModel, (IEnumerable<Filter>) new Filter[2]
+      OrganizationNavigationBarDialogModel parentViewModel2 = (OrganizationNavigationBarDialogModel) ViewModelService.InitViewModelByExecuteOperation(this.ModelServiceId, "QueryEditOrganizationNavigationBarDialog", parentViewModel, parentViewModel, new Filter[2]
       {
         typesFilter,
         filter
@@ -116,8 +116,8 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       parentViewModel2.SetPreExpandedViewGroup(contextViewModel);
       // Only the organisation dialog is made read-only here, from write access on the loaded
       // dialog model.
-      parentViewModel2.IsReadOnly = !((ViewModel) parentViewModel2).HasWriteAccessKind;
-      return (ViewModel) parentViewModel2;
+      parentViewModel2.IsReadOnly = !parentViewModel2.HasWriteAccessKind;
+      return parentViewModel2;
     }
   }
 }
