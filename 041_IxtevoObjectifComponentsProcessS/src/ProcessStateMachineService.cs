@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             else
             {
-                IElement element = session.GetContext() as IElement;
+                IElement element = session.GetContext();
                 IStateMachine stateMachine = IStateMachineExtension.GetAssignedStateMachineForContext(session, stereoType, element, false);
                 // The result is true only when a state machine is assigned to the stereotype in
                 // the current context element, which may be null if the context is not an
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
             // The state machine is taken from the element's current state, so the element must
             // already have a current state that is an IStateElement, or this line throws.
-            var stateMachine = ((IStateElement)contextElement.CurrentState).StateMachine;
+            var stateMachine = contextElement.CurrentState.StateMachine;
 
             IState targetState = null;
             // Lookup priority is a non-zero StateId, then StateName, then EventName. A StateId of

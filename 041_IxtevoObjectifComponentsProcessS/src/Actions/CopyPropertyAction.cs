@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		internal static bool CanRead(PropertyInfo propertyInfo)
 		{
 			QueryAccessRestrictionAttribute queryRestriction = QueryAccessRestrictionAttribute.GetFromType(propertyInfo);
-			return propertyInfo.CanRead && ((queryRestriction == null) || (int) queryRestriction.QueryAccessRestrictionKind != (int) QueryAccessRestrictionKind.NoAccess);
+			return propertyInfo.CanRead && ((queryRestriction == null) || queryRestriction.QueryAccessRestrictionKind != (int) QueryAccessRestrictionKind.NoAccess);
 		}
 
 		/// <summary>

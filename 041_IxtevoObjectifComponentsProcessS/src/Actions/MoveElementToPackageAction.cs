@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 else
                 {
                     contextElementOwner = isCurrentPackageADirectoryProduct
-                        ? (IElement)contextElementOwner.OwnedElements.OfType<DirectoryProduct>()
+                        ? contextElementOwner.OwnedElements.OfType<DirectoryProduct>()
                             .FirstOrDefault(p => p.Name == elementName)
                         : contextElementOwner.OwnedElements.OfType<IPackage>()
                             .FirstOrDefault(p => p.Name == elementName);

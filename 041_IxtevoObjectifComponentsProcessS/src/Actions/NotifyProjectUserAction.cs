@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     public override bool IsValid(IStateMachine stateMachine, IEnumerable<IStereoType> contextStereoTypes)
     {
       // The action can only be configured on state machines that belong to a project.
-      return ((IElement)stateMachine).TryGetProject(out Project project);
+      return stateMachine.TryGetProject(out Project project);
     }
 
     public override ViewData GetAction(RiaSession session, IStateMachine stateMachine)
@@ -223,11 +223,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
       var contextDbObject = session.QueryEntity(session.GetEntityId(contextElement));
 
-      var stateMachine = ((IStateElement)contextElement.CurrentState).StateMachine;
-      ((IElement)stateMachine).GetElementContext(session);
+      var stateMachine = contextElement.CurrentState.StateMachine;
+      stateMachine.GetElementContext(session);
 
       // Resolved paths are cached per state machine id for the lifetime of the session.
-      string cacheKey = $"NavigationPathToProjectUserService_SM-{((IElement)stateMachine).Id}";
+      string cacheKey = $"NavigationPathToProjectUserService_SM-{stateMachine.Id}";
       if (!session.TryGetExtendedSessionData(cacheKey, out List<NavigationPath> cachedNavigationPaths))
       {
         cachedNavigationPaths = new List<NavigationPath>();
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
       // The user firing the transition is left out, so nobody is notified of their own change.
       // English is a placeholder that ExecuteAction overwrites.
-      var receivers = projectUsers.Select(pu => pu.User.DatabaseUser).Where(dbu => ((IElement)dbu).Id != ((IElement)currentUser).Id).Select(dbu => new Receiver(dbu, MailNotificationContentCreator.Language.EN)).ToList();
+      var receivers = projectUsers.Select(pu => pu.User.DatabaseUser).Where(dbu => dbu.Id != currentUser.Id).Select(dbu => new Receiver(dbu, MailNotificationContentCreator.Language.EN)).ToList();
       // Groups are added with their own e-mail; those without one are expanded to members by the
       // caller.
       receivers.AddRange(projectGroups.Select(pg => new Receiver(pg, MailNotificationContentCreator.Language.EN)));

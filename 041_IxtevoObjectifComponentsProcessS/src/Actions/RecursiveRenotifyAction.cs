@@ -44,8 +44,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // or empty list is returned.
             try
             {
-                var contextElement = ((IElement)stateMachine).GetElementContext(session);
-                var stereoTypes = stateMachine.StereoTypeBehaviours.Select(behaviour => (IStereoType)behaviour.StereoType).ToArray();
+                var contextElement = stateMachine.GetElementContext(session);
+                var stereoTypes = stateMachine.StereoTypeBehaviours.Select(behaviour => behaviour.StereoType).ToArray();
                 var eventData = StateMachineParameterDataHelper.GetDistinctAggregatedEventData(session, contextElement, stereoTypes);
                 processData.StaticParameterList.Add(eventData);
             }
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 // A matching outgoing transition that loops back to its own state would re-trigger
                 // this same action, so the event is not raised; this is what stops endless
                 // recursion.
-                if (((IStateElement)contextElement.CurrentState).OutgoingTransitions.Where(trans => trans.EventType != null
+                if (contextElement.CurrentState.OutgoingTransitions.Where(trans => trans.EventType != null
                                                                                          && trans.EventType.Name == eventName).ToList().Any(t => t.TargetState == t.SourceState))
                 {
                     return;

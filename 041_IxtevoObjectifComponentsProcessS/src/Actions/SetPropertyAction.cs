@@ -472,7 +472,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             if (typeof(DateTime?).IsAssignableFrom(type))
             {
                 return !String.IsNullOrEmpty(valueAsString)
-                           ? (DateTime?) GetParsedDateTimeValue(propertyInfo, value)
+                           ? GetParsedDateTimeValue(propertyInfo, value)
                            : null;
             }
 

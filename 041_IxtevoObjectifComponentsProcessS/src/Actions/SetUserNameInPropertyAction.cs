@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 				else if (propertyType.Type == PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY &&
 				         propertyType.AcceptedStereoType == session.GetGlobalStereoTypeByType(typeof(ProjectUser)))
 				{
-					contextElement.SetPropertyValueAsReference(session, propertyName, (IElement)null, contextOfElement);
+					contextElement.SetPropertyValueAsReference(session, propertyName, null, contextOfElement);
 				}
 			}
 			else

@@ -79,12 +79,12 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 string navPath = navigationPath.ToString();
                 // Value holds the path's ToString(), and Evaluate later matches it against that
                 // same string form.
-                if (!staticParameterList.StaticParameterListValues.Items.Any(item => ((object)item.Value).ToString() == navPath))
+                if (!staticParameterList.StaticParameterListValues.Items.Any(item => item.Value.ToString() == navPath))
                 {
                     ParameterListValueData parameterListValue = new ParameterListValueData
                     {
                         DisplayName = navigationPath.GetDisplayName(),
-                        Value = (object)navPath,
+                        Value = navPath,
                         LocalizationKeyInfos = navigationPath.GetLocalizationKeyInfos()
                     };
                     staticParameterList.StaticParameterListValues.Add(parameterListValue);
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
             // The project users are resolved from the queried entity rather than from the element
             // itself.
-            object contextEntity = EntityService.QueryEntity(session, EntityService.GetEntityId(session, (object)contextElement));
+            object contextEntity = EntityService.QueryEntity(session, EntityService.GetEntityId(session, contextElement));
 
             Project project = contextElement.GetElementContext(session) as Project;
             if (project == null)
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             string navigationPathAsString = navigationPath.Value.ToString();
             // The paths are rebuilt from the current state machine and its stereotypes, so a
             // stored path passes only while it is still offered there.
-            IStateMachine stateMachine = ((IStateElement)contextElement.CurrentState).StateMachine;
+            IStateMachine stateMachine = contextElement.CurrentState.StateMachine;
 
             NavigationPath navPath = this._navigationPathToProjectUserService
                 .GetNavigationPaths(session, stateMachine, stateMachine.StereoTypeBehaviours

@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 var parameter = guardConfiguration.Parameter.FirstOrDefault(p => p.Id == PARAMETER_ELEMENTCOUNT);
                 if (parameter == null)
                 {
-                    _errorMessage = string.Format("_MESSAGE_|FinalStateGuard_Validation_InvalidConfiguration_ElementCount|{0}", ((IElement)contextElement.GetContextStateMachine(session, contextElement.GetElementContext(session))).Name);
+                    _errorMessage = string.Format("_MESSAGE_|FinalStateGuard_Validation_InvalidConfiguration_ElementCount|{0}", contextElement.GetContextStateMachine(session, contextElement.GetElementContext(session)).Name);
                     return false;
                 }
 
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             }
             else
             {
-                _errorMessage = string.Format("_MESSAGE_|FinalStateGuard_Validation_InvalidConfiguration|{0}", ((IElement)contextElement.GetContextStateMachine(session, contextElement.GetElementContext(session))).Name);
+                _errorMessage = string.Format("_MESSAGE_|FinalStateGuard_Validation_InvalidConfiguration|{0}", contextElement.GetContextStateMachine(session, contextElement.GetElementContext(session)).Name);
             }
 
             // Reached when the configuration is invalid or when a single reference is neither an

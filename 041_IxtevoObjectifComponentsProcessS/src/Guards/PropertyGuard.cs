@@ -330,7 +330,7 @@ public class PropertyGuard : IGuard
 
                         if (propertyInfo is PropertyInfo p)
                         {
-                            LargeTextFormatAttribute attribute = LargeTextFormatAttribute.GetFromType(p) as LargeTextFormatAttribute;
+                            LargeTextFormatAttribute attribute = LargeTextFormatAttribute.GetFromType(p);
 
                             isBigString = attribute != null && attribute.Format == nameof(LargeTextFormat.RTF);
                         }
@@ -342,7 +342,7 @@ public class PropertyGuard : IGuard
                         return PropertyHelper.EvaluateStringValue((string)value, expectedValue, evaluationInfo.Operator, isBigString);
                     }
                 case ConfigurationParameterValueKind.Number:
-                    return PropertyHelper.EvaluateLongValue(value == null ? (long?)null : Convert.ToInt64(value), expectedValue, evaluationInfo.Operator);
+                    return PropertyHelper.EvaluateLongValue(value == null ? null : Convert.ToInt64(value), expectedValue, evaluationInfo.Operator);
                 case ConfigurationParameterValueKind.Double:
                     return PropertyHelper.EvaluateDoubleValue((double?)value, expectedValue, evaluationInfo.Operator);
                 case ConfigurationParameterValueKind.DateTime:

@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             var largeTextFormatAttribute = Ixtevo.RiaFramework.RiaEntityAttributes.LargeTextFormatAttribute.GetFromType(propertyInfo);
             return EvaluateStringValue((string)realValue, expectedValue, parameter, largeTextFormatAttribute != null && largeTextFormatAttribute.Format == LargeTextFormat.RTF.ToString());
           case ConfigurationParameterValueKind.Number:
-            return EvaluateLongValue(realValue == null ? (long?)null : Convert.ToInt64(realValue), expectedValue, parameter);
+            return EvaluateLongValue(realValue == null ? null : Convert.ToInt64(realValue), expectedValue, parameter);
           case ConfigurationParameterValueKind.Double:
             return EvaluateDoubleValue((double?)realValue, expectedValue, parameter);
           case ConfigurationParameterValueKind.Date:

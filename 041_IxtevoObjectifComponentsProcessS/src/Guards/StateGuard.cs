@@ -361,11 +361,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			if (negate)
 			{
 				// State names are compared by exact, case-sensitive equality.
-				return !stateNames.Contains(((IElement)element.CurrentState).Name);
+				return !stateNames.Contains(element.CurrentState.Name);
 			}
 			else
 			{
-				return stateNames.Contains(((IElement)element.CurrentState).Name);
+				return stateNames.Contains(element.CurrentState.Name);
 			}
 		}
 
