@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent
                         return;
                     }
 
-                    ( data as VoiceAssistantViewModel ).PropertyChanged += VoiceAssistant_PropertyChanged;
+                    data .PropertyChanged += VoiceAssistant_PropertyChanged;
                 };
             }
 
