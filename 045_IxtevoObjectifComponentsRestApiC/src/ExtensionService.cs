@@ -41,11 +41,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     {
       ViewData viewData;
       if (operationId == "RunExtension")
-        viewData = (ViewData) this.RunExtension(session, contextEntity, inputViewDatas, filter);
+        viewData = this.RunExtension(session, contextEntity, inputViewDatas, filter);
       else if (operationId == "DebugExtension")
-        viewData = (ViewData) this.DebugExtension(session, contextEntity, inputViewDatas, filter);
+        viewData = this.DebugExtension(session, contextEntity, inputViewDatas, filter);
       else
-        throw new Exception(string.Format("Unknown operation id: {0}", (object) operationId));
+        throw new Exception(string.Format("Unknown operation id: {0}", operationId));
       return viewData;
     }
 
@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       if (domainEntityWrapper != null)
         contextElement = domainEntityWrapper.GetInstance() as IElement;
       if (contextElement == null && domainEntityWrapper == null)
-        throw new ArgumentException(string.Format("Context entity must be of type '{0}' or '{1}'.", (object) typeof (IElement), (object) typeof (IDomainEntityWrapper)), nameof (contextEntity));
+        throw new ArgumentException(string.Format("Context entity must be of type '{0}' or '{1}'.", typeof(IElement), typeof(IDomainEntityWrapper)), nameof (contextEntity));
       if (!inputViewDatas.Any<ViewData>())
         throw new ArgumentException("InputViewDatas must not be empty.", nameof (inputViewDatas));
       if (!CurrentEndpoint.IsExtensionServerEnabled)
@@ -71,15 +71,15 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
         throw new Exception("_MESSAGE_|ExtensionService_Exceptions_DeploymentPackageIsNotPresent");
       string url = CurrentEndpoint.ExtensionServerUrl + (CurrentEndpoint.ExtensionServerPort != 0 ? ":" + CurrentEndpoint.ExtensionServerPort.ToString() : "");
       ExtensionServiceApi remoteService = this.InitExtensionServiceConnection(url);
-      IList<JsonSchemaProperty> parsedJsonSchema = (IList<JsonSchemaProperty>) ExtensionService.ReadExtensionJsonSchema(extensionSchema).ToList<JsonSchemaProperty>();
+      IList<JsonSchemaProperty> parsedJsonSchema = ExtensionService.ReadExtensionJsonSchema(extensionSchema).ToList<JsonSchemaProperty>();
       long timeoutMillis = extension.FileProductUploadTimeout.GetValueOrDefault(ExtensionService.DefaultFileProductUploadTimeoutMillis);
-      RemoteExtensionServiceUploadedFileBundle uploadedFileInfos = this.UploadRequiredAttachmentsToExtensionService(session, contextEntity, remoteService, (ICollection<JsonSchemaProperty>) parsedJsonSchema, timeoutMillis);
+      RemoteExtensionServiceUploadedFileBundle uploadedFileInfos = this.UploadRequiredAttachmentsToExtensionService(session, contextEntity, remoteService, parsedJsonSchema, timeoutMillis);
       ExtensionExecutionResponse extensionExecutionResponse = new ExtensionExecutionResponse();
       try
       {
         string materializedZipDirProduct = this.ZipDirectoryProductAndEncodeBase64(primaryDirectory);
         string mainScriptFileRelativePath = this.GetFileProductRelativePath(extension.MainScript, primaryDirectory);
-        string schemaValues = ExtensionService.SerializeElementBySchema(session, contextEntity, (ICollection<JsonSchemaProperty>) parsedJsonSchema, uploadedFileInfos);
+        string schemaValues = ExtensionService.SerializeElementBySchema(session, contextEntity, parsedJsonSchema, uploadedFileInfos);
         string queryParameters = this.SerializeExtensionParameters(session, contextEntity, extension, executionDialogData);
         long extensionExecutionTimeoutMillis = extension.ExecutionTimeout.GetValueOrDefault(ExtensionService.DefaultExtensionExecutionTimeoutMillis);
         extensionExecutionResponse = remoteService.Extension.RunExtension(materializedZipDirProduct, mainScriptFileRelativePath, schemaValues, queryParameters, extensionExecutionTimeoutMillis);
@@ -87,12 +87,12 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       }
       catch (Exception ex)
       {
-        ExtensionService._logger.Error((object) ("Executing extension '" + (extension?.Name ?? (string) null) + "' failed."), ex);
+        ExtensionService._logger.Error("Executing extension '" + (extension?.Name ?? null) + "' failed.", ex);
         throw;
       }
       finally
       {
-        Task task = new Task((Action) (() => this.DeleteUsedAttachmentsOnExtensionService(remoteService, uploadedFileInfos, extensionExecutionResponse.TempDeploymentDirName)));
+        Task task = new Task(() => this.DeleteUsedAttachmentsOnExtensionService(remoteService, uploadedFileInfos, extensionExecutionResponse.TempDeploymentDirName));
         task.Start();
       }
     }
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
         throw new MultiUserException(MultiUserExceptionKind.EntityDeleted);
       if (!contextElement.StereoType.HierarchicalSuperStereotypeId.StartsWith(inputExtension.ContextStereoType.HierarchicalSuperStereotypeId, StringComparison.OrdinalIgnoreCase))
       {
-        ExtensionService._logger.ErrorFormat("Extension '{0}' cannot be executed for element '{1}': element's stereotype '{2}' is incompatible with the required context stereotype '{3}'.", (object) inputExtension.Name, (object) contextElement.Name, (object) contextElement.StereoType.Name, (object) inputExtension.ContextStereoType.Name);
+        ExtensionService._logger.ErrorFormat("Extension '{0}' cannot be executed for element '{1}': element's stereotype '{2}' is incompatible with the required context stereotype '{3}'.", inputExtension.Name, contextElement.Name, contextElement.StereoType.Name, inputExtension.ContextStereoType.Name);
         throw new InvalidOperationException("_MESSAGE_|ExtensionService_Exceptions_ExtensionNotValidForContextElement|" + inputExtension.Name + "|" + contextElement.Name);
       }
     }
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       if (domainEntityWrapper != null)
         contextElement = domainEntityWrapper.GetInstance() as IElement;
       if (contextElement == null && domainEntityWrapper == null)
-        throw new ArgumentException(string.Format("Context entity must be of type '{0}' or '{1}'.", (object) typeof (IElement), (object) typeof (IDomainEntityWrapper)), nameof (contextEntity));
+        throw new ArgumentException(string.Format("Context entity must be of type '{0}' or '{1}'.", typeof(IElement), typeof(IDomainEntityWrapper)), nameof (contextEntity));
       if (!inputViewDatas.Any<ViewData>())
         throw new ArgumentException("InputViewDatas must not be empty.", nameof (inputViewDatas));
       if (!CurrentEndpoint.IsExtensionServerEnabled)
@@ -126,25 +126,25 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       ExtensionSchema extensionSchema = extension.RequestSchema;
       ExtensionExecutionDialogData executionDialogData = inputViewDatas.OfType<ExtensionExecutionDialogData>().FirstOrDefault<ExtensionExecutionDialogData>();
       if (executionDialogData == null)
-        throw new ArgumentException(string.Format("InputViewData of type '{0}' must be present.", (object) typeof (ExtensionExecutionDialogData).FullName), nameof (inputViewDatas));
+        throw new ArgumentException(string.Format("InputViewData of type '{0}' must be present.", typeof(ExtensionExecutionDialogData).FullName), nameof (inputViewDatas));
       if (extension.MainScript == null)
         throw new InvalidOperationException("_MESSAGE_|ExtensionService_Exceptions_MainScriptNotAssigned");
       string extensionServerUrl = executionDialogData.DebuggingView.ExtensionServiceUrl;
       ExtensionServiceApi remoteService = this.InitExtensionServiceConnection(extensionServerUrl);
-      IList<JsonSchemaProperty> parsedJsonSchema = (IList<JsonSchemaProperty>) ExtensionService.ReadExtensionJsonSchema(extensionSchema).ToList<JsonSchemaProperty>();
-      RemoteExtensionServiceUploadedFileBundle uploadedFileInfos = this.UploadRequiredAttachmentsToExtensionService(session, contextEntity, remoteService, (ICollection<JsonSchemaProperty>) parsedJsonSchema, 0L);
+      IList<JsonSchemaProperty> parsedJsonSchema = ExtensionService.ReadExtensionJsonSchema(extensionSchema).ToList<JsonSchemaProperty>();
+      RemoteExtensionServiceUploadedFileBundle uploadedFileInfos = this.UploadRequiredAttachmentsToExtensionService(session, contextEntity, remoteService, parsedJsonSchema, 0L);
       ExtensionExecutionResponse executionResponse = new ExtensionExecutionResponse();
       try
       {
         string mainScriptFileFullPath = Path.Combine(extension.MainScript.GetUserWorkingFolderPath(session.GetDatabaseUser()), extension.MainScript.GetFileName());
-        string schemaValues = ExtensionService.SerializeElementBySchema(session, contextEntity, (ICollection<JsonSchemaProperty>) parsedJsonSchema, uploadedFileInfos);
+        string schemaValues = ExtensionService.SerializeElementBySchema(session, contextEntity, parsedJsonSchema, uploadedFileInfos);
         string queryParameters = this.SerializeExtensionParameters(session, contextEntity, extension, executionDialogData);
         executionResponse = remoteService.Extension.RunExistingExtension(mainScriptFileFullPath, schemaValues, queryParameters, 0L);
         return this.ProcessExtensionExecutionResult(session, contextEntity, extension, executionResponse.HandlerResultAsExecutionResult, remoteService);
       }
       finally
       {
-        Task task = new Task((Action) (() => this.DeleteUsedAttachmentsOnExtensionService(remoteService, uploadedFileInfos, executionResponse.TempDeploymentDirName)));
+        Task task = new Task(() => this.DeleteUsedAttachmentsOnExtensionService(remoteService, uploadedFileInfos, executionResponse.TempDeploymentDirName));
         task.Start();
       }
     }
@@ -163,16 +163,16 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       IElement contextElement = contextEntity as IElement;
       IDomainEntityWrapper domainEntityWrapper = contextEntity as IDomainEntityWrapper;
       if (contextElement == null && domainEntityWrapper == null)
-        throw new ArgumentException(string.Format("Context entity must be of type '{0}' or '{1}'.", (object) typeof (IElement), (object) typeof (IDomainEntityWrapper)), nameof (contextEntity));
-      IList<JsonSchemaProperty> parsedJsonSchema = (IList<JsonSchemaProperty>) ExtensionService.ReadExtensionJsonSchema(extensionSchema).ToList<JsonSchemaProperty>();
-      parsedJsonSchema.ForEach((Action<JsonSchemaProperty>) (p => p.GetRtfValueAsPlainText = getRtfValuesAsPlainText));
+        throw new ArgumentException(string.Format("Context entity must be of type '{0}' or '{1}'.", typeof(IElement), typeof(IDomainEntityWrapper)), nameof (contextEntity));
+      IList<JsonSchemaProperty> parsedJsonSchema = ExtensionService.ReadExtensionJsonSchema(extensionSchema).ToList<JsonSchemaProperty>();
+      parsedJsonSchema.ForEach(p => p.GetRtfValueAsPlainText = getRtfValuesAsPlainText);
       try
       {
         return ExtensionService.SerializeElementBySchema(session, contextEntity, parsedJsonSchema);
       }
       catch (Exception ex)
       {
-        ExtensionService._logger.Error((object) "QueryByJsonSchema failed.", ex);
+        ExtensionService._logger.Error("QueryByJsonSchema failed.", ex);
         throw;
       }
     }
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     private static IEnumerable<JsonSchemaProperty> ReadExtensionJsonSchema(ExtensionSchema extensionSchema)
     {
       if (extensionSchema == null || string.IsNullOrEmpty(extensionSchema.Schema))
-        return (IEnumerable<JsonSchemaProperty>) new List<JsonSchemaProperty>();
+        return new List<JsonSchemaProperty>();
       JsonSchemaV7Reader schemaReader = new JsonSchemaV7Reader();
       schemaReader.ReadSchema(extensionSchema.Schema);
       return schemaReader.GetProperties();
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     private static IEnumerable<JsonSchemaProperty> ReadExtensionJsonSchema(string extensionSchema)
     {
       if (extensionSchema == null || string.IsNullOrEmpty(extensionSchema))
-        return (IEnumerable<JsonSchemaProperty>) new List<JsonSchemaProperty>();
+        return new List<JsonSchemaProperty>();
       JsonSchemaV7Reader schemaReader = new JsonSchemaV7Reader();
       schemaReader.ReadSchema(extensionSchema);
       return schemaReader.GetProperties();
@@ -211,39 +211,39 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       ICollection<JsonSchemaProperty> parsedJsonSchema,
       long timeout)
     {
-      ExtensionService._logger.Info((object) "Detecting files to be transferred to remote extension service.");
-      ExtensionSchemaAttachmentPropertyDetector attachmentPropertyDetector = new ExtensionSchemaAttachmentPropertyDetector((IEnumerable<IPropertyResolver>) JsonSchemaServiceFactory.CreateKnownPropertyResolvers(session, null, null));
-      IEnumerable<FileProduct> source = attachmentPropertyDetector.FindFilesRequiringUpload(session, contextEntity, (IEnumerable<JsonSchemaProperty>) parsedJsonSchema);
-      ExtensionService._logger.Info((object) string.Format("Detecting files to be transferred to remote extension service completed. {0} files found.", (object) source.Count<FileProduct>()));
-      ExtensionService._logger.Info((object) "Detecting directories to be transferred to remote extension service.");
-      IEnumerable<DirectoryProduct> requiredDirectoryProducts = attachmentPropertyDetector.FindDirectoriesRequiringUpload(session, contextEntity, (IEnumerable<JsonSchemaProperty>) parsedJsonSchema);
-      ExtensionService._logger.Info((object) string.Format("Detecting directories to be transferred to remote extension service completed. {0} directories found.", (object) requiredDirectoryProducts.Count<DirectoryProduct>()));
+      ExtensionService._logger.Info("Detecting files to be transferred to remote extension service.");
+      ExtensionSchemaAttachmentPropertyDetector attachmentPropertyDetector = new ExtensionSchemaAttachmentPropertyDetector(JsonSchemaServiceFactory.CreateKnownPropertyResolvers(session, null, null));
+      IEnumerable<FileProduct> source = attachmentPropertyDetector.FindFilesRequiringUpload(session, contextEntity, parsedJsonSchema);
+      ExtensionService._logger.Info(string.Format("Detecting files to be transferred to remote extension service completed. {0} files found.", source.Count<FileProduct>()));
+      ExtensionService._logger.Info("Detecting directories to be transferred to remote extension service.");
+      IEnumerable<DirectoryProduct> requiredDirectoryProducts = attachmentPropertyDetector.FindDirectoriesRequiringUpload(session, contextEntity, parsedJsonSchema);
+      ExtensionService._logger.Info(string.Format("Detecting directories to be transferred to remote extension service completed. {0} directories found.", requiredDirectoryProducts.Count<DirectoryProduct>()));
       RemoteExtensionServiceUploadedFileBundle remoteServiceFileBundle = new RemoteExtensionServiceUploadedFileBundle();
       if (!source.Any<FileProduct>() && !requiredDirectoryProducts.Any<DirectoryProduct>())
         return remoteServiceFileBundle;
-      IEnumerable<ExtensionUploadingFile> filesToUpload = source.Select<FileProduct, ExtensionUploadingFile>((Func<FileProduct, ExtensionUploadingFile>) (fp => new ExtensionUploadingFile()
+      IEnumerable<ExtensionUploadingFile> filesToUpload = source.Select<FileProduct, ExtensionUploadingFile>(fp => new ExtensionUploadingFile()
       {
-        Key = fp.Id.ToString((IFormatProvider) CultureInfo.InvariantCulture),
+        Key = fp.Id.ToString(CultureInfo.InvariantCulture),
         Name = fp.Name,
         Content = fp.GetFileStream(fp.ContentIdentifier, false, FileAccess.Read)
-      })).Concat<ExtensionUploadingFile>(requiredDirectoryProducts.Select<DirectoryProduct, ExtensionUploadingFile>((Func<DirectoryProduct, ExtensionUploadingFile>) (dp => new ExtensionUploadingFile()
+      }).Concat<ExtensionUploadingFile>(requiredDirectoryProducts.Select<DirectoryProduct, ExtensionUploadingFile>(dp => new ExtensionUploadingFile()
       {
-        Key = dp.Id.ToString((IFormatProvider) CultureInfo.InvariantCulture),
+        Key = dp.Id.ToString(CultureInfo.InvariantCulture),
         Name = dp.Name,
-        Content = (Stream) this.ZipDirectoryProductAndRead(dp),
+        Content = this.ZipDirectoryProductAndRead(dp),
         RequiresUnzipping = true
-      })));
-      ExtensionService._logger.Info((object) "Transferring files and directories to remote extension service.");
+      }));
+      ExtensionService._logger.Info("Transferring files and directories to remote extension service.");
       ExtensionAttachmentStorageChangedResponse storageChangedResponse = remoteService.Extension.UploadFilesForExecution(filesToUpload, timeout);
       if (storageChangedResponse == null || storageChangedResponse.CreatedAttachments.Count < source.Count<FileProduct>())
         throw new Exception("_MESSAGE_|ExtensionService_Exceptions_FileTransferFailed");
-      ExtensionService._logger.Info((object) "Transferring files and directories to remote extension service completed.");
+      ExtensionService._logger.Info("Transferring files and directories to remote extension service completed.");
       foreach (ExtensionAttachmentStorageInfo uploadedAttachmentInfo in storageChangedResponse.CreatedAttachments)
       {
-        FileProduct filteredFileProduct = source.FirstOrDefault<FileProduct>((Func<FileProduct, bool>) (fp => fp.Id.ToString((IFormatProvider) CultureInfo.InvariantCulture) == uploadedAttachmentInfo.FileKey));
+        FileProduct filteredFileProduct = source.FirstOrDefault<FileProduct>(fp => fp.Id.ToString(CultureInfo.InvariantCulture) == uploadedAttachmentInfo.FileKey);
         if (filteredFileProduct != null)
           remoteServiceFileBundle.AddStoredFile(filteredFileProduct, uploadedAttachmentInfo.FileName, uploadedAttachmentInfo.FilePath);
-        DirectoryProduct filteredDirectoryProductProduct = requiredDirectoryProducts.FirstOrDefault<DirectoryProduct>((Func<DirectoryProduct, bool>) (dp => dp.Id.ToString((IFormatProvider) CultureInfo.InvariantCulture) == uploadedAttachmentInfo.FileKey));
+        DirectoryProduct filteredDirectoryProductProduct = requiredDirectoryProducts.FirstOrDefault<DirectoryProduct>(dp => dp.Id.ToString(CultureInfo.InvariantCulture) == uploadedAttachmentInfo.FileKey);
         if (filteredDirectoryProductProduct != null)
           remoteServiceFileBundle.AddStoredDirectory(filteredDirectoryProductProduct, uploadedAttachmentInfo.FileName, uploadedAttachmentInfo.FilePath);
       }
@@ -255,14 +255,14 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       RemoteExtensionServiceUploadedFileBundle uploadedFileBundleToDelete,
       string tempDeploymentDirName)
     {
-      ExtensionService._logger.Info((object) "Deleting files on remote extension service.");
-      IEnumerable<RemoteExtensionServiceUploadedFileInfo> uploadedAttachments = (IEnumerable<RemoteExtensionServiceUploadedFileInfo>) uploadedFileBundleToDelete.GetStoredAttachments().ToList<RemoteExtensionServiceUploadedFileInfo>();
-      ExtensionAttachmentStorageChangedResponse storageChangedResponse = remoteService.Extension.DeleteFilesAfterExecution(uploadedAttachments.Select<RemoteExtensionServiceUploadedFileInfo, string>((Func<RemoteExtensionServiceUploadedFileInfo, string>) (f => f.FileKey)), tempDeploymentDirName);
+      ExtensionService._logger.Info("Deleting files on remote extension service.");
+      IEnumerable<RemoteExtensionServiceUploadedFileInfo> uploadedAttachments = uploadedFileBundleToDelete.GetStoredAttachments().ToList<RemoteExtensionServiceUploadedFileInfo>();
+      ExtensionAttachmentStorageChangedResponse storageChangedResponse = remoteService.Extension.DeleteFilesAfterExecution(uploadedAttachments.Select<RemoteExtensionServiceUploadedFileInfo, string>(f => f.FileKey), tempDeploymentDirName);
       foreach (ExtensionAttachmentStorageInfo deletedAttachment in storageChangedResponse.DeletedAttachments)
         uploadedFileBundleToDelete.RemoveStoredFileByKey(deletedAttachment.FileName);
       if (uploadedAttachments.Count<RemoteExtensionServiceUploadedFileInfo>() != storageChangedResponse.DeletedAttachments.Count)
-        ExtensionService._logger.Error((object) string.Format("Intended to delete {0} files on remote extension service but received confirmation for {1} files.", (object) uploadedAttachments.Count<RemoteExtensionServiceUploadedFileInfo>(), (object) storageChangedResponse.DeletedAttachments.Count));
-      ExtensionService._logger.Info((object) "Deleting files on remote extension service completed.");
+        ExtensionService._logger.Error(string.Format("Intended to delete {0} files on remote extension service but received confirmation for {1} files.", uploadedAttachments.Count<RemoteExtensionServiceUploadedFileInfo>(), storageChangedResponse.DeletedAttachments.Count));
+      ExtensionService._logger.Info("Deleting files on remote extension service completed.");
     }
 
     private string ZipDirectoryProductAndEncodeBase64(DirectoryProduct directoryProduct)
@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     private string GetFileProductRelativePath(FileProduct file, DirectoryProduct parentDirectory)
     {
       if (file == null)
-        return (string) null;
+        return null;
       string relativeFilePath = file.Name;
       for (DirectoryProduct thisDirProduct = file.ParentDirectoryProduct; thisDirProduct != null && thisDirProduct != parentDirectory; thisDirProduct = thisDirProduct.ParentDirectoryProduct)
         relativeFilePath = Path.Combine(thisDirProduct.Name, relativeFilePath);
@@ -323,9 +323,9 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       ICollection<JsonSchemaProperty> schemaProperties,
       RemoteExtensionServiceUploadedFileBundle uploadedFilesOnRemoteService = null)
     {
-      string schemaValues = (string) null;
+      string schemaValues = null;
       if (schemaProperties.Any<JsonSchemaProperty>())
-        schemaValues = JsonSchemaServiceFactory.CreateJsonSchemaJsonSerializerWithCamelCaseFilter(session, uploadedFilesOnRemoteService).Serialize(contextElement, (IEnumerable<JsonSchemaProperty>) schemaProperties);
+        schemaValues = JsonSchemaServiceFactory.CreateJsonSchemaJsonSerializerWithCamelCaseFilter(session, uploadedFilesOnRemoteService).Serialize(contextElement, schemaProperties);
       return schemaValues;
     }
 
@@ -335,15 +335,15 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
       Extension extension,
       ExtensionExecutionDialogData executionDialogData)
     {
-      ViewDataCollection<ExtensionParameterViewData> dataCollection = ViewDataServiceFactory.QueryViewDataCollection<ExtensionParameterViewData>(session, (IEnumerable) extension.ExtensionParameters);
+      ViewDataCollection<ExtensionParameterViewData> dataCollection = ViewDataServiceFactory.QueryViewDataCollection<ExtensionParameterViewData>(session, extension.ExtensionParameters);
       ICollection<ExtensionParameterViewData> parametersForSerialization;
       if (executionDialogData != null)
       {
-        parametersForSerialization = (ICollection<ExtensionParameterViewData>) this.MergeExtensionParameters(this.PrepareExtensionExecutionParamsForSerialization(executionDialogData.ExtensionParameters), dataCollection);
+        parametersForSerialization = this.MergeExtensionParameters(this.PrepareExtensionExecutionParamsForSerialization(executionDialogData.ExtensionParameters), dataCollection);
       }
       else
       {
-        parametersForSerialization = (ICollection<ExtensionParameterViewData>) dataCollection.Items;
+        parametersForSerialization = dataCollection.Items;
       }
       return ExtensionParameterService.SerializeParameters(session, contextEntity, parametersForSerialization);
     }
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     private ViewDataCollection<ExtensionParameterViewData> PrepareExtensionExecutionParamsForSerialization(
       ViewDataCollection<ExtensionExecutionParameterViewData> executionParams)
     {
-      return new ViewDataCollection<ExtensionParameterViewData>(executionParams.Items.Where<ExtensionExecutionParameterViewData>((Func<ExtensionExecutionParameterViewData, bool>) (param =>
+      return new ViewDataCollection<ExtensionParameterViewData>(executionParams.Items.Where<ExtensionExecutionParameterViewData>(param =>
       {
         switch (param.Type)
         {
@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
           default:
             return true;
         }
-      })).Select<ExtensionExecutionParameterViewData, ExtensionParameterViewData>((Func<ExtensionExecutionParameterViewData, ExtensionParameterViewData>) (param => new ExtensionParameterViewData()
+      }).Select<ExtensionExecutionParameterViewData, ExtensionParameterViewData>(param => new ExtensionParameterViewData()
       {
         Name = param.Name,
         SemanticName = param.SemanticName,
@@ -375,18 +375,18 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
         ValueAsString = param.ValueAsString,
         IsBuiltIn = param.IsBuiltIn,
         IsRequired = param.IsRequired
-      })).ToList<ExtensionParameterViewData>());
+      }).ToList<ExtensionParameterViewData>());
     }
 
     private List<ExtensionParameterViewData> MergeExtensionParameters(
       params ViewDataCollection<ExtensionParameterViewData>[] parameterCollections)
     {
       List<ExtensionParameterViewData> source = new List<ExtensionParameterViewData>();
-      foreach (ViewDataCollection<ExtensionParameterViewData> parameterCollection in ((IEnumerable<ViewDataCollection<ExtensionParameterViewData>>) parameterCollections).Where<ViewDataCollection<ExtensionParameterViewData>>((Func<ViewDataCollection<ExtensionParameterViewData>, bool>) (c => c != null)))
+      foreach (ViewDataCollection<ExtensionParameterViewData> parameterCollection in parameterCollections.Where<ViewDataCollection<ExtensionParameterViewData>>(c => c != null))
       {
         foreach (ExtensionParameterViewData parameter in parameterCollection.Items)
         {
-          if (!source.Any<ExtensionParameterViewData>((Func<ExtensionParameterViewData, bool>) (addedParam => addedParam.Name == parameter.Name)))
+          if (!source.Any<ExtensionParameterViewData>(addedParam => addedParam.Name == parameter.Name))
             source.Add(parameter);
         }
       }
@@ -402,15 +402,15 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices
     {
       IExtensionExecutionResultProcessor[] extensionExecutionResultProcessorArray = new IExtensionExecutionResultProcessor[4]
       {
-        (IExtensionExecutionResultProcessor) new MessageResultProcessor(),
-        (IExtensionExecutionResultProcessor) new ActionResultProcessor(),
-        (IExtensionExecutionResultProcessor) new ActionCollectionResultProcessor(),
-        (IExtensionExecutionResultProcessor) new EntityResultProcessor()
+        new MessageResultProcessor(),
+        new ActionResultProcessor(),
+        new ActionCollectionResultProcessor(),
+        new EntityResultProcessor()
       };
       if (!extensionExecutionResult.HasValue())
-        return (ViewData) null;
-      IExtensionExecutionResultProcessor executionResultProcessor = ((IEnumerable<IExtensionExecutionResultProcessor>) extensionExecutionResultProcessorArray).FirstOrDefault<IExtensionExecutionResultProcessor>((Func<IExtensionExecutionResultProcessor, bool>) (p => p.CanProcess(extension, extensionExecutionResult)));
-      return executionResultProcessor == null ? (ViewData) new ResultViewData()
+        return null;
+      IExtensionExecutionResultProcessor executionResultProcessor = extensionExecutionResultProcessorArray.FirstOrDefault<IExtensionExecutionResultProcessor>(p => p.CanProcess(extension, extensionExecutionResult));
+      return executionResultProcessor == null ? new ResultViewData()
       {
         StringResult = extensionExecutionResult.AsRaw()
       } : executionResultProcessor.ProcessResult(session, contextEntity, extension, extensionExecutionResult, remoteService);

@@ -459,7 +459,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 			_logger.DebugFormat("Exporting requirement {0}.", requirement.Name);
 
 			string azureWorkItemId =
-				((IElement)requirement.Instance).GetPropertyValueAsString("AzureWorkItemId", project);
+				requirement.Instance.GetPropertyValueAsString("AzureWorkItemId", project);
 			_logger.DebugFormat("Requirement {0}: Azure WorkItemId {1}.", requirement.Name, azureWorkItemId);
 
 			// Recorded before the lookup, so a requirement whose work item no longer exists still
@@ -659,7 +659,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 					return null;
 				}
 
-				((IElement)attachRship.Instance).SetPropertyValueAsString(session,
+				attachRship.Instance.SetPropertyValueAsString(session,
 					"AzureId", attachment.Id, project);
 			}
 
@@ -1113,7 +1113,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.AzureDevOp
 				// and saved.
 				var requirementForSynchronisation = EntityService.QueryEntity<Requirement>(session, requirement.Id);
 
-				((IElement)requirementForSynchronisation.Instance).SetPropertyValueAsString(session, "AzureWorkItemId",
+				requirementForSynchronisation.Instance.SetPropertyValueAsString(session, "AzureWorkItemId",
 					workItem.Id.ToString(), project);
 
 				session.SaveOrUpdate(requirementForSynchronisation);

@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiServices.ExtensionR
 
                 // Each entity yields one message, and empty or null messages count as passing.
                 var postDeserializationValidationErrorMessages = modifiedOrCreatedEntityIds
-                    .Select(id => (object)EntityService.QueryEntity(session, id))
+                    .Select(id => EntityService.QueryEntity(session, id))
                     .Select(entity => PostDeserializationValidationService.Validate(session, entity))
                     .Where(msg => !string.IsNullOrEmpty(msg)).ToList();
                 if (postDeserializationValidationErrorMessages.Any())
