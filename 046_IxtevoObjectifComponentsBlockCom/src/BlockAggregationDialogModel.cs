@@ -290,15 +290,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (EntityId != (EntityId) null)
+      if (EntityId != null)
         yield return EntityId;
-      if (ContainerId != (EntityId) null)
+      if (ContainerId != null)
         yield return ContainerId;
-      if (PartId != (EntityId) null)
+      if (PartId != null)
         yield return PartId;
-      if (ContainerBlockId != (EntityId) null)
+      if (ContainerBlockId != null)
         yield return ContainerBlockId;
-      if (PartBlockId != (EntityId) null)
+      if (PartBlockId != null)
         yield return PartBlockId;
     }
 
@@ -347,8 +347,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         // a set id becoming null also notifies.
         EntityId entityId = _containerId;
         _containerId = value;
-        if (entityId == (EntityId) null && _containerId != (EntityId) null ||
-            entityId != (EntityId) null && !entityId.EqualsIgnoreVersion(_containerId))
+        if (entityId == null && _containerId != null ||
+            entityId != null && !entityId.EqualsIgnoreVersion(_containerId))
           FirePropertyChanged(nameof (ContainerId));
       }
     }
@@ -360,8 +360,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       {
         EntityId entityId = _partId;
         _partId = value;
-        if (entityId == (EntityId) null && _partId != (EntityId) null ||
-            entityId != (EntityId) null && !entityId.EqualsIgnoreVersion(_partId))
+        if (entityId == null && _partId != null ||
+            entityId != null && !entityId.EqualsIgnoreVersion(_partId))
           FirePropertyChanged(nameof (PartId));
       }
     }
@@ -446,8 +446,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       {
         EntityId entityId = _containerBlockId;
         _containerBlockId = value;
-        if (entityId == (EntityId) null && _containerBlockId != (EntityId) null ||
-            entityId != (EntityId) null && !entityId.EqualsIgnoreVersion(_containerBlockId))
+        if (entityId == null && _containerBlockId != null ||
+            entityId != null && !entityId.EqualsIgnoreVersion(_containerBlockId))
           FirePropertyChanged(nameof (ContainerBlockId));
       }
     }
@@ -459,8 +459,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       {
         EntityId entityId = _partBlockId;
         _partBlockId = value;
-        if (entityId == (EntityId) null && _partBlockId != (EntityId) null ||
-            entityId != (EntityId) null && !entityId.EqualsIgnoreVersion(_partBlockId))
+        if (entityId == null && _partBlockId != null ||
+            entityId != null && !entityId.EqualsIgnoreVersion(_partBlockId))
           FirePropertyChanged(nameof (PartBlockId));
       }
     }

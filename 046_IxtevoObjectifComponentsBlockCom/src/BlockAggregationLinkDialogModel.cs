@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (EntityId != (EntityId) null)
+      if (EntityId != null)
         yield return EntityId;
     }
   }

@@ -135,8 +135,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         // Ids that differ only in version count as unchanged and raise no notice. Going from a set
         // id to null still notifies, because the right-hand test passes null to
         // EqualsIgnoreVersion.
-        if (entityId == (EntityId) null && _containerId != (EntityId) null ||
-            entityId != (EntityId) null && !entityId.EqualsIgnoreVersion(_containerId))
+        if (entityId == null && _containerId != null ||
+            entityId != null && !entityId.EqualsIgnoreVersion(_containerId))
           FirePropertyChanged(nameof (ContainerId));
       }
     }
@@ -149,8 +149,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         EntityId entityId = _partId;
         _partId = value;
         Validate();
-        if (entityId == (EntityId) null && _partId != (EntityId) null ||
-            entityId != (EntityId) null && !entityId.EqualsIgnoreVersion(_partId))
+        if (entityId == null && _partId != null ||
+            entityId != null && !entityId.EqualsIgnoreVersion(_partId))
           FirePropertyChanged(nameof (PartId));
       }
     }
@@ -163,8 +163,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         EntityId entityId = _stereoTypeId;
         _stereoTypeId = value;
         Validate();
-        if (entityId == (EntityId) null && _stereoTypeId != (EntityId) null ||
-            entityId != (EntityId) null && !entityId.EqualsIgnoreVersion(_stereoTypeId))
+        if (entityId == null && _stereoTypeId != null ||
+            entityId != null && !entityId.EqualsIgnoreVersion(_stereoTypeId))
           FirePropertyChanged(nameof (StereoTypeId));
       }
     }
@@ -291,13 +291,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (EntityId != (EntityId) null)
+      if (EntityId != null)
         yield return EntityId;
-      if (ContainerId != (EntityId) null)
+      if (ContainerId != null)
         yield return ContainerId;
-      if (PartId != (EntityId) null)
+      if (PartId != null)
         yield return PartId;
-      if (StereoTypeId != (EntityId) null)
+      if (StereoTypeId != null)
         yield return StereoTypeId;
     }
 

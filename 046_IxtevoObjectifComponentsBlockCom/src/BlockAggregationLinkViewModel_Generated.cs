@@ -23,23 +23,23 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         private bool _isEdgeLabelVisible = false;
         private bool _isSourceLabelVisible = false;
         private bool _isTargetLabelVisible = false;
-        private string _waypointsAsString = ((string)(null));
-        private double _edgeLabelX = ((double)(default(double)));
-        private double _edgeLabelY = ((double)(default(double)));
-        private double _sourceLabelX = ((double)(default(double)));
-        private double _sourceLabelY = ((double)(default(double)));
-        private double _targetLabelX = ((double)(default(double)));
-        private double _targetLabelY = ((double)(default(double)));
+        private string _waypointsAsString = null;
+        private double _edgeLabelX = default(double);
+        private double _edgeLabelY = default(double);
+        private double _sourceLabelX = default(double);
+        private double _sourceLabelY = default(double);
+        private double _targetLabelX = default(double);
+        private double _targetLabelY = default(double);
         private Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind _sourceLabelAnchor;
         private Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind _targetLabelAnchor;
         private Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind _edgeLabelAnchor;
         private Ixtevo.RiaFramework.RiaDiagramEnums.EdgeJoinKind _currentEdgeJoinKind;
-        private Ixtevo.RiaFramework.RiaViewData.EntityId _targetNodeId = ((Ixtevo.RiaFramework.RiaViewData.EntityId)(null));
-        private Ixtevo.RiaFramework.RiaViewData.EntityId _sourceNodeId = ((Ixtevo.RiaFramework.RiaViewData.EntityId)(null));
-        private string _stereoTypeName = ((string)(null));
-        private Ixtevo.RiaFramework.RiaViewData.EntityId _stereoTypeId = ((Ixtevo.RiaFramework.RiaViewData.EntityId)(null));
-        private string _sourceNodeIntermediaryId = ((string)(null));
-        private string _targetNodeIntermediaryId = ((string)(null));
+        private Ixtevo.RiaFramework.RiaViewData.EntityId _targetNodeId = null;
+        private Ixtevo.RiaFramework.RiaViewData.EntityId _sourceNodeId = null;
+        private string _stereoTypeName = null;
+        private Ixtevo.RiaFramework.RiaViewData.EntityId _stereoTypeId = null;
+        private string _sourceNodeIntermediaryId = null;
+        private string _targetNodeIntermediaryId = null;
         /// <summary>
         /// Exposes BlockAggregation through the base type's SemanticElement slot, so both names
         /// always read and write the same field.
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         {
             get
             {
-                return (Ixtevo.RiaFramework.RiaViewModel.ViewModel)this.BlockAggregation;
+                return BlockAggregation;
             }
             // The value is cast, so assigning any ViewModel that is not a
             // BlockAggregationLinkSemanticViewModel throws InvalidCastException. A null value
@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                 }
             }
         }
-        private Ixtevo.RiaFramework.RiaViewData.EntityId _semanticElementId = ((Ixtevo.RiaFramework.RiaViewData.EntityId)(null));
+        private Ixtevo.RiaFramework.RiaViewData.EntityId _semanticElementId = null;
         
         /// <summary>
         /// Only CopyFromViewData can set this. It notifies by the same version-blind rule as the
@@ -1002,8 +1002,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     public class StandardPortNodeStandardPortViewModel : Ixtevo.RiaFramework.RiaViewModel.ValidatingViewModel
     {
         #region Generated
-        private string _name = ((string)(null));
-        private string _stereoTypeName = ((string)(null));
+        private string _name = null;
+        private string _stereoTypeName = null;
         /// <summary>
         /// Ignores an equal value. Otherwise it validates, then notifies.
         /// </summary>
@@ -1044,7 +1044,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                 }
             }
         }
-        private Ixtevo.RiaFramework.RiaViewData.EntityId _stereoTypeId = ((Ixtevo.RiaFramework.RiaViewData.EntityId)(null));
+        private Ixtevo.RiaFramework.RiaViewData.EntityId _stereoTypeId = null;
         
         /// <summary>
         /// Always stores the new id. It notifies only on a null change or when the ids differ apart

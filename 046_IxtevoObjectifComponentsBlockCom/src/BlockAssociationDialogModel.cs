@@ -440,7 +440,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
          blockAssociationDialogData.SecondEndIsNavigable = this.SecondEndIsNavigable;
          blockAssociationDialogData.Name = this.Name;
          blockAssociationDialogData.Description = this.Description;
-         ((BlockAssociationDialogData)viewData).Element = this.Element != null ? ((ElementViewModel) this.Element).GetViewData<ElementViewData>() : null;
+         ((BlockAssociationDialogData)viewData).Element = this.Element != null ? Element.GetViewData<ElementViewData>() : null;
          blockAssociationDialogData.TabPositionSettings = this.TabPositionSettings;
       }
 

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
       protected override void CopyToViewData(ViewData viewData)
       {
-         ((BlockAssociationLinkDialogData)viewData).SemanticElement = this.SemanticElement != null ? ((BlockAssociationDialogModel) this.SemanticElement).GetViewData<BlockAssociationDialogData>() : null;
+         ((BlockAssociationLinkDialogData)viewData).SemanticElement = this.SemanticElement != null ? SemanticElement.GetViewData<BlockAssociationDialogData>() : null;
       }
 
       protected override IEnumerable<EntityId> GetObservedEntityIds()

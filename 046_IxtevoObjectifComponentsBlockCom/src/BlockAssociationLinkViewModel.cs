@@ -766,26 +766,26 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		// Values go through the public setters, so each one that actually changes runs Validate
 		// and raises its own change notification. A full load can therefore raise many events in
 		// this order.
-		this.IsEdgeLabelVisible = ((bool)(viewDataTyped.IsEdgeLabelVisible));
-		this.IsSourceLabelVisible = ((bool)(viewDataTyped.IsSourceLabelVisible));
-		this.IsTargetLabelVisible = ((bool)(viewDataTyped.IsTargetLabelVisible));
-		this.WaypointsAsString = ((string)(viewDataTyped.WaypointsAsString));
+		this.IsEdgeLabelVisible = viewDataTyped.IsEdgeLabelVisible;
+		this.IsSourceLabelVisible = viewDataTyped.IsSourceLabelVisible;
+		this.IsTargetLabelVisible = viewDataTyped.IsTargetLabelVisible;
+		this.WaypointsAsString = viewDataTyped.WaypointsAsString;
 		this.EdgeLabelX = ((double)(viewDataTyped.EdgeLabelX));
 		this.EdgeLabelY = ((double)(viewDataTyped.EdgeLabelY));
 		this.SourceLabelX = ((double)(viewDataTyped.SourceLabelX));
 		this.SourceLabelY = ((double)(viewDataTyped.SourceLabelY));
 		this.TargetLabelX = ((double)(viewDataTyped.TargetLabelX));
 		this.TargetLabelY = ((double)(viewDataTyped.TargetLabelY));
-		this.SourceLabelAnchor = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind)(viewDataTyped.SourceLabelAnchor));
-		this.TargetLabelAnchor = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind)(viewDataTyped.TargetLabelAnchor));
-		this.EdgeLabelAnchor = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind)(viewDataTyped.EdgeLabelAnchor));
-		this.CurrentEdgeJoinKind = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.EdgeJoinKind)(viewDataTyped.CurrentEdgeJoinKind));
-		this.StereoTypeName = ((string)(viewDataTyped.StereoTypeName));
-		this.StereoTypeId = ((global::Ixtevo.RiaFramework.RiaViewData.EntityId)(viewDataTyped.StereoTypeId));
-		this.SourceNodeId = ((global::Ixtevo.RiaFramework.RiaViewData.EntityId)(viewDataTyped.SourceNodeId));
-		this.TargetNodeId = ((global::Ixtevo.RiaFramework.RiaViewData.EntityId)(viewDataTyped.TargetNodeId));
-		this.SourceNodeIntermediaryId = ((string)(viewDataTyped.SourceNodeIntermediaryId));
-		this.TargetNodeIntermediaryId = ((string)(viewDataTyped.TargetNodeIntermediaryId));
+		this.SourceLabelAnchor = viewDataTyped.SourceLabelAnchor;
+		this.TargetLabelAnchor = viewDataTyped.TargetLabelAnchor;
+		this.EdgeLabelAnchor = viewDataTyped.EdgeLabelAnchor;
+		this.CurrentEdgeJoinKind = viewDataTyped.CurrentEdgeJoinKind;
+		this.StereoTypeName = viewDataTyped.StereoTypeName;
+		this.StereoTypeId = viewDataTyped.StereoTypeId;
+		this.SourceNodeId = viewDataTyped.SourceNodeId;
+		this.TargetNodeId = viewDataTyped.TargetNodeId;
+		this.SourceNodeIntermediaryId = viewDataTyped.SourceNodeIntermediaryId;
+		this.TargetNodeIntermediaryId = viewDataTyped.TargetNodeIntermediaryId;
 		// A null child in the data clears the matching child here. Otherwise
 		// ViewModelFactory.GetOrCreate supplies the child view model with this link as the parent
 		// argument. The setters then set the parent again and notify.
@@ -805,28 +805,28 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 	{
 		global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.BlockAssociationLinkViewData viewDataTyped = default(global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.BlockAssociationLinkViewData);
 		viewDataTyped = ((global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.BlockAssociationLinkViewData)(viewData));
-		viewDataTyped.IsEdgeLabelVisible = ((bool)(this.IsEdgeLabelVisible));
-		viewDataTyped.IsSourceLabelVisible = ((bool)(this.IsSourceLabelVisible));
-		viewDataTyped.IsTargetLabelVisible = ((bool)(this.IsTargetLabelVisible));
-		viewDataTyped.WaypointsAsString = ((string)(this.WaypointsAsString));
+		viewDataTyped.IsEdgeLabelVisible = this.IsEdgeLabelVisible;
+		viewDataTyped.IsSourceLabelVisible = this.IsSourceLabelVisible;
+		viewDataTyped.IsTargetLabelVisible = this.IsTargetLabelVisible;
+		viewDataTyped.WaypointsAsString = this.WaypointsAsString;
 		viewDataTyped.EdgeLabelX = ((double)(this.EdgeLabelX));
 		viewDataTyped.EdgeLabelY = ((double)(this.EdgeLabelY));
 		viewDataTyped.SourceLabelX = ((double)(this.SourceLabelX));
 		viewDataTyped.SourceLabelY = ((double)(this.SourceLabelY));
 		viewDataTyped.TargetLabelX = ((double)(this.TargetLabelX));
 		viewDataTyped.TargetLabelY = ((double)(this.TargetLabelY));
-		viewDataTyped.SourceLabelAnchor = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind)(this.SourceLabelAnchor));
-		viewDataTyped.TargetLabelAnchor = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind)(this.TargetLabelAnchor));
-		viewDataTyped.EdgeLabelAnchor = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.LabelAnchorKind)(this.EdgeLabelAnchor));
-		viewDataTyped.CurrentEdgeJoinKind = ((global::Ixtevo.RiaFramework.RiaDiagramEnums.EdgeJoinKind)(this.CurrentEdgeJoinKind));
-		viewDataTyped.StereoTypeId = ((global::Ixtevo.RiaFramework.RiaViewData.EntityId)(this.StereoTypeId));
-		viewDataTyped.SourceNodeId = ((global::Ixtevo.RiaFramework.RiaViewData.EntityId)(this.SourceNodeId));
-		viewDataTyped.TargetNodeId = ((global::Ixtevo.RiaFramework.RiaViewData.EntityId)(this.TargetNodeId));
+		viewDataTyped.SourceLabelAnchor = this.SourceLabelAnchor;
+		viewDataTyped.TargetLabelAnchor = this.TargetLabelAnchor;
+		viewDataTyped.EdgeLabelAnchor = this.EdgeLabelAnchor;
+		viewDataTyped.CurrentEdgeJoinKind = this.CurrentEdgeJoinKind;
+		viewDataTyped.StereoTypeId = this.StereoTypeId;
+		viewDataTyped.SourceNodeId = this.SourceNodeId;
+		viewDataTyped.TargetNodeId = this.TargetNodeId;
 		// The semantic child is written back as its own view data, obtained through GetViewData. A
 		// null child writes null.
 		viewDataTyped.BlockAssociation = ((this.BlockAssociation == null) ? null : this.BlockAssociation.GetViewData<global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.BlockAssociationLinkSemanticViewData>());
-		viewDataTyped.SourceNodeIntermediaryId = ((string)(this.SourceNodeIntermediaryId));
-		viewDataTyped.TargetNodeIntermediaryId = ((string)(this.TargetNodeIntermediaryId));
+		viewDataTyped.SourceNodeIntermediaryId = this.SourceNodeIntermediaryId;
+		viewDataTyped.TargetNodeIntermediaryId = this.TargetNodeIntermediaryId;
 	}
 
 	/// <summary>

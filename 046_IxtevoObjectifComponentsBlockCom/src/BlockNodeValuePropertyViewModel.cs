@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         this._blockValueTypeId = value;
         // The id counts as unchanged when both ids are null, or when the old id is not null and
         // matches the new one ignoring version; only real changes raise an event.
-        if ((!(blockValueTypeId == (EntityId) null) || !(this._blockValueTypeId != (EntityId) null)) && (blockValueTypeId == (EntityId) null || blockValueTypeId.EqualsIgnoreVersion(this._blockValueTypeId)))
+        if ((!(blockValueTypeId == null) || !(this._blockValueTypeId != null)) && (blockValueTypeId == null || blockValueTypeId.EqualsIgnoreVersion(this._blockValueTypeId)))
           return;
         this.FirePropertyChanged("BlockValueTypeId");
       }
@@ -106,11 +106,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (this.BlockValueTypeId != (EntityId) null)
+      if (this.BlockValueTypeId != null)
         yield return this.BlockValueTypeId;
-      if (this.StereoTypeId != (EntityId) null)
+      if (this.StereoTypeId != null)
         yield return this.StereoTypeId;
     }
 
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         // Same change rule as BlockValueTypeId: a version-only difference raises no event.
         EntityId stereoTypeId = this._stereoTypeId;
         this._stereoTypeId = value;
-        if ((!(stereoTypeId == (EntityId) null) || !(this._stereoTypeId != (EntityId) null)) && (stereoTypeId == (EntityId) null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
+        if ((!(stereoTypeId == null) || !(this._stereoTypeId != null)) && (stereoTypeId == null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
           return;
         this.FirePropertyChanged("StereoTypeId");
       }

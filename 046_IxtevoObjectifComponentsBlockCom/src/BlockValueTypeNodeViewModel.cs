@@ -499,7 +499,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       // child.
       blockValueTypeNodeViewData.ValueType =
       (ValueType != null)
-      ? ((BlockValueTypeNodeBlockValueTypeViewModel)ValueType).
+      ? ValueType.
           GetViewData<BlockValueTypeNodeBlockValueTypeViewData>()
       : null;
       blockValueTypeNodeViewData.IntermediaryId = IntermediaryId;

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         // No event fires when both ids are null, or when the old id is not null and
         // EqualsIgnoreVersion matches the new one; a different version of the same entity counts
         // as unchanged.
-        if ((!(stereoTypeId == (EntityId) null) || !(this._stereoTypeId != (EntityId) null)) && (stereoTypeId == (EntityId) null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
+        if ((!(stereoTypeId == null) || !(this._stereoTypeId != null)) && (stereoTypeId == null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
           return;
         this.FirePropertyChanged("StereoTypeId");
       }
@@ -110,22 +110,22 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateName()
     {
-      string localize = (string) null;
+      string localize = null;
       // Only null or empty names fail; a name of spaces passes, unlike the type name check, which
       // uses IsNullOrWhiteSpace.
       if (string.IsNullOrEmpty(this._name))
-        localize = (string) LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+        localize = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
       this.SetValidationError("Name", localize);
     }
 
     private void ValidateStereoTypeName()
     {
-      this.SetValidationError("StereoTypeName", (string) null);
+      this.SetValidationError("StereoTypeName", null);
     }
 
     private void ValidateStereoTypeId()
     {
-      this.SetValidationError("StereoTypeId", (string) null);
+      this.SetValidationError("StereoTypeId", null);
     }
 
     protected override void CopyFromViewData(ViewData viewData)
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       this.TabPositionSettings = valueTypePropertyDialogData.TabPositionSettings;
       // The factory gets this model as parent; a null element stays null and leaves the Element
       // error set.
-      this.Element = valueTypePropertyDialogData.Element != null ? ViewModelFactory.GetOrCreate<ElementViewModel>((ViewModel) this, (ViewData) valueTypePropertyDialogData.Element) : (ElementViewModel) null;
+      this.Element = valueTypePropertyDialogData.Element != null ? ViewModelFactory.GetOrCreate<ElementViewModel>(this, valueTypePropertyDialogData.Element) : null;
     }
 
     protected override void CopyToViewData(ViewData viewData)
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       valueTypePropertyDialogData.Description = this.Description;
       // The element's own view data is written back, so edits made through the child model travel
       // with the dialog result.
-      valueTypePropertyDialogData.Element = this.Element != null ? ((ViewModel) this.Element).GetViewData<ElementViewData>() as ElementViewData : (ElementViewData) null;
+      valueTypePropertyDialogData.Element = this.Element != null ? Element.GetViewData<ElementViewData>() : null;
       valueTypePropertyDialogData.TabPositionSettings = this.TabPositionSettings;
     }
 
@@ -164,11 +164,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (this.StereoTypeId != (EntityId) null)
+      if (this.StereoTypeId != null)
         yield return this.StereoTypeId;
-      if (this.BlockValueTypeId != (EntityId) null)
+      if (this.BlockValueTypeId != null)
         yield return this.BlockValueTypeId;
     }
 
@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         EntityId blockValueTypeId = this._blockValueTypeId;
         this._blockValueTypeId = value;
         this.Validate();
-        if ((!(blockValueTypeId == (EntityId) null) || !(this._blockValueTypeId != (EntityId) null)) && (blockValueTypeId == (EntityId) null || blockValueTypeId.EqualsIgnoreVersion(this._blockValueTypeId)))
+        if ((!(blockValueTypeId == null) || !(this._blockValueTypeId != null)) && (blockValueTypeId == null || blockValueTypeId.EqualsIgnoreVersion(this._blockValueTypeId)))
           return;
         this.FirePropertyChanged("BlockValueTypeId");
       }
@@ -210,17 +210,17 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     private void ValidateBlockValueTypeId()
     {
-      string localize = (string) null;
-      if (this._blockValueTypeId == (EntityId) null)
-        localize = (string) LocalizationService.Localize("BlockValueTypePropertyDialog_Validation_TypeIsNecessary");
+      string localize = null;
+      if (this._blockValueTypeId == null)
+        localize = LocalizationService.Localize("BlockValueTypePropertyDialog_Validation_TypeIsNecessary");
       this.SetValidationError("BlockValueTypeId", localize);
     }
 
     private void ValidateBlockValueTypeName()
     {
-      string localize = (string) null;
+      string localize = null;
       if (string.IsNullOrWhiteSpace(this._blockValueTypeName))
-        localize = (string) LocalizationService.Localize("BlockValueTypePropertyDialog_Validation_TypeIsNecessary");
+        localize = LocalizationService.Localize("BlockValueTypePropertyDialog_Validation_TypeIsNecessary");
       this.SetValidationError("BlockValueTypeName", localize);
     }
 
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         // Reparenting comes before validation so the child is attached to this dialog before its
         // stereotype is checked.
         if (this._element != null)
-          this._element.SetParentViewModel((ViewModel) this);
+          this._element.SetParentViewModel(this);
         this.Validate();
         this.FirePropertyChanged("Element");
       }
@@ -258,11 +258,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateElement()
     {
-      string localize = (string) null;
+      string localize = null;
       // The stereotype is checked on the element, not on this model's own StereoTypeId, which is
       // never flagged.
-      if (this._element == null || this._element.StereoTypeId == (EntityId) null)
-        localize = (string) LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
+      if (this._element == null || this._element.StereoTypeId == null)
+        localize = LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
       this.SetValidationError("Element", localize);
     }
 
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     {
       List<ViewModel> children = base.GetChildren();
       // The element is added even when null, so callers of GetChildren may get a null entry.
-      children.Add((ViewModel) this._element);
+      children.Add(_element);
       return children;
     }
 
@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         this._element = (ElementViewModel) childViewModel;
       else
         base.AddChild(childViewModel, propertyName);
-      childViewModel.SetParentViewModel((ViewModel) this);
+      childViewModel.SetParentViewModel(this);
     }
 
     public string Description
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateDescription()
     {
-      this.SetValidationError("Description", (string) null);
+      this.SetValidationError("Description", null);
     }
 
     public string TabPositionSettings
@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateTabPositionSettings()
     {
-      this.SetValidationError("TabPositionSettings", (string) null);
+      this.SetValidationError("TabPositionSettings", null);
     }
 
     /// <summary>
@@ -347,12 +347,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateIsReadOnly()
     {
-      this.SetValidationError("IsReadOnly", (string) null);
+      this.SetValidationError("IsReadOnly", null);
     }
 
     private void ValidateProcessResultAction()
     {
-      this.SetValidationError(nameof (ProcessResultAction), (string) null);
+      this.SetValidationError(nameof (ProcessResultAction), null);
     }
   }
 }

@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                     // A null Element is allowed and gets no parent; Validate still runs.
                     if (this._element != null)
                     {
-                        ((ViewModel)this._element).SetParentViewModel(this);
+                        _element.SetParentViewModel(this);
                     }
 
                     this.Validate();
@@ -415,7 +415,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                     this._dialogSettings = value;
                     if (this._dialogSettings != null)
                     {
-                        ((ViewModel)this._dialogSettings).SetParentViewModel(this);
+                        _dialogSettings.SetParentViewModel(this);
                     }
 
                     this.Validate();

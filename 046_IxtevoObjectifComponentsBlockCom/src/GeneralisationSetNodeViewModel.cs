@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
                     this._generalisationSet = value;
                     if (this._generalisationSet != null)
                     {
-                        ((ViewModel)this._generalisationSet).SetParentViewModel(this);
+                        _generalisationSet.SetParentViewModel(this);
                     }
 
                     this.Validate();

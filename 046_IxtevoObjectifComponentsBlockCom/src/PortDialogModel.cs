@@ -221,11 +221,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 			if (localInitialization)
 			{
 				newItem = new PortFlowPropertyRshipViewModel();
-				((ViewModel)newItem).InitNew(this.EntityId, this);
+				newItem.InitNew(this.EntityId, this);
 			}
 			 else
 			{
-				newItem = ViewModelService.InitViewModel<PortFlowPropertyRshipViewModel>(this, 0, (ConversationData)null);
+				newItem = ViewModelService.InitViewModel<PortFlowPropertyRshipViewModel>(this, 0, null);
 			}
 			_childPortFlowPropertyRships.Add(this, newItem);
 			return newItem;
@@ -768,11 +768,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 			if (localInitialization)
 			{
 				newItem = new PortBlockOperationRshipViewModel();
-				((ViewModel)newItem).InitNew(this.EntityId, this);
+				newItem.InitNew(this.EntityId, this);
 			}
 			 else
 			{
-				newItem = ViewModelService.InitViewModel<PortBlockOperationRshipViewModel>(this, 0, (ConversationData)null);
+				newItem = ViewModelService.InitViewModel<PortBlockOperationRshipViewModel>(this, 0, null);
 			}
 			_childPortBlockOperationRships.Add(this, newItem);
 			return newItem;

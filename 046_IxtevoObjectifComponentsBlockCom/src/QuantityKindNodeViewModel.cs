@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             {
                _quantityKind = value;
                if (_quantityKind != null)
-                  ((ViewModel)_quantityKind).SetParentViewModel(this);
+                  _quantityKind.SetParentViewModel(this);
                
                Validate();
                FirePropertyChanged(nameof(QuantityKind));
@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
          typedViewData.X = X;
          typedViewData.Y = Y;
          typedViewData.Height = Height;
-         typedViewData.QuantityKind = (QuantityKind == null) ? (QuantityKindNodeQuantityKindViewData)null : QuantityKind.GetViewData<QuantityKindNodeQuantityKindViewData>();
+         typedViewData.QuantityKind = (QuantityKind == null) ? null : QuantityKind.GetViewData<QuantityKindNodeQuantityKindViewData>();
          typedViewData.IntermediaryId = IntermediaryId;
       }
 
@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       {
          this.QuantityKind = new QuantityKindNodeQuantityKindViewModel();
 
-         ((ViewModel)this.QuantityKind).InitNew(semanticElementOwnerId, this);
+         QuantityKind.InitNew(semanticElementOwnerId, this);
          
          AttachTmpNodeToPropertyChanged(dialogModel);
       }
@@ -397,7 +397,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       {
 
 
-         ((ViewModel)dialogModel.SemanticElement).PropertyChanged += (sender, e) => 
+         dialogModel.SemanticElement.PropertyChanged += (sender, e) => 
          {
            if (e.PropertyName == "Name")
                 {

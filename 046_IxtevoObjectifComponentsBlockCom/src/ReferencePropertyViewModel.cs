@@ -130,12 +130,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 		{
 			global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.ReferencePropertyViewData viewDataTyped = default(global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.ReferencePropertyViewData);
 			viewDataTyped = ((global::Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.ReferencePropertyViewData)(viewData));
-			this.Cardinality = ((string)(viewDataTyped.Cardinality));
-			this.Description = ((string)(viewDataTyped.Description));
-			this.StereoTypeHierarchy = ((string)(viewDataTyped.StereoTypeHierarchy));
-			this.Name = ((string)(viewDataTyped.Name));
-			this.StereoTypeName = ((string)(viewDataTyped.StereoTypeName));
-			this.StereoTypeId = ((global::Ixtevo.RiaFramework.RiaViewData.EntityId)(viewDataTyped.StereoTypeId));
+			this.Cardinality = viewDataTyped.Cardinality;
+			this.Description = viewDataTyped.Description;
+			this.StereoTypeHierarchy = viewDataTyped.StereoTypeHierarchy;
+			this.Name = viewDataTyped.Name;
+			this.StereoTypeName = viewDataTyped.StereoTypeName;
+			this.StereoTypeId = viewDataTyped.StereoTypeId;
 		}
 
 		/// <summary>

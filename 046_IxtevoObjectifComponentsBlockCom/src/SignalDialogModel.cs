@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
             string validationMessage = null;
             if (((this._element == null) 
                         || (this._element.StereoTypeId == null))) {
-                validationMessage = ((string)(LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing")));
+                validationMessage = LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
             }
             this.SetValidationError("Element", validationMessage);
         }
@@ -260,11 +260,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
         /// are no DialogSettings, so 0 means no custom size.
         /// </summary>
         public long GetCustomWidth() {
-            return (((long?)(this._dialogSettings?.Width)) ?? 0);
+            return ((this._dialogSettings?.Width) ?? 0);
         }
         
         public long GetCustomHeight() {
-            return (((long?)(this._dialogSettings?.Height)) ?? 0);
+            return ((this._dialogSettings?.Height) ?? 0);
         }
     }
 }

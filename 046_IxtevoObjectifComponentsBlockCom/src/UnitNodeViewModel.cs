@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
             {
                _unit = value;
                if (_unit != null)
-                  ((ViewModel)_unit).SetParentViewModel(this);
+                  _unit.SetParentViewModel(this);
                
                Validate();
                FirePropertyChanged(nameof(Unit));
@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
          typedViewData.X = X;
          typedViewData.Y = Y;
          typedViewData.Height = Height;
-         typedViewData.Unit = (Unit == null) ? (UnitNodeUnitViewData)null : Unit.GetViewData<UnitNodeUnitViewData>();
+         typedViewData.Unit = (Unit == null) ? null : Unit.GetViewData<UnitNodeUnitViewData>();
          typedViewData.IntermediaryId = IntermediaryId;
       }
 
@@ -381,7 +381,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       {
          this.Unit = new UnitNodeUnitViewModel();
 
-         ((ViewModel)this.Unit).InitNew(semanticElementOwnerId, this);
+         Unit.InitNew(semanticElementOwnerId, this);
          
          AttachTmpNodeToPropertyChanged(dialogModel);
       }
@@ -392,7 +392,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       /// </summary>
       public void AttachTmpNodeToPropertyChanged(UnitNodeDialogModel dialogModel)
       {
-         ((ViewModel)dialogModel.SemanticElement).PropertyChanged += (sender, e) => 
+         dialogModel.SemanticElement.PropertyChanged += (sender, e) => 
          {
            if (e.PropertyName == "Name")
                 {

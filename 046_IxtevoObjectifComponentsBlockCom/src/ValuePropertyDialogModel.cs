@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         this.Validate();
         // No event fires when both ids are null, or when the old id is not null and matches the
         // new one ignoring version, for example the same type in a later version.
-        if ((!(blockValueTypeId == (EntityId) null) || !(this._blockValueTypeId != (EntityId) null)) && (blockValueTypeId == (EntityId) null || blockValueTypeId.EqualsIgnoreVersion(this._blockValueTypeId)))
+        if ((!(blockValueTypeId == null) || !(this._blockValueTypeId != null)) && (blockValueTypeId == null || blockValueTypeId.EqualsIgnoreVersion(this._blockValueTypeId)))
           return;
         this.FirePropertyChanged("BlockValueTypeId");
       }
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         EntityId stereoTypeId = this._stereoTypeId;
         this._stereoTypeId = value;
         this.Validate();
-        if ((!(stereoTypeId == (EntityId) null) || !(this._stereoTypeId != (EntityId) null)) && (stereoTypeId == (EntityId) null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
+        if ((!(stereoTypeId == null) || !(this._stereoTypeId != null)) && (stereoTypeId == null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
           return;
         this.FirePropertyChanged("StereoTypeId");
       }
@@ -152,43 +152,43 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateDefaultValue()
     {
-      this.SetValidationError("DefaultValue", (string) null);
+      this.SetValidationError("DefaultValue", null);
     }
 
     private void ValidateName()
     {
-      string localize = (string) null;
+      string localize = null;
       // Only null or empty names fail; whitespace-only names pass.
       if (string.IsNullOrEmpty(this._name))
-        localize = (string) LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+        localize = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
       this.SetValidationError("Name", localize);
     }
 
     private void ValidateStereoTypeName()
     {
-      this.SetValidationError("StereoTypeName", (string) null);
+      this.SetValidationError("StereoTypeName", null);
     }
 
     private void ValidateBlockValueTypeId()
     {
-      string localize = (string) null;
+      string localize = null;
       // A null type id is reported even if a type name is shown; the name check reports the same
       // message under its own key.
-      if (this._blockValueTypeId == (EntityId) null)
-        localize = (string) LocalizationService.Localize("ValuePropertyDialog_Validation_TypeIsNecessary");
+      if (this._blockValueTypeId == null)
+        localize = LocalizationService.Localize("ValuePropertyDialog_Validation_TypeIsNecessary");
       this.SetValidationError("BlockValueTypeId", localize);
     }
 
     private void ValidateStereoTypeId()
     {
-      this.SetValidationError("StereoTypeId", (string) null);
+      this.SetValidationError("StereoTypeId", null);
     }
 
     private void ValidateBlockValueTypeName()
     {
-      string localize = (string) null;
+      string localize = null;
       if (string.IsNullOrWhiteSpace(this._blockValueTypeName))
-        localize = (string) LocalizationService.Localize("ValuePropertyDialog_Validation_TypeIsNecessary");
+        localize = LocalizationService.Localize("ValuePropertyDialog_Validation_TypeIsNecessary");
       this.SetValidationError("BlockValueTypeName", localize);
     }
 
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       this.Description = valuePropertyDialogData.Description;
       this.TabPositionSettings = valuePropertyDialogData.TabPositionSettings;
       // A null element in the view data leaves Element null; no error is raised for that here.
-      this.Element = valuePropertyDialogData.Element != null ? ViewModelFactory.GetOrCreate<ElementViewModel>((ViewModel) this, (ViewData) valuePropertyDialogData.Element) : (ElementViewModel) null;
+      this.Element = valuePropertyDialogData.Element != null ? ViewModelFactory.GetOrCreate<ElementViewModel>(this, valuePropertyDialogData.Element) : null;
     }
 
     protected override void CopyToViewData(ViewData viewData)
@@ -221,18 +221,18 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
       valuePropertyDialogData.BlockValueTypeId = this.BlockValueTypeId;
       valuePropertyDialogData.StereoTypeId = this.StereoTypeId;
       valuePropertyDialogData.Description = this.Description;
-      valuePropertyDialogData.Element = this.Element != null ? ((ViewModel) this.Element).GetViewData<ElementViewData>() as ElementViewData : (ElementViewData) null;
+      valuePropertyDialogData.Element = this.Element != null ? Element.GetViewData<ElementViewData>() : null;
       valuePropertyDialogData.TabPositionSettings = this.TabPositionSettings;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
       // Order here is own entity, value type, stereotype; null ids are left out.
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (this.BlockValueTypeId != (EntityId) null)
+      if (this.BlockValueTypeId != null)
         yield return this.BlockValueTypeId;
-      if (this.StereoTypeId != (EntityId) null)
+      if (this.StereoTypeId != null)
         yield return this.StereoTypeId;
     }
 
@@ -257,7 +257,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
           return;
         this._element = value;
         if (this._element != null)
-          this._element.SetParentViewModel((ViewModel) this);
+          this._element.SetParentViewModel(this);
         this.Validate();
         this.FirePropertyChanged("Element");
       }
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     private void ValidateElement()
     {
-      string empty = (string) null;
+      string empty = null;
       if (string.IsNullOrEmpty(this._name))
         empty = "Der Name ist erforderlich.";
       this.SetValidationError("Element", empty);
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     {
       List<ViewModel> children = base.GetChildren();
       // A null element is still added to the child list.
-      children.Add((ViewModel) this._element);
+      children.Add(_element);
       return children;
     }
 
@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         this._element = (ElementViewModel) childViewModel;
       else
         base.AddChild(childViewModel, propertyName);
-      childViewModel.SetParentViewModel((ViewModel) this);
+      childViewModel.SetParentViewModel(this);
     }
 
     public string Description
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateDescription()
     {
-      this.SetValidationError("Description", (string) null);
+      this.SetValidationError("Description", null);
     }
 
     public string TabPositionSettings
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateTabPositionSettings()
     {
-      this.SetValidationError("TabPositionSettings", (string) null);
+      this.SetValidationError("TabPositionSettings", null);
     }
 
     public bool IsReadOnly
@@ -353,12 +353,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 
     private void ValidateIsReadOnly()
     {
-      this.SetValidationError("IsReadOnly", (string) null);
+      this.SetValidationError("IsReadOnly", null);
     }
 
     private void ValidateProcessResultAction()
     {
-      this.SetValidationError(nameof (ProcessResultAction), (string) null);
+      this.SetValidationError(nameof (ProcessResultAction), null);
     }
   }
 }

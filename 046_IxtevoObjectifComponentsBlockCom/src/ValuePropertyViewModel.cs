@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
         this._stereoTypeId = value;
         // No event fires when both ids are null, or when the old id is not null and equals the new
         // one ignoring version.
-        if ((!(stereoTypeId == (EntityId) null) || !(this._stereoTypeId != (EntityId) null)) && (stereoTypeId == (EntityId) null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
+        if ((!(stereoTypeId == null) || !(this._stereoTypeId != null)) && (stereoTypeId == null || stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId)))
           return;
         this.FirePropertyChanged("StereoTypeId");
       }
@@ -86,9 +86,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (this.StereoTypeId != (EntityId) null)
+      if (this.StereoTypeId != null)
         yield return this.StereoTypeId;
     }
 

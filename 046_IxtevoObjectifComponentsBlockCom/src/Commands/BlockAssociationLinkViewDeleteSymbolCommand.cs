@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		{
 			// A result starting with "@" is treated as an unresolved resource key, so the English
 			// caption is used instead of showing the raw key to the user.
-			string confirmCaption = (string)LocalizationService.Localize("BlockAssociationLinkViewDeleteSymbolCommand_ConfirmCaption");
+			string confirmCaption = LocalizationService.Localize("BlockAssociationLinkViewDeleteSymbolCommand_ConfirmCaption");
 			if (confirmCaption.StartsWith("@")) confirmCaption = "Remove element";
 			return confirmCaption;
 		}
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		/// <returns>The confirmation message localized message.</returns>
 		protected override string GetConfirmQuestion(BlockAssociationLinkViewModel contextViewModel, object contextView)
 		{
-			string confirmQuestion = (string)LocalizationService.Localize("BlockAssociationLinkViewDeleteSymbolCommand_ConfirmQuestion");
+			string confirmQuestion = LocalizationService.Localize("BlockAssociationLinkViewDeleteSymbolCommand_ConfirmQuestion");
 			// The fallback keeps the {0} placeholder so the format call below works whether or not
 			// the resource was found; a localized text must also keep exactly one such
 			// placeholder.

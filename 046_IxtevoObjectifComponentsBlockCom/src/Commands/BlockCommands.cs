@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         public override void Execute(UnitDialogModel contextViewModel, object contextView) {
             // A unit edited through a diagram node is handled at node level, so the next dialog
             // also gets a new temporary node on the diagram.
-            var nodeDialogModel = (contextViewModel as UnitDialogModel).ParentViewModel as UnitNodeDialogModel;
+            var nodeDialogModel = contextViewModel.ParentViewModel as UnitNodeDialogModel;
 
             if (nodeDialogModel != null) {
                 var newNodeDialogModel = SaveNodeDialogAndInitNew(nodeDialogModel);
@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
                     return null;
                 }
 
-                return newNodeDialogModel.SemanticElement as UnitDialogModel;
+                return newNodeDialogModel.SemanticElement;
             }
             return contextViewModel.ExecuteSaveAndNewAction<UnitDialogModel, UnitViewModel>();
         }

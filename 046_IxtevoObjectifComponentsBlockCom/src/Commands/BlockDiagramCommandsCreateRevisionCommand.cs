@@ -86,10 +86,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             }
             catch (System.Exception)
             {
-                string caption = (string)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // The message key is spelled "Connot", unlike the caption key; it must match the
                 // resource key as written.
-                string message = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
             }
         }

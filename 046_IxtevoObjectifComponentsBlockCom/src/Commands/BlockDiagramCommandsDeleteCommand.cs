@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption( ViewModel contextViewModel, object contextView )
         {
-            string caption = LocalizationService.Localize( "BlockDiagramCommandsDeleteCommand_ConfirmCaption" ) as string;
+            string caption = LocalizationService.Localize( "BlockDiagramCommandsDeleteCommand_ConfirmCaption" );
             if ( caption.StartsWith( "@" ) )
             {
                 caption = "Delete Block Diagram";
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// </summary>
         protected override string GetConfirmQuestion( ViewModel contextViewModel, object contextView )
         {
-            string question = LocalizationService.Localize( "BlockDiagramCommandsDeleteCommand_ConfirmQuestion" ) as string;
+            string question = LocalizationService.Localize( "BlockDiagramCommandsDeleteCommand_ConfirmQuestion" );
             if ( question.StartsWith( "@" ) )
             {
                 question = "Are you sure you want to delete the block diagram?";

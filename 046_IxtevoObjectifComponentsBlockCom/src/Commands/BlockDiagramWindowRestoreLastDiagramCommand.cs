@@ -16,8 +16,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     /// </summary>
     public override void Execute(BlockDiagramWindowModel contextViewModel, object contextView)
     {
-      if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as string,
-                                               LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as string,
+      if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion"),
+                                               LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption"),
                                                contextViewModel))
       {
         RevisionService.RestoreLastDiagramRevision(contextViewModel);

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		{			
 			// Builds the dialog model from the bound interface id without any conversation data;
 			// no async path is used here.
-			BlockInterfaceOperationDialogModel dialogViewModel = ViewModelService.InitViewModel<BlockInterfaceOperationDialogModel>(DevianceContextEntityId, this.DialogModelQueryDepth, (ConversationData) null);
+			BlockInterfaceOperationDialogModel dialogViewModel = ViewModelService.InitViewModel<BlockInterfaceOperationDialogModel>(DevianceContextEntityId, this.DialogModelQueryDepth, null);
 			// Opens the dialog for the new operation on top of the current view.
 			ViewModelService.ViewService.ShowDialog(dialogViewModel, contextView);
 		}

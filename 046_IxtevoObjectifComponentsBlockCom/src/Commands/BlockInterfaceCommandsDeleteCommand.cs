@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
     {
-        string caption = (string)
+        string caption =
             CoreComponent.CoreViewServices.
                 LocalizationService.
                 Localize(@"BlockInterfaceCommandsDeleteCommand_ConfirmCaption");
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
     }
     protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
     {
-        string question = (string)
+        string question =
             CoreComponent.CoreViewServices.
                 LocalizationService.
                 Localize(@"BlockInterfaceCommandsDeleteCommand_ConfirmQuestion");

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A localized text that starts with "@" is treated as a missing key, and the built-in
             // English caption is used instead.
-            var caption = (string)LocalizationService.Localize("BlockOperationCommandsDeleteCommand_ConfirmCaption");
+            var caption = LocalizationService.Localize("BlockOperationCommandsDeleteCommand_ConfirmCaption");
             if (caption.StartsWith("@"))
             {
                 caption = "Delete Operation";
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // The same "@" rule applies here: the built-in English question replaces a key that
             // was not found.
-            var question = (string)LocalizationService.Localize("BlockOperationCommandsDeleteCommand_ConfirmQuestion");
+            var question = LocalizationService.Localize("BlockOperationCommandsDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete the operation?";

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		{
 			// Localize returns the key prefixed with "@" when no translation exists, and the
 			// English default is used in that case.
-			string caption = (string)LocalizationService.Localize("BlockValueTypeCommandsDeleteCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("BlockValueTypeCommandsDeleteCommand_ConfirmCaption");
 
 			if (caption.StartsWith("@"))
 				caption = "Delete element";
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		/// <returns>Specific Confirm dailog message from derive class for delete command</returns>
 		protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
 		{
-			string question = (string)LocalizationService.Localize("BlockValueTypeCommandsDeleteCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("BlockValueTypeCommandsDeleteCommand_ConfirmQuestion");
 
 			if (question.StartsWith("@"))
 				question = "Are you sure you want to delete {0}?";

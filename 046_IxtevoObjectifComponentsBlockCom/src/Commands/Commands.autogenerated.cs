@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
     protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
     {
-      string value = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ValuePropertyCommandsDeleteCommand_ConfirmCaption");
+      string value = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ValuePropertyCommandsDeleteCommand_ConfirmCaption");
       // A localized string that starts with "@" is treated as having no translation, so the
       // English caption is used in its place.
       if (value.StartsWith("@"))
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
     protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
     {
-      string value = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ValuePropertyCommandsDeleteCommand_ConfirmQuestion");
+      string value = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ValuePropertyCommandsDeleteCommand_ConfirmQuestion");
       // Same "@" rule as the caption. The fallback keeps the {0} placeholder so the string.Format
       // call below still receives a slot for the name.
       if (value.StartsWith("@"))
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
       viewModel.Init(DevianceContextEntityId, null);
       // Both parameter lists are empty because the entity id on the wrapper is the only input the
       // operation gets. executeAsync is passed through unchanged from the caller.
-      Ixtevo.RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BlockComponent.BlockServices.BlockService", "DeleteElement", (ViewModel) viewModel, Enumerable.Empty<ViewModel>(), Enumerable.Empty<ViewModel>(), executeAsync);
+      Ixtevo.RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BlockComponent.BlockServices.BlockService", "DeleteElement", viewModel, Enumerable.Empty<ViewModel>(), Enumerable.Empty<ViewModel>(), executeAsync);
     }
 
     public override bool TryGetElementName(ViewModel contextViewModel, out string elementName)

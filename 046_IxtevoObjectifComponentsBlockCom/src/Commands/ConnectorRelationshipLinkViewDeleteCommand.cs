@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A result starting with "@" is treated as a missing translation, and the English text
             // is used instead.
-            string result = (string)LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteCommand_ConfirmCaption");
             if (result.StartsWith("@"))
                 result = ("Delete element");
             return result;
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // The localized text must keep a {0} placeholder, which receives the connector
             // relationship's name.
-            string result = (string)LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteCommand_ConfirmQuestion");
             if (result.StartsWith("@"))
                 result = ("Are you sure you want to delete {0}?");
             return string.Format(result, contextViewModel.ConnectorRelationship.Name);

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A localized string that starts with "@" counts as untranslated, and the English
             // fallback is used.
-            string result = (string)LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteSymbolCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteSymbolCommand_ConfirmCaption");
             if (result.StartsWith("@"))
                 result = ("Remove element");
             return result;
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // The translation must keep {0}, which is filled with the connector relationship's
             // name.
-            string result = (string)LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteSymbolCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ConnectorRelationshipLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (result.StartsWith("@"))
                 result = ("Are you sure you want to remove {0}?");
             return string.Format(result, contextViewModel.ConnectorRelationship.Name);

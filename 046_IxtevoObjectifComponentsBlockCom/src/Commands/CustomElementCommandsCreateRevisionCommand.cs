@@ -52,10 +52,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
          }
          catch (Exception)
          {
-            string caption = (string)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+            string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
             // The key spelling differs from the caption key; it must match the resource entry
             // exactly or localization will not find it.
-            string message = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+            string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
 
             ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
          }

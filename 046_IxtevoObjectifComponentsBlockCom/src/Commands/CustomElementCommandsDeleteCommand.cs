@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		  /// </summary>
 		  protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
 		  {
-			  var locheader = (string)LocalizationService.Localize("CustomElementCommandsDeleteCommand_ConfirmCaption");
+			  var locheader = LocalizationService.Localize("CustomElementCommandsDeleteCommand_ConfirmCaption");
 			  if (locheader.StartsWith("@"))
 			  {
 				  locheader = "Delete Operation";
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		  {
 			  // The same "@" rule applies to the question, with the fallback text used when the
 			  // key is not found.
-			  var locmessage = (string)LocalizationService.Localize("CustomElementCommandsDeleteCommand_ConfirmQuestion");
+			  var locmessage = LocalizationService.Localize("CustomElementCommandsDeleteCommand_ConfirmQuestion");
 			  if (locmessage.StartsWith("@"))
 			  {
 				  locmessage = "Are you sure you want to delete the operation?";

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         }
 
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView) {
-            string confirmCaption = LocalizationService.Localize("FlowPortCommandsDeleteCommand_ConfirmCaption") as string;
+            string confirmCaption = LocalizationService.Localize("FlowPortCommandsDeleteCommand_ConfirmCaption");
 
             // A localized text starting with "@" is treated as unresolved and replaced by the
             // built-in English caption, so the dialog never shows the raw key.
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         }
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView) {
-            string confirmQuestion = LocalizationService.Localize("FlowPortCommandsDeleteCommand_ConfirmQuestion") as string;
+            string confirmQuestion = LocalizationService.Localize("FlowPortCommandsDeleteCommand_ConfirmQuestion");
 
             // Same "@" rule as the caption. The fallback keeps a {0} placeholder because
             // string.Format below always fills one argument.

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            var result = (string)LocalizationService.Localize("FlowSpecificationCommandsDeleteCommand_ConfirmCaption");
+            var result = LocalizationService.Localize("FlowSpecificationCommandsDeleteCommand_ConfirmCaption");
 
             // A leading "@" means the key has no localized text, so an English fallback is used.
             if (result.StartsWith("@"))
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var result = (string)LocalizationService.Localize("FlowSpecificationCommandsDeleteCommand_ConfirmQuestion");
+            var result = LocalizationService.Localize("FlowSpecificationCommandsDeleteCommand_ConfirmQuestion");
 
             if (result.StartsWith("@"))
             {

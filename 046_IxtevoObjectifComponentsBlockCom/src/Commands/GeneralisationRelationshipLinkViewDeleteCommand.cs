@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmCaption(GeneralisationRelationshipLinkViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("GeneralisationRelationshipLinkViewDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("GeneralisationRelationshipLinkViewDeleteCommand_ConfirmCaption");
             if (caption.StartsWith("@"))
             {
                 caption = "Delete element";
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmQuestion(GeneralisationRelationshipLinkViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("GeneralisationRelationshipLinkViewDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("GeneralisationRelationshipLinkViewDeleteCommand_ConfirmQuestion");
             // A key that has no translation is taken to come back prefixed with "@", so the
             // English question is used instead.
             if (question.StartsWith("@"))

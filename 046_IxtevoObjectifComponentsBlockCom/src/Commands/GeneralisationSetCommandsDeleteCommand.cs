@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		{
 			// A leading "@" marks a missing translation, in which case the English caption is
 			// used.
-			string caption = (string)LocalizationService.Localize("GeneralisationSetCommandsDeleteCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("GeneralisationSetCommandsDeleteCommand_ConfirmCaption");
 
 			if (caption.StartsWith("@"))
 				caption = "Delete element";
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		/// <returns>Specific Confirm dailog message from derive class for delete command</returns>
 		protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
 		{
-			string question = (string)LocalizationService.Localize("GeneralisationSetCommandsDeleteCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("GeneralisationSetCommandsDeleteCommand_ConfirmQuestion");
 
 			if (question.StartsWith("@"))
 				question = "Are you sure you want to delete {0}?";

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A result starting with "@" is taken as an unresolved resource key, and the English
             // fallback is used instead.
-            string confirmCaption = (string)LocalizationService.Localize("InternalBlockDiagramCommandsDeleteCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("InternalBlockDiagramCommandsDeleteCommand_ConfirmCaption");
             // This assumes Localize returns a non-null string; a null would throw here.
             if (confirmCaption.StartsWith("@"))
             {
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // Same unresolved-key rule as the caption: a leading "@" falls back to the built-in
             // question.
-            string confirmQuestion = (string)LocalizationService.Localize("InternalBlockDiagramCommandsDeleteCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("InternalBlockDiagramCommandsDeleteCommand_ConfirmQuestion");
             if (confirmQuestion.StartsWith("@"))
             {
                 confirmQuestion = "Are you sure you want to delete the internal block diagram?";

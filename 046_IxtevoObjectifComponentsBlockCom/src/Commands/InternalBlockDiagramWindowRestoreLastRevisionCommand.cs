@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands{
         /// caption and question keys, so changing those texts changes this prompt as well.
         /// </summary>
         public override void Execute(InternalBlockDiagramWindowModel contextViewModel, object contextView){
-            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize( "ExportDiagramRevision_ConfirmQuestion" ) as string,LocalizationService.Localize( "ExportDiagramRevision_ConfirmCaption" ) as string, contextViewModel ))
+            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize( "ExportDiagramRevision_ConfirmQuestion" ),LocalizationService.Localize( "ExportDiagramRevision_ConfirmCaption" ), contextViewModel ))
             {
                 RevisionService.RestoreLastDiagramRevision( contextViewModel );
             }

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmCaption(ItemFlowLinkViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("ItemFlowLinkViewDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("ItemFlowLinkViewDeleteCommand_ConfirmCaption");
             // A key that has no translation is taken to come back prefixed with "@", so the
             // English caption is used instead.
             if (caption.StartsWith("@"))
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmQuestion(ItemFlowLinkViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("ItemFlowLinkViewDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("ItemFlowLinkViewDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 // The English fallback keeps the {0} placeholder, so the relationship name is

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmCaption(ItemFlowLinkViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("ItemFlowLinkViewDeleteSymbolCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("ItemFlowLinkViewDeleteSymbolCommand_ConfirmCaption");
             // A key that has no translation is taken to come back prefixed with "@", so the
             // English caption is used instead.
             if (caption.StartsWith("@"))
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmQuestion(ItemFlowLinkViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("ItemFlowLinkViewDeleteSymbolCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("ItemFlowLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 // The fallback says "remove" rather than "delete" so the user can tell this apart

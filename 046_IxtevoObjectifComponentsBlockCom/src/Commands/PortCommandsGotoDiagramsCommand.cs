@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			{
 				return;
 			}
-			ViewModelService.ViewService.ShowDialog(viewModelToShow, null as object, null as ViewModel, delegate(DialogResult result)
+			ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, delegate(DialogResult result)
 			{
 				// The dialog model is released from the factory whatever the dialog result, so it
 				// is not left cached.

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         }
 
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView) {
-            string tmp = LocalizationService.Localize("QuantityKindCommandsDeleteCommand_ConfirmCaption") as string;
+            string tmp = LocalizationService.Localize("QuantityKindCommandsDeleteCommand_ConfirmCaption");
             if (tmp.StartsWith("@")) {
                 tmp = "Delete element";
             }
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         }
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView) {
-            string tmp = LocalizationService.Localize("QuantityKindCommandsDeleteCommand_ConfirmQuestion") as string;
+            string tmp = LocalizationService.Localize("QuantityKindCommandsDeleteCommand_ConfirmQuestion");
             // A localized value starting with "@" is treated as a missing key, so the English text
             // is used instead.
             if (tmp.StartsWith("@")) {

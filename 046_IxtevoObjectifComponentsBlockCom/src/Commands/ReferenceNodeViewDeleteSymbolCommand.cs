@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		/// <returns>The confirmation caption localized message.</returns>
 		protected override string GetConfirmCaption(ReferenceNodeViewModel contextViewModel, object contextView)
 		{
-			string confirmCaption = (string)LocalizationService.Localize("ReferenceNodeViewDeleteSymbolCommand_ConfirmCaption");
+			string confirmCaption = LocalizationService.Localize("ReferenceNodeViewDeleteSymbolCommand_ConfirmCaption");
 			// A result starting with "@" means the resource key was not resolved, so the English
 			// caption is used.
 			if (confirmCaption.StartsWith("@")) confirmCaption = "Remove element";
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 		/// <returns>The confirmation message localized message.</returns>
 		protected override string GetConfirmQuestion(ReferenceNodeViewModel contextViewModel, object contextView)
 		{
-			string confirmQuestion = (string)LocalizationService.Localize("ReferenceNodeViewDeleteSymbolCommand_ConfirmQuestion");
+			string confirmQuestion = LocalizationService.Localize("ReferenceNodeViewDeleteSymbolCommand_ConfirmQuestion");
 			// The fallback keeps the {0} placeholder so string.Format below always has a slot to
 			// fill.
 			if (confirmQuestion.StartsWith("@")) confirmQuestion = "Are you sure you want to remove {0}?";

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 			var nodeContext = new NodeContextInformationViewModel();
 			nodeContext.InitNew();
 			// The cast requires SemanticElementId to hold an EntityId.
-			var semanticEntityId = (EntityId)contextViewModel.SemanticElementId;
+			var semanticEntityId = contextViewModel.SemanticElementId;
 			nodeContext.SemanticElementId = semanticEntityId;
 			return nodeContext;
 		}

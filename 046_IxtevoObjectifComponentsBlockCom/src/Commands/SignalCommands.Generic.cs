@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         }
     
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView) {
-            string tmp = LocalizationService.Localize("SignalCommandsDeleteCommand_ConfirmCaption") as string;
+            string tmp = LocalizationService.Localize("SignalCommandsDeleteCommand_ConfirmCaption");
             // A localized value starting with "@" is treated as a missing key, so the English text
             // is used instead.
             if (tmp.StartsWith("@")) {
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands {
         }
     
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView) {
-            string tmp = LocalizationService.Localize("SignalCommandsDeleteCommand_ConfirmQuestion") as string;
+            string tmp = LocalizationService.Localize("SignalCommandsDeleteCommand_ConfirmQuestion");
             if (tmp.StartsWith("@")) {
                 tmp = "Are you sure you want to delete {0}?";
             }

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(SignalNodeViewModel contextViewModel, object contextView)
         {
-            string confirmCaption = (string)LocalizationService.Localize("SignalNodeViewDeleteSymbolCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("SignalNodeViewDeleteSymbolCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@"))
             {
                 confirmCaption = "Remove element";
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// </summary>
         protected override string GetConfirmQuestion(SignalNodeViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("SignalNodeViewDeleteSymbolCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("SignalNodeViewDeleteSymbolCommand_ConfirmQuestion");
             if (confirmQuestion.StartsWith("@"))
             {
                 confirmQuestion = "Are you sure you want to remove {0}?";

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A localized text starting with "@" is treated as a missing key, so a built-in
             // English text is used.
-            var caption = LocalizationService.Localize("StandardPortCommandsDeleteCommand_ConfirmCaption") as string;
+            var caption = LocalizationService.Localize("StandardPortCommandsDeleteCommand_ConfirmCaption");
 
             if (caption.StartsWith("@"))
             {
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// <returns>Question</returns>
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var question = LocalizationService.Localize("StandardPortCommandsDeleteCommand_ConfirmQuestion") as string;
+            var question = LocalizationService.Localize("StandardPortCommandsDeleteCommand_ConfirmQuestion");
 
             if (question.StartsWith("@"))
             {

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A result starting with "@" is taken as a missing localization entry, so the built-in
             // English text is shown instead.
-            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteSymbolCommand_ConfirmCaption") as string;
+            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteSymbolCommand_ConfirmCaption");
             if (result.StartsWith("@")) result = "Remove element";
             return result;
         }
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// </summary>
         protected override string GetConfirmQuestion(StandardPortRealizesLinkViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteSymbolCommand_ConfirmQuestion") as string;
+            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (result.StartsWith("@")) result = "Are you sure you want to remove the relation from diagram?";
             return result;
         }
@@ -60,13 +60,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         }
         protected override string GetConfirmCaption(StandardPortRealizesLinkViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteCommand_ConfirmCaption") as string;
+            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteCommand_ConfirmCaption");
             if (result.StartsWith("@")) result = "Delete element";
             return result;
         }
         protected override string GetConfirmQuestion(StandardPortRealizesLinkViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteCommand_ConfirmQuestion") as string;
+            string result = LocalizationService.Localize("StandardPortRealizesLinkViewDeleteCommand_ConfirmQuestion");
             if (result.StartsWith("@")) result = "Are you sure you want to delete this StandardPortRealizes relationship?";
             return result;
         }

@@ -24,13 +24,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A result starting with "@" is taken as a missing localization entry and replaced by
             // the English fallback.
-            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteSymbolCommand_ConfirmCaption") as string;
+            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteSymbolCommand_ConfirmCaption");
             if (result.StartsWith("@")) result = "Remove element";
             return result;
         }
         protected override string GetConfirmQuestion(StandardPortUsesLinkViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteSymbolCommand_ConfirmQuestion") as string;
+            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (result.StartsWith("@")) result = "Are you sure you want to remove the relation from diagram?";
             return result;
         }
@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         }
         protected override string GetConfirmCaption(StandardPortUsesLinkViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteCommand_ConfirmCaption") as string;
+            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteCommand_ConfirmCaption");
             if (result.StartsWith("@")) result = "Delete element";
             return result;
         }
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // The fallback question here speaks of removing from the diagram even though this
             // command deletes the relationship.
-            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteCommand_ConfirmQuestion") as string;
+            string result = LocalizationService.Localize("StandardPortUsesLinkViewDeleteCommand_ConfirmQuestion");
             if (result.StartsWith("@")) result = "Are you sure you want to remove this relation from diagram?";
             return result;
         }

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A localized value that starts with "@" is treated as an unresolved key, so the
             // English text is used in its place.
-            var confirmCaption = (string)LocalizationService.Localize("UnitCommandsDeleteCommand_ConfirmCaption");
+            var confirmCaption = LocalizationService.Localize("UnitCommandsDeleteCommand_ConfirmCaption");
 
             // The cast on the line above throws if Localize returns something other than a string,
             // and StartsWith throws if it returns null.
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         /// <returns>The dialog caption.</returns>
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var confirmQuestion = (string)LocalizationService.Localize("UnitCommandsDeleteCommand_ConfirmQuestion");
+            var confirmQuestion = LocalizationService.Localize("UnitCommandsDeleteCommand_ConfirmQuestion");
             if (confirmQuestion.StartsWith("@"))
             {
                 // The {0} placeholder is filled with the element name below. A localized question

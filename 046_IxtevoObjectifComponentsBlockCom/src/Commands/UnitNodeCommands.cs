@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
         {
             // A result starting with "@" means no localized text was found, so the English
             // fallback is used.
-            string result = LocalizationService.Localize("UnitNodeViewDeleteSymbolCommand_ConfirmCaption") as string;
+            string result = LocalizationService.Localize("UnitNodeViewDeleteSymbolCommand_ConfirmCaption");
             if (result.StartsWith("@")) result = "Remove element";
             return result;
         }
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
             // The question, localized or fallback, is a format string whose {0} receives the unit
             // name, e.g. "Are you sure you want to remove metre?". A localized text without {0}
             // just drops the name.
-            string result = LocalizationService.Localize("UnitNodeViewDeleteSymbolCommand_ConfirmQuestion") as string;
+            string result = LocalizationService.Localize("UnitNodeViewDeleteSymbolCommand_ConfirmQuestion");
             if (result.StartsWith("@")) result = "Are you sure you want to remove {0}?";
             return string.Format(result, contextViewModel.Unit.Name);
         }
@@ -79,14 +79,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmCaption(QuantityKindNodeViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("QuantityKindNodeViewDeleteSymbolCommand_ConfirmCaption") as string;
+            string result = LocalizationService.Localize("QuantityKindNodeViewDeleteSymbolCommand_ConfirmCaption");
             if (result.StartsWith("@")) result = "Remove element";
             return result;
         }
 
         protected override string GetConfirmQuestion(QuantityKindNodeViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("QuantityKindNodeViewDeleteSymbolCommand_ConfirmQuestion") as string;
+            string result = LocalizationService.Localize("QuantityKindNodeViewDeleteSymbolCommand_ConfirmQuestion");
             if (result.StartsWith("@")) result = "Are you sure you want to remove {0}?";
             return string.Format(result, contextViewModel.QuantityKind.Name);
         }
@@ -112,14 +112,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Commands
 
         protected override string GetConfirmCaption(BlockValueTypeNodeViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("BlockValueTypeNodeViewDeleteSymbolCommand_ConfirmCaption") as string;
+            string result = LocalizationService.Localize("BlockValueTypeNodeViewDeleteSymbolCommand_ConfirmCaption");
             if (result.StartsWith("@")) result = "Remove element";
             return result;
         }
 
         protected override string GetConfirmQuestion(BlockValueTypeNodeViewModel contextViewModel, object contextView)
         {
-            string result = LocalizationService.Localize("BlockValueTypeNodeViewDeleteSymbolCommand_ConfirmQuestion") as string;
+            string result = LocalizationService.Localize("BlockValueTypeNodeViewDeleteSymbolCommand_ConfirmQuestion");
             if (result.StartsWith("@")) result = "Are you sure you want to remove {0}?";
             return string.Format(result, contextViewModel.ValueType.Name);
         }

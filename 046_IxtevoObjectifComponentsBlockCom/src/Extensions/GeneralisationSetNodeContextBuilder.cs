@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions {
             blockNodeViewModel.Block = new BlockNodeBlockViewModel();
             // The owner block is initialised with no owner of its own and made query-only, so it
             // only shows the existing block.
-            blockNodeViewModel.Block.Init(semanticElementOwnerId, null as EntityId);
+            blockNodeViewModel.Block.Init(semanticElementOwnerId, null);
             blockNodeViewModel.Block.IsQueryOnly = true;
             // NaN coordinates leave the owner node unplaced, so layout can position it later.
             blockNodeViewModel.X = double.NaN;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions {
             partNodeViewModel.Part = new PartNodePartViewModel();
             // A part shown this way gets no owner id and is query-only, so it only displays the
             // existing part.
-            partNodeViewModel.Part.Init(semanticElementId, null as EntityId);
+            partNodeViewModel.Part.Init(semanticElementId, null);
             partNodeViewModel.Part.IsQueryOnly = true;
             // NaN coordinates leave the new node for placement to the right.
             partNodeViewModel.X = double.NaN;

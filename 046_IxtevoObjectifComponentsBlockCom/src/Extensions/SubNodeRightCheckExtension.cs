@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
                 {
                     return false;
                 }
-                id = ((ViewModel)pnvmPart).EntityId;
+                id = pnvmPart.EntityId;
                 typeId = pnvmPart.TypeId;
             }
 
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Extensions
                 {
                     return false;
                 }
-                id = ((ViewModel)rnvmReferenceProperty).EntityId;
+                id = rnvmReferenceProperty.EntityId;
                 typeId = rnvmReferenceProperty.TypeId;
             }
 

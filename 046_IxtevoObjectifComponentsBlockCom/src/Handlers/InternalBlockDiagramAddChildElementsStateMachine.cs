@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels.Handlers
             // stopped.
             var currentInsertPosition = InsertPosition;
             foreach (var entryViewModel in blocksDialog.Entries.Where(
-                cur => ((ViewModel)cur).IsSelected))
+                cur => cur.IsSelected))
             {
                 var newNode = this.TryBuildNode(diagramViewModel, entryViewModel, currentInsertPosition);
                 if (newNode != null)
