@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 			var uploadViewModel = new EntityContextViewModel();
 			uploadViewModel.Init(targetDirectoryProductId, null);
 
-			UploadService.SilentUploadFromFileSystem(uploadViewModel, new List<string>() { documentFileFullName }, true, true, false, (ImportFileProductsDialogViewModel)null, (Action<IEnumerable<ViewModel>, ConversationData>)null);
+			UploadService.SilentUploadFromFileSystem(uploadViewModel, new List<string>() { documentFileFullName }, true, true, false, null, null);
 		}
 
 		private string RemoveInvalidFileNameCharacters(string fileName)
@@ -669,7 +669,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 				variables.Add(OFFICEDOCUMENT.SHOW_BOOKMARKEDITOR       , showBookmarkEditor.ToString());
 				// If there is no localization manager or no current culture, null is stored, which
 				// is written as the unset marker.
-				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE           , LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? (string)null : LocalizationManager.Instance.CurrentCulture.Name);
+				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE           , LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? null : LocalizationManager.Instance.CurrentCulture.Name);
 
 				return OpenDocument(file, variables);
 			}
@@ -746,7 +746,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 				variables.Add(OFFICEDOCUMENT.EXISTING_QUERY_INSTANCES,  DictionaryToXml(documentContent.ExistingQueryInstances));
 				variables.Add(OFFICEDOCUMENT.EXISTING_DASHBOARD_ITEMS,  DictionaryToXml(documentContent.ExistingDashBoardItems));
 				variables.Add(OFFICEDOCUMENT.SHOW_BOOKMARKEDITOR,       showBookmarkEditor.ToString());
-				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE,           LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? (string)null : LocalizationManager.Instance.CurrentCulture.Name);
+				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE,           LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? null : LocalizationManager.Instance.CurrentCulture.Name);
 
 				return OpenDocument(originalDocumentFilePath, variables);
 			}
@@ -789,7 +789,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 				variables.Add(OFFICEDOCUMENT.EXISTING_QUERY_INSTANCES,  DictionaryToXml(documentTemplateContent.ExistingQueryInstances));
 				variables.Add(OFFICEDOCUMENT.EXISTING_DASHBOARD_ITEMS,  DictionaryToXml(documentTemplateContent.ExistingDashBoardItems));
 				variables.Add(OFFICEDOCUMENT.SHOW_BOOKMARKEDITOR,       showBookmarkEditor.ToString());
-				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE,           LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? (string)null : LocalizationManager.Instance.CurrentCulture.Name);
+				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE,           LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? null : LocalizationManager.Instance.CurrentCulture.Name);
 
 				return OpenDocument(file, variables);
 			}
@@ -829,7 +829,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 				variables.Add(OFFICEDOCUMENT.EXISTING_QUERY_INSTANCES,  DictionaryToXml(documentTemplateContent.ExistingQueryInstances));
 				variables.Add(OFFICEDOCUMENT.EXISTING_DASHBOARD_ITEMS,  DictionaryToXml(documentTemplateContent.ExistingDashBoardItems));
 				variables.Add(OFFICEDOCUMENT.SHOW_BOOKMARKEDITOR,       showBookmarkEditor.ToString());
-				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE,           LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? (string)null : LocalizationManager.Instance.CurrentCulture.Name);
+				variables.Add(OFFICEDOCUMENT.CURRENT_CULTURE,           LocalizationManager.Instance == null || LocalizationManager.Instance.CurrentCulture == null ? null : LocalizationManager.Instance.CurrentCulture.Name);
 
 				return OpenDocument(originalDocumentTemplateFilePath, variables);
 			}

@@ -268,17 +268,17 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml.Resources {
         
         public void Clear()
         {
-            ((BookmarkEditorViewModel)ContextProperty).Clear();
-            ((BookmarkEditorViewModel)ContextCollection).Clear();
+            ContextProperty.Clear();
+            ContextCollection.Clear();
             ContextCollection.CollectionName = string.Empty;
             ContextCollection.CollectionExpressionPart2 = string.Empty;
             ContextCollection.SortExpression = string.Empty;
             ContextCollection.DocumentTemplate = new KeyValuePair<string, string>(string.Empty, string.Empty);
-            ((BookmarkEditorViewModel)Query).Clear();
-            ((BookmarkEditorViewModel)DashBoard).Clear();
-            ((BookmarkEditorViewModel)HistoryTable).Clear();
-            ((BookmarkEditorViewModel)Glossary).Clear();
-            ((BookmarkEditorViewModel)DiagramGraphic).Clear();
+            Query.Clear();
+            DashBoard.Clear();
+            HistoryTable.Clear();
+            Glossary.Clear();
+            DiagramGraphic.Clear();
 
             this.cbExistingsBookmarks.SelectedIndex = -1;
             this.cbContextPropertyExpression.SelectedIndex = -1;
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml.Resources {
                         ContextCollection.DocumentTemplate = temporaryViewModel.DocumentTemplate;
                     }
                 }
-                ((BookmarkEditorViewModel)temporaryViewModel).ExampleText = ((BookmarkEditorViewModel)ContextCollection).ExampleText;
+                temporaryViewModel.ExampleText = ContextCollection.ExampleText;
                 this.tiContextCollection.IsSelected = true;
             }
             else if (viewModel is DiagramGraphicTabViewModel)
