@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
          foreach (Hashtable viewDataSqlResultRow in viewDataSqlResultRows)
          {
             // Create the OrganizationPerformanceChartProjectDataViewData.
-            OrganizationPerformanceChartProjectDataViewData viewData = new OrganizationPerformanceChartProjectDataViewData { QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? (object)customizedViewType : viewType), DataServiceKind = DataServiceKind.TreeQueryService, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint) };
+            OrganizationPerformanceChartProjectDataViewData viewData = new OrganizationPerformanceChartProjectDataViewData { QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? customizedViewType : viewType), DataServiceKind = DataServiceKind.TreeQueryService, EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint) };
             
             // ProjectKind - built-in property
             viewData.ProjectKind = (ProjectKind)viewDataSqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["ProjectKind"]];

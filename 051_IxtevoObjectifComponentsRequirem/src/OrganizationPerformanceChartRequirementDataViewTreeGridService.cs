@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             OrganizationPerformanceChartRequirementDataViewData viewData = new OrganizationPerformanceChartRequirementDataViewData();
             // The query id comes from the customized view type when there is one, otherwise from
             // the plain view type.
-            viewData.QueryId = EntityService.GetEntityId(session, ((customizedViewType != null) ? ((object)customizedViewType) : ((object)viewType)));
+            viewData.QueryId = EntityService.GetEntityId(session, ((customizedViewType != null) ? customizedViewType : viewType));
             viewData.DataServiceKind = DataServiceKind.TreeQueryService;
             // The entity id is built against the query's context revision point, so revision
             // queries identify the revision row.

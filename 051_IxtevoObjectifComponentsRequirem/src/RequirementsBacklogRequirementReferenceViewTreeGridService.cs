@@ -436,7 +436,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                                 typeof(DependsReqRship).FullName, typeof(UseCaseDerivedReqRshp).FullName);
                     // Each row comes back as a Hashtable keyed by column alias. The subtype
                     // filters below depend on the SubtypeName key holding the full type name.
-                    var dependsRelationships = ((IQuery)session.GetNHibernateSession().CreateSQLQuery(sql)).SetResultTransformer(new AliasToEntityMapResultTransformer()).List().Cast<System.Collections.Hashtable>();
+                    var dependsRelationships = session.GetNHibernateSession().CreateSQLQuery(sql).SetResultTransformer(new AliasToEntityMapResultTransformer()).List().Cast<System.Collections.Hashtable>();
                     // Variation assets are gathered per chunk into one list. They are matched to
                     // single requirements later, in GetVariationAssetIds.
                     variationAssets.AddRange(BacklogSqlQueries.GetVariationAssets(session, result));

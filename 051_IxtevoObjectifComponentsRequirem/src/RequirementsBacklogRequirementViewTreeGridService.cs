@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 RequirementsBacklogRequirementViewData viewData = new RequirementsBacklogRequirementViewData();
                 // The query id comes from the customized view type when there is one, otherwise
                 // from the plain view type.
-                viewData.QueryId = EntityService.GetEntityId(session, (Object)customizedViewType == null ? (Object)viewType : customizedViewType);
+                viewData.QueryId = EntityService.GetEntityId(session, (Object)customizedViewType == null ? viewType : customizedViewType);
                 viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so revision
                 // queries yield ids for that point.

@@ -563,7 +563,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 if (TreeQueryViewType.IsTreeQueryViewType(childViewType))
                 {
                     var customizedChildViewType = GetCustomizedChildViewFromViewComposition(viewType, customizedViewType, viewComposition);
-                    var queryService = (TreeGridServiceBase)GetTreeGridQueryService(session, viewComposition.ChildViewType);
+                    var queryService = GetTreeGridQueryService(session, viewComposition.ChildViewType);
 
                     IEnumerable<ViewData> childViewDatas = null;
                     if (childViewDatas != null)

@@ -236,15 +236,15 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // Using "as long?" turns a missing or DBNull position into null, which the
                 // coalesce then maps to 0. A row without a current state therefore gets position 0
                 // instead of failing the cast.
-                viewData.CurrentStatePosition = (long)((row[queryResult.BuiltInPropertyQueryResultAliases["CurrentStatePosition"]] as long?) ?? 0);
+                viewData.CurrentStatePosition = (row[queryResult.BuiltInPropertyQueryResultAliases["CurrentStatePosition"]] as long?) ?? 0;
                 viewData.CurrentStateName = (string)row[queryResult.BuiltInPropertyQueryResultAliases["CurrentStateName"]];
                 viewData.StereoTypeId = queryResult.GetResultEntityId(row, "StereoTypeId", "IStereoType");
                 viewData.CurrentStateId = queryResult.GetResultEntityId(row, "CurrentStateId", "IState");
                 // Same rule as the state position: a row without a rank value gets RelativeRank 0
                 // instead of throwing.
-                viewData.RelativeRank = (long)((row[queryResult.BuiltInPropertyQueryResultAliases["RelativeRank"]] as long?) ?? 0);
+                viewData.RelativeRank = (row[queryResult.BuiltInPropertyQueryResultAliases["RelativeRank"]] as long?) ?? 0;
                 viewData.ElementRankId = queryResult.GetResultEntityId(row, "ElementRankId", "ElementRank");
-                viewData.IsFixed = (bool)((row[queryResult.BuiltInPropertyQueryResultAliases["IsFixed"]] as bool?) ?? false);
+                viewData.IsFixed = (row[queryResult.BuiltInPropertyQueryResultAliases["IsFixed"]] as bool?) ?? false;
                 viewData.TimeStamp = (DateTime)row[queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]];
 
                 // These are the values of columns that are not built-in properties, kept alongside

@@ -629,7 +629,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 			if (concreteViewData.AdditionalChildRows != null)
 			{			
 				// Extension rows recurse one level shallower than this row.
-				this.LoadSubTreeForViewTypeExtensions(session, customizedViewType, viewType, (IEnumerable<ViewData>)concreteViewData.AdditionalChildRows.Items, subTreeRequest, depth - 1, filters);
+				this.LoadSubTreeForViewTypeExtensions(session, customizedViewType, viewType, concreteViewData.AdditionalChildRows.Items, subTreeRequest, depth - 1, filters);
 			}
 		}		
 

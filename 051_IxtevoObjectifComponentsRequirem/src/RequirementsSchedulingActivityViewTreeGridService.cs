@@ -367,7 +367,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             // The session info is cast twice, first to SessionInfo and then to
             // ObjectifSessionInfo. An InvalidCastException is thrown if the session holds a
             // different type.
-            var sessionInfo = (ObjectifSessionInfo)((SessionInfo)session.SessionInfo);
+            var sessionInfo = (ObjectifSessionInfo)session.SessionInfo;
             var user = session.QueryEntity<User>(sessionInfo.UserEntityId);
             // If the user cannot be found, no row gets view settings. This is a silent return, not
             // an error.

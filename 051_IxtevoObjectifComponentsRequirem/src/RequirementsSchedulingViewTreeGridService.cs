@@ -353,7 +353,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                             // consecutive positions grouped by owner.
                             foreach (var contextElement in contextActivities.OrderBy(p => p.HierarchicalOwnerId))
                             {
-                                var activity = activitiesFromQuery.FirstOrDefault(vd => vd.EntityId.Id == contextElement.Id.ToString() as string) as RequirementsSchedulingActivityViewData;
+                                var activity = activitiesFromQuery.FirstOrDefault(vd => vd.EntityId.Id == contextElement.Id.ToString()) as RequirementsSchedulingActivityViewData;
                                 if (activity == null)
                                 {
                                     // The position is still advanced for a configured activity the
@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                                 // below, so the last entry that reaches it wins. For example, an
                                 // activity listed as source at position 2 and again under a target
                                 // hierarchy at position 5 ends up as a target at 5.
-                                if (!(activitiesToBeSet.FirstOrDefault(vd => vd.EntityId.Id == contextElement.Id.ToString() as string) is
+                                if (!(activitiesToBeSet.FirstOrDefault(vd => vd.EntityId.Id == contextElement.Id.ToString()) is
                                     RequirementsSchedulingActivityViewData))
                                 {
                                     activitiesToBeSet.Add(activity);

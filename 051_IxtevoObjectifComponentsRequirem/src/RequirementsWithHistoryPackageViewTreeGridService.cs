@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             {
                 RequirementsWithHistoryPackageViewData viewData = new RequirementsWithHistoryPackageViewData
                 {
-                    QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType),
+                    QueryId = EntityService.GetEntityId(session, customizedViewType != null ? customizedViewType : viewType),
                     DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint),
 

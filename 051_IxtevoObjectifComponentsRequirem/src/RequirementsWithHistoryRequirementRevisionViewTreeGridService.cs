@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
 				var viewData = new RequirementsWithHistoryRequirementRevisionViewData();
 				// The customized view type, when present, takes precedence over the base view type
 				// for the query id.
-				viewData.QueryId = EntityService.GetEntityId(session, (object) customizedViewType ?? (object) viewType);
+				viewData.QueryId = EntityService.GetEntityId(session, (object) customizedViewType ?? viewType);
 				viewData.DataServiceKind = Ixtevo.RiaFramework.RiaViewData.DataServiceKind.TreeQueryService;
 				// The entity id is built at the query's context revision point, so rows from
 				// revision tables identify a specific revision.

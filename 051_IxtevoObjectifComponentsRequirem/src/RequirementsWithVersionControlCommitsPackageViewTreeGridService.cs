@@ -132,9 +132,9 @@ public class RequirementsWithVersionControlCommitsPackageViewTreeGridService : T
          // These casts assume the base query selected the Name, TimeStamp and StereoTypeName
          // built-in properties. A missing alias throws, and a database null in TimeStamp fails the
          // DateTime cast.
-         viewData.Name = (string)(viewDataResultRow[(object)queryResult.BuiltInPropertyQueryResultAliases["Name"]]);
-         viewData.TimeStamp = (DateTime)(viewDataResultRow[(object)queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]]);
-         viewData.StereoTypeName = (string)(viewDataResultRow[(object)queryResult.BuiltInPropertyQueryResultAliases["StereoTypeName"]]);
+         viewData.Name = (string)(viewDataResultRow[queryResult.BuiltInPropertyQueryResultAliases["Name"]]);
+         viewData.TimeStamp = (DateTime)(viewDataResultRow[queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]]);
+         viewData.StereoTypeName = (string)(viewDataResultRow[queryResult.BuiltInPropertyQueryResultAliases["StereoTypeName"]]);
          viewData.StereoTypeId = queryResult.GetResultEntityId(viewDataResultRow, "StereoTypeId", "IStereoType");
          viewData.AdditionalValues = queryResult.GetAdditionalColumnValues(viewDataResultRow);
 

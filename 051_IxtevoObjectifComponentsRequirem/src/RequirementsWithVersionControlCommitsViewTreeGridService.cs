@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 var viewData = new RequirementsWithVersionControlCommitsViewData()
                 {
                     QueryId = session.GetEntityId(customizedViewType ?? (object)viewType),
-                    Name = customizedViewType != null ? (customizedViewType as IElement).Name : String.Empty,
+                    Name = customizedViewType != null ? customizedViewType.Name : String.Empty,
                     GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
                     DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
                 // WorkloadUnit falls back to Undefined.
                 if (customizedViewType != null)
                 {
-                    viewData.StereoTypeHierarchy = (customizedViewType as IElement).StereoType.GetStereoTypeHierarchy(session);
+                    viewData.StereoTypeHierarchy = customizedViewType.StereoType.GetStereoTypeHierarchy(session);
                 } 
                 viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.ManHours;
                 #endregion
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementQueryServic
             // argument.
             if (contextElement == null)
             {
-                throw new Exception($"_MESSAGE_|TreeQueryComponent_Exceptions_CustomizedViewTypeHasNoContextElementSet|{(customizedViewType as IElement).Name}");
+                throw new Exception($"_MESSAGE_|TreeQueryComponent_Exceptions_CustomizedViewTypeHasNoContextElementSet|{customizedViewType.Name}");
             }
             List<string> ids = new List<string> { contextElement.Id.ToString() };
             var context = new TreeQueryContext { ElementIdentifiers = ids, IgnoreWhereCondition = IgnoreWhereCondition };
