@@ -624,8 +624,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
                 // Write access is checked on both the element and the target package before
                 // reparenting.
                 node.SemanticElement.AssertWriteAccessKind(session);
-                ((IElement)targetPackage).AssertWriteAccessKind(session);
-                DragDropService.SetParent(session, (IElement)targetPackage, node.SemanticElement);
+                targetPackage.AssertWriteAccessKind(session);
+                DragDropService.SetParent(session, targetPackage, node.SemanticElement);
                 movedElements.Add(node.SemanticElement);
             }
         }

@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
             foreach (InternalBlockDiagram diagram in contextBlock.InternalBlockDiagrams)
             {
                 var diagramId = EntityService.GetEntityId(session, diagram);
-                IDomainEntityWrapper diagramWrapper = EntityService.GetWrapperInstance(session, ((IDiagramElement)diagram.Instance).SubtypeName);
+                IDomainEntityWrapper diagramWrapper = EntityService.GetWrapperInstance(session, diagram.Instance.SubtypeName);
                 // If no service matches the diagram's wrapper type this is null, and the
                 // diagram is skipped.
                 IEntityViewDataService entityViewDataService = entityViewDataServices.FirstOrDefault(vds => vds.EntityType.IsAssignableFrom(diagramWrapper.GetType()));

@@ -64,8 +64,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
 		        
 		        var showNodeContextEntryViewData = new ShowNodeContextEntryViewData();
 		        showNodeContextEntryViewData.ContextElementId = EntityService.GetEntityId(session, entity);
-		        showNodeContextEntryViewData.RelationshipStereotypeName = ((IElement)clientRelationship).StereoType.Name;
-		        showNodeContextEntryViewData.RelationshipName = ((IElement)clientRelationship).Name;
+		        showNodeContextEntryViewData.RelationshipStereotypeName = clientRelationship.StereoType.Name;
+		        showNodeContextEntryViewData.RelationshipName = clientRelationship.Name;
 		        showNodeContextEntryViewData.RelationshipId = EntityService.GetEntityId(session, relationshipWrapper);
 		        showNodeContextEntryViewData.RelationshipViewDataFullName = viewDataTypeInformation[relationshipWrapper.GetType()];
 		        if (otherEntityWrapper is BlockAggregation aggregation)
@@ -138,8 +138,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
 		        
 		        var showNodeContextEntryViewData = new ShowNodeContextEntryViewData();
 		        showNodeContextEntryViewData.ContextElementId = EntityService.GetEntityId(session, entity);
-		        showNodeContextEntryViewData.RelationshipStereotypeName = ((IElement)serverRelationship).StereoType.Name;
-		        showNodeContextEntryViewData.RelationshipName = ((IElement)serverRelationship).Name;
+		        showNodeContextEntryViewData.RelationshipStereotypeName = serverRelationship.StereoType.Name;
+		        showNodeContextEntryViewData.RelationshipName = serverRelationship.Name;
 		        showNodeContextEntryViewData.RelationshipId = EntityService.GetEntityId(session, relationshipWrapper);
 		        showNodeContextEntryViewData.RelationshipViewDataFullName = viewDataTypeInformation[relationshipWrapper.GetType()];
 		        if (otherEntityWrapper is BlockAggregation aggregation)

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
         /// </summary>
         private void ValidateFlowSpecificationConnectorRelationships(RiaSession session, FlowSpecification flowSpecification)
         {
-            foreach (FlowPort owningFlowPort in ((IElement) flowSpecification.Instance).GetFlowPorts(session))
+            foreach (FlowPort owningFlowPort in flowSpecification.Instance.GetFlowPorts(session))
             {
                 ValidateFlowPortConnectorRelationships(session, owningFlowPort);
             }
@@ -1111,7 +1111,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
 
             if (!isSuperGeneralisation && !isGeneralisationSetGeneralisation)
             {
-                ((IElement) generalisation.Instance).Remove();
+                generalisation.Instance.Remove();
             }
             else
             {
@@ -1132,7 +1132,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
                     }
                 }
 
-                ((IElement) generalisation.Instance).Remove();
+                generalisation.Instance.Remove();
 
                 if (superGeneralisationSet != null)
                 {
@@ -1171,7 +1171,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
                     }
                 }
 
-                ((IElement) generalisationSet.Instance).Remove();
+                generalisationSet.Instance.Remove();
 
                 // After removal, every other set each former subtype belongs to is re-checked. A
                 // block in several of them causes that set to be validated more than once, which
