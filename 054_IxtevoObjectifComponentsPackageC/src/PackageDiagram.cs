@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
     /// Comment from the data model entity PackageDiagram 
     /// </remarks>
     [DomainEntityWrapperAttribute(typeof(IAbstractDiagram))]
-    [AllowedCopyMoveActionAttribute((CopyMoveAction)(CopyMoveAction.Copy), false)]
+    [AllowedCopyMoveActionAttribute(CopyMoveAction.Copy, false)]
     public class PackageDiagram : AbstractDomainEntityWrapper
     {
         /// <summary>
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
                 // Returns the parent only when it can be obtained as an IPackage through
                 // GetParentAs. The Package and ParentAsPattern properties share this same Parent
                 // slot.
-                return ((IDiagramElement)Instance).GetParentAs<IPackage>();
+                return Instance.GetParentAs<IPackage>();
             }
 
             set
@@ -188,11 +188,11 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
                 // the same Parent.
                 if (value == null)
                 {
-                    ((IDiagramElement)Instance).Parent = null;
+                    Instance.Parent = null;
                 }
-                else if (((IDiagramElement)Instance).Parent == null || !((IDiagramElement)Instance).Parent.Equals(value))
+                else if (Instance.Parent == null || !Instance.Parent.Equals(value))
                 {
-                    ((IDiagramElement)Instance).Parent = value;
+                    Instance.Parent = value;
                 }
             }
         }
@@ -203,17 +203,17 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
         {
             // These lifecycle flags cast Instance to IElement and read it directly, with no null
             // guard like the one the collection getters have.
-            get => ((IElement)Instance).IsEntityTransient;
+            get => Instance.IsEntityTransient;
         }
 
         public override bool IsEntityPersistent
         {
-            get => ((IElement)Instance).IsEntityPersistent;
+            get => Instance.IsEntityPersistent;
         }
 
         public override bool IsEntityDeleted
         {
-            get => ((IElement)Instance).IsEntityDeleted;
+            get => Instance.IsEntityDeleted;
         }
 
         /// <summary>
@@ -701,7 +701,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 
                 // Returns the parent only when it can be obtained as a Pattern. It shares the
                 // Parent slot with the Package property.
-                return ((IDiagramElement)Instance).GetParentAs<Pattern>();
+                return Instance.GetParentAs<Pattern>();
             }
 
             set
@@ -715,11 +715,11 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
                 // again. Assigning a Pattern here replaces any package owner.
                 if (value == null)
                 {
-                    ((IDiagramElement)Instance).Parent = null;
+                    Instance.Parent = null;
                 }
-                else if (((IDiagramElement)Instance).Parent == null || !((IDiagramElement)Instance).Parent.Equals(value))
+                else if (Instance.Parent == null || !Instance.Parent.Equals(value))
                 {
-                    ((IDiagramElement)Instance).Parent = value;
+                    Instance.Parent = value;
                 }
             }
         }
@@ -731,7 +731,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
         {
             get
             {
-                return Instance == null ? null : ((IDiagramElement)Instance).Parent;
+                return Instance == null ? null : Instance.Parent;
             }
 
             set
@@ -741,7 +741,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
                     return;
                 }
 
-                ((IDiagramElement)Instance).Parent = value;
+                Instance.Parent = value;
             }
         }
 
@@ -763,7 +763,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 
                 // The context is the semantic element, read as an IElement, and is separate from
                 // the owning parent.
-                return ((IDiagramElement)Instance).GetSemanticElementAs<IElement>();
+                return Instance.GetSemanticElementAs<IElement>();
             }
 
             set
@@ -777,11 +777,11 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
                 // assigning the current context again leaves SemanticElement untouched.
                 if (value == null)
                 {
-                    ((IDiagramElement)Instance).SemanticElement = null;
+                    Instance.SemanticElement = null;
                 }
-                else if (((IDiagramElement)Instance).SemanticElement == null || !((IDiagramElement)Instance).SemanticElement.Equals(value))
+                else if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value))
                 {
-                    ((IDiagramElement)Instance).SemanticElement = value;
+                    Instance.SemanticElement = value;
                 }
             }
         }

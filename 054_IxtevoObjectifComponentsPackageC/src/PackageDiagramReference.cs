@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 				    if (Instance.Parent == null || !Instance.Parent.Equals(value))
 				    {
 				        // Update the navigation property reference
-				        Instance.Parent = (global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)value;
+				        Instance.Parent = value;
 				    }
 				}
             }
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers
 				    if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value))
 				    {
 				        // Update the navigation property reference
-				        Instance.ClientElement = (global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)value;
+				        Instance.ClientElement = value;
 				    }
 				}
             }

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 			get {
 				// Transient, persistent and deleted state are read from the wrapped element
 				// through its IElement view. The wrapper keeps no state of its own.
-				if(((IElement)Instance).IsEntityTransient) {
+				if(Instance.IsEntityTransient) {
 					return true;
 				}
 				return false;
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 		/// </summary>
 		public override bool IsEntityPersistent {
 			get {
-				if(((IElement)Instance).IsEntityPersistent) {
+				if(Instance.IsEntityPersistent) {
 					return true;
 				}
 				return false;
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 		/// </summary>
 		public override bool IsEntityDeleted {
 			get {
-				if(((IElement)Instance).IsEntityDeleted) {
+				if(Instance.IsEntityDeleted) {
 					return true;
 				}
 				return false;
@@ -96,8 +96,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 		public long Id {
 			get {
 				// With no wrapped instance, Id and Version read as 0 rather than throwing.
-				if(((IElement)Instance) != null) {
-					return ((IElement)Instance).Id;
+				if(Instance != null) {
+					return Instance.Id;
 				}
 				return 0L;
 			}
@@ -108,8 +108,8 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 		[DomainElementInstanceProperty]
 		public long Version {
 			get {
-				if(((IElement)Instance) != null) {
-					return ((IElement)Instance).Version;
+				if(Instance != null) {
+					return Instance.Version;
 				}
 				return 0L;
 			}
@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 			// kind, and lookups such as the one in UniquePackageNode match that exact string
 			// before wrapping.
 			Instance = new IAbstractUniqueEdgePart();
-			((IDiagramElement)Instance).SubtypeName = "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportUniquePart";
+			Instance.SubtypeName = "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportUniquePart";
 		}
 
 		/// <summary>
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 				}
 				// Only a node tagged with the PackageNode subtype is wrapped. A link to any other
 				// node kind reads as null, even though UniqueElement is set.
-				if(targetNode != null && ((IDiagramElement)targetNode).SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageNode") {
+				if(targetNode != null && targetNode.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageNode") {
 					return new PackageNode(RiaSession, targetNode);
 				}
 				return null;
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 				// The link is written only when it differs by Equals, so setting the same node
 				// again leaves the instance untouched.
 				if(Instance.UniqueElement == null || !Instance.UniqueElement.Equals(value.Instance)) {
-					Instance.UniqueElement = (IDiagramElement)value.Instance;
+					Instance.UniqueElement = value.Instance;
 				}
 			}
 		}
@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 				}
 				// A previous part of any other subtype reads as null, like the node check in
 				// UniquePackageNode.
-				if(targetNode != null && ((IDiagramElement)targetNode).SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportSharedPart") {
+				if(targetNode != null && targetNode.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportSharedPart") {
 					return new PackageImportSharedPart(RiaSession, targetNode);
 				}
 				return null;
@@ -261,10 +261,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 			get {
 				// Name, StereoType and the property list pass straight through to the wrapped
 				// element with no null guard on Instance, unlike the link properties above.
-				return ((IElement)Instance).Name;
+				return Instance.Name;
 			}
 			set {
-				((IElement)Instance).Name = value;
+				Instance.Name = value;
 			}
 		}
 		
@@ -274,10 +274,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 		[Subsets(typeof(IElement), "StereoType")]
 		public IStereoType StereoType {
 			get {
-				return ((IElement)Instance).StereoType;
+				return Instance.StereoType;
 			}
 			set {
-				((IElement)Instance).StereoType = value;
+				Instance.StereoType = value;
 			}
 		}
 
@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 		[Subsets(typeof(IElement), "AllProperties")]
 		public ReadOnlyCollection<IProperty> AllProperties {
 			get {
-				return ((IElement)Instance).AllProperties;
+				return Instance.AllProperties;
 			}
 		}
 
@@ -295,14 +295,14 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers {
 		/// Adds an item to AllProperties
 		/// </summary>
 		public void AddItemToAllProperties(IProperty item) {
-			((IElement)Instance).AddItemToAllProperties(item);
+			Instance.AddItemToAllProperties(item);
 		}
 		
 		/// <summary>
 		/// Removes an item from AllProperties
 		/// </summary>
 		public void RemoveItemFromAllProperties(IProperty item) {
-			((IElement)Instance).RemoveItemFromAllProperties(item);
+			Instance.RemoveItemFromAllProperties(item);
 		}
 
 		/// <summary>
