@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface.
 		public string DataAsString
 		{
 			// Only valid when the data is a plain JSON value; it throws on a null value.
-			get { return ((JValue)Data).Value.ToString(); }
+			get { return Data.Value.ToString(); }
 		}
 	}
 }

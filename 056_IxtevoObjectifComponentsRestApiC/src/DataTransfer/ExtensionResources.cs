@@ -52,11 +52,11 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.ExtensionServiceInterface.
 		{
 			get {
 				// A missing result or a JSON null both give null.
-				if (HandlerResult == null || ((JValue)HandlerResult).Value == null) 
+				if (HandlerResult == null || HandlerResult.Value == null) 
 				{
 					return null;
 				}
-				var result = ((JValue)HandlerResult).Value.ToString();
+				var result = HandlerResult.Value.ToString();
 
                 //Some extensions return a json complex json object
                 //which is just a string and we don't need these quotes
