@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             {
                 // The wrapper is resolved by full type name, so SubtypeName must store the
                 // wrapper's full type name for this lookup to line up with the filter above.
-                TChildDiagramElementWrapper elementEntityWrapper = (TChildDiagramElementWrapper)EntityService.GetWrapperInstance(session, typeof(TChildDiagramElementWrapper).FullName, (object)childDiagramElement);
+                TChildDiagramElementWrapper elementEntityWrapper = (TChildDiagramElementWrapper)EntityService.GetWrapperInstance(session, typeof(TChildDiagramElementWrapper).FullName, childDiagramElement);
                 childWrappers.Add(elementEntityWrapper);
             }
             return childWrappers;
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // Same matching as for diagram children, but over the parent's domain elements.
             foreach (IDomainElement childDiagramElement in parentElement.DomainElements.Where(p => childType.IsAssignableFrom(p.GetType()) && p.SubtypeName == typeof(TChildDomainElementWrapper).FullName))
             {
-                TChildDomainElementWrapper elementEntityWrapper = (TChildDomainElementWrapper)EntityService.GetWrapperInstance(session, typeof(TChildDomainElementWrapper).FullName, (object)childDiagramElement);
+                TChildDomainElementWrapper elementEntityWrapper = (TChildDomainElementWrapper)EntityService.GetWrapperInstance(session, typeof(TChildDomainElementWrapper).FullName, childDiagramElement);
                 childWrappers.Add(elementEntityWrapper);
             }
 
@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             // requested wrapper's full name.
             foreach (IDomainDependency childDomainDependency in parentElement.Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == typeof(TChildDomainElementWrapper).FullName))
             {
-                TChildDomainElementWrapper childDependencyWrapper = (TChildDomainElementWrapper)EntityService.GetWrapperInstance(session, typeof(TChildDomainElementWrapper).FullName, (object)childDomainDependency);
+                TChildDomainElementWrapper childDependencyWrapper = (TChildDomainElementWrapper)EntityService.GetWrapperInstance(session, typeof(TChildDomainElementWrapper).FullName, childDomainDependency);
                 childWrappers.Add(childDependencyWrapper);
             }
 
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             foreach (IDomainDependency dependency in element.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == typeof(TDomainDependencyEntityWrapper).FullName))
             {
                 // used cast to ensure that wrapper must be a TDomainDependencyWrapper, otherwise control will fail
-                TDomainDependencyEntityWrapper source = (TDomainDependencyEntityWrapper)EntityService.GetWrapperInstance(session, typeof(TDomainDependencyEntityWrapper).FullName, (object)dependency);
+                TDomainDependencyEntityWrapper source = (TDomainDependencyEntityWrapper)EntityService.GetWrapperInstance(session, typeof(TDomainDependencyEntityWrapper).FullName, dependency);
                 sources.Add(source);
             }
 
@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             foreach (IDomainDependency dependency in element.Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == typeof(TDomainDependencyEntityWrapper).FullName))
             {
                 // used cast to ensure that wrapper must be a TDomainDependencyWrapper, otherwise control will fail
-                TDomainDependencyEntityWrapper target = (TDomainDependencyEntityWrapper)EntityService.GetWrapperInstance(session, typeof(TDomainDependencyEntityWrapper).FullName, (object)dependency);
+                TDomainDependencyEntityWrapper target = (TDomainDependencyEntityWrapper)EntityService.GetWrapperInstance(session, typeof(TDomainDependencyEntityWrapper).FullName, dependency);
                 targets.Add(target);
             }
 
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     {
                         // The cast through object is required because the type parameter is only
                         // bound to class, not to a wrapper type.
-                        TDomainElementEntityWrapper serverElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, (object)dependencyServer);
+                        TDomainElementEntityWrapper serverElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, dependencyServer);
                         serverWrappers.Add(serverElementEntityWrapper);
                     }
                 }
@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     IAbstractDiagram dependencyServer = dependencyElement.ServerElement as IAbstractDiagram;
                     if (dependencyServer.SubtypeName == typeof(TDomainElementEntityWrapper).FullName)
                     {
-                        TDomainElementEntityWrapper serverElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, (object)dependencyServer);
+                        TDomainElementEntityWrapper serverElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, dependencyServer);
                         serverWrappers.Add(serverElementEntityWrapper);
                     }
                 }
@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     IDomainElement dependencyClient = dependencyElement.ClientElement as IDomainElement;
                     if (dependencyClient.SubtypeName == typeof(TDomainElementEntityWrapper).FullName)
                     {
-                        TDomainElementEntityWrapper clientElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, (object)dependencyClient);
+                        TDomainElementEntityWrapper clientElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, dependencyClient);
                         clientWrappers.Add(clientElementEntityWrapper);
                     }
                 }
@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
                     IAbstractDiagram dependencyClient = dependencyElement.ClientElement as IAbstractDiagram;
                     if (dependencyClient.SubtypeName == typeof(TDomainElementEntityWrapper).FullName)
                     {
-                        TDomainElementEntityWrapper clientElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, (object)dependencyClient);
+                        TDomainElementEntityWrapper clientElementEntityWrapper = (TDomainElementEntityWrapper)(object)EntityService.GetWrapperInstance(session, typeof(TDomainElementEntityWrapper).FullName, dependencyClient);
                         clientWrappers.Add(clientElementEntityWrapper);
                     }
                 }

@@ -756,7 +756,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             ILanguage language = LC.GetLanguage(cls.GetAssignedLanguage());
             object tmpResult;
             CanAddResult ret = LC.GetLanguageComponentsServerWrapper().LanguageOptionsServer(language)
-                .CanAddClassMethod((object)cls, declaration, out tmpResult);
+                .CanAddClassMethod(cls, declaration, out tmpResult);
             IMethod newOrUpdatedMethod;
             switch (ret)
             {

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     {
       // Null type arguments leave genericity unconstrained in the lookup; an empty array asks for
       // a non-generic class.
-      bool? isGeneric = typeArguments != null ? typeArguments.Count() > 0 : (bool?)null;
+      bool? isGeneric = typeArguments != null ? typeArguments.Count() > 0 : null;
       IType type = cls.GetEnclosingPackage().GetProject().LocateClass(qualifiedPackageName + "." + typeName, isGeneric);
       // Without a located type, only an explicit namespace lets the method go on and record the
       // super type by name alone.
@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
     [Obsolete("This method should not be used. Please use overload which has 'contextProjectOrOrganization' parameter.")]
     public static void RemoveGeneralization(this IClass cls, RiaSession session, string qualifiedPackageName, string typeName, string namespaceName, string[] typeArguments)
     {
-      bool? isGeneric = typeArguments != null ? typeArguments.Count() > 0 : (bool?)null;
+      bool? isGeneric = typeArguments != null ? typeArguments.Count() > 0 : null;
       IType type = cls.GetEnclosingPackage().GetProject().LocateClass(qualifiedPackageName + "." + typeName, isGeneric);
       // When a type is not found and there is no namespace, there is nothing to remove and the
       // call returns quietly.

@@ -922,7 +922,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 
         public static IElement TryGetElementContext(this IElement element, RiaSession session)
         {
-            return element.TryGetElementContext(session, (IElement)null);
+            return element.TryGetElementContext(session, null);
         }
 
         public static IElement TryGetElementContext(this IElement element, RiaSession session,

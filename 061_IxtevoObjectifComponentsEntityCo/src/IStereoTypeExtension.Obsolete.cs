@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
             }
             // Enumeration definitions need the subclass so they can later be returned as
             // IEnumPropertyType.
-            result = (propertyTypeType == PropertyTypeType.PTT_ENUMPROPERTY) ? (IPropertyType)new IEnumPropertyType() : (IPropertyType)new IPropertyType();
+            result = (propertyTypeType == PropertyTypeType.PTT_ENUMPROPERTY) ? new IEnumPropertyType() : new IPropertyType();
 
             result.Name = propertyTypeName;
             result.Type = propertyTypeType;
