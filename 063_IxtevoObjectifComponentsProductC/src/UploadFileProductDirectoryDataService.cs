@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewDataServices
       if (sourceEntity != null)
       {
         // The path is joined with backslashes. For example, a directory B inside A gives "A\B".
-        resultViewData.Path = ((IElement)sourceEntity).GetElementHierarchyInProject("\\", false);
+        resultViewData.Path = sourceEntity.GetElementHierarchyInProject("\\", false);
       }
 
       if (sourceEntity != null)
