@@ -478,7 +478,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 
             if (string.IsNullOrEmpty(_name))
             {
-                error = (string)LocalizationService.Localize("DashBoardDialog_Error_NoName");
+                error = LocalizationService.Localize("DashBoardDialog_Error_NoName");
             }
             SetValidationError("Name", error);
         }
@@ -495,7 +495,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             if (ContextKind != DashBoardItemContextKind.Element && ContextElementId != null
                 && !DashboardTypeService.IsEntityIdValidForKPIs(ContextElementId, DashBoardItemTypeName))
             {
-                error = (string)LocalizationService.Localize("DashBoardDialog_Error_FalseContextElement");
+                error = LocalizationService.Localize("DashBoardDialog_Error_FalseContextElement");
             }
             SetValidationError("ContextElementId", error);
         }
@@ -869,7 +869,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 
             if (hasError)
             {
-                error = (string)LocalizationService.Localize("DashBoardDialog_Error_NoContextStereoType");
+                error = LocalizationService.Localize("DashBoardDialog_Error_NoContextStereoType");
             }
 
             SetValidationError("ContextStereoTypeName", error);
@@ -885,7 +885,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
 
             if (hasError)
             {
-                error = (string)LocalizationService.Localize("DashBoardDialog_Error_NoContextStereoType");
+                error = LocalizationService.Localize("DashBoardDialog_Error_NoContextStereoType");
             }
 
             SetValidationError("ContextStereoTypeId", error);
@@ -1166,7 +1166,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
             else
             {
                 // Zero and a null conversation are passed through to the service unchanged.
-                item = ViewModelService.InitViewModel<DashBoardItemTypeViewModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<DashBoardItemTypeViewModel>(this, 0, null);
             }
             
             // Adding through this collection registers the item with this model as its owner;

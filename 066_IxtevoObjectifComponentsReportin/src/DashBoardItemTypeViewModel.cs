@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels
         {
             // The stored name is used as the lookup key. The result is cast to string, so the
             // localization service must return a string for this key.
-            get { return (string)LocalizationService.Localize(_name); }
+            get { return LocalizationService.Localize(_name); }
         }
         public string Name
         {

@@ -87,8 +87,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels {
 				// The version part of the id is ignored, so an id that differs only in version
 				// raises no notification. Going from a non-null id to null also raises none,
 				// because only the null-to-value and value-to-different-value cases are tested.
-				if ((oldValue == (EntityId)null && _stereoTypeId != (EntityId)null) ||
-		(oldValue != (EntityId)null && !oldValue.EqualsIgnoreVersion(_stereoTypeId))) {
+				if ((oldValue == null && _stereoTypeId != null) ||
+		(oldValue != null && !oldValue.EqualsIgnoreVersion(_stereoTypeId))) {
 					FirePropertyChanged("StereoTypeId");
 				}
 			}

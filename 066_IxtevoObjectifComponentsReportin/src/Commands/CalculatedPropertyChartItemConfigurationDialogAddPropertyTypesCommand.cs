@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Nachdem dieser Dialog bestätigt wurde, werden die ausgewählten Typen als neue Properties an den Dialog angehangen.
     ///</summary>
     [CommandPosition(200)]
-    [CommandRequiredAccessRight((AccessKind)0)]
+    [CommandRequiredAccessRight(0)]
     public class CalculatedPropertyChartItemConfigurationDialogAddPropertyTypesCommand : SelectFromDialogAndProcessCmd<CalculatedPropertyChartItemConfigurationDialogModel, SelectEntityNamesDialogModel>
     {
         protected override string ModelServiceId { get => "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardChartItemService"; }

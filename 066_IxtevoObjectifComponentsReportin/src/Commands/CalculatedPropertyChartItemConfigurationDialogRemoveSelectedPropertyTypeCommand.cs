@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Entfernt die selektierte Property-Zeile.
     ///</summary>
     [CommandPosition(300)]
-    [CommandRequiredAccessRight((AccessKind)0)]
+    [CommandRequiredAccessRight(0)]
     public class CalculatedPropertyChartItemConfigurationDialogRemoveSelectedPropertyTypeCommand : ViewModelCommand<CalculatedPropertyChartItemConfigurationDialogModel>
     {
         public override void Execute(CalculatedPropertyChartItemConfigurationDialogModel contextViewModel, object contextView)

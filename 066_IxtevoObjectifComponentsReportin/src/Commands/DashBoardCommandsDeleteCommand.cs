@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 
 		protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
 		{            
-			string confirmCaption = (string)LocalizationService.Localize("DashBoardCommandsDeleteCommand_ConfirmCaption");
+			string confirmCaption = LocalizationService.Localize("DashBoardCommandsDeleteCommand_ConfirmCaption");
             // A result starting with "@" means no localized caption was found, so the English
             // fallback is used.
             if (confirmCaption.StartsWith("@")) confirmCaption = "Delete DashBoard";
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
 		{            
-			string confirmQuestion = (string)LocalizationService.Localize("DashBoardCommandsDeleteCommand_ConfirmQuestion");
+			string confirmQuestion = LocalizationService.Localize("DashBoardCommandsDeleteCommand_ConfirmQuestion");
             // Same "@" fallback as the caption: a missing localized question is replaced by
             // English text.
             if (confirmQuestion.StartsWith("@")) confirmQuestion = "Are you sure you want to delete the DashBoard?";

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 
         protected override string GetConfirmCaption(DashBoardGroupViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("DashBoardGroupViewDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("DashBoardGroupViewDeleteCommand_ConfirmCaption");
             // A localized text starting with "@" is taken as an unresolved key and falls back to
             // the base caption.
             if (caption.StartsWith("@"))
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 
         protected override string GetConfirmQuestion(DashBoardGroupViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("DashBoardGroupViewDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("DashBoardGroupViewDeleteCommand_ConfirmQuestion");
             // The question uses the same "@" fallback as the caption.
             if (question.StartsWith("@"))
             {

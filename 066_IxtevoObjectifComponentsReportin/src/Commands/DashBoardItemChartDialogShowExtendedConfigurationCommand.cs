@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Extended Configuration und deren Anzeigetext aus der Antwort des Servers uebernommen.
     /// </summary>
     [CommandPosition(3000)]
-    [CommandRequiredAccessRight((AccessKind)0)]
+    [CommandRequiredAccessRight(0)]
     public class DashBoardItemChartDialogShowExtendedConfigurationCommand : ViewModelCommand<DashBoardItemChartDialogModel>
     {
         protected string ModelServiceId { get => "Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBoardService"; }

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
         {
             // The check below treats a result starting with "@" as a missing translation and falls
             // back to the English caption.
-            string caption = (string)LocalizationService.Localize("DashBoardItemChartViewDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("DashBoardItemChartViewDeleteCommand_ConfirmCaption");
             if (caption.StartsWith("@"))
             {
                caption = "Delete Chart";
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
         protected override string GetConfirmQuestion(DashBoardItemChartViewModel contextViewModel, object contextView)
         {
             // The same "@" fallback applies to the confirmation question.
-            string question = (string)LocalizationService.Localize("DashBoardItemChartViewDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("DashBoardItemChartViewDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete the Chart?";

@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
             // The operation picks which dialog model comes back; Execute and this method handle
             // only the two select-element dialog types, so any other result is set up and shown by
             // neither.
-            var dialogModel = ViewModelService.ExecuteOperation(ServiceId, operationalId, contextViewModel, inputModels, filters, targetDataRequirements, false, (ConversationData)null);
+            var dialogModel = ViewModelService.ExecuteOperation(ServiceId, operationalId, contextViewModel, inputModels, filters, targetDataRequirements, false, null);
 
             // Once the dialog model exists it is registered with the factory, so a failure during
             // setup must remove it before the exception moves on.

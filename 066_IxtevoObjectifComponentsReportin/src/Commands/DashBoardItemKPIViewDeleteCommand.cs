@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 
 		protected override string GetConfirmCaption(DashBoardItemKPIViewModel contextViewModel, object contextView)
 		{            
-			string confirmCaption = (string)LocalizationService.Localize("DashBoardItemKPIViewDeleteCommand_ConfirmCaption");
+			string confirmCaption = LocalizationService.Localize("DashBoardItemKPIViewDeleteCommand_ConfirmCaption");
             // A localized text starting with "@" is taken as a missing resource, so the fixed
             // English caption is shown instead.
             if (confirmCaption.StartsWith("@")) confirmCaption = "Delete KeyPerformanceIndicator";
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
 
 		protected override string GetConfirmQuestion(DashBoardItemKPIViewModel contextViewModel, object contextView)
 		{            
-			string confirmQuestion = (string)LocalizationService.Localize("DashBoardItemKPIViewDeleteCommand_ConfirmQuestion");
+			string confirmQuestion = LocalizationService.Localize("DashBoardItemKPIViewDeleteCommand_ConfirmQuestion");
             // A question starting with "@" means the resource is missing, so the built-in English
             // question replaces it.
             if (confirmQuestion.StartsWith("@")) confirmQuestion = "Are you sure you want to delete the KeyPerformanceIndicator?";

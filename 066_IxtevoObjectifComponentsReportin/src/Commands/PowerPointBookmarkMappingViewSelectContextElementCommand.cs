@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// welcher zur Auswahl des Kontextelements eines Lesezeichen-Eintrags der PowerPointBookmarkMapping-Liste dient.
     /// </summary>
     [CommandPosition(1500)]
-    [CommandRequiredAccessRight((AccessKind)0)]
+    [CommandRequiredAccessRight(0)]
     public class PowerPointBookmarkMappingViewSelectContextElementCommand : SelectFromDialogAndProcessCmd<PowerPointBookmarkMappingViewModel, SelectElementOrActivityFromProjectsDialogModel>
     {
         protected override string ModelServiceId { get => "Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService"; }

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Comm
     /// Öffnet den Dialog zur Auswahl eines neuen Eintrags der Liste der Lesezeichen-Optionen.
     ///</summary>
     [CommandPosition(800)]
-    [CommandRequiredAccessRight((AccessKind)0)]
+    [CommandRequiredAccessRight(0)]
     public class PowerPointGenerationDialogAddTableBookmarkCommand : ViewModelCommand<PowerPointGenerationDialogModel>
     {
         /// <summary>

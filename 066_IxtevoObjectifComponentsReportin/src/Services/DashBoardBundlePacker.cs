@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 				selectedInstanceIds = string.Empty;
 			}
 
-			var children = ((ViewModel)_dashBoardWindow).GetAllChildren();
+			var children = _dashBoardWindow.GetAllChildren();
 			var selectedIds = selectedInstanceIds.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 			foreach (var instanceIdAsString in selectedIds)
 			{

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 			{
 				// With a calculation, its type name is localized first so the prefix shows a
 				// readable calculation name.
-				WriteErrorMessage(LocalizationService.Localize(calculationFullType) as string, innerMessage, "DashboardErrorService_Exception_Bundle_PreMessage");
+				WriteErrorMessage(LocalizationService.Localize(calculationFullType), innerMessage, "DashboardErrorService_Exception_Bundle_PreMessage");
 				return;
 			}
 
@@ -44,8 +44,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 
 		private static void WriteErrorMessage(string elementName, string innerMessage, string localizationPreMessage)
 		{
-			var preMessage = LocalizationService.Localize($"_MESSAGE_|{localizationPreMessage}|{elementName}") as string;
-			var localizedInnerMessage = LocalizationService.Localize(innerMessage) as string;
+			var preMessage = LocalizationService.Localize($"_MESSAGE_|{localizationPreMessage}|{elementName}");
+			var localizedInnerMessage = LocalizationService.Localize(innerMessage);
 			// A null result, or one starting with "@", is treated as no translation found, and the
 			// raw inner message is shown instead.
 			if (localizedInnerMessage == null || localizedInnerMessage.StartsWith("@"))

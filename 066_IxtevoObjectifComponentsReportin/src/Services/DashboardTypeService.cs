@@ -316,7 +316,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
       // stereotype name, and it never gets the context element appended.
       if (!string.IsNullOrEmpty(contextStereoTypeName) && itemTypeName == StereoTypePerStateIndicator)
       {
-        suggestedName = string.Format((string)(object)LocalizationManager.Instance.Localize("DashBoard_KPI_" + shortenedName + "_customized"), contextStereoTypeName);
+        suggestedName = string.Format((string)LocalizationManager.Instance.Localize("DashBoard_KPI_" + shortenedName + "_customized"), contextStereoTypeName);
       }
       else
       {
@@ -324,18 +324,18 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
         // "DashBoard_KPI_{name}_{type}".
         if (itemDetailedType == DashBoardItemDetailedType.Undefined)
         {
-          suggestedName = (string)(object)LocalizationManager.Instance.Localize("DashBoard_KPI_" + shortenedName);
+          suggestedName = (string)LocalizationManager.Instance.Localize("DashBoard_KPI_" + shortenedName);
         }
         else
         {
-          suggestedName = (string)(object)LocalizationManager.Instance.Localize(string.Format("DashBoard_KPI_{0}_{1}", shortenedName, itemDetailedType));
+          suggestedName = (string)LocalizationManager.Instance.Localize(string.Format("DashBoard_KPI_{0}_{1}", shortenedName, itemDetailedType));
         }
 
         if (!string.IsNullOrEmpty(contextElementName) && itemTypeName != StereoTypePerStateIndicator)
         {
           // Appends the localized preposition and the context element name, which is why
           // suggestion matching switches to a prefix check when a context element name is given.
-          suggestedName = suggestedName + " " + (string)(object)LocalizationManager.Instance.Localize("DashBoard_PrePosition") + " " + contextElementName;
+          suggestedName = suggestedName + " " + (string)LocalizationManager.Instance.Localize("DashBoard_PrePosition") + " " + contextElementName;
         }
       }
 
@@ -349,7 +349,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 
     private static bool IsNameALocalizedString(IEnumerable<string> itemTypes, string name, string prefix, string contextElementName)
     {
-      var localizedNamesOfItemTypes = itemTypes.Select(itemType => (string)(object)LocalizationManager.Instance.Localize(prefix + itemType.Split('.').Last())).ToList();
+      var localizedNamesOfItemTypes = itemTypes.Select(itemType => (string)LocalizationManager.Instance.Localize(prefix + itemType.Split('.').Last())).ToList();
       if (!string.IsNullOrEmpty(contextElementName))
       {
         // Uses a culture-sensitive StartsWith, so an empty localized title would match any name.
@@ -375,11 +375,11 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewModels.Serv
 
       if (!string.IsNullOrEmpty(contextStereoTypeName) && itemTypeName == StereoTypePerStateChart)
       {
-        suggestedName = string.Format((string)(object)LocalizationManager.Instance.Localize("DashBoardChartHeader_" + shortenedName + "_customized"), contextStereoTypeName);
+        suggestedName = string.Format((string)LocalizationManager.Instance.Localize("DashBoardChartHeader_" + shortenedName + "_customized"), contextStereoTypeName);
       }
       else
       {
-        suggestedName = (string)(object)LocalizationManager.Instance.Localize("DashBoardChartHeader_" + shortenedName);
+        suggestedName = (string)LocalizationManager.Instance.Localize("DashBoardChartHeader_" + shortenedName);
       }
 
       return suggestedName;
