@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Converters
 			// gets the gray brush.
 			var index = elementsOnStackPanel.IndexOf(context);
 			return index % 2 == 0
-			  ? (Brush)Brushes.Transparent
+			  ? Brushes.Transparent
 			  : LightGrayThreeColorBrush;
 
 		}

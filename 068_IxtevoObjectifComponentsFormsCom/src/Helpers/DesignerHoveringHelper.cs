@@ -1001,7 +1001,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Helpers
                     return new Thickness(0, 0, 0, 0);
                 }
 
-                Thickness? nextMargin = ((FrameworkElement) nextWpfElement).Margin;
+                Thickness? nextMargin = nextWpfElement.Margin;
 
                 return nextMargin.Value;
             }

@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                     ((FormControlPanelViewModel)pair_designerPanelAndWpfGrid.DesignerControl).RemoveAtContent(indexOf_formElement_In_content);
 
                     ((Grid)pair_designerPanelAndWpfGrid.WpfControl).Children.Remove(
-                        (UIElement)pair_wpfElementAndDesignerElement.Value.WpfControl);
+                        pair_wpfElementAndDesignerElement.Value.WpfControl);
                 }
 
                 formDesignerWindowModel.IsDirty = true;
@@ -374,7 +374,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                 parentDesignerPanel.InsertContent(indexOf_formElement_In_content, pair_designerAndWpfElement.Value.DesignerControl);
                 // The WPF children are appended rather than inserted. Their visual order is left
                 // to the row and column layout applied later by LayoutBuilder.
-                parentWpfGrid.Children.Add((UIElement)pair_designerAndWpfElement.Value.WpfControl);
+                parentWpfGrid.Children.Add(pair_designerAndWpfElement.Value.WpfControl);
             }
 
             // A panel that is lifted up is handed back so the caller can keep unwrapping it, but

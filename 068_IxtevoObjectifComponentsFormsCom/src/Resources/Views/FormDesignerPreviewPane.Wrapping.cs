@@ -446,7 +446,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                     // The control is detached from both the designer model and the WPF grid before
                     // being added again. This way it is never owned by two parents.
                     parentPanel.RemoveItemFromControls(designerAndWpfElements.Value.DesignerControl);
-                    previousParentWpfGrid.Children.Remove((UIElement)designerAndWpfElements.Value.WpfControl);
+                    previousParentWpfGrid.Children.Remove(designerAndWpfElements.Value.WpfControl);
 
                     // Without an anchor, the first control is added with no reference element and
                     // SelectionKind.None.

@@ -473,7 +473,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
 				LocalizationManager.Instance.CultureChanged += (_, _) =>
 					{
 						// Bindable label properties must be updated when the culture changes!
-						((FormControlViewModel)_layout).FireBindablePropertiesChanged();
+						_layout.FireBindablePropertiesChanged();
 					};
 			}
 

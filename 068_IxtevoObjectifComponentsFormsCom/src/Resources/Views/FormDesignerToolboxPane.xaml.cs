@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
                 return;
             }
 
-            FormDesignerToolboxPaneModel toolboxPaneViewModel = ((ViewModel)toolboxGroupViewModel).ParentViewModel as FormDesignerToolboxPaneModel;
+            FormDesignerToolboxPaneModel toolboxPaneViewModel = toolboxGroupViewModel.ParentViewModel as FormDesignerToolboxPaneModel;
 
             if (toolboxPaneViewModel == null)
             {
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsXaml.Resources.Views
             {
                 foreach (FormDesignerToolboxItemViewModel toolboxItemVM in toolboxGroupVM.Items)
                 {
-                    ((ViewModel)toolboxItemVM).IsSelected = false;
+                    toolboxItemVM.IsSelected = false;
                 }
             }
 
