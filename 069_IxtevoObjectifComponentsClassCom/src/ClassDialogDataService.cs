@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
             IEnumerable<KeyValuePair<object, Type>> extendingEntities = new List<KeyValuePair<object, Type>>();
             // Extending entities only load for a non-null source; for a new class the list stays
             // empty.
-            if (sourceEntity as IElement != null)
+            if (sourceEntity != null)
             {
                 extendingEntities = ViewDataServiceFactory.LoadExtendingEntities<ClassDialogData>(session, "AdditionalChildren", sourceEntity, filter);
             }
@@ -96,8 +96,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                     var entityId = EntityService.GetEntityId(session, sourceEntity);
                     grandChildCounts = GetGrandChildCounts(session, entityId);
                 }
-                resultViewData.Name = ((IElement)sourceEntity).Name;
-                resultViewData.TechnicalName = ((IType)sourceEntity).TechnicalName;
+                resultViewData.Name = sourceEntity.Name;
+                resultViewData.TechnicalName = sourceEntity.TechnicalName;
                 resultViewData.Color = sourceEntity.Color;
                 resultViewData.Note = sourceEntity.Note;
                 resultViewData.IsPartial = sourceEntity.IsPartial;
@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         /// </summary>
         protected override void CopyToEntity(RiaSession session, IClass targetEntity, ClassDialogData sourceViewData)
         {
-            if (!string.Equals(((IType)targetEntity).TechnicalName, sourceViewData.TechnicalName))
+            if (!string.Equals(targetEntity.TechnicalName, sourceViewData.TechnicalName))
                 LCServer.UpdateNamedCodes(session, targetEntity, sourceViewData.TechnicalName, sourceViewData.AssignedLanguage);
 
           
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         {
             IEnumerable<KeyValuePair<object, Type>> extendingEntities = new List<KeyValuePair<object, Type>>();
 
-            if (sourceEntity as IElementRevision != null)
+            if (sourceEntity != null)
             {
                 extendingEntities = ViewDataServiceFactory.LoadExtendingEntities<ClassDialogData>(session, "AdditionalChildren", sourceEntity, filter);
             }
@@ -327,8 +327,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 }
 
 
-                resultViewData.Name = ((IElementRevision)sourceEntity).Name;
-                resultViewData.TechnicalName = ((ITypeRevision)sourceEntity).TechnicalName;
+                resultViewData.Name = sourceEntity.Name;
+                resultViewData.TechnicalName = sourceEntity.TechnicalName;
                 resultViewData.Color = sourceEntity.Color;
                 resultViewData.Note = sourceEntity.Note;
                 resultViewData.IsPartial = sourceEntity.IsPartial;

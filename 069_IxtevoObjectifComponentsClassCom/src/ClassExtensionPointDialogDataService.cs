@@ -31,15 +31,15 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 					EntityId entity = EntityService.GetEntityId(session, sourceEntity);
 					grandChildCounts = GetGrandChildCounts(session, entity);
 				}
-				resultViewData.Name = ((IElement)sourceEntity).Name;
-				resultViewData.Note = ((ClassExtensionPoint)sourceEntity).Note;
-				IEnumerable<ClassExtensionPointConstraint> items = GetItems(session, ((ClassExtensionPoint)sourceEntity).Constraints, "Constraints", filter);
+				resultViewData.Name = sourceEntity.Name;
+				resultViewData.Note = sourceEntity.Note;
+				IEnumerable<ClassExtensionPointConstraint> items = GetItems(session, sourceEntity.Constraints, "Constraints", filter);
 				resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
 				resultViewData.Constraints = ViewDataServiceFactory.QueryViewDataCollection<ClassExtensionPointConstraintViewData>(session, items, depth, filter, grandChildCounts);
 				// An extension point with no owner leaves OwnerEntityId unset.
-				if (((IElement)sourceEntity).Owner != null)
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 			}
 			else
@@ -59,8 +59,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// Tab positions are stored per dialog type before the entity changes, so they are kept
 			// whatever happens to the entity.
 			SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
-			((IElement)targetEntity).Name = sourceViewData.Name;
-			((ClassExtensionPoint)targetEntity).Note = sourceViewData.Note;
+			targetEntity.Name = sourceViewData.Name;
+			targetEntity.Note = sourceViewData.Note;
 			if (sourceViewData.Element != null)
 			{
 				ViewDataServiceFactory.UpdateViewData(session, targetEntity, sourceViewData.Element);

@@ -29,12 +29,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 
                 // Stereotype and generalisation ids are left unset when the link has no
                 // generalisation.
-                if ((IElement)sourceEntity.Generalisation != null)
+                if (sourceEntity.Generalisation != null)
                 {
-                    if ((sourceEntity.Generalisation as IElement).StereoType != null)
+                    if (sourceEntity.Generalisation.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (sourceEntity.Generalisation as IElement).StereoType);
-                        resultViewData.StereoTypeName = (sourceEntity.Generalisation as IElement).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Generalisation.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.Generalisation.StereoType.Name;
                     }
                     resultViewData.GeneralisationId = EntityService.GetEntityId(session, sourceEntity.Generalisation);
                 }
@@ -68,10 +68,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
                 if (sourceEntity.Generalisation != null)
                 {
-                    if ((sourceEntity.Generalisation as IElementRevision).StereoType != null)
+                    if (sourceEntity.Generalisation.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (sourceEntity.Generalisation as IElementRevision).StereoType);
-                        resultViewData.StereoTypeName = (sourceEntity.Generalisation as IElementRevision).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Generalisation.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.Generalisation.StereoType.Name;
                     }
                     resultViewData.GeneralisationId = EntityService.GetEntityId(session, sourceEntity.Generalisation);
                 }

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				}
 				if (sourceEntity.Generalisation != null)
 				{
-					resultViewData.Generalisation = (ClassGeneralisationLinkSemanticViewData)ViewDataServiceFactory.QueryViewData<ClassGeneralisationLinkSemanticViewData>(session, sourceEntity.Generalisation, resultDepth, filter, grandChildCounts);
+					resultViewData.Generalisation = ViewDataServiceFactory.QueryViewData<ClassGeneralisationLinkSemanticViewData>(session, sourceEntity.Generalisation, resultDepth, filter, grandChildCounts);
 				}
 				if (sourceEntity.PreviousClassGenSharedPart != null)
 				{
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				{
 					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
 				}
-				resultViewData.Generalisation = (ClassGeneralisationLinkSemanticViewData)ViewDataServiceFactory.InitViewData<ClassGeneralisationLinkSemanticViewData>(session,convertedParentEntity, resultDepth, filter);
+				resultViewData.Generalisation = ViewDataServiceFactory.InitViewData<ClassGeneralisationLinkSemanticViewData>(session, convertedParentEntity, resultDepth, filter);
 			}
 		}
 
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				}
 				if (sourceEntity.Generalisation != null)
 				{
-					resultViewData.Generalisation = (ClassGeneralisationLinkSemanticViewData)ViewDataServiceFactory.QueryViewData<ClassGeneralisationLinkSemanticViewData>(session, sourceEntity.Generalisation, resultDepth, filter, grandChildCounts);
+					resultViewData.Generalisation = ViewDataServiceFactory.QueryViewData<ClassGeneralisationLinkSemanticViewData>(session, sourceEntity.Generalisation, resultDepth, filter, grandChildCounts);
 				}
 				
 			}

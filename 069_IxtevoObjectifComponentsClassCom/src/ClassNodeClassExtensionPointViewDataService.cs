@@ -18,21 +18,21 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 		protected override void CopyFromEntity(RiaSession session, ClassNodeClassExtensionPointViewData resultViewData, object parentEntity, ClassExtensionPoint sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
 			// The stereotype hierarchy is only loaded when a stereotype is set.
-			if ((IElement)(object)sourceEntity != null && ((IElement)sourceEntity).StereoType != null)
+			if ((IElement)(object)sourceEntity != null && sourceEntity.StereoType != null)
 			{
-				resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(((IElement)sourceEntity).StereoType, session);
+				resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
 			}
 			if ((IElement)(object)sourceEntity != null)
 			{
-				resultViewData.Name = ((IElement)sourceEntity).Name;
-				if (((IElement)sourceEntity).StereoType != null)
+				resultViewData.Name = sourceEntity.Name;
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
-				if (((IElement)sourceEntity).Owner != null)
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 			}
 			else if (parentEntity != null)
@@ -49,8 +49,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			{
 				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
-			((IElement)targetEntity).Name = sourceViewData.Name;
-			((IElement)targetEntity).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.Name = sourceViewData.Name;
+			targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 			session.SaveOrUpdate(targetEntity);
 		}
 
@@ -85,17 +85,17 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 		/// </summary>
 		protected override void CopyFromEntityRevision(RiaSession session, ClassNodeClassExtensionPointViewData resultViewData, object parentEntity, ClassExtensionPointRevision sourceEntity, int depth, IEnumerable<Filter> filter)
 		{
-			if ((IElementRevision)(object)sourceEntity != null && ((IElementRevision)sourceEntity).StereoType != null)
+			if ((IElementRevision)(object)sourceEntity != null && sourceEntity.StereoType != null)
 			{
-				resultViewData.StereoTypeHierarchy = IStereoTypeRevisionAdditionalExtension.GetStereoTypeHierarchy(((IElementRevision)sourceEntity).StereoType, session);
+				resultViewData.StereoTypeHierarchy = IStereoTypeRevisionAdditionalExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
 			}
 			if ((IElementRevision)(object)sourceEntity != null)
 			{
-				resultViewData.Name = ((IElementRevision)sourceEntity).Name;
-				if (((IElementRevision)sourceEntity).StereoType != null)
+				resultViewData.Name = sourceEntity.Name;
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision)sourceEntity).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
 			}
 		}

@@ -34,11 +34,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 
 			if (sourceEntity != null)
 			{
-				resultViewData.AssignedLanguage = ((IElement)sourceEntity).GetAssignedLanguage();
+				resultViewData.AssignedLanguage = sourceEntity.GetAssignedLanguage();
 
-				if (((IElement)sourceEntity).StereoType != null)
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeHierarchy = ((IElement)sourceEntity).StereoType.GetStereoTypeHierarchy(session);
+					resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 				}
 			}
 			else if (parentEntity != null)
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				// The special class table is passed in so the color helper can pick a custom color
 				// for the class from its stereotype.
 				Dictionary<String, String> specialClasses = SpecialClassesHelper.GetSpecialClasses();
-				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity, specialClasses, session);
+				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity, specialClasses, session);
 			}
 			#endregion
 
@@ -82,12 +82,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 
 				#region fill with data from sourceEntity
 
-				resultViewData.Name = ((IElement)sourceEntity).Name;
+				resultViewData.Name = sourceEntity.Name;
 
-				if (((IElement)sourceEntity).StereoType != null)
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object)((IElement)sourceEntity).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
 				#endregion
 
@@ -113,9 +113,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				// The owner is read from the element itself rather than from parentEntity, because
 				// the owner is not an IDomainEntityWrapper and is not reached through the normal
 				// parent handling.
-				if (((IElement)sourceEntity).Owner != null)
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 				#endregion
 				#endregion
@@ -151,14 +151,14 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// An automatic revision is requested only when the name actually changes, and this
 			// must happen before the new name is assigned, otherwise the comparison would always
 			// be equal.
-			if (((IElement)targetEntity).Name != sourceViewData.Name)
+			if (targetEntity.Name != sourceViewData.Name)
 			{
-				CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, ((IElement)targetEntity), false, true);
+				CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, targetEntity, false, true);
 			}
 
 			#region fill with data from viewData
-			((IElement)targetEntity).Name = sourceViewData.Name;
-			((IElement)targetEntity).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.Name = sourceViewData.Name;
+			targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 
 			session.SaveOrUpdate(targetEntity);
 			#endregion
@@ -231,9 +231,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 
 			#region prepare viewData StereoTypeHierarchy(StereoTypeRevision.GetStereoTypeHierarchy)
 
-			if (sourceEntity != null && ((IElementRevision)sourceEntity).StereoType != null)
+			if (sourceEntity != null && sourceEntity.StereoType != null)
 			{
-				resultViewData.StereoTypeHierarchy = ((IElementRevision)sourceEntity).StereoType.GetStereoTypeHierarchy(session);
+				resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 			}
 			#endregion
 
@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			if (sourceEntity != null)
 			{
 				Dictionary<String, String> specialClasses = SpecialClassesHelper.GetSpecialClasses();
-				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity, specialClasses, session);
+				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity, specialClasses, session);
 			}
 			#endregion
 
@@ -262,12 +262,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 
 				#region fill with data from sourceEntity
 
-				resultViewData.Name = ((IElementRevision)sourceEntity).Name;
+				resultViewData.Name = sourceEntity.Name;
 
-				if (((IElementRevision)sourceEntity).StereoType != null)
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object)((IElementRevision)sourceEntity).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision)sourceEntity).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
 				#endregion
 

@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
 				// A wrapped parent is unwrapped and passed back to this method; a null parent throws
 				// at GetType.
-				entity =  CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance()) as IEnumeration;
+				entity =  CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return entity;
 		}

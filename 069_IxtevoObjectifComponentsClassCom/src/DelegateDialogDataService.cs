@@ -38,21 +38,21 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       // Type selection is queried one level shallower than the dialog, and the level is clamped so
       // that depth 0 stays 0 instead of going to -1.
       int num = Math.Max(0, depth - 1);
-      IPackage package = (IPackage) null;
+      IPackage package = null;
       // A diagram parent stands for its package, and a node parent stands for its class, so that
       // language and owner are read from a real element.
       if (parentEntity is ClassDiagram)
         parentEntity = (parentEntity as ClassDiagram).Package;
       if (parentEntity is ClassNode)
-        parentEntity = (object) (parentEntity as ClassNode).Class;
+        parentEntity = (parentEntity as ClassNode).Class;
       if (sourceEntity != null)
       {
         string assignedLanguage = sourceEntity.GetAssignedLanguage();
         ILanguage language = LC.GetLanguage(assignedLanguage);
-        Const.LanguageElementType basicLanguageElementType = LCServer.GetBasicLanguageElementType((object) sourceEntity);
+        Const.LanguageElementType basicLanguageElementType = LCServer.GetBasicLanguageElementType(sourceEntity);
         // Only the header is generated, so the signature is a single declaration line, not a full
         // body.
-        IList<object> tree = (IList<object>) LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.DECLARATION, (object) sourceEntity, language, (TreeWalkerConstructOptions) 1, true, out DateTime _);
+        IList<object> tree = LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.DECLARATION, sourceEntity, language, (TreeWalkerConstructOptions)1, true, out DateTime _);
         string result = null;
         // A failed generation stops the dialog load. The message is a localisation key followed by
         // the language error.
@@ -70,20 +70,20 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         package = ((IElement) parentEntity).GetEnclosingPackage();
       }
       DatabaseUser databaseUser = session.GetDatabaseUser();
-      resultViewData.TabPositionSettings = SettingsServices.GetTabPositionSettings(session, databaseUser, ((object) resultViewData).GetType());
+      resultViewData.TabPositionSettings = SettingsServices.GetTabPositionSettings(session, databaseUser, resultViewData.GetType());
       if (sourceEntity != null)
       {
         if (depth == 1)
         {
-          EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
           // The result is discarded and only the call is made.
           this.GetGrandChildCounts(session, entityId);
         }
-        resultViewData.Name = ((IElement) sourceEntity).Name;
+        resultViewData.Name = sourceEntity.Name;
         resultViewData.Note = sourceEntity.Note;
-        resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, (object) sourceEntity, entityType, depth, filter);
+        resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
         if (sourceEntity.Owner != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         resultViewData.Element = ViewDataServiceFactory.InitViewData<ElementViewData>(session, parentEntity, entityType, depth, filter);
       }
       if (package != null)
-        resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, (object) package, num, filter);
+        resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, package, num, filter);
     }
 
     protected override void CopyToEntity(
@@ -103,19 +103,19 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       // The technical part is updated from the edited signature before Name is assigned, and it
       // receives the dialog's name explicitly.
       LCServer.UpdateTechnicalPart(targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
-      SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, ((object) sourceViewData).GetType());
+      SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
       targetEntity.Name = sourceViewData.Name;
       targetEntity.Note = sourceViewData.Note;
       if (sourceViewData.Element != null)
-        ViewDataServiceFactory.UpdateViewData(session, (object) targetEntity, (ViewData) sourceViewData.Element);
-      session.SaveOrUpdate((object) targetEntity);
+        ViewDataServiceFactory.UpdateViewData(session, targetEntity, sourceViewData.Element);
+      session.SaveOrUpdate(targetEntity);
     }
 
     protected override IDelegate CreateEntity(
       RiaSession session,
       object parentEntity)
     {
-      IDelegate entity = (IDelegate) null;
+      IDelegate entity = null;
       if (parentEntity is IPackage)
       {
         IPackage package = (IPackage) parentEntity;
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       {
         IElement element = (IElement) parentEntity;
         entity = new IDelegate();
-        element.AddItemToOwnedElements((IElement) entity);
+        element.AddItemToOwnedElements(entity);
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         entity = this.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());

@@ -30,12 +30,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				}
 				// Constraints are passed as they stand rather than through view data services.
 				resultViewData.Constraints = sourceEntity.Constraints;
-				resultViewData.Name = ((IElement)sourceEntity).Name;
-				resultViewData.Note = ((IDependsRelationship)sourceEntity).Note;
+				resultViewData.Name = sourceEntity.Name;
+				resultViewData.Note = sourceEntity.Note;
 				resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
-				if (((IElement)sourceEntity).Owner != null)
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 			}
 			else
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// Tab positions are stored per dialog type before the entity fields change.
 			SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
 			targetEntity.Constraints = sourceViewData.Constraints;
-			((IElement)targetEntity).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 			targetEntity.Note = sourceViewData.Note;
 			// A null Element leaves the element data unchanged.
 			if (sourceViewData.Element != null)

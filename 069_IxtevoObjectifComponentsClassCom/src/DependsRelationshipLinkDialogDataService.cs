@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 					grandChildCounts = GetGrandChildCounts(session, entity);
 				}
 				// A link without relationship leaves DependsRelationship null in the view data.
-				if ((IElement)sourceEntity.DependsRelationship != null)
+				if (sourceEntity.DependsRelationship != null)
 				{
 					resultViewData.DependsRelationship = ViewDataServiceFactory.QueryViewData<DependsRelationshipDialogData>(session, sourceEntity.DependsRelationship, maxChildDepth, filter, grandChildCounts);
 				}
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			{
 				// The link is repointed only when it has no relationship or the id differs; the
 				// relationship's own fields are updated either way.
-				if ((IElement)targetEntity.DependsRelationship == null || sourceViewData.DependsRelationship.EntityId != EntityService.GetEntityId(session, targetEntity.DependsRelationship))
+				if (targetEntity.DependsRelationship == null || sourceViewData.DependsRelationship.EntityId != EntityService.GetEntityId(session, targetEntity.DependsRelationship))
 				{
 					targetEntity.DependsRelationship = EntityService.QueryEntity<IDependsRelationship>(session, sourceViewData.DependsRelationship.EntityId);
 				}
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				// A non-diagram element becomes the parent of the wrapped diagram element.
 				IElement parent = (IElement)parentEntity;
 				result = new ClassDependsRelationshipLink(session);
-				((IDiagramElement)result.Instance).Parent = parent;
+				result.Instance.Parent = parent;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       // Type selection is queried one level shallower than the dialog, and the level never goes
       // below 0.
       int num = Math.Max(0, depth - 1);
-      IPackage package = (IPackage) null;
+      IPackage package = null;
       // Only a diagram parent is mapped, to its package; class nodes are not unwrapped here.
       if (parentEntity is ClassDiagram)
         parentEntity = (parentEntity as ClassDiagram).Package;
@@ -51,9 +51,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         if (str == LANGUAGE.UNDEFINED)
           str = LANGUAGE.MODELING;
         ILanguage language = LC.GetLanguage(str);
-        Const.LanguageElementType basicLanguageElementType = LCServer.GetBasicLanguageElementType((object) sourceEntity);
+        Const.LanguageElementType basicLanguageElementType = LCServer.GetBasicLanguageElementType(sourceEntity);
         // Only the header is generated, which yields the declaration line shown as the signature.
-        IList<object> tree = (IList<object>) LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.DECLARATION, (object) sourceEntity, language, (TreeWalkerConstructOptions) 1, true, out DateTime _);
+        IList<object> tree = LCServer.ConstructTreeAsList(basicLanguageElementType | Const.LanguageElementType.DECLARATION, sourceEntity, language, (TreeWalkerConstructOptions)1, true, out DateTime _);
         string result = null;
         if (!language.Generate(basicLanguageElementType | Const.LanguageElementType.DECLARATION, tree, out result))
           throw new Exception("Cannot create signature." + Environment.NewLine + language.LastError);
@@ -71,19 +71,19 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         package = ((IElement) parentEntity).GetEnclosingPackage();
       }
       DatabaseUser databaseUser = session.GetDatabaseUser();
-      resultViewData.DialogSettings = SettingsServices.GetDialogSettings(session, databaseUser, ((object) resultViewData).GetType());
+      resultViewData.DialogSettings = SettingsServices.GetDialogSettings(session, databaseUser, resultViewData.GetType());
       if (sourceEntity != null)
       {
         if (depth == 1)
         {
-          EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
           this.GetGrandChildCounts(session, entityId);
         }
-        resultViewData.Name = ((IElement) sourceEntity).Name;
+        resultViewData.Name = sourceEntity.Name;
         resultViewData.Note = sourceEntity.Note;
-        resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, (object) sourceEntity, entityType, depth, filter);
+        resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, sourceEntity, entityType, depth, filter);
         if (sourceEntity.Owner != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         resultViewData.Element = ViewDataServiceFactory.InitViewData<ElementStateViewData>(session, parentEntity, entityType, depth, filter);
       }
       if (package != null)
-        resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, (object) package, num, filter);
+        resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, package, num, filter);
     }
 
     protected override void CopyToEntity(
@@ -103,12 +103,12 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       // The signature and language are applied before Name and Note are written and the entity is
       // saved.
       LCServer.UpdateTechnicalPart(targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
-      SettingsServices.UpdateDialogSettings(session, sourceViewData.DialogSettings, ((object) sourceViewData).GetType());
+      SettingsServices.UpdateDialogSettings(session, sourceViewData.DialogSettings, sourceViewData.GetType());
       targetEntity.Name = sourceViewData.Name;
       targetEntity.Note = sourceViewData.Note;
       if (sourceViewData.Element != null)
-        ViewDataServiceFactory.UpdateViewData(session, (object) targetEntity, (ViewData) sourceViewData.Element);
-      session.SaveOrUpdate((object) targetEntity);
+        ViewDataServiceFactory.UpdateViewData(session, targetEntity, sourceViewData.Element);
+      session.SaveOrUpdate(targetEntity);
     }
 
     protected override IEnumeration CreateEntity(
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       // An empty signature gets a default built from the name with spaces turned to underscores;
       // for example, "Order State" becomes "enum Order_State". A null Name throws.
       if (string.IsNullOrEmpty(sourceViewData.Signature))
-        sourceViewData.Signature = string.Format("enum {0}", (object) sourceViewData.Name.Replace(" ", "_"));
+        sourceViewData.Signature = string.Format("enum {0}", sourceViewData.Name.Replace(" ", "_"));
       // The language falls back to the parent's, then from UNDEFINED to MODELING. This runs after
       // the entity is created, so it only fills the view data that the save will use.
       if (string.IsNullOrEmpty(sourceViewData.AssignedLanguage))
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       RiaSession session,
       object parentEntity)
     {
-      IEnumeration entity = (IEnumeration) null;
+      IEnumeration entity = null;
       if (parentEntity is IPackage)
       {
         IPackage package = (IPackage) parentEntity;
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
       {
         IElement element = (IElement) parentEntity;
         entity = new IEnumeration();
-        element.AddItemToOwnedElements((IElement) entity);
+        element.AddItemToOwnedElements(entity);
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         entity = this.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());

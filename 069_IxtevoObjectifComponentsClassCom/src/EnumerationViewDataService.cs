@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 		  IEnumerable<Filter> filter,
 		  ChildCounts childCounts)
 		{
-			IEnumerable<IEnumerationValue> source = (IEnumerable<IEnumerationValue>)new List<IEnumerationValue>();
+			IEnumerable<IEnumerationValue> source = new List<IEnumerationValue>();
 			long? childCount = new long?();
 			// Values are loaded when a deeper level is wanted or no cached count exists; otherwise
 			// only the cached count is kept, so the collection can expand lazily without a query.
@@ -50,36 +50,36 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
 			if (sourceEntity != null)
 			{
-				GrandChildCounts childCounts1 = (GrandChildCounts)null;
+				GrandChildCounts childCounts1 = null;
 				// Grandchild counts are needed only at depth 1, where each value will carry its
 				// own child count.
 				if (depth == 1)
 				{
-					EntityId entityId = EntityService.GetEntityId(session, (object)sourceEntity);
+					EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
 					childCounts1 = this.GetGrandChildCounts(session, entityId);
 				}
 				resultViewData.Name = sourceEntity.Name;
 				if (sourceEntity.ElementPosition != null)
 				{
-					resultViewData.ElementPositionId = EntityService.GetEntityId(session, (object)sourceEntity.ElementPosition);
+					resultViewData.ElementPositionId = EntityService.GetEntityId(session, sourceEntity.ElementPosition);
 					resultViewData.Position = sourceEntity.ElementPosition.Position;
 				}
 				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object)sourceEntity.StereoType);
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
 					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
 				// At depth 0 the collection is built from the child count alone, and it is empty
 				// when the values were not loaded above.
 				if (depth == 0)
-					resultViewData.EnumerationValues = ViewDataServiceFactory.QueryLazyViewDataCollection<EnumerationValueViewData>(session, childCount, (IEnumerable)source);
+					resultViewData.EnumerationValues = ViewDataServiceFactory.QueryLazyViewDataCollection<EnumerationValueViewData>(session, childCount, source);
 				else
-					resultViewData.EnumerationValues = ViewDataServiceFactory.QueryLazyViewDataCollection<EnumerationValueViewData>(session, (IEnumerable)source, depth, filter, childCounts1);
+					resultViewData.EnumerationValues = ViewDataServiceFactory.QueryLazyViewDataCollection<EnumerationValueViewData>(session, source, depth, filter, childCounts1);
 				// The return leaves the method early; it is placed after every other field has
 				// been filled in, so nothing is skipped.
 				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 					return;
 				}
 			}
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 				IPackage package = parentEntity as IPackage;
 				foreach (IEnumeration item in EntityViewDataServiceBase<EnumerationViewData, IEnumeration>.GetItems<IEnumeration>(session, package.Enumerations, "Enumerations", filter))
 				{
-					yield return new KeyValuePair<object, Type>((object)item, typeof(EnumerationViewData));
+					yield return new KeyValuePair<object, Type>(item, typeof(EnumerationViewData));
 				}
 			}
 		}

@@ -78,13 +78,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 					var iEntityId = EntityService.GetEntityId(session, sourceEntity);
 					GetGrandChildCounts(session, iEntityId);
 				}
-				resultViewData.Name = ((IElement)sourceEntity).Name;
+				resultViewData.Name = sourceEntity.Name;
 				resultViewData.Note = sourceEntity.Note;
 				resultViewData.ByteArrayFormat = sourceEntity.ByteArrayFormat;
 				resultViewData.LargeTextFormat = sourceEntity.LargeTextFormat;
 				resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType,depth, filter);
 				resultViewData.ElementVariation = ViewDataServiceFactory.QueryViewData<ElementVariationViewData>(session, sourceEntity, entityType,depth, filter);
-				if (((IElement)sourceEntity).Owner != null) resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+				if (sourceEntity.Owner != null) resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 			}
 			else 
 			{
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// source and parent are null.
 			if (enclosingPackage != null) 
 			{
-				resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, (object) enclosingPackage, childDepth, filter);
+				resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, enclosingPackage, childDepth, filter);
 			}
         }
         protected override void CopyToEntity(RiaSession session, IAttribute targetEntity, AttributeDialogData sourceViewData)
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// name is assigned below.
 			LCServer.UpdateTechnicalPart(targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
 			SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
-			((IElement)targetEntity).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 			targetEntity.Note = sourceViewData.Note;
 			targetEntity.ByteArrayFormat = sourceViewData.ByteArrayFormat;
 			targetEntity.LargeTextFormat = sourceViewData.LargeTextFormat;

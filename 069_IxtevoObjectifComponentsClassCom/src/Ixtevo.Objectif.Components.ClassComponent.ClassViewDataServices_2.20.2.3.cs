@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         if (parentEntity is IClass)
         {
             var parentClass = parentEntity as IClass;
-            resultViewData.ClassName = ((IElement)parentClass).Name;
+            resultViewData.ClassName = parentClass.Name;
         }
         if (sourceEntity != null)
         {
@@ -88,13 +88,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 var iEntityId = EntityService.GetEntityId(session, sourceEntity);
                 GetGrandChildCounts(session, iEntityId);
             }
-            resultViewData.Name = ((IElement)sourceEntity).Name;
+            resultViewData.Name = sourceEntity.Name;
             resultViewData.Kind = sourceEntity.Kind;
             resultViewData.Note = sourceEntity.Note;
             resultViewData.IsPartial = sourceEntity.IsPartial;
             resultViewData.IsPartialDefinition = sourceEntity.IsPartialDefinition;
             resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType,depth, filter);
-            if (((IElement)sourceEntity).Owner != null) resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+            if (sourceEntity.Owner != null) resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
         }
         else
         {
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
         // source and parent are null.
         if (enclosingPackage != null)
         {
-            resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, (object) enclosingPackage, childDepth, filter);
+            resultViewData.TypeSelection = ViewDataServiceFactory.QueryViewData<TypeSelectionViewData>(session, enclosingPackage, childDepth, filter);
         }
     }
     protected override void CopyToEntity(RiaSession session, IMethod targetEntity, MethodDialogData sourceViewData)
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 			// name is assigned below.
 			LCServer.UpdateTechnicalPart(targetEntity, session, sourceViewData.Name, sourceViewData.Signature, sourceViewData.AssignedLanguage, false);
 			SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
-			((IElement)targetEntity).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 			targetEntity.Kind = sourceViewData.Kind;
 			targetEntity.Note = sourceViewData.Note;
 			targetEntity.IsPartial = sourceViewData.IsPartial;

@@ -69,13 +69,13 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 }
                 resultViewData.TechnicalName = sourceEntity.TechnicalName;
                 resultViewData.Script = sourceEntity.Script;
-                if (((IElement)sourceEntity).Code != null)
+                if (sourceEntity.Code != null)
                 {
-                    resultViewData.Code = ViewDataServiceFactory.QueryViewData<CodeViewData>(session, ((IElement)sourceEntity).Code, newDepth, filter, grandChildCounts);
+                    resultViewData.Code = ViewDataServiceFactory.QueryViewData<CodeViewData>(session, sourceEntity.Code, newDepth, filter, grandChildCounts);
                 }
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                     // A method without an owner keeps no owner id; the parent entity is only used
                     // when the method itself is null.
                     return;
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
 
             if (sourceViewData.Code == null)
             {
-                ((IElement)targetEntity).Code = null;
+                targetEntity.Code = null;
             }
             else
             {
@@ -114,23 +114,23 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                 {
                     // The new code needs an owner id to be inserted, so a transient method is
                     // saved first to obtain its id.
-                    if (((ViewData)sourceViewData.Code).OwnerEntityId == null)
+                    if (sourceViewData.Code.OwnerEntityId == null)
                     {
-                        if (((IElement)targetEntity).IsEntityTransient)
+                        if (targetEntity.IsEntityTransient)
                             session.Save(targetEntity);
 
-                        ((ViewData)sourceViewData.Code).OwnerEntityId = EntityService.GetEntityId(session, targetEntity);
+                        sourceViewData.Code.OwnerEntityId = EntityService.GetEntityId(session, targetEntity);
                     }
 
                     EntityId newCodeId = ViewDataServiceFactory.InsertViewData(session, sourceViewData.Code);
-                    ((IElement)targetEntity).Code = EntityService.QueryEntity<ICode>(session, newCodeId);
+                    targetEntity.Code = EntityService.QueryEntity<ICode>(session, newCodeId);
                 }
                 else
                 {
                     // Relinks the method when it had no code or points to a different code than
                     // the one being edited.
-                    if ((((IElement)targetEntity).Code == null) || (((ViewData)sourceViewData.Code).EntityId != EntityService.GetEntityId(session, ((IElement)targetEntity).Code)))
-                        ((IElement)targetEntity).Code = EntityService.QueryEntity<ICode>(session, ((ViewData)sourceViewData.Code).EntityId);
+                    if ((targetEntity.Code == null) || (sourceViewData.Code.EntityId != EntityService.GetEntityId(session, targetEntity.Code)))
+                        targetEntity.Code = EntityService.QueryEntity<ICode>(session, sourceViewData.Code.EntityId);
 
                     ViewDataServiceFactory.UpdateViewData(session, sourceViewData.Code);
                 }
