@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
                 throw new ArgumentException($"contextEntity must be of type '{typeof(IPackage).Name}'", nameof(contextEntity));
             }
 
-            var extensionSchemaDialogData = (ExtensionSchemaDialogData)ViewDataServiceFactory.InitViewData<ExtensionSchemaDialogData>(session, contextPackage, 0, Enumerable.Empty<Filter>());
+            var extensionSchemaDialogData = ViewDataServiceFactory.InitViewData<ExtensionSchemaDialogData>(session, contextPackage, 0, Enumerable.Empty<Filter>());
             extensionSchemaDialogData.OwnerEntityId = EntityService.GetEntityId(session, contextPackage);
 
             return extensionSchemaDialogData;
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices
             }
 
             var extensionSchemaDialogData =
-                (ExtensionSchemaDialogData)ViewDataServiceFactory.QueryViewData<ExtensionSchemaDialogData>(session,
+                ViewDataServiceFactory.QueryViewData<ExtensionSchemaDialogData>(session,
                     contextExtensionSchema, 0, Enumerable.Empty<Filter>());
             // An extension schema without schema code is returned as queried, with no check states
             // and no validation.

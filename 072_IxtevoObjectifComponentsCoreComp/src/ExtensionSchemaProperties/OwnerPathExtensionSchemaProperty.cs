@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
         private IEnumerable<Type> GetRequiredOwnerTypes(RiaSession session, IElement element)
         {
             var entityWrapperOrNull = GetEntityWrapperOrNull(session, element);
-            return ((object)entityWrapperOrNull ?? (object)element).GetType()
+            return ((object)entityWrapperOrNull ?? element).GetType()
                 .GetProperties()
                 .Where(prop => Attribute.IsDefined(prop, typeof(SubsetsAttribute)) && SubsetsAttribute.GetFromType(prop).PropertyName == nameof(IElement.Owner))
                 .Select(prop => prop.PropertyType)

@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
 
       if (propertyName == "InputControlFlows")
       {
-        AddItemToCollection<Activity, ControlFlow>(activity, itemsToAdd.Where(i => i is ControlFlow).ToList(), (act, cf) => ((IElement)act).AddItemToOwnedElements(cf));
+        AddItemToCollection<Activity, ControlFlow>(activity, itemsToAdd.Where(i => i is ControlFlow).ToList(), (act, cf) => act.AddItemToOwnedElements(cf));
       }
       else if (propertyName == "OutputControlFlows")
       {

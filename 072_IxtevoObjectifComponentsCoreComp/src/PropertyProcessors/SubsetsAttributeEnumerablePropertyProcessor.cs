@@ -436,7 +436,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.ProductlineExtensionServices.
             // Lazy: entity IDs are resolved only when DeleteElements enumerates viewData.
             var viewData = itemsToRemove.Select(CreateViewDataFromObject);
 
-            new DeleteElementsService().DeleteElements(_session, propertyOwner, viewData, (IEnumerable<Filter>)null);
+            new DeleteElementsService().DeleteElements(_session, propertyOwner, viewData, null);
         }
 
         private ViewData CreateViewDataFromObject(object obj)
