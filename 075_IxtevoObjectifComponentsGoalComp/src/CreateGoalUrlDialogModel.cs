@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// </summary>
     private void ValidateName()
     {
-      string validationError = (string) null;
+      string validationError = null;
       if (string.IsNullOrEmpty(this._name))
         validationError = LocalizationService.Localize("GenericDialog_Validation_LinkIsEmpty");
       this.SetValidationError("Name", validationError);
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
   }

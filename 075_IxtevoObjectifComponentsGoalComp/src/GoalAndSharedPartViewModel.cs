@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         {
             var data = (GoalAndSharedPartViewData)viewData;
 
-            ((GraphEdgePartViewModel)this).WaypointsAsString = data.WaypointsAsString;
+            this.WaypointsAsString = data.WaypointsAsString;
             // Child collections are rebuilt from the incoming data after the waypoints are set.
             _uniqueGoalAndParts.CopyFromViewDataCollection<GoalAndUniquePartViewData>(this, data.UniqueGoalAndParts);
             _followingGoalAndSharedParts.CopyFromViewDataCollection<GoalAndSharedPartViewData>(this, data.FollowingGoalAndSharedParts);
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         {
             var data = (GoalAndSharedPartViewData)viewData;
 
-            data.WaypointsAsString = ((GraphEdgePartViewModel)this).WaypointsAsString;
+            data.WaypointsAsString = this.WaypointsAsString;
             data.UniqueGoalAndParts = _uniqueGoalAndParts.GetViewDataCollection<GoalAndUniquePartViewData>();
             data.FollowingGoalAndSharedParts = _followingGoalAndSharedParts.GetViewDataCollection<GoalAndSharedPartViewData>();
         }

@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         {
             var data = (GoalAndUniquePartViewData)viewData;
 
-            ((GraphEdgePartViewModel)this).WaypointsAsString = data.WaypointsAsString;
+            this.WaypointsAsString = data.WaypointsAsString;
             this.IsUniqueLabelVisible = data.IsUniqueLabelVisible;
             this.UniqueLabelX = data.UniqueLabelX;
             this.UniqueLabelY = data.UniqueLabelY;
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         {
             var data = (GoalAndUniquePartViewData)viewData;
 
-            data.WaypointsAsString = ((GraphEdgePartViewModel)this).WaypointsAsString;
+            data.WaypointsAsString = this.WaypointsAsString;
             data.IsUniqueLabelVisible = this.IsUniqueLabelVisible;
             data.UniqueLabelX = this.UniqueLabelX;
             data.UniqueLabelY = this.UniqueLabelY;

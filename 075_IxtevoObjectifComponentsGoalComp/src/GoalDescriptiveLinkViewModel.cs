@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// </summary>
     private void ValidateName()
     {
-      string validationError = (string) null;
+      string validationError = null;
       this.SetValidationError("Name", validationError);
     }
 
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
   }

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     {
       // The wrapper is built once over the private collection; callers must add or remove through
       // the methods below.
-      this.HistoryEntries = new ReadOnlyObservableCollection<GoalHistoryEntryViewModel>((ObservableCollection<GoalHistoryEntryViewModel>) this._historyEntries);
+      this.HistoryEntries = new ReadOnlyObservableCollection<GoalHistoryEntryViewModel>(_historyEntries);
     }
 
     private string _name;
@@ -111,12 +111,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
       if (localInitialization)
       {
         newViewModel = new GoalHistoryEntryViewModel();
-        newViewModel.InitNew(this.EntityId, (ViewModel) this);
+        newViewModel.InitNew(this.EntityId, this);
       }
       else
-        newViewModel = ViewModelService.InitViewModel<GoalHistoryEntryViewModel>((ViewModel) this, 0, (Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationData) null);
+        newViewModel = ViewModelService.InitViewModel<GoalHistoryEntryViewModel>(this, 0, null);
       // The two-argument Add is given this dialog as owner.
-      this._historyEntries.Add((ViewModel) this, newViewModel);
+      this._historyEntries.Add(this, newViewModel);
       return newViewModel;
     }
 
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         this._historyEntries.Add((GoalHistoryEntryViewModel) childViewModel);
       else
         base.AddChild(childViewModel, propertyName);
-      childViewModel.SetParentViewModel((ViewModel) this);
+      childViewModel.SetParentViewModel(this);
     }
 
     protected override void CopyFromViewData(ViewData viewData)
@@ -151,12 +151,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
       GoalHistoryDialogData historyDialogData = (GoalHistoryDialogData) viewData;
       this.Name = historyDialogData.Name;
       // The entry list is rebuilt from the view data collection on each copy.
-      this._historyEntries.CopyFromViewDataCollection<GoalHistoryEntryViewData>((ViewModel) this, historyDialogData.HistoryEntries);
+      this._historyEntries.CopyFromViewDataCollection<GoalHistoryEntryViewData>(this, historyDialogData.HistoryEntries);
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
   }

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
   /// One row of a goal's revision history, wrapping a shared element history entry.
   /// </summary>
   [ViewModel(typeof (GoalHistoryEntryViewData))]
-  [ViewModelCommandSettings((SupportedExtendedViewModelCommandKind) 0, (SupportedExtendedViewModelCommandKind) 8)]
+  [ViewModelCommandSettings(0, (SupportedExtendedViewModelCommandKind) 8)]
   public class GoalHistoryEntryViewModel : ViewModel
   {
     private ElementHistoryEntryViewModel _elementHistoryEntryView;
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     {
       List<ViewModel> children = base.GetChildren();
       // The child is added even when null, so callers of GetChildren may see a null entry.
-      children.Add((ViewModel) this._elementHistoryEntryView);
+      children.Add(_elementHistoryEntryView);
       return children;
     }
 
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         this._elementHistoryEntryView = (ElementHistoryEntryViewModel) childViewModel;
       else
         base.AddChild(childViewModel, propertyName);
-      childViewModel.SetParentViewModel((ViewModel) this);
+      childViewModel.SetParentViewModel(this);
     }
 
     protected override void CopyFromViewData(ViewData viewData)
@@ -43,12 +43,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
       GoalHistoryEntryViewData historyEntryViewData = (GoalHistoryEntryViewData) viewData;
       // A missing entry in view data clears the child; otherwise an existing view model is reused
       // or a new one made.
-      this.ElementHistoryEntryView = historyEntryViewData.ElementHistoryEntryView != null ? ViewModelFactory.GetOrCreate<ElementHistoryEntryViewModel>((ViewModel) this, (ViewData) historyEntryViewData.ElementHistoryEntryView) : (ElementHistoryEntryViewModel) null;
+      this.ElementHistoryEntryView = historyEntryViewData.ElementHistoryEntryView != null ? ViewModelFactory.GetOrCreate<ElementHistoryEntryViewModel>(this, historyEntryViewData.ElementHistoryEntryView) : null;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
 
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
           return;
         this._elementHistoryEntryView = value;
         if (this._elementHistoryEntryView != null)
-          this._elementHistoryEntryView.SetParentViewModel((ViewModel) this);
+          this._elementHistoryEntryView.SetParentViewModel(this);
         this.FirePropertyChanged("ElementHistoryEntryView");
       }
     }

@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 					// parent method on the old relationship.
 					if (_goalOrRelationship != null)
 					{
-						((ViewModel)_goalOrRelationship).SetParentViewModel(this);
+						_goalOrRelationship.SetParentViewModel(this);
 					}
 					
 					Validate();
@@ -373,7 +373,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 			data.UniqueLabelY = UniqueLabelY;
 			data.UniqueLabelAnchor = UniqueLabelAnchor;
 			data.UniqueNodeId = UniqueNodeId;
-			data.GoalOrRelationship = GoalOrRelationship == null ? null : ((ViewModel)GoalOrRelationship).GetViewData<GoalOrRelationshipViewData>();
+			data.GoalOrRelationship = GoalOrRelationship == null ? null : GoalOrRelationship.GetViewData<GoalOrRelationshipViewData>();
 			data.UniqueNodeIntermediaryId = UniqueNodeIntermediaryId;
 			
 		}

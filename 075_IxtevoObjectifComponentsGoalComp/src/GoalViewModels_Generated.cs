@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     protected override List<ViewModel> GetChildren()
     {
       var children = base.GetChildren();
-      children.Add((ViewModel)_semanticElement);
+      children.Add(_semanticElement);
       return children;
     }
 
@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     protected override List<ViewModel> GetChildren()
     {
       var children = base.GetChildren();
-      children.Add((ViewModel)_element);
+      children.Add(_element);
       return children;
     }
 
@@ -410,7 +410,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     protected override List<ViewModel> GetChildren()
     {
       var children = base.GetChildren();
-      children.Add((ViewModel)_semanticElement);
+      children.Add(_semanticElement);
       return children;
     }
 
@@ -579,7 +579,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     protected override List<ViewModel> GetChildren()
     {
       var children = base.GetChildren();
-      children.Add((ViewModel)_element);
+      children.Add(_element);
       return children;
     }
 
@@ -720,7 +720,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     protected override List<ViewModel> GetChildren()
     {
       var children = base.GetChildren();
-      children.Add((ViewModel)_semanticElement);
+      children.Add(_semanticElement);
       return children;
     }
 
@@ -888,7 +888,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     protected override List<ViewModel> GetChildren()
     {
       var children = base.GetChildren();
-      children.Add((ViewModel)_element);
+      children.Add(_element);
       return children;
     }
 

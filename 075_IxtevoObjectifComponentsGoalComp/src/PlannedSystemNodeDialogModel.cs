@@ -148,37 +148,37 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
 		private void ValidateZIndex()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			this.SetValidationError("ZIndex", errorMessage);
 		}
 
 		private void ValidateWidth()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			this.SetValidationError("Width", errorMessage);
 		}
 
 		private void ValidateX()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			this.SetValidationError("X", errorMessage);
 		}
 
 		private void ValidateY()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			this.SetValidationError("Y", errorMessage);
 		}
 
 		private void ValidateHeight()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			this.SetValidationError("Height", errorMessage);
 		}
 
 		private void ValidateSemanticElement()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			this.SetValidationError("SemanticElement", errorMessage);
 		}
 
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 			this.Height = systemNodeDialogData.Height;
 			// A null SemanticElement in the data gives a null model. GetOrCreate ties the child
 			// model to this dialog.
-			this.SemanticElement = systemNodeDialogData.SemanticElement == null ? (PlannedSystemDialogModel) null : ViewModelFactory.GetOrCreate<PlannedSystemDialogModel>((ViewModel) this, (ViewData) systemNodeDialogData.SemanticElement);
+			this.SemanticElement = systemNodeDialogData.SemanticElement == null ? null : ViewModelFactory.GetOrCreate<PlannedSystemDialogModel>(this, systemNodeDialogData.SemanticElement);
 		}
 
 		protected override void CopyToViewData(ViewData viewData)
@@ -229,14 +229,14 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 			systemNodeDialogData.Height = this.Height;
 			// The round trip for SemanticElement is null in and null out. Otherwise the child's
 			// own view data is written.
-			systemNodeDialogData.SemanticElement = this.SemanticElement == null ? (PlannedSystemDialogData) null : this.SemanticElement.GetViewData<PlannedSystemDialogData>();
+			systemNodeDialogData.SemanticElement = this.SemanticElement == null ? null : this.SemanticElement.GetViewData<PlannedSystemDialogData>();
 		}
 
 		protected override IEnumerable<EntityId> GetObservedEntityIds()
 		{
 			// Only this dialog's own entity is observed, and nothing is observed until it has an
 			// id.
-			if (this.EntityId != (EntityId) null)
+			if (this.EntityId != null)
 				yield return this.EntityId;
 		}
 
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
 		private void ValidateLastCreatedSemanticElement()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			SetValidationError(nameof(LastCreatedSemanticElement), errorMessage);
 		}
 
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
 		private void ValidateStereoTypeCustomColor()
 		{
-			string errorMessage = (string) null;
+			string errorMessage = null;
 			SetValidationError(nameof(StereoTypeCustomColor), errorMessage);
 		}
 	}

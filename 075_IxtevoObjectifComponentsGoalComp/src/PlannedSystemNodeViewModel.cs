@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
                 // Validate runs on every assignment, but the event fires only on a real change
                 // with versions ignored. Null to an id fires it, and the same id in a newer
                 // version does not. Null to null never fires.
-                if ((stereoTypeId == (EntityId)null && _stereoTypeId != (EntityId)null) || (stereoTypeId != (EntityId)null && !stereoTypeId.EqualsIgnoreVersion(_stereoTypeId)))
+                if ((stereoTypeId == null && _stereoTypeId != null) || (stereoTypeId != null && !stereoTypeId.EqualsIgnoreVersion(_stereoTypeId)))
                     FirePropertyChanged("StereoTypeId");
 			}
 		}
@@ -370,11 +370,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
 		protected override IEnumerable<EntityId> GetObservedEntityIds()
 		{
-			if (EntityId != (EntityId)null)
+			if (EntityId != null)
 				yield return EntityId;
 			// The stereotype is observed too, so changes to that entity reach this node as well as
 			// changes to the node itself.
-			if (StereoTypeId != (EntityId)null)
+			if (StereoTypeId != null)
 				yield return StereoTypeId;
 		}
 

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     {
       // The wrapper is built once over the private collection; callers must add or remove through
       // the methods below.
-      this.HistoryEntries = new ReadOnlyObservableCollection<StakeholderHistoryEntryViewModel>((ObservableCollection<StakeholderHistoryEntryViewModel>) this._historyEntries);
+      this.HistoryEntries = new ReadOnlyObservableCollection<StakeholderHistoryEntryViewModel>(_historyEntries);
     }
 
     public ReadOnlyObservableCollection<StakeholderHistoryEntryViewModel> HistoryEntries { get; private set; }
@@ -94,12 +94,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
       if (localInitialization)
       {
         newViewModel = new StakeholderHistoryEntryViewModel();
-        newViewModel.InitNew(this.EntityId, (ViewModel) this);
+        newViewModel.InitNew(this.EntityId, this);
       }
       else
-        newViewModel = ViewModelService.InitViewModel<StakeholderHistoryEntryViewModel>((ViewModel) this, 0, (Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationData) null);
+        newViewModel = ViewModelService.InitViewModel<StakeholderHistoryEntryViewModel>(this, 0, null);
       // The two-argument Add is given this dialog as owner.
-      this._historyEntries.Add((ViewModel) this, newViewModel);
+      this._historyEntries.Add(this, newViewModel);
       return newViewModel;
     }
 
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         this._historyEntries.Add((StakeholderHistoryEntryViewModel) childViewModel);
       else
         base.AddChild(childViewModel, propertyName);
-      childViewModel.SetParentViewModel((ViewModel) this);
+      childViewModel.SetParentViewModel(this);
     }
 
     protected override void CopyFromViewData(ViewData viewData)
@@ -134,12 +134,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
       StakeholderHistoryDialogData historyDialogData = (StakeholderHistoryDialogData) viewData;
       this.Name = historyDialogData.Name;
       // The entry list is rebuilt from the view data collection on each copy.
-      this._historyEntries.CopyFromViewDataCollection<StakeholderHistoryEntryViewData>((ViewModel) this, historyDialogData.HistoryEntries);
+      this._historyEntries.CopyFromViewDataCollection<StakeholderHistoryEntryViewData>(this, historyDialogData.HistoryEntries);
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
 

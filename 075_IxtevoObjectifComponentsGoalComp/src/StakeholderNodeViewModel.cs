@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 			// Re-parents the new stakeholder to this node; the old one keeps its parent link.
 			set
 			{
-				if ((object)_stakeholder != (object)value)
+				if (_stakeholder != value)
 				{
 					_stakeholder = value;
 					if (_stakeholder != null)
@@ -445,7 +445,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 		/// </summary>
 		protected override System.Collections.Generic.IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
 		{
-			yield return (EntityId)Stakeholder.EntityId;
+			yield return Stakeholder.EntityId;
 		}
 		#endregion Extension point: Collect entities for deviance command
 

@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 			// avoids re-parenting and notifying when the same instance is set again.
 			private set
 			{
-				if ((object)_currentElementStateView != (object)value)
+				if (_currentElementStateView != value)
 				{
 					_currentElementStateView = value;
 					if (_currentElementStateView != null)

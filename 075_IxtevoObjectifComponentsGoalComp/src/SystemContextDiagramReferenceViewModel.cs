@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         this.Validate();
         // Returns silently when both ids are null or both are non-null and equal ignoring version;
         // a switch between null and non-null always notifies.
-        if (!(systemContextDiagramId == (EntityId) null) && this._systemContextDiagramId != (EntityId) null && systemContextDiagramId.EqualsIgnoreVersion(this._systemContextDiagramId) || systemContextDiagramId == (EntityId) null && this._systemContextDiagramId == (EntityId) null)
+        if (!(systemContextDiagramId == null) && this._systemContextDiagramId != null && systemContextDiagramId.EqualsIgnoreVersion(this._systemContextDiagramId) || systemContextDiagramId == null && this._systemContextDiagramId == null)
           return;
         this.FirePropertyChanged("SystemContextDiagramId");
       }
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
         EntityId stereoTypeId = this._stereoTypeId;
         this._stereoTypeId = value;
         this.Validate();
-        if (!(stereoTypeId == (EntityId) null) && this._stereoTypeId != (EntityId) null && stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId) || stereoTypeId == (EntityId) null && this._stereoTypeId == (EntityId) null)
+        if (!(stereoTypeId == null) && this._stereoTypeId != null && stereoTypeId.EqualsIgnoreVersion(this._stereoTypeId) || stereoTypeId == null && this._stereoTypeId == null)
           return;
         this.FirePropertyChanged("StereoTypeId");
       }
@@ -113,25 +113,25 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
     private void ValidateName()
     {
-      string validationError = (string) null;
+      string validationError = null;
       this.SetValidationError("Name", validationError);
     }
 
     private void ValidateStereoTypeName()
     {
-      string validationError = (string) null;
+      string validationError = null;
       this.SetValidationError("StereoTypeName", validationError);
     }
 
     private void ValidateSystemContextDiagramId()
     {
-      string validationError = (string) null;
+      string validationError = null;
       this.SetValidationError("SystemContextDiagramId", validationError);
     }
 
     private void ValidateStereoTypeId()
     {
-      string validationError = (string) null;
+      string validationError = null;
       this.SetValidationError("StereoTypeId", validationError);
     }
 
@@ -162,11 +162,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (this.SystemContextDiagramId != (EntityId) null)
+      if (this.SystemContextDiagramId != null)
         yield return this.SystemContextDiagramId;
-      if (this.StereoTypeId != (EntityId) null)
+      if (this.StereoTypeId != null)
         yield return this.StereoTypeId;
     }
 
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
 
     private void ValidateStereoTypeHierarchy()
     {
-      string validationError = (string) null;
+      string validationError = null;
       this.SetValidationError("StereoTypeHierarchy", validationError);
     }
 

@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
             // Both null and an empty string count as a missing name.
             if (string.IsNullOrEmpty(_name))
             {
-                validationError = (string)LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+                validationError = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
             }
 
             SetValidationError("Name", validationError);

@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels
             }
             else
             {
-                createdViewModel = (SystemContextRuleHistoryEntryViewModel)ViewModelService.InitViewModel<SystemContextRuleHistoryEntryViewModel>(this);
+                createdViewModel = ViewModelService.InitViewModel<SystemContextRuleHistoryEntryViewModel>(this);
             }
             // Every created entry is registered as a child of this dialog.
             _historyEntries.Add(this, createdViewModel);

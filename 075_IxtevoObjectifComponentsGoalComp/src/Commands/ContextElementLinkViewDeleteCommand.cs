@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( ContextElementLinkViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "ContextElementLinkViewDeleteCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("ContextElementLinkViewDeleteCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Delete element";
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( ContextElementLinkViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "ContextElementLinkViewDeleteCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("ContextElementLinkViewDeleteCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to delete {0}?";

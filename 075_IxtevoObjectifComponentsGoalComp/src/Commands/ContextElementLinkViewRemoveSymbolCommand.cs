@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( ContextElementLinkViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "ContextElementLinkViewRemoveSymbolCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("ContextElementLinkViewRemoveSymbolCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Remove element";
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( ContextElementLinkViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "ContextElementLinkViewRemoveSymbolCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("ContextElementLinkViewRemoveSymbolCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to remove {0}?";

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( ContextElementRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "ContextElementRuleApplicationLinkViewDeleteCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("ContextElementRuleApplicationLinkViewDeleteCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Delete element";
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( ContextElementRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "ContextElementRuleApplicationLinkViewDeleteCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("ContextElementRuleApplicationLinkViewDeleteCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to delete {0}?";

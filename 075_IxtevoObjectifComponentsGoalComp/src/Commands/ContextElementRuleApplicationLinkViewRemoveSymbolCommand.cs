@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( ContextElementRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "ContextElementRuleApplicationLinkViewRemoveSymbolCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("ContextElementRuleApplicationLinkViewRemoveSymbolCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Remove element";
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( ContextElementRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "ContextElementRuleApplicationLinkViewRemoveSymbolCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("ContextElementRuleApplicationLinkViewRemoveSymbolCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to remove {0}?";

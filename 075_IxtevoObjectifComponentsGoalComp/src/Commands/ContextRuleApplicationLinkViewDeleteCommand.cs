@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( ContextRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "ContextRuleApplicationLinkViewDeleteCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("ContextRuleApplicationLinkViewDeleteCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Delete element";
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( ContextRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "ContextRuleApplicationLinkViewDeleteCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("ContextRuleApplicationLinkViewDeleteCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to delete {0}?";

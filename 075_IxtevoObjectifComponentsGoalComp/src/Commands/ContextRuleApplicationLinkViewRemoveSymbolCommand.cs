@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( ContextRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "ContextRuleApplicationLinkViewRemoveSymbolCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("ContextRuleApplicationLinkViewRemoveSymbolCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Remove element";
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( ContextRuleApplicationLinkViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "ContextRuleApplicationLinkViewRemoveSymbolCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("ContextRuleApplicationLinkViewRemoveSymbolCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to remove {0}?";

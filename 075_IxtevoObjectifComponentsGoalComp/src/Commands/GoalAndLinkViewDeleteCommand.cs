@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         }
 
         protected override string GetConfirmCaption(GoalAndLinkViewModel contextViewModel, object contextView) {
-            string ret = (string)LocalizationService.Localize("GoalAndLinkViewDeleteCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalAndLinkViewDeleteCommand_ConfirmCaption");
             // Text starting with "@" counts as a missing translation and is replaced by the
             // English fallback.
             if (ret.StartsWith("@")) {
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         }
 
         protected override string GetConfirmQuestion(GoalAndLinkViewModel contextViewModel, object contextView) {
-            string ret = (string)LocalizationService.Localize("GoalAndLinkViewDeleteCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalAndLinkViewDeleteCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 ret = "Are you sure you want to delete {0}?";
             }

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalAndLinkViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndLinkViewRemoveSymbolCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalAndLinkViewRemoveSymbolCommand_ConfirmCaption");
             // Falls back to English whenever the localized text starts with "@".
             if (ret.StartsWith("@")) {
                 ret = "Remove element";
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalAndLinkViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndLinkViewRemoveSymbolCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalAndLinkViewRemoveSymbolCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 ret = "Are you sure you want to remove {0}?";
             }

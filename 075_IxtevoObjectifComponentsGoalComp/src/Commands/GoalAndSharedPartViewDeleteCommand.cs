@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndSharedPartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndSharedPartViewDeleteCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalAndSharedPartViewDeleteCommand_ConfirmCaption");
             // A value starting with "@" means the key was not resolved, so the English text is
             // used.
             if (ret.StartsWith("@")) {
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndSharedPartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndSharedPartViewDeleteCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalAndSharedPartViewDeleteCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 // The question has no placeholder and no name is formatted in, so the same text is
                 // shown for every shared part.

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndSharedPartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndSharedPartViewDeleteSymbolCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalAndSharedPartViewDeleteSymbolCommand_ConfirmCaption");
             // Falls back to English when the localized caption starts with "@".
             if (ret.StartsWith("@")) {
                 ret = "Delete element";
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndSharedPartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalAndSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 // The question is returned unformatted, so it carries no name.
                 ret = "Are you sure you want to delete this and relationship?";

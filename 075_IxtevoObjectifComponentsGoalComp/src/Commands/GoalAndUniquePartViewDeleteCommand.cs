@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndUniquePartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndUniquePartViewDeleteCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalAndUniquePartViewDeleteCommand_ConfirmCaption");
             // Text starting with "@" counts as untranslated and is replaced by the English
             // fallback.
             if (ret.StartsWith("@")) {
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndUniquePartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndUniquePartViewDeleteCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalAndUniquePartViewDeleteCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 ret = "Are you sure you want to delete this and relationship?";
             }

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndUniquePartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndUniquePartViewDeleteSymbolCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalAndUniquePartViewDeleteSymbolCommand_ConfirmCaption");
             // Falls back to English when the text starts with "@".
             if (ret.StartsWith("@")) {
                 ret = "Delete element";
@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             GoalAndUniquePartViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalAndUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalAndUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 ret = "Are you sure you want to delete this and relationship {0}?";
             }

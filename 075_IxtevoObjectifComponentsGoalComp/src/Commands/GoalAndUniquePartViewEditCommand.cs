@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // The dialog is built from the relationship held by the part, not from the part view
             // model itself.
-            GoalAndRelationshipDialogModel editDialog = (GoalAndRelationshipDialogModel) ViewModelService.QueryViewModel<GoalAndRelationshipDialogModel>(contextViewModel.GoalAndRelationship, 0);
+            GoalAndRelationshipDialogModel editDialog = contextViewModel.GoalAndRelationship.QueryViewModel<GoalAndRelationshipDialogModel>(0);
             // Nothing is written back when the dialog is cancelled.
             if (ViewModelService.ViewService.ShowDialog(editDialog, contextView))
             {

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A localized value starting with "@" counts as untranslated, and the English caption
             // is used instead.
-            var description = (string)LocalizationService.Localize("GoalDemandLinkViewDeleteCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("GoalDemandLinkViewDeleteCommand_ConfirmCaption");
             if (description.StartsWith("@"))
             {
                 description = "Delete element";
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override string GetConfirmQuestion(GoalDemandLinkViewModel contextViewModel, object contextView)
         {
             // Translations should keep {0}, which receives the name of the demand relationship.
-            var description = (string)LocalizationService.Localize("GoalDemandLinkViewDeleteCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("GoalDemandLinkViewDeleteCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to delete {0}?";

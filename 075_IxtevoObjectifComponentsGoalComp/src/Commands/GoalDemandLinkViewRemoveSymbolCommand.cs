@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A localized value starting with "@" counts as untranslated, and the English caption
             // is used instead.
-            var description = (string)LocalizationService.Localize("GoalDemandLinkViewRemoveSymbolCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("GoalDemandLinkViewRemoveSymbolCommand_ConfirmCaption");
             if (description.StartsWith("@"))
             {
                 description = "Remove element";
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override string GetConfirmQuestion(GoalDemandLinkViewModel contextViewModel, object contextView)
         {
             // Translations should keep {0} for the name of the demand relationship.
-            var description = (string)LocalizationService.Localize("GoalDemandLinkViewRemoveSymbolCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("GoalDemandLinkViewRemoveSymbolCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to remove {0}?";

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
         /// the diagram is restored to its latest saved revision, and edit rights are required.
         /// </summary>
         public override void Execute(GoalDiagramWindowModel contextViewModel, object contextView) {
-            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as string, LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as string, contextViewModel))
+            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion"), LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption"), contextViewModel))
                 RevisionService.RestoreLastDiagramRevision(contextViewModel);
         }
 

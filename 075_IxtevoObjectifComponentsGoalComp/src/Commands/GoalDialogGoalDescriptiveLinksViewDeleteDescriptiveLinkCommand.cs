@@ -29,7 +29,7 @@ public override void DeleteViewModel(GoalDialogGoalDescriptiveLinksViewModel con
 	if(deletedItem != null)
        {
        contextViewModel.RemoveItemFromChildGoalDescriptiveLinks(deletedItem);
-		ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel)deletedItem, true);
+		ViewModelFactory.RemoveViewModelInstanceFromFactory(deletedItem, true);
     }
 }
 

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 // Node creation is dispatched to the UI thread, because Execute may run on a
                 // worker task started by BeginExecute.
-                RiaFramework.RiaViewModel.ViewModelService.ViewService.AsyncDispatch((Action)(() =>
+                RiaFramework.RiaViewModel.ViewModelService.ViewService.AsyncDispatch(() =>
                 {
                     GoalNodeViewModel tmpNode = DialogSaveExtensions.InitNewTempNode<GoalNodeViewModel>(dialogModel, diagram.EntityId, diagram);
 
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                     // The node collection is chosen by the diagram's runtime type.
                     diagram.AddNode(tmpNode, GetOwnerPropertyName(diagram));
                     diagram.BringToFront(tmpNode);
-                }));
+                });
             }
 
             // Static dialog data is carried into the new element, so consecutive inserts share it.

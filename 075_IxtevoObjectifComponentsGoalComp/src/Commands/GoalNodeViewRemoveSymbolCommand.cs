@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalNodeViewRemoveSymbolCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalNodeViewRemoveSymbolCommand_ConfirmCaption");
             // A result that starts with "@" is treated as an unresolved key, and the English
             // fallback text is used instead.
             if (ret.StartsWith("@")) {
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.GoalNodeViewModel contextViewModel,
             object contextView
         ) {
-            string ret = (string)LocalizationService.Localize("GoalNodeViewRemoveSymbolCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalNodeViewRemoveSymbolCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 ret = "Are you sure you want to remove {0}?";
             }

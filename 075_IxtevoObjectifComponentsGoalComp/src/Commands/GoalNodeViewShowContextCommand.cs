@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             foreach (IDiagramNodeContextBuilder nodeContextBuilder in nodeContextBuilders)
             {
                 NodeContextElementInformationViewModel view_key_view_id_view_model = new NodeContextElementInformationViewModel();
-                view_key_view_id_view_model.InitNew((EntityId)null);
+                view_key_view_id_view_model.InitNew(null);
 
                 view_key_view_id_view_model.ViewDataFullName = nodeContextBuilder.GetNodeContextViewDataFullName();
 
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             foreach (IDiagramEdgeContextBuilder edgeBuilder in edgeBuilders)
             {
                 NodeContextRelationshipInformationViewModel view_key_view_id_view_model = new NodeContextRelationshipInformationViewModel();
-                view_key_view_id_view_model.InitNew((EntityId)null);
+                view_key_view_id_view_model.InitNew(null);
 
                 view_key_view_id_view_model.ViewDataFullName = edgeBuilder.GetRelationshipViewDataFullName();
 
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             NodeContextInformationViewModel view_key_view_id_view_model = new NodeContextInformationViewModel();
             // A null id makes a new information object that carries only the goal's semantic
             // element id.
-            view_key_view_id_view_model.InitNew((EntityId)null);
+            view_key_view_id_view_model.InitNew(null);
 
             view_key_view_id_view_model.SemanticElementId = contextViewModel.SemanticElementId;
             return view_key_view_id_view_model;

@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                 NodeContextElementInformationViewModel view_key_view_id_view_model = new NodeContextElementInformationViewModel();
                 // A null id gives a fresh information object that is not tied to any stored
                 // entity.
-                view_key_view_id_view_model.InitNew((EntityId)null);
+                view_key_view_id_view_model.InitNew(null);
 
                 view_key_view_id_view_model.ViewDataFullName = nodeContextBuilder.GetNodeContextViewDataFullName();
 
@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             foreach (IDiagramEdgeContextBuilder edgeBuilder in edgeBuilders)
             {
                 NodeContextRelationshipInformationViewModel view_key_view_id_view_model = new NodeContextRelationshipInformationViewModel();
-                view_key_view_id_view_model.InitNew((EntityId)null);
+                view_key_view_id_view_model.InitNew(null);
 
                 view_key_view_id_view_model.ViewDataFullName = edgeBuilder.GetRelationshipViewDataFullName();
 
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // Only the semantic element id is carried, so the context query is keyed on the goal's
             // semantic element.
             NodeContextInformationViewModel view_key_view_id_view_model = new NodeContextInformationViewModel();
-            view_key_view_id_view_model.InitNew((EntityId)null);
+            view_key_view_id_view_model.InitNew(null);
 
             view_key_view_id_view_model.SemanticElementId = contextViewModel.SemanticElementId;
             return view_key_view_id_view_model;

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         }
 
         protected override string GetConfirmCaption(GoalOrLinkViewModel contextViewModel, object contextView) {
-            string ret = (string)LocalizationService.Localize("GoalOrLinkViewDeleteCommand_ConfirmCaption");
+            string ret = LocalizationService.Localize("GoalOrLinkViewDeleteCommand_ConfirmCaption");
             // A value starting with "@" means the text is untranslated, so the English fallback is
             // used.
             if (ret.StartsWith("@")) {
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         }
 
         protected override string GetConfirmQuestion(GoalOrLinkViewModel contextViewModel, object contextView) {
-            string ret = (string)LocalizationService.Localize("GoalOrLinkViewDeleteCommand_ConfirmQuestion");
+            string ret = LocalizationService.Localize("GoalOrLinkViewDeleteCommand_ConfirmQuestion");
             if (ret.StartsWith("@")) {
                 ret = "Are you sure you want to delete {0}?";
             }

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         /// <inheritdoc />
         protected override string GetConfirmCaption(GoalOrLinkViewModel contextViewModel, object contextView)
         {
-            var description = (string)LocalizationService.Localize("GoalOrLinkViewRemoveSymbolCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("GoalOrLinkViewRemoveSymbolCommand_ConfirmCaption");
             // A result starting with "@" is taken to mean the key has no translation, so the
             // English fallback is used in its place.
             if (description.StartsWith("@"))
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // The localized text must keep a {0} placeholder, because the name of the
             // or-relationship is formatted into it.
-            var description = (string)LocalizationService.Localize("GoalOrLinkViewRemoveSymbolCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("GoalOrLinkViewRemoveSymbolCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to remove {0}?";

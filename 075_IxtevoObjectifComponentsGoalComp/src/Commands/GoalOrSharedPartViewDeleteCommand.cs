@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A localized value starting with "@" counts as untranslated, and the English caption
             // is used instead.
-            var description = (string)LocalizationService.Localize("GoalOrSharedPartViewDeleteCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("GoalOrSharedPartViewDeleteCommand_ConfirmCaption");
             if (description.StartsWith("@"))
             {
                 description = "Delete element";
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // This question takes no name argument, so a {0} in a translation would be shown
             // literally.
-            var description = (string)LocalizationService.Localize("GoalOrSharedPartViewDeleteCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("GoalOrSharedPartViewDeleteCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to delete?";

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A localized value starting with "@" counts as untranslated, and the English caption
             // is used instead.
-            var description = (string)LocalizationService.Localize("GoalOrSharedPartViewDeleteSymbolCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("GoalOrSharedPartViewDeleteSymbolCommand_ConfirmCaption");
             if (description.StartsWith("@"))
             {
                 description = "Delete element";
@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override string GetConfirmQuestion(GoalOrSharedPartViewModel contextViewModel, object contextView)
         {
             // This question is not formatted, so a {0} in a translation would be shown literally.
-            var description = (string)LocalizationService.Localize("GoalOrSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("GoalOrSharedPartViewDeleteSymbolCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to delete?";

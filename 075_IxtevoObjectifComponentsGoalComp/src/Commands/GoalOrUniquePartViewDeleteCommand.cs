@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A localized value starting with "@" counts as untranslated, and the English caption
             // is used instead.
-            var description = (string)LocalizationService.Localize("GoalOrUniquePartViewDeleteCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("GoalOrUniquePartViewDeleteCommand_ConfirmCaption");
             if (description.StartsWith("@"))
             {
                 description = "Delete element";
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             object contextView)
         {
             // Translations should keep {0}, which receives the name of the or-relationship.
-            var description = (string)LocalizationService.Localize("GoalOrUniquePartViewDeleteCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("GoalOrUniquePartViewDeleteCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to delete {0}?";

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A localized value starting with "@" counts as untranslated, and the English caption
             // is used instead.
-            var description = (string)LocalizationService.Localize("GoalOrUniquePartViewDeleteSymbolCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("GoalOrUniquePartViewDeleteSymbolCommand_ConfirmCaption");
             if (description.StartsWith("@"))
             {
                 description = "Delete element";
@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override string GetConfirmQuestion(GoalOrUniquePartViewModel contextViewModel, object contextView)
         {
             // Translations should keep {0} for the name of the or-relationship.
-            var description = (string)LocalizationService.Localize("GoalOrUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("GoalOrUniquePartViewDeleteSymbolCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to delete {0}?";

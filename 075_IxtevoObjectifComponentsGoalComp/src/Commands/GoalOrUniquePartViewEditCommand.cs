@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // The dialog is built from the relationship held by the part, not from the part view
             // model itself.
-            GoalOrRelationshipDialogModel editDialog = (GoalOrRelationshipDialogModel) ViewModelService.QueryViewModel<GoalOrRelationshipDialogModel>(contextViewModel.GoalOrRelationship, 0);
+            GoalOrRelationshipDialogModel editDialog = contextViewModel.GoalOrRelationship.QueryViewModel<GoalOrRelationshipDialogModel>(0);
             // Nothing is written back when the dialog is cancelled.
             if (ViewModelService.ViewService.ShowDialog(editDialog, contextView))
             {

@@ -67,8 +67,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 // The two keys differ in spelling ("Cannot" and "Connot") and must stay identical
                 // to the resource keys.
-                string caption = (string) LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-                string message = (string) LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
             }
         }

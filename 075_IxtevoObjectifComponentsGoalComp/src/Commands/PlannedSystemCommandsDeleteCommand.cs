@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         /// <returns>Command confirmation caption</returns>
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            string caption = (string) LocalizationService.Localize("PlannedSystemCommandsDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("PlannedSystemCommandsDeleteCommand_ConfirmCaption");
             // A leading "@" marks a key with no translation, so an English fallback text is used
             // instead.
             if (caption.StartsWith("@"))
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // Same untranslated-key fallback as for the caption; the question is shown before
             // deletion is confirmed.
-            string question = (string) LocalizationService.Localize("PlannedSystemCommandsDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("PlannedSystemCommandsDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete the system?";

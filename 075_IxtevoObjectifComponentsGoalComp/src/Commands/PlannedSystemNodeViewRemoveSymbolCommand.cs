@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( PlannedSystemNodeViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "SystemContextNodeViewRemoveSymbolCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("SystemContextNodeViewRemoveSymbolCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Remove element";
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( PlannedSystemNodeViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "SystemContextNodeViewRemoveSymbolCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("SystemContextNodeViewRemoveSymbolCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to remove {0}?";

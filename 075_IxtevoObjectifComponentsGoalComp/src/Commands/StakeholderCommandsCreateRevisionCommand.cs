@@ -59,9 +59,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             }
             catch (Exception)
             {
-                var caption = (string)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                var caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // This resource key is spelled "Connot" and must match the resource entry exactly.
-                var msg = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                var msg = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewService.ShowErrorMessageBox(msg, caption, contextViewModel);
             }
         }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // The cast assumes Localize returns a string; a null result would throw on StartsWith
             // below.
-            var confirmCaption = (string)LocalizationService.Localize("StakeholderCommandsDeleteCommand_ConfirmCaption");
+            var confirmCaption = LocalizationService.Localize("StakeholderCommandsDeleteCommand_ConfirmCaption");
             // A localized string starting with "@" means the resource key has no translation, so
             // the English caption is used instead.
             return confirmCaption.StartsWith("@") ? "Delete Stakeholder" : confirmCaption;
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         /// <inheritdoc />
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var confirmQuestion = (string)LocalizationService.Localize("StakeholderCommandsDeleteCommand_ConfirmQuestion");
+            var confirmQuestion = LocalizationService.Localize("StakeholderCommandsDeleteCommand_ConfirmQuestion");
             // A value starting with "@" is treated as an untranslated key and replaced by this
             // English question.
             return confirmQuestion.StartsWith("@") ? "Are you sure you want to delete the stakeholder?" : confirmQuestion;

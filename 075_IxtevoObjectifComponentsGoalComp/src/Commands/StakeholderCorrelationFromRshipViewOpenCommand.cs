@@ -29,8 +29,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                 // warning instead.
                 if (ViewModelService.ViewService.IsWindowOpen(dialogModel))
                 {
-                    var warnMessage = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("_MESSAGE_|StakeholderCorrelationFromRshipViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-                    var warnCaption = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("_MESSAGE_|StakeholderCorrelationFromRshipViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+                    var warnMessage = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("_MESSAGE_|StakeholderCorrelationFromRshipViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+                    var warnCaption = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("_MESSAGE_|StakeholderCorrelationFromRshipViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewModelService.ViewService.ShowMessageBox(warnMessage, warnCaption, contextViewModel);
                 }
                 else

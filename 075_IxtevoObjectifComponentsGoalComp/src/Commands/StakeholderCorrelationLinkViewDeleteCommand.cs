@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(StakeholderCorrelationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("StakeholderCorrelationLinkViewDeleteCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("StakeholderCorrelationLinkViewDeleteCommand_ConfirmCaption");
             if (result.StartsWith("@"))
             {
                 result = "Delete element";
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             // The question text must keep a {0} placeholder, which is filled with the relationship
             // name. A translation without it shows no name, and braces used any other way make
             // string.Format throw.
-            string result = (string)LocalizationService.Localize("StakeholderCorrelationLinkViewDeleteCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("StakeholderCorrelationLinkViewDeleteCommand_ConfirmQuestion");
             if (result.StartsWith("@"))
             {
                 result = "Are you sure you want to delete {0}?";

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A result that starts with "@" counts as an untranslated key, and the English
             // fallback is used.
-            string result = (string)LocalizationService.Localize("StakeholderCorrelationLinkViewRemoveSymbolCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("StakeholderCorrelationLinkViewRemoveSymbolCommand_ConfirmCaption");
             if (result.StartsWith("@"))
             {
                 result = "Remove element";
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // The question is formatted with the relationship name, so a translation needs a {0}
             // placeholder to show that name.
-            string result = (string)LocalizationService.Localize("StakeholderCorrelationLinkViewRemoveSymbolCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("StakeholderCorrelationLinkViewRemoveSymbolCommand_ConfirmQuestion");
             if (result.StartsWith("@"))
             {
                 result = "Are you sure you want to remove {0}?";

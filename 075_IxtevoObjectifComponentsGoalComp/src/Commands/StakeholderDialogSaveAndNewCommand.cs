@@ -120,13 +120,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 
                 // The new dialog is bound to the lane where the temporary node actually lies.
                 dialogModel.ContainerDiagramLane = tmpLane;
-                ViewModelService.ViewService.AsyncDispatch((Action)(() =>
+                ViewModelService.ViewService.AsyncDispatch(() =>
                 {
                     tmpNode.InitSemanticElementAndAttachTmpNodeToPropertyChanged(diagram.OwnerEntityId, dialogModel);
                     tmpNode.StereoTypeCustomColor = dialogModel.StereoTypeCustomColor;
                     diagram.AddNode(tmpNode, GetOwnerPropertyName(diagram));
                     diagram.BringToFront(tmpNode);
-                }));
+                });
             }
 
             DialogSaveAndNewService.CopyStaticDialogData(contextViewModel.SemanticElement, dialogModel.SemanticElement);

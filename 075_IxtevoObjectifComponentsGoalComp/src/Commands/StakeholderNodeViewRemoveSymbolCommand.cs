@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         {
             // A localized value starting with "@" counts as untranslated, and the English caption
             // is used instead.
-            var description = (string)LocalizationService.Localize("StakeholderNodeViewRemoveSymbolCommand_ConfirmCaption");
+            var description = LocalizationService.Localize("StakeholderNodeViewRemoveSymbolCommand_ConfirmCaption");
             if (description.StartsWith("@"))
             {
                 description = "Remove element";
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override string GetConfirmQuestion(StakeholderNodeViewModel contextViewModel, object contextView)
         { 
             // Translations should keep {0}, which receives the stakeholder's name.
-            var description = (string)LocalizationService.Localize("StakeholderNodeViewRemoveSymbolCommand_ConfirmQuestion");
+            var description = LocalizationService.Localize("StakeholderNodeViewRemoveSymbolCommand_ConfirmQuestion");
             if (description.StartsWith("@"))
             {
                 description = "Are you sure you want to remove {0}?";

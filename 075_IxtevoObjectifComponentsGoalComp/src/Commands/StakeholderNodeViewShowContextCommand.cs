@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 NodeContextElementInformationViewModel view_key_view_id_view_model = new NodeContextElementInformationViewModel();
                 // A null id gives an information object that is not tied to a stored entity.
-                view_key_view_id_view_model.InitNew((EntityId)null);
+                view_key_view_id_view_model.InitNew(null);
 
                 view_key_view_id_view_model.ViewDataFullName = nodeContextBuilder.GetNodeContextViewDataFullName();
 
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             foreach (IDiagramEdgeContextBuilder edgeBuilder in edgeBuilders)
             {
                 NodeContextRelationshipInformationViewModel view_key_view_id_view_model = new NodeContextRelationshipInformationViewModel();
-                view_key_view_id_view_model.InitNew((EntityId)null);
+                view_key_view_id_view_model.InitNew(null);
 
                 view_key_view_id_view_model.ViewDataFullName = edgeBuilder.GetRelationshipViewDataFullName();
 
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override ViewModel GetNodeSemanticElementInformation(StakeholderNodeViewModel contextViewModel)
         {
             NodeContextInformationViewModel view_key_view_id_view_model = new NodeContextInformationViewModel();
-            view_key_view_id_view_model.InitNew((EntityId)null);
+            view_key_view_id_view_model.InitNew(null);
 
             view_key_view_id_view_model.SemanticElementId = contextViewModel.SemanticElementId;
             return view_key_view_id_view_model;

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 
 		protected override String GetConfirmCaption(StakeholderReqInterstLinkViewModel contextViewModel, Object contextView)
 		{
-			var value = (String)LocalizationService.Localize("StakeholderReqInterstLinkViewDeleteCommand_ConfirmCaption");
+			var value = LocalizationService.Localize("StakeholderReqInterstLinkViewDeleteCommand_ConfirmCaption");
 			// A localized value starting with "@" is treated as an unresolved resource key, so the
 			// built-in English caption is used instead.
 			if (value.StartsWith("@"))
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		{
 			// Falls back to the English question when the localized text still starts with "@";
 			// either text must keep a {0} slot for the link name.
-			var value = (String)LocalizationService.Localize("StakeholderReqInterstLinkViewDeleteCommand_ConfirmQuestion");
+			var value = LocalizationService.Localize("StakeholderReqInterstLinkViewDeleteCommand_ConfirmQuestion");
 			if (value.StartsWith("@"))
 			{
 				value = "Are you sure you want to delete {0}?";

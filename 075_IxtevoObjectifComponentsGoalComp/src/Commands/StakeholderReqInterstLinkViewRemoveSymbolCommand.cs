@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		{
 			// A value starting with "@" counts as an unresolved key and falls back to the English
 			// caption.
-			var value = (String)LocalizationService.Localize("StakeholderReqInterstLinkViewRemoveSymbolCommand_ConfirmCaption");
+			var value = LocalizationService.Localize("StakeholderReqInterstLinkViewRemoveSymbolCommand_ConfirmCaption");
 			if (value.StartsWith("@"))
 			{
 				value = "Remove element";
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		{
 			// Falls back to the English question when the localized text starts with "@"; the text
 			// must keep a {0} slot.
-			var value = (String)LocalizationService.Localize("StakeholderReqInterstLinkViewRemoveSymbolCommand_ConfirmQuestion");
+			var value = LocalizationService.Localize("StakeholderReqInterstLinkViewRemoveSymbolCommand_ConfirmQuestion");
 			if (value.StartsWith("@"))
 			{
 				value = "Are you sure you want to remove {0}?";

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands {
         /// latest saved revision, which requires edit rights.
         /// </summary>
         public override void Execute(SystemContextDiagramWindowModel contextViewModel, object contextView) {
-            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as string, LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as string, contextViewModel))
+            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion"), LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption"), contextViewModel))
                 RevisionService.RestoreLastDiagramRevision(contextViewModel);
         }
 

@@ -68,8 +68,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
             {
                 // The caption and message keys are spelled differently ("Cannot" and "Connot");
                 // both must match the resource keys exactly or the lookup will not find the text.
-                string caption = (string) LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-                string message = (string) LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
             }
         }

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( SystemContextElementNodeViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "SystemContextElementNodeViewRemoveSymbolCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("SystemContextElementNodeViewRemoveSymbolCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Remove element";
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( SystemContextElementNodeViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "SystemContextElementNodeViewRemoveSymbolCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("SystemContextElementNodeViewRemoveSymbolCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to remove {0}?";

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
             // Assumes Localize returns a string; a null result would throw on StartsWith.
-            var confirmCaption = (string)LocalizationService.Localize("SystemContextRuleCommandsDeleteCommand_ConfirmCaption");
+            var confirmCaption = LocalizationService.Localize("SystemContextRuleCommandsDeleteCommand_ConfirmCaption");
             // A value starting with "@" is taken as an untranslated key, and the English caption
             // is used instead.
             return confirmCaption.StartsWith("@") ?  "Delete System Context Rule" : confirmCaption;
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
         /// <inheritdoc />
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var confirmQuestion = (string)LocalizationService.Localize("SystemContextRuleCommandsDeleteCommand_ConfirmQuestion");
+            var confirmQuestion = LocalizationService.Localize("SystemContextRuleCommandsDeleteCommand_ConfirmQuestion");
             // Falls back to the English question when the localized value starts with "@".
             return confirmQuestion.StartsWith("@") ? "Are you sure you want to delete the system context rule?" : confirmQuestion;
         }

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmCaption( SystemContextRuleNodeViewModel contextViewModel, object contextView )
 		{
-			string caption = ( string ) LocalizationService.Localize( "SystemContextRuleNodeViewRemoveSymbolCommand_ConfirmCaption" );
+			string caption = LocalizationService.Localize("SystemContextRuleNodeViewRemoveSymbolCommand_ConfirmCaption");
 			if ( caption.StartsWith( "@" ) )
 			{
 				caption = "Remove element";
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
 		/// </summary>
 		protected override string GetConfirmQuestion( SystemContextRuleNodeViewModel contextViewModel, object contextView )
 		{
-			string question = ( string ) LocalizationService.Localize( "SystemContextRuleNodeViewRemoveSymbolCommand_ConfirmQuestion" );
+			string question = LocalizationService.Localize("SystemContextRuleNodeViewRemoveSymbolCommand_ConfirmQuestion");
 			if ( question.StartsWith( "@" ) )
 			{
 				question = "Are you sure you want to remove {0}?";

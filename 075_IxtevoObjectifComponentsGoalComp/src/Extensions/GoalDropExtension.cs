@@ -189,9 +189,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
         {
             if (draggedViewModels.Count() > 1)
             {
-                return (string)LocalizationService.Localize(multipleDragViewModelsMessage);
+                return LocalizationService.Localize(multipleDragViewModelsMessage);
             }
-            return (string)LocalizationService.Localize(singleDragViewModelMessage);
+            return LocalizationService.Localize(singleDragViewModelMessage);
         }
 
         private bool CanHandleRequirements(List<ViewModel> dropViewModels, EntityId targetEntityId)

@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
             // matching elements, and never this diagram itself.
             SelectElementsDialogModel model = (SelectElementsDialogModel)
               ViewModelService.ExecuteOperation(ModelServiceId, OperationId, goalDiagramViewModel,
-                goalDiagramViewModel, new[] { typeFilter, stereotypeFilter, entityIdFilter }, viewModelsToRefresh, async, (ConversationData)null);
+                goalDiagramViewModel, new[] { typeFilter, stereotypeFilter, entityIdFilter }, viewModelsToRefresh, async, null);
 
             // The dialog accepts only these view model types. The full-name entries cover types
             // from components this one does not reference directly.
@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers {
                 // node was built, so an empty or fully rejected selection changes nothing.
                 if(addedElements.Count > 0) {
                     ViewModelService.ViewService.UpdateAllViews();
-                    ViewModelService.ExecuteOperation(DiagramServiceId, InsertOperationId, goalDiagramViewModel, addedElements, addedElements, executeAsnyc, (ConversationData)null);
+                    ViewModelService.ExecuteOperation(DiagramServiceId, InsertOperationId, goalDiagramViewModel, addedElements, addedElements, executeAsnyc, null);
                 }
             } catch {
                 RemoveTemporaryViewModels(goalDiagramViewModel, addedElements);

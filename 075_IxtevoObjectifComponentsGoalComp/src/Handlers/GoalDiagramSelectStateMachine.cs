@@ -17,9 +17,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams;
             if (eventParams.ViewModel is GoalDiagramViewModel) {
                 // open Goal Diagram editor
-                Ixtevo.RiaFramework.RiaViewModel.IViewModelCommand openDiagramCommand = ((Ixtevo.RiaFramework.RiaViewModel.ViewModel)(eventParams.ViewModel as GoalDiagramViewModel)).GenericCommands.FirstOrDefault(cmd => cmd.GetType().Name == "GoalDiagramCommandsOpenCommand");
+                Ixtevo.RiaFramework.RiaViewModel.IViewModelCommand openDiagramCommand = (eventParams.ViewModel as GoalDiagramViewModel).GenericCommands.FirstOrDefault(cmd => cmd.GetType().Name == "GoalDiagramCommandsOpenCommand");
                 if (openDiagramCommand != null) {
-                    openDiagramCommand.Execute((Ixtevo.RiaFramework.RiaViewModel.ViewModel)(eventParams.ViewModel as GoalDiagramViewModel), eventParams.ContainerViewModel);
+                    openDiagramCommand.Execute(eventParams.ViewModel as GoalDiagramViewModel, eventParams.ContainerViewModel);
                 } else {
                     // A missing open command is treated as a setup error rather than ignored, so
                     // the double-click never does nothing without a trace.

@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
         /// </summary>
         private GraphNodeViewModel BuildSystemEngineeringContextNode(SystemContextDiagramWindowModel diagramViewModel, EntityId dragViewModelEntityId)
         {
-            var newNewNode = (PlannedSystemNodeViewModel)diagramViewModel.CreateItemInPlannedSystemNodes(true);
+            var newNewNode = diagramViewModel.CreateItemInPlannedSystemNodes(true);
             newNewNode.PlannedSystem = new PlannedSystemNodeSemanticViewModel();
             newNewNode.PlannedSystem.Init(dragViewModelEntityId, null);
             newNewNode.PlannedSystem.IsQueryOnly = true;
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
         /// </summary>
         private GraphNodeViewModel BuildSystemContextElementNode(SystemContextDiagramWindowModel diagramViewModel, EntityId dragViewModelEntityId)
         {
-            var newNewNode = (SystemContextElementNodeViewModel)diagramViewModel.CreateItemInSystemContextElementNodes(true);
+            var newNewNode = diagramViewModel.CreateItemInSystemContextElementNodes(true);
             newNewNode.SystemContextElement = new SystemContextElementNodeSemanticViewModel();
             newNewNode.SystemContextElement.Init(dragViewModelEntityId, null);
             newNewNode.IsExpanded = false;
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
         /// </summary>
         private GraphNodeViewModel BuildSystemContextRuleNode(SystemContextDiagramWindowModel diagramViewModel, EntityId dragViewModelEntityId)
         {
-            var newNewNode = (SystemContextRuleNodeViewModel)diagramViewModel.CreateItemInSystemContextRuleNodes(true);
+            var newNewNode = diagramViewModel.CreateItemInSystemContextRuleNodes(true);
             newNewNode.SystemContextRule = new SystemContextRuleNodeSemanticViewModel();
             newNewNode.SystemContextRule.Init(dragViewModelEntityId, null);
             newNewNode.IsExpanded = false;

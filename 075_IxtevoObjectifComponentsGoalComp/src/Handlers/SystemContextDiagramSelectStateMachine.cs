@@ -17,9 +17,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Handlers
             Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams eventParams = semanticEventParams as Ixtevo.RiaFramework.RiaViewModel.Handler.SelectStateMachine.PreviewDoubleClickEventParams;
             if (eventParams.ViewModel is SystemContextDiagramViewModel) {
                 // open SystemContext Diagram editor
-                Ixtevo.RiaFramework.RiaViewModel.IViewModelCommand openDiagramCommand = ((Ixtevo.RiaFramework.RiaViewModel.ViewModel)(eventParams.ViewModel as SystemContextDiagramViewModel)).GenericCommands.FirstOrDefault(cmd => cmd.GetType().Name == "SystemContextDiagramCommandsOpenCommand");
+                Ixtevo.RiaFramework.RiaViewModel.IViewModelCommand openDiagramCommand = (eventParams.ViewModel as SystemContextDiagramViewModel).GenericCommands.FirstOrDefault(cmd => cmd.GetType().Name == "SystemContextDiagramCommandsOpenCommand");
                 if (openDiagramCommand != null) {
-                    openDiagramCommand.Execute((Ixtevo.RiaFramework.RiaViewModel.ViewModel)(eventParams.ViewModel as SystemContextDiagramViewModel), eventParams.ContainerViewModel);
+                    openDiagramCommand.Execute(eventParams.ViewModel as SystemContextDiagramViewModel, eventParams.ContainerViewModel);
                 } else {
                     // Throws rather than ignoring the click when the view model offers no open
                     // command.
