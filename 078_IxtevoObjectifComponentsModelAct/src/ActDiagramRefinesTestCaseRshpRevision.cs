@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
     /// </summary>
     public override object GetInstance()
     {
-      return (object) Instance;
+      return Instance;
     }
 
     /// <summary>
@@ -132,16 +132,16 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         // revision when it is not already one.
         IElementRevision elementRevision1 = this.Instance?.Parent;
         if (elementRevision1 == null)
-          return (ActivityDiagramRevision) null;
+          return null;
         IElementRevision elementRevision2 = elementRevision1 as IAbstractDiagramRevision;
         if (elementRevision2 == null)
-          elementRevision2 = (IElementRevision) EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
+          elementRevision2 = EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
         // Any diagram that is not an activity diagram gives null rather than a wrapper. Both the
         // SubtypeName check and the cast depend on the revision also being an
         // IDiagramElementRevision.
         if (elementRevision2 != null && ((IDiagramElementRevision) elementRevision2).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
           return new ActivityDiagramRevision(this.RiaSession, (IAbstractDiagramRevision) elementRevision2);
-        return (ActivityDiagramRevision) null;
+        return null;
       }
     }
 
@@ -155,15 +155,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
       {
         IElementRevision elementRevision1 = this.Instance?.ClientElement;
         if (elementRevision1 == null)
-          return (ActivityDiagramRevision) null;
+          return null;
         // The client side is resolved with the same steps as the parent: use it directly if it is
         // already a diagram revision, otherwise re-query at its revision point.
         IElementRevision elementRevision2 = elementRevision1 as IAbstractDiagramRevision;
         if (elementRevision2 == null)
-          elementRevision2 = (IElementRevision) EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
+          elementRevision2 = EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
         if (elementRevision2 != null && ((IDiagramElementRevision) elementRevision2).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
           return new ActivityDiagramRevision(this.RiaSession, (IAbstractDiagramRevision) elementRevision2);
-        return (ActivityDiagramRevision) null;
+        return null;
       }
     }
 
@@ -180,19 +180,19 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         // general IDomainEntityWrapper.
         IElementRevision elementRevision1 = this.Instance?.ServerElement;
         if (elementRevision1 == null)
-          return (IDomainEntityWrapper) null;
-        IDomainElementRevision domainElementRevision = (IDomainElementRevision) null;
+          return null;
+        IDomainElementRevision domainElementRevision = null;
         // A supplier that is already a domain element revision is used as is, which avoids a
         // server request.
         if (elementRevision1 is IDomainElementRevision revision)
           domainElementRevision = revision;
         else
-          domainElementRevision = (IDomainElementRevision) EntityService.QueryEntity<IDomainElementRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
+          domainElementRevision = EntityService.QueryEntity<IDomainElementRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
         // The null-conditional means a failed query yields null instead of throwing. The subtype
         // compared is the live TestCase type, while the wrapper requested is its revision type.
         if (domainElementRevision?.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")
-          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseRevision", (object) domainElementRevision);
-        return (IDomainEntityWrapper) null;
+          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseRevision", domainElementRevision);
+        return null;
       }
     }
   }

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // Instance is set only by the constructor, which rejects null, so the zero
                 // fallback here should not be reached through construction.
                 if ((object)this.Instance != null)
-                    return ((IElementRevision)this.Instance).Id;
+                    return Instance.Id;
                 return 0;
             }
         }
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             get
             {
                 if ((object)this.Instance != null)
-                    return ((IElementRevision)this.Instance).Version;
+                    return Instance.Version;
                 return 0;
             }
         }
@@ -50,13 +50,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         /// constructor guarantee that Instance is never null.
         /// </summary>
         [DomainElementInstanceProperty]
-        public string Name { get { return ((IElementRevision)Instance).Name; } }
+        public string Name { get { return Instance.Name; } }
 
         [Subsets(typeof(IElementRevision), "StereoType")]
-        public IStereoTypeRevision StereoType { get { return ((IElementRevision)Instance).StereoType; } }
+        public IStereoTypeRevision StereoType { get { return Instance.StereoType; } }
 
         [Subsets(typeof(IElementRevision), "AllProperties")]
-        public ReadOnlyCollection<IPropertyRevision> AllProperties { get { return ((IElementRevision)Instance).AllProperties; } }
+        public ReadOnlyCollection<IPropertyRevision> AllProperties { get { return Instance.AllProperties; } }
 
         /// <summary>
         /// Both arguments are required. The session is used for every lazy lookup, and the instance
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         /// </summary>
         public ActivityControlLinkRevision(RiaSession session, IAbstractDiagramEdgeRevision instance)
         {
-            if ((object)session == null)
+            if (session == null)
                 throw new ArgumentNullException("session");
 
             if ((object)instance == null)
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // The Owner is wrapped only when it is an activity diagram, recognised by an exact
                 // SubtypeName match. Any other diagram type, or a query that returns nothing,
                 // yields null rather than a wrapper of the wrong kind.
-                if ((object)diagram != null && ((IDiagramElementRevision)diagram).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
+                if ((object)diagram != null && diagram.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
                     return new ActivityDiagramRevision(this.RiaSession, diagram);
 
                 return null;
@@ -124,23 +124,23 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         /// of these properties returns a value, and the rest return null. A new wrapper instance is
         /// built on every read, so two reads never return the same reference.
         /// </summary>
-        public virtual ActivityActionNodeRevision SourceActionNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityActionNode" ? new ActivityActionNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityActionNodeRevision SourceActionNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityActionNode" ? new ActivityActionNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityForkJoinNodeRevision SourceForkJoinNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityForkJoinNode" ? new ActivityForkJoinNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityForkJoinNodeRevision SourceForkJoinNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityForkJoinNode" ? new ActivityForkJoinNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityDecisionNodeRevision SourceDecisionNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDecisionNode" ? new ActivityDecisionNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityDecisionNodeRevision SourceDecisionNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDecisionNode" ? new ActivityDecisionNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityInitialNodeRevision SourceInitialNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityInitialNode" ? new ActivityInitialNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityInitialNodeRevision SourceInitialNode => this.ResolveNode(this.Instance?.Source) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityInitialNode" ? new ActivityInitialNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityActionNodeRevision TargetActionNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityActionNode" ? new ActivityActionNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityActionNodeRevision TargetActionNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityActionNode" ? new ActivityActionNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityForkJoinNodeRevision TargetForkJoinNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityForkJoinNode" ? new ActivityForkJoinNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityForkJoinNodeRevision TargetForkJoinNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityForkJoinNode" ? new ActivityForkJoinNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityDecisionNodeRevision TargetDecisionNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDecisionNode" ? new ActivityDecisionNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityDecisionNodeRevision TargetDecisionNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDecisionNode" ? new ActivityDecisionNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityFinalNodeRevision TargetFinalNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFinalNode" ? new ActivityFinalNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityFinalNodeRevision TargetFinalNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFinalNode" ? new ActivityFinalNodeRevision(this.RiaSession, node) : null;
 
-        public virtual ActivityFlowFinalNodeRevision TargetFlowFinalNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && ((IDiagramElementRevision)node).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFlowFinalNode" ? new ActivityFlowFinalNodeRevision(this.RiaSession, node) : null;
+        public virtual ActivityFlowFinalNodeRevision TargetFlowFinalNode => this.ResolveNode(this.Instance?.Target) is IAbstractDiagramNodeRevision node && node.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFlowFinalNode" ? new ActivityFlowFinalNodeRevision(this.RiaSession, node) : null;
 
         /// <summary>
         /// Turns an edge end into a node revision. A null end gives null. An element that is
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             if (element is IAbstractDiagramNodeRevision node)
                 return node;
 
-            return EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, ((IElementRevision)element).Id, ((IElementRevision)element).ContextRevisionPointId);
+            return EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, element.Id, element.ContextRevisionPointId);
         }
     }
 }

@@ -54,14 +54,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			get {
 				// The cast assumes the node revision is also an IElementRevision. If it is not,
 				// this throws InvalidCastException, as do StereoType and AllProperties.
-				return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)this.Instance).Name;
+				return Instance.Name;
 			}
 		}
 		#region element revision associations
 		[global::Ixtevo.RiaFramework.RiaEntityAttributes.SubsetsAttribute(typeof(global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "StereoType")]
 		public global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStereoTypeRevision StereoType {
 			get {
-				return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)this.Instance).StereoType;
+				return Instance.StereoType;
 			}
 		}
 		#endregion
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		[global::Ixtevo.RiaFramework.RiaEntityAttributes.SubsetsAttribute(typeof(global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "AllProperties")]
 		public global::System.Collections.ObjectModel.ReadOnlyCollection<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPropertyRevision> AllProperties {
 			get {
-				return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)this.Instance).AllProperties;
+				return Instance.AllProperties;
 			}
 		}
 		#endregion

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             IAbstractDiagramNodeRevision instance = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The cast reads SubtypeName, and a revision of any other node subtype gives null
             // rather than a wrapper of the wrong type.
-            if (instance != null && ((IDiagramElementRevision)instance).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagramNode")
+            if (instance != null && instance.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagramNode")
             {
                 return new ActivityDiagramNodeRevision(session, instance);
             }

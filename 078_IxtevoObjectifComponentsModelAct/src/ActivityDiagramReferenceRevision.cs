@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
     /// </summary>
     public override object GetInstance()
     {
-      return (object) Instance;
+      return Instance;
     }
 
     /// <summary>
@@ -131,13 +131,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         // re-queried at its revision point.
         IElementRevision elementRevision1 = this.Instance?.Parent;
         if (elementRevision1 == null)
-          return (IPackageRevision) null;
+          return null;
         IElementRevision elementRevision2 = elementRevision1 as IPackageRevision;
         if (elementRevision2 != null)
           return elementRevision2 as IPackageRevision;
         // The query result is returned without a subtype check, so any package revision the query
         // yields is accepted. Null comes back if nothing matches.
-        return (IPackageRevision) EntityService.QueryEntity<IPackageRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
+        return EntityService.QueryEntity<IPackageRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
       }
     }
 
@@ -152,11 +152,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         // The client package is resolved the same way as the owner.
         IElementRevision elementRevision1 = this.Instance?.ClientElement;
         if (elementRevision1 == null)
-          return (IPackageRevision) null;
+          return null;
         IElementRevision elementRevision2 = elementRevision1 as IPackageRevision;
         if (elementRevision2 != null)
           return elementRevision2 as IPackageRevision;
-        return (IPackageRevision) EntityService.QueryEntity<IPackageRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
+        return EntityService.QueryEntity<IPackageRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
       }
     }
 
@@ -172,13 +172,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         // kind yields null.
         IElementRevision elementRevision1 = this.Instance?.ServerElement;
         if (elementRevision1 == null)
-          return (ActivityDiagramRevision) null;
+          return null;
         IElementRevision elementRevision2 = elementRevision1 as IAbstractDiagramRevision;
         if (elementRevision2 == null)
-          elementRevision2 = (IElementRevision) EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
+          elementRevision2 = EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
         if (elementRevision2 != null && ((IDiagramElementRevision) elementRevision2).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
           return new ActivityDiagramRevision(this.RiaSession, (IAbstractDiagramRevision) elementRevision2);
-        return (ActivityDiagramRevision) null;
+        return null;
       }
     }
   }

@@ -471,7 +471,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if (instance == null) return null;
                 if (instance != null)
                 {
-                    return instance as IElementRevision;
+                    return instance;
                 }
 				return EntityService.QueryEntity<IElementRevision>(RiaSession, instance.Id, instance.ContextRevisionPointId);
             }

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // time, and == is an exact, case-sensitive match. Renaming or moving the wrapper class
             // without updating this text makes every lookup return null, and no error is raised.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityRegion"))) {
                 // The proxy keeps the caller's session, so later reads through the revision use
                 // that same session.
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramRegionRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramRegionRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityRegion"));
             // The Where filter is lazy and runs only when this loop enumerates it. The proxies
             // follow the order the Instance returned, and nothing here sorts them or removes
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // The match is on the exact full type name, split across two literals. Both parts must
             // be kept in step with the wrapper class name.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityLaneNodeReference"))) {
                 return new ActivityLaneNodeReferenceRevision(session, revisionElement);
             }
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramLaneNodeReferenceRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramLaneNodeReferenceRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityLaneNodeReference"));
             // Each matching revision gets its own proxy bound to the given session, in the order
             // the query returns them.
@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // The subtype text must equal the fork/join wrapper's full type name exactly. Renaming
             // the class without updating it makes this return null every time.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityForkJoinNode"))) {
                 return new ActivityForkJoinNodeRevision(session, revisionElement);
             }
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityForkJoinNode"));
             foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revision in revisionList) {
                 proxyList.Add(new ActivityForkJoinNodeRevision(session, revision));
@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revisionElement = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The match is exact and case-sensitive against the decision node wrapper's full name.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityDecisionNode"))) {
                 return new ActivityDecisionNodeRevision(session, revisionElement);
             }
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityDecisionNode"));
             foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revision in revisionList) {
                 proxyList.Add(new ActivityDecisionNodeRevision(session, revision));
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // The text must name ActivityInitialNode exactly. Any other node kind is rejected
             // here.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityInitialNode"))) {
                 return new ActivityInitialNodeRevision(session, revisionElement);
             }
@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityInitialNode"));
             foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revision in revisionList) {
                 proxyList.Add(new ActivityInitialNodeRevision(session, revision));
@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // The comparison is on the whole string, so the similarly named ActivityFlowFinalNode
             // does not match.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityFinalNode"))) {
                 return new ActivityFinalNodeRevision(session, revisionElement);
             }
@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityFinalNode"));
             foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revision in revisionList) {
                 proxyList.Add(new ActivityFinalNodeRevision(session, revision));
@@ -408,7 +408,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // An exact full-name match is required, and renaming the wrapper class breaks it
             // silently.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityFlowFinalNode"))) {
                 return new ActivityFlowFinalNodeRevision(session, revisionElement);
             }
@@ -435,7 +435,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityFlowFinalNode"));
             foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revision in revisionList) {
                 proxyList.Add(new ActivityFlowFinalNodeRevision(session, revision));
@@ -467,7 +467,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revisionElement = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The match must be exact against the ActivityObjectNode wrapper's full name.
             if (((revisionElement != null) 
-                        && (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(revisionElement)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
+                        && (revisionElement.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.Ac" +
                     "tivityObjectNode"))) {
                 return new ActivityObjectNodeRevision(session, revisionElement);
             }
@@ -494,7 +494,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 return proxyList;
             }
             // Create revision entity proxies
-            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)(el)).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
+            System.Collections.Generic.IEnumerable<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision> revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers" +
                         ".ActivityObjectNode"));
             // Every proxy shares the caller's session and keeps the source order.
             foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramNodeRevision revision in revisionList) {

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // Children that are not IAbstractDiagramRevision, or whose subtype name is not exactly
             // ActivityDiagram, are skipped; an empty child list gives an empty result.
             foreach (var iAbsRev in modelActivityRevision.ChildDiagramElements.OfType<IAbstractDiagramRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")) {
-                returnList.Add(new ActivityDiagramRevision(session, (IAbstractDiagramRevision)iAbsRev));
+                returnList.Add(new ActivityDiagramRevision(session, iAbsRev));
             }
             return returnList;
         }

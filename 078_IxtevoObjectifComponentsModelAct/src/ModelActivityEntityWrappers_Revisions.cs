@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 // A diagram of any other subtype yields null rather than a wrapper, so a null here
                 // can mean either no parent or a parent that is not an activity diagram.
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ) {
                     return new ActivityDiagramRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramNodeRevision;
+                var temp = otherEnd;
                 // The node is loaded again at the same revision point when the reference does not
                 // already carry a node revision, which keeps the linked node consistent with the
                 // revision being viewed.
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // All typed node accessors read the same AbstractDiagramNode, so for a given
                 // reference at most one of them returns a wrapper and the rest return null,
                 // decided only by this subtype name.
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityActionNode" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityActionNode" ) {
                     return new ActivityActionNodeRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -173,13 +173,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramLaneRevision;
+                var temp = otherEnd;
                 // The lane is loaded again by id and revision point when needed, so it comes from
                 // the same revision as this reference.
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramLaneRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 // Only a lane whose subtype is exactly ActivityLane is wrapped; any other lane
                 // gives null.
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityLane" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityLane" ) {
                     return new ActivityLaneRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -192,9 +192,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramNodeRevision;
+                var temp = otherEnd;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityForkJoinNode" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityForkJoinNode" ) {
                     return new ActivityForkJoinNodeRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -207,9 +207,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramNodeRevision;
+                var temp = otherEnd;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDecisionNode" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDecisionNode" ) {
                     return new ActivityDecisionNodeRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -222,9 +222,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramNodeRevision;
+                var temp = otherEnd;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityInitialNode" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityInitialNode" ) {
                     return new ActivityInitialNodeRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -237,9 +237,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramNodeRevision;
+                var temp = otherEnd;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFinalNode" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFinalNode" ) {
                     return new ActivityFinalNodeRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -252,9 +252,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramNodeRevision;
+                var temp = otherEnd;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFlowFinalNode" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFlowFinalNode" ) {
                     return new ActivityFlowFinalNodeRevision ( this.RiaSession, temp );
                 }
                 return null;
@@ -267,9 +267,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd as IAbstractDiagramNodeRevision;
+                var temp = otherEnd;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
-                if ( temp != null && ( ( IDiagramElementRevision ) temp ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityObjectNode" ) {
+                if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityObjectNode" ) {
                     return new ActivityObjectNodeRevision ( this.RiaSession, temp );
                 }
                 return null;
