@@ -1137,7 +1137,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 					// In fit mode a change to the glue border changes the printable area, so the
 					// diagram is refitted to the same pages. In the other modes the size is kept
 					// and the page count is worked out again to make room for the borders.
-					switch ((PrintDiagramScalingKind)_printDiagramScaling)
+					switch (_printDiagramScaling)
 					{
 						case PrintDiagramScalingKind.None:
 						case PrintDiagramScalingKind.UserDefined:
@@ -1263,7 +1263,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels
 		/// </summary>
 		private void CalculateDiagramDimensionsFromPrintScaling()
 		{
-			switch ((PrintDiagramScalingKind)_printDiagramScaling)
+			switch (_printDiagramScaling)
 			{
 				case PrintDiagramScalingKind.None:
 					this.ApplyNoDiagramScaling();

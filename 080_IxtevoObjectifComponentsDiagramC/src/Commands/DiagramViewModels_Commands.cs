@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(LinkTargetLabelViewModel contextViewModel, object contextView)
     {
-      var linkTargetLabelModel = contextViewModel as LinkTargetLabelViewModel;
+      var linkTargetLabelModel = contextViewModel;
       // The label is hidden only if it is currently visible, so a second run sends no update to
       // the server. The same guard appears in the source, caption and unique label commands.
       if (linkTargetLabelModel.ParentAsGraphEdgeViewModel != null && linkTargetLabelModel.ParentAsGraphEdgeViewModel.IsTargetLabelVisible)
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
         linkTargetLabelModel.ParentAsGraphEdgeViewModel.IsTargetLabelVisible = false;
         // Sends the label together with its parent, because the visibility flag is stored on the
         // parent edge.
-        ViewModelService.UpdateViewModelAndQueryResult(linkTargetLabelModel, linkTargetLabelModel.ParentViewModel as ViewModel, true);
+        ViewModelService.UpdateViewModelAndQueryResult(linkTargetLabelModel, linkTargetLabelModel.ParentViewModel, true);
       }
     }
   }
@@ -216,11 +216,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(LinkSourceLabelViewModel contextViewModel, object contextView)
     {
-      var linkSourceLabelModel = contextViewModel as LinkSourceLabelViewModel;
+      var linkSourceLabelModel = contextViewModel;
       if (linkSourceLabelModel.ParentAsGraphEdgeViewModel != null && linkSourceLabelModel.ParentAsGraphEdgeViewModel.IsSourceLabelVisible)
       {
         linkSourceLabelModel.ParentAsGraphEdgeViewModel.IsSourceLabelVisible = false;
-        ViewModelService.UpdateViewModelAndQueryResult(linkSourceLabelModel, linkSourceLabelModel.ParentViewModel as ViewModel, true);
+        ViewModelService.UpdateViewModelAndQueryResult(linkSourceLabelModel, linkSourceLabelModel.ParentViewModel, true);
       }
     }
   }
@@ -231,11 +231,11 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(LinkEdgeLabelViewModel contextViewModel, object contextView)
     {
-      var linkEdgeLabelModel = contextViewModel as LinkEdgeLabelViewModel;
+      var linkEdgeLabelModel = contextViewModel;
       if (linkEdgeLabelModel.ParentAsGraphEdgeViewModel != null && linkEdgeLabelModel.ParentAsGraphEdgeViewModel.IsEdgeLabelVisible)
       {
         linkEdgeLabelModel.ParentAsGraphEdgeViewModel.IsEdgeLabelVisible = false;
-        ViewModelService.UpdateViewModelAndQueryResult(linkEdgeLabelModel, linkEdgeLabelModel.ParentViewModel as ViewModel, true);
+        ViewModelService.UpdateViewModelAndQueryResult(linkEdgeLabelModel, linkEdgeLabelModel.ParentViewModel, true);
       }
     }
   }
@@ -274,14 +274,14 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(UniqueEdgeLabelViewModel contextViewModel, object contextView)
     {
-      var linkUniqueLabelModel = contextViewModel as UniqueEdgeLabelViewModel;
+      var linkUniqueLabelModel = contextViewModel;
       // A unique label belongs to the shared part of a multi-edge, not to a single edge, so its
       // visibility flag is stored on that part.
       MultiEdgeUniquePartViewModel parent = linkUniqueLabelModel.ParentViewModel as MultiEdgeUniquePartViewModel;
       if (parent != null && parent.IsUniqueLabelVisible)
       {
         parent.IsUniqueLabelVisible = false;
-        ViewModelService.UpdateViewModelAndQueryResult(linkUniqueLabelModel, linkUniqueLabelModel.ParentViewModel as ViewModel, true);
+        ViewModelService.UpdateViewModelAndQueryResult(linkUniqueLabelModel, linkUniqueLabelModel.ParentViewModel, true);
       }
     }
   }
