@@ -1778,7 +1778,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		{
 			// The result is null when localization yields something other than a string, and a
 			// null error counts as no error.
-			return LocalizationService.Localize(errorLocalizationKey) as string;
+			return LocalizationService.Localize(errorLocalizationKey);
 		}
 
 		private bool TryLocalizeContextMenuGroupName(string localizationKey, string contextMenuGroupName, out object localizedContextMenuGroupName)

@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
             }
             else
             {
-                viewModel = ViewModelService.InitViewModel<PatternDialogPlaceholderValueViewModel>(this, 0, (ConversationData) null);
+                viewModel = ViewModelService.InitViewModel<PatternDialogPlaceholderValueViewModel>(this, 0, null);
             }
             _placeholderValues.Add(this, viewModel);
             return viewModel;

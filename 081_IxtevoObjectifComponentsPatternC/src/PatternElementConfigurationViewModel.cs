@@ -1288,7 +1288,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 		/// </summary>
 		private void LocalizeAndSetValidationErrorForProperty(string propertyName, string errorLocalizationKey)
 		{
-			var errorMessage = string.IsNullOrEmpty(errorLocalizationKey) ? null : LocalizationService.Localize( errorLocalizationKey ) as string;
+			var errorMessage = string.IsNullOrEmpty(errorLocalizationKey) ? null : LocalizationService.Localize( errorLocalizationKey );
 			SetValidationError( propertyName, errorMessage );
 		}
 

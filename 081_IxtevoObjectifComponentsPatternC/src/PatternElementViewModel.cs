@@ -1615,7 +1615,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
     /// </summary>
     private string LocalizeValidationError(string validationErrorLocalizationKey)
     {
-      return (LocalizationService.Localize(validationErrorLocalizationKey) as string);
+      return LocalizationService.Localize(validationErrorLocalizationKey);
     }
 
     /// <summary>

@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels
 			else
 			{
 				// The zero argument and the null conversation are passed through as given.
-				item = ViewModelService.InitViewModel<PatternVariationViewModel>(this, 0, (ConversationData)null);
+				item = ViewModelService.InitViewModel<PatternVariationViewModel>(this, 0, null);
 			}
 
 			// Both the locally built item and the one from ViewModelService end up in the same

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 				contextViewModel
 			};
 			// The cast only states the parameter type; the list is passed unchanged.
-			PatternService.ApplyPattern(DevianceContextEntityId, contextView, (System.Collections.Generic.IList<ViewModel>)list);
+			PatternService.ApplyPattern(DevianceContextEntityId, contextView, list);
 		}
 		
 		/// <summary>

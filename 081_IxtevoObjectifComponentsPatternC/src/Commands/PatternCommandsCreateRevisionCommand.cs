@@ -53,8 +53,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             }
             catch (Exception)
             {
-                string errorCaption = (string) LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-                string errorMessage = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string errorCaption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string errorMessage = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(errorMessage, errorCaption, contextViewModel);
                 return;
             }

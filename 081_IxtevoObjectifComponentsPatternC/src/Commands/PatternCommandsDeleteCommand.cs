@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
     {
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            var localizedCaption = (string) LocalizationService.Localize("PatternCommandsDeleteCommand_ConfirmCaption");
+            var localizedCaption = LocalizationService.Localize("PatternCommandsDeleteCommand_ConfirmCaption");
             // A result starting with "@" is taken as a missing localization key and replaced by
             // the English text.
             return localizedCaption.StartsWith("@") ? "Delete Pattern" : localizedCaption;
@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var localizedQuestion = (string) LocalizationService.Localize("PatternCommandsDeleteCommand_ConfirmQuestion");
+            var localizedQuestion = LocalizationService.Localize("PatternCommandsDeleteCommand_ConfirmQuestion");
             return localizedQuestion.StartsWith("@") ? "Are you sure you want to delete the pattern?" : localizedQuestion;
         }
 

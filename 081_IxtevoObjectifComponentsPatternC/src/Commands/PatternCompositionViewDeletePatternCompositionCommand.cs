@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
         /// <inheritdoc />
         protected override string GetConfirmCaption(PatternCompositionViewModel contextViewModel, object contextView)
         {
-            var caption = (string)LocalizationService.Localize("PatternCompositionViewDeleteCommand_ConfirmCaption");
+            var caption = LocalizationService.Localize("PatternCompositionViewDeleteCommand_ConfirmCaption");
             // A result starting with "@" is treated as a missing translation, so a built-in
             // English caption is used instead.
             if (caption.StartsWith("@"))
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
         /// <inheritdoc />
         protected override string GetConfirmQuestion(PatternCompositionViewModel contextViewModel, object contextView)
         {
-            var question = (string)LocalizationService.Localize("PatternCompositionViewDeleteCommand_ConfirmQuestion");
+            var question = LocalizationService.Localize("PatternCompositionViewDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 // The fallback keeps the {0} placeholder, which string.Format fills with the

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public override string DevianceSubMenuName
         {
-            get { return (string)LocalizationService.Localize(ApplyActorPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
+            get { return LocalizationService.Localize(ApplyActorPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public override string DevianceSubMenuName
         {
-            get { return (string)LocalizationService.Localize(ApplyArtifactPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
+            get { return LocalizationService.Localize(ApplyArtifactPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
         }
 
         public override bool CanApplyPatternInOrganization

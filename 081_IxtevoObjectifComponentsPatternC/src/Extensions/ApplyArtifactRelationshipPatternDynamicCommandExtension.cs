@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
         public override string EntityType => "Ixtevo.Objectif.Components.EntityComponent.Entities.ArtifactRelationship";
 
         /// <inheritdoc />
-        public override string DevianceSubMenuName => (string)LocalizationService.Localize(DevianceSubMenuNameLocalizationKey);
+        public override string DevianceSubMenuName => LocalizationService.Localize(DevianceSubMenuNameLocalizationKey);
 
         /// <inheritdoc />
         public override bool CanApplyPatternInOrganization => true;

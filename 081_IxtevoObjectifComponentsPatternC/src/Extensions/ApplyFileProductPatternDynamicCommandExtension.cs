@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public override string DevianceSubMenuName
         {
-            get { return (string)LocalizationService.Localize(ApplyFileProductPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
+            get { return LocalizationService.Localize(ApplyFileProductPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public override string EntityType => "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage";
 
-        public override string DevianceSubMenuName => (string)LocalizationService.Localize(DevianceSubMenuNameLocalizationKey);
+        public override string DevianceSubMenuName => LocalizationService.Localize(DevianceSubMenuNameLocalizationKey);
 
         public override bool CanApplyPatternInOrganization => true;
     }

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public virtual string SubMenuName
         {
-            get { return (string)LocalizationService.Localize("DynamicMenuHeader_ApplyPattern"); }
+            get { return LocalizationService.Localize("DynamicMenuHeader_ApplyPattern"); }
         }
 
         public virtual int CommandPosition
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
             // The result is a view model created by the service; it must be removed again on every
             // path, which both returns below do.
-            var queryResult = ViewModelService.ExecuteOperation(QueryPatternServiceId, QueryPatternOperationId, contextViewModel, elementQueries, queryList, false, (ConversationData)null) as QueryAvailablePatternsResultViewModel;
+            var queryResult = ViewModelService.ExecuteOperation(QueryPatternServiceId, QueryPatternOperationId, contextViewModel, elementQueries, queryList, false, null) as QueryAvailablePatternsResultViewModel;
 
             // Entries with no context element or no patterns are skipped, so no empty submenu is
             // built for them.
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
                 return results;
             }
 
-            var fullLocalizationString = LocalizationService.Localize(CommandWithNameLocalizationKey) as string;
+            var fullLocalizationString = LocalizationService.Localize(CommandWithNameLocalizationKey);
 
             var groupedByEntityType = entitiesWithPatterns.GroupBy(ewp => ewp.ContextElementId.EntityTypeId);
 

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public override string DevianceSubMenuName
         {
-            get { return (string)LocalizationService.Localize(ApplyRequirementPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
+            get { return LocalizationService.Localize(ApplyRequirementPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
         public override string DevianceSubMenuName
         {
-            get { return (string)LocalizationService.Localize(ApplyStakeholderPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
+            get { return LocalizationService.Localize(ApplyStakeholderPatternDynamicCommandExtension.DevianceSubMenuNameLocalizationKey); }
         }
     }
 }

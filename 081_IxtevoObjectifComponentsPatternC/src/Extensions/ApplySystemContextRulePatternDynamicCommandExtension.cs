@@ -15,6 +15,6 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
         public override string EntityType => "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextRule";
 
         /// <inheritdoc />
-        public override string DevianceSubMenuName => (string)LocalizationService.Localize(DevianceSubMenuNameLocalizationKey);
+        public override string DevianceSubMenuName => LocalizationService.Localize(DevianceSubMenuNameLocalizationKey);
     }
 }

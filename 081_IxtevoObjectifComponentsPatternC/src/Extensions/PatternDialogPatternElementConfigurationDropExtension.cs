@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
         {
             // Sorting only happens inside a PatternDialogModel; a target with any other parent is
             // ignored and the drag list stays as it is.
-            var targetItemParentViewModel = ((ViewModel)targetViewModel).ParentViewModel as PatternDialogModel;
+            var targetItemParentViewModel = targetViewModel.ParentViewModel as PatternDialogModel;
 
             if (targetItemParentViewModel == null)
             {
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Extensio
 
             // Dropping an item onto itself changes nothing, but the drag list is still cleared
             // below.
-            if (((ViewModel)targetViewModel).InstanceId != remainingDragViewModels[0].InstanceId)
+            if (targetViewModel.InstanceId != remainingDragViewModels[0].InstanceId)
             {
                 PatternDialogPatternElementConfigurationMoveUpDownExtension.SortPatternElementConfigrations(targetItemParentViewModel, targetViewModel, configurations, isDropBelow);
             }
