@@ -129,12 +129,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 // stereotype with neither keeps no owner id here.
                 if (sourceEntity.ParentAsOrganization != null)
                 {
-                    var viewdata = (StereoTypeDetailViewData)resultViewData;
+                    var viewdata = resultViewData;
                     viewdata.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentAsOrganization);
                 }
                 else if (sourceEntity.ParentAsProject != null)
                 {
-                    var viewdata = (StereoTypeDetailViewData)resultViewData;
+                    var viewdata = resultViewData;
                     viewdata.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentAsProject);
                 }
             }

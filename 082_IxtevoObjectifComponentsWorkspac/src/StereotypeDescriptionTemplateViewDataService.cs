@@ -42,14 +42,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 				{
 					// The id and name are copied only when a template is linked; otherwise the
 					// view data keeps its defaults.
-					resultViewData.DescriptionDocumentTemplateId = (EntityId) EntityService.GetEntityId(session, sourceEntity.DescriptionDocumentTemplate);
+					resultViewData.DescriptionDocumentTemplateId = EntityService.GetEntityId(session, sourceEntity.DescriptionDocumentTemplate);
 					resultViewData.DescriptionDocumentTemplateName = sourceEntity.DescriptionDocumentTemplate.Name;
 				}
 			
 				// Ownership
 				if (sourceEntity.StereotypeSettings != null)
 				{
-					resultViewData.OwnerEntityId = (EntityId) EntityService.GetEntityId(session, sourceEntity.StereotypeSettings);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.StereotypeSettings);
 				}
 			}
 			else
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 		protected override void CopyToEntity(RiaSession session, StereotypeDescriptionTemplate targetEntity, StereotypeDescriptionTemplateViewData sourceViewData)
 		{
 			// Optional reference to DescriptionDocumentTemplate (to-one)
-	        EntityId currentDescriptionDocumentTemplateId = (EntityId) (targetEntity.DescriptionDocumentTemplate == null ? null : EntityService.GetEntityId(session, targetEntity.DescriptionDocumentTemplate));
+	        EntityId currentDescriptionDocumentTemplateId = targetEntity.DescriptionDocumentTemplate == null ? null : EntityService.GetEntityId(session, targetEntity.DescriptionDocumentTemplate);
 			// A null id unlinks the template; a different id links another stored template; the
 			// same id with the same version renames the linked template in place.
 			if (sourceViewData.DescriptionDocumentTemplateId == null)

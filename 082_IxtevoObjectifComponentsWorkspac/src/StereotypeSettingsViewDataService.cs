@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 // on to the collection query.
                 if (depth == 1)
                 {
-                    EntityId parentEntityId = (EntityId)EntityService.GetEntityId(session, sourceEntity);
+                    EntityId parentEntityId = EntityService.GetEntityId(session, sourceEntity);
 
                     grandChildCounts = GetGrandChildCounts(session, parentEntityId);
                 }
@@ -62,11 +62,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 				// Ownership
 				if (sourceEntity.Organization != null)
 				{
-					resultViewData.OwnerEntityId = (EntityId) EntityService.GetEntityId(session, sourceEntity.Organization);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Organization);
 				}
 				else if (sourceEntity.Project != null)
 				{
-					resultViewData.OwnerEntityId = (EntityId) EntityService.GetEntityId(session, sourceEntity.Project);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Project);
 				}
 			}
 			else

@@ -72,11 +72,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             // requests pass depth and filter along to load the sub-types.
             if (depth == 0)
             {
-                resultViewData.SubStereoTypes = ViewDataServiceFactory.QueryLazyViewDataCollection<SystemStereoTypeViewData>(session, count, (IEnumerable)values);
+                resultViewData.SubStereoTypes = ViewDataServiceFactory.QueryLazyViewDataCollection<SystemStereoTypeViewData>(session, count, values);
             }
             else
             {
-                resultViewData.SubStereoTypes = ViewDataServiceFactory.QueryLazyViewDataCollection<SystemStereoTypeViewData>(session, (IEnumerable)values, depth, filter);
+                resultViewData.SubStereoTypes = ViewDataServiceFactory.QueryLazyViewDataCollection<SystemStereoTypeViewData>(session, values, depth, filter);
             }
         }
 

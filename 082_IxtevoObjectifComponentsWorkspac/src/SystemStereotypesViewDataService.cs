@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
             {
                 resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             }
-            resultViewData.StereoTypes = ViewDataServiceFactory.QueryViewDataCollection<SystemStereoTypeViewData>(session, (IEnumerable)items, depth, filter);
+            resultViewData.StereoTypes = ViewDataServiceFactory.QueryViewDataCollection<SystemStereoTypeViewData>(session, items, depth, filter);
         }
     }
 }

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 // before the id and name are read.
                 if (sourceEntity.ReferencedForm != null && sourceEntity.ReferencedForm.ContextStereoType != null)
                 {
-                    resultViewData.ReferencedFormContextStereoTypeId = (EntityId)EntityService.GetEntityId(session, sourceEntity.ReferencedForm.ContextStereoType);
+                    resultViewData.ReferencedFormContextStereoTypeId = EntityService.GetEntityId(session, sourceEntity.ReferencedForm.ContextStereoType);
                     resultViewData.ReferencedFormContextStereoTypeName = sourceEntity.ReferencedForm.ContextStereoType.Name;
                 }
             }
@@ -66,49 +66,49 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
                 // Reference to CommandContextElement
                 if (sourceEntity.CommandContextElement != null)
                 {
-                    resultViewData.CommandContextElementId = (EntityId)EntityService.GetEntityId(session, sourceEntity.CommandContextElement);
+                    resultViewData.CommandContextElementId = EntityService.GetEntityId(session, sourceEntity.CommandContextElement);
                     resultViewData.CommandContextElementName = sourceEntity.CommandContextElement.Name;
                 }
 
                 // Reference to Extension
                 if (sourceEntity.Extension != null)
                 {
-                    resultViewData.ExtensionId = (EntityId)EntityService.GetEntityId(session, sourceEntity.Extension);
+                    resultViewData.ExtensionId = EntityService.GetEntityId(session, sourceEntity.Extension);
                     resultViewData.ExtensionName = sourceEntity.Extension.Name;
                 }
 
                 // Reference to ConfigurableAiAssistant
                 if (sourceEntity.ConfigurableAiAssistant != null)
                 {
-                    resultViewData.ConfigurableAiAssistantId = (EntityId)EntityService.GetEntityId(session, sourceEntity.ConfigurableAiAssistant);
+                    resultViewData.ConfigurableAiAssistantId = EntityService.GetEntityId(session, sourceEntity.ConfigurableAiAssistant);
                     resultViewData.ConfigurableAiAssistantName = sourceEntity.ConfigurableAiAssistant.Name;
                 }
 
                 // Reference to DynamicDocumentTemplate
                 if (sourceEntity.DynamicDocumentTemplate != null)
                 {
-                    resultViewData.DynamicDocumentTemplateId = (EntityId)EntityService.GetEntityId(session, sourceEntity.DynamicDocumentTemplate);
+                    resultViewData.DynamicDocumentTemplateId = EntityService.GetEntityId(session, sourceEntity.DynamicDocumentTemplate);
                     resultViewData.DynamicDocumentTemplateName = sourceEntity.DynamicDocumentTemplate.Name;
                 }
 
 				// Optional reference to ElementPosition
 				if (sourceEntity.Instance.ElementPosition != null)
 				{
-					resultViewData.ElementPositionId = (EntityId)EntityService.GetEntityId(session, sourceEntity.Instance.ElementPosition);
+					resultViewData.ElementPositionId = EntityService.GetEntityId(session, sourceEntity.Instance.ElementPosition);
 					resultViewData.Position = sourceEntity.Instance.ElementPosition.Position;
 				}
 
                 // Optional reference to StereoType
                 if (sourceEntity.Instance.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = (EntityId)EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
                     resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
 			
 				// Reference to DynamicHierarchicalQuery
 				if (sourceEntity.DynamicHierarchicalQuery != null)
 				{
-					resultViewData.DynamicHierarchicalQueryId = (EntityId) EntityService.GetEntityId(session, sourceEntity.DynamicHierarchicalQuery);
+					resultViewData.DynamicHierarchicalQueryId = EntityService.GetEntityId(session, sourceEntity.DynamicHierarchicalQuery);
 					resultViewData.DynamicHierarchicalQueryName = sourceEntity.DynamicHierarchicalQuery.Name;
 				}
 			
@@ -116,14 +116,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 				if (sourceEntity.ReferencedForm != null)
 				{
 					resultViewData.ReferencedFormFormExecutionKind = sourceEntity.ReferencedForm.FormExecutionKind;
-					resultViewData.ReferencedFormId = (EntityId)EntityService.GetEntityId(session, sourceEntity.ReferencedForm);
+					resultViewData.ReferencedFormId = EntityService.GetEntityId(session, sourceEntity.ReferencedForm);
 					resultViewData.ReferencedFormName = sourceEntity.ReferencedForm.Name;
 				}
 
 				// Ownership
 				if (sourceEntity.ParentViewGroup != null)
 				{
-					resultViewData.OwnerEntityId = (EntityId) EntityService.GetEntityId(session, sourceEntity.ParentViewGroup);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentViewGroup);
 				}
 			}
 			else
@@ -162,8 +162,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 
             // A null position or stereotype id from the client is filled from the entity, so the
             // null branches below do not clear a reference that is already set.
-            if (sourceViewData.ElementPositionId == null) { sourceViewData.ElementPositionId = (EntityId)EntityService.GetEntityId(session, targetEntity.Instance.ElementPosition); }
-            if (sourceViewData.StereoTypeId == null) { sourceViewData.StereoTypeId = (EntityId)EntityService.GetEntityId(session, targetEntity.Instance.StereoType); }
+            if (sourceViewData.ElementPositionId == null) { sourceViewData.ElementPositionId = EntityService.GetEntityId(session, targetEntity.Instance.ElementPosition); }
+            if (sourceViewData.StereoTypeId == null) { sourceViewData.StereoTypeId = EntityService.GetEntityId(session, targetEntity.Instance.StereoType); }
 
 			targetEntity.CommandTypeFullName = sourceViewData.CommandTypeFullName;
 			targetEntity.Instance.Name = sourceViewData.Name;
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 			targetEntity.ConfigurableAiAssistant = EntityService.QueryEntity<ConfigurableAiAssistant>(session, sourceViewData.ConfigurableAiAssistantId);
 
 			// Optional reference to ElementPosition (to-one unowned)
-	        EntityId currentElementPositionId = (EntityId) (targetEntity.Instance.ElementPosition == null ? null : EntityService.GetEntityId(session, targetEntity.Instance.ElementPosition));
+	        EntityId currentElementPositionId = targetEntity.Instance.ElementPosition == null ? null : EntityService.GetEntityId(session, targetEntity.Instance.ElementPosition);
 			// A null id detaches the position; a different id switches to another stored position;
 			// the same id with the same version updates the position value in place.
 			if (sourceViewData.ElementPositionId == null)

@@ -74,12 +74,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
 		private ContextKind _contextKind;
 
 		public AvailableStateMachinesService(RiaSession session, Project contextProject)
-			: this(session, contextProject as IElement, ContextKind.Project)
+			: this(session, contextProject, ContextKind.Project)
 		{
 		}
 
 		public AvailableStateMachinesService(RiaSession session, Organization contextOrganization)
-			: this(session, contextOrganization as IElement, ContextKind.Organization)
+			: this(session, contextOrganization, ContextKind.Organization)
 		{
 		}
 
