@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Busy, typeof(ViewModel));
 			try
 			{
-				TestCaseDialogModel dialog = InitDialog(contextViewModel) as TestCaseDialogModel;
+				TestCaseDialogModel dialog = InitDialog(contextViewModel);
 				dialog.ProcessResultAction = processResultAction;
 				WpfViewService.PaneService.OpenFloatingPane(dialog);
 			}

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            string confirmCaption = (string)LocalizationService.Localize("TestCaseCommandsDeleteCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("TestCaseCommandsDeleteCommand_ConfirmCaption");
             // A localization result starting with "@" is treated as a missing key, so the English
             // caption is used.
             if (confirmCaption.StartsWith("@"))
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("TestCaseCommandsDeleteCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("TestCaseCommandsDeleteCommand_ConfirmQuestion");
             // Same fallback as the caption: an "@" prefix falls back to the built-in English
             // question.
             if (confirmQuestion.StartsWith("@"))

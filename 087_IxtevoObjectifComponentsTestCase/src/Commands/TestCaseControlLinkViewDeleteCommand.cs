@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 
         protected override string GetConfirmCaption(TestCaseControlLinkViewModel contextViewModel, object contextView)
         {
-            string confirmCaption = (string)LocalizationService.Localize("TestCaseControlLinkViewDeleteCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("TestCaseControlLinkViewDeleteCommand_ConfirmCaption");
             // A localized text that starts with "@" counts as a missing translation, and the
             // English text is used instead.
             if (confirmCaption.StartsWith("@"))
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 
         protected override string GetConfirmQuestion(TestCaseControlLinkViewModel contextViewModel, object contextView)
         {
-            var confirmQuestion = (string)LocalizationService.Localize("TestCaseControlLinkViewDeleteCommand_ConfirmQuestion");
+            var confirmQuestion = LocalizationService.Localize("TestCaseControlLinkViewDeleteCommand_ConfirmQuestion");
             if (confirmQuestion.StartsWith("@"))
             {
                 confirmQuestion = "Are you sure you want to delete {0}?";

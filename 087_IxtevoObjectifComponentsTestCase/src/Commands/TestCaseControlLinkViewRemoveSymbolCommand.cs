@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 
         protected override string GetConfirmCaption(TestCaseControlLinkViewModel contextViewModel, object contextView)
         {
-            string confirmCaption = (string)LocalizationService.Localize("TestCaseControlLinkViewRemoveSymbolCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("TestCaseControlLinkViewRemoveSymbolCommand_ConfirmCaption");
 
             // A localized text that starts with "@" counts as a missing translation, and the
             // English text is used instead.
@@ -32,12 +32,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             // blank name is shown in the text.
             if (string.IsNullOrEmpty(contextViewModel.TestCaseControlFlow?.Name))
             {
-                string confirmQuestionEmpty = (string)LocalizationService.Localize("TestCaseControlLinkViewRemoveSymbolCommand_ConfirmQuestionNoName");
+                string confirmQuestionEmpty = LocalizationService.Localize("TestCaseControlLinkViewRemoveSymbolCommand_ConfirmQuestionNoName");
 
                 return confirmQuestionEmpty.StartsWith("@") ? "Are you sure you want to delete test case control flow from diagram?" : confirmQuestionEmpty;
             }
 
-            string confirmQuestion = (string)LocalizationService.Localize("TestCaseControlLinkViewRemoveSymbolCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("TestCaseControlLinkViewRemoveSymbolCommand_ConfirmQuestion");
 
             // A localized template is expected to contain {0} for the flow's name.
             return string.Format(confirmQuestion.StartsWith("@") ? "Are you sure you want to delete test case control flow {0} from diagram?" : confirmQuestion, contextViewModel.TestCaseControlFlow.Name);

@@ -22,10 +22,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		protected override ViewModel GetInputViewModel(TestCaseDialogModel contextViewModel)
 		{
 			QueryBrowserInfoModel queryBrowserInfoModel = new QueryBrowserInfoModel();
-			((ViewModel)queryBrowserInfoModel).InitNew((EntityId)null);
+			queryBrowserInfoModel.InitNew(null);
 			queryBrowserInfoModel.EntityToPreloadSettingKey = SETTING_KEY;
 			queryBrowserInfoModel.LoadPreloadedEntityChildren = true;
-			return (ViewModel)queryBrowserInfoModel;
+			return queryBrowserInfoModel;
 		}
 
 		protected override IEnumerable<Filter> GetFilters(TestCaseDialogModel contextViewModel)
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			{
 				ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
 				CollectionName = "*",
-				Condition = (ConditionBase)new PredicateCondition
+				Condition = new PredicateCondition
 				{
 					PredicateType = "AnyElementInHierarchyHasStereotype",
 					Param = "Requirement"
@@ -54,30 +54,30 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			{
 				ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement",
 				CollectionName = "*",
-				Condition = (ConditionBase)new CombinedCondition().AddSubCondition((ConditionBase)new PredicateCondition
+				Condition = new CombinedCondition().AddSubCondition(new PredicateCondition
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"
-				}).AddSubCondition((ConditionBase)new PredicateCondition
+				}).AddSubCondition(new PredicateCondition
 				{
 					PredicateType = "IsOfType",
 					Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern",
 					CombinationOperatorToPreviousCondition = Operator.OR
 				})
-					.AddSubCondition((ConditionBase)new PredicateCondition
+					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "IsElementInPatternHierarchy",
-						Param = ((ViewModel)contextViewModel).OwnerEntityId.Id,
+						Param = contextViewModel.OwnerEntityId.Id,
 						CombinationOperatorToPreviousCondition = Operator.AND,
 						Negate = false
 					})
-					.AddSubCondition((ConditionBase)new PredicateCondition
+					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "IsOfType",
 						Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
 						CombinationOperatorToPreviousCondition = Operator.OR
 					})
-					.AddSubCondition((ConditionBase)new PredicateCondition
+					.AddSubCondition(new PredicateCondition
 					{
 						PredicateType = "ElementHasIdIn",
 						Param = value,
@@ -109,19 +109,19 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			}
 			// Only system requirements are linked; other selected elements are ignored.
 			IEnumerable<ViewModel> source = from vm in dialogModel.SelectedElements
-				where ((object)vm).GetType().FullName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.SystemRequirementViewModel"
+				where vm.GetType().FullName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.SystemRequirementViewModel"
 				select vm;
 			foreach (ViewModel item2 in source)
 			{
 				TestCaseVerifyReqRshpViewModel testCaseVerifyReqRshpViewModel = contextViewModel.CreateItemInTestCaseVerifyReqRshps(true);
 				testCaseVerifyReqRshpViewModel.RequirementId = item2.EntityId;
-				testCaseVerifyReqRshpViewModel.TestCaseId = ((ViewModel)contextViewModel).EntityId;
+				testCaseVerifyReqRshpViewModel.TestCaseId = contextViewModel.EntityId;
 				// Name and stereotype fields are read by reflection, so the selected type must
 				// expose these string properties or GetProperty returns null and the read throws.
-				System.Type type = ((object)item2).GetType();
-				testCaseVerifyReqRshpViewModel.RequirementName = (string)type.GetProperty("Name").GetValue((object)item2, null);
-				testCaseVerifyReqRshpViewModel.RequirementStereoTypeName = (string)type.GetProperty("StereoTypeName").GetValue((object)item2, null);
-				testCaseVerifyReqRshpViewModel.RequirementStereoTypeHierarchy = (string)type.GetProperty("StereoTypeHierarchy").GetValue((object)item2, null);
+				System.Type type = item2.GetType();
+				testCaseVerifyReqRshpViewModel.RequirementName = (string)type.GetProperty("Name").GetValue(item2, null);
+				testCaseVerifyReqRshpViewModel.RequirementStereoTypeName = (string)type.GetProperty("StereoTypeName").GetValue(item2, null);
+				testCaseVerifyReqRshpViewModel.RequirementStereoTypeHierarchy = (string)type.GetProperty("StereoTypeHierarchy").GetValue(item2, null);
 			}
 			// The first linked requirement is saved so the next browse starts there.
 			SaveSettings(source.FirstOrDefault());
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			predicateCondition.Param = "Requirement";
 			predicateCondition.CombinationOperatorToPreviousCondition = Operator.OR;
 			predicateCondition.Negate = false;
-			filter2.Condition = (ConditionBase)predicateCondition;
+			filter2.Condition = predicateCondition;
 			return filter;
 		}
 	}

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 contextViewModel.IsReadOnly = checkedIn;
                 // Unlock runs on success and on validation failure alike.
-                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, (IEnumerable<ViewModel>)null, false, (ConversationData)null);
+                ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, (ViewModel)null, null, false, null);
                 if (checkedIn)
                 {
                     ViewModelService.ViewService.Dispatch(new Action(() =>

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             {
                 try
                 {
-                    ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, (IEnumerable<ViewModel>)null, false, null);
+                    ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, null, false, null);
                 }
                 catch (MultiUserException multiUserException)
                 {
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
                         // Refreshing first brings the model to the stored version so the second
                         // lock attempt can pass the check.
                         ViewModelService.RefreshViewModel(contextViewModel, int.MaxValue, false);
-                        ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, (IEnumerable<ViewModel>)null, false, null);
+                        ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, null, false, null);
                     }
                     else
                     {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
             // A localization key that comes back starting with "@" means the key was not found, so
             // an English default is used.
             TestCaseScenarioViewModel scenario = contextViewModel.CreateItemInTestCaseScenarios(true);
-            string name = LocalizationService.Localize("TestCaseDialog_CreateScenarioCommand_TestScenarioCaption") as string;
+            string name = LocalizationService.Localize("TestCaseDialog_CreateScenarioCommand_TestScenarioCaption");
             if (name.StartsWith("@"))
             {
                 name = "Test Scenario";

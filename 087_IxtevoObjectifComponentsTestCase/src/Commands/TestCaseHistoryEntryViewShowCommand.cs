@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		/// </summary>
 		public override TestCaseDialogModel QueryViewModelToProceed(TestCaseHistoryEntryViewModel contextViewModel)
 		{
-			TestCaseDialogModel testCaseDialogModel = ViewModelService.QueryViewModel<TestCaseDialogModel>((ViewModel)contextViewModel, 0);
+			TestCaseDialogModel testCaseDialogModel = ViewModelService.QueryViewModel<TestCaseDialogModel>(contextViewModel, 0);
 			testCaseDialogModel.IsReadOnly = true;
 			return testCaseDialogModel;
 		}
@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		protected override void ShowView(TestCaseDialogModel viewModelToShow)
 		{
 			// Opens in a floating pane, so several revisions can stay open side by side.
-			WpfViewService.PaneService.OpenFloatingPane((ViewModel)(object)viewModelToShow, false, (object)null);
+			WpfViewService.PaneService.OpenFloatingPane((ViewModel)(object)viewModelToShow, false, null);
 		}
 	}
 }

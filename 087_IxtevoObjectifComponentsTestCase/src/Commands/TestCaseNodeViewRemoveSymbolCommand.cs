@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         #region DeleteViewCmd
         protected override string GetConfirmCaption(TestCaseNodeViewModel contextViewModel, object contextView)
         {
-            string caption = LocalizationService.Localize("TestCaseNodeViewRemoveSymbolCommand_ConfirmCaption") as string;
+            string caption = LocalizationService.Localize("TestCaseNodeViewRemoveSymbolCommand_ConfirmCaption");
             if (caption.StartsWith("@"))
             {
                 caption = "Delete element";
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         /// </summary>
         protected override string GetConfirmQuestion(TestCaseNodeViewModel contextViewModel, object contextView)
         {
-            string msg = LocalizationService.Localize("TestCaseNodeViewRemoveSymbolCommand_ConfirmQuestion") as string;
+            string msg = LocalizationService.Localize("TestCaseNodeViewRemoveSymbolCommand_ConfirmQuestion");
             if (msg.StartsWith("@"))
             {
                 msg = "Do you really want to delete {0}?";

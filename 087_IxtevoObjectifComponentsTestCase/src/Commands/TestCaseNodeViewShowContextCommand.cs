@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			Direction direction = default(Direction);
 			// Only entries ticked in the dialog are inserted; if none are ticked, both output
 			// lists stay unchanged.
-			foreach (ShowNodeContextEntryViewModel item in ((ShowNodeContextDialogModel)nodeContextViewModel).Entries.Where((ShowNodeContextEntryViewModel c) => ((ViewModel)c).IsSelected))
+			foreach (ShowNodeContextEntryViewModel item in ((ShowNodeContextDialogModel)nodeContextViewModel).Entries.Where((ShowNodeContextEntryViewModel c) => c.IsSelected))
 			{
 				GraphNodeViewModel graphNodeViewModel = BuildNodeByExtension(diagramViewModel, item.OtherElementViewDataFullName, item.OtherElementId, item.DirectionName, out direction);
 				// Node and edge are added in pairs, so nodesToInsert and linksToInsert grow in
@@ -40,14 +40,14 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			foreach (IDiagramNodeContextBuilder diagramNodeContextBuilder in DiagramContextService.GetDiagramNodeContextBuilders(diagramViewModel))
 			{
 				NodeContextElementInformationViewModel nodeContextElementInformationViewModel = new NodeContextElementInformationViewModel();
-				((ViewModel)nodeContextElementInformationViewModel).InitNew((EntityId)null);
+				nodeContextElementInformationViewModel.InitNew(null);
 				nodeContextElementInformationViewModel.ViewDataFullName = diagramNodeContextBuilder.GetNodeContextViewDataFullName();
 				yield return (ViewModel)(object)nodeContextElementInformationViewModel;
 			}
 			foreach (IDiagramEdgeContextBuilder diagramEdgeContextBuilder in DiagramContextService.GetDiagramEdgeBuilders(diagramViewModel))
 			{
 				NodeContextRelationshipInformationViewModel nodeContextRelationshipInformationViewModel = new NodeContextRelationshipInformationViewModel();
-				((ViewModel)nodeContextRelationshipInformationViewModel).InitNew((EntityId)null);
+				nodeContextRelationshipInformationViewModel.InitNew(null);
 				nodeContextRelationshipInformationViewModel.ViewDataFullName = diagramEdgeContextBuilder.GetRelationshipViewDataFullName();
 				yield return (ViewModel)(object)nodeContextRelationshipInformationViewModel;
 			}
@@ -56,9 +56,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		protected override ViewModel GetNodeSemanticElementInformation(TestCaseNodeViewModel contextViewModel)
 		{
 			NodeContextInformationViewModel nodeContextInformationViewModel = new NodeContextInformationViewModel();
-			((ViewModel)nodeContextInformationViewModel).InitNew((EntityId)null);
+			nodeContextInformationViewModel.InitNew(null);
 			nodeContextInformationViewModel.SemanticElementId = contextViewModel.SemanticElementId;
-			return (ViewModel)nodeContextInformationViewModel;
+			return nodeContextInformationViewModel;
 		}
 
 		/// <summary>

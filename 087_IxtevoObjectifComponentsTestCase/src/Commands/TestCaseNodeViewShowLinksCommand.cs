@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 	{
 		protected override void BuildContextLinks(ViewModel nodeContextViewModel, DiagramViewModel diagramViewModel, TestCaseNodeViewModel contextViewModel, List<GraphEdgeViewModel> linksToInsert)
 		{
-			foreach (ShowNodeContextEntryViewModel item in ((ShowNodeContextDialogModel)nodeContextViewModel).Entries.Where((ShowNodeContextEntryViewModel c) => ((ViewModel)c).IsSelected))
+			foreach (ShowNodeContextEntryViewModel item in ((ShowNodeContextDialogModel)nodeContextViewModel).Entries.Where((ShowNodeContextEntryViewModel c) => c.IsSelected))
 			{
 				// The edge builder is looked up per entry by the relationship's view data name, so
 				// entries of different relationship kinds can use different builders.
@@ -35,14 +35,14 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 			foreach (IDiagramNodeContextBuilder diagramNodeContextBuilder in DiagramContextService.GetDiagramNodeContextBuilders(diagramViewModel))
 			{
 				NodeContextElementInformationViewModel nodeContextElementInformationViewModel = new NodeContextElementInformationViewModel();
-				((ViewModel)nodeContextElementInformationViewModel).InitNew((EntityId)null);
+				nodeContextElementInformationViewModel.InitNew(null);
 				nodeContextElementInformationViewModel.ViewDataFullName = diagramNodeContextBuilder.GetNodeContextViewDataFullName();
 				yield return (ViewModel)(object)nodeContextElementInformationViewModel;
 			}
 			foreach (IDiagramEdgeContextBuilder diagramEdgeContextBuilder in DiagramContextService.GetDiagramEdgeBuilders(diagramViewModel))
 			{
 				NodeContextRelationshipInformationViewModel nodeContextRelationshipInformationViewModel = new NodeContextRelationshipInformationViewModel();
-				((ViewModel)nodeContextRelationshipInformationViewModel).InitNew((EntityId)null);
+				nodeContextRelationshipInformationViewModel.InitNew(null);
 				nodeContextRelationshipInformationViewModel.ViewDataFullName = diagramEdgeContextBuilder.GetRelationshipViewDataFullName();
 				yield return (ViewModel)(object)nodeContextRelationshipInformationViewModel;
 			}
@@ -51,9 +51,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		protected override ViewModel GetNodeSemanticElementInformation(TestCaseNodeViewModel contextViewModel)
 		{
 			NodeContextInformationViewModel nodeContextInformationViewModel = new NodeContextInformationViewModel();
-			((ViewModel)nodeContextInformationViewModel).InitNew((EntityId)null);
+			nodeContextInformationViewModel.InitNew(null);
 			nodeContextInformationViewModel.SemanticElementId = contextViewModel.SemanticElementId;
-			return (ViewModel)nodeContextInformationViewModel;
+			return nodeContextInformationViewModel;
 		}
 
 		protected override string DiagramContextCommandsServiceId => "Ixtevo.Objectif.Components.DiagramComponent.DiagramServices.DiagramContextCommandsService";

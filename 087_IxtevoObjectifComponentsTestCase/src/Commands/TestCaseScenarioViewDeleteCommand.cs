@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         {
             // A result starting with "@" marks a missing localization, so an English fallback is
             // used.
-            string caption = LocalizationService.Localize("TestCaseScenarioViewDeleteCommand_ConfirmCaption") as string;
+            string caption = LocalizationService.Localize("TestCaseScenarioViewDeleteCommand_ConfirmCaption");
             if (caption.StartsWith("@"))
             {
                 caption = "Delete element";
@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
         }
         protected override string GetConfirmQuestion(TestCaseScenarioViewModel contextViewModel, object contextView)
         {
-            string msg = LocalizationService.Localize("TestCaseScenarioViewDeleteCommand_ConfirmQuestion") as string;
+            string msg = LocalizationService.Localize("TestCaseScenarioViewDeleteCommand_ConfirmQuestion");
             if (msg.StartsWith("@"))
             {
                 msg = "Are you sure you want to delete {0}?";

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		}
 		protected override string GetConfirmCaption(TestCaseVerifyReqLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = LocalizationService.Localize("TestCaseVerifyReqLinkViewDeleteCommand_ConfirmCaption") as string;
+			string caption = LocalizationService.Localize("TestCaseVerifyReqLinkViewDeleteCommand_ConfirmCaption");
 			if (caption.StartsWith("@"))
 			{
 				caption = "Delete element";
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		/// </summary>
 		protected override string GetConfirmQuestion(TestCaseVerifyReqLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = LocalizationService.Localize("TestCaseVerifyReqLinkViewDeleteCommand_ConfirmQuestion") as string;
+			string caption = LocalizationService.Localize("TestCaseVerifyReqLinkViewDeleteCommand_ConfirmQuestion");
 			if (caption.StartsWith("@"))
 			{
 				caption = "Are you sure you want to delete {0}?";

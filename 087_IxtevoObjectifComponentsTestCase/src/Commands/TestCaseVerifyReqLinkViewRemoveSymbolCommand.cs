@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 				text = "Are you sure you want to delete {0}?";
 			}
 			// The placeholder is filled with the relationship's name, not the requirement's.
-			return string.Format(text, (object)contextViewModel.TestCaseVerifyReqRshp.Name);
+			return string.Format(text, contextViewModel.TestCaseVerifyReqRshp.Name);
 		}
 
 		public override void Execute(TestCaseVerifyReqLinkViewModel contextViewModel, object contextView)

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 
 		protected override IEnumerable<ViewModel> GetInputViewModels(TestCaseVerifyReqRshpViewModel contextViewModel)
 		{
-			yield return GotoDefinitionService.GetInputViewModel(contextViewModel.RequirementId, (bool?)null);
+			yield return GotoDefinitionService.GetInputViewModel(contextViewModel.RequirementId, null);
 		}
 
 		/// <summary>
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewModels.Comman
 		/// </summary>
 		public override void Execute(TestCaseVerifyReqRshpViewModel contextViewModel, object contextView)
 		{
-			GotoDefinitionService.GotoDefinition((ViewModel)(object)contextViewModel, contextViewModel.RequirementId, ModelServiceId, OperationId, GetViewModelsToRefresh(contextViewModel), GetExecuteAsync(contextViewModel), (bool?)null);
+			GotoDefinitionService.GotoDefinition((ViewModel)(object)contextViewModel, contextViewModel.RequirementId, ModelServiceId, OperationId, GetViewModelsToRefresh(contextViewModel), GetExecuteAsync(contextViewModel), null);
 		}
 
 		public override ViewModel Execute(TestCaseVerifyReqRshpViewModel contextViewModel, bool executeAsync)
