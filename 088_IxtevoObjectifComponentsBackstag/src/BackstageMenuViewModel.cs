@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             {
                 // A localized text starting with "@" is treated as having no translation, so an
                 // empty name is shown instead. This assumes Localize returns a non-null string.
-                string localized = (string)LocalizationService.Localize(this.GetType().FullName);
+                string localized = LocalizationService.Localize(this.GetType().FullName);
                 if (localized.StartsWith("@"))
                 {
                     return string.Empty;

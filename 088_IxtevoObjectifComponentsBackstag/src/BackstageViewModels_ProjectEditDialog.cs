@@ -785,7 +785,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			// The collection is wrapped, not copied, so the read-only view shows every later Add
 			// or Remove on _functionalScopes. Field initializers have already run here, so
 			// _functionalScopes exists before it is wrapped.
-			FunctionalScopes = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AssignableFunctionalScopeViewModel>((System.Collections.ObjectModel.ObservableCollection<AssignableFunctionalScopeViewModel>)_functionalScopes);
+			FunctionalScopes = new System.Collections.ObjectModel.ReadOnlyObservableCollection<AssignableFunctionalScopeViewModel>(_functionalScopes);
 
 			// This must follow the line above only by convention; it depends solely on
 			// _functionalScopes, which is why it can run in the constructor.

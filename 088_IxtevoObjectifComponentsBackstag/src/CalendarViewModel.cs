@@ -419,7 +419,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             //Data validation:
             if (_availableWorkingTime < 0 || _availableWorkingTime > 864000000000L)
             {
-                errorMessage = (string)LocalizationService.Localize("AvailabilityEditor_Validation_ErrAvailableWorkingTime");
+                errorMessage = LocalizationService.Localize("AvailabilityEditor_Validation_ErrAvailableWorkingTime");
             }
 
             SetValidationError(nameof(AvailableWorkingTimeConvertedToTimeUnit), errorMessage);

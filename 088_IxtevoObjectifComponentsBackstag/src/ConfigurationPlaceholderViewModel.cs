@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
 		protected override IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
 		{
-			if (EntityId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (EntityId != null)
 			{
 				yield return EntityId;
 			}

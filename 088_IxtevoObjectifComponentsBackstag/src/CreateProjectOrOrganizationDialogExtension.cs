@@ -141,8 +141,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             string errorMessage = isProjectContext ? GetProjectErrorMessageLocalization(targetStereoType) : CreateOrganizationErrorMessage;
             string errorCaption = isProjectContext ? GetProjectErrorCaptionLocalization(targetStereoType) : CreateOrganizationErrorCaption;
 
-            var localizationErrorMessage = (string)LocalizationService.Localize(errorMessage);
-            var localizationErrorCaption = (string)LocalizationService.Localize(errorCaption);
+            var localizationErrorMessage = LocalizationService.Localize(errorMessage);
+            var localizationErrorCaption = LocalizationService.Localize(errorCaption);
 
             ViewModelService.ViewService.ShowMessageBox(localizationErrorMessage, localizationErrorCaption, null);
         }

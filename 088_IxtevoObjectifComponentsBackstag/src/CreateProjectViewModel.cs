@@ -799,7 +799,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<GeographicalRegionViewModel>(this, 0, (ConversationData) null);
+                item = ViewModelService.InitViewModel<GeographicalRegionViewModel>(this, 0, null);
             }
             _allAvailableGeographicalRegions.Add(this, item);
             return item;
@@ -815,7 +815,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<AvailableProjectFromCloudStorageViewModel>(this, 0, (ConversationData) null);
+                item = ViewModelService.InitViewModel<AvailableProjectFromCloudStorageViewModel>(this, 0, null);
             }
             _availableProjectsFromCloudStorage.Add(this, item);
             return item;
@@ -831,7 +831,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<OrganizationViewModel>(this, 0, (ConversationData) null);
+                item = ViewModelService.InitViewModel<OrganizationViewModel>(this, 0, null);
             }
             _organizations.Add(this, item);
             return item;
@@ -847,7 +847,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<ProjectTemplateViewModel>(this, 0, (ConversationData) null);
+                item = ViewModelService.InitViewModel<ProjectTemplateViewModel>(this, 0, null);
             }
             _projectTemplates.Add(this, item);
             return item;

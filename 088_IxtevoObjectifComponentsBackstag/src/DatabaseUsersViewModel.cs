@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       {
         // The key is the full type name. A result starting with "@" is treated as an unresolved
         // key and gives an empty name.
-        var localizedString  = (String)LocalizationService.Localize( GetType().FullName );  
+        var localizedString  = LocalizationService.Localize(GetType().FullName);  
 				if(!localizedString.StartsWith( "@" ))
 					return localizedString;
 				return String.Empty;

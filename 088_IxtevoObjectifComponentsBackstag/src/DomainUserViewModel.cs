@@ -217,13 +217,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
 
     public override string ToString()
     {
-      return string.Format("Name={0}, SamAccountName={1}, UserLogin={2}, EMail={3}", (object) Name, (object) SamAccountName, (object) UserLogin, (object) EMail);
+      return string.Format("Name={0}, SamAccountName={1}, UserLogin={2}, EMail={3}", Name, SamAccountName, UserLogin, EMail);
     }
 
     /// <summary>

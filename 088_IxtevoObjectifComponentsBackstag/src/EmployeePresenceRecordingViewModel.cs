@@ -42,13 +42,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         {
             EmployeePresences =
                 new ReadOnlyObservableCollection<EmployeePresenceEntryViewModel>(
-                    ((ObservableCollection<EmployeePresenceEntryViewModel>)this._employeePresences));
+                    _employeePresences);
             Calendars =
                 new ReadOnlyObservableCollection<EmployeePresenceUserCalendarViewModel>(
-                    ((ObservableCollection<EmployeePresenceUserCalendarViewModel>)this._calendars));
+                    _calendars);
             WorkingDays =
                 new ReadOnlyObservableCollection<EmployeePresenceUserWorkingDayViewModel>(
-                    ((ObservableCollection<EmployeePresenceUserWorkingDayViewModel>)this._workingDays));
+                    _workingDays);
             InitSubElements();
         }
 
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
         protected override IEnumerable<EntityId> GetObservedEntityIds()
         {
-            if (base.EntityId != null) yield return (EntityId)base.EntityId;
+            if (base.EntityId != null) yield return EntityId;
         }
 
         /// <summary>

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			}
 			else
 			{
-				workingWeekdaysViewModel = ViewModelService.InitViewModel<EmployeePresenceUserWorkingWeekdayViewModel>(this, 0, (ConversationData)null);
+				workingWeekdaysViewModel = ViewModelService.InitViewModel<EmployeePresenceUserWorkingWeekdayViewModel>(this, 0, null);
 			}
 			
 			// The item is added only after it has been initialised, so observers never see a

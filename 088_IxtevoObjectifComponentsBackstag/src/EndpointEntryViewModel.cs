@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			EndpointEntryViewModel model = new EndpointEntryViewModel();
 			// Initialised before any property is set, because each setter below runs Validate and
 			// fires change notifications.
-			model.InitNew((EntityId)null);
+			model.InitNew(null);
 			model.Address = address;
 			// For any client kind but Professional the Name derived by the Address setter is
 			// dropped, so the entry is shown by its address.
@@ -390,7 +390,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 				foreach (var item in parent.EndpointEntries)
 				{
 					// Compared by reference so an overridden equality cannot match another entry.
-					if ((object)item == (object)this)
+					if (item == this)
 					{
 						return index;
 					}

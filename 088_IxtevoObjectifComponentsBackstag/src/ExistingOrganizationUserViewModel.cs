@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         _databaseUserId = value;
         // Raises a change only when the id goes from null to set, or changes ignoring version;
         // clearing to null raises nothing.
-        if (!((databaseUserId == (EntityId) null) && (_databaseUserId != (EntityId) null) || databaseUserId != (EntityId) null && !databaseUserId.EqualsIgnoreVersion(_databaseUserId)))
+        if (!((databaseUserId == null) && (_databaseUserId != null) || databaseUserId != null && !databaseUserId.EqualsIgnoreVersion(_databaseUserId)))
           return;
         FirePropertyChanged(nameof (DatabaseUserId));
       }
@@ -51,9 +51,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (DatabaseUserId != (EntityId) null)
+      if (DatabaseUserId != null)
         yield return DatabaseUserId;
     }
   }

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
     {
       // Wrapped once here, so every change must go through _existingOrganizationUsers for the view
       // to see it.
-      ExistingOrganizationUsers = new ReadOnlyObservableCollection<ExistingOrganizationUserViewModel>((ObservableCollection<ExistingOrganizationUserViewModel>) _existingOrganizationUsers);
+      ExistingOrganizationUsers = new ReadOnlyObservableCollection<ExistingOrganizationUserViewModel>(_existingOrganizationUsers);
     }
 
     /// <summary>
@@ -36,11 +36,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       if (localInitialization)
       {
         organizationUserViewModel = new ExistingOrganizationUserViewModel();
-        organizationUserViewModel.InitNew((EntityId) base.EntityId, (ViewModel) this);
+        organizationUserViewModel.InitNew(EntityId, this);
       }
       else
-        organizationUserViewModel = ViewModelService.InitViewModel<ExistingOrganizationUserViewModel>((ViewModel) this, 0, (ConversationData) null);
-      _existingOrganizationUsers.Add((ViewModel) this, organizationUserViewModel);
+        organizationUserViewModel = ViewModelService.InitViewModel<ExistingOrganizationUserViewModel>(this, 0, null);
+      _existingOrganizationUsers.Add(this, organizationUserViewModel);
       return organizationUserViewModel;
     }
 
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
   }

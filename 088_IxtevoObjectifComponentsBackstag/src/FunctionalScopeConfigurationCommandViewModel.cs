@@ -34,13 +34,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
                return LocalizationManager.Instance.LocalizeString(DisplayName, false, true, false);
             }
 
-            var localizedGroup = LocalizationService.Localize($"ContextMenuGroup_{ContextMenuGroup}") as string;
+            var localizedGroup = LocalizationService.Localize($"ContextMenuGroup_{ContextMenuGroup}");
 
             // An empty result or one starting with "@" means the first key did not resolve, so a
             // second key, "ContextMenuGroup_Definition_" plus the group, is tried.
             if (string.IsNullOrEmpty(localizedGroup) || localizedGroup.StartsWith("@"))
             {
-               localizedGroup = LocalizationService.Localize($"ContextMenuGroup_Definition_{ContextMenuGroup}") as string;
+               localizedGroup = LocalizationService.Localize($"ContextMenuGroup_Definition_{ContextMenuGroup}");
             }
 
             return $"{localizedGroup}  ▹  {LocalizationManager.Instance.LocalizeString(DisplayName, false, true, false)}";

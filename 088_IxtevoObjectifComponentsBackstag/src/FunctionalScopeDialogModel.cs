@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
          // as null.
          if (string.IsNullOrWhiteSpace(_name))
          {
-            errorMessage = (string)LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+            errorMessage = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
          }
 
          SetValidationError(nameof(Name), errorMessage);

@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
 		protected override IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
 		{
-			if (EntityId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (EntityId != null)
 			{
 				yield return EntityId;
 			}
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 		private string GetDefaultConfiguration()
 		{
 			XElement xElement = new XElement((XName)"OrganizationWizardConfiguration");
-			xElement.Add((object)new XComment("<Placeholder Name=\"Team A\" RequestReplacement=\"True\" Question=\"Wie soll ihr erstes Team heißen?\" ToolTip=\"Hinweise\" />"));
+			xElement.Add(new XComment("<Placeholder Name=\"Team A\" RequestReplacement=\"True\" Question=\"Wie soll ihr erstes Team heißen?\" ToolTip=\"Hinweise\" />"));
 			XDocument xDocument = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), new object[1]
 			{
 				xElement
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			// Keeps the declaration written as utf-8 instead of the UTF-16 a plain StringWriter
 			// reports.
 			Utf8StringWriter utf8StringWriter = new Utf8StringWriter();
-			xDocument.Save((TextWriter)utf8StringWriter, SaveOptions.None);
+			xDocument.Save(utf8StringWriter, SaveOptions.None);
 			return utf8StringWriter.ToString();
 		}
 
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			{
 				// Resolving is switched off so reading never fetches external resources; any
 				// reader exception counts as invalid.
-				return new XmlTextReader((TextReader)new StringReader(_orgWizardConfiguration)) { XmlResolver = null }.Read();
+				return new XmlTextReader(new StringReader(_orgWizardConfiguration)) { XmlResolver = null }.Read();
 			}
 			catch (Exception)
 			{

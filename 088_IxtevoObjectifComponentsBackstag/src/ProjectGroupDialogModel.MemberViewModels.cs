@@ -399,8 +399,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             var data = (ProjectGroupDialogProjectGroupMemberViewData)viewData;
             data.RelativeAvailability = RelativeAvailability;
             // Null is written back when no group is set, matching how CopyFromViewData reads it.
-            data.MemberProjectGroup = MemberProjectGroup == null ? null : (ProjectGroupDialogProjectGroupViewData)MemberProjectGroup.GetViewData<ProjectGroupDialogProjectGroupViewData>();
-            data.MemberProjectUser = MemberProjectUser == null ? null : (ProjectGroupDialogProjectUserViewData)MemberProjectUser.GetViewData<ProjectGroupDialogProjectUserViewData>();
+            data.MemberProjectGroup = MemberProjectGroup == null ? null : MemberProjectGroup.GetViewData<ProjectGroupDialogProjectGroupViewData>();
+            data.MemberProjectUser = MemberProjectUser == null ? null : MemberProjectUser.GetViewData<ProjectGroupDialogProjectUserViewData>();
         }
 
         protected override System.Collections.Generic.IEnumerable<EntityId> GetObservedEntityIds()

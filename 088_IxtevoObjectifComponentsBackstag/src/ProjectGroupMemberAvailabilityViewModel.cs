@@ -55,11 +55,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			{
 				Ixtevo.RiaFramework.RiaViewData.EntityId memberProjectUserId = _memberProjectUserId;
 				_memberProjectUserId = value;
-				if (memberProjectUserId == (Ixtevo.RiaFramework.RiaViewData.EntityId)null && _memberProjectUserId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+				if (memberProjectUserId == null && _memberProjectUserId != null)
 				{
 					FirePropertyChanged("MemberProjectUserId");
 				}
-				else if (memberProjectUserId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null && !memberProjectUserId.EqualsIgnoreVersion(_memberProjectUserId))
+				else if (memberProjectUserId != null && !memberProjectUserId.EqualsIgnoreVersion(_memberProjectUserId))
 				{
 					FirePropertyChanged("MemberProjectUserId");
 				}
@@ -76,11 +76,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			{
 				Ixtevo.RiaFramework.RiaViewData.EntityId userId = _userId;
 				_userId = value;
-				if (userId == (Ixtevo.RiaFramework.RiaViewData.EntityId)null && _userId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+				if (userId == null && _userId != null)
 				{
 					FirePropertyChanged("UserId");
 				}
-				else if (userId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null && !userId.EqualsIgnoreVersion(_userId))
+				else if (userId != null && !userId.EqualsIgnoreVersion(_userId))
 				{
 					FirePropertyChanged("UserId");
 				}
@@ -210,15 +210,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 		/// </summary>
 		protected override IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
 		{
-			if (EntityId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (EntityId != null)
 			{
 				yield return EntityId;
 			}
-			if (MemberProjectUserId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (MemberProjectUserId != null)
 			{
 				yield return MemberProjectUserId;
 			}
-			if (UserId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (UserId != null)
 			{
 				yield return UserId;
 			}

@@ -34,11 +34,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 				Validate();
 				// Going from null to a value notifies; going from a value to null is covered by
 				// the second branch.
-				if (projectId == (Ixtevo.RiaFramework.RiaViewData.EntityId)null && _projectId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+				if (projectId == null && _projectId != null)
 				{
 					FirePropertyChanged("ProjectId");
 				}
-				else if (projectId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null && !projectId.EqualsIgnoreVersion(_projectId))
+				else if (projectId != null && !projectId.EqualsIgnoreVersion(_projectId))
 				{
 					FirePropertyChanged("ProjectId");
 				}
@@ -137,11 +137,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 		/// </summary>
 		protected override IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
 		{
-			if (EntityId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (EntityId != null)
 			{
 				yield return EntityId;
 			}
-			if (ProjectId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (ProjectId != null)
 			{
 				yield return ProjectId;
 			}

@@ -33,7 +33,7 @@ public class ProjectUserDialogModel : ValidatingViewModel, IViewModelWithHourlyR
         {
             // The class's full name is the lookup key, so each dialog type gets its own localized
             // title.
-            string name = (string)LocalizationService.Localize(GetType().FullName);
+            string name = LocalizationService.Localize(GetType().FullName);
             // A result starting with "@" is treated as having no translation, and the title is
             // left blank instead of showing that raw text.
             if (name.StartsWith("@"))
@@ -703,7 +703,7 @@ public class ProjectUserDialogModel : ValidatingViewModel, IViewModelWithHourlyR
                 // level, and not only set as the property error.
                 ValidationErrorMessage =
                     validationMessage =
-                    (string)LocalizationService.Localize(
+                    LocalizationService.Localize(
                         "ProjectGroupMember_Validation_RelativeAvailabilitySumOutOfBounds");
             }
             else

@@ -173,8 +173,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       if ( ProjectUsers.Any( cur => cur == selectedItem )
         || ProjectGroups.Any( cur => 
           ( cur == selectedItem )
-          || ( (IEnumerable<ViewModel>)cur.ProjectGroupMemberGroups ).Contains( selectedItem )
-          || ( (IEnumerable<ViewModel>)cur.ProjectGroupMemberUsers ).Contains( selectedItem ) ) )
+          || cur.ProjectGroupMemberGroups.Contains( selectedItem )
+          || cur.ProjectGroupMemberUsers.Contains( selectedItem ) ) )
       {
         return true;
       }
@@ -453,7 +453,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
     {
       get
       {
-        string localizedName = ( string )Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize( this.GetType().FullName );
+        string localizedName = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(this.GetType().FullName);
         if ( !localizedName.StartsWith( "@" ) )
         {
           return localizedName;
@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       {
         // The setter ignores its value and only raises a change event, so assigning any value
         // makes bindings read the localized text again.
-        return ( ( string )( Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.Localize( "ProjectUsersView_GroupBoxHeader_FunctionalScopes_Header_Stringformat", true, false, false ) as string ) );
+        return Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization.LocalizationManager.Instance.Localize("ProjectUsersView_GroupBoxHeader_FunctionalScopes_Header_Stringformat", true, false, false) as string;
       }
       set
       {

@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
 		protected override IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
 		{
-			if (EntityId != (Ixtevo.RiaFramework.RiaViewData.EntityId)null)
+			if (EntityId != null)
 			{
 				yield return EntityId;
 			}
@@ -141,10 +141,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 		private string GetDefaultConfiguration()
 		{
 			XElement xElement = new XElement((XName)"ProjectWizardConfiguration");
-			xElement.Add((object)new XComment("<Placeholder Name=\"Team A\" RequestReplacement=\"True\" Question=\"Wie soll ihr erstes Team heißen?\" ToolTip=\"Hinweise\" />"));
+			xElement.Add(new XComment("<Placeholder Name=\"Team A\" RequestReplacement=\"True\" Question=\"Wie soll ihr erstes Team heißen?\" ToolTip=\"Hinweise\" />"));
 			if (HasActivities)
 			{
-				xElement.Add((object)new XComment("<ProjectSetting RequestStartDate=\"True\" />"));
+				xElement.Add(new XComment("<ProjectSetting RequestStartDate=\"True\" />"));
 			}
 			XDocument xDocument = new XDocument(new XDeclaration("1.0", "utf-8", "yes"), new object[1]
 			{
@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			// A plain StringWriter reports UTF-16, and Save would write that into the declaration;
 			// this writer makes the declaration say utf-8.
 			Utf8StringWriter utf8StringWriter = new Utf8StringWriter();
-			xDocument.Save((TextWriter)utf8StringWriter, SaveOptions.None);
+			xDocument.Save(utf8StringWriter, SaveOptions.None);
 			return utf8StringWriter.ToString();
 		}
 
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 			{
 				// Resolving is switched off so reading the text never loads external resources;
 				// Read returns false when there is no node at all.
-				return new XmlTextReader((TextReader)new StringReader(_projectWizardConfiguration)) { XmlResolver = null }.Read();
+				return new XmlTextReader(new StringReader(_projectWizardConfiguration)) { XmlResolver = null }.Read();
 			}
 			catch (Exception)
 			{

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       }
       else
       {
-        viewModel = ViewModelService.InitViewModel<WorkingDayViewModel>(this, 0, (ConversationData) null);
+        viewModel = ViewModelService.InitViewModel<WorkingDayViewModel>(this, 0, null);
       }
       _workingDays.Add(this, viewModel);
       return viewModel;
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
       // Order matters: the name from the view data becomes ProjectName, and then Name is replaced
       // with the localised tab header. Swapping these lines would lose the project name.
       ProjectName = Name;
-      Name = (string) LocalizationService.Localize("ProjectCalendarsView_CalendarHeadline_TabHeader");
+      Name = LocalizationService.Localize("ProjectCalendarsView_CalendarHeadline_TabHeader");
     }
 
     /// <summary>
@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (EntityId != (EntityId) null)
+      if (EntityId != null)
         yield return EntityId;
     }
 

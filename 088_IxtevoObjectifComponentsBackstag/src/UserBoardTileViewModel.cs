@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         // differs apart from its version. A version-only change, or set to null from set where
         // EqualsIgnoreVersion reports equal, stays silent; the field is still overwritten and
         // Validate still runs.
-        if (!(oldValue == (EntityId) null && _elementId != (EntityId) null || oldValue != (EntityId) null && !oldValue.EqualsIgnoreVersion(_elementId)))
+        if (!(oldValue == null && _elementId != null || oldValue != null && !oldValue.EqualsIgnoreVersion(_elementId)))
           return;
         FirePropertyChanged(nameof (ElementId));
       }
@@ -281,11 +281,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (EntityId != (EntityId) null)
+      if (EntityId != null)
         yield return EntityId;
-      if (ElementId != (EntityId) null)
+      if (ElementId != null)
         yield return ElementId;
-      if (CurrentStateId != (EntityId) null)
+      if (CurrentStateId != null)
         yield return CurrentStateId;
     }
 
@@ -440,7 +440,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         EntityId oldValue = _currentStateId;
         _currentStateId = value;
         // Same version-insensitive change rule as ElementId.
-        if (!(oldValue == (EntityId) null && _currentStateId != (EntityId) null || oldValue != (EntityId) null && !oldValue.EqualsIgnoreVersion(_currentStateId)))
+        if (!(oldValue == null && _currentStateId != null || oldValue != null && !oldValue.EqualsIgnoreVersion(_currentStateId)))
           return;
         FirePropertyChanged(nameof (CurrentStateId));
       }

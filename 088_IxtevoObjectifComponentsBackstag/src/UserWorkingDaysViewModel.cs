@@ -160,8 +160,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
             // gets FullName inserted into a format string, e.g. a user named "A B" yields that
             // name in the header.
             Name = IsCurrentUser
-                ? (string)LocalizationService.Localize("UserCalendarView_CalendarHeadline_TabHeader")
-                : string.Format((string)LocalizationService.Localize("UserCalendarView_CalendarHeadline_Header_Stringformat"), FullName);
+                ? LocalizationService.Localize("UserCalendarView_CalendarHeadline_TabHeader")
+                : string.Format(LocalizationService.Localize("UserCalendarView_CalendarHeadline_Header_Stringformat"), FullName);
         }
 
         /// <summary>

@@ -665,7 +665,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 							// This is removed only after the foreach over
 							// ValueStreamProject.Budgets has finished, because removing from a
 							// collection while enumerating it throws.
-							ValueStreamProject.RemoveItemFromBudgets(ProjectBudgetSavedToDelete as ValueStreamBudgetDialogProjectBudgetViewModel);
+							ValueStreamProject.RemoveItemFromBudgets(ProjectBudgetSavedToDelete);
 							isNewSavedBudget = false;
 						}
 					}

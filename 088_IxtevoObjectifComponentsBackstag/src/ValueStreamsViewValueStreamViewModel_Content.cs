@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
 							// When the content has no indicator colour, items other than the
 							// project detail item fall back to a fixed colour parsed from hex. For
 							// the project detail item, Color stays null.
-							Color = !detailItemName.EndsWith( "ValueStreamsViewProjectDetailViewItem" ) ? (long)int.Parse( "ffD5E2F2", System.Globalization.NumberStyles.HexNumber ) : Color;
+							Color = !detailItemName.EndsWith( "ValueStreamsViewProjectDetailViewItem" ) ? int.Parse("ffD5E2F2", System.Globalization.NumberStyles.HexNumber) : Color;
 						}
 					}
 

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels
         {
             List<ViewModel> children = base.GetChildren();
             // Added even when null, so consumers of the children list may see a null entry.
-            children.Add((ViewModel)this._workingDayView);
+            children.Add(_workingDayView);
             children.AddRange(this._allAvailableWorkingTypes.Cast<ViewModel>());
             return children;
         }

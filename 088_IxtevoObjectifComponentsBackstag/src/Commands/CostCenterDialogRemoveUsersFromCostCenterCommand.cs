@@ -33,11 +33,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			// The singular text is used for zero or one selected user, the plural text otherwise.
 			if (contextViewModel.SelectedUsers.Count() <= 1)
 			{
-				costCenterMemberMessage = (string)LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenterMember");
+				costCenterMemberMessage = LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenterMember");
 			}
 			else
 			{
-				costCenterMemberMessage = (string)LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenterMembers");
+				costCenterMemberMessage = LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenterMembers");
 			}
 
 			// A leading "@" is treated as a key with no localized text, so an English fallback is
@@ -56,11 +56,11 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
 			if (contextViewModel.SelectedUsers.Count() <= 1)
 			{
-				costCenterMemberMessage = (string)LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenterMember");
+				costCenterMemberMessage = LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenterMember");
 			}
 			else
 			{
-				costCenterMemberMessage = (string)LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenterMembers");
+				costCenterMemberMessage = LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenterMembers");
 			}
 
 			if (costCenterMemberMessage.StartsWith("@"))

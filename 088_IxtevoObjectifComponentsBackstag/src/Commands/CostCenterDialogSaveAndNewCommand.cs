@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
 			//init new cost center dialog model
 			CostCenterDialogModel clientViewModel = CostCenterHelper.InitializeCostCenterDialog(contextViewModel.CostCentersView);
-			((ViewModel)clientViewModel).SetParentViewModel(((ViewModel)contextViewModel).ParentViewModel);
+			clientViewModel.SetParentViewModel(contextViewModel.ParentViewModel);
 
 			// copy all fields from old to new viewmodel
 			DialogSaveAndNewService.CopyStaticDialogData(contextViewModel, clientViewModel);

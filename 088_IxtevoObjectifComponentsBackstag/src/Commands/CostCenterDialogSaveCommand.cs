@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		private void UpdateViewModel(CostCenterDialogModel contextViewModel)
 		{
 			//get costCenterModel to check validation
-			var costCenterModel = ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.CostCenterService", "QueryCostCenters", contextViewModel as ViewModel, contextViewModel as ViewModel, Enumerable.Empty<ViewModel>()) as CostCentersViewModel;
+			var costCenterModel = ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.CostCenterService", "QueryCostCenters", contextViewModel, contextViewModel, Enumerable.Empty<ViewModel>()) as CostCentersViewModel;
 
 			var exceptionMessages = new System.Collections.Generic.List<string>();
 

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			// A result starting with "@" means the key was not resolved, so the English caption is
 			// used.
-			var msgboxTitle = LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenterMember") as string;
+			var msgboxTitle = LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenterMember");
 
 			if (msgboxTitle.StartsWith("@"))
 			{
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
 		protected override string GetConfirmQuestion(CostCenterUserEntryViewModel contextViewModel, object contextView)
 		{
-			var msgboxText = LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenterMember") as string;
+			var msgboxText = LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenterMember");
 
 			if (msgboxText.StartsWith("@"))
 			{

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			// A result starting with "@" is taken as an unresolved resource key, and the English
 			// caption is shown instead.
-			var msgboxTitle = LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenter") as string;
+			var msgboxTitle = LocalizationService.Localize("CostCentersView_MsgBoxCaption_DeleteCostCenter");
 
 			if (msgboxTitle.StartsWith("@"))
 			{
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
 		protected override string GetConfirmQuestion(CostCenterViewModel contextViewModel, object contextView)
 		{
-			var msgboxText = LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenter") as string;
+			var msgboxText = LocalizationService.Localize("CostCentersView_MsgBoxQuestion_DeleteCostCenter");
 
 			if (msgboxText.StartsWith("@"))
 			{

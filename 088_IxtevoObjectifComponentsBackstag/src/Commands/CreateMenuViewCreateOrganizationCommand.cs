@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			foreach (OrganizationViewModel organization in organizations)
 			{
-				if (((ViewModel)organization).EntityId.Equals(organizationId))
+				if (organization.EntityId.Equals(organizationId))
 				{
 					return organization;
 				}

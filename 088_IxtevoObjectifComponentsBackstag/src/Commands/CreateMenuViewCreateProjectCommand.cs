@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			}
 			foreach (OrganizationViewModel organization in organizations)
 			{
-				if (((ViewModel)organization).EntityId.EqualsIgnoreVersion(organizationId))
+				if (organization.EntityId.EqualsIgnoreVersion(organizationId))
 				{
 					return organization;
 				}

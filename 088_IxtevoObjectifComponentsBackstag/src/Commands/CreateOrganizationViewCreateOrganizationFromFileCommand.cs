@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             ViewModelService.RollbackConversation(conversation);
             // show error message
             dialogModel.OperationFailed = true;
-            dialogModel.OperationStatus = (string)LocalizationService.Localize("CreateOrganizationDialog_OperationFailed");
+            dialogModel.OperationStatus = LocalizationService.Localize("CreateOrganizationDialog_OperationFailed");
             dialogModel.OperationStatus += Environment.NewLine;
             dialogModel.OperationStatus +=
                 LocalizationManager.Instance.Localize(ex.Message, false, true, false)?.ToString();
@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
             // show success message
             dialogModel.OperationSucceeded = true;
-            dialogModel.OperationStatus = (string)LocalizationService.Localize("CreateOrganizationDialog_OperationSucceeded");
+            dialogModel.OperationStatus = LocalizationService.Localize("CreateOrganizationDialog_OperationSucceeded");
             dialogModel.IsCreationInProgress = false;
         }
     }

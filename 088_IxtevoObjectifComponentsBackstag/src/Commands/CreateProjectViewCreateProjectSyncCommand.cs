@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 // the administrator check.
                 ViewModelService.CursorService.ResetOverrideCursor();
                 OutputProvider.Instance.AddMessage(
-                    (string)LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_PleaseSpecifyProjectName"));
+                    LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_PleaseSpecifyProjectName"));
                 return;
             }
 
@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 ViewModelService.CursorService.ResetOverrideCursor();
                 OutputProvider.Instance.AddMessage(
-                    (string)LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_PleaseSpecifyProjectTemplate"));
+                    LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_PleaseSpecifyProjectTemplate"));
                 return;
             }
 
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             if (contextViewModel.CurrentDatabaseUser == null || !contextViewModel.CurrentDatabaseUser.IsAdministrator)
             {
                 OutputProvider.Instance.AddMessage(
-                    (string)LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_CurrentUserNoAdministrator"));
+                    LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_CurrentUserNoAdministrator"));
                 return;
             }
             #endregion
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 // Any failure in the service is reported as a creation failure for the given name
                 // and ends the command, so the workspace is not refreshed.
                 OutputProvider.Instance.AddMessage(
-                    (string)LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_CreationFailed"), contextViewModel.Name);
+                    LocalizationService.Localize("CreateProjectViewModel_MsgBoxMessage_CreationFailed"), contextViewModel.Name);
                 return;
             }
 

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 // The stream reads the XMIContent text when it is set and falls back to the file at
                 // XMIFilePath otherwise; an empty or null XMIContent selects the file path.
                 using (Stream fileStream = string.IsNullOrEmpty(originalPayload)
-                    ? (Stream)new FileStream(projectToCreate.XMIFilePath, FileMode.Open, FileAccess.Read)
+                    ? new FileStream(projectToCreate.XMIFilePath, FileMode.Open, FileAccess.Read)
                     : new MemoryStream(Encoding.UTF8.GetBytes(originalPayload)))
                 {
                     // The file is uploaded to a temp path first, and the operation is then handed

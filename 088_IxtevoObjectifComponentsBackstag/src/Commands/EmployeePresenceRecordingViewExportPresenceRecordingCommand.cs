@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             // A null monthly overtime is shown as "00:00", not as an empty cell.
             TimeSpan? total = contextViewModel.TotalOvertimeForCurrentMonth.HasValue
                 ? new TimeSpan(contextViewModel.TotalOvertimeForCurrentMonth.Value * TimeSpan.TicksPerMinute)
-                : (TimeSpan?)null;
+                : null;
             // Formatted by hand so that hours can pass 24 and keep a sign. For -90 minutes,
             // TotalHours is -1.5, which becomes "01", and Minutes is -30, which becomes "30",
             // giving "-01:30". For 1500 minutes the result is "25:00".

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            var captionString = LocalizationService.Localize("FunctionalScopeCommandsDeleteCommand_ConfirmCaption") as string;
+            var captionString = LocalizationService.Localize("FunctionalScopeCommandsDeleteCommand_ConfirmCaption");
 
             // A result starting with "@" is taken as a missing translation, so the English
             // fallback text is used instead.
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
             // Same "@" fallback rule as the caption.
-            var captionString = LocalizationService.Localize("FunctionalScopeCommandsDeleteCommand_ConfirmQuestion") as string;
+            var captionString = LocalizationService.Localize("FunctionalScopeCommandsDeleteCommand_ConfirmQuestion");
 
             if (captionString.StartsWith("@"))
             {

@@ -23,8 +23,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             {
                 if (contextViewModel.SelectedGeographicalRegion.IsInUse)
                 {
-                    var error = (string) LocalizationService.Localize("GeneralSettings_Exception_Caption_RegionInUse");
-                    var description = (string) LocalizationService.Localize("GeneralSettings_Exception_RegionInUse");
+                    var error = LocalizationService.Localize("GeneralSettings_Exception_Caption_RegionInUse");
+                    var description = LocalizationService.Localize("GeneralSettings_Exception_RegionInUse");
                     ViewModelService.ViewService.ShowErrorMessageBox(description, error, contextView);
                     return;
                 }
@@ -87,8 +87,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             if (!System.IO.File.Exists(model.FilePath))
             {
                 ViewModelService.CursorService.ResetOverrideCursor();
-                var error = (string)LocalizationService.Localize("UpdateSaveICal_Exception_ErrorCaption");
-                var description = (string)LocalizationService.Localize("UpdateSaveICal_Exception_CannotOpenFile_ErrorMessage");
+                var error = LocalizationService.Localize("UpdateSaveICal_Exception_ErrorCaption");
+                var description = LocalizationService.Localize("UpdateSaveICal_Exception_CannotOpenFile_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(description, error, contextView);
                 return;
             }
@@ -108,8 +108,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             if (yearlyHolidaysActualSet.AllICalImportWorkingDays.Count == 0)
             {
                 ViewModelService.CursorService.ResetOverrideCursor();
-                var error = (string)LocalizationService.Localize("UpdateSaveICal_Exception_ErrorCaption");
-                var description = (string)LocalizationService.Localize("UpdateSaveICal_Exception_FileDamagedOrEmpty_ErrorMessage");
+                var error = LocalizationService.Localize("UpdateSaveICal_Exception_ErrorCaption");
+                var description = LocalizationService.Localize("UpdateSaveICal_Exception_FileDamagedOrEmpty_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(description, error, contextView);
                 return;
             }

@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             ViewModelService.Commit(conversation);
 
             contextViewModel.OperationSucceeded = true;
-            contextViewModel.ImportOperationStatusMessage = (string)LocalizationService.Localize("ImportTemplateFromCloudDialog_ImportStatusMessage_Succeeded");
+            contextViewModel.ImportOperationStatusMessage = LocalizationService.Localize("ImportTemplateFromCloudDialog_ImportStatusMessage_Succeeded");
             return importedProject;
         }
 

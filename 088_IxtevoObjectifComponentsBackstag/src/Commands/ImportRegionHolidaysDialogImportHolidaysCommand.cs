@@ -49,14 +49,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			}
 			catch(MultiUserException)
 			{
-				var assignHolidayToUserHasBeenCancelled = LocalizationService.Localize("ImportRegionHolidaysDialog_ErrorMessage_MultiUserException") as string;
+				var assignHolidayToUserHasBeenCancelled = LocalizationService.Localize("ImportRegionHolidaysDialog_ErrorMessage_MultiUserException");
 				if(ApplicationService.WorkspaceIsVisible)
 				{
 					OutputProvider.Instance.AddMessage(MessageType.Error, assignHolidayToUserHasBeenCancelled);
 				}
 				else
 				{
-					ViewModelService.ViewService.ShowErrorMessageBox(assignHolidayToUserHasBeenCancelled, LocalizationService.Localize("ImportRegionHolidaysDialog_MultiUserException_ErrorCaption") as string,
+					ViewModelService.ViewService.ShowErrorMessageBox(assignHolidayToUserHasBeenCancelled, LocalizationService.Localize("ImportRegionHolidaysDialog_MultiUserException_ErrorCaption"),
 						contextView);
 				}
 			}
@@ -76,25 +76,25 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			string projectsInfo;
 			if(resultViewModel.StringListResult[0] == "1")
 			{
-				usersInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_OneUser_Info") as string;
+				usersInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_OneUser_Info");
 			}
 			else
 			{
-				usersInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_Users_Info") as string;
+				usersInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_Users_Info");
 			}
 
 			if(resultViewModel.StringListResult[1] == "1")
 			{
-				projectsInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_OneProject_Info") as string;
+				projectsInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_OneProject_Info");
 			}
 			else
 			{
-				projectsInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_Projects_Info") as string;
+				projectsInfo = LocalizationService.Localize("ImportRegionHolidaysDialog_Projects_Info");
 			}
 
 			// The end-of-calculation text takes four placeholders: user count, user word, project
 			// count, project word.
-			var endOfCalculationStr = string.Format(LocalizationService.Localize("ImportRegionHolidaysDialog_EndOfCalculation_Info") as string, resultViewModel.StringListResult[0], usersInfo, resultViewModel.StringListResult[1], projectsInfo);
+			var endOfCalculationStr = string.Format(LocalizationService.Localize("ImportRegionHolidaysDialog_EndOfCalculation_Info"), resultViewModel.StringListResult[0], usersInfo, resultViewModel.StringListResult[1], projectsInfo);
 
 			if(ApplicationService.WorkspaceIsVisible)
 			{
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			}
 			else
 			{
-				ViewModelService.ViewService.ShowMessageBox(endOfCalculationStr, LocalizationService.Localize("ImportRegionHolidaysDialog_EndOfCalculation_InfoCaption") as string, contextView);
+				ViewModelService.ViewService.ShowMessageBox(endOfCalculationStr, LocalizationService.Localize("ImportRegionHolidaysDialog_EndOfCalculation_InfoCaption"), contextView);
 			}
 		}
 

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				}
 				else
 				{
-					string message = (string)LocalizationService.Localize("DeleteOrganization_DeleteFailed");
+					string message = LocalizationService.Localize("DeleteOrganization_DeleteFailed");
 					ErrorProvider.Instance.AddError(new GeneralError(message, string.Empty));
 				}
 
@@ -102,8 +102,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				// longer found among the active ones.
 				UpdateInterfaceAfterDelete(WorkspaceService.GetActiveOrganizationById(currentOrganizationId), currentOrganizationId);
 
-				string messageBoxCaption = (string)LocalizationService.Localize("DeleteOrganization_DeleteCaption");
-				string message = (string)LocalizationService.Localize("DeleteOrganization_DeleteSuccessful");
+				string messageBoxCaption = LocalizationService.Localize("DeleteOrganization_DeleteCaption");
+				string message = LocalizationService.Localize("DeleteOrganization_DeleteSuccessful");
 
 				ViewModelService.ViewService.ShowMessageBox(message, messageBoxCaption, null);
 			}
@@ -181,18 +181,18 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			var remainingSecondsOfEstimatedTime = (long)TimeSpan.FromMilliseconds(estimatedTimeInMs).TotalSeconds - minutesOfAutoDeletion * 60;
 
 			string message;
-			string messageBoxCaption = (string)LocalizationService.Localize("DeleteOrganization_DeleteCaption");
+			string messageBoxCaption = LocalizationService.Localize("DeleteOrganization_DeleteCaption");
 
 			if (minutesOfAutoDeletion > 2)
 			{
 				//Means that the blocking interface will stay more than two minutes.
-				message = (string)LocalizationService.Localize("DeleteOrganization_DeleteTimeQuestion");
+				message = LocalizationService.Localize("DeleteOrganization_DeleteTimeQuestion");
 				// Rounds to the nearest minute: 3 min 30 s is shown as 4.
 				message = string.Format(message, remainingSecondsOfEstimatedTime >= 30 ? minutesOfAutoDeletion + 1 : minutesOfAutoDeletion);
 			}
 			else
 			{
-				message = (string)LocalizationService.Localize("DeleteOrganization_DeleteQuestion");
+				message = LocalizationService.Localize("DeleteOrganization_DeleteQuestion");
 			}
 
 			return ViewModelService.ViewService.ConfirmOrCancel(message, messageBoxCaption) == DialogResult.OK;

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		protected override void ShowView(ProjectUsersViewModel viewModelToShow)
 		{
 			ApplicationService.WorkspaceIsVisible = true;
-			WpfViewService.PaneService.OpenInDocumentContentHost((ViewModel)viewModelToShow);
+			WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToShow);
 		}
 		
 		/// <inheritdoc />

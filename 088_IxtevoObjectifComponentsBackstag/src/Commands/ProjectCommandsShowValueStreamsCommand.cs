@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		protected override void ShowView(ValueStreamsViewModel viewModelToShow)
 		{
 			ApplicationService.WorkspaceIsVisible = true;
-			WpfViewService.PaneService.OpenInDocumentContentHost((ViewModel) viewModelToShow);
+			WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToShow);
 		}
 
 		/// <inheritdoc />

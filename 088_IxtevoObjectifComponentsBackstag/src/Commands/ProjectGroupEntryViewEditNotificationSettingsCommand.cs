@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         public override NotificationSettingsDialogModel QueryDialog(ProjectGroupEntryViewModel contextViewModel)
         {
             var settingsDialogModel = 
-                ViewModelService.ExecuteOperation(CollaborationService, GetSettingsOperation, contextViewModel, new ViewModel[0], new List<ViewModel>(), false, (ConversationData?)null)
+                ViewModelService.ExecuteOperation(CollaborationService, GetSettingsOperation, contextViewModel, new ViewModel[0], new List<ViewModel>(), false, null)
                 as NotificationSettingsDialogModel;
 
             if (settingsDialogModel != null)
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         /// </summary>
         public override void UpdateDialogModel(ProjectGroupEntryViewModel contextViewModel, NotificationSettingsDialogModel dialogModel, bool executeAsync)
         {
-            ViewModelService.ExecuteOperation(CoreService, SaveSettingsOperation, dialogModel, new ViewModel[] { dialogModel }, new List<ViewModel>(), false, (ConversationData?)null);
+            ViewModelService.ExecuteOperation(CoreService, SaveSettingsOperation, dialogModel, new ViewModel[] { dialogModel }, new List<ViewModel>(), false, null);
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         {
             // A localization lookup that returns a text starting with "@" is treated as a missing
             // key, so the English caption is used instead.
-            var caption = (string) LocalizationService.Localize("ProjectGroupMemberUserModel_MsgBoxCaption_RemoveUser");
+            var caption = LocalizationService.Localize("ProjectGroupMemberUserModel_MsgBoxCaption_RemoveUser");
             if (caption.StartsWith("@"))
             {
                 caption = "Remove Project Staff";
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             // The localized question gets the login as its first format argument; a missing key
             // falls back to a fixed question without the login.
             var emSystem = string.Format(
-                (string) LocalizationService.Localize("ProjectGroupMemberUserModel_MsgBoxQuestion_RemoveUser"),
+                LocalizationService.Localize("ProjectGroupMemberUserModel_MsgBoxQuestion_RemoveUser"),
                 contextViewModel.DatabaseUserLogin);
 
             if (emSystem.StartsWith("@"))

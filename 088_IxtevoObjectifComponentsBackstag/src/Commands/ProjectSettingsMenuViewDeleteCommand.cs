@@ -102,20 +102,20 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             var remainingSecondsOfEstimatedTime = (long)TimeSpan.FromMilliseconds(estimatedTimeInMs).TotalSeconds - minutesOfAutoDeletion * 60;
 
             string message;
-            string messageBoxCaption = (string)LocalizationService.Localize("DeleteProject_DeleteCaption");
+            string messageBoxCaption = LocalizationService.Localize("DeleteProject_DeleteCaption");
 
             // More than 110 whole minutes (over about 165,000 elements) is refused outright with a
             // message, and the method reports no confirmation.
             if (minutesOfAutoDeletion > 110)
             {
-                message = (string)LocalizationService.Localize("DeleteProject_DeleteTooLongMessage");
+                message = LocalizationService.Localize("DeleteProject_DeleteTooLongMessage");
                 ViewModelService.ViewService.ShowMessageBox(message, messageBoxCaption, contextView);
                 return false;
             }
             else if (minutesOfAutoDeletion > 2)
             {
                 //Means that the blocking interface will stay more than two minutes.
-                message = (string)LocalizationService.Localize("DeleteProject_DeleteTimeQuestion");
+                message = LocalizationService.Localize("DeleteProject_DeleteTimeQuestion");
                 // Rounds to the nearest minute: 2 min 40 s is not over 2, but 3 min 30 s is shown
                 // as 4 and 3 min 29 s as 3.
                 message = string.Format(message, remainingSecondsOfEstimatedTime >= 30
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             }
             else
             {
-                message = (string)LocalizationService.Localize("DeleteProject_DeleteQuestion");
+                message = LocalizationService.Localize("DeleteProject_DeleteQuestion");
             }
             // Only an explicit OK counts as confirmation.
             return ViewModelService.ViewService.ConfirmOrCancel(message, messageBoxCaption) == DialogResult.OK;
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 }
                 else
                 {
-                    errorMessage = (string)LocalizationService.Localize("DeleteProject_DeleteFailed");
+                    errorMessage = LocalizationService.Localize("DeleteProject_DeleteFailed");
                 }
                 // Clearing the pending flag also makes the project menu the active backstage menu
                 // again.
@@ -234,8 +234,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         
         private static void NotifyDeleteSuccessful()
         {
-            string messageBoxCaption = (string)LocalizationService.Localize("DeleteProject_DeleteCaption");
-            string message = (string)LocalizationService.Localize("DeleteProject_DeleteSuccessful");
+            string messageBoxCaption = LocalizationService.Localize("DeleteProject_DeleteCaption");
+            string message = LocalizationService.Localize("DeleteProject_DeleteSuccessful");
 
             ViewModelService.ViewService.ShowMessageBox(message, messageBoxCaption, null);
         }

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			// A null entity id marks a user that has never been stored, so it takes the create
 			// path.
-			if (((ViewModel)contextViewModel).EntityId == null)
+			if (contextViewModel.EntityId == null)
 			{
 				CreateProjectUser(contextViewModel);
 			}
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				UpdateProjectUser(contextViewModel);
 			}
 
-			((ViewModel)contextViewModel).IsDirty = false;
+			contextViewModel.IsDirty = false;
 			// Cleared here as well as in the continuation so that a synchronous call to Execute
 			// also ends the working state.
 			base.IsWorking = false;
@@ -47,9 +47,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		private void CreateProjectUser(ProjectUserDialogModel contextViewModel)
 		{	
 			//create new user
-			ResultViewModel backResult = ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.DatabaseUserService", "CreateProjectUser", (ViewModel)contextViewModel, (ViewModel)contextViewModel, null) as ResultViewModel;
+			ResultViewModel backResult = ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.DatabaseUserService", "CreateProjectUser", contextViewModel, contextViewModel, null) as ResultViewModel;
 			
-			((ViewModel)contextViewModel).IsDirty = false;
+			contextViewModel.IsDirty = false;
 			
 			// The active user is refreshed before the result is checked, so it happens even when
 			// the operation returns no result.
@@ -77,9 +77,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 			// of administrative mode.
 			bool wasAdministrativeMode = contextViewModel.ProjectUsersView.IsAdministrativeMode;
 
-			ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService", "UpdateProjectUser", (ViewModel)contextViewModel, (ViewModel)contextViewModel, null);
+			ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService", "UpdateProjectUser", contextViewModel, contextViewModel, null);
 
-			((ViewModel)contextViewModel).IsDirty = false;
+			contextViewModel.IsDirty = false;
 			WorkspaceService.RefreshActiveUser();
 
 			// True only for a transition from administrative to non-administrative mode caused by
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				// board is the visible backstage content.
 				if ((null != backstageContent) && backstageContent.GetType().FullName == "Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.UserBoardViewModel")
 				{
-					ViewModelService.RefreshViewModel((ViewModel)ApplicationService.Backstage.BackstageContent, 0);
+					ViewModelService.RefreshViewModel(ApplicationService.Backstage.BackstageContent, 0);
 				}
 			}
 		}

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
          // The start message is written before the null check, so a null context logs "start" with
          // no matching "finish".
          OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.Info,
-            string.Format((string)LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Start")));
+            string.Format(LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Start")));
 
          if (contextViewModel == null)
             return;
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
          ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, inputViewModels);
 
          OutputProvider.Instance.AddMessage(RiaServiceInterface.MessageType.Info,
-            string.Format((string)LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Finish")));
+            string.Format(LocalizationService.Localize("ProjectUsersViewImportGroupsWithMembersFromActiveDirectoryCommand_Finish")));
       }
    }
 }

@@ -76,8 +76,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                     // A failed save is logged and reported, but the LLM configuration step below
                     // still runs.
                     _logger.ErrorFormat("An error occurred while trying to save the general settings. {0} {1}", ex.Message, ex.InnerException != null ? ex.InnerException.Message : string.Empty);
-                    var caption = (string)LocalizationService.Localize("GeneralSettings_Exception_ErrorCaption");
-                    var message = (string)LocalizationService.Localize("GeneralSettings_Exception_CannotSave_ErrorMessage");
+                    var caption = LocalizationService.Localize("GeneralSettings_Exception_ErrorCaption");
+                    var message = LocalizationService.Localize("GeneralSettings_Exception_CannotSave_ErrorMessage");
                     ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextView);
                 }
 

@@ -87,13 +87,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         public string GetConfirmRemoveResourcePoolUserQuestion()
         {
             var result = LocalizationService.Localize("UserViewMoveCommand_MsgBoxCaption_RemoveFromResourcePool_Question");
-            return (string) result;
+            return result;
         }
 
         public string GetConfirmRemoveResourcePoolUserCaption()
         {
             var result = LocalizationService.Localize("UserViewMoveCommand_MsgBoxCaption_RemoveFromResourcePool_Caption");
-            return (string) result;
+            return result;
         }
 
         public bool CanMoveUserToOrg(UserViewModel contextViewModel, SelectOrganizationDialogModel dialogModel)

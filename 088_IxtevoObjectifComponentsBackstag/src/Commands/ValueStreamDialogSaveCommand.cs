@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
                 // The XMIContent text is read when it is set; otherwise the file at XMIFilePath is
                 // opened.
                 using (Stream fileStream = string.IsNullOrEmpty(originalPayload)
-                    ? (Stream)new FileStream(ProjectToCreate.XMIFilePath, FileMode.Open, FileAccess.Read)
+                    ? new FileStream(ProjectToCreate.XMIFilePath, FileMode.Open, FileAccess.Read)
                     : new MemoryStream(Encoding.UTF8.GetBytes(originalPayload)))
                 {
                     ViewModelService.PutLargeData(fileStream, destinationFilePath, conversation);

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 		{
 			// A localized result that starts with "@" is treated as an unresolved key, and an
 			// English caption is used instead.
-			string text = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ProjectGroupViewDeleteCommand_DeleteCaption");
+			string text = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ProjectGroupViewDeleteCommand_DeleteCaption");
 
 			if (text.StartsWith("@"))
 			{
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
 		protected override string GetConfirmQuestion(Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ProjectGroupViewModel contextViewModel, object contextView)
 		{
 			// The same "@" fallback is applied to the confirmation question.
-			string text = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ProjectGroupViewDeleteCommand_DeleteQuestion");
+			string text = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ProjectGroupViewDeleteCommand_DeleteQuestion");
 
 			if (text.StartsWith("@"))
 			{
