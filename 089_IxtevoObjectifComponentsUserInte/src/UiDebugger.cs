@@ -85,10 +85,10 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore
                 // The callback runs only once the dispatcher reaches Loaded priority, after queued
                 // work of higher priority such as layout and render. The stopwatch spans that
                 // queue for this element.
-                element.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, (Action)(() =>
+                element.Dispatcher.BeginInvoke(DispatcherPriority.Loaded, () =>
                     {
                         stopWatch.Stop();
-                    }));
+                    });
             }
         }
 

@@ -428,7 +428,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                         // Commands with no entry in the layout go to the Default group and are not
                         // added to FilteredCommandsSource, so CreateCommandMenuItem will not find
                         // them there.
-                        XmlNode commandNode = sourceXmlConfiguration.SelectSingleNode(String.Format("//ContextMenuCommand[@Name='{0}']", commandName)) as XmlNode;
+                        XmlNode commandNode = sourceXmlConfiguration.SelectSingleNode(String.Format("//ContextMenuCommand[@Name='{0}']", commandName));
                         if (commandNode == null)
                         {
                             XmlConfigurationHelpers.CreateContextCommandInGroup(viewModelCommand, targetDocument, commandName, defaultGroup);
@@ -456,7 +456,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                         // Assumes every layout command node carries a Group attribute; a node
                         // without one throws here and the catch in BuildXmlConfiguration stops
                         // adding all remaining commands.
-                        string commandNodeGroup = (string)commandNode.Attributes["Group"].Value;
+                        string commandNodeGroup = commandNode.Attributes["Group"].Value;
                         XmlNode commandGroupNode = GetGroupNode(targetDocument, commandNodeGroup) ??
                                                    GetGroupNode(sourceXmlConfiguration, commandNodeGroup);
                         if (commandGroupNode == null)
@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                         // which is created in the result document first if needed.
                         if (commandGroupNode.Attributes["Group"] != null)
                         {
-                            string commandGroupNodeGroup = (string) commandGroupNode.Attributes["Group"].Value;
+                            string commandGroupNodeGroup = commandGroupNode.Attributes["Group"].Value;
                             XmlNode parentGroup = GetGroupNode(targetDocument, commandGroupNodeGroup) ??
                                                   GetGroupNode(sourceXmlConfiguration, commandGroupNodeGroup);
                             XmlConfigurationHelpers.EnsureNodeExists(targetDocument, rootNode, parentGroup,
@@ -1179,7 +1179,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 
             MenuItem extensionSubMenu = null;
             extensionSubMenu =
-                InitSubMenuItem((string)LocalizationService.Localize(String.Format("ContextMenuGroup_{0}", dynamicSubGroupName)),
+                InitSubMenuItem(LocalizationService.Localize(String.Format("ContextMenuGroup_{0}", dynamicSubGroupName)),
                                                                     null, menuItemStyles.DynamicCommandSubMenuStyle);
             extensionSubMenu.Tag = dynamicSubGroupName;
 
@@ -1272,7 +1272,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 
         private static void LoadNotLazyDynamicCommands(ContextMenu contextMenu, MenuItem dynamicCommandsSubMenu, List<DynamicViewModelCommand> dynamicCommands, Style dynamicCommandIconStyle)
         {
-            ItemsControl targetItemsControl = dynamicCommandsSubMenu != null ? (ItemsControl)dynamicCommandsSubMenu : contextMenu;
+            ItemsControl targetItemsControl = dynamicCommandsSubMenu != null ? dynamicCommandsSubMenu : contextMenu;
             foreach(MenuItem subMenuItem in InitSubMenuItems(dynamicCommands , dynamicCommandIconStyle))
             {
                 targetItemsControl.Items.Add(subMenuItem);

@@ -21,13 +21,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
         public static readonly DependencyProperty DiagramHandlerConfigurationProperty =
             DependencyProperty.RegisterAttached("DiagramHandlerConfiguration", typeof(XmlDocument),
                                                 typeof(DiagramHandlerExtension),
-                                                new FrameworkPropertyMetadata((XmlDocument)null, FrameworkPropertyMetadataOptions.None,
+                                                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.None,
                                                                               OnDiagramHandlerConfigurationChanged));
 
         public static readonly DependencyProperty DiagramHandlerSourceProperty =
             DependencyProperty.RegisterAttached("DiagramHandlerSource", typeof(IEnumerable),
                                                 typeof(DiagramHandlerExtension),
-                                                new FrameworkPropertyMetadata((IEnumerable)null, FrameworkPropertyMetadataOptions.None,
+                                                new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.None,
                                                                               OnDiagramHandlerSourceChanged));
 
         public static XmlDocument GetDiagramHandlerConfiguration(DependencyObject obj)
@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
             }
 
             // Perform Sort
-            XmlConfigurationHelpers.SortXml((XmlNode)resultConfig.DocumentElement, "Weight", XmlDataType.Number, System.Threading.Thread.CurrentThread.CurrentUICulture);
+            XmlConfigurationHelpers.SortXml(resultConfig.DocumentElement, "Weight", XmlDataType.Number, System.Threading.Thread.CurrentThread.CurrentUICulture);
 
             // Weight was compared as a number, so a weight of 10 sorts after 2 rather than before
             // it as text would.

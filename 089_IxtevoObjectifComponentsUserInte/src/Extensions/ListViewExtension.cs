@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 						// The search is queued on the dispatcher so it runs after the list has
 						// handled the key itself. The lambda captures the key event args and reads
 						// the modifiers only when it runs.
-						Application.Current.Dispatcher.BeginInvoke((Action)(() =>
+						Application.Current.Dispatcher.BeginInvoke(() =>
 						{
 							var itemList1 = listView.SelectedItems;
 							// With nothing selected the search starts from the first container;
@@ -383,7 +383,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
 								listItem = newItem;
 							}
 							while (!itemFound && vmItem != null && vmItem.InstanceId != oldID && listItem != null);
-						}));
+						});
 					}
 					catch (Exception)
 					{

@@ -876,7 +876,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                         // processing. It cycles forward, or backward with Shift, and wraps at the
                         // ends.
                         System.Windows.Application.Current.Dispatcher.BeginInvoke(
-                            (Action)(() =>
+                            () =>
                                 {
                                     var treeViewItem =
                                         GetSelectedTreeViewItems(treeView).LastOrDefault() ?? treeView.ItemContainerGenerator.ContainerFromIndex(0) as TreeViewItem;
@@ -931,7 +931,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Extensions
                                         treeViewItem = nextTreeViewItem;
                                     }
                                     while (!found && viewModel != null && viewModel.Id != id);
-                                }), null);
+                                }, null);
                     }
                     catch (Exception)
                     {

@@ -39,14 +39,14 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
             // These handlers only act on records hosted by an ElementTreeGrid and ignore any other
             // data presenter.
-            var dp = ((RecordPresenter)presenter).DataPresenter as ElementTreeGrid;
+            var dp = presenter.DataPresenter as ElementTreeGrid;
             if (dp == null)
             {
                 return;
             }
 
             dp.ResetPreventRecordExpandCollapse();
-            var toolTip = ((FrameworkElement)presenter).ToolTip as ToolTip;
+            var toolTip = presenter.ToolTip as ToolTip;
 
             if (toolTip == null)
             {
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 return;
             }
 
-            var dp = ((RecordPresenter)presenter).DataPresenter as ElementTreeGrid;
+            var dp = presenter.DataPresenter as ElementTreeGrid;
             if (dp == null)
             {
                 return;
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 return;
             }
 
-            var dp = ((RecordPresenter)presenter).DataPresenter as ElementTreeGrid;
+            var dp = presenter.DataPresenter as ElementTreeGrid;
             if (dp == null)
             {
                 return;
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
                 // A double-click inside a cell being edited, or inside rich text, is left alone so
                 // it does not toggle expansion or raise RecordDoubleClick.
-                if (cellValuePresenter != null && ((ValuePresenter)cellValuePresenter).IsInEditMode)
+                if (cellValuePresenter != null && cellValuePresenter.IsInEditMode)
                 {
                     return;
                 }
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 return;
             }
 
-            var dp = ((RecordPresenter)presenter).DataPresenter as ElementTreeGrid;
+            var dp = presenter.DataPresenter as ElementTreeGrid;
             if (dp == null)
             {
                 return;
@@ -154,8 +154,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 }
             }
 
-            ((RecordPresenter)presenter).IsSelected = true;
-            ((RecordPresenter)presenter).IsActive = true;
+            presenter.IsSelected = true;
+            presenter.IsActive = true;
         }
 
         private void DataRecordPresenter_PreviewKeyDown(object sender, KeyEventArgs e)
@@ -166,13 +166,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 return;
             }
 
-            var dp = ((RecordPresenter)presenter).DataPresenter as ElementTreeGrid;
+            var dp = presenter.DataPresenter as ElementTreeGrid;
             if (dp == null)
             {
                 return;
             }
 
-            var dataRecord = ((RecordPresenter)presenter).Record as DataRecord;
+            var dataRecord = presenter.Record as DataRecord;
 
             // Keys are ignored while any cell of the record is in edit mode, so the editor
             // receives arrows, Delete and F2 itself.
@@ -378,12 +378,12 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
             if (allSelectedItems.Count > 1)
             {
-                caption = (string)LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_MultiTarget");
+                caption = LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_MultiTarget");
                 question = allSelectedItems.GetMultiElementDeleteMessageContent("DeleteElementService_ConfirmQuestion_Content_MultiTarget", "DeleteElementService_ConfirmQuestion_Content_MultiTarget_RefHint");
             }
             else
             {
-                caption = (string)LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_SingleTarget");
+                caption = LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_SingleTarget");
                 question = allSelectedItems.FirstOrDefault().GetSingleElementDeleteMessageContent("DeleteElementService_ConfirmQuestion_Content_SingleTarget");
             }
 
@@ -429,7 +429,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 return null;
             }
 
-            var localizedName = LocalizationService.Localize(item.EntityId.EntityTypeId) as string;
+            var localizedName = LocalizationService.Localize(item.EntityId.EntityTypeId);
             // A localization result starting with "@" is treated as an unresolved key, so the
             // stereotype name is used instead.
             if (!string.IsNullOrEmpty(localizedName) && !localizedName.StartsWith("@"))

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 		{
 			get
 			{
-				return (object)base.GetValue(SortCriteriaProperty);
+				return base.GetValue(SortCriteriaProperty);
 			}
 			set
 			{
