@@ -53,7 +53,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
                 GraphEdgeViewModel edge = eventParams.ViewModel as GraphEdgeViewModel;
                 if (edge.IsMultiEdge)
                 {
-                    eventParams.ViewModel = (ViewModel)edge.TopmostSharedPart;   // We move the labels or parts of multi edge
+                    eventParams.ViewModel = edge.TopmostSharedPart;   // We move the labels or parts of multi edge
                 }
             }
 
@@ -96,7 +96,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
                 GraphEdgeViewModel edge = eventParams.ViewModel as GraphEdgeViewModel;
                 if (edge.IsMultiEdge)
                 {
-                    eventParams.ViewModel = (ViewModel)edge.TopmostSharedPart;   // We move the labels or parts of multi edge
+                    eventParams.ViewModel = edge.TopmostSharedPart;   // We move the labels or parts of multi edge
                 }
             }
 
@@ -112,7 +112,7 @@ namespace Ixtevo.RiaFramework.RiaDiagramXamlView.Adapter
                 GraphEdgeViewModel edge = eventParams.ViewModel as GraphEdgeViewModel;
                 if (edge.IsMultiEdge)
                 {
-                    eventParams.ViewModel = (ViewModel)edge.TopmostSharedPart;   // We move the labels or parts of multi edge
+                    eventParams.ViewModel = edge.TopmostSharedPart;   // We move the labels or parts of multi edge
                 }
             }
 
