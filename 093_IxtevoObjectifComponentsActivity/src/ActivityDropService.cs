@@ -441,7 +441,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             foreach (var viewData in inputViewDatas)
             {
-                var sourceActivity = EntityService.QueryEntity(session, (EntityId)viewData.EntityId) as Activity;
+                var sourceActivity = EntityService.QueryEntity(session, viewData.EntityId) as Activity;
 
                 if (sourceActivity == null)
                 {
@@ -507,7 +507,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             foreach (var inputViewData in inputViewDatas)
             {
-                var draggedActivity = EntityService.QueryEntity(session, (EntityId)inputViewData.EntityId) as Activity;
+                var draggedActivity = EntityService.QueryEntity(session, inputViewData.EntityId) as Activity;
 
                 if (draggedActivity == null)
                 {

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 				activityStart,
 				activityEnd,
 				activityResource.ActivityResourceWorkingTimes,
-				(double)activityResource.PlannedWorkingTime,
+				activityResource.PlannedWorkingTime,
 				activityResource.PlannedWorkingTimeOnFirstDay,
 				activityResource.PlannedWorkingTimeOnLastDay,
 				userCalendar,
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 				// Ratio of available to full working time; a day with zero full working time gives
 				// 0 rather than dividing by zero. Example: full day 8:00-16:00 with 12:00-14:00
 				// not available gives 6h / 8h = 0.75.
-				var ratio = totalPossibleWorkingTimeInTicks == 0 ? 0 : (double)availableWorkingTimeInTicks / (double)totalPossibleWorkingTimeInTicks;
+				var ratio = totalPossibleWorkingTimeInTicks == 0 ? 0 : availableWorkingTimeInTicks / (double)totalPossibleWorkingTimeInTicks;
 				// Capped at 1 because availability built from combined sources can add up to more
 				// than the full working day.
 				if (ratio > 1.0)
@@ -378,7 +378,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
 				var totalPossibleWorkingTimeInTicks = mergedWorkingIntervals.Sum(intraDayTimeInterval => intraDayTimeInterval.EndTimeOfDay.Subtract(intraDayTimeInterval.StartTimeOfDay).Ticks);
 				var availableWorkingTimeInTicks = availableTimeIntervals.Sum(intraDayTimeInterval => intraDayTimeInterval.EndTimeOfDay.Subtract(intraDayTimeInterval.StartTimeOfDay).Ticks);
-				var ratio = totalPossibleWorkingTimeInTicks == 0 ? 0 : (double)availableWorkingTimeInTicks / (double)totalPossibleWorkingTimeInTicks;
+				var ratio = totalPossibleWorkingTimeInTicks == 0 ? 0 : availableWorkingTimeInTicks / (double)totalPossibleWorkingTimeInTicks;
 				if (ratio > 1.0)
 				{
 					ratio = 1.0;
@@ -852,7 +852,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 			var availableWorkingTimeInTicks = availableTimeIntervals.Sum(intraDayTimeInterval => intraDayTimeInterval.EndTimeOfDay.Subtract(intraDayTimeInterval.StartTimeOfDay).Ticks);
 
 			// relative planned working time calculated as a ratio based on above discussed computations
-			var ratio = totalPossibleWorkingTimeInTicks == 0 ? 0 : (double)availableWorkingTimeInTicks / (double)totalPossibleWorkingTimeInTicks;
+			var ratio = totalPossibleWorkingTimeInTicks == 0 ? 0 : availableWorkingTimeInTicks / (double)totalPossibleWorkingTimeInTicks;
 			if (ratio > 1.0)
 			{
 				ratio = 1.0;

@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         public ViewData CalculateKeyPerformanceIndicators(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
         {
             Activity contextActivity = contextEntity as Activity;
-            if ((IElement)contextActivity == null)
+            if (contextActivity == null)
             {
                 throw new ArgumentException("contextEntity");
             }
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
         {
             Activity selectedActivity = contextEntity as Activity;
 
-            if ((IElement)selectedActivity == null)
+            if (selectedActivity == null)
             {
                 var instance = contextEntity as ActivityEntityWrappers.EarnedValueAnalysis;
                 if (instance != null)
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 }
             }
 
-            if ((IElement)selectedActivity == null)
+            if (selectedActivity == null)
             {
                 throw new ArgumentException("contextEntity");
             }
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 earnedValueKind = (EarnedValueKind)(int)evaAnalysis.EarnedValueKind;
             }
 
-            if ((IElement)contextActivity == null)
+            if (contextActivity == null)
             {
                 throw new ArgumentException("contextEntity");
             }
@@ -848,7 +848,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 }
                 // The next interval begins on the day after this indicator, so a booking is never
                 // counted twice.
-                lastIndicatorDate = kpi.Date.AddDays((double)1);
+                lastIndicatorDate = kpi.Date.AddDays(1);
                 lastIndicatorActualWorkload = thisIndicatorActualWorkload;
                 lastIndicatorActualCosts = thisIndicatorActualCosts;
             }
@@ -1268,9 +1268,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
                 var plannedPercentageDone = this.GetPlannedPercentageDone(currentActivity, reportDate, workingDayCalculator);
 
-                plannedValue += Convert.ToInt64(workloadInTicks * (plannedPercentageDone / (double)100));
+                plannedValue += Convert.ToInt64(workloadInTicks * (plannedPercentageDone / 100));
                 // Planned costs are rounded to a whole number, but earned costs are not.
-                plannedValueCosts += Convert.ToInt64(totalPlannedCosts * (plannedPercentageDone / (double)100));
+                plannedValueCosts += Convert.ToInt64(totalPlannedCosts * (plannedPercentageDone / 100));
             }
             
             earnedValueInManDays = ToValidDouble(this.TicksToManDays(activity, earnedValue));
@@ -1828,7 +1828,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 name = string.Format("Burnup - {0}", burnupChartInstance.Name);
             }
 
-            if ((IElement)contextActivity == null)
+            if (contextActivity == null)
             {
                 throw new ArgumentException("contextEntity");
             }
@@ -1882,7 +1882,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 name = $"Burnup - {burnupChartInstance.Name}";
             }
 
-            if ((IElement)contextActivity == null)
+            if (contextActivity == null)
             {
                 throw new ArgumentException("contextEntity");
             }
@@ -2012,7 +2012,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 }
                 else
                 {
-                    workloadsPerStateId[requirementData.CurrentStateId] = (double)realWorkload;
+                    workloadsPerStateId[requirementData.CurrentStateId] = realWorkload;
                 }
             }
         }
@@ -2245,7 +2245,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             long sprintDuration = DEFAULT_SPRINT_DURATION;
             var earnedValueKind = EarnedValueKind.Costs;
 
-            if ((IElement)contextActivity == null)
+            if (contextActivity == null)
             {
                 throw new ArgumentException("contextEntity");
             }

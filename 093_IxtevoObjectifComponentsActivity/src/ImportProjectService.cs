@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                         // Example: planned 4h, workload 20 ticks, possible 40 ticks gives 2h. A
                         // non-positive possible workload sets it to zero instead, which also
                         // avoids dividing by zero.
-                        activityResource.PlannedWorkingTime = Convert.ToInt64(activityResource.PlannedWorkingTime * ((double)activity.Workload / (double)possibleWorkloadInResourceTicks));
+                        activityResource.PlannedWorkingTime = Convert.ToInt64(activityResource.PlannedWorkingTime * (activity.Workload / (double)possibleWorkloadInResourceTicks));
                     }
                 }
                 
@@ -245,7 +245,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                     var assignedWork = pair.Value;
                     // Share of this person in the task's work. Example: 6 of 8 gives 0.75 of the
                     // default daily time.
-                    var partialWork = (double)assignedWork / (double)totalWork;
+                    var partialWork = assignedWork / (double)totalWork;
                     // Names are compared case-insensitively against the full name. Project users
                     // are found first, then database users.
                     var projectUser = project.ProjectUsers.FirstOrDefault(pu => pu.User.DatabaseUser.FullName.ToLowerInvariant() == resName.ToLowerInvariant());

@@ -73,8 +73,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
         public ViewData ChangeActivityDates(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<RiaFramework.RiaFilter.Filter> filter)
         {
-            _logger.Info((object)"------------------------------------------------------------------------------------");
-            _logger.Info((object)"------------------------------------------------------------------------------------");
+            _logger.Info("------------------------------------------------------------------------------------");
+            _logger.Info("------------------------------------------------------------------------------------");
             System.Diagnostics.Stopwatch stopwatch = new System.Diagnostics.Stopwatch();
             stopwatch.Start();
             if (contextEntity == null)
@@ -1060,7 +1060,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             }
 
             //calculate the remaining system working times parts
-            double workProportion = (double)(activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling ?
+            double workProportion = (activity.SchedulingKind == ActivitySchedulingKind.ManualScheduling ?
                 activity.Workload : activity.FixedPlannedWorkload) / (double)totalPossibleWorkloadInResourceTicks;
 
             foreach (ActivityResource activityResource in activity.ActivityResources)
@@ -1243,7 +1243,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
                 viewModelToRender = activityProjectPlanViewModelToRender;
             }
 
-            IViewExportSettings exportSettings = (IViewExportSettings)ViewModelFactory.CreateViewModel<ProjectPlanExportDocumentSettingsModel>(null, projectPlanExportDialogData.DocumentSettings);
+            IViewExportSettings exportSettings = ViewModelFactory.CreateViewModel<ProjectPlanExportDocumentSettingsModel>(null, projectPlanExportDialogData.DocumentSettings);
             // Without a language tag the rendering uses en-US.
             string ietfLanguageTag = string.IsNullOrWhiteSpace(projectPlanExportDialogData.GanttViewSettings.IetfLanguageTag) ? "en-US" : projectPlanExportDialogData.GanttViewSettings.IetfLanguageTag;
 
@@ -2230,7 +2230,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
             var newActivity = new Activity
             {
-                Owner = parentActivity != null ? parentActivity : (IElement)parentProject,
+                Owner = parentActivity != null ? parentActivity : parentProject,
                 Project = project,
                 Name = inputViewData.Name,
                 StereoType = stereoType,

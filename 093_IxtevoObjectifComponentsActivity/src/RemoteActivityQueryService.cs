@@ -191,7 +191,7 @@ public class RemoteActivityQueryService : IModelService
 
             // The last argument is passed as 0 for every operation. The view data is built from
             // the resolved entity, not from the incoming view data, so only its uuid is used.
-            ViewData returnValue = (ViewData)ViewDataServiceFactory.QueryViewData<TViewData>(
+            ViewData returnValue = ViewDataServiceFactory.QueryViewData<TViewData>(
                 session,
                 entity,
                 0);

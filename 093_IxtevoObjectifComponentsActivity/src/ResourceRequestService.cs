@@ -109,11 +109,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
 
                     // Share of the original request held by this activity, e.g. 50 planned of 200
                     // gives 0.25.
-                    double activityResourcePercentage = (initialRequestWorkingTime > 0) ? (double)totalToReplaceActivityResourceWorkingTime / (double)initialRequestWorkingTime : 0;
+                    double activityResourcePercentage = (initialRequestWorkingTime > 0) ? totalToReplaceActivityResourceWorkingTime / (double)initialRequestWorkingTime : 0;
                     // Fraction of the request this user covers, e.g. 60 replaced of 200 requested
                     // gives 0.3; it is not capped, so over-replacement can exceed 1. Zero request
                     // work gives 0.
-                    double userReplacedWorkingTimePercentage = (initialRequestWorkingTime > 0) ? (double)assignedReplacedWorkingTimes[userIndex] / (double)initialRequestWorkingTime : 0;
+                    double userReplacedWorkingTimePercentage = (initialRequestWorkingTime > 0) ? assignedReplacedWorkingTimes[userIndex] / (double)initialRequestWorkingTime : 0;
                     // User's average daily availability times this user's covered fraction times
                     // activity share, e.g. 480 × 0.3 × 0.25 = 36; the cast truncates toward zero.
                     long replacedWorkingTimeForActivityPerUser = (long)(userReplacedWorkingTimeForActivity * userReplacedWorkingTimePercentage * activityResourcePercentage);
@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             if (totalWorkingDays == 0)
                 return 0;
 
-            return (long)((double)totalWorkingTime / (double)totalWorkingDays);
+            return (long)(totalWorkingTime / (double)totalWorkingDays);
         }
 
         #endregion Services

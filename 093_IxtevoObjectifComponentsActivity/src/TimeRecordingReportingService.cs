@@ -312,13 +312,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             // Projektuser
             foreach (ProjectTimeRecordingReportingProjectUserTreeViewData user in viewData.ProjectUsers.Items)
             {
-                HierarchicalReportRowData resultRow = CreateResultRow(user, columns, timeScaleUnit, cultureInfo, user.Name, (Dictionary<string, object>)user.AdditionalValues, user.WorkingTimePerInterval?.Items);
+                HierarchicalReportRowData resultRow = CreateResultRow(user, columns, timeScaleUnit, cultureInfo, user.Name, user.AdditionalValues, user.WorkingTimePerInterval?.Items);
 
                 result.Add(resultRow);
 
                 foreach (ProjectTimeRecordingReportingActivityTreeViewData activity in user.Activities.Items)
                 {
-                    HierarchicalReportRowData childRow0 = CreateResultRow(activity, columns, timeScaleUnit, cultureInfo, activity.Name, (Dictionary<string, object>)activity.AdditionalValues, activity.WorkingTimePerInterval?.Items);
+                    HierarchicalReportRowData childRow0 = CreateResultRow(activity, columns, timeScaleUnit, cultureInfo, activity.Name, activity.AdditionalValues, activity.WorkingTimePerInterval?.Items);
                     resultRow.ChildRows.Add(childRow0);
                 }
 

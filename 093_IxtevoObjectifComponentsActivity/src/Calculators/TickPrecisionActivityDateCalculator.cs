@@ -572,7 +572,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Calculat
 
                 // Only the end date itself is trimmed, at the end time; earlier days use their
                 // full intervals.
-                var workingTime = CalculateWorkingTime(startDate.Date, null, startDate == endDate ? endDate.TimeOfDay : (TimeSpan?)null, null, offsetsFromFinish,
+                var workingTime = CalculateWorkingTime(startDate.Date, null, startDate == endDate ? endDate.TimeOfDay : null, null, offsetsFromFinish,
                                                        out var effectiveWorkingTimeByResource);
                 if (workingTime > 0)
                 {

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Clipboar
       var requirements = GetDomainElements(sourceEntityIds, RequirementTypeName, true);
       // Requirement references are reduced to the requirement they point to and deduplicated, so
       // two references to the same requirement count once.
-      var distinctRequirements = GetDomainDependencies(sourceEntityIds, RequirementReferenceTypeName, true).Select(rr => ((IDependsRelationship)rr).ServerElement).Distinct().ToList();
+      var distinctRequirements = GetDomainDependencies(sourceEntityIds, RequirementReferenceTypeName, true).Select(rr => rr.ServerElement).Distinct().ToList();
 
       var notValidPatternRequirements = GetNotValidElements(requirements, r => IsValidPatternOrNotPatternElement(targetPatternOwner, r));
       var notValidPatternDistinctRequirements = GetNotValidElements(distinctRequirements, r => IsValidPatternOrNotPatternElement(targetPatternOwner, r));
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Clipboar
       var requirementNames = distinctRequirements.Select(req => req.Name);
       // Realize relationships contribute the name of their server element; those without one add
       // no name.
-      requirementNames = requirementNames.Concat(realizeReqRships.Where(rship => ((IDependsRelationship)rship).ServerElement != null).Select(rship => ((IDependsRelationship)rship).ServerElement.Name));
+      requirementNames = requirementNames.Concat(realizeReqRships.Where(rship => rship.ServerElement != null).Select(rship => rship.ServerElement.Name));
 
       var activityNames = activities.Select(a => a.Name);
 

@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ExcelImp
             workload += parsedValue;
 
             // Unrecognised or missing units fall back to the importer's configured workload unit.
-            WorkloadUnit parsedWorkloadUnit = (WorkloadUnit) WorkloadUnit;
+            WorkloadUnit parsedWorkloadUnit = WorkloadUnit;
             switch (workloadUnit.ToLower())
             {
                 case "min.":

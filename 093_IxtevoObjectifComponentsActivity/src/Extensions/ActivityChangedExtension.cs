@@ -106,8 +106,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 			{
 				// Touching the control flows in both directions marks them as changed so they are
 				// processed for the new owner as well.
-				entity.OutputControlFlows.ForEach(cf => ((IElement)cf).Touch());
-				entity.InputControlFlows.ForEach(cf => ((IElement)cf).Touch());
+				entity.OutputControlFlows.ForEach(cf => cf.Touch());
+				entity.InputControlFlows.ForEach(cf => cf.Touch());
 			}
 
 			if (propertyName == "PercentageDone" || propertyName == "CurrentState" || propertyName == "Workload"
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 			{
 				// Parent recalculation only applies to activities with a parent inside a project
 				// that derives parent progress from activities.
-				if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
+				if (entity.Parent != null && entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 				{
 					if (riaSession.BeforeOperationCompletedInvoked)
 					{
@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 							ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 						}
 
-						if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
+						if (entity.Parent != null && entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 						{
 							// When the progress of THIS activity changes, the progress of the parent activity(s) must be recalculated,
 							// in the event that this activity has no child activities.
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 								ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 							}
 
-							if ((IElement)entity.Parent != null && (IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
+							if (entity.Parent != null && entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 							{
 								// When the progress of THIS activity changes, the progress of the parent activity(s) must be recalculated,
 								// in the event that this activity has no child activities.
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 				{
 					// Unlike the branch above, this also runs for top-level activities, starting
 					// the recalculation at the activity itself.
-					if ((IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
+					if (entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 					{
 						ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 					}
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 				{
 					riaSession.BeforeOperationCompletedEvent += (RiaSession sender, EventArgs args) =>
 					{
-						if ((IElement)entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
+						if (entity.Project != null && entity.Project.ParentActivityProgressCalculation == ParentActivityProgressCalculationKind.Calculated)
 						{
 							ActivityProgressCalculator.RecalculateActivityProgressForParentHierarchy(entity);
 						}
@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
 		public override void OnDelete(ISession session, Activity activity)
 		{
 			// If a summary activity is deleted, the summary attribute must be set again.
-			if ((IElement)activity.Parent != null)
+			if (activity.Parent != null)
 			{
 				// The parent is queued for rescheduling because it may no longer be a summary
 				// activity once this child is gone.

@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Extensio
                 return false;
             }
 
-			return ((IStateElement) element.CurrentState).OutgoingTransitions.Any(t => t.TargetState is PseudoState);
+			return element.CurrentState.OutgoingTransitions.Any(t => t.TargetState is PseudoState);
 		}
 
         internal static void RecalculatePercentageDone(RiaSession session, Activity activity)

@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 // rolled-up workload. For example, a per-day time of 8h, a Workload of 40h and 80h
                 // of possible working time give 8 × 40/80 = 4h per day.
                 unspecifiedResource.PlannedWorkingTime = Convert.ToInt64(
-              unspecifiedResource.PlannedWorkingTime * ((double)this.ScheduleBaseActivity.Workload / (double)totalWorkingTime));
+              unspecifiedResource.PlannedWorkingTime * (ScheduleBaseActivity.Workload / (double)totalWorkingTime));
             }
 
             ActivityDateCalculator.CalculateActivityResourceWorkingTimes();

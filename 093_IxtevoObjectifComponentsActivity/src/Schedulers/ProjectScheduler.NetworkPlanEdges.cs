@@ -57,8 +57,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // A fixed summary is split into two nodes. Outgoing flows leave from slot 2, and
             // incoming flows below arrive at slot 1, matching the slots used in
             // AddFixedSummaryEdgesToNetworkPlan.
-            NetworkNode sourceNetworkNode = networkPlan.GetNodeById(sourceActivity.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, sourceActivity)) ? 2 : (int?)null);
-            NetworkNode targetNetworkNode = networkPlan.GetNodeById(targetActivity.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, targetActivity)) ? 1 : (int?)null);
+            NetworkNode sourceNetworkNode = networkPlan.GetNodeById(sourceActivity.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, sourceActivity)) ? 2 : null);
+            NetworkNode targetNetworkNode = networkPlan.GetNodeById(targetActivity.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, targetActivity)) ? 1 : null);
 
             NetworkEdge networkEdge = networkPlan.GetEdgeBySourceAndTarget(sourceNetworkNode, targetNetworkNode);
             if (networkEdge == null)
@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 foreach (Activity child in activitiesWithoutInputControlFlowWithinHierarchy)
                 {
                     // A nested fixed summary is entered through its slot 1 node.
-                    NetworkNode childTarget = networkPlan.GetNodeById(child.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, child)) ? 1 : (int?)null);
+                    NetworkNode childTarget = networkPlan.GetNodeById(child.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, child)) ? 1 : null);
                     // Children that have no node in the plan are skipped.
                     if (childTarget != null)
                     {
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 foreach (Activity child in activitiesWithoutOutputControlFlowWithinHierarchy)
                 {
                     // A nested fixed summary is left through its slot 2 node.
-                    NetworkNode childSource = networkPlan.GetNodeById(child.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, child)) ? 2 : (int?)null);
+                    NetworkNode childSource = networkPlan.GetNodeById(child.Id, (ActivityIsFixedSummary(projectPlanBranchFetcher, child)) ? 2 : null);
                     if (childSource != null)
                     {
                         NetworkEdge edge = new NetworkEdge

@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
             // vertex that sat on the project start has moved, or when any start vertex now begins
             // before the project start.
             bool isForceCalculationNeeded = (_forceProjectStartDateCalculation ||
-                originalActivityStartDates.Any(kvp => SchedulingCoreObjectsHandler.StartDate == kvp.Value && NetworkPlan.StartVertices.Any(a => kvp.Key == ((IElement)a).Id && kvp.Value != a.StartDate)) ||
+                originalActivityStartDates.Any(kvp => SchedulingCoreObjectsHandler.StartDate == kvp.Value && NetworkPlan.StartVertices.Any(a => kvp.Key == a.Id && kvp.Value != a.StartDate)) ||
                         NetworkPlan.StartVertices.Any(a => a.StartDate < SchedulingCoreObjectsHandler.StartDate));
             if (isForceCalculationNeeded)
             {

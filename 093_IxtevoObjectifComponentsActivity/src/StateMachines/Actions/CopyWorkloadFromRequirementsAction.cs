@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 						long value = (requirement.IsFixed || requirement.ChildContainsReqRships.Count == 0) ? requirement.PlannedWorkload : requirement.ChildContainsReqRships.Sum((ContainsReqRship req) => CopyWorkloadFromRequirementsAction.CalculateAccumulatedPlannedWorkload(session, activity, req.TargetRequirement, visitedReqs));
 						// Rounds after scaling: PlannedWorkload 10 with RelativeWorkload 0.25
 						// gives 2.5, which Convert.ToInt64 rounds to even, 2.
-						num += Convert.ToInt64((double)value * activityRealizeReq.RelativeWorkload);
+						num += Convert.ToInt64(value * activityRealizeReq.RelativeWorkload);
 					}
 				}
 			}
@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 				{
 					return requirement.PlannedWorkload;
 				}
-				return Convert.ToInt64((double)requirement.PlannedWorkload * activityRealizeReqRship.RelativeWorkload);
+				return Convert.ToInt64(requirement.PlannedWorkload * activityRealizeReqRship.RelativeWorkload);
 			}
 			else
 			{
@@ -293,7 +293,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 				{
 					return num;
 				}
-				return Convert.ToInt64((double)num * activityRealizeReqRship.RelativeWorkload);
+				return Convert.ToInt64(num * activityRealizeReqRship.RelativeWorkload);
 			}
 		}
 
@@ -315,7 +315,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 				{
 					return requirementRev.PlannedWorkload;
 				}
-				return Convert.ToInt64((double)requirementRev.PlannedWorkload * activityRealizeReqRshipRevision.RelativeWorkload);
+				return Convert.ToInt64(requirementRev.PlannedWorkload * activityRealizeReqRshipRevision.RelativeWorkload);
 			}
 			else
 			{
@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.StateMac
 				{
 					return num;
 				}
-				return Convert.ToInt64((double)num * activityRealizeReqRshipRevision.RelativeWorkload);
+				return Convert.ToInt64(num * activityRealizeReqRshipRevision.RelativeWorkload);
 			}
 		}
 
