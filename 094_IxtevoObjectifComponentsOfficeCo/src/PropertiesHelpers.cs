@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreServices
                 propertyKey,
                 propertyValue,
                 contextPropertyInfo,
-                (IStereoType)null,
+                null,
                 navigationPropertyInfo);
         }
 
