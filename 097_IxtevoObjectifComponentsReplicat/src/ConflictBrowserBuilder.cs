@@ -278,9 +278,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
 
             // By C# precedence this reads (variant in project AND new version) OR transaction
             // scope. A transaction-scope import always checks rights unless they can be ignored.
-            if (((ImportContextBase)context).Configuration.IsVariantInProject
-                && ((ImportContextBase)context).Configuration.ImportType == ImportType.CreateNewVersion
-                || ((ImportContextBase)context).Configuration.ImportType == ImportType.CreateTransactionScope)
+            if (context.Configuration.IsVariantInProject
+                && context.Configuration.ImportType == ImportType.CreateNewVersion
+                || context.Configuration.ImportType == ImportType.CreateTransactionScope)
             {
                 requiresRightsCheck = !CanIgnoreRightsCheck(riaSession, project);
             }

@@ -42,19 +42,19 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
     {
       // The context may arrive either wrapped or as a plain element; anything else yields a null
       // result with no file created.
-      IElement exportElement = (IElement) null;
+      IElement exportElement = null;
       if (contextEntity is AbstractDomainEntityWrapper domainEntityWrapper)
         exportElement = domainEntityWrapper.GetInstance() as IElement;
       else if (contextEntity is IElement elementEntity)
         exportElement = elementEntity;
       if (exportElement == null)
-        return (ViewData) null;
+        return null;
       // Variant-original exports skip the export right check here, as they are part of variant
       // handling rather than a user export.
       if (exportType != ExportType.Variant)
         ExportImportRightsHelper.VerifyExportImportRights(session, contextEntity, ExportImportRights.SxmiExport);
       var contextKind = ExportContextKind.Project;
-      Organization organization = (Organization) null;
+      Organization organization = null;
       // Without a project in the session, the export runs in the context of the session
       // organization instead.
       Project project = session.GetProjectOrDefault();
@@ -74,21 +74,21 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         entityIdToTypeMap.Add(exportElement.Id, exportElement.GetType());
         // Only standard exports are written to the audit log.
         if (exportType == ExportType.Default)
-          this.LogExportAction(session, (IElement) project ?? (IElement) organization, exportElement, (IList<IElement>) null);
+          this.LogExportAction(session, (IElement) project ?? organization, exportElement, null);
         if (project != null)
-          ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfProjectEntitiesToExport(session, project, (IList<IElement>) new List<IElement>()
+          ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfProjectEntitiesToExport(session, project, new List<IElement>()
           {
             exportElement
           }, false);
         else
-          ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfOrganizationEntitiesToExport(session, organization, (IList<IElement>) new List<IElement>()
+          ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfOrganizationEntitiesToExport(session, organization, new List<IElement>()
           {
             exportElement
           }, false);
-        XmiExportInfo exportInfo = new XmiExportInfo(project != null ? ((IElement) project).Id : ((IElement) organization).Id, (object) ((IElement) GetTopMostOrganization(session)).Id, contextKind, entityIdToTypeMap);
+        XmiExportInfo exportInfo = new XmiExportInfo(project != null ? project.Id : organization.Id, GetTopMostOrganization(session).Id, contextKind, entityIdToTypeMap);
         // Project-specific export content is requested only for standard exports from within a
         // project.
-        entitiesExportImport.ExportPartialProjectAsXmi(session, exportInfo, (Stream) importEncryptedStream, false, -1L, exportType, project != (IElement) null && exportType == ExportType.Default, (EntityDuplicationExportInfo) null);
+        entitiesExportImport.ExportPartialProjectAsXmi(session, exportInfo, importEncryptedStream, false, -1L, exportType, project != null && exportType == ExportType.Default, null);
       }
       finally
       {
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         // validation or export throws.
         importEncryptedStream.Close();
       }
-      return (ViewData) new ExportPackagesDialogData()
+      return new ExportPackagesDialogData()
       {
         FilePath = tempFileName
       };
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       RiaSession session,
       Guid uuid)
     {
-      return session.GetNHibernateSession().CreateCriteria(typeof (TReturnEntity)).Add((ICriterion) Restrictions.Eq("Uuid", (object) uuid)).List<TReturnEntity>().FirstOrDefault<TReturnEntity>();
+      return session.GetNHibernateSession().CreateCriteria(typeof (TReturnEntity)).Add(Restrictions.Eq("Uuid", uuid)).List<TReturnEntity>().FirstOrDefault<TReturnEntity>();
     }
 
     private void LogExportAction(
@@ -125,14 +125,14 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       // Nothing is logged unless there is at least one exported element to describe.
       if (!(exportContext != null || additionalExportElements != null && additionalExportElements.Any<IElement>()))
         return;
-      IList<string> stringList = (IList<string>) new List<string>();
+      IList<string> stringList = new List<string>();
       stringList.Add(ExportImportLogHelper.GetContextActionInfo("export", database, contextProjectOrOrganization));
       if (exportContext != null)
         stringList.Add(ReplicationService.GetEntityInfo(exportContext, "Entity", contextProjectOrOrganization));
-      additionalExportElements?.ForEach<IElement>((Action<IElement>) (e => stringList.Add(ReplicationService.GetEntityInfo(e, "Entity", contextProjectOrOrganization))));
+      additionalExportElements?.ForEach<IElement>(e => stringList.Add(ReplicationService.GetEntityInfo(e, "Entity", contextProjectOrOrganization)));
       // The seed is an empty string so the first entry is added without a leading newline; for
       // entries "a" and "b" the result is "a", newline, "b".
-      this._logger.Info((object) stringList.Aggregate<string, string>(string.Empty, (Func<string, string, string>) ((acc, st) => !(acc == string.Empty) ? acc += Environment.NewLine + st : acc += st)));
+      this._logger.Info(stringList.Aggregate<string, string>(string.Empty, (acc, st) => !(acc == string.Empty) ? acc += Environment.NewLine + st : acc += st));
     }
 
     private void LogVariantMerge(
@@ -158,13 +158,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       bool mergeIntoVariant,
       bool isVariantInProject)
     {
-      IElement entity1 = (IElement) null;
-      IElement entity2 = (IElement) null;
+      IElement entity1 = null;
+      IElement entity2 = null;
       // Lookup failures are swallowed because logging must never abort the merge; when either
       // entity stays null nothing is logged.
       try
       {
-        entity1 = session.GetNHibernateSession().CreateCriteria(typeof (IElement)).Add((ICriterion) Restrictions.Eq("Uuid", (object) sourceGuid)).List<IElement>().FirstOrDefault<IElement>();
+        entity1 = session.GetNHibernateSession().CreateCriteria(typeof (IElement)).Add(Restrictions.Eq("Uuid", sourceGuid)).List<IElement>().FirstOrDefault<IElement>();
         entity2 = variantEntityInfo.Entity as IElement;
       }
       catch (Exception)
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       // context with the target entity.
       if (databaseUserOrDefault == null || contextElement == null)
         return;
-      IList<string> source = (IList<string>) new List<string>();
+      IList<string> source = new List<string>();
       source.Add(ExportImportLogHelper.GetContextActionInfo(performedActionString, databaseUserOrDefault, contextElement));
       string entityInfo1 = ReplicationService.GetEntityInfo(sourceEntity, "Source entity", contextElement);
       if (!string.IsNullOrWhiteSpace(entityInfo1))
@@ -239,17 +239,17 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         source.Add(entityInfo2);
       if (!source.Any<string>())
         return;
-      this._logger.Info((object) source.Aggregate<string, string>(string.Empty, (Func<string, string, string>) ((acc, st) => !(acc == string.Empty) ? acc += Environment.NewLine + st : acc += st)));
+      this._logger.Info(source.Aggregate<string, string>(string.Empty, (acc, st) => !(acc == string.Empty) ? acc += Environment.NewLine + st : acc += st));
     }
 
     private static IElement GetElementPerUuid(RiaSession session, Guid elementGuid)
     {
-      return session.GetNHibernateSession().CreateCriteria(typeof (IElement)).Add((ICriterion) Restrictions.Eq("Uuid", (object) elementGuid)).List<IElement>().FirstOrDefault<IElement>();
+      return session.GetNHibernateSession().CreateCriteria(typeof (IElement)).Add(Restrictions.Eq("Uuid", elementGuid)).List<IElement>().FirstOrDefault<IElement>();
     }
 
     private static string GetEntityInfo(IElement entity, string role, IElement context)
     {
-      return entity == null ? (string) null : string.Format("{0}: {1}", (object) role, (object) ExportImportLogHelper.GetEntityInfo(entity, context));
+      return entity == null ? null : string.Format("{0}: {1}", role, entity.GetEntityInfo(context));
     }
 
     private static void AssertElementRight(
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       AccessKind requiredAccessKind,
       out AccessKind existingAccessKind)
     {
-      EntityId entityId = EntityService.GetEntityId(session, (object) elementToCheck);
+      EntityId entityId = EntityService.GetEntityId(session, elementToCheck);
       existingAccessKind = entityId.ElementAccessKind;
       // An existing access kind of zero (no restriction recorded) counts as granted; otherwise any
       // overlapping flag with the required kind is enough, so requiring several flags passes when
@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       // Non-element contexts are ignored; the revision itself is created only when the transaction
       // commits.
       if (!(contextEntity is IElement))
-        return (ViewData) null;
+        return null;
       // Marking the entity modified first ensures the commit-time revision finds it among the
       // changed entities.
       EntityService.AddModifiedEntities(session, new EntityId[1]
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         EntityService.GetEntityId(session, contextEntity)
       });
       CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, contextEntity);
-      return (ViewData) null;
+      return null;
     }
 
     public ViewData ShowDifferencesFromTemplateToContextOrganization(
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       IEnumerable<ViewData> inputViewDatas,
       IEnumerable<Filter> filter)
     {
-      this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: started.");
+      this._logger.Info("ShowDifferencesFromTemplateToContextOrganization: started.");
       Organization contextOrganization = contextEntity as Organization;
       if (contextOrganization == null)
         throw new ArgumentException("Context entity is not an Organization.", nameof (contextEntity));
@@ -319,16 +319,16 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       // shown from template to organization.
       Organization organizationTemplate = GetOrganizationTemplate(session, contextOrganization);
       string tempFileName = Path.GetTempFileName();
-      this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: exporting.");
-      ReplicationService.ExportOrganizationVariantOriginalEntities(session, organizationTemplate, (IList<IElement>) new List<IElement>()
+      this._logger.Info("ShowDifferencesFromTemplateToContextOrganization: exporting.");
+      ReplicationService.ExportOrganizationVariantOriginalEntities(session, organizationTemplate, new List<IElement>()
       {
-        (IElement) organizationTemplate
+        organizationTemplate
       }, tempFileName, ExportType.MergeFromTemplate);
-      this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: exporting... finished.");
-      this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: calculating differences.");
-      ViewData viewData = ShowDifferencesFromXmiToVariant(session, contextOrganization, (IElement) organizationTemplate, (IElement) contextOrganization, tempFileName, false, false);
-      this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: calculating differences... finished.");
-      this._logger.Info((object) "ShowDifferencesFromTemplateToContextOrganization: finished.");
+      this._logger.Info("ShowDifferencesFromTemplateToContextOrganization: exporting... finished.");
+      this._logger.Info("ShowDifferencesFromTemplateToContextOrganization: calculating differences.");
+      ViewData viewData = ShowDifferencesFromXmiToVariant(session, contextOrganization, organizationTemplate, contextOrganization, tempFileName, false, false);
+      this._logger.Info("ShowDifferencesFromTemplateToContextOrganization: calculating differences... finished.");
+      this._logger.Info("ShowDifferencesFromTemplateToContextOrganization: finished.");
       return viewData;
     }
 
@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       ConflictBrowserViewData inputViewData,
       IEnumerable<Filter> filter)
     {
-      this._logger.Info((object) "UpdateOrganizationFromTemplateXmiStream: started.");
+      this._logger.Info("UpdateOrganizationFromTemplateXmiStream: started.");
       // The client-supplied path is checked to lie inside the temp folder before it is opened or
       // deleted.
       string xmiFilePath = ReplicationService.GetTempFolderFilePath(inputViewData.FilePath);
@@ -357,14 +357,14 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
             ConflictBrowserBuilder.UpdateConflicts(inputViewData.ConflictEntities.Items, activeExportImport.ImportContext);
           // The merge runs only if at least one conflict was chosen to override the target;
           // otherwise nothing changes except deleting the file.
-          if (activeExportImport.ImportContext.EntitiesToMerge.Any<ConflictInformation>((Func<ConflictInformation, bool>) (c => c.OverrideTarget)))
+          if (activeExportImport.ImportContext.EntitiesToMerge.Any<ConflictInformation>(c => c.OverrideTarget))
           {
             Organization entity = EntityService.QueryEntity(session, inputViewData.EntityId) as Organization;
             // Conflicting entities are replaced with references from the topmost organization of
             // the target.
-            object idOfEntityToReplaceConflictingEntitiesWith = (object) entity.GetTopmostOrganization().Id;
+            object idOfEntityToReplaceConflictingEntitiesWith = entity.GetTopmostOrganization().Id;
             this.LogVariantMerge(session, activeExportImport.ImportContext, true);
-            activeExportImport.UpdateVariantFromXmiStream((Stream) import, idOfEntityToReplaceConflictingEntitiesWith, (object) entity.Id, session);
+            activeExportImport.UpdateVariantFromXmiStream(import, idOfEntityToReplaceConflictingEntitiesWith, entity.Id, session);
             // Flushing here pushes the merged changes to the database before the temp file is
             // removed.
             session.Flush();
@@ -378,8 +378,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       // The file is deleted only after a successful run; if an exception escapes, it stays in the
       // temp folder.
       File.Delete(xmiFilePath);
-      this._logger.Info((object) "UpdateOrganizationFromTemplateXmiStream: finished.");
-      return (ViewData) null;
+      this._logger.Info("UpdateOrganizationFromTemplateXmiStream: finished.");
+      return null;
     }
 
     private static string GetTempFolderFilePath(string filePath)
@@ -413,7 +413,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         var entitiesExportImport = new EntitiesExportImport();
         var entityIdToTypeMap = new Dictionary<object, Type>();
         foreach (IElement originalEntity in originalEntities)
-          entityIdToTypeMap.Add((object) Convert.ToInt64(originalEntity.Id), originalEntity.GetType());
+          entityIdToTypeMap.Add(Convert.ToInt64(originalEntity.Id), originalEntity.GetType());
         Organization topmostOrganization = organizationEntity.GetTopmostOrganization();
         if (topmostOrganization == null)
           throw new Exception("Export couldn't be performed, because top most Organization of Organization '" + organizationEntity.Name + "' doesn't exist.");
@@ -421,8 +421,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
         // the template comparison skips it.
         if (exportType == ExportType.Variant)
           ElementHierarchyAccessExportValidator.Instance.VerifyAccessKindOfOrganizationEntitiesToExport(session, organizationEntity, originalEntities, false);
-        XmiExportInfo exportInfo = new XmiExportInfo(organizationEntity.Id, (object) topmostOrganization.Id, ExportContextKind.Organization, entityIdToTypeMap);
-        entitiesExportImport.ExportPartialOrganizationAsXmi(session, exportInfo, (Stream) exportEncryptedStream, hasCreateRevisionData, -1L, childOrganizationIds, exportType, (EntityDuplicationExportInfo) null);
+        XmiExportInfo exportInfo = new XmiExportInfo(organizationEntity.Id, topmostOrganization.Id, ExportContextKind.Organization, entityIdToTypeMap);
+        entitiesExportImport.ExportPartialOrganizationAsXmi(session, exportInfo, exportEncryptedStream, hasCreateRevisionData, -1L, childOrganizationIds, exportType, null);
       }
     }
 
@@ -441,7 +441,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
       {
         {
           xmiEntityUuid,
-          new KeyValuePair<object, object>((object) systemEntity, (object) systemEntity.Owner)
+          new KeyValuePair<object, object>( systemEntity,  systemEntity.Owner)
         }
       };
     }
@@ -455,15 +455,15 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices
     {
       // A null result means no conflicts to show, and hasConflicts is left as the caller set it.
       if (conflictInfos == null || !conflictInfos.Any<ConflictInformation>())
-        return (ConflictBrowserViewData) null;
+        return null;
       ConflictBrowserViewData viewData;
       if (!ConflictBrowserBuilder.QueryEntityConflictDatas(session, conflictInfos, import.ImportContext, out viewData))
-        return (ConflictBrowserViewData) null;
+        return null;
       hasConflicts = true;
       viewData.FilePath = exportFilePath;
       // The import is kept in session data so that UpdateOrganizationFromTemplateXmiStream can
       // resume it after the user resolves the conflicts.
-      session.SetExtendedSessionData("ActiveExportImport", (object) import);
+      session.SetExtendedSessionData("ActiveExportImport", import);
       return viewData;
     }
   }

@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationServices.Xm
                 }
 
                 // The element is preferred over the revision, matching the choice of uuid above.
-                var conflictBrowser = GetConflictBrowser(session, compareContext, (contextElement != null ? (object)contextElement : (object)contextRevision), contextElementOrRevUuid);
+                var conflictBrowser = GetConflictBrowser(session, compareContext, (contextElement != null ? contextElement : contextRevision), contextElementOrRevUuid);
                 if (!conflictBrowser.ConflictEntities.Items.Any())
                 {
                     return null;
