@@ -71,12 +71,12 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Converters
 
             // Equality with the newest SettingTime selects the "most recent" text, so every entry
             // sharing that time gets it.
-            var maxTime = (historyItems as ReadOnlyObservableCollection<PatternRecentHistoryViewModel>)?.Max(r => r.SettingTime);
+            var maxTime = historyItems?.Max(r => r.SettingTime);
 
             return time == DateTime.MinValue
                 ? string.Empty
                 : time == maxTime
-                    ? LocalizationService.Localize("SemanticDateTime_MostRecent") as string
+                    ? LocalizationService.Localize("SemanticDateTime_MostRecent")
                     : string.Format("{0:dd.MM.yyyy HH:mm}", TimeZoneInfo.ConvertTime(time, time.Kind == DateTimeKind.Local ? TimeZoneInfo.Local : TimeZoneInfo.Utc, TimeZoneInfo.Local));
         }
 

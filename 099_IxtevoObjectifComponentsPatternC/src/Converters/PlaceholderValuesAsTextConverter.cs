@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Converters
             {
                 // With no values, UnsetValue lets the binding fall back to its fallback value;
                 // when the flag is set an empty string is shown instead.
-                return isGeneratePNFPatternUnused ? string.Empty : (object)DependencyProperty.UnsetValue;
+                return isGeneratePNFPatternUnused ? string.Empty : DependencyProperty.UnsetValue;
             }
 
             return resultText;

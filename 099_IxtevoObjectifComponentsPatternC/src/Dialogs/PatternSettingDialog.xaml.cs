@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Dialogs
             if (frameworkElement == null || frameworkElement.ToolTip == null)
                 return;
             if (UiHelper.FindVisualChild<ScrollViewer>(frameworkElement.ToolTip as DependencyObject) is ScrollViewer visualChild)
-                visualChild.ScrollToVerticalOffset(visualChild.VerticalOffset - (double)e.Delta);
+                visualChild.ScrollToVerticalOffset(visualChild.VerticalOffset - e.Delta);
             // Marked handled even when no ScrollViewer is found, so the wheel never scrolls the
             // surrounding window while over the icon.
             e.Handled = true;
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Dialogs
         {
             if (!(sender is ListViewItem listViewItem))
                 return;
-            if (UiHelper.FindChild<TextBox>((DependencyObject)listViewItem) is TextBox child)
+            if (UiHelper.FindChild<TextBox>(listViewItem) is TextBox child)
                 child.Focus();
         }
 
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Dialogs
           object sender,
           System.Windows.Input.KeyEventArgs e)
         {
-            if (!(sender is ListViewItem listViewItem) || !(UiHelper.TryFindParent<ListView>((DependencyObject)listViewItem) is ListView listView) || listView.SelectedIndex < 0)
+            if (!(sender is ListViewItem listViewItem) || !(UiHelper.TryFindParent<ListView>(listViewItem) is ListView listView) || listView.SelectedIndex < 0)
                 return;
             // Tab and Shift+Tab step the selection one row and stop at the first and last rows
             // instead of wrapping or leaving the list.

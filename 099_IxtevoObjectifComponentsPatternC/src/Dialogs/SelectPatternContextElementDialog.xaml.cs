@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Dialogs
             {
                 // A result starting with "@" is treated as an unresolved key and replaced by a
                 // built-in English message.
-                var str = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+                var str = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
                 if (str.StartsWith("@"))
                     str = "Please select an element.";
                 MessageBox.Show(str);

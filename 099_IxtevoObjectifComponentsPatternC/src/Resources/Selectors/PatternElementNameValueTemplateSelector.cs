@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Resources.Sele
         {
             // Returns null for other items; either template property left unset also yields null
             // for that case.
-            return !(item is PatternElementNamePlaceholderViewModel placeholderViewModel) ? (System.Windows.DataTemplate)null : (placeholderViewModel.HasAvailableValues ? this.MultipleValueTemplate : this.SimpleValueTemplate);
+            return !(item is PatternElementNamePlaceholderViewModel placeholderViewModel) ? null : (placeholderViewModel.HasAvailableValues ? this.MultipleValueTemplate : this.SimpleValueTemplate);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Resources.Sele
                 return null;
             // Resources are looked up from the cell upward, so the templates must be defined in a
             // scope visible to the grid.
-            return (System.Windows.DataTemplate)((FrameworkElement)container).TryFindResource((object)str);
+            return (System.Windows.DataTemplate)((FrameworkElement)container).TryFindResource(str);
         }
 
         public static PatternPlaceholderNameCellTemplateSelector Instance = new PatternPlaceholderNameCellTemplateSelector();

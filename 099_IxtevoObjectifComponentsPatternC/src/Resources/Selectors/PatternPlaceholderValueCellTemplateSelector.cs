@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternXaml.Resources.Sele
             // default editor.
             if (str == null)
                 return null;
-            return (System.Windows.DataTemplate)((FrameworkElement)container).TryFindResource((object)str);
+            return (System.Windows.DataTemplate)((FrameworkElement)container).TryFindResource(str);
         }
 
         public static PatternPlaceholderValueCellTemplateSelector Instance = new PatternPlaceholderValueCellTemplateSelector();
