@@ -58,8 +58,8 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
 			}
 			catch (Exception )
 			{
-                string caption = (string)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-				string message = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+				string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
 				ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
 			}
 		}

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
 
 		protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
 		{
-			string confirmCaption = (string)LocalizationService.Localize("ArtifactRelationshipGenericCommandsDeleteCommand_ConfirmCaption");
+			string confirmCaption = LocalizationService.Localize("ArtifactRelationshipGenericCommandsDeleteCommand_ConfirmCaption");
 			// A result starting with "@" is treated as an unresolved localization key, so the
 			// English fallback text is used instead.
 			if (confirmCaption.StartsWith("@")){
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Comman
 
 		protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
 		{
-			string confirmQuestion = (string)LocalizationService.Localize("ArtifactRelationshipGenericCommandsDeleteCommand_ConfirmQuestion");
+			string confirmQuestion = LocalizationService.Localize("ArtifactRelationshipGenericCommandsDeleteCommand_ConfirmQuestion");
 			// Same "@" fallback as for the caption, here for the question text.
 			if (confirmQuestion.StartsWith("@")){
 				confirmQuestion = "Are you sure you want to delete the artifact relationship?";

@@ -564,7 +564,7 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewModels.Extens
             // A copy creates a new artifact, so create rights are checked for the dragged item's
             // stereotype and context.
             var hasRightsToCreate = DragDropElementExtensions.HasFunctionalScopeRightToCreateInContext(
-                (string)null,
+                null,
                 dragViewModel.EntityId.StereoTypeId,
                 dragViewModel.EntityId.ContextId);
             return hasRightsToCreate;
