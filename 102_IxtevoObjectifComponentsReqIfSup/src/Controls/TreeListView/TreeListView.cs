@@ -13,12 +13,12 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportXaml.Cont
         {
             // Creates the dependency properties
             AllowsColumnReorderProperty = DependencyProperty.Register("AllowsColumnReorder",
-                typeof(bool), typeof(TreeListView), new UIPropertyMetadata((PropertyChangedCallback)null));
+                typeof(bool), typeof(TreeListView), new UIPropertyMetadata(null));
 
             // Columns has no default value here, so each instance gets its own collection from the
             // constructor rather than sharing one.
             ColumnsProperty = DependencyProperty.Register("Columns", typeof(GridViewColumnCollection),
-                typeof(TreeListView), new UIPropertyMetadata((PropertyChangedCallback)null));
+                typeof(TreeListView), new UIPropertyMetadata(null));
 
             //Overrides the default style
             DefaultStyleKeyProperty.OverrideMetadata(
