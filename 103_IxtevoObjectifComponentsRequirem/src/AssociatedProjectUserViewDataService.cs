@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			var obj = CreateEntity(session, parentEntity);
 			if( obj.Requirement == null )
 			{
-				obj.Requirement = (Requirement)obj.Parent;
+				obj.Requirement = obj.Parent;
 			}
 			// Name is set to empty and the stereotype to the global one for this type; neither
 			// comes from the view data.

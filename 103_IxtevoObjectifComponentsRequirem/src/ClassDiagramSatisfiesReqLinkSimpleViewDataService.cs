@@ -31,10 +31,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 {
                     // The stereotype comes from the relationship element; if it has none, both
                     // stereotype fields keep their defaults.
-                    if (((IElement)sourceEntity.SatisfiesReqRship.Instance).StereoType != null)
+                    if (sourceEntity.SatisfiesReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.SatisfiesReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElement)sourceEntity.SatisfiesReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.SatisfiesReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.SatisfiesReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.SatisfiesReqRshipId = EntityService.GetEntityId(session, sourceEntity.SatisfiesReqRship);
                 }
@@ -99,10 +99,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
                 if (sourceEntity.SatisfiesReqRship != null)
                 {
-                    if (((IElementRevision)sourceEntity.SatisfiesReqRship.Instance).StereoType != null)
+                    if (sourceEntity.SatisfiesReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.SatisfiesReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.SatisfiesReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.SatisfiesReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.SatisfiesReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.SatisfiesReqRshipId = EntityService.GetEntityId(session, sourceEntity.SatisfiesReqRship);
                 }

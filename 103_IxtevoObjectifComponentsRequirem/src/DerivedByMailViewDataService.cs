@@ -39,14 +39,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 		{
 			// The stereotype hierarchy is read only when both the link and its mail exist; a link
 			// without a mail leaves it unset.
-			if (sourceEntity != null && null != (Entities.IElement)sourceEntity.Mail)
+			if (sourceEntity != null && null != sourceEntity.Mail)
 			{
-				resultViewData.StereoTypeHierarchy = ((Entities.IElement)sourceEntity.Mail).StereoType.GetStereoTypeHierarchy(session);
+				resultViewData.StereoTypeHierarchy = sourceEntity.Mail.StereoType.GetStereoTypeHierarchy(session);
 			}
 
 			if (null != sourceEntity)
 			{
-				if (null != (Entities.IElement)sourceEntity.Mail)
+				if (null != sourceEntity.Mail)
 				{
 					resultViewData.MailFrom = sourceEntity.Mail.From;
                     resultViewData.MailId = session.GetEntityId(sourceEntity.Mail);
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			{
 				// A revision carries no parent requirement, so unlike the entity path no
 				// OwnerEntityId is set here.
-				if (null != (EntityRevisions.IElementRevision)sourceEntity.Mail)
+				if (null != sourceEntity.Mail)
 				{
 					resultViewData.MailFrom = sourceEntity.Mail.From;
 					resultViewData.MailId = session.GetEntityId(sourceEntity.Mail);
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			// Requirement is always overwritten from the view data, so a null RequirementId clears
 			// it.
 			targetEntity.Requirement = session.QueryEntity<Requirement>(sourceViewData.RequirementId);
-			EntityId oldMailId = (null == targetEntity.Mail ? (EntityId)null
+			EntityId oldMailId = (null == targetEntity.Mail ? null
 								: session.GetEntityId(targetEntity.Mail));
 			// A null MailId detaches the mail, a different mail id (ignoring version) swaps in
 			// that mail, and the same id and version writes the edited mail fields back.

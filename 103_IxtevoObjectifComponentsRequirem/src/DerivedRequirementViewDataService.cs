@@ -22,9 +22,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
     {
         protected override void CopyFromEntity(RiaSession session, DerivedRequirementViewData resultViewData, object parentEntity, UseCaseDerivedReqRshp sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null && sourceEntity.Requirement != null && ((IElement)sourceEntity.Requirement.Instance).StereoType != null)
+            if (sourceEntity != null && sourceEntity.Requirement != null && sourceEntity.Requirement.Instance.StereoType != null)
             {
-                resultViewData.RequirementStereoTypeHierarchy = ((IElement)sourceEntity.Requirement.Instance).StereoType.GetStereoTypeHierarchy(session);
+                resultViewData.RequirementStereoTypeHierarchy = sourceEntity.Requirement.Instance.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null && sourceEntity.Requirement != null)
@@ -51,11 +51,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                     resultViewData.RequirementIdentifier = sourceEntity.Requirement.Identifier;
                     resultViewData.RequirementIsFixed = sourceEntity.Requirement.IsFixed;
                     resultViewData.RequirementPlannedWorkload = sourceEntity.Requirement.PlannedWorkload;
-                    resultViewData.RequirementName = ((IElement) sourceEntity.Requirement.Instance).Name;
-                    if (((IElement) sourceEntity.Requirement.Instance).StereoType != null)
+                    resultViewData.RequirementName = sourceEntity.Requirement.Instance.Name;
+                    if (sourceEntity.Requirement.Instance.StereoType != null)
                     {
-                        resultViewData.RequirementStereoTypeId = EntityService.GetEntityId(session, ((IElement) sourceEntity.Requirement.Instance).StereoType);
-                        resultViewData.RequirementStereoTypeName = ((IElement) sourceEntity.Requirement.Instance).StereoType.Name;
+                        resultViewData.RequirementStereoTypeId = EntityService.GetEntityId(session, sourceEntity.Requirement.Instance.StereoType);
+                        resultViewData.RequirementStereoTypeName = sourceEntity.Requirement.Instance.StereoType.Name;
                     }
                 }
                 // The owner is the parent requirement of the link. If there is no parent
@@ -103,9 +103,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         /// </summary>
         protected override void CopyFromEntityRevision(RiaSession session, DerivedRequirementViewData resultViewData, object parentEntity, UseCaseDerivedReqRshpRevision sourceEntity, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null && sourceEntity.Requirement != null && ((IElementRevision)sourceEntity.Requirement.Instance).StereoType != null)
+            if (sourceEntity != null && sourceEntity.Requirement != null && sourceEntity.Requirement.Instance.StereoType != null)
             {
-                resultViewData.RequirementStereoTypeHierarchy = ((IElementRevision)sourceEntity.Requirement.Instance).StereoType.GetStereoTypeHierarchy(session);
+                resultViewData.RequirementStereoTypeHierarchy = sourceEntity.Requirement.Instance.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null && sourceEntity.Requirement != null)
@@ -123,11 +123,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 resultViewData.RequirementIdentifier = sourceEntity.Requirement.Identifier;
                 resultViewData.RequirementIsFixed = sourceEntity.Requirement.IsFixed;
                 resultViewData.RequirementPlannedWorkload = sourceEntity.Requirement.PlannedWorkload;
-                resultViewData.RequirementName = ((IElementRevision) sourceEntity.Requirement.Instance).Name;
-                if (((IElementRevision) sourceEntity.Requirement.Instance).StereoType != null)
+                resultViewData.RequirementName = sourceEntity.Requirement.Instance.Name;
+                if (sourceEntity.Requirement.Instance.StereoType != null)
                 {
-                    resultViewData.RequirementStereoTypeId = EntityService.GetEntityId(session, ((IElementRevision) sourceEntity.Requirement.Instance).StereoType);
-                    resultViewData.RequirementStereoTypeName = ((IElementRevision) sourceEntity.Requirement.Instance).StereoType.Name;
+                    resultViewData.RequirementStereoTypeId = EntityService.GetEntityId(session, sourceEntity.Requirement.Instance.StereoType);
+                    resultViewData.RequirementStereoTypeName = sourceEntity.Requirement.Instance.StereoType.Name;
                 }
             }
         }

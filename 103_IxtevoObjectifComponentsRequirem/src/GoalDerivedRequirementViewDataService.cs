@@ -26,11 +26,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 {
                     resultViewData.RequirementId = EntityService.GetEntityId(session, sourceEntity.Requirement);
                     resultViewData.RequirementIdentifier = sourceEntity.Requirement.Identifier;
-                    resultViewData.RequirementName = ((IElement)sourceEntity.Requirement.Instance).Name;
-                    if (((IElement)sourceEntity.Requirement.Instance).StereoType != null)
+                    resultViewData.RequirementName = sourceEntity.Requirement.Instance.Name;
+                    if (sourceEntity.Requirement.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Requirement.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElement)sourceEntity.Requirement.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Requirement.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.Requirement.Instance.StereoType.Name;
                     }
                 }
                 // The owner comes from the link's parent requirement when present, otherwise it
@@ -93,11 +93,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 {
                     resultViewData.RequirementId = EntityService.GetEntityId(session, sourceEntity.Requirement);
                     resultViewData.RequirementIdentifier = sourceEntity.Requirement.Identifier;
-                    resultViewData.RequirementName = ((IElementRevision)sourceEntity.Requirement.Instance).Name;
-                    if (((IElementRevision)sourceEntity.Requirement.Instance).StereoType != null)
+                    resultViewData.RequirementName = sourceEntity.Requirement.Instance.Name;
+                    if (sourceEntity.Requirement.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.Requirement.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.Requirement.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Requirement.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.Requirement.Instance.StereoType.Name;
                     }
                 }
             }

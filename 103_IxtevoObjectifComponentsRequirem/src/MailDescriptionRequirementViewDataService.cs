@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			targetEntity.Instance.Name = sourceViewData.RequirementName;
 			// StereoType is always replaced from the view data, so a null StereoTypeId clears it.
 			targetEntity.Instance.StereoType = session.QueryEntity<IStereoType>(sourceViewData.StereoTypeId);
-			EntityId currentStateId = (null == targetEntity.Instance.CurrentState ? (EntityId)null
+			EntityId currentStateId = (null == targetEntity.Instance.CurrentState ? null
 									: session.GetEntityId(targetEntity.Instance.CurrentState));
 			// Same rule as for mails: null clears the state, another id switches it, and the same
 			// id and version saves the edited icon on the shared state.

@@ -31,10 +31,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 {
                     // The stereotype comes from the relationship element; if it has none, both
                     // stereotype fields keep their defaults.
-                    if (((IElement)sourceEntity.ContainsReqRship.Instance).StereoType != null)
+                    if (sourceEntity.ContainsReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.ContainsReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElement)sourceEntity.ContainsReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.ContainsReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.ContainsReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.ContainsReqRshipId = EntityService.GetEntityId(session, sourceEntity.ContainsReqRship);
                 }
@@ -72,10 +72,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
                 if (sourceEntity.ContainsReqRship != null)
                 {
-                    if (((IElementRevision)sourceEntity.ContainsReqRship.Instance).StereoType != null)
+                    if (sourceEntity.ContainsReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.ContainsReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.ContainsReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.ContainsReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.ContainsReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.ContainsReqRshipId = EntityService.GetEntityId(session, sourceEntity.ContainsReqRship);
                 }

@@ -45,12 +45,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         resultViewData.Element =
           ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity.Instance, entityType, depth, filter);
         if (sourceEntity.ParentRequirement != null)
-          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, sourceEntity.ParentRequirement);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentRequirement);
       }
       else
       {
         if (parentEntity != null)
-          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, parentEntity);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
         // Without an entity, element data is initialised from the parent so a new relationship can
         // be edited.
         resultViewData.Element =

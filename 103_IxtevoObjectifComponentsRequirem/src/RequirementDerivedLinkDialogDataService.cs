@@ -50,14 +50,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 
         // A requirements diagram owner takes precedence over a block diagram owner.
         if (sourceEntity.RequirementsDiagram != null)
-          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, sourceEntity.RequirementsDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.RequirementsDiagram);
         else if (sourceEntity.BlockDiagram != null)
-          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, sourceEntity.BlockDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.BlockDiagram);
       }
       else
       {
         if (parentEntity != null)
-          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, parentEntity);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
         // With no entity, the nested relationship is initialised from the parent so the client
         // gets an empty form to fill.
         resultViewData.SemanticElement =

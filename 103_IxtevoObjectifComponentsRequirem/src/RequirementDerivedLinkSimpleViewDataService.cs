@@ -35,10 +35,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 {
                     // The stereotype sits on the relationship element, not on the link; a
                     // relationship without one leaves both stereotype fields unset.
-                    if (((IElement)sourceEntity.DerivedReqRship.Instance).StereoType != null)
+                    if (sourceEntity.DerivedReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.DerivedReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElement)sourceEntity.DerivedReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.DerivedReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.DerivedReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.DerivedReqRshipId = EntityService.GetEntityId(session, sourceEntity.DerivedReqRship);
                 }
@@ -76,10 +76,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
                 if (sourceEntity.DerivedReqRship != null)
                 {
-                    if (((IElementRevision)sourceEntity.DerivedReqRship.Instance).StereoType != null)
+                    if (sourceEntity.DerivedReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.DerivedReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.DerivedReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.DerivedReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.DerivedReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.DerivedReqRshipId = EntityService.GetEntityId(session, sourceEntity.DerivedReqRship);
                 }

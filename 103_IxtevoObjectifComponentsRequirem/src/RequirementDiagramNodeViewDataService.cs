@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             else if (parentEntity is IElement)
             {
                 result = new RequirementDiagramNode(session);
-                ((IDiagramElement)result.Instance).Parent = (IElement)parentEntity;
+                result.Instance.Parent = (IElement)parentEntity;
             }
             else if (parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             entity.StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, entity.GetType().BaseType);
             // The source is the parent cast to Requirement; a parent that is another element
             // leaves Parent unset, so the source becomes null.
-            entity.SourceRequirement = (Requirement)entity.Parent;
+            entity.SourceRequirement = entity.Parent;
 
             return entity;
         }

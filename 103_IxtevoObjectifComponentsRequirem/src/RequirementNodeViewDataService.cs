@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			if (sourceEntity != null && sourceEntity.Requirement != null) {
 				// The custom color is read from the requirement, and only when one is set, as in
 				// the copy below.
-				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Requirement.Instance, session);
+				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Requirement.Instance, session);
 			}
 
 			if (sourceEntity != null) {
@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 
 			if (sourceEntity != null && sourceEntity.Requirement != null) {
 				// Like the current version, the color is read only when the revision has a requirement.
-				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Requirement.Instance, session);
+				resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Requirement.Instance, session);
 			}
 
 			if (sourceEntity != null) {

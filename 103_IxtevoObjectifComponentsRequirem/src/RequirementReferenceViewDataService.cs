@@ -31,10 +31,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
         if (sourceEntity.Requirement != null &&
             sourceEntity.Requirement.Instance.IsElementLocked(session, out var elementLock, out var elementLockUser))
         {
-          resultViewData.ElementLockId = (EntityId)EntityService.GetEntityId(session, elementLock);
-          resultViewData.LockedByUserId = (EntityId)((IElement)elementLockUser == null
+          resultViewData.ElementLockId = EntityService.GetEntityId(session, elementLock);
+          resultViewData.LockedByUserId = elementLockUser == null
             ? null
-            : EntityService.GetEntityId(session, elementLockUser));
+            : EntityService.GetEntityId(session, elementLockUser);
         }
 
         if (sourceEntity.Instance.StereoType != null)
@@ -47,22 +47,22 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
       {
         if (sourceEntity.Instance.StereoType != null)
         {
-          resultViewData.StereoTypeId = (EntityId)EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+          resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
           resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
         }
 
         if (sourceEntity.Requirement != null)
         {
-          resultViewData.RequirementId = (EntityId)EntityService.GetEntityId(session, sourceEntity.Requirement);
+          resultViewData.RequirementId = EntityService.GetEntityId(session, sourceEntity.Requirement);
           // The reference shows the name of the requirement it points to, not a name of its own.
           resultViewData.Name = sourceEntity.Requirement.Instance.Name;
         }
 
-        if ((IElement)sourceEntity.ParentPackage != null)
-          resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, sourceEntity.ParentPackage);
+        if (sourceEntity.ParentPackage != null)
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentPackage);
       }
       else if (parentEntity != null)
-        resultViewData.OwnerEntityId = (EntityId)EntityService.GetEntityId(session, parentEntity);
+        resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
     }
 
     protected override void CopyToEntity(RiaSession session, RequirementReference targetEntity,
@@ -71,14 +71,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
       var package = EntityService.QueryEntity<IPackage>(session, sourceViewData.OwnerEntityId);
       // The client package is set only once; an existing one is never replaced by the owner in the
       // view data.
-      if (targetEntity.ClientPackage == null && (IElement)package != null)
+      if (targetEntity.ClientPackage == null && package != null)
         targetEntity.ClientPackage = package;
 
       // A missing stereotype falls back to the global "RequirementReference" stereotype, so the
       // query below always receives an id.
-      if (sourceViewData.StereoTypeId == (EntityId)null)
+      if (sourceViewData.StereoTypeId == null)
       {
-        sourceViewData.StereoTypeId = (EntityId)EntityService.GetEntityId(session,
+        sourceViewData.StereoTypeId = EntityService.GetEntityId(session,
           session.GetGlobalStereoTypeByName(@"RequirementReference"));
       }
 
@@ -90,10 +90,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 
       EntityId requirementReferenceId = targetEntity.Requirement == null
         ? null
-        : (EntityId)EntityService.GetEntityId(session, targetEntity.Requirement);
+        : EntityService.GetEntityId(session, targetEntity.Requirement);
       // A null requirement id clears the link; an id that differs ignoring version switches to
       // that requirement.
-      if (sourceViewData.RequirementId == (EntityId)null)
+      if (sourceViewData.RequirementId == null)
         targetEntity.Requirement = null;
       else if (!sourceViewData.RequirementId.EqualsIgnoreVersion(requirementReferenceId))
       {

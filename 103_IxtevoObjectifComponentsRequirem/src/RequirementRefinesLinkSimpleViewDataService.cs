@@ -30,10 +30,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 {
                     // The stereotype comes from the relationship element; if it has none, both
                     // stereotype fields keep their defaults.
-                    if (((IElement)sourceEntity.RefinesReqRship.Instance).StereoType != null)
+                    if (sourceEntity.RefinesReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.RefinesReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElement)sourceEntity.RefinesReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.RefinesReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.RefinesReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.RefinesReqRshipId = EntityService.GetEntityId(session, sourceEntity.RefinesReqRship);
                 }
@@ -66,10 +66,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
                 if (sourceEntity.RefinesReqRship != null)
                 {
-                    if (((IElementRevision)sourceEntity.RefinesReqRship.Instance).StereoType != null)
+                    if (sourceEntity.RefinesReqRship.Instance.StereoType != null)
                     {
-                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.RefinesReqRship.Instance).StereoType);
-                        resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.RefinesReqRship.Instance).StereoType.Name;
+                        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.RefinesReqRship.Instance.StereoType);
+                        resultViewData.StereoTypeName = sourceEntity.RefinesReqRship.Instance.StereoType.Name;
                     }
                     resultViewData.RefinesReqRshipId = EntityService.GetEntityId(session, sourceEntity.RefinesReqRship);
                 }

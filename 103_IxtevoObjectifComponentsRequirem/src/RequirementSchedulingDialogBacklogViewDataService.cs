@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 			if (sourceEntity != null)
 			{
                 // The cast to IElement makes this a reference null check on the package itself.
-                if (((Entities.IElement) sourceEntity.Package) != null)
+                if (sourceEntity.Package != null)
                 {
                     resultViewData.PackageId = EntityService.GetEntityId(session, sourceEntity.Package);
                     resultViewData.PackageName = sourceEntity.Package.Name;

@@ -127,13 +127,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             if (parentEntity is RequirementsDiagramRegion)
             {
                 RequirementsDiagramRegion requirementsDiagramRegion = parentEntity as RequirementsDiagramRegion;
-                result = new RequirementsDiagramLane(session) { RequirementsDiagramRegion = requirementsDiagramRegion } as RequirementsDiagramLane;
+                result = new RequirementsDiagramLane(session) { RequirementsDiagramRegion = requirementsDiagramRegion };
 
             }
             else if (parentEntity is IElement)
             {
                 IElement instance = parentEntity as IElement;
-                result = new RequirementsDiagramLane(session) { Instance = { Parent = instance } } as RequirementsDiagramLane;
+                result = new RequirementsDiagramLane(session) { Instance = { Parent = instance } };
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -128,13 +128,13 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             if (parentEntity is RequirementsDiagram)
             {
                 RequirementsDiagram requirementsDiagram = parentEntity as RequirementsDiagram;
-                result = new RequirementsDiagramRegion(session) { RequirementsDiagram = requirementsDiagram } as RequirementsDiagramRegion;
+                result = new RequirementsDiagramRegion(session) { RequirementsDiagram = requirementsDiagram };
 
             }
             else if (parentEntity is IElement)
             {
                 IElement instance = parentEntity as IElement;
-                result = new RequirementsDiagramRegion(session) { Instance = { Parent = instance } } as RequirementsDiagramRegion;
+                result = new RequirementsDiagramRegion(session) { Instance = { Parent = instance } };
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
                 if (sourceEntity.Instance.IsElementLocked(session, out var elementLock, out var elementLockUser))
                 {
                     resultViewData.ElementLockId = EntityService.GetEntityId(session, elementLock);
-                    resultViewData.LockedByUserId = ((IElement)elementLockUser == null)
+                    resultViewData.LockedByUserId = (elementLockUser == null)
                         ? null
                         : EntityService.GetEntityId(session, elementLockUser);
                 }

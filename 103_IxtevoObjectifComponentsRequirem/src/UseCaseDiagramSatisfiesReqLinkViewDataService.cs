@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
             {
                 // GetItems applies the filter under the property name "UseCaseSatisfiesReqLinks",
                 // so that name has to match the property of the collection being filtered.
-                foreach (var item in Ixtevo.RiaFramework.RiaServices.EntityViewDataServiceBase<UseCaseDiagramSatisfiesReqLinkViewData, UseCaseSatisfiesReqLink>.GetItems<IDomainEntityWrapper>(session, (IEnumerable<IDomainEntityWrapper>)((UseCaseDiagram)parentEntity).UseCaseSatisfiesReqLinks, "UseCaseSatisfiesReqLinks", filter))
+                foreach (var item in Ixtevo.RiaFramework.RiaServices.EntityViewDataServiceBase<UseCaseDiagramSatisfiesReqLinkViewData, UseCaseSatisfiesReqLink>.GetItems<IDomainEntityWrapper>(session, ((UseCaseDiagram)parentEntity).UseCaseSatisfiesReqLinks, "UseCaseSatisfiesReqLinks", filter))
                 {
                     yield return new KeyValuePair<object, Type>(item, typeof(UseCaseDiagramSatisfiesReqLinkViewData));
                 }
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDataSer
 
             if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas.UseCaseDiagramWindowData" && extensionPointName == "AdditionalEdges" && parentEntity is UseCaseDiagramRevision)
             {
-                foreach (var item in Ixtevo.RiaFramework.RiaServices.EntityViewDataServiceBase<UseCaseDiagramSatisfiesReqLinkViewData, UseCaseSatisfiesReqLink>.GetItems<IDomainEntityWrapper>(session, (IEnumerable<IDomainEntityWrapper>)((UseCaseDiagramRevision)parentEntity).UseCaseSatisfiesReqLinks, "UseCaseSatisfiesReqLinks", filter))
+                foreach (var item in Ixtevo.RiaFramework.RiaServices.EntityViewDataServiceBase<UseCaseDiagramSatisfiesReqLinkViewData, UseCaseSatisfiesReqLink>.GetItems<IDomainEntityWrapper>(session, ((UseCaseDiagramRevision)parentEntity).UseCaseSatisfiesReqLinks, "UseCaseSatisfiesReqLinks", filter))
                 {
                     yield return new KeyValuePair<object, Type>(item, typeof(UseCaseDiagramSatisfiesReqLinkViewData));
                 }
