@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
       session.SaveOrUpdate(useCaseEntity);
       // Use cases are passed as IElement with extra flags, unlike the requirement overload.
-      CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (IElement)useCaseEntity, false, true);
+      CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, useCaseEntity, false, true);
     }
 
     public void SaveRealizeRequirementViewData(RiaSession session, Requirement requirementToSave, string name, long plannedWorkload, EntityId currentStateId)
@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
         useCaseEntityId, viewData.AdditionalValues);
 
       session.SaveOrUpdate(useCase);
-      CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (IElement)useCase, false, true);
+      CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, useCase, false, true);
     }
 
     private void PersistRelativeRank(RiaSession session, IElement contextEntity, EntityId contextEntityId, long relativeRankToSet)

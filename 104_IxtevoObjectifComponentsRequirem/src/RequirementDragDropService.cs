@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                     realizeClassReqRship.SetOwnerWrapper(targetOperand);
                     realizeClassReqRship.Requirement = targetOperand;
                     realizeClassReqRship.Goal = session.GetWrapperInstance(referenceTarget.SubtypeName);
-                    ((IDependsRelationship)realizeClassReqRship.Instance).ServerElement = referenceTarget;
+                    realizeClassReqRship.Instance.ServerElement = referenceTarget;
                     realizeClassReqRship.Name = string.Empty;
                     realizeClassReqRship.StereoType = createStereotype;
                     session.SaveOrUpdate(realizeClassReqRship);
@@ -811,9 +811,9 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                 movedRequirement.Instance.AssertWriteAccessKind(session);
 
                 var variationPoints = new List<VariationPoint>();
-                if ((IPackage)movedRequirement.Package != null)
+                if (movedRequirement.Package != null)
                 {
-                    variationPoints = ((IPackage)movedRequirement.Package).VariationAssets.Select(variationAsset => variationAsset.Variation.VariationPoint).Distinct().ToList();
+                    variationPoints = movedRequirement.Package.VariationAssets.Select(variationAsset => variationAsset.Variation.VariationPoint).Distinct().ToList();
                 }
 
                 sourcePackages.Add(movedRequirement.Instance.Owner);

@@ -475,7 +475,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                 throw new ArgumentException(nameof(inputViewDatas));
             }
 
-            SelectTargetDialogSettingElementViewData dialogSetting = selectDialog.SettingElementViews.Items.FirstOrDefault(se => se.TargetId == selectDialog.SelectedTargetId) as SelectTargetDialogSettingElementViewData;
+            SelectTargetDialogSettingElementViewData dialogSetting = selectDialog.SettingElementViews.Items.FirstOrDefault(se => se.TargetId == selectDialog.SelectedTargetId);
 
             if (dialogSetting == null || dialogSetting.TargetId == null)
             {
@@ -827,7 +827,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             List<IElement> attachments = null;
             List<DatabaseUser> attendees = null;
             if (settings.AppendAttachments)
-                attachments = requirement.RequirementAttachRships.Select(rr => ((IDependsRelationship)rr.Instance).ServerElement).ToList();
+                attachments = requirement.RequirementAttachRships.Select(rr => rr.Instance.ServerElement).ToList();
             if (settings.AppendAttendees)
                 attendees = requirement.AssociatedProjectUsers.Select(pu => pu.ProjectUser.User.DatabaseUser).ToList();
 
@@ -1033,8 +1033,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
             };
 
             useCaseDerivedReqRshp.SetOwnerWrapper(newRequirement);
-            ((IDependsRelationship)useCaseDerivedReqRshp.Instance).ClientElement = newRequirement.CastToIElement();
-            ((IDependsRelationship)useCaseDerivedReqRshp.Instance).ServerElement = contextUseCase;
+            useCaseDerivedReqRshp.Instance.ClientElement = newRequirement.CastToIElement();
+            useCaseDerivedReqRshp.Instance.ServerElement = contextUseCase;
 
             session.SaveOrUpdate(newRequirement);
             session.SaveOrUpdate(useCaseDerivedReqRshp);
@@ -1154,7 +1154,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
                 throw new ArgumentException("devianceContextViewData is not set");
             }
 
-            IDomainEntityWrapper contextGoal = EntityService.GetWrapperInstance(session, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", session.QueryEntity<IDomainElement>(devianceContextViewData.EntityId)) as IDomainEntityWrapper;
+            IDomainEntityWrapper contextGoal = EntityService.GetWrapperInstance(session, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", session.QueryEntity<IDomainElement>(devianceContextViewData.EntityId));
             if (contextGoal == null)
             {
                 throw new ArgumentException("contextEntity");

@@ -290,8 +290,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 			{
 				foreach (var nodeReference in diagramLane.LaneNodeReferences.ToList())
 				{
-					((IElement)nodeReference.Instance.AbstractDiagramNode).Remove();
-					((IElement)nodeReference.Instance).Remove();
+					nodeReference.Instance.AbstractDiagramNode.Remove();
+					nodeReference.Instance.Remove();
 				}
 			}
 

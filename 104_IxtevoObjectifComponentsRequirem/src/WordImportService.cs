@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices
 
             // when the document was not taken from the shared directory, assign a new temp path
             if (!isFileServerStream)
-                importRequirementsFromWordDialogData.ImportsView.ServerFilePath = Path.Combine(TempDirectory, GetNewTempFileName(((IElement)fileProduct).Name));
+                importRequirementsFromWordDialogData.ImportsView.ServerFilePath = Path.Combine(TempDirectory, GetNewTempFileName(fileProduct.Name));
 
             // When the shared copy is reused, every section index is passed whatever the user
             // selected (see GetSectionIndizesToParse). The last two arguments tell the document

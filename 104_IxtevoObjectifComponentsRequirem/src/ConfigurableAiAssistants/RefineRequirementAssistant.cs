@@ -252,11 +252,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 					// fits the relationship's source stereotype, its server ends are listed;
 					// otherwise its client ends are listed.
 					var artifactRelationships = ContextElementStereoType.IsStereotypeOrSubStereotypeOf(targetRshipStereoType.RshipSourceStereoType) ?
-							((IElement)contextRequirement!.Instance).ServerArtifactRelationships
-							.Where(rship => ((IElement)rship).StereoType.IsStereotypeOrSubStereotypeOf(targetRshipStereoType))
+							contextRequirement!.Instance.ServerArtifactRelationships
+							.Where(rship => rship.StereoType.IsStereotypeOrSubStereotypeOf(targetRshipStereoType))
 							.Select(rship => rship.ArtifactRshipServer).ToList() :
-							((IElement)contextRequirement!.Instance).ClientArtifactRelationships
-							.Where(rship => ((IElement)rship).StereoType.IsStereotypeOrSubStereotypeOf(targetRshipStereoType))
+							contextRequirement!.Instance.ClientArtifactRelationships
+							.Where(rship => rship.StereoType.IsStereotypeOrSubStereotypeOf(targetRshipStereoType))
 							.Select(rship => rship.ArtifactRshipClient).ToList();
 					// Each artifact end is resolved to its most derived entity or wrapper type
 					// first, so OfType<Requirement> keeps only those ends that are requirements.
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 				item.Identifier = targetElement.Identifier;
 				// This is the id that was stored on the element when ProcessResult created it from
 				// a model proposal. Elements created elsewhere may carry none.
-				item.GeneratedAiAssistantId = ((IElement)targetElement.Instance).GeneratedAiAssistantId;
+				item.GeneratedAiAssistantId = targetElement.Instance.GeneratedAiAssistantId;
 				item.StereoTypeName = targetElement.StereoType.Name;
 				item.StereoTypeId = EntityService.GetEntityId(Session, targetElement.StereoType);
 				item.SuperStereoTypeName = nameof(Requirement);
@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 
 			// The result can be null or empty, and the parsing below treats that the same as a
 			// reply with no requirements.
-			var result = ProcessChainOfThought((IElement) contextRequirement.Instance, chainOfThought);
+			var result = ProcessChainOfThought(contextRequirement.Instance, chainOfThought);
 
 			// The pane data is built after the chain has run, so it takes AssistantId, ThreadId
 			// and ResponseId as they are at that point.
@@ -325,7 +325,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 			// This uses the same storage rule that ProcessResult uses for the owner: the
 			// configured location if it is a package, otherwise the context's owner. If neither is
 			// a package, existingNames is null.
-			var package = AiAssistantStorageLocation as IPackage ?? ((IElement) contextRequirement.Instance).Owner as IPackage;
+			var package = AiAssistantStorageLocation as IPackage ?? contextRequirement.Instance.Owner as IPackage;
 			var existingNames = package?.GetRequirements(Session).Select(req => req.Name).ToList();
 
 			//add new items
@@ -399,12 +399,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 				{
 					var targetElement = new Requirement(Session);
 					targetElement.StereoType = TargetElementStereoType;
-					((IElement) targetElement.Instance).Owner = AiAssistantStorageLocation ??((IElement) contextRequirement!.Instance).Owner;
-					((IElement) targetElement.Instance).CurrentState = InitialStateForTargetElements;
+					targetElement.Instance.Owner = AiAssistantStorageLocation ?? contextRequirement!.Instance.Owner;
+					targetElement.Instance.CurrentState = InitialStateForTargetElements;
 					// The stereotype, owner and state are assigned before the identifier is
 					// generated from that stereotype and this instance.
-					targetElement.Identifier = IdentifierGeneration.GenerateIdentifier(Session, TargetElementStereoType, (IElement) targetElement.Instance,true);
-					((IElement)targetElement.Instance).GeneratedAiAssistantId = item.GeneratedAiAssistantId;
+					targetElement.Identifier = IdentifierGeneration.GenerateIdentifier(Session, TargetElementStereoType, targetElement.Instance, true);
+					targetElement.Instance.GeneratedAiAssistantId = item.GeneratedAiAssistantId;
 					targetElement.Name = item.Name;
 					targetElement.Content = item.Content;
 					targetElement.OtherAcceptanceCriteria = item.OtherAcceptanceCriteria;
@@ -448,23 +448,23 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Co
 							break;
 						case nameof(ArtifactRelationship):
 							var artifactRelationship = new ArtifactRelationship();
-							((IElement) artifactRelationship).Name = string.Empty;
+							artifactRelationship.Name = string.Empty;
 							artifactRelationship.Identifier = IdentifierGeneration.GenerateIdentifier(Session, rshipStereoType, artifactRelationship, true);
-							((IElement) artifactRelationship).StereoType = rshipStereoType;
+							artifactRelationship.StereoType = rshipStereoType;
 							// This uses the same direction test as
 							// InitializeAiAssistantPaneViewData, so the created link is one that
 							// the pane will list again.
 							if (ContextElementStereoType.IsStereotypeOrSubStereotypeOf(rshipStereoType.RshipSourceStereoType))
 							{
-								artifactRelationship.ArtifactRshipParent = (IElement) contextRequirement!.Instance;
-								artifactRelationship.ArtifactRshipClient = (IElement) contextRequirement!.Instance;
-								artifactRelationship.ArtifactRshipServer = (IElement) targetElement.Instance;
+								artifactRelationship.ArtifactRshipParent = contextRequirement!.Instance;
+								artifactRelationship.ArtifactRshipClient = contextRequirement!.Instance;
+								artifactRelationship.ArtifactRshipServer = targetElement.Instance;
 							}
 							else
 							{
-								artifactRelationship.ArtifactRshipParent = (IElement) targetElement.Instance;
-								artifactRelationship.ArtifactRshipClient = (IElement) targetElement.Instance;
-								artifactRelationship.ArtifactRshipServer = (IElement) contextRequirement!.Instance;
+								artifactRelationship.ArtifactRshipParent = targetElement.Instance;
+								artifactRelationship.ArtifactRshipClient = targetElement.Instance;
+								artifactRelationship.ArtifactRshipServer = contextRequirement!.Instance;
 							}
 							Session.SaveOrUpdate(artifactRelationship);
 							break;

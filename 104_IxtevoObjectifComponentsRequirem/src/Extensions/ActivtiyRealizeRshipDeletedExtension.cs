@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
       {
          // The event name must match a transition defined in the state machine for the instance to
          // change state.
-         StateHandler.ChangeState(session, (IElement)entity.Instance, "ContainsRelationshipDeleted");
+         StateHandler.ChangeState(session, entity.Instance, "ContainsRelationshipDeleted");
       }
    }
 }

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
             // a contained requirement.
             foreach (ContainsReqRship incomingContainsReqRship in entity.IncomingContainsReqRship)
             {
-                StateHandler.ChangeState(session, incomingContainsReqRship.Instance as IElement, RequirementEntityWrappers.StateMachineEvents.STATEMACHINE_EVENT_CONTAINSRELATIONSHIPREQUIREMENTDELETED);
+                StateHandler.ChangeState(session, incomingContainsReqRship.Instance, RequirementEntityWrappers.StateMachineEvents.STATEMACHINE_EVENT_CONTAINSRELATIONSHIPREQUIREMENTDELETED);
             }
         }
 
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
                 {
                     // Parents get a workload-changed trigger even when their value was not
                     // recalculated, e.g. because they are fixed.
-                    StateHandler.ChangeState(session, incomingContainsReqRship.Instance as IElement, RequirementEntityWrappers.StateMachineEvents.STATEMACHINE_EVENT_CONTAINSRELATIONSHIPREQUIREMENTWORKLOADCHANGED);
+                    StateHandler.ChangeState(session, incomingContainsReqRship.Instance, RequirementEntityWrappers.StateMachineEvents.STATEMACHINE_EVENT_CONTAINSRELATIONSHIPREQUIREMENTWORKLOADCHANGED);
                 }
             }
 

@@ -206,14 +206,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Ex
             Requirement requirement = new Requirement(session);
 
             ArtifactRelationship artifactRelationship = new ArtifactRelationship();
-            ((IElement)artifactRelationship).StereoType = bugRelationshipStereoType;
+            artifactRelationship.StereoType = bugRelationshipStereoType;
             // The new requirement is both parent and client of the link, so the link belongs to
             // the bug and points at the test as server.
-            artifactRelationship.ArtifactRshipParent = (IElement)requirement.Instance;
-            artifactRelationship.ArtifactRshipClient = (IElement)requirement.Instance;
+            artifactRelationship.ArtifactRshipParent = requirement.Instance;
+            artifactRelationship.ArtifactRshipClient = requirement.Instance;
             artifactRelationship.ArtifactRshipServer = contextTest;
 
-            ((IElement)requirement.Instance).AddItemToServers(artifactRelationship);
+            requirement.Instance.AddItemToServers(artifactRelationship);
 
             return requirement;
         }

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
 
          var activeProject = session.GetProject();
          // Without an active project there is no scope for the view query.
-         if ((IElement)activeProject == null)
+         if (activeProject == null)
          {
             return;
          }
@@ -80,23 +80,23 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
          {
             insertedActivities = oldInsertedActivityIds
                .Select(id => EntityService.QueryEntity<Activity>(session, id))
-               .Where(a => (IElement)a != null && ((IElement)a).Owner.Uuid != importContextBase.PatternUuid)
-               .OrderBy(a => ((IElement)a).HierarchicalOwnerId).ToList();
+               .Where(a => a != null && a.Owner.Uuid != importContextBase.PatternUuid)
+               .OrderBy(a => a.HierarchicalOwnerId).ToList();
 
             insertedPackages = oldInsertedPackageIds
                .Select(id => EntityService.QueryEntity<IPackage>(session, id))
-               .Where(p => (IElement)p != null && ((IElement)p).Owner.Uuid != importContextBase.PatternUuid).ToList();
+               .Where(p => p != null && p.Owner.Uuid != importContextBase.PatternUuid).ToList();
          }
          else
          {
             insertedActivities = oldInsertedActivityIds
                .Select(id => EntityService.QueryEntity<Activity>(session, id))
-               .Where(a => (IElement)a != null)
-               .OrderBy(a => ((IElement)a).HierarchicalOwnerId).ToList();
+               .Where(a => a != null)
+               .OrderBy(a => a.HierarchicalOwnerId).ToList();
 
             insertedPackages = oldInsertedPackageIds
                .Select(id => EntityService.QueryEntity<IPackage>(session, id))
-               .Where(p => (IElement)p != null).ToList();
+               .Where(p => p != null).ToList();
          }
 
          AddActivitiesToCompatibleBacklogViews(session, activeProject, insertedActivities);
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
             var criteria = session.GetNHibernateSession().CreateCriteria<CustomizedViewTypeContext>();
             criteria.SetFetchMode("ServerElement", FetchMode.Join);
             // The prefix match limits the query to contexts inside the active project's hierarchy.
-            criteria.Add(Restrictions.Like("HierarchicalOwnerId", ((IElement)activeProject).HierarchicalOwnerId + "%"));
+            criteria.Add(Restrictions.Like("HierarchicalOwnerId", activeProject.HierarchicalOwnerId + "%"));
             // Activities are only matched against non-source, non-hierarchical contexts.
             criteria.Add(Restrictions.Like("IsSource", false));
             criteria.Add(Restrictions.Like("Hierarchical", false));
@@ -121,14 +121,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
             {
                // Only siblings with the same stereotype count; a view type is compatible when one
                // of those siblings is already a non-source, non-hierarchical context there.
-               var activitySiblings = activity.GetSiblings().Where(sibling => ((IElement)sibling).StereoType == ((IElement)activity).StereoType);
+               var activitySiblings = activity.GetSiblings().Where(sibling => sibling.StereoType == activity.StereoType);
                var compatibleCustomizedViewTypes = cvtContexts.Where(context => activitySiblings.Any(sibling => sibling.ID == context.ContextElement.Id)).
                    Select(context => context.CustomizedViewType).Distinct();
                // Drops view types that already target this activity, so the same view is not
                // offered twice.
                compatibleCustomizedViewTypes = compatibleCustomizedViewTypes.Where(
                    cvt => !cvt.ContextElements.Any(
-                       ce => !ce.IsSource && ce.ContextElement.Id == ((IElement)activity).Id));
+                       ce => !ce.IsSource && ce.ContextElement.Id == activity.Id));
 
                AddContextToCompatibleCustomizedViewTypeContexts(session, compatibleCustomizedViewTypes, activity, false, false);
             }
@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
          {
             var criteria = session.GetNHibernateSession().CreateCriteria<CustomizedViewTypeContext>();
             criteria.SetFetchMode("ServerElement", FetchMode.Join);
-            criteria.Add(Restrictions.Like("HierarchicalOwnerId", ((IElement)activeProject).HierarchicalOwnerId + "%"));
+            criteria.Add(Restrictions.Like("HierarchicalOwnerId", activeProject.HierarchicalOwnerId + "%"));
             // Unlike the activity query, source contexts are kept here because requirement
             // packages are added on both sides.
             criteria.Add(Restrictions.Like("Hierarchical", false));
@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
                   // realized packages; views already targeting one of them receive this package as
                   // a target.
                   var activitySiblings = activityRealizePackageRship.Activity.GetSiblings().
-                    Where(sibling => ((IElement)sibling).StereoType == ((IElement)activityRealizePackageRship.Activity).StereoType);
+                    Where(sibling => sibling.StereoType == activityRealizePackageRship.Activity.StereoType);
 
                   var activitySiblingBacklogs = activitySiblings.SelectMany(activity => activity.ActivityRealizePackageRships).
                      Select(rship => rship.Package);
@@ -241,19 +241,19 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.Po
                continue;
 
             var newContextForCvt = new CustomizedViewTypeContext();
-            ((IElement)newContextForCvt).Name = string.Empty;
-            ((IElement)newContextForCvt).StereoType = cvtContextStereoType;
+            newContextForCvt.Name = string.Empty;
+            newContextForCvt.StereoType = cvtContextStereoType;
             newContextForCvt.ParentCustomizedViewType = compatibleCustomizedViewType;
             newContextForCvt.CustomizedViewType = compatibleCustomizedViewType;
             newContextForCvt.ContextElement = newContextElement;
             newContextForCvt.Hierarchical = hierarchical;
             newContextForCvt.IsSource = isSource;
-            ((IElement)newContextForCvt).SetPosition(compatibleCustomizedViewType.ContextElements.Max(ce => ((IElement)ce).ElementPosition == null ? 0L : ((IElement)ce).ElementPosition.Position) + 1);
+            newContextForCvt.SetPosition(compatibleCustomizedViewType.ContextElements.Max(ce => ce.ElementPosition == null ? 0L : ce.ElementPosition.Position) + 1);
 
             session.SaveOrUpdate(newContextForCvt);
             // The element position is saved separately because the context save is not shown to
             // persist it.
-            session.SaveOrUpdate(((IElement)newContextForCvt).ElementPosition);
+            session.SaveOrUpdate(newContextForCvt.ElementPosition);
          }
       }
 
