@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             companyShortName = spaceIndex >= 0 ? version.CompanyName.Substring(0, spaceIndex) : version.CompanyName;
             // Falls back to FileDescription when ProductName is null or empty, so the registry
             // path always gets a product segment.
-            productName = !string.IsNullOrEmpty(version.ProductName) ? version.ProductName : (string)version.FileDescription;
+            productName = !string.IsNullOrEmpty(version.ProductName) ? version.ProductName : version.FileDescription;
 
             // Builds the native key path, e.g. company "Acme Ltd", product "Objectif", version 5.2
             // gives Software\Acme Ltd\Objectif\5.2\Client.

@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             // reported on the name property although the missing value is the id.
             if (BackstageContentKind == CoreViewDatas.Enumerations.BackstageContentKind.ShowDashBoard && _contentDashBoardId == null)
             {
-                message = (string)LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
+                message = LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
             }
 
             SetValidationError("ContentDashBoardName", message);
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             // attached to the displayed name.
             if (OpenContextKind == CoreViewDatas.Enumerations.OpenContextKind.ShowSelectedContext && _openContextIdAfterLogin == null)
             {
-                message = (string)LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
+                message = LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
             }
 
             SetValidationError("OpenContextIdAfterLoginName", message);

@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     return;
                 }
 
-                var context = (ViewModel)WorkspaceService.GetActiveProject() ??
+                var context = WorkspaceService.GetActiveProject() ??
                     WorkspaceService.GetActiveOrganization();
                 var dataContent = ViewModelService.ExecuteOperation(
                     "Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyTypeService",

@@ -234,7 +234,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             // set at construction.
             if (_stereoTypes == null || !_stereoTypes.Any())
             {
-                validateStereoTypesError = (string)LocalizationService.Localize("CountElementsFormulaDialog_Validate_StereoTypesEmpty");
+                validateStereoTypesError = LocalizationService.Localize("CountElementsFormulaDialog_Validate_StereoTypesEmpty");
             }
 
             SetValidationError("StereoTypes", validateStereoTypesError);

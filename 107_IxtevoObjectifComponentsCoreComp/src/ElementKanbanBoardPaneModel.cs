@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             _subElements = new ObservableCompositeList();
             // SubElements exposes the state groups through a composite list that wraps
             // _stateGroups rather than copying it, so added or removed groups show up there.
-            _subElements.AddList((IList)_stateGroups);
+            _subElements.AddList(_stateGroups);
 
         }
 

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                         .OrderBy(s => s);
                     if (_hasLoggedInUserFilter)
                     {
-                        filterParts.Add((string)LocalizationService.Localize("ElementKanbanBoard_ProjectUser_LoggedInUser"));
+                        filterParts.Add(LocalizationService.Localize("ElementKanbanBoard_ProjectUser_LoggedInUser"));
                     }
                     // Joining an empty list yields an empty string, so with no filters the result
                     // matches the else branch.
@@ -535,7 +535,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<StateGroupAssociatedProjectUserModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<StateGroupAssociatedProjectUserModel>(this, 0, null);
             }
 
             // The item is added to the private collection, and through the read-only wrapper it
@@ -588,7 +588,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<StateGroupAssociatedProjectGroupModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<StateGroupAssociatedProjectGroupModel>(this, 0, null);
             }
 
             _associatedProjectGroups.Add(this, item);

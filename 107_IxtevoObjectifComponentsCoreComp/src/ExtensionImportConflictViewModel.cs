@@ -92,25 +92,25 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
     private void ValidateMessage()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("Message", message);
     }
 
     private void ValidateContextStereoTypeName()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("ContextStereoTypeName", message);
     }
 
     private void ValidateContextStereoTypeHierarchy()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("ContextStereoTypeHierarchy", message);
     }
 
     private void ValidatePropertyName()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("PropertyName", message);
     }
 
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
   }

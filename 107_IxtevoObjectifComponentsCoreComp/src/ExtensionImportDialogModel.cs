@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// <summary>
     /// The title is looked up through LocalizationService on every read and is not stored.
     /// </summary>
-    public string Name => (string) LocalizationService.Localize("ExtensionImportDialog_Title");
+    public string Name => LocalizationService.Localize("ExtensionImportDialog_Title");
 
     public string ImportFilePath
     {
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
       if (localInitialization)
       {
         childViewModel = new ExtensionFromCloudStorageViewModel();
-        childViewModel.InitNew(EntityId, (ViewModel) this);
+        childViewModel.InitNew(EntityId, this);
       }
       else
         childViewModel = ViewModelService.InitViewModel<ExtensionFromCloudStorageViewModel>(this, 0);
@@ -205,17 +205,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
     private void ValidateImportFilePath()
     {
-      string message = (string) null;
+      string message = null;
       // An empty path is an error only while IsImportFromFileSystem is true; in cloud mode it is
       // accepted.
       if (string.IsNullOrEmpty(_importFilePath) && IsImportFromFileSystem)
-        message = (string) LocalizationService.Localize("ExtensionImportDialog_Validation_ImportFilePathIsRequired");
+        message = LocalizationService.Localize("ExtensionImportDialog_Validation_ImportFilePathIsRequired");
       SetValidationError("ImportFilePath", message);
     }
 
     private void ValidateAvailableExtensionsFromCloudStorage()
     {
-      string message = (string) null;
+      string message = null;
       SetValidationError("AvailableExtensionsFromCloudStorage", message);
     }
 
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         // PropertyChanged fires when going from null to an id, or when the old id does not match
         // the new one ignoring version. Going from an id to null depends on
         // EqualsIgnoreVersion(null). Two ids that differ only in version fire nothing.
-        if (targetPackageId == (EntityId) null && _targetPackageId != (EntityId) null || targetPackageId != (EntityId) null && !targetPackageId.EqualsIgnoreVersion(_targetPackageId))
+        if (targetPackageId == null && _targetPackageId != null || targetPackageId != null && !targetPackageId.EqualsIgnoreVersion(_targetPackageId))
           FirePropertyChanged(nameof (TargetPackageId));
       }
     }
@@ -319,55 +319,55 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
     private void ValidateTargetPackageId()
     {
-      string message = (string) null;
+      string message = null;
       SetValidationError("TargetPackageId", message);
     }
 
     private void ValidateTargetPackageName()
     {
-      string message = (string) null;
+      string message = null;
       // Both null and "" count as missing, whichever source is chosen.
       if (string.IsNullOrEmpty(_targetPackageName))
-        message = (string) LocalizationService.Localize("ExtensionImportDialog_Validation_TargetPackageNameIsRequired");
+        message = LocalizationService.Localize("ExtensionImportDialog_Validation_TargetPackageNameIsRequired");
       SetValidationError("TargetPackageName", message);
     }
 
     private void ValidateSelectedExtensionFromCloudStorage()
     {
-      string message = (string) null;
+      string message = null;
       // A missing selection is an error only in cloud mode.
       if (SelectedExtensionFromCloudStorage == null && IsImportFromCloudStorage)
-        message = (string) LocalizationService.Localize("ExtensionImportDialog_Validation_SelectedExtensionFromCloudStorageIsRequired");
+        message = LocalizationService.Localize("ExtensionImportDialog_Validation_SelectedExtensionFromCloudStorageIsRequired");
       SetValidationError("SelectedExtensionFromCloudStorage", message);
     }
 
     private void ValidateIsImportFromFileSystem()
     {
-      string message = (string) null;
+      string message = null;
       SetValidationError("IsImportFromFileSystem", message);
     }
 
     private void ValidateIsImportFromCloudStorage()
     {
-      string message = (string) null;
+      string message = null;
       SetValidationError("IsImportFromCloudStorage", message);
     }
 
     private void ValidateHasImportOperationFailed()
     {
-      string message = (string) null;
+      string message = null;
       SetValidationError("HasImportOperationFailed", message);
     }
 
     private void ValidateImportOperationStatusMessage()
     {
-      string message = (string) null;
+      string message = null;
       SetValidationError("ImportOperationStatusMessage", message);
     }
 
     private void ValidateHasImportOperationSucceeded()
     {
-      string message = (string) null;
+      string message = null;
       SetValidationError("HasImportOperationSucceeded", message);
     }
   }

@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         this.Validate();
         // Fires on a change from null to an id, or when the old id differs ignoring version. A
         // change that differs only in version stays silent.
-        if (contextStereoTypeId == (EntityId) null && this._contextStereoTypeId != (EntityId) null || contextStereoTypeId != (EntityId) null && !contextStereoTypeId.EqualsIgnoreVersion(this._contextStereoTypeId))
+        if (contextStereoTypeId == null && this._contextStereoTypeId != null || contextStereoTypeId != null && !contextStereoTypeId.EqualsIgnoreVersion(this._contextStereoTypeId))
           this.FirePropertyChanged(nameof (ContextStereoTypeId));
       }
     }
@@ -93,25 +93,25 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
     private void ValidateEntityOrWrapperType()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("EntityOrWrapperType", message);
     }
 
     private void ValidateContextStereoTypeName()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("ContextStereoTypeName", message);
     }
 
     private void ValidateContextStereoTypeId()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("ContextStereoTypeId", message);
     }
 
     private void ValidateName()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("Name", message);
     }
 
@@ -141,9 +141,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (this.ContextStereoTypeId != (EntityId) null)
+      if (this.ContextStereoTypeId != null)
         yield return this.ContextStereoTypeId;
     }
   }

@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // Reads LogText after it was assigned above, so a rejected empty value localizes the
             // previously kept text.
-            LocalizedLogText = LocalizationService.Localize(LogText) as string;
+            LocalizedLogText = LocalizationService.Localize(LogText);
 
             // When Details is null, LocalizedDetailMessages keeps whatever it held from an earlier
             // copy.

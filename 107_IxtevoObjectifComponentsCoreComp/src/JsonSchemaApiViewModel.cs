@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
 
@@ -161,13 +161,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
     private void ValidateQueryPath()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("QueryPath", message);
     }
 
     private void ValidateQueryType()
     {
-      string message = (string) null;
+      string message = null;
       this.SetValidationError("QueryType", message);
     }
   }

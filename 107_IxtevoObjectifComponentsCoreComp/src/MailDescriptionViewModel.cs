@@ -188,8 +188,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		{
 			// The cast to ObservableCollection means ViewModelCollection must derive from it; the
 			// read-only wrappers track later changes to the backing lists.
-			MailAttachmentRships = new ReadOnlyObservableCollection<MailDescriptionAttachmentViewModel>((ObservableCollection<MailDescriptionAttachmentViewModel>)_mailAttachmentRships);
-			AdditionalChildren = new ReadOnlyObservableCollection<ViewModel>((ObservableCollection<ViewModel>)_additionalChildren);
+			MailAttachmentRships = new ReadOnlyObservableCollection<MailDescriptionAttachmentViewModel>(_mailAttachmentRships);
+			AdditionalChildren = new ReadOnlyObservableCollection<ViewModel>(_additionalChildren);
 			// Both backing lists are observed from construction, before any view data is copied
 			// in.
 			ObserveChildren(_mailAttachmentRships);
@@ -403,7 +403,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			}
             else if (propertyName == "AdditionalChildren")
             {
-                _additionalChildren.Add((ViewModel)childViewModel);
+                _additionalChildren.Add(childViewModel);
             }
             else
 			{

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 		{
 			// The cast requires ViewModelCollection to derive from ObservableCollection; Mails
 			// reflects later changes to this list.
-			Mails = new ReadOnlyObservableCollection<MailViewModel>((ObservableCollection<MailViewModel>)_mails);
+			Mails = new ReadOnlyObservableCollection<MailViewModel>(_mails);
 			ObserveChildren(_mails);
 		}
 		

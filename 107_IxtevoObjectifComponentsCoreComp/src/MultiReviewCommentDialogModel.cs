@@ -403,7 +403,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             if (localInitialization)
             {
                 viewModel = new MultiReviewAttachmentViewModel();
-                viewModel.InitNew(base.EntityId, (ViewModel) this);
+                viewModel.InitNew(base.EntityId, this);
             }
             else
             {

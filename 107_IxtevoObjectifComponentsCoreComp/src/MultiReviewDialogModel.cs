@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			// passes.
 			if (string.IsNullOrWhiteSpace(_name))
 			{
-				validationMessage = (string)LocalizationService.Localize("GenericDialog_Validation_SemanticNameIsEmpty");
+				validationMessage = LocalizationService.Localize("GenericDialog_Validation_SemanticNameIsEmpty");
 			}
 
 			SetValidationError("Name", validationMessage);

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             if (localInitialization)
             {
                 viewModel = new MutliReviewPaneReviewViewModel();
-                viewModel.InitNew(base.EntityId, (ViewModel) this);
+                viewModel.InitNew(base.EntityId, this);
             }
             else
             {
@@ -418,7 +418,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             if (localInitialization)
             {
                 viewModel = new MultiReviewAttachmentViewModel();
-                viewModel.InitNew(base.EntityId, (ViewModel) this);
+                viewModel.InitNew(base.EntityId, this);
             }
             else
             {

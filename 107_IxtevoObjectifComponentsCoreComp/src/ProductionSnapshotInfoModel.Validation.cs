@@ -91,17 +91,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			productionSnapshotInfoData.ComponentsPaths = ComponentsPaths; 
 			// A missing child is written as an explicit null, so the data always mirrors the
 			// model's current set of children.
-			productionSnapshotInfoData.WixClientInstallerFile = (WixClientInstallerFile != null) ? WixClientInstallerFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
-			productionSnapshotInfoData.WixServerInstallerFile = (WixServerInstallerFile != null) ? WixServerInstallerFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
-			productionSnapshotInfoData.WixServerOutputFile = (WixServerOutputFile != null) ? WixServerOutputFile.GetViewData<BinaryFileInfoData>() : (BinaryFileInfoData)null; 
-			productionSnapshotInfoData.WixClientOutputFile = (WixClientOutputFile != null) ? WixClientOutputFile.GetViewData<BinaryFileInfoData>() : (BinaryFileInfoData)null; 
-			productionSnapshotInfoData.WixServerPatchFile = (WixServerPatchFile != null) ? WixServerPatchFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
-			productionSnapshotInfoData.WixClientPatchFile = (WixClientPatchFile != null) ? WixClientPatchFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
-			productionSnapshotInfoData.ProductImage = (ProductImage != null) ? ProductImage.GetViewData<BinaryFileInfoData>() : (BinaryFileInfoData)null; 
-			productionSnapshotInfoData.WixWebClientOutputFile = (WixWebClientOutputFile != null) ? WixWebClientOutputFile.GetViewData<BinaryFileInfoData>() : (BinaryFileInfoData)null; 
-			productionSnapshotInfoData.WixWebClientInstallerFile = (WixWebClientInstallerFile != null) ? WixWebClientInstallerFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
-			productionSnapshotInfoData.WixWebClientPatchFile = (WixWebClientPatchFile != null) ? WixWebClientPatchFile.GetViewData<TextFileInfoData>() : (TextFileInfoData)null; 
-			productionSnapshotInfoData.ProductionSnapshotBinaryInfo = (ProductionSnapshotBinaryInfo != null) ? ProductionSnapshotBinaryInfo.GetViewData<ProductionSnapshotBinaryInfoData>() : (ProductionSnapshotBinaryInfoData)null; 
+			productionSnapshotInfoData.WixClientInstallerFile = (WixClientInstallerFile != null) ? WixClientInstallerFile.GetViewData<TextFileInfoData>() : null; 
+			productionSnapshotInfoData.WixServerInstallerFile = (WixServerInstallerFile != null) ? WixServerInstallerFile.GetViewData<TextFileInfoData>() : null; 
+			productionSnapshotInfoData.WixServerOutputFile = (WixServerOutputFile != null) ? WixServerOutputFile.GetViewData<BinaryFileInfoData>() : null; 
+			productionSnapshotInfoData.WixClientOutputFile = (WixClientOutputFile != null) ? WixClientOutputFile.GetViewData<BinaryFileInfoData>() : null; 
+			productionSnapshotInfoData.WixServerPatchFile = (WixServerPatchFile != null) ? WixServerPatchFile.GetViewData<TextFileInfoData>() : null; 
+			productionSnapshotInfoData.WixClientPatchFile = (WixClientPatchFile != null) ? WixClientPatchFile.GetViewData<TextFileInfoData>() : null; 
+			productionSnapshotInfoData.ProductImage = (ProductImage != null) ? ProductImage.GetViewData<BinaryFileInfoData>() : null; 
+			productionSnapshotInfoData.WixWebClientOutputFile = (WixWebClientOutputFile != null) ? WixWebClientOutputFile.GetViewData<BinaryFileInfoData>() : null; 
+			productionSnapshotInfoData.WixWebClientInstallerFile = (WixWebClientInstallerFile != null) ? WixWebClientInstallerFile.GetViewData<TextFileInfoData>() : null; 
+			productionSnapshotInfoData.WixWebClientPatchFile = (WixWebClientPatchFile != null) ? WixWebClientPatchFile.GetViewData<TextFileInfoData>() : null; 
+			productionSnapshotInfoData.ProductionSnapshotBinaryInfo = (ProductionSnapshotBinaryInfo != null) ? ProductionSnapshotBinaryInfo.GetViewData<ProductionSnapshotBinaryInfoData>() : null; 
 		} 
 
         /// <summary> Called from base constructor to find out what should be observed. </summary>

@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             {
                 // If the localized resource is missing or is not a string, the built-in English
                 // message is used instead.
-                errorMessage = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Exception_ServerAddress") as string ??
+                errorMessage = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Exception_ServerAddress") ??
                     "<ServerAddress> must not be null.";
             }
 
@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             // but only when a client kind other than None is set.
             if (string.IsNullOrWhiteSpace (this._userName) && this._clientKind != EmailReceiveClientKind.None)
             {
-                errorMessage = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Exception_UserName") as string ??
+                errorMessage = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Exception_UserName") ??
                     "<UserName> must not be null.";
             }
             this.SetValidationError(nameof(UserName), errorMessage);

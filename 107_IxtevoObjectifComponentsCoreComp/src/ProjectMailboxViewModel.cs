@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			Mailbox = ((projectMailboxViewData.Mailbox != null) ? ViewModelFactory.GetOrCreate<MailboxViewModel>(this, projectMailboxViewData.Mailbox) : null);
             // Name is always set from the localized header, falling back to "Mailbox" when the
             // lookup does not return a string.
-            this.Name = string.Format(LocalizationService.Localize("Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ProjectMailboxViewModelHeaderStringFormat") as string ?? "Mailbox", projectMailboxViewData.Name);
+            this.Name = string.Format(LocalizationService.Localize("Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ProjectMailboxViewModelHeaderStringFormat") ?? "Mailbox", projectMailboxViewData.Name);
         }
 		
 		/// <summary>Copies data from this instance to a view data object.</summary>

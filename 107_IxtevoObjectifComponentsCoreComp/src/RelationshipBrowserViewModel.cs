@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
         {
             get
             {
-                string format = (string)LocalizationService.Localize(
+                string format = LocalizationService.Localize(
                     $"RelationshipBrowserHeader_{TargetStereoTypeName}");
                 return string.Format(format, SourceName);
             }
@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
             // The copy and expansion touch bound collections, so they run through the view service
             // dispatcher.
-            ViewModelService.ViewService.Dispatch((Action)(() =>
+            ViewModelService.ViewService.Dispatch(() =>
             {
                 InternalCopyFromViewData(refreshedViewData);
                 // Expansion runs after the copy so it sees the freshly loaded children.
@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 // must come after InternalCopyFromViewData.
                 DataContextId = ContextEntityId;
                 SourceName = ContextEntityName;
-            }));
+            });
 
         }
         #endregion RefreshView

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     return _invalidSelectionErrorMessage;
                 }
 
-                var message = (string)LocalizationService.Localize("SelectDashBoardChartsOrKPIsDialog_InvalidSelection");
+                var message = LocalizationService.Localize("SelectDashBoardChartsOrKPIsDialog_InvalidSelection");
                 // A localized result that starts with "@" is replaced by the fixed English text,
                 // so the user never sees that raw value.
                 if (message.StartsWith("@"))

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
          {
             // The casts to object compare references, so any overloaded equality on the item type
             // is bypassed.
-            if ((object)_selectedDropOperation != (object)value)
+            if (_selectedDropOperation != value)
             {
                _selectedDropOperation = value;
                FirePropertyChanged("SelectedDropOperation");

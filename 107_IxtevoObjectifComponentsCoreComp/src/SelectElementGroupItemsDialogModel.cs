@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 				{
 					// A result starting with "@" is treated as an unresolved key and replaced by
 					// the English fallback.
-					var defaultErrorMsg = (string)LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection");
+					var defaultErrorMsg = LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection");
 					if (defaultErrorMsg.StartsWith("@"))
 					{
 						defaultErrorMsg = "Please select valid elements";

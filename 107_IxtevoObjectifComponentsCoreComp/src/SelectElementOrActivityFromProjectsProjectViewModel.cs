@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			}
 			else if (propertyName == "Packages")
 			{
-				_packages.Add((ViewModel)childViewModel);
+				_packages.Add(childViewModel);
 			}
 			else
 			{

@@ -287,7 +287,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 }
                 else
                 {
-                    var localizedString = LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection") as string;
+                    var localizedString = LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection");
                     // A result starting with "@" is taken as a sign that no localized text exists,
                     // and the built-in English text is used instead.
                     if (localizedString.StartsWith("@"))

@@ -400,7 +400,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 
                 // A localized value starting with "@" is treated as a missing key, and the
                 // hard-coded English text is used instead.
-                var invalidAccessRightsMessage = (string)LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection");
+                var invalidAccessRightsMessage = LocalizationService.Localize("SelectElementsDialogModel_InvalidSelection");
                 if (invalidAccessRightsMessage.StartsWith("@"))
                 {
                     invalidAccessRightsMessage = "Please select valid elements";

@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                 {
                     returnValue = true;
 
-                    if (ValidateViewModelType && !_validViewModelTypes.Contains(((object)SelectedElement).GetType()))
+                    if (ValidateViewModelType && !_validViewModelTypes.Contains(SelectedElement.GetType()))
                     {
                         return false;
                     }

@@ -429,7 +429,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
                     // Reached only when the box goes to indeterminate while it was false or null.
                     // From false this yields true, so clicking an empty box selects everyone; from
                     // null it stays null and nothing is toggled.
-                    value = _allElementsAreChecked == null ? null : _allElementsAreChecked == false ? (Boolean?)true : null;
+                    value = _allElementsAreChecked == null ? null : _allElementsAreChecked == false ? true : null;
                 }
 
                 _allElementsAreChecked = value;

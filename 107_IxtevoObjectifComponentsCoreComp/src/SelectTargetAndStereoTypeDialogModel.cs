@@ -148,11 +148,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 				{
 					// The literal text is the fallback used when the localization key gives no
 					// string.
-					error = LocalizationService.Localize("SelectTargetDialog_Exception_SelectedTargetId") as string ?? "<SelectedTargetId> must not be null.";
+					error = LocalizationService.Localize("SelectTargetDialog_Exception_SelectedTargetId") ?? "<SelectedTargetId> must not be null.";
 				}
 				else if (!SelectionHasValidAccessRights)
 				{
-					error = LocalizationService.Localize("InsufficientAccessRightsException") as string ?? "<SelectedTargetId> has insufficient access rights.";
+					error = LocalizationService.Localize("InsufficientAccessRightsException") ?? "<SelectedTargetId> has insufficient access rights.";
 				}
 			}
 			SetValidationError("SelectedTargetId", error);
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
 			{
 				if (_selectedStereoTypeId == null)
 				{
-					error = LocalizationService.Localize("SelectTargetAndStereoTypeDialogModel_Exception_SelectedStereoTypeId") as string ?? "<SelectedStereoTypeId> must not be null.";
+					error = LocalizationService.Localize("SelectTargetAndStereoTypeDialogModel_Exception_SelectedStereoTypeId") ?? "<SelectedStereoTypeId> must not be null.";
 				}
 			}
       	SetValidationError("SelectedStereoTypeId", error);

@@ -162,12 +162,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             if (_selectedTargetId == null)
             {
                 var selectElement = LocalizationService.Localize("SelectTargetDialog_Exception_SelectedTargetId");
-                validationError = selectElement as string ?? "<SelectedTargetId> must not be null.";
+                validationError = selectElement ?? "<SelectedTargetId> must not be null.";
             }
             else if (!SelectionHasValidAccessRights)
             {
                 var elementInaccessible = LocalizationService.Localize("InsufficientAccessRightsException");
-                validationError = elementInaccessible as string ?? "<SelectedTargetId> has insufficient access rights.";
+                validationError = elementInaccessible ?? "<SelectedTargetId> has insufficient access rights.";
             }
             SetValidationError("SelectedTargetId", validationError);
         }

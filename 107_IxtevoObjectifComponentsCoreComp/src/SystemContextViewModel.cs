@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels
             {
                 // Returns empty rather than the raw result when localization yields a string
                 // starting with "@".
-                var localization = (String)LocalizationService.Localize(GetType().FullName);
+                var localization = LocalizationService.Localize(GetType().FullName);
                 if (!localization.StartsWith("@"))
                 {
                     return localization;

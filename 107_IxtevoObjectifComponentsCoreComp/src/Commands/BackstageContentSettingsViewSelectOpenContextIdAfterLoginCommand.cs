@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 	/// Selects a OpenContextId when starting objectif
 	/// </summary>
 	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandPositionAttribute(800)]
-	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute((Ixtevo.RiaFramework.RiaAccessScopes.AccessKind)0)]
+	[Ixtevo.RiaFramework.RiaViewModel.Commands.CommandRequiredAccessRightAttribute(0)]
 	public class BackstageContentSettingsViewSelectOpenContextIdAfterLoginCommand : Ixtevo.RiaFramework.RiaViewModel.Commands.SelectFromDialogAndProcessCmd<BackstageContentSettingsViewModel, SelectOrganizationOrProjectDialogModel>
 	{
 		/// <inheritdoc/>

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            var localized = (string)LocalizationService.Localize("MailCommandsDeleteCommand_ConfirmCaption");
+            var localized = LocalizationService.Localize("MailCommandsDeleteCommand_ConfirmCaption");
             // A result starting with "@" is treated as an unresolved key and replaced by the
             // English text.
             if (localized.StartsWith("@"))
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var localized = (string)LocalizationService.Localize("MailCommandsDeleteCommand_ConfirmQuestion");
+            var localized = LocalizationService.Localize("MailCommandsDeleteCommand_ConfirmQuestion");
             if (localized.StartsWith("@"))
             {
                 localized = "Are you sure you want to delete the e-mail?";

@@ -34,8 +34,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 {
                     // These keys are the ones the test-case open command uses, so the text is
                     // shared with that dialog.
-                    var message = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-                    var caption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+                    var message = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+                    var caption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
 
                     ViewModelService.ViewService.ShowMessageBox(message, caption, contextViewModel);
                     return;

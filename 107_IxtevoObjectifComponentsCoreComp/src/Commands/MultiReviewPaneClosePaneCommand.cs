@@ -45,8 +45,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 }
 
 
-                var promptCaption = LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose") as string;
-                var promptQuestion = LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose") as string;
+                var promptCaption = LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose");
+                var promptQuestion = LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose");
                 var confirmationResult = ViewModelService.ViewService.ConfirmOrCancel(promptQuestion, promptCaption);
 
                 // Cancel keeps the pane open; any other result besides OK closes it without

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                     ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, inputViewModel,
                         additionalInput, GetExecuteAsync(contextViewModel));
 
-                    var info = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Label_ValidationSuccessfullWithExchangeEnding") as String ??
+                    var info = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Label_ValidationSuccessfullWithExchangeEnding") ??
                                "The configuration is valid. The address was modified to work with Exchange Web Services.";
 
                     NotifyTestSuccess(contextViewModel, info);
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             contextViewModel.IsCurrentlyTestingConfiguration = false;
             // An explicit message wins; otherwise the localized text, falling back to English when
             // localization yields no string.
-            contextViewModel.ConnectionStatus = !String.IsNullOrEmpty(message) ? message : LocalizationService.Localize("ProjectMailboxConfigurationDialog_Label_ValidationSuccessfull") as String ??
+            contextViewModel.ConnectionStatus = !String.IsNullOrEmpty(message) ? message : LocalizationService.Localize("ProjectMailboxConfigurationDialog_Label_ValidationSuccessfull") ??
                 "The configuration is valid.";
         }
 
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             // or comes back starting with "@", the raw message is shown instead.
             if (exception.Message.StartsWith("_MESSAGE_|"))
             {
-                var customError = LocalizationService.Localize(exception.Message) as String;
+                var customError = LocalizationService.Localize(exception.Message);
                 
                 if (String.IsNullOrEmpty(customError) || customError.StartsWith("@"))
                 {
@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             {
                 // Any other exception shows only a generic text; its details go to the error log
                 // alone.
-                error = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Label_ValidationFailed") as String ??
+                error = LocalizationService.Localize("ProjectMailboxConfigurationDialog_Label_ValidationFailed") ??
                                "The configuration is not valid.";
                 ErrorProvider.Instance.LogError("An error occurred while trying to test mailbox configuration.", exception);
             }

@@ -32,8 +32,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 // dialog.
                 if (ViewModelService.ViewService.IsWindowOpen(dialogModel))
                 {
-                    var message = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-                    var caption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+                    var message = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+                    var caption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
 
                     ViewModelService.ViewService.ShowMessageBox(message, caption, contextViewModel);
                     return;

@@ -29,7 +29,7 @@ public class ReviewCommandsDeleteCommand : GenericDeleteViewCmd
     /// <inheritdoc />
     protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
     {
-        var result = (string)LocalizationService.Localize("ReviewCommandsDeleteCommand_ConfirmCaption");
+        var result = LocalizationService.Localize("ReviewCommandsDeleteCommand_ConfirmCaption");
         // A result starting with "@" is treated as a missing localization, and the English text
         // below is used instead.
         if (result.StartsWith("@"))
@@ -43,7 +43,7 @@ public class ReviewCommandsDeleteCommand : GenericDeleteViewCmd
     /// <inheritdoc />
     protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
     {
-        var result = (string)LocalizationService.Localize("ReviewCommandsDeleteCommand_ConfirmQuestion");
+        var result = LocalizationService.Localize("ReviewCommandsDeleteCommand_ConfirmQuestion");
         // Same fallback rule as for the caption.
         if (result.StartsWith("@"))
         {

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
                     ViewModelService.RefreshViewModel(contextViewModel, useCache: false);
 
-                    OutputProvider.Instance.AddMessage(MessageType.Info, (string)LocalizationService.Localize("ReviewCommentDialogSaveCommand_Info"), contextViewModel.ReviewName);
+                    OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize("ReviewCommentDialogSaveCommand_Info"), contextViewModel.ReviewName);
                 }
                 // update reviewer in record
                 else
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                 // A null result means the service returned no dialog for this user, reported as
                 // not authorized.
                 if (dialogModel != null) ShowViewToProceed(dialogModel);
-                else ErrorProvider.Instance.AddError(new System.Exception((string)LocalizationService.Localize("ReviewCommandsEditReviewCommentCommand_NotAuthorized")));
+                else ErrorProvider.Instance.AddError(new System.Exception(LocalizationService.Localize("ReviewCommandsEditReviewCommentCommand_NotAuthorized")));
             }
             catch (System.Exception exception)
             {

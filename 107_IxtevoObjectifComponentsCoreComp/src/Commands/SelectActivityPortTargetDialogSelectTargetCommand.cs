@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
 			// The selection is applied only when the dialog was confirmed and an element was
 			// picked. Cancelling leaves the current target unchanged.
-			var showDialogResult = Ixtevo.RiaFramework.RiaViewModel.ViewModelService.ViewService.ShowDialog(selectElementDialogModel, (object) contextView);
+			var showDialogResult = Ixtevo.RiaFramework.RiaViewModel.ViewModelService.ViewService.ShowDialog(selectElementDialogModel, contextView);
 			if (showDialogResult && selectElementDialogModel.SelectedElement != null)
 				this.ProcessSelection(contextViewModel, selectElementDialogModel);
 		}

@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
             var activeProject = WorkspaceService.GetActiveProject();
             // Without an active project the dialog model itself becomes the owner passed to the
             // browser operation.
-            var ownerViewModel = activeProject ?? (ViewModel)contextViewModel;
+            var ownerViewModel = activeProject ?? contextViewModel;
 
             // Organization selection takes precedence over multi-project selection; the
             // single-project browser is the fallback when neither flag is set.
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
                     ? QueryMultiProjectBrowserOperationId
                     : QueryBrowserOperationId;
 
-            var selectElementDialogModel = (ViewModel)ViewModelService
+            var selectElementDialogModel = ViewModelService
               .ExecuteOperation(BrowserServiceId, operationId, ownerViewModel, queryBrowserInfoModel, contextViewModel.SelectTargetFilters, Enumerable.Empty<ViewModel>());
 
             // The organization dialog model gets none of these settings, so access kind and

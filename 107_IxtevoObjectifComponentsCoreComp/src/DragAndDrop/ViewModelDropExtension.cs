@@ -45,21 +45,21 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
             {
                 // More than one item selects the plural text; zero or one item uses the singular
                 // text.
-                return remainingDragViewModels.Count > 1 ? (string)LocalizationService.Localize("DragDropStateMachine_CopyMultiple_ConfirmCaption")
-                    : (string)LocalizationService.Localize("DragDropStateMachine_Copy_ConfirmCaption");
+                return remainingDragViewModels.Count > 1 ? LocalizationService.Localize("DragDropStateMachine_CopyMultiple_ConfirmCaption")
+                    : LocalizationService.Localize("DragDropStateMachine_Copy_ConfirmCaption");
             }
 
             if (dropType == DragDropType.Move)
             {
-                return remainingDragViewModels.Count > 1 ? (string)LocalizationService.Localize("DragDropStateMachine_MoveMultiple_ConfirmCaption")
-                    : (string)LocalizationService.Localize("DragDropStateMachine_Move_ConfirmCaption");
+                return remainingDragViewModels.Count > 1 ? LocalizationService.Localize("DragDropStateMachine_MoveMultiple_ConfirmCaption")
+                    : LocalizationService.Localize("DragDropStateMachine_Move_ConfirmCaption");
             }
 
             // Any drop type other than copy, move or link yields an empty caption.
             return dropType == DragDropType.Link
                 ? remainingDragViewModels.Count > 1
-                    ? (string)LocalizationService.Localize("DragDropStateMachine_LinkMultiple_ConfirmCaption")
-                    : (string)LocalizationService.Localize("DragDropStateMachine_Link_ConfirmCaption")
+                    ? LocalizationService.Localize("DragDropStateMachine_LinkMultiple_ConfirmCaption")
+                    : LocalizationService.Localize("DragDropStateMachine_Link_ConfirmCaption")
                 : string.Empty;
         }
 
@@ -69,20 +69,20 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
         {
             if (dropType == DragDropType.Copy)
             {
-                return remainingDragViewModels.Count > 1 ? (string)LocalizationService.Localize("DragDropStateMachine_CopyMultiple_ConfirmQuestion")
-                    : (string)LocalizationService.Localize("DragDropStateMachine_Copy_ConfirmQuestion");
+                return remainingDragViewModels.Count > 1 ? LocalizationService.Localize("DragDropStateMachine_CopyMultiple_ConfirmQuestion")
+                    : LocalizationService.Localize("DragDropStateMachine_Copy_ConfirmQuestion");
             }
 
             if (dropType == DragDropType.Move)
             {
-                return remainingDragViewModels.Count > 1 ? (string)LocalizationService.Localize("DragDropStateMachine_MoveMultiple_ConfirmQuestion")
-                    : (string)LocalizationService.Localize("DragDropStateMachine_Move_ConfirmQuestion");
+                return remainingDragViewModels.Count > 1 ? LocalizationService.Localize("DragDropStateMachine_MoveMultiple_ConfirmQuestion")
+                    : LocalizationService.Localize("DragDropStateMachine_Move_ConfirmQuestion");
             }
 
             return dropType == DragDropType.Link
                 ? remainingDragViewModels.Count > 1
-                    ? (string)LocalizationService.Localize("DragDropStateMachine_LinkMultiple_ConfirmQuestion")
-                    : (string)LocalizationService.Localize("DragDropStateMachine_Link_ConfirmQuestion")
+                    ? LocalizationService.Localize("DragDropStateMachine_LinkMultiple_ConfirmQuestion")
+                    : LocalizationService.Localize("DragDropStateMachine_Link_ConfirmQuestion")
                 : string.Empty;
         }
 
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop
             }
 
             // The message goes to the shared OutputProvider instance, not to this extension.
-            OutputProvider.Instance.AddMessage((string)LocalizationService.Localize(locaTag));
+            OutputProvider.Instance.AddMessage(LocalizationService.Localize(locaTag));
         }
 
         #endregion

@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
         {
             if (remainingDragViewModels.Any())
             {
-                return (string)LocalizationService.Localize("ElementKanbanBoard_Elements_To_StateGroup_ConfirmCaption");
+                return LocalizationService.Localize("ElementKanbanBoard_Elements_To_StateGroup_ConfirmCaption");
             }
 
             return base.GetConfirmCaption(targetViewModel, remainingDragViewModels, dropType);
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 
                 if(dragViewModels.Count() > 1)
                 {
-                    return string.Format((string)LocalizationService.Localize("ElementKanbanBoard_Elements_To_StateGroup_ConfirmQuestion"), targetStateInMachine.Name);
+                    return string.Format(LocalizationService.Localize("ElementKanbanBoard_Elements_To_StateGroup_ConfirmQuestion"), targetStateInMachine.Name);
                 }
                 else
                 {
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
                     // multi-element drops get the plain question.
                     if (!targetStateGroup.HasDefinedWiPLimit)
                     {
-                        return string.Format((string)LocalizationService.Localize("ElementKanbanBoard_Element_To_StateGroup_ConfirmQuestion"), targetStateInMachine.Name);
+                        return string.Format(LocalizationService.Localize("ElementKanbanBoard_Element_To_StateGroup_ConfirmQuestion"), targetStateInMachine.Name);
                     }
                     else
                     {
@@ -157,8 +157,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
                         // text.
                         var wipLimitNotExceeded = ((targetStateGroup.ParentViewModel as ElementKanbanBoardPaneModel).Elements.Where(el => targetStateGroup.StateNames.Contains(el.CurrentStateName)).OrderBy(el => el.Name).Count() + 1) <= targetStateGroup.WorkInProgressLimit;
                         return wipLimitNotExceeded
-                            ? string.Format((string)LocalizationService.Localize("ElementKanbanBoard_Element_To_StateGroup_ConfirmQuestion"), targetStateInMachine.Name)
-                            : string.Format((string)LocalizationService.Localize("ElementKanbanBoard_Element_To_StateGroup_WiPLimitOversteped_ConfirmQuestion"), targetStateInMachine.Name);
+                            ? string.Format(LocalizationService.Localize("ElementKanbanBoard_Element_To_StateGroup_ConfirmQuestion"), targetStateInMachine.Name)
+                            : string.Format(LocalizationService.Localize("ElementKanbanBoard_Element_To_StateGroup_WiPLimitOversteped_ConfirmQuestion"), targetStateInMachine.Name);
                     }
                 }
             }

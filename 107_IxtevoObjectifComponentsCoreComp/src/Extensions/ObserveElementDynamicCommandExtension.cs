@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 
         public bool CreateSubMenu => true;
 
-        public string SubMenuName => (string)LocalizationService.Localize("DynamicViewModelCommand_SubMenu_ObserveElement");
+        public string SubMenuName => LocalizationService.Localize("DynamicViewModelCommand_SubMenu_ObserveElement");
 
         public int CommandPosition => 2;
 

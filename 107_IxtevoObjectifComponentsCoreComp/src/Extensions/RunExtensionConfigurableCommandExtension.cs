@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions
 
         public virtual bool ShowInExtendedContextMenuOnly => false;
 
-        public string SubMenuName => (string)LocalizationService.Localize("DynamicMenuHeader_RunExtension");
+        public string SubMenuName => LocalizationService.Localize("DynamicMenuHeader_RunExtension");
 
         public bool SupportSharedContextMenuGroup => false;
 

@@ -183,17 +183,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Helper
         {
             var input = (int)c;
 
-            if (input < ((int)'Z' + 1) && input > ((int)'A' - 1))
+            if (input < ('Z' + 1) && input > ('A' - 1))
             {
-                return input - (int)'A';
+                return input - 'A';
             }
-            else if (input < ((int)'7' + 1) && input > ((int)'2' - 1))
+            else if (input < ('7' + 1) && input > ('2' - 1))
             {
-                return input - (int)'2' + 26;
+                return input - '2' + 26;
             }
-            else if (input < ((int)'z' + 1) && input > ((int)'a' - 1))
+            else if (input < ('z' + 1) && input > ('a' - 1))
             {
-                return input - (int)'a';
+                return input - 'a';
             }
 
             throw new ArgumentException("Character is not a Base32 character.", "c");

@@ -53,8 +53,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             // The call passes ApplicationService.Application rather than the wrapped instance, so
             // both must refer to the same application. If the result is not an
             // ActiveUserViewModel, the "as" cast yields null and ActiveUser is set to null.
-            Application.ActiveUser = (IActiveUser)(ViewModelService.ExecuteOperation(LogonServiceId, "GetActiveUser", ApplicationService.Application.ToViewModel(),
-                parameters, argument, false) as ActiveUserViewModel);
+            Application.ActiveUser = ViewModelService.ExecuteOperation(LogonServiceId, "GetActiveUser", ApplicationService.Application.ToViewModel(),
+                parameters, argument, false) as ActiveUserViewModel;
 
             return Application.ActiveUser;
         }
@@ -63,8 +63,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
         {
             // A result of any other type becomes null through the "as" cast and overwrites the
             // stored profile.
-            Application.ProductProfile = (IProfile)(ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.CoreComponent.CoreServices.ProfileService", "GetProductProfile", ApplicationService.Application.ToViewModel(),
-                Enumerable.Empty<ViewModel>(), Enumerable.Empty<ViewModel>(), false) as ProfileViewModel);
+            Application.ProductProfile = ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.CoreComponent.CoreServices.ProfileService", "GetProductProfile", ApplicationService.Application.ToViewModel(),
+                Enumerable.Empty<ViewModel>(), Enumerable.Empty<ViewModel>(), false) as ProfileViewModel;
             return Application.ProductProfile;
         }
 
@@ -75,8 +75,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             // exception.
             try
             {
-                Application.ApplicationSettings = (IApplicationSettings)(ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.CoreComponent.CoreServices.CoreService", "GetApplicationSettings", ApplicationService.Application.ToViewModel(),
-                Enumerable.Empty<ViewModel>(), Enumerable.Empty<ViewModel>(), false) as ApplicationSettingsViewModel);
+                Application.ApplicationSettings = ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.CoreComponent.CoreServices.CoreService", "GetApplicationSettings", ApplicationService.Application.ToViewModel(),
+                Enumerable.Empty<ViewModel>(), Enumerable.Empty<ViewModel>(), false) as ApplicationSettingsViewModel;
             }
             catch (System.Exception ex)
             {
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 return null;
             }
 
-            Application.ActiveDatabaseUser = (IActiveDatabaseUser)ViewModelService.QueryViewModel<ActiveDatabaseUserViewModel>(id);
+            Application.ActiveDatabaseUser = ViewModelService.QueryViewModel<ActiveDatabaseUserViewModel>(id);
             return Application.ActiveDatabaseUser;
         }
 

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 }
                 // If the result is null, we dont know what happend. Simply log and output
                 RiaFramwork.ErrorProvider.Instance.LogError(string.Format("The icon '{0}' cannot be loaded. Exception: '{1}'", fileName, ex.Message), ex);
-                RiaFramwork.OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Warning, (string)LocalizationService.Localize("_MESSAGE_|ImageService_LoadIconException"));
+                RiaFramwork.OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Warning, LocalizationService.Localize("_MESSAGE_|ImageService_LoadIconException"));
             }
             finally
             {
