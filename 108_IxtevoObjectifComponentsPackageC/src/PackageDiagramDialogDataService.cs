@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             {
                 IElement ownerEntity = (IElement)parentEntity;
                 entity = new PackageDiagram(session);
-                entity.Instance.Parent = (IElement)ownerEntity;
+                entity.Instance.Parent = ownerEntity;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             {
                 IElement ownedElement = (IElement)parentEntity;
                 entity = new PackageDiagramReference(session);
-                ((IDependsRelationship)(entity.Instance)).Parent = ownedElement;
+                entity.Instance.Parent = ownedElement;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -60,9 +60,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
                 // Owner is the package when there is one, otherwise the pattern; with neither,
                 // OwnerEntityId is left unset.
                 if((sourceEntity.Package) != null)
-                    ((PackageViewDatas.PackageDiagramViewData)resultViewData).OwnerEntityId = RiaServices.EntityService.GetEntityId(session, sourceEntity.Package);
+                    resultViewData.OwnerEntityId = RiaServices.EntityService.GetEntityId(session, sourceEntity.Package);
                 else if((sourceEntity.ParentAsPattern) != null)
-                    ((PackageViewDatas.PackageDiagramViewData)resultViewData).OwnerEntityId = RiaServices.EntityService.GetEntityId(session, sourceEntity.ParentAsPattern);
+                    resultViewData.OwnerEntityId = RiaServices.EntityService.GetEntityId(session, sourceEntity.ParentAsPattern);
             }
             else
             {

@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             {
                 IElement ownerEntity = (IElement)parentEntity;
                 entity = new PackageImportLink(session);
-                entity.Instance.Parent = (IElement)ownerEntity;
+                entity.Instance.Parent = ownerEntity;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             IEnumerable<PackageDiagram> sourcePackageDiagrams = new List<PackageDiagram>();
             if (sourceEntity != null)
             {
-                sourcePackageDiagrams = (IEnumerable<PackageDiagram>)GetItems<PackageDiagram>(session, (IEnumerable<PackageDiagram>)sourceEntity.GetPackageDiagrams(session), "PackageDiagrams", filter);
+                sourcePackageDiagrams = GetItems<PackageDiagram>(session, sourceEntity.GetPackageDiagrams(session), "PackageDiagrams", filter);
             }
 
             // Each collection starts empty so that when there is no source entity nothing null is
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageViewDataServices
             IEnumerable<PackageDiagramRevision> sourcePackageDiagrams = new List<PackageDiagramRevision>();
             if (sourceEntity != null)
             {
-                sourcePackageDiagrams = (IEnumerable<PackageDiagramRevision>)GetItems<PackageDiagramRevision>(session, (IEnumerable<PackageDiagramRevision>)sourceEntity.GetPackageDiagrams(session), "PackageDiagrams", filter);
+                sourcePackageDiagrams = GetItems<PackageDiagramRevision>(session, sourceEntity.GetPackageDiagrams(session), "PackageDiagrams", filter);
             }
 
             IEnumerable<KeyValuePair<object, Type>> additionalElements = new List<KeyValuePair<object, Type>>();
