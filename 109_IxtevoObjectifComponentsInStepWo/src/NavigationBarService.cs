@@ -257,7 +257,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
             }
 
             // Update ProjectSettings
-            var projectSettings = databaseUser.GetProjectSettings(session, ((IElement)project).Uuid);
+            var projectSettings = databaseUser.GetProjectSettings(session, project.Uuid);
             projectSettings.ShowNavigationBarWhenOpeningProject = navigationBarDialog.ShowNavigationBarWhenOpeningProject;
             projectSettings.DontLoadLayoutSettingsWhenOpeningProject = navigationBarDialog.DontLoadLayoutSettingsWhenOpeningProject;
             session.SaveOrUpdate(databaseUser);
@@ -449,7 +449,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceSer
                 }
             }
 
-            var projectSettings = databaseUser.GetProjectSettings(session, ((IElement)proj).Uuid);
+            var projectSettings = databaseUser.GetProjectSettings(session, proj.Uuid);
             
             viewData.ShowNavigationBarWhenOpeningProject = projectSettings.ShowNavigationBarWhenOpeningProject;
             viewData.DontLoadLayoutSettingsWhenOpeningProject = projectSettings.DontLoadLayoutSettingsWhenOpeningProject;
