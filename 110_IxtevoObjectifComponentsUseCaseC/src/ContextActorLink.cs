@@ -415,7 +415,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 				{
 					return null;
 				}
-				global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement targetCasted = target as global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement;
+				global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement targetCasted = target;
 				if ((targetCasted == null))
 				{
 					targetCasted = global::Ixtevo.RiaFramework.RiaServices.EntityService.QueryEntity<global::Ixtevo.Objectif.Components.EntityComponent.Entities.IDiagramElement>(this.RiaSession, target.Id);

@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
             this.RiaSession = session;
             // The stored instance is the unproxied entity, not the proxy that was passed in.
             // Equality checks in the relationship setters compare against this object.
-            this.Instance = (IDomainDependency)EntityService.UnproxyEntity<IDomainDependency>(session, instance);
+            this.Instance = EntityService.UnproxyEntity<IDomainDependency>(session, instance);
         }
 
         public NeedsRship(RiaSession session)
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 // the same persona again leaves the stored link untouched.
                 if (this.Instance.ClientElement == null || !this.Instance.ClientElement.Equals(value.Instance))
                 {
-                    this.Instance.ClientElement = (IElement)value.Instance;
+                    this.Instance.ClientElement = value.Instance;
                 }
             }
         }
@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 // Persona setter.
                 if (this.Instance.Parent == null || !this.Instance.Parent.Equals(value.Instance))
                 {
-                    this.Instance.Parent = (IElement)value.Instance;
+                    this.Instance.Parent = value.Instance;
                 }
             }
         }

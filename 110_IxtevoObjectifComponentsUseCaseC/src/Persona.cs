@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Quote");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("Quote");
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Prerequisites");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("Prerequisites");
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("BusinessGoals");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("BusinessGoals");
@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("ShortDescription");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("ShortDescription");
@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("DetailedDescription");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("DetailedDescription");
@@ -370,7 +370,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Experience");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("Experience");
@@ -447,7 +447,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("FamilyStatus");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsString != value)
+                else if (dep.ValueAsString != value)
                 {
                     dep.ValueAsString = value;
                     EntityUpdated("FamilyStatus");
@@ -481,7 +481,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Children");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsString != value)
+                else if (dep.ValueAsString != value)
                 {
                     dep.ValueAsString = value;
                     EntityUpdated("Children");
@@ -515,7 +515,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Residence");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsString != value)
+                else if (dep.ValueAsString != value)
                 {
                     dep.ValueAsString = value;
                     EntityUpdated("Residence");
@@ -551,7 +551,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Photo");
                     Instance.Touch();
                 }
-                else if ((byte[]) dep.ValueAsByteArray != value)
+                else if (dep.ValueAsByteArray != value)
                 {
                     dep.ValueAsByteArray = value;
                     EntityUpdated("Photo");
@@ -585,7 +585,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Category");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsString != value)
+                else if (dep.ValueAsString != value)
                 {
                     dep.ValueAsString = value;
                     EntityUpdated("Category");
@@ -619,7 +619,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Occupation");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsString != value)
+                else if (dep.ValueAsString != value)
                 {
                     dep.ValueAsString = value;
                     EntityUpdated("Occupation");
@@ -654,7 +654,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Education");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("Education");
@@ -688,7 +688,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Employer");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsString != value)
+                else if (dep.ValueAsString != value)
                 {
                     dep.ValueAsString = value;
                     EntityUpdated("Employer");
@@ -723,7 +723,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("CareerGoals");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("CareerGoals");
@@ -758,7 +758,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("FavoriteKindOfCommunication");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("FavoriteKindOfCommunication");
@@ -793,7 +793,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("WorkingEnvironment");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("WorkingEnvironment");
@@ -828,7 +828,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("ProfessionalInterests");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("ProfessionalInterests");
@@ -863,7 +863,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("TeamplayerQualities");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("TeamplayerQualities");
@@ -898,7 +898,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("FinancialStatus");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("FinancialStatus");
@@ -933,7 +933,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("HousingSituation");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("HousingSituation");
@@ -968,7 +968,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Hobbies");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("Hobbies");
@@ -1003,7 +1003,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Preferences");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("Preferences");
@@ -1038,7 +1038,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Ambition");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("Ambition");
@@ -1186,7 +1186,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("TechnicalEquipmentPrivate");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("TechnicalEquipmentPrivate");
@@ -1224,7 +1224,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("TechnicalEquipmentWork");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsRtf != value)
+                else if (dep.ValueAsRtf != value)
                 {
                     dep.ValueAsRtf = value;
                     EntityUpdated("TechnicalEquipmentWork");
@@ -1527,7 +1527,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                     EntityUpdated("Identifier");
                     Instance.Touch();
                 }
-                else if ((string) dep.ValueAsString != value)
+                else if (dep.ValueAsString != value)
                 {
                     dep.ValueAsString = value;
                     EntityUpdated("Identifier");

@@ -235,9 +235,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
           {
             // The semantic element is only reassigned when it differs, so setting the same
             // relationship again leaves the entity untouched.
-            if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals((value as PersonaScenSpecializeUseCaseRshp).Instance))
+            if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value.Instance))
             {
-              Instance.SemanticElement = (value as PersonaScenSpecializeUseCaseRshp).Instance;  
+              Instance.SemanticElement = value.Instance;  
             }
           }
         }
@@ -279,9 +279,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
           {
             // The parent is only reassigned when it differs, so setting the same diagram again
             // leaves the entity untouched.
-            if (Instance.Parent == null || !Instance.Parent.Equals((value as UseCaseDiagram).Instance))
+            if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
             {
-              Instance.Parent = (value as UseCaseDiagram).Instance;  
+              Instance.Parent = value.Instance;  
             }
           }
          }
@@ -328,9 +328,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
           {
             // The source is only reassigned when it differs, so setting the same node again leaves
             // the entity untouched.
-            if (Instance.Source == null || !Instance.Source.Equals((value as PersonaScenarioNode).Instance))
+            if (Instance.Source == null || !Instance.Source.Equals(value.Instance))
             {
-              Instance.Source = (value as PersonaScenarioNode).Instance;  
+              Instance.Source = value.Instance;  
             }
           }
         }
@@ -375,9 +375,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
           {
             // The target is only reassigned when it differs, so setting the same node again leaves
             // the entity untouched.
-            if (Instance.Target == null || !Instance.Target.Equals((value as UseCaseNode).Instance))
+            if (Instance.Target == null || !Instance.Target.Equals(value.Instance))
             {
-              Instance.Target = (value as UseCaseNode).Instance;  
+              Instance.Target = value.Instance;  
             }
           }
         }

@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			// The stored entity is the unproxied one, so comparisons against other wrappers'
 			// Instance values in the reference setters work on the underlying entity rather than
 			// on a proxy.
-			this.Instance = (IDomainDependency) EntityService.UnproxyEntity<IDomainDependency>(session, instance);
+			this.Instance = EntityService.UnproxyEntity<IDomainDependency>(session, instance);
 		}
 
 		/// <summary>

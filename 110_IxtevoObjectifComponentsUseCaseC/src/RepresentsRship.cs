@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			{
 				if (Instance == null) return;
 				if (value == null) { Instance.ServerElement = null; return; }
-				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = (IElement)value.Instance;
+				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = value.Instance;
 			}
 		}
 	}

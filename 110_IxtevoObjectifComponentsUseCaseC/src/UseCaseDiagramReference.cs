@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 // wrapper around the same instance.
                 var gen = Instance.GetServerElementAs<IAbstractDiagram>();
                 if (gen != null && gen.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
-                    return new UseCaseDiagram(RiaSession, gen as IAbstractDiagram);
+                    return new UseCaseDiagram(RiaSession, gen);
                 return null;
             }
             set

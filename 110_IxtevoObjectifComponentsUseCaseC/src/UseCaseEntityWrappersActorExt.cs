@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 		public static IList<ContextActorRelationship> GetContextActorRelationships(this IActor iActor, RiaSession session)
 		{
 			IList<ContextActorRelationship> containedElements = new List<ContextActorRelationship>();
-			foreach (var element in ((IElement)iActor).Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ContextActorRelationship"))
+			foreach (var element in iActor.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ContextActorRelationship"))
 			{
 				containedElements.Add(new ContextActorRelationship(session, element));
 			}

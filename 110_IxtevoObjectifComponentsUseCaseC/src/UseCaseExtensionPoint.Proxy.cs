@@ -54,13 +54,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
     {
       // Id falls back to zero when there is no instance, where the lifecycle flags and Name would
       // throw.
-      get { return (this.Instance != null) ? this.Instance.Id : (Int64)0; }
+      get { return (this.Instance != null) ? this.Instance.Id : 0; }
     }
 
     [DomainElementInstanceProperty]
     public Int64 Version
     {
-      get { return (this.Instance != null) ? this.Instance.Version : (Int64)0; }
+      get { return (this.Instance != null) ? this.Instance.Version : 0; }
     }
 
     [DomainElementInstanceProperty]

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 		{
 			get
 			{
-				return ((IElement)this.Instance).IsEntityTransient;
+				return Instance.IsEntityTransient;
 			}
 		}
 		
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 		{
 			get
 			{
-				return ((IElement)this.Instance).IsEntityPersistent;
+				return Instance.IsEntityPersistent;
 			}
 		}
 		
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 		{
 			get
 			{
-				return ((IElement)this.Instance).IsEntityDeleted;
+				return Instance.IsEntityDeleted;
 			}
 		}
 		
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			{
 				// Returns 0 when there is no underlying element, so a 0 here does not tell an
 				// element apart from no element.
-				return (((IElement)this.Instance) != null) ? ((IElement)this.Instance).Id : 0;
+				return (Instance != null) ? Instance.Id : 0;
 			}
 		}
 		
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			get
 			{
 				// Returns 0 when there is no underlying element, matching Id.
-				return (((IElement)this.Instance) != null) ? ((IElement)this.Instance).Version : 0;
+				return (Instance != null) ? Instance.Version : 0;
 			}
 		}
 		
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			{
 				throw new ArgumentNullException("session");
 			}
-			if ((((IElement)instance) == null))
+			if ((instance == null))
 			{
 				throw new ArgumentNullException("instance");
 			}
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 		{
 			get
 			{
-				if ((((IElement)Instance) == null))
+				if ((Instance == null))
 				{
 					return null;
 				}
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 				// UseCaseExtensionPoint. Any other subtype, or no element, gives null. Each call
 				// builds a new wrapper, so two reads are not the same object.
 				IDomainElement p = this.Instance.GetServerElementAs<IDomainElement>();
-				if (((((IElement)p) != null) 
+				if (((p != null) 
 							&& (p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPoint")))
 				{
 					return new UseCaseExtensionPoint(this.RiaSession, p);
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			}
 			set
 			{
-				if ((((IElement)Instance) == null))
+				if ((Instance == null))
 				{
 					return;
 				}
@@ -189,9 +189,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 				// wrapper itself. The assignment is skipped when they are already equal, so
 				// setting the same target again leaves ServerElement untouched.
 				if (((this.Instance.ServerElement == null) 
-							|| (((object)this.Instance.ServerElement).Equals(value.Instance) == false)))
+							|| (Instance.ServerElement.Equals(value.Instance) == false)))
 				{
-					this.Instance.ServerElement = ((IElement)(value.Instance));
+					this.Instance.ServerElement = value.Instance;
 				}
 			}
 		}
@@ -228,7 +228,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 		{
 			get
 			{
-				if ((((IElement)Instance) == null))
+				if ((Instance == null))
 				{
 					return null;
 				}
@@ -236,11 +236,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			}
 			set
 			{
-				if ((((IElement)Instance) == null))
+				if ((Instance == null))
 				{
 					return;
 				}
-				if ((((IElement)value) == null))
+				if ((value == null))
 				{
 					this.Instance.Parent = null;
 					return;
@@ -248,9 +248,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 				// Writes Parent only when it differs from value, so reassigning the current owner
 				// does not touch Parent.
 				if (((this.Instance.Parent == null) 
-							|| (((object)this.Instance.Parent).Equals(value) == false)))
+							|| (Instance.Parent.Equals(value) == false)))
 				{
-					this.Instance.Parent = ((IElement)(value));
+					this.Instance.Parent = value;
 				}
 			}
 		}
@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 		{
 			get
 			{
-				if ((((IElement)Instance) == null))
+				if ((Instance == null))
 				{
 					return null;
 				}
@@ -268,11 +268,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 			}
 			set
 			{
-				if ((((IElement)Instance) == null))
+				if ((Instance == null))
 				{
 					return;
 				}
-				if ((((IElement)value) == null))
+				if ((value == null))
 				{
 					this.Instance.ClientElement = null;
 					return;
@@ -280,9 +280,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
 				// Writes ClientElement only when it differs from value, so reassigning the current
 				// source does not touch ClientElement.
 				if (((this.Instance.ClientElement == null) 
-							|| (((object)this.Instance.ClientElement).Equals(value) == false)))
+							|| (Instance.ClientElement.Equals(value) == false)))
 				{
-					this.Instance.ClientElement = ((IElement)(value));
+					this.Instance.ClientElement = value;
 				}
 			}
 		}

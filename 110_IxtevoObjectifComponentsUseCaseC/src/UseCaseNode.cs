@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers
                 {
                     // The cast uses "as". A value that is not an IElement is stored as null, which
                     // clears the link.
-                    this.Instance.SemanticElement = value as IElement;
+                    this.Instance.SemanticElement = value;
                 }
             }
         }
