@@ -69,14 +69,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Contro
             Child = editControl,
             MinHeight = 55.0
          };
-         Grid returnControl = (Grid)ControlFactory.CreateLabeledControlWithCustomWatermark(parentGrid, out addedToParentGrid, 
+         Grid returnControl = ControlFactory.CreateLabeledControlWithCustomWatermark(parentGrid, out addedToParentGrid,
          formWindowModel, reqDescriptiveLinksControlViewModel, control, isReadOnly,
          mainPropertyName: null,
          padding: new Thickness(0, 22, 0, 0));
 
          // Without loaded link data the field is disabled, except in the designer, where it stays
          // editable for layout.
-         if ((reqDescriptiveLinksView == null) && ((controlViewModel as FormControlViewModel).IsDesignerContext == false))
+         if ((reqDescriptiveLinksView == null) && (controlViewModel.IsDesignerContext == false))
          {
             returnControl.IsEnabled = false;
          }

@@ -562,7 +562,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
 
             // The item is taken from the cell control's DataContext, so the cell must have a
             // control when editing ends.
-            CommonBacklogHelper.UpdateBacklogItem(((FrameworkElement)e.Cell.Control).DataContext);
+            CommonBacklogHelper.UpdateBacklogItem(e.Cell.Control.DataContext);
         }
 
         /* MARK: - Grid Loading Methods */
@@ -770,7 +770,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
             XamGridHelpers.DeselectOtherXamGridCells(xamGrid, sourceXamGrids);
             XamGridHelpers.DeselectOtherXamGridCells(xamGrid, targetXamGrids);
 
-            ViewModel selectedModel = ((FrameworkElement)xamGrid.ActiveCell.Control).DataContext as ViewModel;
+            ViewModel selectedModel = xamGrid.ActiveCell.Control.DataContext as ViewModel;
 
             // The parent view model is told about the newly selected row so it can update its
             // alternative row selection.

@@ -813,7 +813,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                 return;
             }
 
-            RiaFramework.RiaViewModel.ViewModel context = ((FrameworkElement)backlogExpanderControlSource).DataContext as RiaFramework.RiaViewModel.ViewModel;
+            RiaFramework.RiaViewModel.ViewModel context = backlogExpanderControlSource.DataContext as RiaFramework.RiaViewModel.ViewModel;
             if (context == null)
             {
                 return;
@@ -832,7 +832,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
                 return;
             }
 
-            RiaFramework.RiaViewModel.ViewModel context = ((FrameworkElement)backlogExpanderControlTarget).DataContext as RiaFramework.RiaViewModel.ViewModel;
+            RiaFramework.RiaViewModel.ViewModel context = backlogExpanderControlTarget.DataContext as RiaFramework.RiaViewModel.ViewModel;
             if (context == null)
             {
                 return;

@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementXaml.Resour
 
             // Settings are saved per user, so nothing is stored when no user is signed in.
             if (ApplicationService.ActiveUser == null) return;
-            var maxSourceElement = this.MaxSourceSizeElement as ItemsControl;
+            var maxSourceElement = MaxSourceSizeElement;
             if (maxSourceElement == null) return;
             var viewModel = maxSourceElement.DataContext as RequirementsBacklogViewModel;
             if (viewModel == null) return;
