@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapperRe
         IList<GuidelineRevision> result = new List<GuidelineRevision>();
                     // Only DomainElements children whose subtype name is exactly Guideline are
                     // kept; other children are ignored.
-                    foreach (var element in ((IElementRevision) organizationRevision).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper.Guideline"))
+                    foreach (var element in organizationRevision.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper.Guideline"))
                     {
                         // The session is passed on without a check; the wrapper constructor
                         // handles it.

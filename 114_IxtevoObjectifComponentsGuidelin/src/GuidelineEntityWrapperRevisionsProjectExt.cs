@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapperRe
         IList<GuidelineRevision> result = new List<GuidelineRevision>();
                     // The cast to IElementRevision reaches DomainElements, and only children whose
                     // subtype name is exactly Guideline are kept.
-                    foreach (var element in ((IElementRevision) projectRevision).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper.Guideline"))
+                    foreach (var element in projectRevision.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper.Guideline"))
                     {
                         // The session is not checked here; it is passed to each wrapper, whose
                         // constructor decides whether null is accepted.
