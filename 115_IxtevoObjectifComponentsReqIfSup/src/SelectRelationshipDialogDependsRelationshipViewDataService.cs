@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 }
                 //End StereoType
 
-                resultViewData.DependsRelationshipName = (sourceEntity as IElement).Name;
+                resultViewData.DependsRelationshipName = sourceEntity.Name;
 
                 //Client
                 if (sourceEntity.ClientElement != null)
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 entity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
-            return entity as IDependsRelationship;
+            return entity;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                                                IEnumerable<Filter> filter, ChildCounts childCounts)
         {
             IEnumerable<Requirement> requirementQuery = new List<Requirement>();
-            long? requirementCount = ((long?)(null));
+            long? requirementCount = null;
             if (sourceEntity != null)
             {
                 //request requirement count only at first level (depth = 0):
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 }
             }
             IEnumerable<IPackage> packageQuery = new List<IPackage>();
-            long? packageCount = ((long?)(null));
+            long? packageCount = null;
             if (sourceEntity != null)
             {
                 //request package count only at first level (depth = 0):

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                                                IEnumerable<Filter> filter, ChildCounts childCounts)
         {
             IEnumerable<IDependsRelationship> dependsRelationshipQuery = new List<IDependsRelationship>();
-            long? dependsRelationshipCount = ((long?)(null));
+            long? dependsRelationshipCount = null;
             if (sourceEntity != null)
             {
                 //request dependency count only at first level (depth = 0):

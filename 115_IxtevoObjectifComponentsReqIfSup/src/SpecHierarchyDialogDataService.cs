@@ -73,11 +73,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 //Owner
                 if (sourceEntity.Specification != null)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Specification);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Specification);
                 }
                 else if (sourceEntity.ParentSpecHierarchy != null)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSpecHierarchy);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSpecHierarchy);
                 }
                 //End Owner
             }
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
             {
                 if (parentEntity != null)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
                 }
                 // For a new entry the element part is initialised from the parent so the dialog
                 // opens with default element data.

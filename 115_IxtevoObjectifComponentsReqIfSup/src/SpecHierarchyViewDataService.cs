@@ -92,17 +92,17 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 //Owner
                 if (sourceEntity.Specification != null)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Specification);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Specification);
                 }
                 else if (sourceEntity.ParentSpecHierarchy != null)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSpecHierarchy);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSpecHierarchy);
                 }
                 //End Owner
             }
             else if (parentEntity != null)
             {
-                ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+                resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             }
             //End Owner
         }

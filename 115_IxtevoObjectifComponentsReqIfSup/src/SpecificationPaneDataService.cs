@@ -49,13 +49,13 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 //Owner
                 if (sourceEntity.Package != null)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Package);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Package);
                 }
                 //End Owner
             }
             else if (parentEntity != null)
             {
-                ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+                resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             }
             //End Owner
         }
