@@ -201,8 +201,8 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
       {
          // Runs after CopyFromEntity, so both collections are expected to be set; with no project
          // they stay unset and these lines depend on what the base leaves there.
-         resultViewData.QueriedPrivateViewGroupsIds = ((IEnumerable<ViewData>)resultViewData.PrivateViewGroups.Items).Select(vg => vg.EntityId).ToList();
-         resultViewData.QueriedPublicViewGroupsIds = ((IEnumerable<ViewData>)resultViewData.PublicViewGroups.Items).Select(vg => vg.EntityId).ToList();
+         resultViewData.QueriedPrivateViewGroupsIds = resultViewData.PrivateViewGroups.Items.Select(vg => vg.EntityId).ToList();
+         resultViewData.QueriedPublicViewGroupsIds = resultViewData.PublicViewGroups.Items.Select(vg => vg.EntityId).ToList();
       }
    }
 }
