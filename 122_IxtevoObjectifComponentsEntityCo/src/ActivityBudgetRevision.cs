@@ -196,7 +196,7 @@ public class ActivityBudgetRevision : ILifecycle, IRevision
 	/// </summary>
 	void NHibernate.Classic.ILifecycle.OnLoad(NHibernate.ISession s, object id)
 	{
-		if ((object)_session != (object)s)
+		if (_session != s)
 		{
 			_session = s;
 		}

@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         public static bool operator == (ActivityCostRevision item1, ActivityCostRevision item2)
         {
             if ((object)item1 != null)
-                return item1.Equals((object)item2);
+                return item1.Equals(item2);
             else
                 return (object)item2 == null;
         }
@@ -223,7 +223,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         void global::NHibernate.Classic.ILifecycle.OnLoad(global::NHibernate.ISession session, object obj)
         {
-            if ((object)this._session != (object)session)
+            if (_session != session)
             {
                 this._session = session;
             }

@@ -28,11 +28,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     public static ActivityRealizePackageRshipRevision GetRevisionByRevisionPointId(this ActivityRealizePackageRship entity, ISession session, long revisionPointId)
     {
       // The cast leaves a null reference null, so this only rejects a null entity.
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
         
       return RevisionQueryService.GetRevisionByRevisionPointId<ActivityRealizePackageRshipRevision>(session, "ActivityRealizePackageRshipRevision",
-                                                               "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", ((IElement)entity).Id, revisionPointId);
+                                                               "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", entity.Id, revisionPointId);
    }
 
     /// <summary>
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     /// </summary>
     public static System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizePackageRshipRevision> GetRevisionsByRevisionTime(this ActivityRealizePackageRship entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
     {
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
       // The RiaSession is checked because it is dereferenced next.
       if (session == null)
@@ -49,8 +49,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       ISession nhiberateSession = session.GetNHibernateSession();
       
       return RevisionQueryService.GetRevisionsByRevisionTime<ActivityRealizePackageRshipRevision>(nhiberateSession, "ActivityRealizePackageRshipRevision",
-                                                                         "ActivityRealizePackageRshipRevisionPointId", 
-                                                                         ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+                                                                         "ActivityRealizePackageRshipRevisionPointId",
+                                                                         entity.Uuid, startRevisionTime, endRevisionTime);
     }
     
     public static ActivityRealizePackageRshipRevision GetLastRevision(this ActivityRealizePackageRship entity, RiaSession session)
@@ -63,11 +63,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     /// </summary>
     public static ActivityRealizePackageRshipRevision GetLastRevision(this ActivityRealizePackageRship entity, ISession session)
     {
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
      
       return RevisionQueryService.GetLastRevision<ActivityRealizePackageRshipRevision>(session, "ActivityRealizePackageRshipRevision", 
-                                        "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", ((IElement)entity).Id);
+                                        "ActivityRealizePackageRshipId", "ActivityRealizePackageRshipRevisionPointId", entity.Id);
 
     }
     

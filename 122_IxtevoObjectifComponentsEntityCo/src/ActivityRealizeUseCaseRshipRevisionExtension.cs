@@ -28,11 +28,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     public static ActivityRealizeUseCaseRshipRevision GetRevisionByRevisionPointId(this ActivityRealizeUseCaseRship entity, ISession session, long revisionPointId)
     {
       // The cast leaves a null reference null, so this only rejects a null entity.
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
         
       return RevisionQueryService.GetRevisionByRevisionPointId<ActivityRealizeUseCaseRshipRevision>(session, "ActivityRealizeUseCaseRshipRevision",
-                                                               "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", ((IElement)entity).Id, revisionPointId);
+                                                               "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", entity.Id, revisionPointId);
    }
 
     /// <summary>
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     /// </summary>
     public static System.Collections.ObjectModel.ReadOnlyCollection<ActivityRealizeUseCaseRshipRevision> GetRevisionsByRevisionTime(this ActivityRealizeUseCaseRship entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
     {
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
       // The RiaSession is checked because it is dereferenced next.
       if (session == null)
@@ -49,8 +49,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       ISession nhiberateSession = session.GetNHibernateSession();
       
       return RevisionQueryService.GetRevisionsByRevisionTime<ActivityRealizeUseCaseRshipRevision>(nhiberateSession, "ActivityRealizeUseCaseRshipRevision",
-                                                                         "ActivityRealizeUseCaseRshipRevisionPointId", 
-                                                                         ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+                                                                         "ActivityRealizeUseCaseRshipRevisionPointId",
+                                                                         entity.Uuid, startRevisionTime, endRevisionTime);
     }
     
     public static ActivityRealizeUseCaseRshipRevision GetLastRevision(this ActivityRealizeUseCaseRship entity, RiaSession session)
@@ -63,11 +63,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     /// </summary>
     public static ActivityRealizeUseCaseRshipRevision GetLastRevision(this ActivityRealizeUseCaseRship entity, ISession session)
     {
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
      
       return RevisionQueryService.GetLastRevision<ActivityRealizeUseCaseRshipRevision>(session, "ActivityRealizeUseCaseRshipRevision", 
-                                        "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", ((IElement)entity).Id);
+                                        "ActivityRealizeUseCaseRshipId", "ActivityRealizeUseCaseRshipRevisionPointId", entity.Id);
 
     }
     

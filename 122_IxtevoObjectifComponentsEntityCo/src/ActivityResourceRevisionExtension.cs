@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static IEnumerable<ActivityResourceRevision> GetDeletedEntities(this ActivityResource entity, RiaSession session, Guid systemUuid)
         {
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static IEnumerable<ActivityResourceRevision> GetDeletedEntities(this ActivityResource entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
         {
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }

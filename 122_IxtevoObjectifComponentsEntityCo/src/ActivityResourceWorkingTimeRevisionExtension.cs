@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static IEnumerable<ActivityResourceWorkingTimeRevision> GetDeletedEntities(this ActivityResourceWorkingTime entity, RiaSession session, Guid systemUuid)
         {
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static IEnumerable<ActivityResourceWorkingTimeRevision> GetDeletedEntities(this ActivityResourceWorkingTime entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
         {
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			}
 
 			// The cast to IElement selects the Id used as the ActivityId key.
-			return RevisionQueryService.GetRevisionByRevisionPointId<ActivityRevision>(session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", ((IElement)entity).Id, revisionPointId);
+			return RevisionQueryService.GetRevisionByRevisionPointId<ActivityRevision>(session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", entity.Id, revisionPointId);
 		}
 
 		public static ReadOnlyCollection<ActivityRevision> GetRevisionsByRevisionTime(this Activity entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				throw new ArgumentException("Entity cannot be null.", "entity");
 			}
 
-			return RevisionQueryService.GetLastRevision<ActivityRevision>(session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", ((IElement)entity).Id);
+			return RevisionQueryService.GetLastRevision<ActivityRevision>(session, "ActivityRevision", "ActivityId", "ActivityRevisionPointId", entity.Id);
 		}
 
 		public static IEnumerable<ActivityRevision> GetDeletedEntities(this Activity entity, RiaFramework.RiaServices.RiaSession session, Guid systemUuid)

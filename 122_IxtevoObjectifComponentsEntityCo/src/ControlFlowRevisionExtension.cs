@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static IEnumerable<ControlFlowRevision> GetDeletedEntities(this ControlFlow entity, RiaSession session, Guid systemUuid)
         {
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static IEnumerable<ControlFlowRevision> GetDeletedEntities(this ControlFlow entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
         {
-            if ((object)session == null)
+            if (session == null)
             {
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }

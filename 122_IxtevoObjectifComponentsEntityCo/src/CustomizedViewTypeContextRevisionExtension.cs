@@ -29,11 +29,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     {
       // The cast does not change a null reference, so this is still a plain null check on the
       // entity.
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
         
       return RevisionQueryService.GetRevisionByRevisionPointId<CustomizedViewTypeContextRevision>(session, "CustomizedViewTypeContextRevision",
-                                                               "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", ((IElement)entity).Id, revisionPointId);
+                                                               "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", entity.Id, revisionPointId);
    }
 
     /// <summary>
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     /// </summary>
     public static System.Collections.ObjectModel.ReadOnlyCollection<CustomizedViewTypeContextRevision> GetRevisionsByRevisionTime(this CustomizedViewTypeContext entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
     {
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
       // The RiaSession is checked here because it is dereferenced right after.
       if (session == null)
@@ -50,8 +50,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
       ISession nhiberateSession = session.GetNHibernateSession();
       
       return RevisionQueryService.GetRevisionsByRevisionTime<CustomizedViewTypeContextRevision>(nhiberateSession, "CustomizedViewTypeContextRevision",
-                                                                         "CustomizedViewTypeContextRevisionPointId", 
-                                                                         ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+                                                                         "CustomizedViewTypeContextRevisionPointId",
+                                                                         entity.Uuid, startRevisionTime, endRevisionTime);
     }
     
     public static CustomizedViewTypeContextRevision GetLastRevision(this CustomizedViewTypeContext entity, RiaSession session)
@@ -64,11 +64,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     /// </summary>
     public static CustomizedViewTypeContextRevision GetLastRevision(this CustomizedViewTypeContext entity, ISession session)
     {
-      if (((IElement)entity) == null)
+      if (entity == null)
         throw new ArgumentException("Entity cannot be null.","entity");
      
       return RevisionQueryService.GetLastRevision<CustomizedViewTypeContextRevision>(session, "CustomizedViewTypeContextRevision", 
-                                        "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", ((IElement)entity).Id);
+                                        "CustomizedViewTypeContextId", "CustomizedViewTypeContextRevisionPointId", entity.Id);
 
     }
     

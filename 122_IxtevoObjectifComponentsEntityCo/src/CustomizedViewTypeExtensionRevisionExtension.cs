@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// The time span matches by Uuid, so several revisions of the same entity may appear in
 			// the result.
-			return RevisionQueryService.GetRevisionsByRevisionTime<CustomizedViewTypeExtensionRevision>(session.GetNHibernateSession(), "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+			return RevisionQueryService.GetRevisionsByRevisionTime<CustomizedViewTypeExtensionRevision>(session.GetNHibernateSession(), "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// The lookup keys on IElement.Id and the exact revision point. The ISession is passed
 			// on without a null check.
-			return RevisionQueryService.GetRevisionByRevisionPointId<CustomizedViewTypeExtensionRevision>(session, "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionId", "CustomizedViewTypeExtensionRevisionPointId", ((IElement)entity).Id, revisionPointId);
+			return RevisionQueryService.GetRevisionByRevisionPointId<CustomizedViewTypeExtensionRevision>(session, "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionId", "CustomizedViewTypeExtensionRevisionPointId", entity.Id, revisionPointId);
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// The latest revision is chosen by the revision-point column of
 			// CustomizedViewTypeExtensionRevision.
-			return RevisionQueryService.GetLastRevision<CustomizedViewTypeExtensionRevision>(session, "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionId", "CustomizedViewTypeExtensionRevisionPointId", ((IElement)entity).Id);
+			return RevisionQueryService.GetLastRevision<CustomizedViewTypeExtensionRevision>(session, "CustomizedViewTypeExtensionRevision", "CustomizedViewTypeExtensionId", "CustomizedViewTypeExtensionRevisionPointId", entity.Id);
 		}
 
 		/// <summary>

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// The time span matches by Uuid, not Id, and many revisions of one entity can come
 			// back.
-			return RevisionQueryService.GetRevisionsByRevisionTime<CustomizedViewTypeRevision>(session.GetNHibernateSession(), "CustomizedViewTypeRevision", "CustomizedViewTypeRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+			return RevisionQueryService.GetRevisionsByRevisionTime<CustomizedViewTypeRevision>(session.GetNHibernateSession(), "CustomizedViewTypeRevision", "CustomizedViewTypeRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// The entity is cast to IElement to reach Id. A null session is not checked and is
 			// passed straight on.
-			return RevisionQueryService.GetRevisionByRevisionPointId<CustomizedViewTypeRevision>(session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", ((IElement)entity).Id, revisionPointId);
+			return RevisionQueryService.GetRevisionByRevisionPointId<CustomizedViewTypeRevision>(session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", entity.Id, revisionPointId);
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// The latest revision is picked by the revision-point column, so it depends on point
 			// ids rising with time.
-			return RevisionQueryService.GetLastRevision<CustomizedViewTypeRevision>(session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", ((IElement)entity).Id);
+			return RevisionQueryService.GetLastRevision<CustomizedViewTypeRevision>(session, "CustomizedViewTypeRevision", "CustomizedViewTypeId", "CustomizedViewTypeRevisionPointId", entity.Id);
 		}
 
 		/// <summary>

@@ -36,12 +36,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // The cast to IElement makes this a reference null check; an ArgumentException is
             // thrown rather than ArgumentNullException.
-            if ((IElement)entity == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
 
-            return RevisionQueryService.GetRevisionByRevisionPointId<DirectoryProductReferenceRevision>(session, "DirectoryProductReferenceRevision", "DirectoryProductReferenceId", "DirectoryProductReferenceRevisionPointId", ((IElement)entity).Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<DirectoryProductReferenceRevision>(session, "DirectoryProductReferenceRevision", "DirectoryProductReferenceId", "DirectoryProductReferenceRevisionPointId", entity.Id, revisionPointId);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static ReadOnlyCollection<DirectoryProductReferenceRevision> GetRevisionsByRevisionTime(this DirectoryProductReference entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
         {
-            if ((IElement)entity == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
 
-            return RevisionQueryService.GetRevisionsByRevisionTime<DirectoryProductReferenceRevision>(session.GetNHibernateSession(), "DirectoryProductReferenceRevision", "DirectoryProductReferenceRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<DirectoryProductReferenceRevision>(session.GetNHibernateSession(), "DirectoryProductReferenceRevision", "DirectoryProductReferenceRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         /// <summary>
@@ -77,12 +77,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static DirectoryProductReferenceRevision GetLastRevision(this DirectoryProductReference entity, ISession session)
         {
-            if ((IElement)entity == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
 
-            return RevisionQueryService.GetLastRevision<DirectoryProductReferenceRevision>(session, "DirectoryProductReferenceRevision", "DirectoryProductReferenceId", "DirectoryProductReferenceRevisionPointId", ((IElement)entity).Id);
+            return RevisionQueryService.GetLastRevision<DirectoryProductReferenceRevision>(session, "DirectoryProductReferenceRevision", "DirectoryProductReferenceId", "DirectoryProductReferenceRevisionPointId", entity.Id);
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             if ((object)item1 != null)
             {
-                return item1.Equals((object)item2);
+                return item1.Equals(item2);
             }
             return (object)item2 == null;
         }
@@ -316,7 +316,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static ExtensionParameterRevision GetRevisionByRevisionPointId(this ExtensionParameter entity, ISession session, long revisionPointId)
         {
-            if (entity == (ExtensionParameter)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -326,7 +326,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static ReadOnlyCollection<ExtensionParameterRevision> GetRevisionsByRevisionTime(this ExtensionParameter entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
         {
-            if (entity == (ExtensionParameter)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static ExtensionParameterRevision GetLastRevision(this ExtensionParameter entity, ISession session)
         {
-            if (entity == (ExtensionParameter)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static ExtensionRevision GetRevisionByRevisionPointId(this Extension entity, ISession session, long revisionPointId)
         {
-            if (entity == (Extension)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static ReadOnlyCollection<ExtensionRevision> GetRevisionsByRevisionTime(this Extension entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
         {
-            if (entity == (Extension)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static ExtensionRevision GetLastRevision(this Extension entity, ISession session)
         {
-            if (entity == (Extension)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // The cast to IElement compares the reference directly, so any == overload on the
             // entity type cannot change the null test.
-            if ((IElement)entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
+            if (entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
             // Looks up by the entity's numeric Id, whereas the time-span query below uses the
             // Uuid. Both keys must be set on the entity passed in.
             return RevisionQueryService.GetRevisionByRevisionPointId<MultiReviewCommentRevision>(session, "MultiReviewCommentRevision", "MultiReviewCommentId", "MultiReviewCommentRevisionPointId", entity.Id, revisionPointId);
@@ -59,13 +59,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static ReadOnlyCollection<MultiReviewCommentRevision> GetRevisionsByRevisionTime(this MultiReviewComment entity, global::Ixtevo.RiaFramework.RiaServices.RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
         {
-            if ((IElement)entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
+            if (entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
             if (session == null) { throw new ArgumentException("RiaSession cannot be null.", "session"); }
 
 
             // The cast to Guid throws InvalidCastException when Uuid is null, such as on an entity
             // that has no Uuid yet, even though the entity itself passed the null check.
-            return RevisionQueryService.GetRevisionsByRevisionTime<MultiReviewCommentRevision>(session.GetNHibernateSession(), "MultiReviewCommentRevision", "MultiReviewCommentRevisionPointId", (Guid)entity.Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<MultiReviewCommentRevision>(session.GetNHibernateSession(), "MultiReviewCommentRevision", "MultiReviewCommentRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// ## HasThrows
         public static MultiReviewCommentRevision GetLastRevision(this MultiReviewComment entity, global::NHibernate.ISession session)
         {
-            if ((IElement)entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
+            if (entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
             // Keyed by entity.Id and not by revision point, so the result does not depend on any
             // context revision point.
             return RevisionQueryService.GetLastRevision<MultiReviewCommentRevision>(session, "MultiReviewCommentRevision", "MultiReviewCommentId", "MultiReviewCommentRevisionPointId", entity.Id);
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         public static MultiReviewAttachmentRshipRevision GetRevisionByRevisionPointId(this MultiReviewAttachmentRship entity, global::NHibernate.ISession session, long revisionPointId)
         {
             // The cast to IElement makes this a plain reference null test.
-            if ((IElement)entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
+            if (entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
             return RevisionQueryService.GetRevisionByRevisionPointId<MultiReviewAttachmentRshipRevision>(session, "MultiReviewAttachmentRshipRevision", "MultiReviewAttachmentRshipId", "MultiReviewAttachmentRshipRevisionPointId", entity.Id, revisionPointId);
         }
 
@@ -215,11 +215,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// ## HasThrows
         public static ReadOnlyCollection<MultiReviewAttachmentRshipRevision> GetRevisionsByRevisionTime(this MultiReviewAttachmentRship entity, global::Ixtevo.RiaFramework.RiaServices.RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
         {
-            if ((IElement)entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
+            if (entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
             if (session == null) { throw new ArgumentException("RiaSession cannot be null.", "session"); }
 
             // The cast to Guid throws when the entity has no Uuid.
-            return RevisionQueryService.GetRevisionsByRevisionTime<MultiReviewAttachmentRshipRevision>(session.GetNHibernateSession(), "MultiReviewAttachmentRshipRevision", "MultiReviewAttachmentRshipRevisionPointId", (Guid)entity.Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<MultiReviewAttachmentRshipRevision>(session.GetNHibernateSession(), "MultiReviewAttachmentRshipRevision", "MultiReviewAttachmentRshipRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
         /// <summary>
         /// Gets the last revision of a <see cref="MultiReviewAttachmentRship"/> entity.
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// ## HasThrows
         public static MultiReviewAttachmentRshipRevision GetLastRevision(this MultiReviewAttachmentRship entity, global::NHibernate.ISession session)
         {
-            if ((IElement)entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
+            if (entity == null) { throw new ArgumentException("Entity cannot be null.", "entity"); }
             return RevisionQueryService.GetLastRevision<MultiReviewAttachmentRshipRevision>(session, "MultiReviewAttachmentRshipRevision", "MultiReviewAttachmentRshipId", "MultiReviewAttachmentRshipRevisionPointId", entity.Id);
         }
         /// <summary>

@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             if ((object)item1 != null)
             {
-                return item1.Equals((object)item2);
+                return item1.Equals(item2);
             }
             return (object)item2 == null;
         }

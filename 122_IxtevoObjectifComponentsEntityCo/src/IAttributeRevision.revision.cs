@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     /// is the part side; the container side below matches on PartAttribute instead.
     /// </summary>
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision ImplementedPartAggregation {
-      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "ContainerAttribute", "IAggregationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId); }
+      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "ContainerAttribute", "IAggregationRevisionPointId", _iAttributeId, ContextRevisionPointId); }
     }
 
     /// <summary>
@@ -142,37 +142,37 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     /// ContextRevisionPointId.
     /// </summary>
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision GetImplementedPartAggregation(long contextRevisionPointId) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "ContainerAttribute", "IAggregationRevisionPointId", (long?)_iAttributeId, contextRevisionPointId); }
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "ContainerAttribute", "IAggregationRevisionPointId", _iAttributeId, contextRevisionPointId); }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ITypeRevision GetType(long contextRevisionPointId) {
       return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ITypeRevision>(_session, "IElementRevision", "ITypeRevision", "ITypeId", "ITypeRevisionPointId", _type, contextRevisionPointId); }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision ImplementedContainerAggregation {
-      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "PartAttribute", "IAggregationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId); }
+      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "PartAttribute", "IAggregationRevisionPointId", _iAttributeId, ContextRevisionPointId); }
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IClassPropertyRevision GetClassProperty(long contextRevisionPointId) {
       return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IClassPropertyRevision>(_session, "IElementRevision", "IClassPropertyRevision", "IClassPropertyId", "IClassPropertyRevisionPointId", _classProperty, contextRevisionPointId); }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision GetImplementedContainerAggregation(long contextRevisionPointId) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "PartAttribute", "IAggregationRevisionPointId", (long?)_iAttributeId, contextRevisionPointId); }
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "PartAttribute", "IAggregationRevisionPointId", _iAttributeId, contextRevisionPointId); }
 
     /// <summary>
     /// The property names cross over: the "second" association is the one whose FirstAttribute is
     /// this attribute, and the "first" one below matches on SecondAttribute.
     /// </summary>
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision ImplementedSecondAssociation {
-      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "FirstAttribute", "IAssociationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId); }
+      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "FirstAttribute", "IAssociationRevisionPointId", _iAttributeId, ContextRevisionPointId); }
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IClassRevision GetParent(long contextRevisionPointId) {
       return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseMappingRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IClassRevision>(_session, "IClassRevision", "IClassId", "IClassRevisionPointId", _owner, contextRevisionPointId); }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision GetImplementedSecondAssociation(long contextRevisionPointId) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "FirstAttribute", "IAssociationRevisionPointId", (long?)_iAttributeId, contextRevisionPointId); }
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "FirstAttribute", "IAssociationRevisionPointId", _iAttributeId, contextRevisionPointId); }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision ImplementedFirstAssociation {
-      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "SecondAttribute", "IAssociationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId); }
+      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "SecondAttribute", "IAssociationRevisionPointId", _iAttributeId, ContextRevisionPointId); }
     }
 
     /// <summary>
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision GetImplementedFirstAssociation(long contextRevisionPointId) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "SecondAttribute", "IAssociationRevisionPointId", (long?)_iAttributeId, contextRevisionPointId); }
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "SecondAttribute", "IAssociationRevisionPointId", _iAttributeId, contextRevisionPointId); }
 
     public virtual Int64? GetClassPropertyId() {
       return _classProperty;
@@ -195,19 +195,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     /// that repeated lookups across many revisions can reuse earlier results.
     /// </summary>
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision GetImplementedPartAggregation(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "ContainerAttribute", "IAggregationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId, entityRevisionCache);
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "ContainerAttribute", "IAggregationRevisionPointId", _iAttributeId, ContextRevisionPointId, entityRevisionCache);
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision GetImplementedContainerAggregation(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "PartAttribute", "IAggregationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId, entityRevisionCache);
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAggregationRevision>(_session, "IElementRevision", "IAggregationRevision", "IAggregationId", "PartAttribute", "IAggregationRevisionPointId", _iAttributeId, ContextRevisionPointId, entityRevisionCache);
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision GetImplementedSecondAssociation(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "FirstAttribute", "IAssociationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId, entityRevisionCache);
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "FirstAttribute", "IAssociationRevisionPointId", _iAttributeId, ContextRevisionPointId, entityRevisionCache);
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision GetImplementedFirstAssociation(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "SecondAttribute", "IAssociationRevisionPointId", (long?)_iAttributeId, ContextRevisionPointId, entityRevisionCache);
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAssociationRevision>(_session, "IElementRevision", "IAssociationRevision", "IAssociationId", "SecondAttribute", "IAssociationRevisionPointId", _iAttributeId, ContextRevisionPointId, entityRevisionCache);
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ITypeRevision GetType(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {

@@ -152,11 +152,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     #region Navigational Properties
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision DomainElement {
-      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision>(_session, "IElementRevision", "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", (long?)_domainElement, ContextRevisionPointId); }
+      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision>(_session, "IElementRevision", "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", _domainElement, ContextRevisionPointId); }
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision GetDomainElement(long contextRevisionPointId) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision>(_session, "IElementRevision", "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", (long?)_domainElement, contextRevisionPointId); }
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision>(_session, "IElementRevision", "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", _domainElement, contextRevisionPointId); }
 
     #endregion
     #endregion
@@ -311,11 +311,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     /// null _valueAsReference goes to the query as null.
     /// </summary>
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision ValueAsReference {
-      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision>(_session, "IElementRevision", "IElementRevision", "IElementId", "IElementRevisionPointId", (long?)_valueAsReference, ContextRevisionPointId); }
+      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision>(_session, "IElementRevision", "IElementRevision", "IElementId", "IElementRevisionPointId", _valueAsReference, ContextRevisionPointId); }
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision GetValueAsReference(long contextRevisionPointId) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision>(_session, "IElementRevision", "IElementRevision", "IElementId", "IElementRevisionPointId", (long?)_valueAsReference, contextRevisionPointId); }
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision>(_session, "IElementRevision", "IElementRevision", "IElementId", "IElementRevisionPointId", _valueAsReference, contextRevisionPointId); }
 
     public virtual Int64? GetValueAsReferenceId() {
       return _valueAsReference;
@@ -326,11 +326,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision GetValueAsReference(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision>(_session, "IElementRevision", "IElementRevision", "IElementId", "IElementRevisionPointId", (long?)_valueAsReference, ContextRevisionPointId, entityRevisionCache);
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision>(_session, "IElementRevision", "IElementRevision", "IElementId", "IElementRevisionPointId", _valueAsReference, ContextRevisionPointId, entityRevisionCache);
     }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision GetDomainElement(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision>(_session, "IElementRevision", "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", (long?)_domainElement, ContextRevisionPointId, entityRevisionCache);
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision>(_session, "IElementRevision", "IDomainElementRevision", "IDomainElementId", "IDomainElementRevisionPointId", _domainElement, ContextRevisionPointId, entityRevisionCache);
     }
 
     #endregion

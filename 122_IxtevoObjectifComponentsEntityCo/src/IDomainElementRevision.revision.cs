@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     /// remove properties.
     /// </summary>
     public virtual System.Collections.ObjectModel.ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision> DomainElementProperties {
-      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision>(_session, "IDomainElementPropertyRevision", "IDomainElementPropertyRevision", "IDomainElementPropertyId", "DomainElement", "IDomainElementPropertyRevisionPointId", (long?)_iDomainElementId, ContextRevisionPointId); }
+      get { return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision>(_session, "IDomainElementPropertyRevision", "IDomainElementPropertyRevision", "IDomainElementPropertyId", "DomainElement", "IDomainElementPropertyRevisionPointId", _iDomainElementId, ContextRevisionPointId); }
     }
 
     /// <summary>
@@ -71,13 +71,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
     /// can be read as they stood at another time.
     /// </summary>
     public virtual System.Collections.ObjectModel.ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision> GetDomainElementProperties(long contextRevisionPointId) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision>(_session, "IDomainElementPropertyRevision", "IDomainElementPropertyRevision", "IDomainElementPropertyId", "DomainElement", "IDomainElementPropertyRevisionPointId", (long?)_iDomainElementId, contextRevisionPointId); }
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision>(_session, "IDomainElementPropertyRevision", "IDomainElementPropertyRevision", "IDomainElementPropertyId", "DomainElement", "IDomainElementPropertyRevisionPointId", _iDomainElementId, contextRevisionPointId); }
 
     public virtual Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision GetParent(long contextRevisionPointId) {
       return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetInverseMappingRelationshipRevision<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision>(_session, "IElementRevision", "IElementId", "IElementRevisionPointId", _owner, contextRevisionPointId); }
 
     public virtual System.Collections.ObjectModel.ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision> GetDomainElementProperties(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts.IEntityRevisionCache entityRevisionCache) {
-      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision>(_session, "IDomainElementPropertyRevision", "IDomainElementPropertyRevision", "IDomainElementPropertyId", "DomainElement", "IDomainElementPropertyRevisionPointId", (long?)_iDomainElementId, ContextRevisionPointId, entityRevisionCache);
+      return Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Services.RevisionQueryService.GetOwnerPersistenRelationshipRevisions<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision>(_session, "IDomainElementPropertyRevision", "IDomainElementPropertyRevision", "IDomainElementPropertyId", "DomainElement", "IDomainElementPropertyRevisionPointId", _iDomainElementId, ContextRevisionPointId, entityRevisionCache);
     }
 
     #endregion

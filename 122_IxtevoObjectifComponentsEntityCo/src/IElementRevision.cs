@@ -672,7 +672,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         void NHibernate.Classic.ILifecycle.OnLoad(ISession s, object id)
         {
             //Update the session if neccesary
-            if ((object)_session != (object)s) _session = s;
+            if (_session != s) _session = s;
 
             //Use the own revision point as context
             ContextRevisionPointId = _iElementRevisionPointId;

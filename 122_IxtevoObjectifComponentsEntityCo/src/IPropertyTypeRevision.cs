@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // Keeps the loading session so the lazy relationship queries run in the session that
             // owns this object.
-            if ((object)_session != (object)s)
+            if (_session != s)
             {
                 _session = s;
             }

@@ -652,7 +652,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<QueryTypeRevision> MasterQueryTypes
 		{
-			get { return RevisionQueryService.GetOwnerPersistenRelationshipRevisions<QueryTypeRevision> (_session, "IElementRevision", "QueryTypeRevision", "QueryTypeId", "DetailQueryType", "QueryTypeRevisionPointId", (long?)_queryTypeId, ContextRevisionPointId); }
+			get { return RevisionQueryService.GetOwnerPersistenRelationshipRevisions<QueryTypeRevision> (_session, "IElementRevision", "QueryTypeRevision", "QueryTypeId", "DetailQueryType", "QueryTypeRevisionPointId", _queryTypeId, ContextRevisionPointId); }
 		}
 		public virtual QueryTypeRevision DetailQueryType
 		{
@@ -686,7 +686,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		}
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<QueryTypeRevision> GetMasterQueryTypes(long contextRevisionPointId)
 		{
-			return RevisionQueryService.GetOwnerPersistenRelationshipRevisions<QueryTypeRevision> (_session, "IElementRevision", "QueryTypeRevision", "QueryTypeId", "DetailQueryType", "QueryTypeRevisionPointId", (long?)_queryTypeId, contextRevisionPointId); 
+			return RevisionQueryService.GetOwnerPersistenRelationshipRevisions<QueryTypeRevision> (_session, "IElementRevision", "QueryTypeRevision", "QueryTypeId", "DetailQueryType", "QueryTypeRevisionPointId", _queryTypeId, contextRevisionPointId); 
 		}
 		public virtual QueryTypeRevision GetDetailQueryType(long contextRevisionPointId)
 		{
@@ -734,7 +734,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		public virtual System.Collections.ObjectModel.ReadOnlyCollection<QueryTypeRevision> GetMasterQueryTypes(IEntityRevisionCache entityRevisionCache)
 		{
-			return RevisionQueryService.GetOwnerPersistenRelationshipRevisions<QueryTypeRevision> (_session, "IElementRevision", "QueryTypeRevision", "QueryTypeId", "DetailQueryType", "QueryTypeRevisionPointId", (long?)this._queryTypeId, ContextRevisionPointId, entityRevisionCache); 
+			return RevisionQueryService.GetOwnerPersistenRelationshipRevisions<QueryTypeRevision> (_session, "IElementRevision", "QueryTypeRevision", "QueryTypeId", "DetailQueryType", "QueryTypeRevisionPointId", _queryTypeId, ContextRevisionPointId, entityRevisionCache); 
 		}
 		public virtual QueryTypeRevision GetDetailQueryType(IEntityRevisionCache entityRevisionCache)
 		{

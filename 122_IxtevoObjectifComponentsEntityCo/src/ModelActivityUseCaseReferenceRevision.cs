@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             // through Equals, which also handles a null or foreign-typed right operand.
             if ((System.Object)item1 != null)
             {
-                result = item1.Equals((System.Object)item2);
+                result = item1.Equals(item2);
             }
             else
             {

@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             get 
             { 
-                return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", (long?)_profileComponent, this.ContextRevisionPointId);
+                return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", _profileComponent, this.ContextRevisionPointId);
             }
         }
 
@@ -258,12 +258,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		public virtual ProfileComponentRevision GetProfileComponent(long contextRevisionPointId)
 		{
-            return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", (long?)_profileComponent, contextRevisionPointId);
+            return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", _profileComponent, contextRevisionPointId);
 		}
 		
 		public virtual long? GetProfileComponentId()
 		{
-			return (long?)_profileComponent;
+			return _profileComponent;
 		}
 		
 		/// <summary>
@@ -272,7 +272,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 		/// </summary>
 		public virtual ProfileComponentRevision GetProfileComponent(IEntityRevisionCache entityRevisionCache)
 		{
-			return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", (long?)_profileComponent, this.ContextRevisionPointId, entityRevisionCache);
+			return RevisionQueryService.GetInverseRelationshipRevision<ProfileComponentRevision>(_session, "ProfileComponentRevision", "ProfileComponentRevision", "ProfileComponentId", "ProfileComponentRevisionPointId", _profileComponent, this.ContextRevisionPointId, entityRevisionCache);
 		}
     }
 }

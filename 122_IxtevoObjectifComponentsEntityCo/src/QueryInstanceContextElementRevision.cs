@@ -211,7 +211,7 @@ public class QueryInstanceContextElementRevision : ILifecycle, IRevision
 	/// </summary>
 	void NHibernate.Classic.ILifecycle.OnLoad(NHibernate.ISession s, object id)
 	{
-		if ((object)_session != (object)s)
+		if (_session != s)
 		{
 			_session = s;
 		}

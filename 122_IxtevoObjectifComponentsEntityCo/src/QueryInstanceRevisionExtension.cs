@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // Casting to IElement makes == a reference test on the interface, so no equality
             // operator declared on QueryInstance takes part.
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -43,18 +43,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
             // Uuid is read through IElement, matching the null check above.
-            return RevisionQueryService.GetRevisionsByRevisionTime<QueryInstanceRevision>(session.GetNHibernateSession(), "QueryInstanceRevision", "QueryInstanceRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<QueryInstanceRevision>(session.GetNHibernateSession(), "QueryInstanceRevision", "QueryInstanceRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         public static QueryInstanceRevision GetRevisionByRevisionPointId(this QueryInstance entity, ISession session, long revisionPointId)
         {
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
             // The first column identifies the instance and the second the revision point, paired
             // in order with Id and revisionPointId.
-            return RevisionQueryService.GetRevisionByRevisionPointId<QueryInstanceRevision>(session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", ((IElement)entity).Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<QueryInstanceRevision>(session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", entity.Id, revisionPointId);
         }
 
         public static QueryInstanceRevision GetLastRevision(this QueryInstance entity, RiaSession session)
@@ -65,13 +65,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static QueryInstanceRevision GetLastRevision(this QueryInstance entity, ISession session)
         {
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
             // With no revision point given, RevisionQueryService returns the latest revision for
             // this Id.
-            return RevisionQueryService.GetLastRevision<QueryInstanceRevision>(session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", ((IElement)entity).Id);
+            return RevisionQueryService.GetLastRevision<QueryInstanceRevision>(session, "QueryInstanceRevision", "QueryInstanceId", "QueryInstanceRevisionPointId", entity.Id);
         }
 
         public static IEnumerable<QueryInstanceRevision> GetDeletedEntities(this QueryInstance entity, RiaSession session, Guid systemUuid)

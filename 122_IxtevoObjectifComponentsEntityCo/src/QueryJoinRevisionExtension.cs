@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // Casting to IElement makes == a reference test on the interface, so no equality
             // operator declared on QueryJoin takes part.
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -43,18 +43,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
             // Uuid is read through IElement, matching the null check above.
-            return RevisionQueryService.GetRevisionsByRevisionTime<QueryJoinRevision>(session.GetNHibernateSession(), "QueryJoinRevision", "QueryJoinRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<QueryJoinRevision>(session.GetNHibernateSession(), "QueryJoinRevision", "QueryJoinRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         public static QueryJoinRevision GetRevisionByRevisionPointId(this QueryJoin entity, ISession session, long revisionPointId)
         {
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
             // The first column identifies the join and the second the revision point, paired in
             // order with Id and revisionPointId.
-            return RevisionQueryService.GetRevisionByRevisionPointId<QueryJoinRevision>(session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", ((IElement)entity).Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<QueryJoinRevision>(session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", entity.Id, revisionPointId);
         }
 
         public static QueryJoinRevision GetLastRevision(this QueryJoin entity, RiaSession session)
@@ -65,13 +65,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static QueryJoinRevision GetLastRevision(this QueryJoin entity, ISession session)
         {
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
             // With no revision point given, RevisionQueryService returns the latest revision for
             // this Id.
-            return RevisionQueryService.GetLastRevision<QueryJoinRevision>(session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", ((IElement)entity).Id);
+            return RevisionQueryService.GetLastRevision<QueryJoinRevision>(session, "QueryJoinRevision", "QueryJoinId", "QueryJoinRevisionPointId", entity.Id);
         }
 
         public static IEnumerable<QueryJoinRevision> GetDeletedEntities(this QueryJoin entity, RiaSession session, Guid systemUuid)

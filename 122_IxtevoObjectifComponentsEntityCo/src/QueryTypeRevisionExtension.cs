@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // Casting to IElement makes == a reference test on the interface, so no equality
             // operator declared on QueryType takes part.
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -43,18 +43,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
                 throw new ArgumentException("RiaSession cannot be null.", "session");
             }
             // Uuid is read through IElement, the same interface the null check uses.
-            return RevisionQueryService.GetRevisionsByRevisionTime<QueryTypeRevision>(session.GetNHibernateSession(), "QueryTypeRevision", "QueryTypeRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+            return RevisionQueryService.GetRevisionsByRevisionTime<QueryTypeRevision>(session.GetNHibernateSession(), "QueryTypeRevision", "QueryTypeRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
         }
 
         public static QueryTypeRevision GetRevisionByRevisionPointId(this QueryType entity, ISession session, long revisionPointId)
         {
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
             // The first column identifies the query type and the second the revision point, paired
             // in order with Id and revisionPointId.
-            return RevisionQueryService.GetRevisionByRevisionPointId<QueryTypeRevision>(session, "QueryTypeRevision", "QueryTypeId", "QueryTypeRevisionPointId", ((IElement)entity).Id, revisionPointId);
+            return RevisionQueryService.GetRevisionByRevisionPointId<QueryTypeRevision>(session, "QueryTypeRevision", "QueryTypeId", "QueryTypeRevisionPointId", entity.Id, revisionPointId);
         }
 
         public static QueryTypeRevision GetLastRevision(this QueryType entity, RiaSession session)
@@ -65,13 +65,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static QueryTypeRevision GetLastRevision(this QueryType entity, ISession session)
         {
-            if (((IElement)entity) == null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
             // With no revision point given, RevisionQueryService returns the latest revision for
             // this Id.
-            return RevisionQueryService.GetLastRevision<QueryTypeRevision>(session, "QueryTypeRevision", "QueryTypeId", "QueryTypeRevisionPointId", ((IElement)entity).Id);
+            return RevisionQueryService.GetLastRevision<QueryTypeRevision>(session, "QueryTypeRevision", "QueryTypeId", "QueryTypeRevisionPointId", entity.Id);
         }
 
         public static IEnumerable<QueryTypeRevision> GetDeletedEntities(this QueryType entity, RiaSession session, Guid systemUuid)

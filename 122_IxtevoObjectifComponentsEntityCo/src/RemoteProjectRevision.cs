@@ -501,7 +501,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			// Note: XI will not create revision instances dynamically by reflection and will never attempt
 			// to change or override an involved session to which this revision is bound.
 			// A revision instance is created for a specific session, and may not be shared across sessions.
-			if((object)_session != (object)s)
+			if(_session != s)
 				this._session = s;
 				
 			// By default, force the association of the revision with the current snapshot context.

@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
 			// ProjectReference is cast to IElement to reach its Id. The query selects the revision
 			// of that id at the given point.
-			return Services.RevisionQueryService.GetRevisionByRevisionPointId<ProjectReferenceRevision>(session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", ((IElement)entity).Id, revisionPointId);
+			return Services.RevisionQueryService.GetRevisionByRevisionPointId<ProjectReferenceRevision>(session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", entity.Id, revisionPointId);
 		}
 		
 		/// <summary>
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				throw new ArgumentException("RiaSession cannot be null.", "session");
 
 			// Matches history by the entity's Uuid rather than its Id, between the two times.
-			return Services.RevisionQueryService.GetRevisionsByRevisionTime<ProjectReferenceRevision>(session.GetNHibernateSession(), "ProjectReferenceRevision", "ProjectReferenceRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime);
+			return Services.RevisionQueryService.GetRevisionsByRevisionTime<ProjectReferenceRevision>(session.GetNHibernateSession(), "ProjectReferenceRevision", "ProjectReferenceRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime);
 		}
 		
 		/// <summary>
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 				throw new ArgumentException("Entity cannot be null.", "entity");
 
 			// Returns the newest revision recorded for the entity's Id.
-			return Services.RevisionQueryService.GetLastRevision<ProjectReferenceRevision>(session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", ((IElement)entity).Id);
+			return Services.RevisionQueryService.GetLastRevision<ProjectReferenceRevision>(session, "ProjectReferenceRevision", "ProjectReferenceId", "ProjectReferenceRevisionPointId", entity.Id);
 		}
 		
 		/// <summary>

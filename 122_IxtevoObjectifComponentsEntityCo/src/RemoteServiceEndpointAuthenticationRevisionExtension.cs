@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // The entity is compared to null through a cast to RemoteServiceAuthentication before
             // its Id is read as the lookup key. A null entity raises an ArgumentException naming
             // "entity".
-            if (null == (RemoteServiceAuthentication)entity)
+            if (null == entity)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
             // The entity is checked first, then the session, so the exception always names the
             // first null argument. Both are needed later: entity.Uuid is the key and the session
             // supplies the NHibernate session.
-            if (null == (RemoteServiceAuthentication)entity)
+            if (null == entity)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             // The entity Id is the key for the latest revision, so a null entity is rejected with
             // an ArgumentException before any query runs.
-            if (null == (RemoteServiceAuthentication)entity)
+            if (null == entity)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }

@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         /// Runs when NHibernate loads the row and binds the session that later lookups use.
         /// </summary>
         void ILifecycle.OnLoad(ISession s, object id) {
-            if ((object)_session != (object)s) {
+            if (_session != s) {
                 _session = s;
             }
             this.ContextRevisionPointId = _stereoTypeBehaviourRevisionPointId;

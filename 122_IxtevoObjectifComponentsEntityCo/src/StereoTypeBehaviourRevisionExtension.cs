@@ -84,12 +84,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			
 			// Passing 0 as the start point means the scan starts from the first revision point;
 			// the cast picks the long overload over the Guid one.
-			return GetDeletedEntities(entity, session, (long)0, systemUuid);
+			return GetDeletedEntities(entity, session, 0, systemUuid);
 		}
 		
 		public static IEnumerable<StereoTypeBehaviourRevision> GetDeletedEntities(this StereoTypeBehaviour entity, ISession session, Guid systemUuid)
 		{
-			return GetDeletedEntities(entity, session, (long)0, systemUuid);
+			return GetDeletedEntities(entity, session, 0, systemUuid);
 		}
 		
 		public static IEnumerable<StereoTypeBehaviourRevision> GetDeletedEntities(this StereoTypeBehaviour entity, RiaSession session, long startRevisionPointId, Guid systemUuid)

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static TaskDefinitionRevision GetRevisionByRevisionPointId(this TaskDefinition entity, ISession session, long revisionPointId)
         {
-            if (entity == (TaskDefinition)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         /// </summary>
         public static ReadOnlyCollection<TaskDefinitionRevision> GetRevisionsByRevisionTime(this TaskDefinition entity, RiaSession session, DateTime startRevisionTime, DateTime endRevisionTime)
         {
-            if (entity == (TaskDefinition)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 
         public static TaskDefinitionRevision GetLastRevision(this TaskDefinition entity, ISession session)
         {
-            if (entity == (TaskDefinition)null)
+            if (entity == null)
             {
                 throw new ArgumentException("Entity cannot be null.", "entity");
             }

@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         /// point.
         /// </summary>
         void ILifecycle.OnLoad(ISession s, object id) {
-            if ((object)_session != (object)s) {
+            if (_session != s) {
                 _session = s;
             }
             this.ContextRevisionPointId = _uniqueIdSettingsRevisionPointId;

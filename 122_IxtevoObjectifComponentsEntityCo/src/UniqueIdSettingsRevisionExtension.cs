@@ -83,12 +83,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			
 			// The cast to long selects the start-point overload; 0 starts the scan at the first
 			// revision point.
-			return GetDeletedEntities(entity, session, (long)0, systemUuid);
+			return GetDeletedEntities(entity, session, 0, systemUuid);
 		}
 		
 		public static IEnumerable<UniqueIdSettingsRevision> GetDeletedEntities(this UniqueIdSettings entity, ISession session, Guid systemUuid)
 		{
-			return GetDeletedEntities(entity, session, (long)0, systemUuid);
+			return GetDeletedEntities(entity, session, 0, systemUuid);
 		}
 		
 		public static IEnumerable<UniqueIdSettingsRevision> GetDeletedEntities(this UniqueIdSettings entity, RiaSession session, long startRevisionPointId, Guid systemUuid)

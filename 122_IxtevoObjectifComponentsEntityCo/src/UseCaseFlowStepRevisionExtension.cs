@@ -48,7 +48,7 @@ public static class UseCaseFlowStepRevisionExtension
           "UseCaseFlowStepRevision", 
           "UseCaseFlowStepId", 
           "UseCaseFlowStepRevisionPointId",
-          ((IElement)entity).Id,
+          entity.Id,
           revisionPointId);
     }
 
@@ -73,8 +73,8 @@ public static class UseCaseFlowStepRevisionExtension
         return RevisionQueryService.GetRevisionsByRevisionTime<UseCaseFlowStepRevision>(
           session.GetNHibernateSession(), 
           "UseCaseFlowStepRevision", 
-          "UseCaseFlowStepRevisionPointId", 
-          ((IElement)entity).Uuid,
+          "UseCaseFlowStepRevisionPointId",
+          entity.Uuid,
           startRevisionTime,
           endRevisionTime);
     }
@@ -101,7 +101,7 @@ public static class UseCaseFlowStepRevisionExtension
           "UseCaseFlowStepRevision", 
           "UseCaseFlowStepId", 
           "UseCaseFlowStepRevisionPointId",
-          ((IElement)entity).Id);
+          entity.Id);
     }
 
     /// <summary>

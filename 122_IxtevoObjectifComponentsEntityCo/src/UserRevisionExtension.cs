@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
             }
 
             // A start point of 0 asks for deletions from the beginning of the history.
-            return GetDeletedEntities(entity, session, (long) 0, systemUuid);
+            return GetDeletedEntities(entity, session, 0, systemUuid);
         }
 
         /// <summary>
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions {
         public static IEnumerable<UserRevision> GetDeletedEntities(this User entity, ISession session, System.Guid systemUuid) {
             // Same as the overload above with a start point of 0, but without the session null
             // check.
-            return GetDeletedEntities(entity, session, (long) 0, systemUuid);
+            return GetDeletedEntities(entity, session, 0, systemUuid);
         }
 
         /// <summary>

@@ -71,7 +71,7 @@ public static class ValueStreamRevisionExtension
 		{
 			// The cast to IElement makes this a reference null test, so no equality operator
 			// defined on ValueStream takes part in it.
-			if ((IElement)entity == null)
+			if (entity == null)
 			{
 				// Only the entity is checked here. A null or non-revision-mode session is left to
 				// RevisionQueryService.
@@ -80,7 +80,7 @@ public static class ValueStreamRevisionExtension
 
 			// The lookup is keyed by the entity's database Id. The column names must match the
 			// ValueStreamRevision mapping, or the query finds nothing or fails.
-			return RevisionQueryService.GetRevisionByRevisionPointId<ValueStreamRevision>(session, "ValueStreamRevision", "ValueStreamId", "ValueStreamRevisionPointId", ((IElement)entity).Id, revisionPointId);
+			return RevisionQueryService.GetRevisionByRevisionPointId<ValueStreamRevision>(session, "ValueStreamRevision", "ValueStreamId", "ValueStreamRevisionPointId", entity.Id, revisionPointId);
 		}
 
 		///<summary>
@@ -101,7 +101,7 @@ public static class ValueStreamRevisionExtension
 		{
 			// Both checks run before GetNHibernateSession, so a null argument gives an
 			// ArgumentException naming it instead of a NullReferenceException.
-			if ((IElement)entity == null)
+			if (entity == null)
 			{
 				throw new ArgumentException("Entity cannot be null.", "entity");
 			}
@@ -114,7 +114,7 @@ public static class ValueStreamRevisionExtension
 			// Unlike the point-id and last-revision lookups, this range query is keyed by the
 			// entity's Uuid, not its Id, and passes no entity-id column name. Which end of [start,
 			// end] is inclusive is decided inside RevisionQueryService.
-			return RevisionQueryService.GetRevisionsByRevisionTime<ValueStreamRevision>(session.GetNHibernateSession(), "ValueStreamRevision", "ValueStreamRevisionPointId", ((IElement)entity).Uuid, startRevisionTime, endRevisionTime );
+			return RevisionQueryService.GetRevisionsByRevisionTime<ValueStreamRevision>(session.GetNHibernateSession(), "ValueStreamRevision", "ValueStreamRevisionPointId", entity.Uuid, startRevisionTime, endRevisionTime );
 		}
 
 		///<summary>
@@ -165,14 +165,14 @@ public static class ValueStreamRevisionExtension
 		{
 			// The cast to IElement makes this a reference comparison, as in the other ValueStream
 			// overloads.
-			if ((IElement)entity == null)
+			if (entity == null)
 			{
 				throw new ArgumentException("Entity cannot be null.", "entity");
 			}
 
 			// Called with no revision point, so choosing the "last" revision is left entirely to
 			// RevisionQueryService.
-			return RevisionQueryService.GetLastRevision<ValueStreamRevision>(session, "ValueStreamRevision", "ValueStreamId", "ValueStreamRevisionPointId", ((IElement)entity).Id);
+			return RevisionQueryService.GetLastRevision<ValueStreamRevision>(session, "ValueStreamRevision", "ValueStreamId", "ValueStreamRevisionPointId", entity.Id);
 		}
 
 

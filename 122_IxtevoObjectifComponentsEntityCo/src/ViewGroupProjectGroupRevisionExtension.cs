@@ -80,12 +80,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
 			}
 			
 			// The long cast picks the start-point overload; 0 scans from the first revision point.
-			return GetDeletedEntities(entity, session, (long)0, systemUuid);
+			return GetDeletedEntities(entity, session, 0, systemUuid);
 		}
 		
 		public static IEnumerable<ViewGroupProjectGroupRevision> GetDeletedEntities(this ViewGroupProjectGroup entity, ISession session, Guid systemUuid)
 		{
-			return GetDeletedEntities(entity, session, (long)0, systemUuid);
+			return GetDeletedEntities(entity, session, 0, systemUuid);
 		}
 		
 		public static IEnumerable<ViewGroupProjectGroupRevision> GetDeletedEntities(this ViewGroupProjectGroup entity, RiaSession session, long startRevisionPointId, Guid systemUuid)
