@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewMod
         protected override void CopyToViewData(ViewData viewData)
         {
             var dstViewData = (SystemViewData)viewData;
-            dstViewData.SystemBrowserSettings = SystemBrowserSettings != null ? ((ViewModel)SystemBrowserSettings).GetViewData<SystemBrowserSettingsViewData>() : null;
+            dstViewData.SystemBrowserSettings = SystemBrowserSettings != null ? SystemBrowserSettings.GetViewData<SystemBrowserSettingsViewData>() : null;
         }
 
         /// <summary>
@@ -366,7 +366,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewMod
                 viewModelsToPreload,
                 Enumerable.Empty<ViewModel>(),
                 false,
-                (ConversationData)null);
+                null);
 
             // new Guid throws FormatException if the stored text is not a valid GUID.
             if (SystemBrowserSettings != null && !(string.IsNullOrEmpty(SystemBrowserSettings.LastExpandedPackageUuid)))

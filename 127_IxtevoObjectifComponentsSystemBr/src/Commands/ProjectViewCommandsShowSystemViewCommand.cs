@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.SystemBrowserComponent.SystemBrowserViewMod
             // A new instance needs InitializeViewModel to load settings and restore the last
             // expanded package. A reused instance skips that step and keeps its current selection.
             nextViewModel = new SystemViewModel();
-            nextViewModel.Init(contextViewModel.EntityId, (EntityId)null);
+            nextViewModel.Init(contextViewModel.EntityId, null);
             nextViewModel.InitializeViewModel(null);
 
             return nextViewModel;
