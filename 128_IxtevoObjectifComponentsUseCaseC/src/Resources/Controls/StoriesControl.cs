@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseXaml.Resources.Cont
 		/// Identifies the BasicFlow dependency property.
 		/// </summary>
 		public static readonly DependencyProperty BasicFlowProperty = DependencyProperty.Register("BasicFlow",
-			typeof(object), typeof(StoriesControl), new PropertyMetadata((object)null, new PropertyChangedCallback(OnBasicFlowChanged)));
+			typeof(object), typeof(StoriesControl), new PropertyMetadata(null, new PropertyChangedCallback(OnBasicFlowChanged)));
 
 		private static void OnBasicFlowChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
