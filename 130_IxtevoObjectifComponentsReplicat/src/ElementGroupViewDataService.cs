@@ -26,23 +26,23 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
             // When depth is above zero, the extra children are loaded directly. At depth zero, the
             // precomputed child counts are passed instead, so the lazy collection can report sizes
             // without loading the children.
-            if ((IElement)sourceEntity != null && depth > 0)
+            if (sourceEntity != null && depth > 0)
             {
                 containingObjectExtended = ViewDataServiceFactory.LoadExtendingEntities<ElementGroupViewData>(session, "AdditionalChildren", sourceEntity, filter);
             }
-            else if ((IElement)sourceEntity != null)
+            else if (sourceEntity != null)
             {
                 additionalChildrenCounts = childCounts.GetExtensionChildrenCounts("AdditionalChildren");
                 containingObjectExtended = ViewDataServiceFactory.LoadExtendingEntities<ElementGroupViewData>(session, "AdditionalChildren", sourceEntity, filter, childCounts);
                
             }
 
-            if ((IElement)sourceEntity != null && sourceEntity.StereoType != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
             {
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
 
-            if ((IElement)sourceEntity != null)
+            if (sourceEntity != null)
             {
                 GrandChildCounts maxDepthChildCounts = null;
                 // Grandchild counts are fetched only at depth 1. At that level the nested
@@ -91,23 +91,23 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
             IEnumerable<KeyValuePair<object, Type>> containingObjectExtended = new List<KeyValuePair<object, Type>>();
             Dictionary<string, long> additionalChildrenCounts = null;
 
-            if ((IElementRevision)sourceEntity != null && depth > 0)
+            if (sourceEntity != null && depth > 0)
             {
                 containingObjectExtended = ViewDataServiceFactory.LoadExtendingEntities<ElementGroupViewData>(session, "AdditionalChildren", sourceEntity, filter);
             }
-            else if ((IElementRevision)sourceEntity != null)
+            else if (sourceEntity != null)
             {
                 additionalChildrenCounts = childCounts.GetExtensionChildrenCounts("AdditionalChildren");
                 containingObjectExtended = ViewDataServiceFactory.LoadExtendingEntities<ElementGroupViewData>(session, "AdditionalChildren", sourceEntity, filter, childCounts);
 
             }
 
-            if ((IElementRevision)sourceEntity != null && sourceEntity.StereoType != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
             {
                 resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
 
-            if ((IElementRevision)sourceEntity != null)
+            if (sourceEntity != null)
             {
                 GrandChildCounts maxDepthChildCounts = null;
                 if (depth == 1)
