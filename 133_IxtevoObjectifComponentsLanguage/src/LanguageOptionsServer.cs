@@ -75,32 +75,32 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				return CanAddResult.ItemAlreadyExists;
 			}
 
-			if ((IElement) cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
+			if (cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 			{
 				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
-            if ((IElement)cls.Methods.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
+            if (cls.Methods.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 		    {
 		        return CanAddResult.ItemWithSameNameAlreadyExists;
 		    }
 
-            if ((IElement)cls.ClassEvents.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
+            if (cls.ClassEvents.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
             {
                 return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
-			if ((IElement)cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
+			if (cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 			{
 				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
-			if ((IElement)cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
+			if (cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
 			{
 				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
-            if ((IElement)cls.Delegates.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
+            if (cls.Delegates.FirstOrDefault(item => item.TechnicalName == attributeName) != null)
             {
                 return CanAddResult.ItemWithSameNameAlreadyExists;
             }
@@ -148,32 +148,32 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 					return CanAddResult.TypeNameExists;
 				}
 
-                if ((IElement)parent.Attributes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+                if (parent.Attributes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
-                if ((IElement)parent.Methods.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+                if (parent.Methods.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
-				if ((IElement)parent.ClassProperties.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+				if (parent.ClassProperties.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
 				{
 					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
-				if ((IElement)parent.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+				if (parent.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
 				{
 					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 				
-				if ((IElement)parent.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+				if (parent.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
 				{
 					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
-                if ((IElement)parent.ClassEvents.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+                if (parent.ClassEvents.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
@@ -187,12 +187,12 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 					return CanAddResult.TypeNameExists;
 				}
 
-                if ((IElement)parent.Classes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+                if (parent.Classes.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
-                if ((IElement)parent.Enumerations.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
+                if (parent.Enumerations.FirstOrDefault(item => item.TechnicalName == delegateName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
@@ -245,32 +245,32 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 					return CanAddResult.TypeNameExists;
 				}
 
-                if ((IElement)parent.Attributes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+                if (parent.Attributes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
-                if ((IElement)parent.Methods.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+                if (parent.Methods.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
-				if ((IElement)parent.ClassProperties.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+				if (parent.ClassProperties.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
 				{
 					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
-				if ((IElement)parent.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+				if (parent.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
 				{
 					return CanAddResult.ItemWithSameNameAlreadyExists;
 				}
 
-                if ((IElement)parent.ClassEvents.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+                if (parent.ClassEvents.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
-                if ((IElement)parent.Delegates.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+                if (parent.Delegates.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
@@ -284,12 +284,12 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 					return CanAddResult.TypeNameExists;
 				}
 
-                if ((IElement)parent.Classes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+                if (parent.Classes.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
 
-                if ((IElement)parent.Delegates.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
+                if (parent.Delegates.FirstOrDefault(item => item.TechnicalName == enumerationName) != null)
                 {
                     return CanAddResult.ItemWithSameNameAlreadyExists;
                 }
@@ -336,32 +336,32 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 				return CanAddResult.EventNameExists;
 			}
 
-			if ((IElement)cls.Attributes.FirstOrDefault(item => item.TechnicalName == eventName) != null)
+			if (cls.Attributes.FirstOrDefault(item => item.TechnicalName == eventName) != null)
 			{
 				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
-            if ((IElement)cls.Methods.FirstOrDefault(item => item.TechnicalName == eventName) != null)
+            if (cls.Methods.FirstOrDefault(item => item.TechnicalName == eventName) != null)
             {
                 return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
-            if ((IElement)cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == eventName) != null)
+            if (cls.ClassProperties.FirstOrDefault(item => item.TechnicalName == eventName) != null)
             {
                 return CanAddResult.ItemWithSameNameAlreadyExists;
             }
 
-			if ((IElement)cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == eventName) != null)
+			if (cls.EmbeddedClasses.FirstOrDefault(item => item.TechnicalName == eventName) != null)
 			{
 				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
-			if ((IElement)cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == eventName) != null)
+			if (cls.EmbeddedEnumerations.FirstOrDefault(item => item.TechnicalName == eventName) != null)
 			{
 				return CanAddResult.ItemWithSameNameAlreadyExists;
 			}
 
-            if ((IElement)cls.Delegates.FirstOrDefault(item => item.TechnicalName == eventName) != null)
+            if (cls.Delegates.FirstOrDefault(item => item.TechnicalName == eventName) != null)
             {
                 return CanAddResult.ItemWithSameNameAlreadyExists;
             }
@@ -583,8 +583,8 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer
 						method, 
 						walker.Language, 
 						Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExtensions.TreeWalkerConstructOptions.None,
-						false, 
-						(System.Collections.Generic.IDictionary<global::Antlr.Runtime.Tree.ITree, object>)null,
+						false,
+						null,
 						out dummyLastChange),
 					Language);
 

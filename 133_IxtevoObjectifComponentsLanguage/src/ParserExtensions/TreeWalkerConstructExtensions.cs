@@ -259,13 +259,13 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
             context.SetDatabaseObject(walker.Tree, entity);
             // The cast to IElement picks the interface Name, which may differ from a Name declared
             // on SourceFile itself.
-            walker.Name = (entity as IElement).Name;
+            walker.Name = entity.Name;
 
             context.AdjustLatestSourceFileTimeStamp(entity);
             context.AdjustLatestSourceFileTimeStamp(entity.Code);
 
             // The file description is optional; without it FileDescription stays unset.
-            INamedCode fileDescriptionCode = (entity as IElement).GetNamedCode("FileDescription");
+            INamedCode fileDescriptionCode = entity.GetNamedCode("FileDescription");
             if (fileDescriptionCode != null)
             {
                 walker.FileDescription = fileDescriptionCode.String;
@@ -282,8 +282,8 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
             {
                 codeGeneratorPackage = codeGeneratorPackage.ParentAsPackage;
             }
-            string namespaceCurrentFile = (entity as IElement).GetEnclosingPackage().GetNamespaceName();
-            string libraryImports = (entity as IElement).GetPropertyValueAsString("LibraryImports") ?? string.Empty;
+            string namespaceCurrentFile = entity.GetEnclosingPackage().GetNamespaceName();
+            string libraryImports = entity.GetPropertyValueAsString("LibraryImports") ?? string.Empty;
             List<string> usings = null;
             // The file's own '|'-separated LibraryImports take precedence; the package's are used
             // only when the file has none.
@@ -733,7 +733,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
             ConstructStandardProperties(walker, entity, context);
 
             // Abstract indexers keep accessors without code blocks.
-            if (!(entity as IElement).GetLanguageProperty("abstract"))
+            if (!entity.GetLanguageProperty("abstract"))
             {
                 var codeblocksTreeWalker = new CodeblocksTreeWalker(null, walker.Language);
                 walker.Codeblocks = Construct(codeblocksTreeWalker, entity, "Getter", context);
@@ -748,7 +748,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
             ConstructStandardProperties(walker, entity, context);
 
-            if (!(entity as IElement).GetLanguageProperty("abstract"))
+            if (!entity.GetLanguageProperty("abstract"))
             {
                 var codeblocksTreeWalker = new CodeblocksTreeWalker(null, walker.Language);
                 walker.Codeblocks = Construct(codeblocksTreeWalker, entity, "Setter", context);
@@ -1021,7 +1021,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
             // Abstract and extern methods have no body. A partial method gets one unless it is the
             // defining declaration, so the implementing part keeps its code.
-            if (!(entity as IElement).GetLanguageProperty("abstract") && !(entity as IElement).GetLanguageProperty("extern"))
+            if (!entity.GetLanguageProperty("abstract") && !entity.GetLanguageProperty("extern"))
             {
                 if (!entity.IsPartial || !entity.IsPartialDefinition)
                 {
@@ -1173,7 +1173,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
             // Abstract properties are treated as auto-implemented so their accessors are emitted
             // without bodies.
-            walker.IsAutoImplemented = entity.IsAutoImplemented || (entity as IElement).GetLanguageProperty("abstract");
+            walker.IsAutoImplemented = entity.IsAutoImplemented || entity.GetLanguageProperty("abstract");
 
             if (entity.HasGetterCode)
             {
@@ -1213,7 +1213,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
             ConstructStandardProperties(walker, entity, context);
 
             // Auto-implemented or abstract accessors get no code blocks.
-            if (!entity.IsAutoImplemented && !(entity as IElement).GetLanguageProperty("abstract"))
+            if (!entity.IsAutoImplemented && !entity.GetLanguageProperty("abstract"))
             {
                 var codeblocksTreeWalker = new CodeblocksTreeWalker(null, walker.Language);
                 walker.Codeblocks = Construct(codeblocksTreeWalker, entity, "Getter", context);
@@ -1228,7 +1228,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
             ConstructStandardProperties(walker, entity, context);
 
-            if (!entity.IsAutoImplemented && !(entity as IElement).GetLanguageProperty("abstract"))
+            if (!entity.IsAutoImplemented && !entity.GetLanguageProperty("abstract"))
             {
                 var codeblocksTreeWalker = new CodeblocksTreeWalker(null, walker.Language);
                 walker.Codeblocks = Construct(codeblocksTreeWalker, entity, "Setter", context);
@@ -1361,7 +1361,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
             // The name is set before the standard properties run; if the walker also exposes a
             // name part, ConstructName sets it again from the same TechnicalName.
-            walker.Name = (entity as IType).TechnicalName;
+            walker.Name = entity.TechnicalName;
 
             ConstructStandardProperties(walker, entity, context);
             return walker;
@@ -1384,7 +1384,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
 
             ConstructStandardProperties(walker, entity, context);
 
-            walker.Code = (entity as IUninterpretedTextField).GetText();
+            walker.Code = entity.GetText();
 
             context.AdjustLatestSourceFileTimeStamp(entity);
 
@@ -1773,7 +1773,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageServer.ParserExte
                     // "<namespace of List><int, string>", built from GetNamespaceName rather than
                     // TechnicalName.
                     string typeString =
-                        (differentPackages ? (generalisation.SuperClass as IType).GetNamespaceName() : (generalisation.SuperClass as IType).TechnicalName) +
+                        (differentPackages ? generalisation.SuperClass.GetNamespaceName() : generalisation.SuperClass.TechnicalName) +
                         (typeArguments != null ? ("<" + typeArguments.Aggregate(string.Empty, (acc, ta) => { if (acc != string.Empty) { return acc += ", " + ta; } return ta; }) + ">") : string.Empty);
                     ITree typeParseTree = null;
                     if (!(language as ILanguageInternal).ParseType(typeString, out typeParseTree))

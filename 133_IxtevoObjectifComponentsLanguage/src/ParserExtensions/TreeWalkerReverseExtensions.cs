@@ -248,7 +248,7 @@ public static class TreeWalkerReverseExtensions
             {
                 // Uninterpreted text fields are mapped like other members and take part in
                 // deletion through UninterpretedTextFields below.
-                UtfTreeWalker utfTreeWalker = (UtfTreeWalker)memberTreeWalker as UtfTreeWalker;
+                UtfTreeWalker utfTreeWalker = (UtfTreeWalker)memberTreeWalker;
                 IUninterpretedTextField persistentObject = utfTreeWalker.Find(entity, context.SyntaxTreeToDatabaseObject);
                 if (persistentObject != null)
                 {
@@ -552,7 +552,7 @@ public static class TreeWalkerReverseExtensions
         ReverseStandardProperties(walker, entity, context);
         // A constructor's return type is set to its owning type, so Parent must be an IType here.
         // The entity is saved again after this change.
-        entity.ReturnType = (IType)entity.Parent;
+        entity.ReturnType = entity.Parent;
         SaveOrUpdateEntity(entity, context);
     }
 
