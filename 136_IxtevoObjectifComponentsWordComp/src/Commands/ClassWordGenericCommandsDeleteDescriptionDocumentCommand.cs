@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 input = QuotedString(input); 
             }
 
-            string captionOfDialog = LocalizationService.Localize("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Caption") as string;
+            string captionOfDialog = LocalizationService.Localize("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Caption");
 			// A missing or "@"-prefixed result means the resource key did not resolve, so a fixed
 			// English caption is used instead.
 			if (string.IsNullOrEmpty(captionOfDialog) || captionOfDialog.StartsWith("@")) {
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             // The message is built with the name first and only then localized; a failed lookup
             // falls back to a generic text without the name.
             string currentMessage = LocalizationService.BuildMessage("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Message", input);
-            currentMessage = LocalizationService.Localize(currentMessage) as string;
+            currentMessage = LocalizationService.Localize(currentMessage);
 			if (string.IsNullOrEmpty(currentMessage) || currentMessage.StartsWith("@")) {
 				currentMessage = "Do you want to delete the description?";
 			}

@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
             // The resource key is the base id followed by the import type suffix, e.g.
             // "ConflictBrowserDialog_ColumnHeader_Source" plus the suffix; invariant culture keeps
             // the key independent of the user's locale.
-            return LocalizationService.Localize(string.Format(CultureInfo.InvariantCulture, "{0}{1}", baseId, importTypeSuffix)) as string;
+            return LocalizationService.Localize(string.Format(CultureInfo.InvariantCulture, "{0}{1}", baseId, importTypeSuffix));
         }
 
         /// <summary>

@@ -61,9 +61,9 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
       IsWorking = true;
       // Runs on a pool thread. Execute catches its own exceptions, so the fault branch below only
       // reports failures that escape the catch, such as one thrown during rollback.
-      Task task = Task.Factory.StartNew((Action) (() => this.Execute(contextViewModel, contextView)));
+      Task task = Task.Factory.StartNew(() => this.Execute(contextViewModel, contextView));
       // The continuation runs whether the task succeeds or faults, so IsWorking is always reset.
-      task.ContinueWith((Action<Task>) (a =>
+      task.ContinueWith(a =>
       {
         if (task.IsFaulted && task.Exception != null)
         {
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         }
 
         IsWorking = false;
-      }));
+      });
     }
   }
   
@@ -148,8 +148,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     public void BeginExecute(ViewModel contextViewModel, object contextView)
     {
       IsWorking = true;
-      Task task = Task.Factory.StartNew((Action) (() => this.Execute(contextViewModel, contextView)));
-      task.ContinueWith((Action<Task>) (a =>
+      Task task = Task.Factory.StartNew(() => this.Execute(contextViewModel, contextView));
+      task.ContinueWith(a =>
       {
         if (task.IsFaulted && task.Exception != null)
         {
@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         }
 
         IsWorking = false;
-      }));
+      });
     }
   }
   
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
       }
       // Errors are reported here and swallowed, so callers always get null and cannot tell success
       // from failure by the return value.
-      return (ViewModel) null;
+      return null;
     }
 
     public void BeginExecute(ViewModel contextViewModel, object contextView)
@@ -231,8 +231,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
       // This calls the two-argument overload, which goes through the base command and then reaches
       // the ViewModel-returning overload; the message and error handling for this command live
       // there.
-      Task task = Task.Factory.StartNew((Action) (() => this.Execute(contextViewModel, contextView)));
-      task.ContinueWith((Action<Task>) (a =>
+      Task task = Task.Factory.StartNew(() => this.Execute(contextViewModel, contextView));
+      task.ContinueWith(a =>
       {
         if (task.IsFaulted && task.Exception != null)
         {
@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         }
 
         IsWorking = false;
-      }));
+      });
     }
   }
   
@@ -288,8 +288,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     public void BeginExecute(ViewModel contextViewModel, object contextView)
     {
       IsWorking = true;
-      Task task = Task.Factory.StartNew((Action) (() => this.Execute(contextViewModel, contextView)));
-      task.ContinueWith((Action<Task>) (a =>
+      Task task = Task.Factory.StartNew(() => this.Execute(contextViewModel, contextView));
+      task.ContinueWith(a =>
       {
         if (task.IsFaulted && task.Exception != null)
         {
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         }
 
         IsWorking = false;
-      }));
+      });
     }
   }
   
@@ -397,8 +397,8 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
     public void BeginExecute(ViewModel contextViewModel, object contextView)
     {
       IsWorking = true;
-      Task task = Task.Factory.StartNew((Action) (() => this.Execute(contextViewModel, contextView)));
-      task.ContinueWith((Action<Task>) (a =>
+      Task task = Task.Factory.StartNew(() => this.Execute(contextViewModel, contextView));
+      task.ContinueWith(a =>
       {
         if (task.IsFaulted && task.Exception != null)
         {
@@ -407,7 +407,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
         }
 
         IsWorking = false;
-      }));
+      });
     }
   }
 }

@@ -51,11 +51,11 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 && documentViewModel.CurrentUserIsAdminForDocument)
             {
                 string message =
-                    (string)
+                    
                     LocalizationService.Localize(
                         "DocumentViewWordCommandsUnlockDocumentCommand_Locked_ConfirmQuestion");
                 string caption =
-                    (string)
+                    
                     LocalizationService.Localize(
                         "DocumentViewWordCommandsUnlockDocumentCommand_Locked_ConfirmCaption");
                 if (!ViewModelService.ViewService.Confirm(message, caption, contextView))

@@ -48,11 +48,11 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 && documentTemplateViewModel.CurrentUserIsAdminForDocument)
             {
                 string message =
-                    (string)
+                    
                     LocalizationService.Localize(
                         "DocumentTemplateViewWordCommandsUnlockDocumentTemplateCommand_Locked_ConfirmQuestion");
                 string caption =
-                    (string)
+                    
                     LocalizationService.Localize(
                         "DocumentTemplateViewWordCommandsUnlockDocumentTemplateCommand_Locked_ConfirmCaption");
                 if (!ViewModelService.ViewService.Confirm(message, caption, contextView))

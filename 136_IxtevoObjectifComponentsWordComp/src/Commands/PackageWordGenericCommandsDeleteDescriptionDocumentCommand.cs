@@ -61,14 +61,14 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
             // A null, empty or "@"-prefixed localization means the key did not resolve, so a fixed
             // English caption replaces it.
-            string captionOfDialog = LocalizationService.Localize("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Caption") as string;
+            string captionOfDialog = LocalizationService.Localize("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Caption");
 			if (string.IsNullOrEmpty(captionOfDialog) || captionOfDialog.StartsWith("@")) {
 				captionOfDialog = "Delete description document";
 			}
             // Localized after the name is inserted; an unresolved result falls back to a generic
             // text that drops the name.
             string currentMessage = LocalizationService.BuildMessage("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Message", input);
-            currentMessage = LocalizationService.Localize(currentMessage) as string;
+            currentMessage = LocalizationService.Localize(currentMessage);
 			if (string.IsNullOrEmpty(currentMessage) || currentMessage.StartsWith("@")) {
 				currentMessage = "Do you want to delete the description?";
 			}

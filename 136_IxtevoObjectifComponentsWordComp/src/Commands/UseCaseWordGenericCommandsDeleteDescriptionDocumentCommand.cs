@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
                 elementName = GetStereotypeName(contextViewModel);
             }
 
-            var caption = LocalizationService.Localize("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Caption") as string;
+            var caption = LocalizationService.Localize("WordGenericCommandsDeleteDescriptionDocumentCommand_Confirm_Caption");
 
             // A missing resource or an unresolved key starting with "@" falls back to the built-in
             // English caption.
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Commands
 
             // The built message is localized once more, and the same fallback applies if the
             // result is empty or unresolved.
-            message = LocalizationService.Localize(message) as string;
+            message = LocalizationService.Localize(message);
 
             if (string.IsNullOrEmpty(message) || message.StartsWith("@"))
             {

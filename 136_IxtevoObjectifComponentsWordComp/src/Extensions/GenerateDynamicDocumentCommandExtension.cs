@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Extensions
         public virtual bool ShowInExtendedContextMenuOnly => false;
 
         /// <inheritdoc />
-        public string SubMenuName => (string)LocalizationService.Localize("DynamicMenuHeader_GenerateDynamicDocuments_SubmenuName");
+        public string SubMenuName => LocalizationService.Localize("DynamicMenuHeader_GenerateDynamicDocuments_SubmenuName");
 
         /// <inheritdoc />
         public bool SupportSharedContextMenuGroup => false;
@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Extensions
                                      commandToLocalize.StereoTypeHierarchy;
             }
 
-            var localizedCommandName = LocalizationService.Localize(localizationString) as string;
+            var localizedCommandName = LocalizationService.Localize(localizationString);
             // When localization yields an empty or non-string result, the fixed English text is
             // used instead.
             if (!string.IsNullOrWhiteSpace(localizedCommandName))

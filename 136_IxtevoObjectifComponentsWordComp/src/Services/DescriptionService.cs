@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
                     // reaches the catch block, which reports the error, rolls back and rethrows.
                     if (documentViewModel == null)
                     {
-                        throw new Exception(LocalizationService.Localize("WordGenericCommandsCreateDescriptionDocumentCommand_Exceptions_CreateDescriptionDocumentFailed") as string);
+                        throw new Exception(LocalizationService.Localize("WordGenericCommandsCreateDescriptionDocumentCommand_Exceptions_CreateDescriptionDocumentFailed"));
                     }
                     // A document made from a template gets its content elsewhere. Only one with no
                     // template is seeded from the base template, inside the same conversation so a
@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordViewModels.Services
 
             if (newDocumentContentViewModel == null)
             {
-                throw new Exception(LocalizationService.Localize("WordGenericCommandsCreateDescriptionDocumentCommand_Exceptions_CreateDescriptionDocumentFailed") as string);
+                throw new Exception(LocalizationService.Localize("WordGenericCommandsCreateDescriptionDocumentCommand_Exceptions_CreateDescriptionDocumentFailed"));
             }
 
             ITextDocument textDocument = new DocumentFactory().LoadTextDocument(WORDDOCUMENT.GetBaseTemplateFileFullName());
