@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
         public string GenerateIdentifier(RiaSession session, TestCase testCase)
         {
-            return IdentifierGeneration.GenerateIdentifier(session, testCase.StereoType, (IElement)testCase.Instance, true);
+            return IdentifierGeneration.GenerateIdentifier(session, testCase.StereoType, testCase.Instance, true);
         }
 
         public RiaViewData.ViewData CreateRequirementVerifyTestCase(RiaSession session, object contextEntity, IEnumerable<RiaViewData.ViewData> inputViewDatas, IEnumerable<Filter> filter)
@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             // must be a package.
             if (testCaseOwner == null)
             {
-                testCaseOwner = ((IElement)sourceRequirement.Instance).Owner;
+                testCaseOwner = sourceRequirement.Instance.Owner;
             }
 
             var testCaseOwnerAsPackage = testCaseOwner as IPackage;

@@ -56,11 +56,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
         {
             var testCase = (TestCase)contextEntity;
             var stereotype = SessionExtension.GetGlobalStereoTypeByType(session, typeof(TestCaseAttachRship));
-            var contextElement = ((IElement)testCase.Instance).GetElementContext(session);
+            var contextElement = testCase.Instance.GetElementContext(session);
             
             foreach (var inputViewData in inputViewDatas)
             {
-                if (testCase.TestCaseAttachRships.Any(attachRship => ((IElement)attachRship.FileProduct).Id.ToString() == inputViewData.Id))
+                if (testCase.TestCaseAttachRships.Any(attachRship => attachRship.FileProduct.Id.ToString() == inputViewData.Id))
                 {
                     continue;
                 }
@@ -70,8 +70,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                 // Check needed Priviliges
                 // -----------------------
                 contextElement.AssertStereoTypeHasCreateAccessKind(session, stereotype);
-                ((IElement)testCase.Instance).AssertWriteAccessKind(session);
-                ((IElement)fileProduct).AssertReadAccessKind(session);
+                testCase.Instance.AssertWriteAccessKind(session);
+                fileProduct.AssertReadAccessKind(session);
                 
                 var testcaseAttachRship = new TestCaseAttachRship(session);
                 testcaseAttachRship.SetOwnerWrapper(testCase);
@@ -183,8 +183,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             // Prepare and check rights
             // ------------------------
             var testCase = (TestCase)contextEntity;
-            ((IElement)testCase.Instance).AssertWriteAccessKind(session);
-            ((IElement)testCase.Instance).GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, stereotype);
+            testCase.Instance.AssertWriteAccessKind(session);
+            testCase.Instance.GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, stereotype);
 
             // Iterate over all inputViewData and create by every vd one derive rship
             // ----------------------------------------------------------------------
@@ -280,11 +280,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
                 // Check rights
                 // ------------
-                ((IElement)testCase.Instance).AssertWriteAccessKind(session);
+                testCase.Instance.AssertWriteAccessKind(session);
 
-                if (testCaseContextElement == null || !((IElement)testCase.Instance).HierarchicalOwnerId.StartsWith(testCaseContextElement.HierarchicalOwnerId))
+                if (testCaseContextElement == null || !testCase.Instance.HierarchicalOwnerId.StartsWith(testCaseContextElement.HierarchicalOwnerId))
                 {
-                    testCaseContextElement = ((IElement)testCase.Instance).GetElementContext(session);
+                    testCaseContextElement = testCase.Instance.GetElementContext(session);
                     testCaseContextElement.AssertStereoTypeHasCreateAccessKind(session, stereotype);
                 }
 
@@ -338,8 +338,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             // Prepare and check rights
             // ------------------------
             var testCase = (TestCase)contextEntity;
-            ((IElement)testCase.Instance).AssertWriteAccessKind(session);
-            ((IElement)testCase.Instance).GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, stereotype);
+            testCase.Instance.AssertWriteAccessKind(session);
+            testCase.Instance.GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, stereotype);
 
             // Iterate over all inputViewData and create by every vd one derive rship
             // ----------------------------------------------------------------------
@@ -359,7 +359,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
                     // Check right
                     // -----------
-                    ((IElement)usecase).AssertReadAccessKind(session);
+                    usecase.AssertReadAccessKind(session);
 
                     // Create new rship
                     // ----------------
@@ -415,7 +415,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
             // Check right
             // -----------
-            ((IElement)targetUseCase).AssertReadAccessKind(session);
+            targetUseCase.AssertReadAccessKind(session);
 
             IElement testCaseContextElement = null;
 
@@ -434,11 +434,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
                 // Check rights
                 // ------------
-                ((IElement)testCase.Instance).AssertWriteAccessKind(session);
+                testCase.Instance.AssertWriteAccessKind(session);
 
-                if (testCaseContextElement == null || !((IElement)testCase.Instance).HierarchicalOwnerId.StartsWith(testCaseContextElement.HierarchicalOwnerId))
+                if (testCaseContextElement == null || !testCase.Instance.HierarchicalOwnerId.StartsWith(testCaseContextElement.HierarchicalOwnerId))
                 {
-                    testCaseContextElement = ((IElement)testCase.Instance).GetElementContext(session);
+                    testCaseContextElement = testCase.Instance.GetElementContext(session);
                     testCaseContextElement.AssertStereoTypeHasCreateAccessKind(session, stereotype);
                 }
 
@@ -504,18 +504,18 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
                 // Check, if rship already exists
                 // ------------------------------
-                if (testCase.AssociatedProjectUsers.Any(rship => (IElement)rship.ProjectUser == (IElement)targetProjectUser))
+                if (testCase.AssociatedProjectUsers.Any(rship => rship.ProjectUser == targetProjectUser))
                 {
                     continue;
                 }
 
                 // Check rights
                 // ------------
-                ((IElement)testCase.Instance).AssertWriteAccessKind(session);
+                testCase.Instance.AssertWriteAccessKind(session);
 
-                if (testCaseContextElement == null || !((IElement)testCase.Instance).HierarchicalOwnerId.StartsWith(testCaseContextElement.HierarchicalOwnerId))
+                if (testCaseContextElement == null || !testCase.Instance.HierarchicalOwnerId.StartsWith(testCaseContextElement.HierarchicalOwnerId))
                 {
-                    testCaseContextElement = ((IElement)testCase.Instance).GetElementContext(session);
+                    testCaseContextElement = testCase.Instance.GetElementContext(session);
                     testCaseContextElement.AssertStereoTypeHasCreateAccessKind(session, stereotype);
                 }
 
@@ -568,13 +568,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                 SessionExtension.GetGlobalStereoTypeByName(session, "AssociatedTestProjectUser");
 
             var targetProjectUser = (ProjectUser)contextEntity;
-            ((IElement)targetProjectUser).GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, associatedTestProjectUserStereoType);
+            targetProjectUser.GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, associatedTestProjectUserStereoType);
             foreach (var inputViewData in inputViewDatas)
             {
                 // Check, if rship already exists
                 // ------------------------------
                 var rship = EntityService.QueryEntity<ArtifactRelationship>(session, inputViewData.EntityId);
-                if (((IElement)rship).ArtifactRelationships.Any(arship => ((IElement)arship).StereoType.Id == associatedTestProjectUserStereoType.Id && arship.ArtifactRshipServer.Id == ((IElement)targetProjectUser).Id))
+                if (rship.ArtifactRelationships.Any(arship => arship.StereoType.Id == associatedTestProjectUserStereoType.Id && arship.ArtifactRshipServer.Id == targetProjectUser.Id))
                 {
                     continue;
                 }
@@ -990,9 +990,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             // Check needed rights
             // -------------------
             var stereotype = SessionExtension.GetGlobalStereoTypeByType(session, typeof(TestCaseControlFlow));
-            ((IElement)successorTestCase.Instance).AssertWriteAccessKind(session);
-            ((IElement)successorTestCase.Instance).GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, stereotype);
-            ((IElement)predecessorTestCase.Instance).AssertReadAccessKind(session);
+            successorTestCase.Instance.AssertWriteAccessKind(session);
+            successorTestCase.Instance.GetElementContext(session).AssertStereoTypeHasCreateAccessKind(session, stereotype);
+            predecessorTestCase.Instance.AssertReadAccessKind(session);
 
             var testCaseControlFlow = new TestCaseControlFlow(session);
             InitTestCaseControlFlow(session, testCaseControlFlow, successorTestCase, predecessorTestCase);

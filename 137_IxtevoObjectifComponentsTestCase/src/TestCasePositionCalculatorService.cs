@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
                // deletion.
                successorTestCase.Position = 0;
                var newPosition = CalculateNewElementPositionWithDeletedPredecessor(session, successorTestCase);
-               CalculateTestCaseOrderForSuccessorTestCasesWhenRemoved(session, successorTestCase.SuccessorTestCases.ToList(), (int)newPosition);
+               CalculateTestCaseOrderForSuccessorTestCasesWhenRemoved(session, successorTestCase.SuccessorTestCases.ToList(), newPosition);
             }
          }
       }

@@ -128,8 +128,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
         {
             foreach(TestCaseControlLink testCaseControlLink in requirementsDiagram.TestCaseControlLinks.OfType<TestCaseControlLink>())
             {
-                TestCaseNode sourceTestCaseNode = EntityService.QueryEntity<TestCaseNode>(session, ((IElement)testCaseControlLink.Instance.Source).Id);
-                TestCaseNode targetTestCaseNode = EntityService.QueryEntity<TestCaseNode>(session, ((IElement)testCaseControlLink.Instance.Target).Id);
+                TestCaseNode sourceTestCaseNode = EntityService.QueryEntity<TestCaseNode>(session, testCaseControlLink.Instance.Source.Id);
+                TestCaseNode targetTestCaseNode = EntityService.QueryEntity<TestCaseNode>(session, testCaseControlLink.Instance.Target.Id);
                 double sourceX = sourceTestCaseNode.Instance.X;
                 double sourceY = sourceTestCaseNode.Instance.Y;
                 double sourceWidth = sourceTestCaseNode.Instance.Width;
@@ -629,7 +629,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
         private bool IsTest(ArtifactRelationship artifactRelationship)
         {
-            return ((IElement)artifactRelationship).StereoType.Name == "Test";
+            return artifactRelationship.StereoType.Name == "Test";
         }
 
         private bool IsServerElementTestCase(RiaSession session, ArtifactRelationship artifactRelationship)
@@ -644,11 +644,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             {
                 // Only a positive count adds the "(n)" suffix, so the first diagram keeps the
                 // plain artifact name.
-                requirementsDiagram.Name = ((IElement)contextArtifact).Name +"(" + countExistingGeneratedDiagrams + ")";
+                requirementsDiagram.Name = contextArtifact.Name +"(" + countExistingGeneratedDiagrams + ")";
             }
             else
             {
-                requirementsDiagram.Name = ((IElement)contextArtifact).Name;
+                requirementsDiagram.Name = contextArtifact.Name;
             }
             requirementsDiagram.StereoType = session.GetGlobalStereoTypeByType(typeof(RequirementsDiagram));
             requirementsDiagram.Package = GetOwnerPackage(contextArtifact);
@@ -678,9 +678,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
         {
             // Only the first linked diagram is used. Nodes whose test case is no longer linked to
             // the execution are deleted from it.
-            foreach (ArtifactRelationship rship in ((IElement)testSetExecution).ArtifactRelationships.Where(rship => ((IElement)rship).StereoType.Name == "RequirementsDiagramTestSetExecutionRship"))
+            foreach (ArtifactRelationship rship in testSetExecution.ArtifactRelationships.Where(rship => rship.StereoType.Name == "RequirementsDiagramTestSetExecutionRship"))
             {
-                long serverElementId = ((IDependsRelationship)rship).ServerElement.Id;
+                long serverElementId = rship.ServerElement.Id;
                 RequirementsDiagram requirementsDiagram = EntityService.QueryEntity<RequirementsDiagram>(session, serverElementId);
                 foreach (TestCaseNode node in requirementsDiagram.TestCaseNodes.OfType<TestCaseNode>())
                 {
@@ -701,7 +701,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
         private IPackage GetOwnerPackage(Artifact contextArtifact)
         {
-            return ((IElement)contextArtifact).Owner as IPackage;
+            return contextArtifact.Owner as IPackage;
         }
 
         public ViewData GetAmountOfDiagrammsFromTestSetExecution(RiaSession session, object contextEntity, IEnumerable<ViewData> inputViewDatas, IEnumerable<Filter> filter)
@@ -712,7 +712,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
             if (contextArtifact.StereoType?.Name != "TestSetExecution")
                 return null;
 
-            IEnumerable<ArtifactRelationship> existingDiagrams = ((IElement)contextArtifact).ArtifactRelationships.Where(rships => ((IElement)rships).StereoType.Name == "RequirementsDiagramTestSetExecutionRship");
+            IEnumerable<ArtifactRelationship> existingDiagrams = contextArtifact.ArtifactRelationships.Where(rships => rships.StereoType.Name == "RequirementsDiagramTestSetExecutionRship");
 
             return new ResultViewData
             {

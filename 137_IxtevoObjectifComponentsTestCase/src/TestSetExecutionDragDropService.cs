@@ -64,9 +64,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 				var testCase=(TestCase)EntityService.QueryEntity(session, inputViewData.EntityId);
 				// A test case counts as already present when one of its client relationships has
 				// the "Test" stereotype and points to this run as its client.
-				if (((IElement)testCase.Instance).ClientArtifactRelationships.Any(rship =>
-				    ((IElement)rship).StereoType.Id == TestStereoType.Id &&
-				    rship.ArtifactRshipClient.Id == ((IElement)testSetExecution).Id))
+				if (testCase.Instance.ClientArtifactRelationships.Any(rship =>
+				    rship.StereoType.Id == TestStereoType.Id &&
+				    rship.ArtifactRshipClient.Id == testSetExecution.Id))
 				{
 					dropResult.TestsExistingCount++;
 				}
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 			
 			// This query is lazy. When the run consumes no variations, no filtering happens and
 			// the failed-variation count keeps its default.
-			var variations = ((IElement)testSetExecution).ConsumedVariations.Select(va => ((IElement)va.Variation).Id.ToString());
+			var variations = testSetExecution.ConsumedVariations.Select(va => va.Variation.Id.ToString());
 
 			if (variations.Any())
 			{
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseServices
 
 			var allTestCaseCount = testCases.Count;
 
-			var variations = ((IElement)testSetExecution).ConsumedVariations.Select(va => ((IElement)va.Variation).Id.ToString());
+			var variations = testSetExecution.ConsumedVariations.Select(va => va.Variation.Id.ToString());
 
 			if (variations.Any())
 			{
