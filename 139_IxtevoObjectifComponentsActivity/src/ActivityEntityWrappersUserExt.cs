@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
             // The match is an exact, case-sensitive string comparison against the full
             // namespace-qualified name, so renaming or moving a wrapper class without changing
             // this literal makes the method silently return nothing.
-            foreach (var domainElement in ((IElement)user).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstanceSettings"))
+            foreach (var domainElement in user.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstanceSettings"))
             {
                 // Each wrapper is bound to the caller's session, so the returned list is only
                 // meant for use within that session.
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         public static IList<TimeRecordingInstanceSettings> GetTimeRecordingInstanceSettings(this User user, RiaSession session)
         {
             var result = new List<TimeRecordingInstanceSettings>();
-            foreach (var domainElement in ((IElement)user).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.TimeRecordingInstanceSettings"))
+            foreach (var domainElement in user.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.TimeRecordingInstanceSettings"))
             {
                 result.Add(new TimeRecordingInstanceSettings(session, domainElement));
             }
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         public static IList<UserStoryBoardInstanceSettings> GetUserStoryBoardInstanceSettings(this User user, RiaSession session)
         {
             var result = new List<UserStoryBoardInstanceSettings>();
-            foreach (var domainElement in ((IElement)user).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserStoryBoardInstanceSettings"))
+            foreach (var domainElement in user.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserStoryBoardInstanceSettings"))
             {
                 result.Add(new UserStoryBoardInstanceSettings(session, domainElement));
             }
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         public static IList<KanbanBoardInstanceSettings> GetKanbanBoardInstanceSettings(this User user, RiaSession session)
         {
             var result = new List<KanbanBoardInstanceSettings>();
-            foreach (var domainElement in ((IElement)user).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoardInstanceSettings"))
+            foreach (var domainElement in user.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoardInstanceSettings"))
             {
                 result.Add(new KanbanBoardInstanceSettings(session, domainElement));
             }
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         public static IList<GanttViewSettings> GetGanttViewSettings(this User user, RiaSession session)
         {
             var result = new List<GanttViewSettings>();
-            foreach (var domainElement in ((IElement)user).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.GanttViewSettings"))
+            foreach (var domainElement in user.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.GanttViewSettings"))
             {
                 result.Add(new GanttViewSettings(session, domainElement));
             }
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         public static IList<ProjectRoadMapChartInstanceSettings> GetProjectRoadMapChartInstanceSettings(this User user, RiaSession session)
         {
             var result = new List<ProjectRoadMapChartInstanceSettings>();
-            foreach (var domainElement in ((IElement)user).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstanceSettings"))
+            foreach (var domainElement in user.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstanceSettings"))
             {
                 result.Add(new ProjectRoadMapChartInstanceSettings(session, domainElement));
             }

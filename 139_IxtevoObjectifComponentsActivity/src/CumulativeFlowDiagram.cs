@@ -545,7 +545,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers {
                 }
                 foreach (IDomainDependency realization in realizations.OfType<IDomainDependency>().Where((p) => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
                 {
-                    realizationList.Add((global::Ixtevo.RiaFramework.RiaServices.IDomainEntityWrapper)global::Ixtevo.RiaFramework.RiaServices.EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem", realization));
+                    realizationList.Add(global::Ixtevo.RiaFramework.RiaServices.EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem", realization));
                 }
                 return realizationList;
             }

@@ -9,7 +9,7 @@ using Ixtevo.RiaFramework.RiaServices;
 namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 {
     [DomainEntityWrapperAttribute(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement))]
-    [AllowedCopyMoveAction((Ixtevo.RiaFramework.RiaEntityAttributes.CopyMoveAction)(CopyMoveAction.Copy | CopyMoveAction.Move | CopyMoveAction.None), false)]
+    [AllowedCopyMoveAction((CopyMoveAction.Copy | CopyMoveAction.Move | CopyMoveAction.None), false)]
     public class EarnedValueAnalysis : global::Ixtevo.RiaFramework.RiaServices.AbstractDomainEntityWrapper
     {
         /// <summary>

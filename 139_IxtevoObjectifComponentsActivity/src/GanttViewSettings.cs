@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
             {
                 // An element that is missing reports Id 0. The cast to IElement only serves the
                 // null test.
-                if ((((IElement)Instance) != null))
+                if ((Instance != null))
                 {
                     return Instance.Id;
                 }
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
             get
             {
                 // An element that is missing reports Version 0, the same as Id.
-                if ((((IElement)Instance) != null))
+                if ((Instance != null))
                 {
                     return Instance.Version;
                 }

@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 var retVal = string.Empty;
                 // Each validator is invoked on its own so that every message is collected; calling
                 // the multicast delegate directly would return only the last validator's result.
-                foreach (Func<RiaSession, KanbanBoardInstanceSettings, string> invoker in ((MulticastDelegate)ValidationMethod).GetInvocationList().Cast<Func<RiaSession, KanbanBoardInstanceSettings, string>>())
+                foreach (Func<RiaSession, KanbanBoardInstanceSettings, string> invoker in ValidationMethod.GetInvocationList().Cast<Func<RiaSession, KanbanBoardInstanceSettings, string>>())
                 {
                     // The messages are joined with a line break between them.
                     retVal += (string.IsNullOrEmpty(retVal) ? "" : Environment.NewLine) + invoker(this.RiaSession, this);
@@ -448,7 +448,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
             this.RiaSession = session;
             // The element is unproxied so the wrapper holds the real entity rather than an
             // NHibernate lazy proxy.
-            this.Instance = EntityService.UnproxyEntity<IDomainElement>(session, instance as IDomainElement);
+            this.Instance = EntityService.UnproxyEntity<IDomainElement>(session, instance);
 
 
         }

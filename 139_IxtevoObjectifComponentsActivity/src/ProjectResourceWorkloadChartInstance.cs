@@ -249,8 +249,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 				// Equals is called on the stored parent as object so the comparison ignores any
 				// overload on the element types, and the parent is reassigned only when it
 				// differs, which avoids a spurious change.
-				if(Instance.Parent == null || !((object)Instance.Parent).Equals(value))
-					Instance.Parent = (IElement)value;			
+				if(Instance.Parent == null || !Instance.Parent.Equals(value))
+					Instance.Parent = value;			
 			}
 
 			get
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 				if(Instance == null) return default(IPackage);
 				// Returns null when the parent is not an IPackage, by the same rule that applies
 				// to the other owner getters.
-				return (IPackage)Instance.GetParentAs<IPackage>();
+				return Instance.GetParentAs<IPackage>();
 			}
 		}
 
@@ -590,14 +590,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 					return;
 				}
 				
-				if(Instance.ReferencedElement == null || !((object)Instance.ReferencedElement).Equals(value))
-					Instance.ReferencedElement = (IElement)value;			
+				if(Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value))
+					Instance.ReferencedElement = value;			
 			}
 
 			get
 			{
 				if(Instance == null) return default(Activity);
-				return (Activity)Instance.GetReferencedElementAs<Activity>();
+				return Instance.GetReferencedElementAs<Activity>();
 			}
 		}
 		
@@ -619,14 +619,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 					return;
 				}
 				
-				if(Instance.ReferencedElement == null || !((object)Instance.ReferencedElement).Equals(value))
-					Instance.ReferencedElement = (IElement)value;			
+				if(Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value))
+					Instance.ReferencedElement = value;			
 			}
 
 			get
 			{
 				if(Instance == null) return default(ProjectGroup);
-				return (ProjectGroup)Instance.GetReferencedElementAs<ProjectGroup>();
+				return Instance.GetReferencedElementAs<ProjectGroup>();
 			}
 		}
 		

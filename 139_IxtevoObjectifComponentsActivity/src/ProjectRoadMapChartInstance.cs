@@ -35,16 +35,16 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
 
       public override bool IsEntityTransient
  	  {
-	  	  get { return ((IElement)Instance).IsEntityTransient; }
+	  	  get { return Instance.IsEntityTransient; }
 	  }
  	 public override bool IsEntityPersistent
  	  {
-	  	  get { return ((IElement)Instance).IsEntityPersistent; }
+	  	  get { return Instance.IsEntityPersistent; }
 	  }
 
    	   public override bool IsEntityDeleted
  	  {
- 	      get { return ((IElement)Instance).IsEntityDeleted; }
+ 	      get { return Instance.IsEntityDeleted; }
 	  }
 
    
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
           get
           {
               // Returns 0 when no element is wrapped.
-              return ((IElement)Instance != null) ? ((IElement)Instance).Id : 0;
+              return (Instance != null) ? Instance.Id : 0;
           }
       }
 
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
           get
           {
               // Returns 0 when no element is wrapped, the same as Id.
-              return ((IElement)Instance != null) ? ((IElement)Instance).Version : 0;
+              return (Instance != null) ? Instance.Version : 0;
           }
       }
 
@@ -267,11 +267,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
       {
           get
           {
-              return ((IElement)Instance).Name;
+              return Instance.Name;
           }
           set
           {
-              ((IElement)Instance).Name = value;
+              Instance.Name = value;
           }
       }
 
@@ -283,11 +283,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
       {
           get
           {
-              return ((IElement)Instance).StereoType;
+              return Instance.StereoType;
           }
           set
           {
-              ((IElement)Instance).StereoType = value;
+              Instance.StereoType = value;
           }
       }
 
@@ -298,18 +298,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
       {
           get
           {
-              return ((IElement)Instance).AllProperties;
+              return Instance.AllProperties;
           }
       }
      
       public void AddItemToAllProperties(IProperty item)
       {
-         ((IElement)Instance).AddItemToAllProperties(item);
+         Instance.AddItemToAllProperties(item);
       }
 
       public void RemoveItemFromAllProperties(IProperty item)
       {
-         ((IElement)Instance).RemoveItemFromAllProperties(item);
+         Instance.RemoveItemFromAllProperties(item);
       }
 
      
@@ -381,17 +381,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 property.PropertyName = "ReportMinDate";
                 property.DomainElement = this.Instance;
 
-                property.ValueAsDateTime = (DateTime?)value;
+                property.ValueAsDateTime = value;
                 // EntityUpdated runs before Touch, so handlers see the new value before the
                 // element is marked as touched.
                 EntityUpdated("ReportMinDate");
-				((IElement)this.Instance).Touch();
+				Instance.Touch();
             }
-            else if(!Equals(((DateTime?)property.ValueAsDateTime), value)) 
+            else if(!Equals(property.ValueAsDateTime, value)) 
             {
-                     property.ValueAsDateTime = (DateTime?)value;
+                     property.ValueAsDateTime = value;
 					 EntityUpdated("ReportMinDate");
-					 ((IElement)this.Instance).Touch();
+					 Instance.Touch();
             }
         }
     }
@@ -423,15 +423,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 property.PropertyName = "ReportMaxDate";
                 property.DomainElement = this.Instance;
 
-                property.ValueAsDateTime = (DateTime?)value;
+                property.ValueAsDateTime = value;
                 EntityUpdated("ReportMaxDate");
-				((IElement)this.Instance).Touch();
+				Instance.Touch();
             }
-            else if(!Equals(((DateTime?)property.ValueAsDateTime), value)) 
+            else if(!Equals(property.ValueAsDateTime, value)) 
             {
-                     property.ValueAsDateTime = (DateTime?)value;
+                     property.ValueAsDateTime = value;
 					 EntityUpdated("ReportMaxDate");
-					 ((IElement)this.Instance).Touch();
+					 Instance.Touch();
             }
         }
     }
@@ -465,15 +465,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 property.PropertyName = "ReportMaxDateRelativeIntervalTimeUnit";
                 property.DomainElement = this.Instance;
 
-                property.ValueAsLong = (long?)value;
+                property.ValueAsLong = value;
                 EntityUpdated("ReportMaxDateRelativeIntervalTimeUnit");
-				((IElement)this.Instance).Touch();
+				Instance.Touch();
             }
-            else if(!object.Equals((long?)property.ValueAsLong, value)) 
+            else if(!object.Equals(property.ValueAsLong, value)) 
             {
-                     property.ValueAsLong = (long?)value;
+                     property.ValueAsLong = value;
 					 EntityUpdated("ReportMaxDateRelativeIntervalTimeUnit");
-					 ((IElement)this.Instance).Touch();
+					 Instance.Touch();
             }
         }
     }
@@ -505,15 +505,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 property.PropertyName = "ReportMaxDateRelativeIntervalCount";
                 property.DomainElement = this.Instance;
 
-                property.ValueAsLong = (long?)value;
+                property.ValueAsLong = value;
                 EntityUpdated("ReportMaxDateRelativeIntervalCount");
-				((IElement)this.Instance).Touch();
+				Instance.Touch();
             }
-            else if(!object.Equals((long?)property.ValueAsLong, value)) 
+            else if(!object.Equals(property.ValueAsLong, value)) 
             {
-                     property.ValueAsLong = (long?)value;
+                     property.ValueAsLong = value;
 					 EntityUpdated("ReportMaxDateRelativeIntervalCount");
-					 ((IElement)this.Instance).Touch();
+					 Instance.Touch();
             }
         }
     }
@@ -547,15 +547,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 property.PropertyName = "SelectedStereotypeNames";
                 property.DomainElement = this.Instance;
 
-                property.ValueAsString = (string)value;
+                property.ValueAsString = value;
                 EntityUpdated("SelectedStereotypeNames");
-				((IElement)this.Instance).Touch();
+				Instance.Touch();
             }
-            else if(!Equals(((string)property.ValueAsString), value)) 
+            else if(!Equals(property.ValueAsString, value)) 
             {
-                     property.ValueAsString = (string)value;
+                     property.ValueAsString = value;
 					 EntityUpdated("SelectedStereotypeNames");
-					 ((IElement)this.Instance).Touch();
+					 Instance.Touch();
             }
         }
     }
@@ -643,15 +643,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
                 property.PropertyName = "IsConsiderValueStreamsSelected";
                 property.DomainElement = this.Instance;
 
-                property.ValueAsBool = (bool?)value;
+                property.ValueAsBool = value;
                 EntityUpdated("IsConsiderValueStreamsSelected");
-				((IElement)this.Instance).Touch();
+				Instance.Touch();
             }
-            else if(!object.Equals((bool?)property.ValueAsBool, value)) 
+            else if(!object.Equals(property.ValueAsBool, value)) 
             {
-                     property.ValueAsBool = (bool?)value;
+                     property.ValueAsBool = value;
 					 EntityUpdated("IsConsiderValueStreamsSelected");
-					 ((IElement)this.Instance).Touch();
+					 Instance.Touch();
             }
         }
     }

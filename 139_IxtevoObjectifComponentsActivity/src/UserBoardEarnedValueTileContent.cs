@@ -464,7 +464,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
             result = (long)prop.ValueAsLong;
           }
         }
-        return (long)result;
+        return result;
       }
       set
       {
@@ -479,15 +479,15 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
           prop = new IDomainElementProperty();
           prop.PropertyName = "PlanningRevisionPoint";
           prop.DomainElement = Instance;
-          prop.ValueAsLong = (long)value;
+          prop.ValueAsLong = value;
           // Handlers are notified before Touch is called, so an update handler runs while the
           // element has not yet been touched.
           this.EntityUpdated("PlanningRevisionPoint");
           Instance.Touch();
         }
-        else if (prop.ValueAsLong != (long)value)
+        else if (prop.ValueAsLong != value)
         {
-          prop.ValueAsLong = (long)value;
+          prop.ValueAsLong = value;
           this.EntityUpdated("PlanningRevisionPoint");
           Instance.Touch();
         }
@@ -513,7 +513,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
             result = (long)prop.ValueAsLong;
           }
         }
-        return (long)result;
+        return result;
       }
       set
       {
@@ -525,13 +525,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
           prop = new IDomainElementProperty();
           prop.PropertyName = "EarnedValueCalculationMode";
           prop.DomainElement = Instance;
-          prop.ValueAsLong = (long)value;
+          prop.ValueAsLong = value;
           this.EntityUpdated("EarnedValueCalculationMode");
           Instance.Touch();
         }
-        else if (prop.ValueAsLong != (long)value)
+        else if (prop.ValueAsLong != value)
         {
-          prop.ValueAsLong = (long)value;
+          prop.ValueAsLong = value;
           this.EntityUpdated("EarnedValueCalculationMode");
           Instance.Touch();
         }
@@ -572,7 +572,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         // avoids a redundant write to the inner element.
         if (Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value))
         {
-          Instance.ReferencedElement = (IElement)(value);
+          Instance.ReferencedElement = value;
   }
       }
     }
@@ -617,7 +617,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
         // null.
         if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance() as IDomainElement))
         {
-          Instance.Parent = (IElement)(value.GetInstance() as IDomainElement);
+          Instance.Parent = value.GetInstance() as IDomainElement;
         }
       }
     }
@@ -690,7 +690,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
             result = (long)prop.ValueAsLong;
           }
         }
-        return (long)result;
+        return result;
       }
       set
       {
@@ -702,13 +702,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers
           prop = new IDomainElementProperty();
           prop.PropertyName = "EarnedValueKind";
           prop.DomainElement = Instance;
-          prop.ValueAsLong = (long)value;
+          prop.ValueAsLong = value;
           this.EntityUpdated("EarnedValueKind");
           Instance.Touch();
         }
-        else if (prop.ValueAsLong != (long)value)
+        else if (prop.ValueAsLong != value)
         {
-          prop.ValueAsLong = (long)value;
+          prop.ValueAsLong = value;
           this.EntityUpdated("EarnedValueKind");
           Instance.Touch();
         }
