@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             // Only null and the empty string are rejected. A name made only of whitespace passes.
             if (string.IsNullOrEmpty(_name))
             {
-                validationError = ((string)(LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty")));
+                validationError = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
             }
 
             SetValidationError("Name", validationError);
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             // A missing element and an element with no stereotype report the same error message.
             if (_element == null || _element.StereoTypeId == null)
             {
-                validationError = ((string)(LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing")));
+                validationError = LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
             }
 
             SetValidationError("Element", validationError);
@@ -569,13 +569,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         public long GetCustomWidth()
         {
             // A width of 0 is returned when there are no dialog settings.
-            return ((_dialogSettings != null) ? _dialogSettings.Width : ((long)(0)));
+            return ((_dialogSettings != null) ? _dialogSettings.Width : 0);
         }
 
         public long GetCustomHeight()
         {
             // A height of 0 is returned when there are no dialog settings.
-            return ((_dialogSettings != null) ? _dialogSettings.Height : ((long)(0)));
+            return ((_dialogSettings != null) ? _dialogSettings.Height : 0);
         }
         #endregion IDialogModel Methods
 

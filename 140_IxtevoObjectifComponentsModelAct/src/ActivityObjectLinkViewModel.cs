@@ -573,7 +573,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             realViewData.SourceNodeId = this.SourceNodeId;
             // The child writes out its own view data, so the nested semantic fields travel with
             // the edge. A null child becomes null.
-            realViewData.ActivityFlow = this.ActivityFlow != null ? ((ViewModel)this.ActivityFlow).GetViewData<ActivityObjectLinkSingleSemanticViewData>() : null;
+            realViewData.ActivityFlow = this.ActivityFlow != null ? ActivityFlow.GetViewData<ActivityObjectLinkSingleSemanticViewData>() : null;
             realViewData.SourceNodeIntermediaryId = this.SourceNodeIntermediaryId;
             realViewData.TargetNodeIntermediaryId = this.TargetNodeIntermediaryId;
         }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
       /// </summary>
       public override bool CanProceed(ViewModel contextViewModel, ActivityDiagramDialogModel dialogModel)
       {
-         bool result = ((ActivityDiagramDialogModel)dialogModel).OpenDiagram;
+         bool result = dialogModel.OpenDiagram;
          return result;
       }
    }

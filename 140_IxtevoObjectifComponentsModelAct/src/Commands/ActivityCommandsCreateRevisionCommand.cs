@@ -66,8 +66,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
          }
          catch
          {
-            string caption = (string)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-            string message = (string)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+            string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+            string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
             ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
          }
       }

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
       /// </summary>
       protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
       {
-         string caption = (string)LocalizationService.Localize("ActivityCommandsDeleteCommand_ConfirmCaption");
+         string caption = LocalizationService.Localize("ActivityCommandsDeleteCommand_ConfirmCaption");
          if (caption.StartsWith("@"))
          {
             caption = "Delete Activity";
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
       /// </summary>
       protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
       {
-         string message = (string)LocalizationService.Localize("ActivityCommandsDeleteCommand_ConfirmQuestion");
+         string message = LocalizationService.Localize("ActivityCommandsDeleteCommand_ConfirmQuestion");
          if (message.StartsWith("@"))
          {
             message = "Are you sure you want to delete the activity?";

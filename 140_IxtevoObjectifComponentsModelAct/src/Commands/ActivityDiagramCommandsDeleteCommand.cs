@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         {
             // Localize returns a key prefixed with "@" when no translation exists. In that case
             // the English caption below is used instead.
-            string caption = LocalizationService.Localize("ActivityDiagramCommandsDeleteCommand_ConfirmCaption") as string;
+            string caption = LocalizationService.Localize("ActivityDiagramCommandsDeleteCommand_ConfirmCaption");
             if (caption.StartsWith("@")) caption = "Delete Activity Diagram";
             return caption;
         }
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         {
             // Same "@" fallback as the caption: an unresolved key is replaced with an English
             // question.
-            string question = LocalizationService.Localize("ActivityDiagramCommandsDeleteCommand_ConfirmQuestion") as string;
+            string question = LocalizationService.Localize("ActivityDiagramCommandsDeleteCommand_ConfirmQuestion");
             if (question.StartsWith("@")) question = "Are you sure you want to delete the activity diagram?";
             return question;
         }

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         protected override ViewModel GetInputViewModel(ActivityDiagramDialogModel contextViewModel)
         {
           var inputViewModel = new QueryBrowserInfoModel();
-          inputViewModel.InitNew((EntityId)null);
+          inputViewModel.InitNew(null);
           inputViewModel.LoadPreloadedEntityChildren = true;
           return inputViewModel;
         }

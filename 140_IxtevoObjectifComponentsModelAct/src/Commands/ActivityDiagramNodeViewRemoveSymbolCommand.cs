@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         protected override string GetConfirmCaption(ActivityDiagramNodeViewModel contextViewModel, object contextView)
         {
             //custom code start
-            var caption = (string) LocalizationService.Localize("ActivityDiagramNodeViewRemoveSymbolCommand_ConfirmCaption");
+            var caption = LocalizationService.Localize("ActivityDiagramNodeViewRemoveSymbolCommand_ConfirmCaption");
             // A result starting with "@" is taken as an unresolved localization key, so the
             // English text is used.
             if (caption.StartsWith("@"))
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         protected override string GetConfirmQuestion(ActivityDiagramNodeViewModel contextViewModel, object contextView)
         {
             //custom code start
-            var question = (string)LocalizationService.Localize("ActivityDiagramNodeViewRemoveSymbolCommand_ConfirmQuestion");
+            var question = LocalizationService.Localize("ActivityDiagramNodeViewRemoveSymbolCommand_ConfirmQuestion");
             // Same "@" rule as the caption; the fallback keeps the {0} slot that string.Format
             // fills below.
             if (question.StartsWith("@"))
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             }
             // The name shown is the node's ActivityDiagram name, not a name of the symbol itself;
             // a null ActivityDiagram throws here.
-            return string.Format(question, ((ActivityDiagramNodeViewModel)contextViewModel).ActivityDiagram.Name);
+            return string.Format(question, contextViewModel.ActivityDiagram.Name);
             //custom code end
         }
 

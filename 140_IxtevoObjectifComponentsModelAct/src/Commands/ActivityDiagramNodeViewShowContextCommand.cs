@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             foreach (var nodeContextBuilder in nodeContextBuilders)
             {
                 var elementInformation = new NodeContextElementInformationViewModel();
-                elementInformation.InitNew((EntityId)null);
+                elementInformation.InitNew(null);
                 elementInformation.ViewDataFullName = nodeContextBuilder.GetNodeContextViewDataFullName();
                 yield return elementInformation;
             }
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
                 if (relationshipViewDataFullName != "ChildPackagesRelationship")
                 {
                     var relationshipInformation = new NodeContextRelationshipInformationViewModel();
-                    relationshipInformation.InitNew((EntityId)null);
+                    relationshipInformation.InitNew(null);
                     relationshipInformation.ViewDataFullName = relationshipViewDataFullName;
                     yield return relationshipInformation;
                 }
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
         protected override ViewModel GetNodeSemanticElementInformation(ActivityDiagramNodeViewModel contextViewModel)
         {
             var information = new NodeContextInformationViewModel();
-            information.InitNew((EntityId)null);
+            information.InitNew(null);
             information.SemanticElementId = contextViewModel.SemanticElementId;
             return information;
         }

@@ -18,8 +18,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
     {
         public override void Execute(ActivityDiagramWindowModel contextViewModel, object contextView)
         {
-            string question = LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as string;
-            string caption = LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as string;
+            string question = LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion");
+            string caption = LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption");
 
             // Declining the confirmation leaves the diagram untouched.
             if (ViewModelService.ViewService.Confirm(question, caption, contextViewModel))

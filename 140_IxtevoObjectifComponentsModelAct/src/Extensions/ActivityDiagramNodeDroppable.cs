@@ -31,7 +31,7 @@ public class ActivityDiagramNodeDroppable : DiagramNodeDroppable<ActivityDiagram
 		public override GraphNodeViewModel BuildNode(DiagramViewModel targetDiagramViewModel, ViewModel dragViewModel, double dropDeltaX, double dropDeltaY)
 		{
 			ActivityDiagramNodeViewModel node = new ActivityDiagramNodeViewModel();  
-			node.InitNew(targetDiagramViewModel.EntityId,(ViewModel) targetDiagramViewModel);
+			node.InitNew(targetDiagramViewModel.EntityId, targetDiagramViewModel);
 			// The node is attached to the diagram before its temporary semantic element is set up,
 			// so that setup runs on a node that already sits in the diagram.
 			AddNodeToDiagram(targetDiagramViewModel, node);

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
 		protected override ActivityFlowFinalNodeViewModel CreateTmpNode()
 		{
 			ActivityFlowFinalNodeViewModel activityFlowFinalNodeViewModel = base.CreateNode();
-			if ((object)base.Diagram is ActivityDiagramWindowModel)
+			if (Diagram is ActivityDiagramWindowModel)
 			{
 				activityFlowFinalNodeViewModel.ActivityElement = new ActivityFlowFinalNodeSemanticViewModel();
 				activityFlowFinalNodeViewModel.ActivityElement.InitNew(base.Diagram.OwnerEntityId, activityFlowFinalNodeViewModel);

@@ -103,7 +103,7 @@ public class AddActivityLaneStateMachine : AddLaneStateMachine<ActivityLaneViewM
 
 	protected override ActivityLaneViewModel CreateLane(double start, double width, OrientationKind orientation)
 	{
-		var lane = (ActivityLaneViewModel) base.CreateLane(start, width, orientation);
+		var lane = base.CreateLane(start, width, orientation);
 		lane.ActivityPartition = new ActivityLaneSemanticViewModel();
 		// A lane's semantic owner follows its parent: the diagram owner for a region, the parent
 		// lane's partition for a nested lane.
