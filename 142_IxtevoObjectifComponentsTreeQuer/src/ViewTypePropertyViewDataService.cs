@@ -145,8 +145,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
                 treeQueryService is TreeGridServiceBase service)
             {
                 return viewTypePath == null
-                    ? (List<object>)service.GetSelectableViewProperties(session, viewType)
-                    : (List<object>)service.GetSelectableViewProperties(session, viewType, viewTypePath);
+                    ? service.GetSelectableViewProperties(session, viewType)
+                    : service.GetSelectableViewProperties(session, viewType, viewTypePath);
             }
 
             return new List<object>();

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 			else if (contextProperty is TreeQueryColumnValueProperty)
 			{
 				TreeQueryColumnValueProperty pr = contextProperty as TreeQueryColumnValueProperty;
-				string entityTypeID = ((TreeQueryProperty)pr).Table.EntityTypeId;
+				string entityTypeID = pr.Table.EntityTypeId;
 				// An all-upper-case column name is replaced by the entity property with the same
 				// name ignoring case, e.g. "LABEL" becomes "Label", so keys match the entity's
 				// member names.
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 				if (IsPrimaryKeyField(pr))
 				{
 					fieldName = "Id";
-					entityTypeID = ((TreeQueryProperty)pr).Table.GetBaseTableEntityTypeId();
+					entityTypeID = pr.Table.GetBaseTableEntityTypeId();
 				}
 				localizationkey = MetamodelLocalizationExtension.ToLocalizationKey(entityTypeID, fieldName);
 			}
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewDataService
 		public static bool IsPrimaryKeyField(this TreeQueryColumnValueProperty contextProperty)
 		{
 			// Compares column names with case-sensitive string equality.
-			return contextProperty != null && ((TreeQueryProperty)contextProperty).Table.EntityIdentifierField == contextProperty.FieldName;
+			return contextProperty != null && contextProperty.Table.EntityIdentifierField == contextProperty.FieldName;
 		}
 		// ------------------------------------------------------------------ INTERNAL INTERFACE
 
