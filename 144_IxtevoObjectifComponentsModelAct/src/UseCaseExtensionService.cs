@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityService
 
             if (serverUseCaseOrUseCaseNode is AbstractDomainEntityWrapper)
             {
-                return (IUseCase)((IDiagramElement)((IAbstractDiagramNode)((AbstractDomainEntityWrapper)serverUseCaseOrUseCaseNode).GetInstance())).SemanticElement;
+                return (IUseCase)((IAbstractDiagramNode)((AbstractDomainEntityWrapper)serverUseCaseOrUseCaseNode).GetInstance()).SemanticElement;
             }
             throw new InvalidOperationException("Context Entity is no Activity Diagram");
         }
