@@ -295,34 +295,34 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 131:4: -> ^( TN_CONSTRUCTOR_DECL ^( TN_NAME TN_STRING ) ^( TN_MODIFIERS ( constructor_modifiers )? ) ( parameter_list )? )
 			{
 				DebugLocation(132, 5);
 				// Modeling.g:132:7: ^( TN_CONSTRUCTOR_DECL ^( TN_NAME TN_STRING ) ^( TN_MODIFIERS ( constructor_modifiers )? ) ( parameter_list )? )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(132, 9);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_CONSTRUCTOR_DECL, "TN_CONSTRUCTOR_DECL"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_CONSTRUCTOR_DECL, "TN_CONSTRUCTOR_DECL"), root_1);
 
 				DebugLocation(133, 8);
 				// Modeling.g:133:10: ^( TN_NAME TN_STRING )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(133, 12);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_2);
 
 				DebugLocation(133, 22);
-				adaptor.AddChild(root_2, (object)adaptor.Create(TN_STRING, IDENTIFIER3));
+				adaptor.AddChild(root_2, adaptor.Create(TN_STRING, IDENTIFIER3));
 
 				adaptor.AddChild(root_1, root_2);
 				}
 				DebugLocation(134, 8);
 				// Modeling.g:134:10: ^( TN_MODIFIERS ( constructor_modifiers )? )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(134, 12);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
 
 				DebugLocation(134, 26);
 				// Modeling.g:134:26: ( constructor_modifiers )?
@@ -355,14 +355,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 			}
 			catch (RecognitionException e) {
 				ReportError(e);
 				Recover(input,e);
-				retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+				retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 			}
 			finally {
 				TraceOut("constructor_declaration", 2);
@@ -404,7 +404,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:139:6: constructor_declaration EOF
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(139, 6);
 			PushFollow(Follow._constructor_declaration_in_constructor_declaration_standalone841);
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Stop = input.LT(-1);
 
 				if ( (state.backtracking==0) )
-				{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+				{	retval.Tree = adaptor.RulePostProcessing(root_0);
 					adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 				}
 			}
@@ -428,7 +428,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			{
 				ReportError(re);
 				Recover(input, re);
-				retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
+				retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
 			}
 			finally
 			{
@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:145:6: ( constructor_modifier )+
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(145, 6);
 			// Modeling.g:145:6: ( constructor_modifier )+
@@ -528,14 +528,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("constructor_modifiers", 4);
@@ -575,13 +575,13 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(149, 3);
 			set10 = input.LT(1);
 			if (input.LA(1)==KEYWORD_INTERNAL||(input.LA(1)>=KEYWORD_PRIVATE && input.LA(1)<=KEYWORD_STATIC)) {
 				input.Consume();
-				if (state.backtracking == 0) adaptor.AddChild(root_0, (object)adaptor.Create(set10));
+				if (state.backtracking == 0) adaptor.AddChild(root_0, adaptor.Create(set10));
 				state.errorRecovery = false;state.failed = false;
 			}
 			else {
@@ -597,14 +597,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("constructor_modifier", 5);
@@ -683,25 +683,25 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 161:3: -> ^( TN_DESTRUCTOR_DECL ^( TN_NAME TN_STRING ) )
 			{
 				DebugLocation(162, 4);
 				// Modeling.g:162:6: ^( TN_DESTRUCTOR_DECL ^( TN_NAME TN_STRING ) )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(162, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_DESTRUCTOR_DECL, "TN_DESTRUCTOR_DECL"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_DESTRUCTOR_DECL, "TN_DESTRUCTOR_DECL"), root_1);
 
 				DebugLocation(163, 7);
 				// Modeling.g:163:9: ^( TN_NAME TN_STRING )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(163, 11);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_2);
 
 				DebugLocation(163, 21);
-				adaptor.AddChild(root_2, (object)adaptor.Create(TN_STRING, "~" + (IDENTIFIER12!=null ? IDENTIFIER12.Text : null)));
+				adaptor.AddChild(root_2, adaptor.Create(TN_STRING, "~" + (IDENTIFIER12 != null ? IDENTIFIER12.Text : null)));
 
 				adaptor.AddChild(root_1, root_2);
 				}
@@ -719,14 +719,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("destructor_declaration", 6);
@@ -768,7 +768,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:167:6: destructor_declaration EOF
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(167, 6);
 			PushFollow(Follow._destructor_declaration_in_destructor_declaration_standalone934);
@@ -784,7 +784,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Stop = input.LT(-1);
 
 				if ( (state.backtracking==0) )
-				{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+				{	retval.Tree = adaptor.RulePostProcessing(root_0);
 					adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 				}
 			}
@@ -792,7 +792,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			{
 				ReportError(re);
 				Recover(input, re);
-				retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
+				retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
 			}
 			finally
 			{
@@ -896,34 +896,34 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 173:6: -> ^( TN_ENUMERATION_DECL ^( TN_NAME TN_STRING ) ^( TN_MODIFIERS ( enumeration_modifiers )? ) )
 			{
 				DebugLocation(174, 7);
 				// Modeling.g:174:9: ^( TN_ENUMERATION_DECL ^( TN_NAME TN_STRING ) ^( TN_MODIFIERS ( enumeration_modifiers )? ) )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(174, 11);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_ENUMERATION_DECL, "TN_ENUMERATION_DECL"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_ENUMERATION_DECL, "TN_ENUMERATION_DECL"), root_1);
 
 				DebugLocation(175, 10);
 				// Modeling.g:175:12: ^( TN_NAME TN_STRING )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(175, 14);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_2);
 
 				DebugLocation(175, 24);
-				adaptor.AddChild(root_2, (object)adaptor.Create(TN_STRING, IDENTIFIER18));
+				adaptor.AddChild(root_2, adaptor.Create(TN_STRING, IDENTIFIER18));
 
 				adaptor.AddChild(root_1, root_2);
 				}
 				DebugLocation(176, 10);
 				// Modeling.g:176:12: ^( TN_MODIFIERS ( enumeration_modifiers )? )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(176, 14);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
 
 				DebugLocation(176, 28);
 				// Modeling.g:176:28: ( enumeration_modifiers )?
@@ -949,7 +949,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
@@ -957,7 +957,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 		{
 			ReportError(re);
 			Recover(input, re);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
 		}
 		finally
 		{
@@ -998,7 +998,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:182:6: ( enumeration_modifier )+
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(182, 6);
 			// Modeling.g:182:6: ( enumeration_modifier )+
@@ -1057,14 +1057,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("enumeration_modifiers", 9);
@@ -1104,13 +1104,13 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(187, 3);
 			set22 = input.LT(1);
 			if (input.LA(1)==KEYWORD_INTERNAL||(input.LA(1)>=KEYWORD_PRIVATE && input.LA(1)<=KEYWORD_PUBLIC)) {
 				input.Consume();
-				if (state.backtracking == 0) adaptor.AddChild(root_0, (object)adaptor.Create(set22));
+				if (state.backtracking == 0) adaptor.AddChild(root_0, adaptor.Create(set22));
 				state.errorRecovery = false;state.failed = false;
 			}
 			else {
@@ -1126,14 +1126,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("enumeration_modifier", 10);
@@ -1272,25 +1272,25 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 201:3: -> ^( TN_ENUMERATION_VALUE_DECL ^( TN_NAME TN_STRING ) ( enumeration_value_constant_expression )? )
 			{
 				DebugLocation(202, 4);
 				// Modeling.g:202:6: ^( TN_ENUMERATION_VALUE_DECL ^( TN_NAME TN_STRING ) ( enumeration_value_constant_expression )? )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(202, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_ENUMERATION_VALUE_DECL, "TN_ENUMERATION_VALUE_DECL"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_ENUMERATION_VALUE_DECL, "TN_ENUMERATION_VALUE_DECL"), root_1);
 
 				DebugLocation(203, 7);
 				// Modeling.g:203:9: ^( TN_NAME TN_STRING )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(203, 11);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_2);
 
 				DebugLocation(203, 21);
-				adaptor.AddChild(root_2, (object)adaptor.Create(TN_STRING, (IDENTIFIER23!=null ? IDENTIFIER23.Text : null)));
+				adaptor.AddChild(root_2, adaptor.Create(TN_STRING, (IDENTIFIER23 != null ? IDENTIFIER23.Text : null)));
 
 				adaptor.AddChild(root_1, root_2);
 				}
@@ -1315,14 +1315,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("enumeration_value_declaration", 11);
@@ -1380,18 +1380,18 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 211:3: -> ^( TN_INIT TN_STRING )
 			{
 				DebugLocation(212, 4);
 				// Modeling.g:212:6: ^( TN_INIT TN_STRING )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(212, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_INIT, "TN_INIT"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_INIT, "TN_INIT"), root_1);
 
 				DebugLocation(213, 7);
-				adaptor.AddChild(root_1, (object)adaptor.Create(TN_STRING, (INT27!=null ? INT27.Text : null)));
+				adaptor.AddChild(root_1, adaptor.Create(TN_STRING, (INT27 != null ? INT27.Text : null)));
 
 				adaptor.AddChild(root_0, root_1);
 				}
@@ -1406,14 +1406,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("enumeration_value_constant_expression", 12);
@@ -1455,7 +1455,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:217:5: enumeration_value_declaration EOF
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(217, 5);
 			PushFollow(Follow._enumeration_value_declaration_in_enumeration_value_declaration_standalone1098);
@@ -1471,7 +1471,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Stop = input.LT(-1);
 
 				if ( (state.backtracking==0) )
-				{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+				{	retval.Tree = adaptor.RulePostProcessing(root_0);
 					adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 				}
 			}
@@ -1479,7 +1479,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			{
 				ReportError(re);
 				Recover(input, re);
-				retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
+				retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
 			}
 			finally
 			{
@@ -1576,25 +1576,25 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 225:3: -> ^( TN_FIELD_DECL ^( TN_NAME TN_STRING ) type ^( TN_MODIFIERS ( field_modifiers )? ) )
 			{
 				DebugLocation(226, 4);
 				// Modeling.g:226:6: ^( TN_FIELD_DECL ^( TN_NAME TN_STRING ) type ^( TN_MODIFIERS ( field_modifiers )? ) )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(226, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_FIELD_DECL, "TN_FIELD_DECL"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_FIELD_DECL, "TN_FIELD_DECL"), root_1);
 
 				DebugLocation(227, 7);
 				// Modeling.g:227:9: ^( TN_NAME TN_STRING )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(227, 11);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_2);
 
 				DebugLocation(227, 21);
-				adaptor.AddChild(root_2, (object)adaptor.Create(TN_STRING, IDENTIFIER31));
+				adaptor.AddChild(root_2, adaptor.Create(TN_STRING, IDENTIFIER31));
 
 				adaptor.AddChild(root_1, root_2);
 				}
@@ -1603,9 +1603,9 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				DebugLocation(229, 7);
 				// Modeling.g:229:9: ^( TN_MODIFIERS ( field_modifiers )? )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(229, 11);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
 
 				DebugLocation(229, 25);
 				// Modeling.g:229:25: ( field_modifiers )?
@@ -1631,14 +1631,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("field_declaration", 14);
@@ -1680,7 +1680,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:233:5: field_declaration EOF
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(233, 5);
 			PushFollow(Follow._field_declaration_in_field_declaration_standalone1156);
@@ -1696,7 +1696,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Stop = input.LT(-1);
 
 				if ( (state.backtracking==0) )
-				{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+				{	retval.Tree = adaptor.RulePostProcessing(root_0);
 					adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 				}
 			}
@@ -1704,7 +1704,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			{
 				ReportError(re);
 				Recover(input, re);
-				retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
+				retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
 			}
 			finally
 			{
@@ -1745,7 +1745,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:240:6: ( field_modifier )+
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(240, 6);
 			// Modeling.g:240:6: ( field_modifier )+
@@ -1804,14 +1804,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("field_modifiers", 16);
@@ -1851,13 +1851,13 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(245, 3);
 			set36 = input.LT(1);
 			if (input.LA(1)==KEYWORD_INTERNAL||(input.LA(1)>=KEYWORD_PRIVATE && input.LA(1)<=KEYWORD_STATIC)) {
 				input.Consume();
-				if (state.backtracking == 0) adaptor.AddChild(root_0, (object)adaptor.Create(set36));
+				if (state.backtracking == 0) adaptor.AddChild(root_0, adaptor.Create(set36));
 				state.errorRecovery = false;state.failed = false;
 			}
 			else {
@@ -1873,14 +1873,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("field_modifier", 17);
@@ -2020,25 +2020,25 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 257:3: -> ^( TN_METHOD_DECL ^( TN_NAME TN_STRING ) return_type ^( TN_MODIFIERS ( method_modifiers )? ) ( parameter_list )? )
 			{
 				DebugLocation(258, 4);
 				// Modeling.g:258:6: ^( TN_METHOD_DECL ^( TN_NAME TN_STRING ) return_type ^( TN_MODIFIERS ( method_modifiers )? ) ( parameter_list )? )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(258, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_METHOD_DECL, "TN_METHOD_DECL"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_METHOD_DECL, "TN_METHOD_DECL"), root_1);
 
 				DebugLocation(259, 7);
 				// Modeling.g:259:9: ^( TN_NAME TN_STRING )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(259, 11);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_2);
 
 				DebugLocation(259, 21);
-				adaptor.AddChild(root_2, (object)adaptor.Create(TN_STRING, IDENTIFIER38));
+				adaptor.AddChild(root_2, adaptor.Create(TN_STRING, IDENTIFIER38));
 
 				adaptor.AddChild(root_1, root_2);
 				}
@@ -2047,9 +2047,9 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				DebugLocation(261, 7);
 				// Modeling.g:261:9: ^( TN_MODIFIERS ( method_modifiers )? )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(261, 11);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
 
 				DebugLocation(261, 24);
 				// Modeling.g:261:24: ( method_modifiers )?
@@ -2082,14 +2082,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("method_declaration", 18);
@@ -2131,7 +2131,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:266:5: method_declaration EOF
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(266, 5);
 			PushFollow(Follow._method_declaration_in_method_declaration_standalone1269);
@@ -2147,7 +2147,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Stop = input.LT(-1);
 
 				if ( (state.backtracking==0) )
-				{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+				{	retval.Tree = adaptor.RulePostProcessing(root_0);
 					adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 				}
 			}
@@ -2155,7 +2155,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			{
 				ReportError(re);
 				Recover(input, re);
-				retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
+				retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
 			}
 			finally
 			{
@@ -2196,7 +2196,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:272:6: ( method_modifier )+
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(272, 6);
 			// Modeling.g:272:6: ( method_modifier )+
@@ -2255,14 +2255,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("method_modifiers", 20);
@@ -2302,13 +2302,13 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(277, 3);
 			set46 = input.LT(1);
 			if (input.LA(1)==KEYWORD_INTERNAL||(input.LA(1)>=KEYWORD_PRIVATE && input.LA(1)<=KEYWORD_STATIC)) {
 				input.Consume();
-				if (state.backtracking == 0) adaptor.AddChild(root_0, (object)adaptor.Create(set46));
+				if (state.backtracking == 0) adaptor.AddChild(root_0, adaptor.Create(set46));
 				state.errorRecovery = false;state.failed = false;
 			}
 			else {
@@ -2324,14 +2324,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("method_modifier", 21);
@@ -2437,15 +2437,15 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 291:3: -> ^( TN_PARAMS ( parameter )* )
 			{
 				DebugLocation(292, 4);
 				// Modeling.g:292:6: ^( TN_PARAMS ( parameter )* )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(292, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_PARAMS, "TN_PARAMS"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_PARAMS, "TN_PARAMS"), root_1);
 
 				DebugLocation(293, 8);
 				while ( stream_parameter.HasNext )
@@ -2469,14 +2469,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("parameter_list", 22);
@@ -2515,7 +2515,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:298:2: parameter_declaration
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(298, 2);
 			PushFollow(Follow._parameter_declaration_in_parameter1361);
@@ -2529,14 +2529,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("parameter", 23);
@@ -2630,25 +2630,25 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 305:2: -> ^( TN_PARAM ^( TN_NAME TN_STRING ) type ^( TN_MODIFIERS ) ( default_argument )? )
 			{
 				DebugLocation(306, 3);
 				// Modeling.g:306:5: ^( TN_PARAM ^( TN_NAME TN_STRING ) type ^( TN_MODIFIERS ) ( default_argument )? )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(306, 7);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_PARAM, "TN_PARAM"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_PARAM, "TN_PARAM"), root_1);
 
 				DebugLocation(307, 6);
 				// Modeling.g:307:8: ^( TN_NAME TN_STRING )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(307, 10);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_2);
 
 				DebugLocation(307, 20);
-				adaptor.AddChild(root_2, (object)adaptor.Create(TN_STRING, IDENTIFIER51));
+				adaptor.AddChild(root_2, adaptor.Create(TN_STRING, IDENTIFIER51));
 
 				adaptor.AddChild(root_1, root_2);
 				}
@@ -2657,9 +2657,9 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				DebugLocation(309, 6);
 				// Modeling.g:309:8: ^( TN_MODIFIERS )
 				{
-				object root_2 = (object)adaptor.Nil();
+				object root_2 = adaptor.Nil();
 				DebugLocation(309, 10);
-				root_2 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
+				root_2 = adaptor.BecomeRoot(adaptor.Create(TN_MODIFIERS, "TN_MODIFIERS"), root_2);
 
 				adaptor.AddChild(root_1, root_2);
 				}
@@ -2684,14 +2684,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("parameter_declaration", 24);
@@ -2757,18 +2757,18 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 317:3: -> ^( TN_INIT TN_STRING )
 			{
 				DebugLocation(318, 4);
 				// Modeling.g:318:6: ^( TN_INIT TN_STRING )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(318, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_INIT, "TN_INIT"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_INIT, "TN_INIT"), root_1);
 
 				DebugLocation(319, 7);
-				adaptor.AddChild(root_1, (object)adaptor.Create(TN_STRING, (literal55!=null ? input.ToString(literal55.Start,literal55.Stop) : null)));
+				adaptor.AddChild(root_1, adaptor.Create(TN_STRING, (literal55 != null ? input.ToString(literal55.Start, literal55.Stop) : null)));
 
 				adaptor.AddChild(root_0, root_1);
 				}
@@ -2783,14 +2783,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("default_argument", 25);
@@ -2832,7 +2832,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:323:5: parameter_declaration EOF
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(323, 5);
 			PushFollow(Follow._parameter_declaration_in_parameter_declaration_standalone1439);
@@ -2848,7 +2848,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Stop = input.LT(-1);
 
 				if ( (state.backtracking==0) )
-				{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+				{	retval.Tree = adaptor.RulePostProcessing(root_0);
 					adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 				}
 			}
@@ -2856,7 +2856,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			{
 				ReportError(re);
 				Recover(input, re);
-				retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
+				retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), re);
 			}
 			finally
 			{
@@ -2957,18 +2957,18 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 332:3: -> ^( TN_RANK_SPECIFIERS TN_STRING )
 			{
 				DebugLocation(333, 4);
 				// Modeling.g:333:6: ^( TN_RANK_SPECIFIERS TN_STRING )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(333, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_RANK_SPECIFIERS, "TN_RANK_SPECIFIERS"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_RANK_SPECIFIERS, "TN_RANK_SPECIFIERS"), root_1);
 
 				DebugLocation(334, 7);
-				adaptor.AddChild(root_1, (object)adaptor.Create(TN_STRING, input.ToString(retval.Start,input.LT(-1))));
+				adaptor.AddChild(root_1, adaptor.Create(TN_STRING, input.ToString(retval.Start, input.LT(-1))));
 
 				adaptor.AddChild(root_0, root_1);
 				}
@@ -2983,14 +2983,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("rank_specifiers", 27);
@@ -3033,13 +3033,13 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:339:3: '[' ( dim_separators )? ']'
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(339, 8);
 			char_literal59=(IToken)Match(input,59,Follow._59_in_rank_specifier1474); if (state.failed) return retval;
 			if ( state.backtracking == 0 )
 			{
-			char_literal59_tree = (object)adaptor.Create(char_literal59);
+			char_literal59_tree = adaptor.Create(char_literal59);
 			adaptor.AddChild(root_0, char_literal59_tree);
 			}
 			DebugLocation(340, 3);
@@ -3074,7 +3074,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			char_literal61=(IToken)Match(input,60,Follow._60_in_rank_specifier1479); if (state.failed) return retval;
 			if ( state.backtracking == 0 )
 			{
-			char_literal61_tree = (object)adaptor.Create(char_literal61);
+			char_literal61_tree = adaptor.Create(char_literal61);
 			adaptor.AddChild(root_0, char_literal61_tree);
 			}
 
@@ -3083,14 +3083,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("rank_specifier", 28);
@@ -3130,7 +3130,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:345:3: ( ',' )+
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(345, 3);
 			// Modeling.g:345:3: ( ',' )+
@@ -3157,7 +3157,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 					char_literal62=(IToken)Match(input,54,Follow._54_in_dim_separators1490); if (state.failed) return retval;
 					if ( state.backtracking == 0 )
 					{
-					char_literal62_tree = (object)adaptor.Create(char_literal62);
+					char_literal62_tree = adaptor.Create(char_literal62);
 					adaptor.AddChild(root_0, char_literal62_tree);
 					}
 
@@ -3186,14 +3186,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("dim_separators", 29);
@@ -3252,15 +3252,15 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 353:3: -> ^( TN_RETURN_TYPE type )
 			{
 				DebugLocation(354, 4);
 				// Modeling.g:354:6: ^( TN_RETURN_TYPE type )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(354, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_RETURN_TYPE, "TN_RETURN_TYPE"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_RETURN_TYPE, "TN_RETURN_TYPE"), root_1);
 
 				DebugLocation(355, 7);
 				adaptor.AddChild(root_1, stream_type.NextTree());
@@ -3278,14 +3278,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("return_type", 30);
@@ -3376,7 +3376,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Tree = root_0;
 				RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-				root_0 = (object)adaptor.Nil();
+				root_0 = adaptor.Nil();
 				// 360:32: -> type_name_simple type_parents
 				{
 					DebugLocation(361, 3);
@@ -3396,7 +3396,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				DebugEnterAlt(2);
 				// Modeling.g:363:2: type_name_simple
 				{
-				root_0 = (object)adaptor.Nil();
+				root_0 = adaptor.Nil();
 
 				DebugLocation(363, 2);
 				PushFollow(Follow._type_name_simple_in_type_name1538);
@@ -3412,14 +3412,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_name", 31);
@@ -3510,7 +3510,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Tree = root_0;
 				RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-				root_0 = (object)adaptor.Nil();
+				root_0 = adaptor.Nil();
 				// 370:2: -> type_parents_recurse
 				{
 					DebugLocation(371, 3);
@@ -3547,7 +3547,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Tree = root_0;
 				RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-				root_0 = (object)adaptor.Nil();
+				root_0 = adaptor.Nil();
 				// 373:14: -> type_parent
 				{
 					DebugLocation(374, 3);
@@ -3566,14 +3566,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_parents", 32);
@@ -3670,7 +3670,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Tree = root_0;
 				RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-				root_0 = (object)adaptor.Nil();
+				root_0 = adaptor.Nil();
 				// 382:4: -> type_parents_recurse
 				{
 					DebugLocation(383, 5);
@@ -3712,7 +3712,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 				retval.Tree = root_0;
 				RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-				root_0 = (object)adaptor.Nil();
+				root_0 = adaptor.Nil();
 				// 387:4: -> type_parent
 				{
 					DebugLocation(388, 5);
@@ -3731,14 +3731,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_parents_recurse", 33);
@@ -3803,15 +3803,15 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 395:2: -> ^( TN_TYPE type_name_simple )
 			{
 				DebugLocation(396, 3);
 				// Modeling.g:396:5: ^( TN_TYPE type_name_simple )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(396, 7);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_TYPE, "TN_TYPE"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_TYPE, "TN_TYPE"), root_1);
 
 				DebugLocation(397, 6);
 				adaptor.AddChild(root_1, stream_type_name_simple.NextTree());
@@ -3829,14 +3829,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_parent", 34);
@@ -3923,18 +3923,18 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 404:2: -> ^( TN_NAME TN_STRING ) ( type_argument_list )?
 			{
 				DebugLocation(405, 3);
 				// Modeling.g:405:5: ^( TN_NAME TN_STRING )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(405, 7);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_NAME, "TN_NAME"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_NAME, "TN_NAME"), root_1);
 
 				DebugLocation(405, 17);
-				adaptor.AddChild(root_1, (object)adaptor.Create(TN_STRING, (IDENTIFIER75!=null ? IDENTIFIER75.Text : null)));
+				adaptor.AddChild(root_1, adaptor.Create(TN_STRING, (IDENTIFIER75 != null ? IDENTIFIER75.Text : null)));
 
 				adaptor.AddChild(root_0, root_1);
 				}
@@ -3956,14 +3956,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_name_simple", 35);
@@ -4050,15 +4050,15 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 413:3: -> ^( TN_TYPE type_name ( rank_specifiers )? )
 			{
 				DebugLocation(414, 4);
 				// Modeling.g:414:6: ^( TN_TYPE type_name ( rank_specifiers )? )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(414, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_TYPE, "TN_TYPE"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_TYPE, "TN_TYPE"), root_1);
 
 				DebugLocation(415, 7);
 				adaptor.AddChild(root_1, stream_type_name.NextTree());
@@ -4083,14 +4083,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type", 36);
@@ -4162,15 +4162,15 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Tree = root_0;
 			RewriteRuleSubtreeStream stream_retval = new RewriteRuleSubtreeStream(adaptor, "rule retval", (retval!=null ? retval.Tree : null));
 
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 			// 423:3: -> ^( TN_TYPE_ARGUMENTS type_arguments )
 			{
 				DebugLocation(424, 4);
 				// Modeling.g:424:6: ^( TN_TYPE_ARGUMENTS type_arguments )
 				{
-				object root_1 = (object)adaptor.Nil();
+				object root_1 = adaptor.Nil();
 				DebugLocation(424, 8);
-				root_1 = (object)adaptor.BecomeRoot((object)adaptor.Create(TN_TYPE_ARGUMENTS, "TN_TYPE_ARGUMENTS"), root_1);
+				root_1 = adaptor.BecomeRoot(adaptor.Create(TN_TYPE_ARGUMENTS, "TN_TYPE_ARGUMENTS"), root_1);
 
 				DebugLocation(425, 7);
 				adaptor.AddChild(root_1, stream_type_arguments.NextTree());
@@ -4188,14 +4188,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_argument_list", 37);
@@ -4237,7 +4237,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:430:2: type_argument ( ',' type_argument )*
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(430, 2);
 			PushFollow(Follow._type_argument_in_type_arguments1714);
@@ -4292,14 +4292,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_arguments", 38);
@@ -4338,7 +4338,7 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:440:2: type
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(440, 2);
 			PushFollow(Follow._type_in_type_argument1733);
@@ -4352,14 +4352,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("type_argument", 39);
@@ -4399,13 +4399,13 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			DebugEnterAlt(1);
 			// Modeling.g:
 			{
-			root_0 = (object)adaptor.Nil();
+			root_0 = adaptor.Nil();
 
 			DebugLocation(443, 2);
 			set86 = input.LT(1);
 			if (input.LA(1)==CHAR||input.LA(1)==FLOAT||input.LA(1)==INT||input.LA(1)==KEYWORD_FALSE||input.LA(1)==KEYWORD_TRUE||input.LA(1)==STRING) {
 				input.Consume();
-				if (state.backtracking == 0) adaptor.AddChild(root_0, (object)adaptor.Create(set86));
+				if (state.backtracking == 0) adaptor.AddChild(root_0, adaptor.Create(set86));
 				state.errorRecovery = false;state.failed = false;
 			}
 			else {
@@ -4421,14 +4421,14 @@ namespace Ixtevo.Objectif.Components.ModelingLanguage.Modeling.Grammar {
 			retval.Stop = input.LT(-1);
 
 			if ( (state.backtracking==0) )
-			{	retval.Tree = (object)adaptor.RulePostProcessing(root_0);
+			{	retval.Tree = adaptor.RulePostProcessing(root_0);
 				adaptor.SetTokenBoundaries(retval.Tree, retval.Start, retval.Stop);
 			}
 		}
 		catch (RecognitionException e) {
 			ReportError(e);
 			Recover(input,e);
-			retval.Tree = (object)adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
+			retval.Tree = adaptor.ErrorNode(input, retval.Start, input.LT(-1), e);
 		}
 		finally {
 			TraceOut("literal", 40);
