@@ -589,7 +589,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, int placeholdersCount)
         where ViewModelType : ViewModel, new()
     {
-      return InitViewModel<ViewModelType>(ownerViewModel, placeholdersCount, (ConversationData)null);
+      return InitViewModel<ViewModelType>(ownerViewModel, placeholdersCount, null);
     }
 
     /// <summary>
@@ -608,7 +608,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, ExecutionMode executionMode)
         where ViewModelType : ViewModel, new()
     {
-      return InitViewModel<ViewModelType>(ownerViewModel, 0, (ConversationData)null);
+      return InitViewModel<ViewModelType>(ownerViewModel, 0, null);
     }
 
     public static ViewModelType InitViewModel<ViewModelType>(ViewModel ownerViewModel, int depth, IEnumerable<Filter> filter, ConversationData conversationData = null)
@@ -1465,7 +1465,7 @@ namespace Ixtevo.RiaFramework.RiaViewModel
     /// </summary>
     public static void RefreshViewModel(ViewModel viewModel, bool completion)
     {
-      RefreshViewModel(viewModel, executeAsync: completion ? false : (bool?)null);
+      RefreshViewModel(viewModel, executeAsync: completion ? false : null);
     }
 
     /// <summary>
