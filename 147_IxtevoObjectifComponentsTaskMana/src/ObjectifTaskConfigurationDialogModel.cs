@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels
             String result = null;
             if (string.IsNullOrEmpty(_name))
             {
-                result = (string)LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+                result = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
             }
 
             SetValidationError("Name", result);
@@ -349,7 +349,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels
             // A whitespace-only name counts as empty here, while ValidateName accepts whitespace.
             if (string.IsNullOrWhiteSpace(_contextElementName) && ContextElementMustBeSet())
             {
-                result = (string)LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+                result = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
             }
 
             SetValidationError("ContextElementName", result);
@@ -492,7 +492,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels
                         var description = errorLine.Remove(index);
                         // Everything after the last ':' is trimmed and used as the localization
                         // key. The text before it stays untranslated.
-                        var message = (string)LocalizationService.Localize(errorLine.Remove(0, index + 1).TrimStart(':').Trim(), false, true);
+                        var message = LocalizationService.Localize(errorLine.Remove(0, index + 1).TrimStart(':').Trim(), false, true);
                         translatedLines.Add(String.Format("{0}: {1}", description, message));
                     }
                     catch (Exception)
@@ -888,7 +888,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewModels
             {
                 if (TaskTypeFullName == ExecuteExtensionTaskFullName)
                 {
-                    result = (string)LocalizationService.Localize("TaskDialog_Validation_ExtensionIsEmpty");
+                    result = LocalizationService.Localize("TaskDialog_Validation_ExtensionIsEmpty");
                 }
             }
 
