@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
             // that type is renamed or moved, this filter silently matches nothing.
             foreach (IDomainDependencyRevision item in fileProductRevision.Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAttachRship"))
             {
-                ret.Add(new TestCaseAttachRshipRevision(session, (IDomainDependencyRevision)item));
+                ret.Add(new TestCaseAttachRshipRevision(session, item));
             }
             return ret;
         }

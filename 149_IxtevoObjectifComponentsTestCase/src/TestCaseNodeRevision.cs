@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
           return result;
         }
 
-        foreach (IAbstractDiagramEdgeRevision diagramelement in ((IDiagramElementRevision)this.Instance).OutgoingSimpleEdges.Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqLink"))
+        foreach (IAbstractDiagramEdgeRevision diagramelement in Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqLink"))
         {
           result.Add(new TestCaseVerifyReqLinkRevision(this.RiaSession, diagramelement));
         }
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
           return result;
         }
 
-        foreach (IAbstractDiagramEdgeRevision diagramelement in ((IDiagramElementRevision)this.Instance).OutgoingSimpleEdges.Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseLink"))
+        foreach (IAbstractDiagramEdgeRevision diagramelement in Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseLink"))
         {
           result.Add(new TestCaseVerifyUseCaseLinkRevision(this.RiaSession, diagramelement));
         }
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
           return result;
         }
 
-        foreach (IAbstractDiagramEdgeRevision diagramelement in ((IDiagramElementRevision)this.Instance).OutgoingSimpleEdges.Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink"))
+        foreach (IAbstractDiagramEdgeRevision diagramelement in Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink"))
         {
           result.Add(new TestCaseControlLinkRevision(this.RiaSession, diagramelement));
         }
@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
         }
 
         // Uses incoming edges; apart from that it matches TestCaseSuccessorLinks.
-        foreach (IAbstractDiagramEdgeRevision diagramelement in ((IDiagramElementRevision)this.Instance).IncomingSimpleEdges.Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink"))
+        foreach (IAbstractDiagramEdgeRevision diagramelement in Instance.IncomingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink"))
         {
           result.Add(new TestCaseControlLinkRevision(this.RiaSession, diagramelement));
         }

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
             {
                 // Returns 0 instead of throwing when Instance is null. Name, StereoType and
                 // AllProperties do not have this guard.
-                return Instance != null ? ((IElementRevision)Instance).Id : 0L;
+                return Instance != null ? Instance.Id : 0L;
             }
         }
 
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
             get
             {
                 // Same null rule as Id: Version is 0 when there is no instance.
-                return Instance != null ? ((IElementRevision)Instance).Version : 0L;
+                return Instance != null ? Instance.Version : 0L;
             }
         }
 
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
             {
                 // The cast to IElementRevision is unchecked. An instance that does not implement
                 // it throws InvalidCastException.
-                return ((IElementRevision)this.Instance).Name;
+                return Instance.Name;
             }
         }
 
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
             get
             {
                 // The value is passed through from the wrapped revision as is.
-                return ((IElementRevision)this.Instance).StereoType;
+                return Instance.StereoType;
             }
         }
 
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
             {
                 // The collection from the wrapped revision is returned directly, so callers see
                 // that read-only view and not a copy made here.
-                return ((IElementRevision)this.Instance).AllProperties;
+                return Instance.AllProperties;
             }
         }
 
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                 // Only diagram nodes are considered. Each node is cast to IDiagramElementRevision
                 // to read SubtypeName. The comparison is an exact, case-sensitive match on the
                 // live TestCaseNode type name, so renaming that type silently empties this list.
-                foreach (var diaElement in ((IElementRevision)this.Instance).DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode"))
+                foreach (var diaElement in Instance.DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode"))
                 {
                     result.Add(new TestCaseNodeRevision(RiaSession, diaElement));
                 }
@@ -301,7 +301,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                 // Scenarios and steps both come from DomainElements. They are separated only by an
                 // exact SubtypeName match, so an element whose subtype matches neither name
                 // appears in neither list.
-                foreach (var domElement in ((IElementRevision)this.Instance).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseScenario"))
+                foreach (var domElement in Instance.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseScenario"))
                 {
                     result.Add(new TestCaseScenarioRevision(RiaSession, domElement));
                 }
@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                 // The Child… properties read the outgoing Dependencies of this element, while
                 // their counterparts without the prefix read Servers. The same relationship type
                 // can therefore show up on either side, depending on the direction of the link.
-                foreach (var dependency in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqRshp"))
+                foreach (var dependency in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqRshp"))
                 {
                     result.Add(new TestCaseVerifyReqRshpRevision(RiaSession, dependency));
                 }
@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
 
                 // Same subtype as ChildTestCaseVerifyReqRshps, but collected from Servers. Links
                 // in the other direction land here.
-                foreach (var dependency in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqRshp"))
+                foreach (var dependency in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqRshp"))
                 {
                     result.Add(new TestCaseVerifyReqRshpRevision(RiaSession, dependency));
                 }
@@ -468,7 +468,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                     return result;
                 }
 
-                foreach (var dependency in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAttachRship"))
+                foreach (var dependency in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAttachRship"))
                 {
                     // Attachments follow the same Dependencies/Servers split as the verify links.
                     result.Add(new TestCaseAttachRshipRevision(RiaSession, dependency));
@@ -494,7 +494,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                     return result;
                 }
 
-                foreach (var dependency in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAttachRship"))
+                foreach (var dependency in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAttachRship"))
                 {
                     result.Add(new TestCaseAttachRshipRevision(RiaSession, dependency));
                 }
@@ -519,7 +519,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                     return result;
                 }
 
-                foreach (var dependency in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseRshp"))
+                foreach (var dependency in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseRshp"))
                 {
                     result.Add(new TestCaseVerifyUseCaseRshpRevision(RiaSession, dependency));
                 }
@@ -544,7 +544,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                     return result;
                 }
 
-                foreach (var dependency in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseRshp"))
+                foreach (var dependency in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseRshp"))
                 {
                     result.Add(new TestCaseVerifyUseCaseRshpRevision(RiaSession, dependency));
                 }
@@ -571,7 +571,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
 
                 // Assigned users are found by the TestCaseAssociatedProjectUser subtype among the
                 // outgoing Dependencies.
-                foreach (var dependency in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAssociatedProjectUser"))
+                foreach (var dependency in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAssociatedProjectUser"))
                 {
                     result.Add(new TestCaseAssociatedProjectUserRevision(RiaSession, dependency));
                 }
@@ -596,7 +596,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                     return result;
                 }
 
-                foreach (var dependency in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAssociatedProjectUser"))
+                foreach (var dependency in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseAssociatedProjectUser"))
                 {
                     // The incoming side of the same user links, collected from Servers.
                     result.Add(new TestCaseAssociatedProjectUserRevision(RiaSession, dependency));
@@ -622,7 +622,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                     return result;
                 }
 
-                foreach (var domElement in ((IElementRevision)this.Instance).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseStep"))
+                foreach (var domElement in Instance.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseStep"))
                 {
                     result.Add(new TestCaseStepRevision(RiaSession, domElement));
                 }
@@ -650,7 +650,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                 // Control flows are split three ways: Dependencies here, Servers for
                 // PredecessorTestCases, and Clients for SuccessorTestCases. All three use the same
                 // TestCaseControlFlow subtype name.
-                foreach (var dependency in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow"))
+                foreach (var dependency in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow"))
                 {
                     result.Add(new TestCaseControlFlowRevision(RiaSession, dependency));
                 }
@@ -677,7 +677,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
 
                 // Predecessors are control flows in which this test case appears among the
                 // Servers.
-                foreach (var dependency in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow"))
+                foreach (var dependency in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow"))
                 {
                     result.Add(new TestCaseControlFlowRevision(RiaSession, dependency));
                 }
@@ -703,7 +703,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                 }
 
                 // Successors are control flows in which this test case appears among the Clients.
-                foreach (var dependency in ((IElementRevision)this.Instance).Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow"))
+                foreach (var dependency in Instance.Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow"))
                 {
                     result.Add(new TestCaseControlFlowRevision(RiaSession, dependency));
                 }

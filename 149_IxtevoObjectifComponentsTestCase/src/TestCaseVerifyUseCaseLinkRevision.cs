@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
         /// The identifier.
         /// </value>
         [DomainElementInstanceProperty]
-        public long Id { get { return Instance != null ? Instance.Id : (long)0; } }
+        public long Id { get { return Instance != null ? Instance.Id : 0; } }
 
         /// <summary>
         ///        /// Gets the revision version.
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
         /// The revision version.
         /// </value>
         [DomainElementInstanceProperty]
-        public long Version { get { return Instance != null ? Instance.Version : (long)0; } }
+        public long Version { get { return Instance != null ? Instance.Version : 0; } }
 
         /// <summary>
         ///        /// Gets the instance.
@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                 // target always takes the first branch and the query is never reached.
                 if (instance is IDiagramElementRevision)
                 {
-                    res = (IDiagramElementRevision)instance;
+                    res = instance;
                 }
                 else { res = Ixtevo.RiaFramework.RiaServices.EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, instance.Id, instance.ContextRevisionPointId); }
 

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
         /// The identifier.
         /// </value>
         [DomainElementInstanceProperty]
-        public long Id { get { return Instance != null ? Instance.Id : (long)0; } }
+        public long Id { get { return Instance != null ? Instance.Id : 0; } }
 
         /// <summary>
         ///        /// Gets the revision version.
@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
         /// The revision version.
         /// </value>
         [DomainElementInstanceProperty]
-        public long Version { get { return Instance != null ? Instance.Version : (long)0; } }
+        public long Version { get { return Instance != null ? Instance.Version : 0; } }
 
         /// <summary>
         ///        /// Gets the instance.
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
                 // wrappers is built on every read.
                 foreach (IAbstractDiagramEdgeRevision item in Instance.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseLink"))
                 {
-                    ret.Add(new TestCaseVerifyUseCaseLinkRevision(RiaSession, (IAbstractDiagramEdgeRevision)item));
+                    ret.Add(new TestCaseVerifyUseCaseLinkRevision(RiaSession, item));
 
                 }
                 return ret;

@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevi
             // that query gave is kept.
             foreach (IDomainDependencyRevision item in allRevisions.Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseRshp"))
             {
-                result.Add(new TestCaseVerifyUseCaseRshpRevision(session, (IDomainDependencyRevision)item));
+                result.Add(new TestCaseVerifyUseCaseRshpRevision(session, item));
             }
 
             return result;
