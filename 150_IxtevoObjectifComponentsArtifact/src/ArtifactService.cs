@@ -236,8 +236,8 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactServices
             FormEntityRightCheckService.AssertFormEntityCreateRight(parentArtifact, session);
 
             var newArtifact = new Artifact();
-            ((IElement)newArtifact).Name = string.Empty;
-            ((IElement)newArtifact).StereoType = contextStereotype;
+            newArtifact.Name = string.Empty;
+            newArtifact.StereoType = contextStereotype;
             // The parent is assigned before the identifier is generated, because generation is
             // given the artifact and resolves its element context from it.
             newArtifact.ArtifactParent = parentArtifact;

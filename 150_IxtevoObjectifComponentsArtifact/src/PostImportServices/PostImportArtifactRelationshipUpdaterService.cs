@@ -45,9 +45,9 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactServices.PostImpo
                 {
                     // The relationship's own stereotype selects the identifier algorithm, matching
                     // how artifacts are renumbered.
-                    artifactRelationship.Identifier = IdentifierGeneration.GenerateIdentifier(session, ((IElement)artifactRelationship).StereoType, artifactRelationship, true);
+                    artifactRelationship.Identifier = IdentifierGeneration.GenerateIdentifier(session, artifactRelationship.StereoType, artifactRelationship, true);
                     session.SaveOrUpdate(artifactRelationship);
-                    artifactRelationshipIds.Add(((IElement)artifactRelationship).Id);
+                    artifactRelationshipIds.Add(artifactRelationship.Id);
                 }
             }
         }

@@ -44,9 +44,9 @@ namespace Ixtevo.Objectif.Components.ArtifactComponent.ArtifactServices.PostImpo
                 {
                     // Generated from the artifact's own stereotype, so each stereotype's
                     // identifier algorithm applies.
-                    artifact.Identifier = IdentifierGeneration.GenerateIdentifier(session, ((IElement)artifact).StereoType, artifact, true);
+                    artifact.Identifier = IdentifierGeneration.GenerateIdentifier(session, artifact.StereoType, artifact, true);
                     session.SaveOrUpdate(artifact);
-                    artifactIds.Add(((IElement)artifact).Id);
+                    artifactIds.Add(artifact.Id);
                 }
             }
         }
