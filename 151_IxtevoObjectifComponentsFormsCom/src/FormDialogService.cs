@@ -527,7 +527,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices
                 throw new Exception("Not supported type " + elementType.FullName);
             }
 
-            return rshipDummyAsWrapper != null ?  (object)rshipDummyAsWrapper : rshipDummyAsElement;
+            return rshipDummyAsWrapper != null ? rshipDummyAsWrapper : rshipDummyAsElement;
         }
 
         private static void SetRshipProperties(object rship, object client, object server)

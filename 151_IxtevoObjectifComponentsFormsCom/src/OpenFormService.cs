@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices {
                 newElement = (Entities.IElement)Activator.CreateInstance(queryRootDataType);;
             } else if (typeof (IDomainEntityWrapper).IsAssignableFrom(queryRootDataType)) {
                 newWrapper = (IDomainEntityWrapper) Activator.CreateInstance(queryRootDataType, session);
-                newElement = ((object) newWrapper).CastToIElement();
+                newElement = newWrapper.CastToIElement();
             } else {
                 throw new Exception("Not supported type " + queryRootDataType.FullName);
             }

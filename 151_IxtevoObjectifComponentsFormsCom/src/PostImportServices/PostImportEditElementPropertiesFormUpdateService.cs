@@ -180,17 +180,17 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServ
 
         private void AddModifiedForm(Form updatedForm)
         {
-            if (this._updatedFormIds.Contains(((IElement)updatedForm).Id))
+            if (this._updatedFormIds.Contains(updatedForm.Id))
             {
                 return;
             }
 
-            if (this._insertedFormIds.Contains(((IElement)updatedForm).Id))
+            if (this._insertedFormIds.Contains(updatedForm.Id))
             {
                 return;
             }
 
-            this._updatedFormIds.Add(((IElement)updatedForm).Id);
+            this._updatedFormIds.Add(updatedForm.Id);
         }
     }
 }

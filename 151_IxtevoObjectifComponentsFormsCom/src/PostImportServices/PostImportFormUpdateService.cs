@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServ
                     // Ids are compared through IElement, so the check does not depend on reference
                     // identity between session copies.
                     if (form.IsDefault &&
-                        ((IElement)form).Id != ((IElement)newDefaultForm).Id)
+                        form.Id != newDefaultForm.Id)
                     {
                         form.IsDefault = false;
                         // The modified list records forms already demoted, so the second pass
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServ
                 foreach (var form in queryInstance.Forms)
                 {
                     if (form.IsDefault &&
-                        ((IElement)form).Id != ((IElement)newDefaultForm).Id
+                        form.Id != newDefaultForm.Id
                         && !modifiedForms.Contains(form))
                     {
                         form.IsDefault = false;

@@ -416,7 +416,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             var element = contextEntity?.ToElement();
             var contextStereoType = element?.GetStereoType(_service);
             // The state must also implement IStateElement, or the cast throws.
-            var stateMachine = state != null ? ((IStateElement)state).StateMachine : null;
+            var stateMachine = state != null ? state.StateMachine : null;
             EntityId entityId = stateMachine != null ? EntityService.GetEntityId(_service.Session, stateMachine) : null;
 
             // A state without alternative states can't be changed.

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
 
                 var instanceEntityId = relationshipTargetPropertyInfos.Any()
                                            ? partnerElement.GetEntityId()
-                                           : (EntityId)null;
+                                           : null;
 
                 // A partner is listed when the context is the source, when the partner has no id,
                 // when its access kind has the None flag or equals Owner, when there is no
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
                 if (partnerInstanceSourceOrTargetInstance != null)
                 {
                     return EntityObjectProvider.GetEntityObject(_service,
-                                                                (object)partnerInstanceSourceOrTargetInstance);
+                                                                partnerInstanceSourceOrTargetInstance);
                 }
             }
             return null;

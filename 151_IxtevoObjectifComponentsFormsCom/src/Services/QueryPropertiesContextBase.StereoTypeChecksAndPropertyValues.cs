@@ -108,10 +108,10 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
         IEnumerable<StereoTypeObject> defaultStereoTypes = QueryPropertiesServiceExtension.GetDefaultStereoTypeBehaviorStereoTypes(stateMachine, requestedPropsContextStereoType.HierarchicalSuperStereotypeId, _service);
         // Without default stereotype behaviours the property is bound only to the requested
         // stereotype.
-        property = GetStatePropertyForObject(propertyName, contextEntity, defaultStereoTypes.Any() ? defaultStereoTypes : (IEnumerable<StereoTypeObject>) new StereoTypeObject[1]
+        property = GetStatePropertyForObject(propertyName, contextEntity, defaultStereoTypes.Any() ? defaultStereoTypes : (new StereoTypeObject[1]
         {
           requestedPropsContextStereoType
-        }, state, isReadOnly);
+        }), state, isReadOnly);
         AddStateAvailableValues(stateMachine, state, property, true, IsGetAllReachableStatesEnabled());
         // Sub stereotype machines are looked up only when the search is not disabled and the
         // entity is readable.
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       else
       {
         // With no state a bare "CurrentState" property is built, without a state machine.
-        property = GetStateProperty("CurrentState", (EntityObjectBase) null, (IEnumerable<StereoTypeObject>) null, (IState) null, isReadOnly);
+        property = GetStateProperty("CurrentState", null, null, null, isReadOnly);
         flag = !GetPropertyIsReadOnly(contextEntity, AccessKind.Read);
       }
       // Properties without an AvailableInStereoTypeId are never returned to the caller.
@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       bool reachableStatesEnabled = false;
       // Uses the first requested property whose name contains "CurrentState"; false when none is
       // requested.
-      RequestedPropertyViewData requestedPropertyViewData = _requestedProperties.RequestedProperties.Items.FirstOrDefault<RequestedPropertyViewData>((Func<RequestedPropertyViewData, bool>) (prop => prop.PropertyName.Contains("CurrentState")));
+      RequestedPropertyViewData requestedPropertyViewData = _requestedProperties.RequestedProperties.Items.FirstOrDefault<RequestedPropertyViewData>(prop => prop.PropertyName.Contains("CurrentState"));
       if (requestedPropertyViewData != null)
         reachableStatesEnabled = requestedPropertyViewData.GetAllReachableStates;
       return reachableStatesEnabled;
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       if (!(Activator.CreateInstance(listType) is IEnumerable<object> contextEntities))
         return false;
       listType.GetMethod("Add").Invoke(contextEntities, new object[] { valueAsObject });
-      return TryGetReferences(propertyName, contextEntity, contextEntities, memberInfo, (Func<string, bool>) (subsetsName => subsetsName == "ServerElement" || subsetsName == "ReferencedElement"), contextIsSource, GetIsSimpleReferenceReadOnly(memberInfo), ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties);
+      return TryGetReferences(propertyName, contextEntity, contextEntities, memberInfo, subsetsName => subsetsName == "ServerElement" || subsetsName == "ReferencedElement", contextIsSource, GetIsSimpleReferenceReadOnly(memberInfo), ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties);
     }
 
     private bool GetIsSimpleReferenceReadOnly(MemberInfo memberInfo)
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       if (memberInfo.IsBuiltInRelationshipPropertyReadOnly())
         return true;
       DomainElementPropertyAttribute customAttribute = memberInfo?.GetCustomAttribute<DomainElementPropertyAttribute>();
-      if (customAttribute != null && customAttribute.ReferenceType != (Type) null)
+      if (customAttribute != null && customAttribute.ReferenceType != null)
         return false;
       if (!(memberInfo is PropertyInfo propertyInfo) || !propertyInfo.PropertyType.IsDerivedFromIElement() || !propertyInfo.DeclaringType.IsDerivedFromIElement())
         return true;
@@ -183,27 +183,27 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
     {
       // Falls back to an entity wrapper extension method of the same name when the property itself
       // yields no references.
-      if (TryGetReferences(propertyName, contextEntityObject, valueAsObject as IEnumerable<object>, memberInfo, (Func<string, bool>) (subsetsName => subsetsName == "OwnedElements" || subsetsName == "Servers"), contextIsSource, false, ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties))
+      if (TryGetReferences(propertyName, contextEntityObject, valueAsObject as IEnumerable<object>, memberInfo, subsetsName => subsetsName == "OwnedElements" || subsetsName == "Servers", contextIsSource, false, ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties))
         return true;
       memberInfo = contextElementType.TryFindEntityWrapperExtension(propertyName);
-      if (memberInfo == (MemberInfo) null)
+      if (memberInfo == null)
         return false;
       valueAsObject = HandleMethodInfo(contextEntity, (MethodInfo) memberInfo);
-      return valueAsObject != null && TryGetReferences(propertyName, contextEntityObject, valueAsObject as IEnumerable<object>, memberInfo, (Func<string, bool>) (subsetsName => subsetsName == "OwnedElements" || subsetsName == "Servers"), contextIsSource, false, ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties);
+      return valueAsObject != null && TryGetReferences(propertyName, contextEntityObject, valueAsObject as IEnumerable<object>, memberInfo, subsetsName => subsetsName == "OwnedElements" || subsetsName == "Servers", contextIsSource, false, ref queryRelationshipProperties, queryInstanceId, requestedAdditionalProperties);
     }
 
     private object GetContextEntityValue(object contextEntity, MemberInfo memberInfo)
     {
-      object contextEntityValue = (object) null;
-      if (contextEntity == null || memberInfo == (MemberInfo) null)
-        return (object) null;
+      object contextEntityValue = null;
+      if (contextEntity == null || memberInfo == null)
+        return null;
       if (memberInfo is PropertyInfo propertyInfo)
       {
-        contextEntityValue = propertyInfo.GetValue(contextEntity, (object[]) null);
+        contextEntityValue = propertyInfo.GetValue(contextEntity, null);
         // A null byte array is returned as an empty array so callers always receive a non-null
         // value for binary properties.
         if (contextEntityValue == null && propertyInfo.PropertyType == typeof (byte[]))
-          contextEntityValue = (object) new byte[0];
+          contextEntityValue = (new byte[0]);
         return contextEntityValue;
       }
       if (memberInfo is MethodInfo methodInfo)
@@ -267,12 +267,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       List<QueryEnumPropertyViewData> enumPropertyViewDataList = new List<QueryEnumPropertyViewData>();
       List<string> stringList = new List<string>();
       List<long> longList = new List<long>();
-      foreach (IStateMachine stereoTypeBehaviorStateMachine in GetContextStateMachines(requestedPropsContextStereoType, (IStateMachine) null))
+      foreach (IStateMachine stereoTypeBehaviorStateMachine in GetContextStateMachines(requestedPropsContextStereoType, null))
       {
-        string allowedStereoTypes = string.Join(";", (IEnumerable<string>) QueryPropertiesServiceExtension.GetDefaultStereoTypeBehaviorStereoTypeIds(stereoTypeBehaviorStateMachine, requestedPropsContextStereoType.HierarchicalSuperStereotypeId));
+        string allowedStereoTypes = string.Join(";", stereoTypeBehaviorStateMachine.GetDefaultStereoTypeBehaviorStereoTypeIds(requestedPropsContextStereoType.HierarchicalSuperStereotypeId));
         // State machines are de-duplicated by their joined set of allowed stereotype ids; only the
         // first machine per set is used, and its id is recorded for the check below.
-        if (!stringList.Any<string>((Func<string, bool>) (sm => sm == allowedStereoTypes)))
+        if (!stringList.Any<string>(sm => sm == allowedStereoTypes))
         {
           stringList.Add(allowedStereoTypes);
           longList.Add((stereoTypeBehaviorStateMachine).Id);
@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
           QueryEnumPropertyViewData otherQueryEnumProperty = GetStateProperty(propertyName, contextEntity, QueryPropertiesServiceExtension.GetDefaultStereoTypeBehaviorStereoTypes(stereoTypeBehaviorStateMachine, requestedPropsContextStereoType.HierarchicalSuperStereotypeId, _service), initialState, isReadOnly);
           // A second de-duplication on the resulting AvailableInStereoTypeId, because different id
           // sets can still yield the same property binding.
-          if (!enumPropertyViewDataList.Any<QueryEnumPropertyViewData>((Func<QueryEnumPropertyViewData, bool>) (sm => sm.AvailableInStereoTypeId == otherQueryEnumProperty.AvailableInStereoTypeId)))
+          if (!enumPropertyViewDataList.Any<QueryEnumPropertyViewData>(sm => sm.AvailableInStereoTypeId == otherQueryEnumProperty.AvailableInStereoTypeId))
           {
             enumPropertyViewDataList.Add(otherQueryEnumProperty);
             AddStateAvailableValues(stereoTypeBehaviorStateMachine, initialState, otherQueryEnumProperty, true, IsGetAllReachableStatesEnabled());
@@ -290,38 +290,38 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
       // When the entity's current state belongs to a machine not among the default ones, or is not
       // the default machine for the original stereotype, the CurrentState property loses its
       // AvailableInStereoTypeId instead of extra machines being added.
-      if (state?.StateMachine != null && (longList.All<long>((Func<long, bool>) (visitedStateMachineId => visitedStateMachineId != state.StateMachine.Id)) || !IsCurrentStateDefaultStateMachine(originalContextStereoType, state, enumPropertyViewDataList)))
+      if (state?.StateMachine != null && (longList.All<long>(visitedStateMachineId => visitedStateMachineId != state.StateMachine.Id) || !IsCurrentStateDefaultStateMachine(originalContextStereoType, state, enumPropertyViewDataList)))
       {
-        QueryEnumPropertyViewData enumPropertyViewData = queryEnumProperties.FirstOrDefault<QueryEnumPropertyViewData>((Func<QueryEnumPropertyViewData, bool>) (enumProp => enumProp.Key == "CurrentState"));
+        QueryEnumPropertyViewData enumPropertyViewData = queryEnumProperties.FirstOrDefault<QueryEnumPropertyViewData>(enumProp => enumProp.Key == "CurrentState");
         if (enumPropertyViewData != null)
-          enumPropertyViewData.AvailableInStereoTypeId = (string) null;
+          enumPropertyViewData.AvailableInStereoTypeId = null;
       }
       else
       {
         // Only ids on the same hierarchy branch as the original stereotype are kept: its ancestors
         // (prefix of its chain) or its descendants (chain starting with it).
-        IEnumerable<string> availableInStereoTypeIds = string.IsNullOrEmpty(queryEnumProperty.AvailableInStereoTypeId) ? (IEnumerable<string>) new List<string>() : (IEnumerable<string>) SplitStereoTypeIds(queryEnumProperty.AvailableInStereoTypeId).Where<string>((Func<string, bool>) (id =>
+        IEnumerable<string> availableInStereoTypeIds = string.IsNullOrEmpty(queryEnumProperty.AvailableInStereoTypeId) ? new List<string>() : SplitStereoTypeIds(queryEnumProperty.AvailableInStereoTypeId).Where<string>(id =>
         {
           if (!originalContextStereoType.HierarchicalSuperStereotypeId.StartsWith(id))
             return id.StartsWith(originalContextStereoType.HierarchicalSuperStereotypeId);
           return true;
-        })).ToList<string>();
+        }).ToList<string>();
         // If the current property is already bound to a stereotype deeper than the original one,
         // the state machines of sub stereotypes are not offered.
-        if (!string.IsNullOrEmpty(queryEnumProperty.AvailableInStereoTypeId) && availableInStereoTypeIds.Any<string>((Func<string, bool>) (id => GetStereoTypeHierarchyDepth(originalContextStereoType.HierarchicalSuperStereotypeId) < GetStereoTypeHierarchyDepth(id))))
+        if (!string.IsNullOrEmpty(queryEnumProperty.AvailableInStereoTypeId) && availableInStereoTypeIds.Any<string>(id => GetStereoTypeHierarchyDepth(originalContextStereoType.HierarchicalSuperStereotypeId) < GetStereoTypeHierarchyDepth(id)))
           return;
         // Keeps only the collected state machine properties whose allowed stereotypes include an
         // ancestor of, or the same as, the original stereotype.
-        IEnumerable<QueryEnumPropertyViewData> source = enumPropertyViewDataList.Where<QueryEnumPropertyViewData>((Func<QueryEnumPropertyViewData, bool>) (sm => !string.IsNullOrEmpty(sm.AvailableInStereoTypeId) && SplitStereoTypeIds(sm.AvailableInStereoTypeId).Any<string>((Func<string, bool>) (id => originalContextStereoType.HierarchicalSuperStereotypeId.StartsWith(id)))));
+        IEnumerable<QueryEnumPropertyViewData> source = enumPropertyViewDataList.Where<QueryEnumPropertyViewData>(sm => !string.IsNullOrEmpty(sm.AvailableInStereoTypeId) && SplitStereoTypeIds(sm.AvailableInStereoTypeId).Any<string>(id => originalContextStereoType.HierarchicalSuperStereotypeId.StartsWith(id)));
         // Stops when one of those candidates is bound deeper in the hierarchy than the current
         // property, so the more specific machine does not get duplicated alongside it.
-        if (!string.IsNullOrEmpty(queryEnumProperty.AvailableInStereoTypeId) && source.Any<QueryEnumPropertyViewData>((Func<QueryEnumPropertyViewData, bool>) (sm => SplitStereoTypeIds(sm.AvailableInStereoTypeId).Any<string>((Func<string, bool>) (id => availableInStereoTypeIds.Any<string>((Func<string, bool>) (otherId => this.GetStereoTypeHierarchyDepth(id) > this.GetStereoTypeHierarchyDepth(otherId))))))))
+        if (!string.IsNullOrEmpty(queryEnumProperty.AvailableInStereoTypeId) && source.Any<QueryEnumPropertyViewData>(sm => SplitStereoTypeIds(sm.AvailableInStereoTypeId).Any<string>(id => availableInStereoTypeIds.Any<string>(otherId => this.GetStereoTypeHierarchyDepth(id) > this.GetStereoTypeHierarchyDepth(otherId)))))
           return;
         foreach (QueryEnumPropertyViewData stateMachineProp in enumPropertyViewDataList)
         {
           // Adds a candidate only when no existing property already has the same
           // AvailableInStereoTypeId.
-          if (queryEnumProperties.All<QueryEnumPropertyViewData>((Func<QueryEnumPropertyViewData, bool>) (enumProp => enumProp.AvailableInStereoTypeId != stateMachineProp.AvailableInStereoTypeId)))
+          if (queryEnumProperties.All<QueryEnumPropertyViewData>(enumProp => enumProp.AvailableInStereoTypeId != stateMachineProp.AvailableInStereoTypeId))
             queryEnumProperties.Add(stateMachineProp);
         }
       }
@@ -347,7 +347,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
     {
       // Only methods marked with ExtensionMethodWrapperType are invoked; others yield null.
       if (ExtensionMethodWrapperTypeAttribute.GetFromType(methodInfo) == null)
-        return (object) null;
+        return null;
       ParameterInfo[] parameters = methodInfo.GetParameters();
       object instance = contextElement;
       // When the extension method takes an IElement and the context is a wrapper, the wrapped
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
         instance = entityWrapper.GetInstance();
       // Extension methods are static and are called with the element and the session as their two
       // arguments.
-      return methodInfo.Invoke((object) null, new object[2]{instance, _service.Session});
+      return methodInfo.Invoke(null, new object[2]{instance, _service.Session});
     }
   }
 }

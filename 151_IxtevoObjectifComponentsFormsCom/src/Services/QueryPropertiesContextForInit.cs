@@ -66,11 +66,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             if ( checkAccessRights
               && contextEntityAsIElement != null
               && contextEntityAsIElement.EntityId    != null
-              && !((AccessKind) contextEntityAsIElement.EntityId.ElementAccessKind).HasFlag( AccessKind.Write )
-              && ((AccessKind) contextEntityAsIElement.EntityId.ElementAccessKind) != AccessKind.None )
+              && !contextEntityAsIElement.EntityId.ElementAccessKind.HasFlag( AccessKind.Write )
+              && contextEntityAsIElement.EntityId.ElementAccessKind != AccessKind.None )
             {
                 throw new InsufficientAccessRightsException( AccessKind.Write
-                                                           , ((AccessKind) contextEntityAsIElement.EntityId.ElementAccessKind) );
+                                                           , contextEntityAsIElement.EntityId.ElementAccessKind);
             }
 
             // This is stored for the base class after the check above, so a failed check never

@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             // In a revision query the lookup is made at the context revision point, and the id of
             // the stereotype itself is returned rather than the id of its revision record.
             if (service.IsRevisionQuery)
-                return ((IStereoTypeRevision) IStereoTypeRevisionExtension.GetContextOrGlobalStereoType(service.Session, contextStereoTypeName, service.ContextRevisionPointId, service.ContextProjectOrOrganizationRevision)).IStereoTypeId;
+                return IStereoTypeRevisionExtension.GetContextOrGlobalStereoType(service.Session, contextStereoTypeName, service.ContextRevisionPointId, service.ContextProjectOrOrganizationRevision).IStereoTypeId;
             else
                 return IStereoTypeExtension.GetContextOrGlobalStereoType(service.Session, contextStereoTypeName, service.ContextProjectOrOrganization).Id;
         }
@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services
             // A property stored on the element revision itself takes precedence over any type
             // default; properties whose type is null are skipped so a dangling entry cannot match
             // or throw.
-            var propertyRevision = ((IElementRevision)elementRevision).AllProperties.FirstOrDefault(p => p.PropertyType != null && p.PropertyType.Name == propertyName);
+            var propertyRevision = elementRevision.AllProperties.FirstOrDefault(p => p.PropertyType != null && p.PropertyType.Name == propertyName);
             if (propertyRevision != null)
                 return propertyRevision;
 

@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
             this.Name = entity.Name;
             // The position is a snapshot taken at construction time. Later changes to the entity
             // are not reflected here.
-            this.Position = entity.ElementPosition != null ? entity.ElementPosition.Position : (long?)null;
+            this.Position = entity.ElementPosition != null ? entity.ElementPosition.Position : null;
         }
 
         private void SetProperties(IElementRevision revision)
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
             this.currentState = revision.CurrentState;
             this.stereoType = revision.StereoType;
             this.Name = revision.Name;
-            this.Position = revision.ElementPosition != null ? revision.ElementPosition.Position : (long?)null;
+            this.Position = revision.ElementPosition != null ? revision.ElementPosition.Position : null;
         }
 
         #endregion

@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Services.Entit
             // live entities against the live one. Mixing the two would compare objects of
             // different kinds.
             object type = IsRevision
-                ? (object) (Instance as IStereoTypeRevision).GetPropertyTypeByName(propertyName, service.ContextProjectOrOrganizationRevision)
+                ? (Instance as IStereoTypeRevision).GetPropertyTypeByName(propertyName, service.ContextProjectOrOrganizationRevision)
                 : (Instance as IStereoType).GetPropertyTypeByName(propertyName, service.ContextProjectOrOrganization);
 
             // A missing property yields null instead of an empty wrapper.
