@@ -195,8 +195,8 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels
             // An empty or null label from the data falls back to a localized default, so the
             // section heading is never blank. Assigning first and then replacing can raise
             // PropertyChanged twice on one copy.
-            ElementLinkLabel = string.IsNullOrEmpty(this.ElementLinkLabel) ? (string)LocalizationService.Localize("GuidelinePane_Label_References") : ElementLinkLabel;
-            LinkLabel = string.IsNullOrEmpty(this.LinkLabel) ? (string)LocalizationService.Localize("GuidelinePane_Label_FurtherLinks") : LinkLabel;
+            ElementLinkLabel = string.IsNullOrEmpty(this.ElementLinkLabel) ? LocalizationService.Localize("GuidelinePane_Label_References") : ElementLinkLabel;
+            LinkLabel = string.IsNullOrEmpty(this.LinkLabel) ? LocalizationService.Localize("GuidelinePane_Label_FurtherLinks") : LinkLabel;
         }
 
         #endregion

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels
         {
             get
             {
-                return (string)LocalizationService.Localize("ContentPaneHeader_GuidelinePane");
+                return LocalizationService.Localize("ContentPaneHeader_GuidelinePane");
             }
         }
 

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
     {
         protected override string GetConfirmCaption(GuidelineChapterViewModel contextViewModel, object contextView)
         {
-            var confirm = LocalizationService.Localize("GuidelineChapterViewDeleteChapterCommand_ConfirmCaption") as string;
+            var confirm = LocalizationService.Localize("GuidelineChapterViewDeleteChapterCommand_ConfirmCaption");
             // A string starting with "@" is taken as a missing translation and replaced by an
             // English fallback; a null result would throw here.
             if (confirm.StartsWith("@"))
@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
 
         protected override string GetConfirmQuestion(GuidelineChapterViewModel contextViewModel, object contextView)
         {
-            var question = LocalizationService.Localize("GuidelineChapterViewDeleteChapterCommand_ConfirmQuestion") as string;
+            var question = LocalizationService.Localize("GuidelineChapterViewDeleteChapterCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
                 question = "Are you sure you want to delete the chapter {0}?";
             // {0} is replaced by the chapter headline.

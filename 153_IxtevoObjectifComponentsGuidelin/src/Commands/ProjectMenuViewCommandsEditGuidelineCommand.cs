@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineViewModels.Comm
                                             contextViewModel) as GuidelineDialogModel;
 
             // Without write access the dialog is still opened, but as read-only.
-            if (guidelineDialogModel != null && !(guidelineDialogModel as ViewModel).HasWriteAccessKind)
+            if (guidelineDialogModel != null && !guidelineDialogModel.HasWriteAccessKind)
                 guidelineDialogModel.IsReadOnly = true;
 
             return guidelineDialogModel;
