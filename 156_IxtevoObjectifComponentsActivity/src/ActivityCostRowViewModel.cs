@@ -1355,7 +1355,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<ResultViewModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<ResultViewModel>(this, 0, null);
             }
             // This Add overload takes the owning row as well as the item.
             _messages.Add(this, item);

@@ -2198,7 +2198,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             if (localInitialization)
             {
                 formData = new ActivityDialogActivityPortViewModel();
-                ((ViewModel)formData).InitNew(EntityId, this);
+                formData.InitNew(EntityId, this);
             }
             else
             {
@@ -2293,7 +2293,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             if (localInitialization)
             {
                 formData = new ActivityDialogInputControlFlowViewModel();
-                ((ViewModel)formData).InitNew(EntityId, this);
+                formData.InitNew(EntityId, this);
             }
             else
             {
@@ -2319,7 +2319,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             if (localInitialization)
             {
                 formData = new ActivityDialogOutputControlFlowViewModel();
-                ((ViewModel)formData).InitNew(EntityId, this);
+                formData.InitNew(EntityId, this);
             }
             else
             {
@@ -2436,7 +2436,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             if (localInitialization)
             {
                 formData = new ActivityRealizeReqRshipViewModel();
-                ((ViewModel)formData).InitNew(EntityId, this);
+                formData.InitNew(EntityId, this);
             }
             else
             {
@@ -3213,7 +3213,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             if (localInitialization)
             {
                 formData = new ActivityBacklogViewModel();
-                ((ViewModel)formData).InitNew(EntityId, this);
+                formData.InitNew(EntityId, this);
             }
             else
             {
@@ -3625,7 +3625,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             if (localInitialization)
             {
                 formData = new ActivityCostViewModel();
-                ((ViewModel)formData).InitNew(EntityId, this);
+                formData.InitNew(EntityId, this);
             }
             else
             {
@@ -3655,7 +3655,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             if (localInitialization)
             {
                 formData = new ActivityBudgetViewModel();
-                ((ViewModel)formData).InitNew(EntityId, this);
+                formData.InitNew(EntityId, this);
             }
             else
             {

@@ -704,7 +704,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         /// </summary>
         public DateTime? StartDate {
             get {
-                return ( CurrentActivity != null ) ? CurrentActivity.StartDate : (DateTime?)null;
+                return ( CurrentActivity != null ) ? CurrentActivity.StartDate : null;
             }
             set {
                 if( CurrentActivity != null && value.HasValue )
@@ -713,7 +713,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         }
         public DateTime? EndDate {
             get {
-                return ( CurrentActivity != null ) ? CurrentActivity.EndDate : (DateTime?)null;
+                return ( CurrentActivity != null ) ? CurrentActivity.EndDate : null;
             }
              set {
                 if( CurrentActivity != null && value.HasValue )
@@ -722,12 +722,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
         }
         public DateTime? BaselineStartDate {
             get {
-                return ( BaselineActivity != null ) ? BaselineActivity.StartDate : (DateTime?)null;
+                return ( BaselineActivity != null ) ? BaselineActivity.StartDate : null;
             }
         }
         public DateTime? BaselineEndDate {
             get {
-                return ( BaselineActivity != null ) ? BaselineActivity.EndDate : (DateTime?)null;
+                return ( BaselineActivity != null ) ? BaselineActivity.EndDate : null;
             }
         }
         /// <summary>

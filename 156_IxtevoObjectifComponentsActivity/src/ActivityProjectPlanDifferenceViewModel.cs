@@ -391,11 +391,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
                 {
                     if (OlderRevisionDate != default)
                     {
-                        Name = string.Format((string)LocalizationService.Localize("ProjectPlanDifferenceView_BetweenRevisions_Title"), CurrentActivityProjectPlan.Name, OlderRevisionDate.ToShortDateString(), RevisionDate.ToShortDateString());
+                        Name = string.Format(LocalizationService.Localize("ProjectPlanDifferenceView_BetweenRevisions_Title"), CurrentActivityProjectPlan.Name, OlderRevisionDate.ToShortDateString(), RevisionDate.ToShortDateString());
                     }
                     else
                     {
-                        Name = string.Format((string)LocalizationService.Localize("ProjectPlanDifferenceView_Title"), CurrentActivityProjectPlan.Name, RevisionDate.ToShortDateString());
+                        Name = string.Format(LocalizationService.Localize("ProjectPlanDifferenceView_Title"), CurrentActivityProjectPlan.Name, RevisionDate.ToShortDateString());
                     }
                 }
             }

@@ -760,11 +760,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             }
             else if (!string.IsNullOrEmpty(ProjectName))
             {
-                name = (string)LocalizationService.Localize("ActivityResourceProjectUserTreeViewModel_UnspecifiedResource");
+                name = LocalizationService.Localize("ActivityResourceProjectUserTreeViewModel_UnspecifiedResource");
             }
             else
             {
-                name = (string)LocalizationService.Localize("ActivityResourceProjectUserTreeViewModel_ResourceName_Empty");
+                name = LocalizationService.Localize("ActivityResourceProjectUserTreeViewModel_ResourceName_Empty");
             }
 
             Name = name;

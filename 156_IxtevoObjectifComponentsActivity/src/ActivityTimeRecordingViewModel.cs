@@ -522,7 +522,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
             else if (propertyName == nameof(ActivityWorkingTimesPerDay))
                 _activityWorkingTimesPerDay.Add((ActivityWorkingTimePerDayViewModel)childViewModel);
             else if (propertyName == nameof(AdditionalChildRows))
-                _additionalChildRows.Add((ViewModel)childViewModel);
+                _additionalChildRows.Add(childViewModel);
             else
                 base.AddChild(childViewModel, propertyName);
             // The parent is set on every path, including children handled by the base class.

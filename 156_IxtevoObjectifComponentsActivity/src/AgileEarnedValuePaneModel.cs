@@ -381,7 +381,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			}
 			else
 			{
-				result = ViewModelService.InitViewModel<AgileEarnedValueDataPointModel>(this, 0, (ConversationData)null);
+				result = ViewModelService.InitViewModel<AgileEarnedValueDataPointModel>(this, 0, null);
 			}
 			_agileEarnedValueDataPoints.Add(this, result);
 			return result;
@@ -485,7 +485,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			}
 			else
 			{
-				result = ViewModelService.InitViewModel<AgileEarnedValueVelocityDataPointModel>(this, 0, (ConversationData)null);
+				result = ViewModelService.InitViewModel<AgileEarnedValueVelocityDataPointModel>(this, 0, null);
 			}
 			_velocityDataPoints.Add(this, result);
 			return result;
@@ -535,7 +535,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			}
 			else
 			{
-				result = ViewModelService.InitViewModel<WorkloadPerStateDataPointModel>(this, 0, (ConversationData)null);
+				result = ViewModelService.InitViewModel<WorkloadPerStateDataPointModel>(this, 0, null);
 			}
 			_requirementWorkloadPerStateDataPoints.Add(this, result);
 			return result;

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
       string validationError = null;
       if (string
               .IsNullOrEmpty(_name)) {
-        validationError = ((string)(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty")));
+        validationError = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
       }
       SetValidationError("Name", validationError);
     }
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     private void ValidateActivityId() {
       string validationError = null;
       if ((_activityId == null)) {
-        validationError = ((string)(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("BurnupChartInstanceDialogModel_Validation_ContextActivityIdIsEmpty")));
+        validationError = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("BurnupChartInstanceDialogModel_Validation_ContextActivityIdIsEmpty");
       }
       SetValidationError("ActivityId", validationError);
     }

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
     /// </summary>
     protected override System.Collections.Generic.List<Ixtevo.RiaFramework.RiaViewModel.ViewModel> GetChildren() {
       var children = base.GetChildren();
-      children.AddRange(((System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaViewModel.ViewModel>)(_dataPoints)).Cast<Ixtevo.RiaFramework.RiaViewModel.ViewModel>());
+      children.AddRange(_dataPoints.Cast<Ixtevo.RiaFramework.RiaViewModel.ViewModel>());
       return children;
     }
 
@@ -119,10 +119,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels {
       _dataPoints.CopyFromViewDataCollection<Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.BurnupChartInstanceDataPointViewData>(this, castedViewData.DataPoints);
       FirePropertyChanged("DataPoints");
       // The header is set after ActivityName is copied, because it is formatted from it.
-      Header = string.Format(((string)(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("BurnupChartInstancePane_Header"))), ActivityName);
+      Header = string.Format(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("BurnupChartInstancePane_Header"), ActivityName);
       // An empty stored name is replaced by the localized default title.
       if ((string.IsNullOrEmpty(Name))){
-        Name = ((string)(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("BurnupChartInstancePane_Title")));
+        Name = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("BurnupChartInstancePane_Title");
       }
     }
     protected override System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds() {

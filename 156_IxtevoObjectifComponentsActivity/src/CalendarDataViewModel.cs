@@ -266,7 +266,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         protected override List<ViewModel> GetChildren()
         {
             List<ViewModel> result = base.GetChildren();
-            result.AddRange((IEnumerable<ViewModel>)_workingWeekdays);
+            result.AddRange(_workingWeekdays);
             return result;
         }
 

@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             var localViewData = (CumulativeFlowDiagramExchangeViewData) viewData;
             localViewData.ExchangeRemoteElementUuid = this.ExchangeRemoteElementUuid;
             localViewData.CumulativeFlowDiagramDataPoints = _cumulativeFlowDiagramDataPoints.GetViewDataCollection<CumulativeFlowDiagramExchangeDataPointViewData>();
-            localViewData.ActivityReferenceExchangeView = (this.ActivityReferenceExchangeView != null) ? ((ViewModel)this.ActivityReferenceExchangeView).GetViewData<ActivityReferenceExchangeViewData>() : null;
+            localViewData.ActivityReferenceExchangeView = (this.ActivityReferenceExchangeView != null) ? ActivityReferenceExchangeView.GetViewData<ActivityReferenceExchangeViewData>() : null;
         }
 
         #endregion

@@ -262,10 +262,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         protected override List<ViewModel> GetChildren()
         {
             List<ViewModel> result = base.GetChildren();
-            result.AddRange((IEnumerable<ViewModel>)_calendars);
-            result.AddRange((IEnumerable<ViewModel>)_workingDays);
-            result.AddRange((IEnumerable<ViewModel>)_rootActivities);
-            result.AddRange((IEnumerable<ViewModel>)_additionalChildRows);
+            result.AddRange(_calendars);
+            result.AddRange(_workingDays);
+            result.AddRange(_rootActivities);
+            result.AddRange(_additionalChildRows);
             return result;
         }
 
@@ -356,7 +356,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         public List<ViewModel> GetTreeGridChildRows()
         {
             List<ViewModel> result = new List<ViewModel>();
-            result.AddRange((IEnumerable<ViewModel>)_additionalChildRows);
+            result.AddRange(_additionalChildRows);
             return result;
         }
 

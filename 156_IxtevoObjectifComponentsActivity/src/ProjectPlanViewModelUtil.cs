@@ -770,10 +770,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         switch (createActivityViewModel.OwnerEntityId.EntityTypeId)
         {
           case "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity":
-            RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation(CreateActivityServiceId, CreateActivityOperationId, activityViewModel, createActivityViewModel.OwnerEntityId, activityViewModel, new List<RiaFramework.RiaViewModel.ViewModel>(), logClientTime: false, conversation: (ConversationData?)null);
+            RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation(CreateActivityServiceId, CreateActivityOperationId, activityViewModel, createActivityViewModel.OwnerEntityId, activityViewModel, new List<RiaFramework.RiaViewModel.ViewModel>(), logClientTime: false, conversation: null);
             break;
           case "Ixtevo.Objectif.Components.EntityComponent.Entities.Project":
-            var result = RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation(CreateActivityServiceId, CreateRootActivityOperationId, activityViewModel, createActivityViewModel.OwnerEntityId, activityViewModel, new List<RiaFramework.RiaViewModel.ViewModel>(), logClientTime: false, conversation: (ConversationData?)null);
+            var result = RiaFramework.RiaViewModel.ViewModelService.ExecuteOperation(CreateActivityServiceId, CreateRootActivityOperationId, activityViewModel, createActivityViewModel.OwnerEntityId, activityViewModel, new List<RiaFramework.RiaViewModel.ViewModel>(), logClientTime: false, conversation: null);
             var createRootActivityInfo = result as CreatedRootActivityInfoViewModel;
             // When the project receives its first root activity, the create row is re-owned by
             // that activity, so further inline creations become its children.

@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         /// </summary>
         public void RemoveItemFromRootActivities(ActivityViewModel item)
         {
-            ((Collection<ActivityViewModel>)_rootActivities).Remove(item);
+            _rootActivities.Remove(item);
         }
 
         private Dictionary<String, Object> _additionalValues;
@@ -558,7 +558,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
         {
             if (propertyName == "RootActivities")
             {
-                ((Collection<ActivityViewModel>)_rootActivities).Add((ActivityViewModel)childViewModel);
+                _rootActivities.Add((ActivityViewModel)childViewModel);
             }
             else if (propertyName == "ProjectResourceWorkloadChart")
             {
@@ -574,7 +574,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             }
             else if (propertyName == "GridColumns")
             {
-                ((Collection<GridColumnViewModel>)_gridColumns).Add((GridColumnViewModel)childViewModel);
+                _gridColumns.Add((GridColumnViewModel)childViewModel);
             }
             else
             {

@@ -587,7 +587,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		/// <returns>Localized text</returns>
 		public string LocalizeCompleteGroupHeader()
 		{
-			return (string)LocalizationService.Localize("TimeScaleUnit_Complete");
+			return LocalizationService.Localize("TimeScaleUnit_Complete");
 		}
 
 		private void SetToolTipCurrentTimeRange()
@@ -595,25 +595,25 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			switch (this._timeScaleUnit)
 			{
 				case TimeScaleUnit.Day:
-					this.ToolTipCurrentTimeRange = (string)LocalizationService.Localize("ActivityCostView_ToolTip_GoToToday");
+					this.ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToToday");
 					break;
 				case TimeScaleUnit.Week:
-					this.ToolTipCurrentTimeRange = (string)LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentWeek");
+					this.ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentWeek");
 					break;
 				case TimeScaleUnit.Month:
-					this.ToolTipCurrentTimeRange = (string)LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentMonth");
+					this.ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentMonth");
 					break;
 				case TimeScaleUnit.Quarter:
-					this.ToolTipCurrentTimeRange = (string)LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentQuarter");
+					this.ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentQuarter");
 					break;
 				case TimeScaleUnit.Year:
-					this.ToolTipCurrentTimeRange = (string)LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentYear");
+					this.ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrentYear");
 					break;
 				case TimeScaleUnit.Complete:
-					this.ToolTipCurrentTimeRange = (string)LocalizationService.Localize("ActivityCostView_ToolTip_GoToComplete");
+					this.ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToComplete");
 					break;
 				default:
-					this.ToolTipCurrentTimeRange = (string)LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrent");
+					this.ToolTipCurrentTimeRange = LocalizationService.Localize("ActivityCostView_ToolTip_GoToCurrent");
 					break;
 			}
 		}

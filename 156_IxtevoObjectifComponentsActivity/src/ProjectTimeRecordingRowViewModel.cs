@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             // grid.
             List<ViewModel> items = new List<ViewModel>();
             items.AddRange(from item in _rootActivities select (ViewModel)item);
-            items.AddRange(from item in _additionalChildRows select (ViewModel)item);
+            items.AddRange(from item in _additionalChildRows select item);
             return items;
         }
 
@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             List<ViewModel> result = base.GetChildren();
 
             result.AddRange(from item in _rootActivities select (ViewModel)item);
-            result.AddRange(from item in _additionalChildRows select (ViewModel)item);
+            result.AddRange(from item in _additionalChildRows select item);
 
             return result;
         }

@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             {
                 // Here the new item is initialised through the view model service rather than
                 // locally with InitNew.
-                newItem = ViewModelService.InitViewModel<ResourceAssignmentActivityResourceTreeViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ResourceAssignmentActivityResourceTreeViewModel>(this, 0, null);
             }
 
             _activityResources.Add(this, newItem);
@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             }
             else
             {
-                newItem = ViewModelService.InitViewModel<ActivityResourceWorkloadPerDayViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ActivityResourceWorkloadPerDayViewModel>(this, 0, null);
             }
 
             _workloadsPerDay.Add(this, newItem);

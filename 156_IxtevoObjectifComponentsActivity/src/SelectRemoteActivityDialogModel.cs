@@ -240,9 +240,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
             var localViewData = (SelectRemoteActivityDialogData) viewData;
             // CurrentContentView is not stored in the view data. After a round trip, a Show method
             // must be called again to pick the visible view.
-            localViewData.SelectRemoteProjectView = (this.SelectRemoteProjectView != null) ? ((ViewModel)this.SelectRemoteProjectView).GetViewData<SelectRemoteProjectViewData>() : null;
-            localViewData.SelectRemoteActivityView = (this.SelectRemoteActivityView != null) ? ((ViewModel)this.SelectRemoteActivityView).GetViewData<SelectRemoteActivityViewData>() : null;
-            localViewData.DialogSettings = (this.DialogSettings != null) ? ((ViewModel)this.DialogSettings).GetViewData<DialogSettingsViewData>() : null;
+            localViewData.SelectRemoteProjectView = (this.SelectRemoteProjectView != null) ? SelectRemoteProjectView.GetViewData<SelectRemoteProjectViewData>() : null;
+            localViewData.SelectRemoteActivityView = (this.SelectRemoteActivityView != null) ? SelectRemoteActivityView.GetViewData<SelectRemoteActivityViewData>() : null;
+            localViewData.DialogSettings = (this.DialogSettings != null) ? DialogSettings.GetViewData<DialogSettingsViewData>() : null;
         }
 
         #endregion

@@ -272,7 +272,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 			// like a real saved name on the next load.
 			if (string.IsNullOrWhiteSpace(Name))
 			{
-				Name = (string)LocalizationService.Localize("UserStoryBoardPane_Title");
+				Name = LocalizationService.Localize("UserStoryBoardPane_Title");
 			}
 
 
@@ -742,7 +742,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels
 		private void InitSubElements()
 		{
 			_subElements = new ObservableCompositeList();
-			_subElements.AddList((System.Collections.IList)_states);
+			_subElements.AddList(_states);
 		}
 
 		/// <summary>

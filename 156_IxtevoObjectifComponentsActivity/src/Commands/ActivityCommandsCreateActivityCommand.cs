@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
-            this.Execute(contextViewModel, contextView, (Action<ViewModel>)null);
+            this.Execute(contextViewModel, contextView, null);
         }
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             ActivityDialogModel activityDialogModel = this.InitDialog(contextViewModel);
             activityDialogModel.ProcessResultAction = processResultAction;
-            ViewModelService.ViewService.ShowDialog((ViewModel)activityDialogModel, contextView);
+            ViewModelService.ViewService.ShowDialog(activityDialogModel, contextView);
         }
 
         public override ActivityDialogModel InitDialog(ViewModel contextViewModel)
@@ -73,8 +73,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             return contextViewModel is not null
           && !this.IsMilestone(contextViewModel)
           && base.CanExecute(contextViewModel) && contextViewModel is not null
-          && ((ViewModel)contextViewModel).EntityId.HasCreateAccessKind()
-          && ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", (string)null);
+          && contextViewModel.EntityId.HasCreateAccessKind()
+          && ApplicationService.WorkspaceMenu.HasAccessToCreateElementOfTypeOrSubStereoType("Ixtevo.Objectif.Components.EntityComponent.Entities.Activity", null);
         }
 
         /// <summary>
@@ -83,10 +83,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         /// </summary>
         private  bool IsMilestone(ViewModel activityViewModel)
         {
-            PropertyInfo property = ((object)activityViewModel).GetType().GetProperty("StereoTypeHierarchy");
+            PropertyInfo property = activityViewModel.GetType().GetProperty("StereoTypeHierarchy");
             if (property is not null)
             {
-                string stereoTypeHierarchy = property.GetValue((object)activityViewModel, (object[])null) as string;
+                string stereoTypeHierarchy = property.GetValue(activityViewModel, null) as string;
                 if (string.IsNullOrEmpty(stereoTypeHierarchy))
                     return false;
                 // The hierarchy is pipe-separated and must hold the exact segment "Milestone",

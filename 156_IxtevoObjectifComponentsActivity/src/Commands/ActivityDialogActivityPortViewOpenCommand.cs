@@ -62,8 +62,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 }
                 else
                 {
-                    var message = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-                    var caption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+                    var message = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+                    var caption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewService.ShowMessageBox(message, caption, contextViewModel);
                 }
             }
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             Type objectifType = GetDialogModelType(contextViewModel.StereoTypeId);
             if (objectifType == null)
             {
-                OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Warning, (string)LocalizationService.Localize("_MESSAGE_|ActivityDialogActivityPortViewOpen_OperationNotImplemented"));
+                OutputProvider.Instance.AddMessage(RiaFramework.RiaServiceInterface.MessageType.Warning, LocalizationService.Localize("_MESSAGE_|ActivityDialogActivityPortViewOpen_OperationNotImplemented"));
                 return null;
             }
 

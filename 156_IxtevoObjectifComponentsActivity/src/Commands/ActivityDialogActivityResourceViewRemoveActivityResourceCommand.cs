@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             if (parentViewModel.ActivityResources.Count == 0)
             {
                 // Only available resources with a project id qualify as the fallback row.
-                AvailableActivityResourceViewModel activityResourceViewModel = Enumerable.FirstOrDefault<AvailableActivityResourceViewModel>((IEnumerable<AvailableActivityResourceViewModel>)parentViewModel.AvailableActivityResources, (AvailableActivityResourceViewModel resource) => resource.ProjectId != (EntityId)null);
+                AvailableActivityResourceViewModel activityResourceViewModel = Enumerable.FirstOrDefault<AvailableActivityResourceViewModel>(parentViewModel.AvailableActivityResources, (AvailableActivityResourceViewModel resource) => resource.ProjectId != null);
                 bool flag = activityResourceViewModel is null;
                 if (!flag)
                 {
@@ -52,9 +52,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             }
             // The form is told of the change on every removal, not only when the list becomes
             // empty.
-            if (!(((ViewModel)parentViewModel).TopMostViewModel is FormDialogModel topMostViewModel))
+            if (!(parentViewModel.TopMostViewModel is FormDialogModel topMostViewModel))
                 return;
-            topMostViewModel.DataPropertyChanged("ActivityResources", (object)null, (object)null);
+            topMostViewModel.DataPropertyChanged("ActivityResources", null, null);
         }
     }
 }

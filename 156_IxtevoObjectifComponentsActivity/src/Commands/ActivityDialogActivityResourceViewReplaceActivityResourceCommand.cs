@@ -35,13 +35,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
           ActivityDialogActivityResourceViewModel contextViewModel)
         {
             if (!(contextViewModel.ParentViewModel is ActivityDialogActivityResourcesViewModel parentViewModel))
-                return (ReplaceActivityResourceDialogModel)null;
+                return null;
             ActivityDialogActivityResourceViewModel replaceActivityResource = contextViewModel;
             ReplaceActivityResourceDialogModel dialogModelToAdd = new ReplaceActivityResourceDialogModel();
-            ((ViewModel)dialogModelToAdd).InitNew(((ViewModel)replaceActivityResource).EntityId);
+            dialogModelToAdd.InitNew(replaceActivityResource.EntityId);
             dialogModelToAdd.ActivityName = parentViewModel.GetActivityName();
             dialogModelToAdd.ProjectDefaultWorkingTimePerDay = parentViewModel.ProjectDefaultWorkingTimePerDay;
-            dialogModelToAdd.ActivityId = ((ViewModel)parentViewModel).EntityId;
+            dialogModelToAdd.ActivityId = parentViewModel.EntityId;
             dialogModelToAdd.ActivityResourceToReplace = replaceActivityResource;
             // Activity name, working time, id and the row to replace are all set before this call,
             // so it reads a fully filled model.

@@ -74,8 +74,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             if (contextViewModel.ActivityDialogActivityResourcesView.ActivityResources.Any(r => r.IsOverPlanned))
             {
                 bool isUserOkToOverPlanned = WpfViewService.ApplicationService.ShowWarningMessageBoxOkCancel(
-                                      LocalizationService.Localize("ActivityDialog_Overplanned_Question") as string,
-                                      LocalizationService.Localize("ActivityDialog_Overplanned_Caption") as string);
+                                      LocalizationService.Localize("ActivityDialog_Overplanned_Question"),
+                                      LocalizationService.Localize("ActivityDialog_Overplanned_Caption"));
             
                 if (!isUserOkToOverPlanned)
                 {

@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 		{
 			var differences = (contextViewModel.DifferentPropertyNames ?? new List<string>())
 				.Select(propertyName => string.Format("{0}: {1} -> {2}", propertyName, contextViewModel.BaselineActivity?[propertyName], contextViewModel.CurrentActivity?[propertyName]));
-			ViewModelService.ViewService.ShowMessageBox(string.Join(System.Environment.NewLine, differences), (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(Name), contextView);
+			ViewModelService.ViewService.ShowMessageBox(string.Join(System.Environment.NewLine, differences), Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(Name), contextView);
 		}
 
 		public override bool CanExecute(ActivityDifferenceViewModel contextViewModel)

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // The dialog model is queried from the history entry view model itself, not from an
             // element id.
             ActivityDialogModel ActivityDialogModel1 = ViewModelService.QueryViewModel<ActivityDialogModel>(
-                (RiaFramework.RiaViewModel.ViewModel)contextViewModel);
+                contextViewModel);
             // Dialogs opened from history are always read-only.
             ActivityDialogModel1.IsReadOnly = true;
             return ActivityDialogModel1;

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // a message names the requirement, and null means no dialog is shown.
             if (dialogModel.ContainedRequirements.Count == 0)
             {
-                var message = string.Format((string)LocalizationService.Localize("ReplaceRealizeRequirementCommand_Msg_NoContainedRequirements"), dialogModel.RequirementName);
+                var message = string.Format(LocalizationService.Localize("ReplaceRealizeRequirementCommand_Msg_NoContainedRequirements"), dialogModel.RequirementName);
                 OnDisposeDialog(dialogModel);
                 OutputProvider.Instance.AddMessage(message);
                 return null;

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             IEnumerable<ViewModel> viewModelsToRefresh = GetViewModelsToRefresh(contextViewModel);
             // An unsaved view model has no EntityId, so its owner's id is used as the dialog
             // context.
-            var ownerEntityId = ((ViewModel)contextViewModel).EntityId ?? ((ViewModel)contextViewModel).OwnerEntityId;
+            var ownerEntityId = contextViewModel.EntityId ?? contextViewModel.OwnerEntityId;
             // The direct cast throws if the service returns another type, before any dialog exists
             // to dispose.
             SelectElementsDialogModel dialogModel = (SelectElementsDialogModel)

@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             // The input view model is built from the context entity id alone; the context view
             // model is not used here.
-            yield return GotoDefinitionService.GetInputViewModel(((GenericViewModelCommand)this).DevianceContextEntityId, null);
+            yield return GotoDefinitionService.GetInputViewModel(this.DevianceContextEntityId, null);
         }
 
         public override ViewModel Execute(ViewModel contextViewModel, bool executeAsync)
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         protected override IEnumerable<ViewModel> GetInputViewModels(ViewModel contextViewModel)
         {
-            yield return GotoDefinitionService.GetInputViewModel(((GenericViewModelCommand)this).DevianceContextEntityId, null);
+            yield return GotoDefinitionService.GetInputViewModel(this.DevianceContextEntityId, null);
         }
 
         public override ViewModel Execute(ViewModel contextViewModel, bool executeAsync)
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         protected override IEnumerable<ViewModel> GetInputViewModels(ViewModel contextViewModel)
         {
-            yield return GotoDefinitionService.GetInputViewModel(((GenericViewModelCommand)this).DevianceContextEntityId, null);
+            yield return GotoDefinitionService.GetInputViewModel(this.DevianceContextEntityId, null);
         }
 
         public override ViewModel Execute(ViewModel contextViewModel, bool executeAsync)
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         /// </summary>
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            return (string)LocalizationService.Localize("ChartInstanceDeleteCommand_ConfirmCaption");
+            return LocalizationService.Localize("ChartInstanceDeleteCommand_ConfirmCaption");
         }
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
@@ -202,9 +202,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             if (ViewModelExtension.TryGetElementName(contextViewModel, DevianceContextEntityId, out elementName))
             {
                 // The localized question must contain a {0} placeholder for the element name.
-                return string.Format((string)LocalizationService.Localize("ChartInstanceDeleteCommand_ConfirmQuestion"), elementName);
+                return string.Format(LocalizationService.Localize("ChartInstanceDeleteCommand_ConfirmQuestion"), elementName);
             }
-            return string.Format((string)LocalizationService.Localize("ChartInstanceDeleteCommand_ConfirmQuestion"),
+            return string.Format(LocalizationService.Localize("ChartInstanceDeleteCommand_ConfirmQuestion"),
                 ViewModelExtension.TryGetName(contextViewModel));
         }
 
@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             base.SetupDialog(contextViewModel, dialogModel);
             // Write access is checked on the dialog model after base setup, so a user without
             // write rights still sees the dialog but cannot change values through it.
-            if (!((ViewModel)dialogModel).HasWriteAccessKind)
+            if (!dialogModel.HasWriteAccessKind)
             {
                 dialogModel.IsReadOnly = true;
             }
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
             // No region is passed, so the link file is created without one.
-            LinkCreatorService.TrySaveArtefactAsLinkFile(contextViewModel, DevianceContextEntityId, (IGeographicalRegion)null);
+            LinkCreatorService.TrySaveArtefactAsLinkFile(contextViewModel, DevianceContextEntityId, null);
         }
     }
     /// <summary>
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
             // As with the link file, no region is given for the hyperlink.
-            LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId, (IGeographicalRegion)null);
+            LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId, null);
         }
     }
     /// <summary>
@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         public override void Execute(ViewModel contextViewModel, object contextView)
         {
             // The mail link is likewise created without a region.
-            LinkCreatorService.TryCreateLinkMail(contextViewModel, DevianceContextEntityId, (IGeographicalRegion)null);
+            LinkCreatorService.TryCreateLinkMail(contextViewModel, DevianceContextEntityId, null);
         }
     }
     /// <summary>
@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         protected override IEnumerable<ViewModel> GetInputViewModels(ViewModel contextViewModel)
         {
-            yield return GotoDefinitionService.GetInputViewModel(((GenericViewModelCommand)this).DevianceContextEntityId, null);
+            yield return GotoDefinitionService.GetInputViewModel(this.DevianceContextEntityId, null);
         }
 
         public override ViewModel Execute(ViewModel contextViewModel, bool executeAsync)

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 // The pane opens in the document content host. The true flag is passed through
                 // unchanged.
-                WpfViewService.PaneService.OpenInDocumentContentHost((ViewModel)viewModelToShow, true);
+                WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToShow, true);
             }
         }
         public override CumulativeFlowDiagramPaneModel QueryViewModelToProceed(ViewModel contextViewModel)

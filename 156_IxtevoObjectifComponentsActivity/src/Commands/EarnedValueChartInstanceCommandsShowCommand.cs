@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 // The chart is looked up by the deviance context entity id, not by the context
                 // view model.
-                return ViewModelService.QueryViewModel<EarnedValueReportChartViewModel>(this.DevianceContextEntityId, 0, (Ixtevo.RiaFramework.RiaViewData.RiaConversation.ConversationData)null);
+                return ViewModelService.QueryViewModel<EarnedValueReportChartViewModel>(this.DevianceContextEntityId, 0, null);
             }
             finally
             {
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             // A null query result opens nothing.
             if (viewModelToShow is not null)
-                WpfViewService.PaneService.OpenInDocumentContentHost((ViewModel)viewModelToShow, true);
+                WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToShow, true);
         }
     }
 }

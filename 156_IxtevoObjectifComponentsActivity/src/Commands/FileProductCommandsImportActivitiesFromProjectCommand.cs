@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
                     // When executeAsync is true this message can appear before the import has
                     // finished.
-                    OutputProvider.Instance.AddMessage(MessageType.Info, (string)LocalizationService.Localize("ImportActivitiesFromProject_Message_Success"));
+                    OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize("ImportActivitiesFromProject_Message_Success"));
                 }
             }
             finally

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         /// The parameterless form wraps nothing; every member then falls back to empty, null or
         /// false and Execute does nothing.
         /// </summary>
-        public OrganizationRoadMapActivityPortGenericCommandWrapper() => this._wrappedCommand = (GenericViewModelCommand)null;
+        public OrganizationRoadMapActivityPortGenericCommandWrapper() => this._wrappedCommand = null;
 
         internal OrganizationRoadMapActivityPortGenericCommandWrapper(GenericViewModelCommand wrappedCommand)
         {
@@ -36,19 +36,19 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
                 return;
             // Requires a RoadMapActivityViewModel parent to supply the project id; any other
             // parent cancels the run.
-            if (!(((ViewModel)contextViewModel).ParentViewModel is RoadMapActivityViewModel parentViewModel))
+            if (!(contextViewModel.ParentViewModel is RoadMapActivityViewModel parentViewModel))
                 return;
             // If the workspace fails to open, the wrapped command never runs.
             if (!WorkspaceService.OpenProjectWorkspace(parentViewModel.ProjectId))
                 return;
-            ((ViewModelCommand<ViewModel>)this._wrappedCommand).Execute(contextViewModel, contextView);
+            _wrappedCommand.Execute(contextViewModel, contextView);
         }
 
-        public override string Name => this._wrappedCommand is null ? string.Empty : ((ViewModelCommand<ViewModel>)this._wrappedCommand).Name;
+        public override string Name => this._wrappedCommand is null ? string.Empty : _wrappedCommand.Name;
 
         public override bool CanExecute(ViewModel contextViewModel)
         {
-            return this._wrappedCommand is not null && ((ViewModelCommand<ViewModel>)this._wrappedCommand).CanExecute(contextViewModel);
+            return this._wrappedCommand is not null && _wrappedCommand.CanExecute(contextViewModel);
         }
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         /// </summary>
         public override EntityId DevianceContextEntityId
         {
-            get => this._wrappedCommand is null ? (EntityId)null : this._wrappedCommand.DevianceContextEntityId;
+            get => this._wrappedCommand is null ? null : this._wrappedCommand.DevianceContextEntityId;
             set
             {
                 if (this._wrappedCommand is null)
@@ -81,6 +81,6 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         /// Default status comes from the wrapped command's own DefaultCommand attribute; attributes
         /// inherited from base types are not counted.
         /// </summary>
-        public bool IsDefault => this._wrappedCommand is not null && ((object)this._wrappedCommand).GetType().GetCustomAttributes(typeof(DefaultCommandAttribute), false).FirstOrDefault<object>() != null;
+        public bool IsDefault => this._wrappedCommand is not null && _wrappedCommand.GetType().GetCustomAttributes(typeof(DefaultCommandAttribute), false).FirstOrDefault<object>() != null;
     }
 }

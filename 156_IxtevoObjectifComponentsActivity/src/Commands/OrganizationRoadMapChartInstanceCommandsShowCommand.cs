@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             // No refresh, filter or extra view models are sent; a result of any other type becomes
             // null, so nothing opens.
-            return ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, contextViewModel, this.DevianceContextEntityId, (IEnumerable<ViewModel>)new List<ViewModel>(), (IEnumerable<Filter>)new List<Filter>(), (IEnumerable<ViewModel>)new List<ViewModel>(), false, (ConversationData)null) as OrganizationRoadMapViewModel;
+            return ViewModelService.ExecuteOperation(this.ModelServiceId, this.OperationId, contextViewModel, this.DevianceContextEntityId, new List<ViewModel>(), new List<Filter>(), new List<ViewModel>(), false, null) as OrganizationRoadMapViewModel;
         }
 
         public override void Execute(ViewModel contextViewModel, object contextView)
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             if (viewModelToShow is not null && viewModelToShow.InvalidDateNowExceedsMaxDateError is not null)
                 OutputProvider.Instance.AddMessage(MessageType.Error, LocalizationService.Localize(viewModelToShow.InvalidDateNowExceedsMaxDateError));
             if (viewModelToShow is not null)
-                WpfViewService.PaneService.OpenInDocumentContentHost((ViewModel)viewModelToShow, true);
+                WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToShow, true);
         }
 
         protected string ModelServiceId => "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.RoadMapQueryService";

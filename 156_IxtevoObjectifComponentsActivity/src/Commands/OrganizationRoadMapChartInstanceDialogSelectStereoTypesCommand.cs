@@ -35,9 +35,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 					this.ModelServiceId,
 					this.OperationId,
 					viewModelToOperateOn,
-					(IEnumerable<ViewModel>)new List<ViewModel>(),
-					(IEnumerable<RiaFramework.RiaFilter.Filter>)new List<RiaFramework.RiaFilter.Filter>(),
-					(IEnumerable<ViewModel>)new List<ViewModel>(),
+					new List<ViewModel>(),
+					new List<RiaFramework.RiaFilter.Filter>(),
+					new List<ViewModel>(),
 					false ) as SelectEntityNamesDialogModel;
 
 			if( returnViewModel == null )
@@ -95,9 +95,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 					OperationId,
 					contextViewModel,
 					entityType,
-					(IEnumerable<ViewModel>)new List<ViewModel>(),
-					(IEnumerable<RiaFramework.RiaFilter.Filter>)new List<RiaFramework.RiaFilter.Filter>(),
-					(IEnumerable<ViewModel>)new List<ViewModel>() ) as SelectEntityNamesDialogModel;
+					new List<ViewModel>(),
+					new List<RiaFramework.RiaFilter.Filter>(),
+					new List<ViewModel>()) as SelectEntityNamesDialogModel;
 
 			if( returnViewModel == null )
 				return null;

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         protected override string GetConfirmCaption(PredecessorViewModel contextViewModel, object contextView)
         {
-            var returnValue = (string)LocalizationService.Localize(typeof(PredecessorViewDeleteCommand).Name + "_ConfirmCaption");
+            var returnValue = LocalizationService.Localize(typeof(PredecessorViewDeleteCommand).Name + "_ConfirmCaption");
             // A result starting with "@" means no localized text was found, so an English fallback
             // is shown.
             if (returnValue.StartsWith("@"))
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 
         protected override string GetConfirmQuestion(PredecessorViewModel contextViewModel, object contextView)
         {
-            var returnValue = (string)LocalizationService.Localize(typeof(PredecessorViewDeleteCommand).Name + "_ConfirmQuestion");
+            var returnValue = LocalizationService.Localize(typeof(PredecessorViewDeleteCommand).Name + "_ConfirmQuestion");
             if (returnValue.StartsWith("@"))
             {
                 returnValue = "Are you sure you want to delete the control flow?";

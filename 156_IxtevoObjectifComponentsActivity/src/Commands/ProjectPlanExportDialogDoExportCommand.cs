@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             {
                 // The first non-null plan wins, in the order project plan, organization plan,
                 // activity project plan.
-                var viewModel = contextViewModel.ProjectPlan ?? (ViewModel)(contextViewModel.OrganizationPlan ?? (ViewModel)contextViewModel.ActivityProjectPlan);
+                var viewModel = contextViewModel.ProjectPlan ?? contextViewModel.OrganizationPlan ?? (ViewModel)contextViewModel.ActivityProjectPlan;
                 var model = ViewModelService.ExecuteOperation(ProjectPlanExportDialogDoExportCommand.ModelServiceId, ProjectPlanExportDialogDoExportCommand.ServiceOperationId, viewModel, contextViewModel, new ViewModel[0]) as ProjectPlanRenderResultViewModel;
                 switch (contextViewModel.DocumentSettings.SelectedFileFormat)
                 {
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // Generate Document
             try
             {
-                var viewModel = contextViewModel.ProjectPlan ?? (ViewModel)(contextViewModel.OrganizationPlan ?? (ViewModel)contextViewModel.ActivityProjectPlan);
+                var viewModel = contextViewModel.ProjectPlan ?? contextViewModel.OrganizationPlan ?? (ViewModel)contextViewModel.ActivityProjectPlan;
                 var resultDocumentInfoMode = ViewModelService.ExecuteOperation(ModelServiceId, "ExportProjectPlan", viewModel, contextViewModel, new ViewModel[0]) as Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.FileInfoViewModel;
 
                 this.IsWorking = false;

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         protected override void ShowView(ProjectResourceWorkloadChartViewModel viewModelToShow)
         {
             if (viewModelToShow is not null)
-                WpfViewService.PaneService.OpenInDocumentContentHost((ViewModel)viewModelToShow, true);
+                WpfViewService.PaneService.OpenInDocumentContentHost(viewModelToShow, true);
         }
 
         public override void Execute(ViewModel contextViewModel, object contextView)

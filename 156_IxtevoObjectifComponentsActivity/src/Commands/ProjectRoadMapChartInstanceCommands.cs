@@ -142,8 +142,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
 					contextViewModel,
 					entityType,
 					initialViewModels,
-					(IEnumerable<RiaFramework.RiaFilter.Filter>)new List<RiaFramework.RiaFilter.Filter>(),
-					(IEnumerable<ViewModel>)new List<ViewModel>() ) as SelectEntityNamesDialogModel;
+					new List<RiaFramework.RiaFilter.Filter>(),
+					new List<ViewModel>()) as SelectEntityNamesDialogModel;
 
 			if( returnViewModel == null )
 				return;

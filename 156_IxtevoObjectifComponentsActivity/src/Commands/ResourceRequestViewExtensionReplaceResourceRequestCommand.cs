@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
             // is still returned and shown.
             if (dialogModel.AvailableResourcePoolUsers.Count == 0)
             {
-                String localizedMessage = (String)LocalizationService.Localize("ReplaceResourceRequestDialog_Msg_NoMoreAvailableUsers");
+                String localizedMessage = LocalizationService.Localize("ReplaceResourceRequestDialog_Msg_NoMoreAvailableUsers");
                 OutputProvider.Instance.AddMessage(localizedMessage);
             }
             return dialogModel;

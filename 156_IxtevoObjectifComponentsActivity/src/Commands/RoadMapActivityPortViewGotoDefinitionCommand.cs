@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             return new List<ViewModel>()
       {
-        (ViewModel) contextViewModel
+        contextViewModel
       };
         }
 
@@ -40,14 +40,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
         {
             // Refreshes no other view models here; the remaining flags are passed through to
             // GotoDefinitionService unchanged.
-            GotoDefinitionService.GotoDefinition((ViewModel)contextViewModel, contextViewModel.ElementId, this.ModelServiceId, this.OperationId, (IEnumerable<ViewModel>)new List<ViewModel>(), false, (bool?)null, true, false);
+            GotoDefinitionService.GotoDefinition(contextViewModel, contextViewModel.ElementId, this.ModelServiceId, this.OperationId, new List<ViewModel>(), false, null, true, false);
         }
 
         public override ViewModel Execute(RoadMapActivityPortViewModel contextViewModel, bool executeAsync)
         {
             // The non-interactive path only queries the context browser and returns what it finds,
             // with no navigation.
-            return GotoDefinitionService.QueryContextBrowser((ViewModel)contextViewModel, contextViewModel.ElementId, this.ModelServiceId, this.OperationId, false, (bool?)null);
+            return GotoDefinitionService.QueryContextBrowser(contextViewModel, contextViewModel.ElementId, this.ModelServiceId, this.OperationId, false, null);
         }
     }
 }

@@ -16,10 +16,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Comman
     {
         public override void Execute(RoadMapActivityViewModel contextViewModel, object contextView)
         {
-            ((ViewModelCommand<ViewModel>)new ActivityCommandsGotoDefinitionCommand()
+            new ActivityCommandsGotoDefinitionCommand()
             {
                 DevianceContextEntityId = contextViewModel.EntityId
-            }).Execute((ViewModel)contextViewModel, contextView);
+            }.Execute(contextViewModel, contextView);
         }
     }
 }

@@ -31,11 +31,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Extens
 		/// Used as the submenu title when the context view model is not the package the command was
 		/// opened on (see GetSubMenuName).
 		/// </summary>
-		public string DevianceSubMenuName => (string)LocalizationService.Localize("DynamicMenuHeader_OpenBacklogActivity#DevianceContextLocalization");
+		public string DevianceSubMenuName => LocalizationService.Localize("DynamicMenuHeader_OpenBacklogActivity#DevianceContextLocalization");
 
 		public bool CreateSubMenu => true;
 
-		public string SubMenuName => (string)LocalizationService.Localize("DynamicMenuHeader_OpenBacklogActivity");
+		public string SubMenuName => LocalizationService.Localize("DynamicMenuHeader_OpenBacklogActivity");
 
 		public int CommandPosition => 3;
 

@@ -491,7 +491,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewModels.Servic
 
                 var totalWorkingTimeavailable = CalculateWorkingTime(finishDate.Date,
                                                                         null,
-                                                                        finishDate == endDate ? endDate.TimeOfDay : (TimeSpan?)null,
+                                                                        finishDate == endDate ? endDate.TimeOfDay : null,
                                                                         null,
                                                                         resourceOffsetsFromFinish,
                                                                         out var workingTimeByResource);
