@@ -30,11 +30,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
 
             // A null source means a new, unsaved connector; it is given the global stereotype
             // named after its type so the client shows a default.
-            if (sourceEntity == (UCA.ActorGeneralizationLink)null) {
+            if (sourceEntity == null) {
                 resultViewData.StereoTypeId = EntityService.GetEntityId(session, SSA.SessionExtension.GetGlobalStereoTypeByName(session, "ActorGeneralizationLink"));
             }
 
-            if (sourceEntity != (UCA.ActorGeneralizationLink)null) {
+            if (sourceEntity != null) {
                 GrandChildCounts _GrandChildCounts = null;
 
                 // Grandchild counts are gathered only at depth 1, the last level that still loads
@@ -60,26 +60,26 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
                 resultViewData.EdgeLabelAnchor = sourceEntity.Instance.EdgeLabelAnchor;
                 resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
 
-                if (sourceEntity.TargetNode != (UCA.ActorNode)null) {
+                if (sourceEntity.TargetNode != null) {
                     resultViewData.TargetNodeId = EntityService.GetEntityId(session, sourceEntity.TargetNode);
                 }
 
-                if (((ECA.IElement)sourceEntity.Instance).StereoType != (ECA.IStereoType)null) {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((ECA.IElement)sourceEntity.Instance).StereoType);
-                    resultViewData.StereoTypeName = ((ECA.IElement)sourceEntity.Instance).StereoType.Name;
+                if (sourceEntity.Instance.StereoType != null) {
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
 
-                if (sourceEntity.SourceNode != (UCA.ActorNode)null) {
+                if (sourceEntity.SourceNode != null) {
                     resultViewData.SourceNodeId = EntityService.GetEntityId(session, sourceEntity.SourceNode);
                 }
 
-                if ((ECA.IElement)sourceEntity.ActorGeneralization != (ECA.IElement)null) {
+                if (sourceEntity.ActorGeneralization != null) {
                     resultViewData.ActorGeneralization = ViewDataServiceFactory.QueryViewData<UCVD.ActorGeneralizationLinkSingleSemanticViewData>(session, sourceEntity.ActorGeneralization, nextDepth, thisFilter, _GrandChildCounts);
                 }
 
                 // The owner is the diagram only when the connector belongs to one; a connector
                 // created under another element keeps no owner id here.
-                if (sourceEntity.UseCaseDiagram != (UCA.UseCaseDiagram)null) {
+                if (sourceEntity.UseCaseDiagram != null) {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.UseCaseDiagram);
                     return;
                 }
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
             else {
                 // For a new connector the owner is the entity it will be created under, and an
                 // empty semantic part is prepared against that same parent.
-                if (parentEntity != (Object)null) {
+                if (parentEntity != null) {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
                 }
 
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
 
             // Fills in the type's global stereotype when the client sent none, so the stereotype
             // assignment below never stores null for a connector that lacks one.
-            if (sourceViewData.StereoTypeId == (EntityId)null) {
+            if (sourceViewData.StereoTypeId == null) {
                 sourceViewData.StereoTypeId = EntityService.GetEntityId(session, SSA.SessionExtension.GetGlobalStereoTypeByName(session, "ActorGeneralizationLink"));
             }
 
@@ -131,13 +131,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
             // client's ids replace whatever was linked before.
             targetEntity.SourceNode = EntityService.QueryEntity<UCA.ActorNode>(session, sourceViewData.SourceNodeId);
             targetEntity.TargetNode = EntityService.QueryEntity<UCA.ActorNode>(session, sourceViewData.TargetNodeId);
-            ((ECA.IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<ECA.IStereoType>(session, sourceViewData.StereoTypeId);
+            targetEntity.Instance.StereoType = EntityService.QueryEntity<ECA.IStereoType>(session, sourceViewData.StereoTypeId);
 
             // A null semantic part detaches the generalization from this connector; a transient
             // one is inserted first so its new id can be resolved to an entity before it is
             // linked.
-            if (sourceViewData.ActorGeneralization == (UCVD.ActorGeneralizationLinkSingleSemanticViewData)null) {
-                targetEntity.ActorGeneralization = (ECA.IActorGeneralization)null;
+            if (sourceViewData.ActorGeneralization == null) {
+                targetEntity.ActorGeneralization = null;
             }
             else {
                 if (sourceViewData.ActorGeneralization.IsTransient) {
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
                     // Relink only when the connector has no generalization yet or the client
                     // points at a different one; in both cases the referenced element is still
                     // updated afterwards.
-                    if ((ECA.IElement)targetEntity.ActorGeneralization == (ECA.IElement)null || sourceViewData.ActorGeneralization.EntityId != EntityService.GetEntityId(session, targetEntity.ActorGeneralization)) {
+                    if (targetEntity.ActorGeneralization == null || sourceViewData.ActorGeneralization.EntityId != EntityService.GetEntityId(session, targetEntity.ActorGeneralization)) {
                         targetEntity.ActorGeneralization = EntityService.QueryEntity<ECA.IActorGeneralization>(session, sourceViewData.ActorGeneralization.EntityId);
                     }
 
@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
             else if (parentEntity is ECA.IElement) {
                 var _Parent = (ECA.IElement)parentEntity;
                 _Entity = new UCAW.ActorGeneralizationLink(session);
-                ((ECA.IDiagramElement)_Entity.Instance).Parent = _Parent;
+                _Entity.Instance.Parent = _Parent;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
                 // A domain wrapper that is neither a diagram nor an element is unwrapped and the
@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
             var nextDepth = Math.Max(0, depth - 1);
             var thisFilter = filter;
 
-            if (sourceEntity != (UCAR.ActorGeneralizationLinkRevision)null) {
+            if (sourceEntity != null) {
                 GrandChildCounts _GrandChildCounts = null;
 
                 if (depth == 1) {
@@ -217,20 +217,20 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices {
                 resultViewData.EdgeLabelAnchor = sourceEntity.Instance.EdgeLabelAnchor;
                 resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
 
-                if (sourceEntity.TargetNode != (UCAR.ActorNodeRevision)null) {
+                if (sourceEntity.TargetNode != null) {
                     resultViewData.TargetNodeId = EntityService.GetEntityId(session, sourceEntity.TargetNode);
                 }
 
-                if (((ERI.IElementRevision)sourceEntity.Instance).StereoType != (ERI.IStereoTypeRevision)null) {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((ERI.IElementRevision)sourceEntity.Instance).StereoType);
-                    resultViewData.StereoTypeName = ((ERI.IElementRevision)sourceEntity.Instance).StereoType.Name;
+                if (sourceEntity.Instance.StereoType != null) {
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
 
-                if (sourceEntity.SourceNode != (UCAR.ActorNodeRevision)null) {
+                if (sourceEntity.SourceNode != null) {
                     resultViewData.SourceNodeId = EntityService.GetEntityId(session, sourceEntity.SourceNode);
                 }
 
-                if ((ERI.IElementRevision)sourceEntity.ActorGeneralization != (ERI.IElementRevision)null) {
+                if (sourceEntity.ActorGeneralization != null) {
                     resultViewData.ActorGeneralization = ViewDataServiceFactory.QueryViewData<UCVD.ActorGeneralizationLinkSingleSemanticViewData>(session, sourceEntity.ActorGeneralization, nextDepth, thisFilter, _GrandChildCounts);
                 }
             }

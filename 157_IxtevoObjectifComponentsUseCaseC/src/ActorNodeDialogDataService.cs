@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			{
 				IElement owner = (IElement)parentEntity;
 				entity = new ActorNode(session);
-				((IDiagramElement)entity.Instance).Parent = owner;
+				entity.Instance.Parent = owner;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

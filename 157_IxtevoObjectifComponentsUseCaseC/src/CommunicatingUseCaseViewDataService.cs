@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                newEntity = (ICommunicatesRelationship)CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return newEntity;

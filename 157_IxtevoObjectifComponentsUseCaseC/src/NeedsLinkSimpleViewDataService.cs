@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
               // before being returned.
               foreach (var entity in GetItems(session, typedEntity.GetDiagramChildWrappers<NeedsLink>(session), "DiagramChildWrappers", filter))
               {
-                yield return new KeyValuePair<object, Type>(entity as NeedsLink, typeof(NeedsLinkSimpleViewData));
+                yield return new KeyValuePair<object, Type>(entity, typeof(NeedsLinkSimpleViewData));
               }
             }
                         
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
               var typedEntity = (AbstractDomainEntityWrapperRevision)parentEntity; 
               foreach (var entity in GetItems(session, typedEntity.GetDiagramChildWrappers<NeedsLinkRevision>(session), "DiagramChildWrappers", filter))
               {
-                yield return new KeyValuePair<object, Type>(entity as NeedsLinkRevision, typeof(NeedsLinkSimpleViewData));
+                yield return new KeyValuePair<object, Type>(entity, typeof(NeedsLinkSimpleViewData));
               }
             }
             

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             // under a persona.
             if (sourceViewData.OwnerEntityId != null && sourceViewData.OwnerEntityId.EntityTypeId == typeof(PersonaScenario).FullName)
             {
-                entity = (PersonaScenarioRshp) CreateEntity(session, EntityService.QueryEntity<Persona>(session, sourceViewData.PersonaId));
+                entity = CreateEntity(session, EntityService.QueryEntity<Persona>(session, sourceViewData.PersonaId));
                 entity.TargetPersonaScenario = EntityService.QueryEntity<PersonaScenario>(session, sourceViewData.OwnerEntityId);
                 // The scenario id is copied back into the view data so that the later CopyToEntity
                 // sets ServerElement to the same scenario instead of clearing it.
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else
             {
-                entity = (PersonaScenarioRshp) CreateEntity(session, parentEntity);
+                entity = CreateEntity(session, parentEntity);
             }
             // Name and StereoType are set at creation, so that the new link always has both before
             // its first save.
@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
-                newEntity = (PersonaScenarioRshp)CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
 
             return newEntity;

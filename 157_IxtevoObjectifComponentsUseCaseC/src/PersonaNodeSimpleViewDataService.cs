@@ -36,7 +36,7 @@ protected override void CopyFromEntity(
 // have an instance.
 if (sourceEntity != null && sourceEntity.Persona != null)
 {
-		resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Persona.Instance, session);
+		resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Persona.Instance, session);
 }
 							// Layout and stereotype are copied only from a real node; with no
 							// source entity the owner falls back to the parent entity below.
@@ -84,7 +84,7 @@ if (sourceEntity != null && sourceEntity.Persona != null)
 		{
 if (sourceEntity != null && sourceEntity.Persona != null)
 {
-		resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Persona.Instance, session);
+		resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Persona.Instance, session);
 }
 							if(sourceEntity != null)
 {

@@ -31,11 +31,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
 				// Owner is the parent package if set, else the parent pattern; with neither,
 				// OwnerEntityId is left unset.
-				if ((IElement)sourceEntity.ParentPackage != null)
+				if (sourceEntity.ParentPackage != null)
 				{
 					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentPackage);
 				}
-				else if ((IElement)sourceEntity.ParentAsPattern != null)
+				else if (sourceEntity.ParentAsPattern != null)
 				{
 					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentAsPattern);
 				}
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
 			(targetEntity.Instance).Name = sourceViewData.Name;
 
-			((IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 
 			session.SaveOrUpdate(targetEntity);
 		}

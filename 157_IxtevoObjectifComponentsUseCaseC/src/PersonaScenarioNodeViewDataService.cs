@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
 		protected override void CopyToEntity(RiaSession session, PersonaScenarioNode targetEntity, PersonaScenarioNodeViewData sourceViewData)
 		{
-			((IElement)targetEntity.Instance).Name = "PersonaScenarioNode";
+			targetEntity.Instance.Name = "PersonaScenarioNode";
 			// A missing stereotype is filled with the global "PersonaScenarioNode" stereotype, and
 			// the fill is written back into the incoming view data too.
 			if (sourceViewData.StereoTypeId == null)
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 
 			(targetEntity.Instance).Height = sourceViewData.Height;
 
-			((IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 			// A null scenario in the view data detaches the scenario from the node.
 			if (sourceViewData.PersonaScenario == null)
 			{

@@ -33,9 +33,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             {
         // The semantic element behind the diagram element is looked up again as a UseCaseDiagram
         // entity; it feeds the simple view added at the end of this method.
-        sourceEntity_UseCaseDiagram = EntityService.QueryEntity<UseCaseDiagram>(session, EntityService.GetEntityId(session, (object)((IDiagramElement)sourceEntity.Instance).SemanticElement));
+        sourceEntity_UseCaseDiagram = EntityService.QueryEntity<UseCaseDiagram>(session, EntityService.GetEntityId(session, sourceEntity.Instance.SemanticElement));
 				if (sourceEntity.UseCaseDiagram != null)
-					resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.UseCaseDiagram.Instance, session);
+					resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.UseCaseDiagram.Instance, session);
       }
       if ( sourceEntity != null)
             {
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
     				GrandChildCounts grandchildcounts = null;
 				if (depth == 1)
 				{
-				    EntityId id = EntityService.GetEntityId(session, (object)sourceEntity);
+				    EntityId id = EntityService.GetEntityId(session, sourceEntity);
 				    grandchildcounts = this.GetGrandChildCounts(session, id);
 				}
 				resultViewData.ZIndex = sourceEntity.Instance.ZIndex;
@@ -56,50 +56,50 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				resultViewData.IsExpanded = sourceEntity.Instance.IsExpanded;
 				if (sourceEntity.Instance.StereoType != null)
 				{
-				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object)sourceEntity.Instance.StereoType);
+				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
 				    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 				if ( sourceEntity.UseCaseDiagram != null)
 				{
-				    resultViewData.UseCaseDiagram = ViewDataServiceFactory.QueryViewData<RequirementUseCaseDiagramNodeUseCaseDiagramViewData>(session, (object)sourceEntity.UseCaseDiagram, childDepth, filter, grandchildcounts);
+				    resultViewData.UseCaseDiagram = ViewDataServiceFactory.QueryViewData<RequirementUseCaseDiagramNodeUseCaseDiagramViewData>(session, sourceEntity.UseCaseDiagram, childDepth, filter, grandchildcounts);
 				}
 				// The owner is the first non-null parent in this fixed order. A node with no
 				// parent diagram set keeps the OwnerEntityId it already had.
 				if (sourceEntity.RequirementsDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.RequirementsDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.RequirementsDiagram);
                 }
                 else if (sourceEntity.ParentActivityDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentActivityDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentActivityDiagram);
                 }
                 else if (sourceEntity.ParentBlockDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentBlockDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentBlockDiagram);
                 }
                 else if (sourceEntity.ParentClassDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentClassDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentClassDiagram);
                 }
                 else if (sourceEntity.ParentGoalDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentGoalDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentGoalDiagram);
                 }
                 else if (sourceEntity.ParentInternalBlockDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentInternalBlockDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentInternalBlockDiagram);
                 }
                 else if (sourceEntity.ParentPackageDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentPackageDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentPackageDiagram);
                 }
                 else if (sourceEntity.ParentSystemContextDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentSystemContextDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSystemContextDiagram);
                 }
                 else if (sourceEntity.ParentUseCaseDiagram != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentUseCaseDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentUseCaseDiagram);
                 }
             }
             else
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
     		// templates for new nodes never get a simple view.
     		if ( sourceEntity_UseCaseDiagram != null)
 			{
-				resultViewData.UseCaseDiagramSimpleView = ViewDataServiceFactory.QueryViewData<UseCaseDiagramSimpleViewData>(session, (object)sourceEntity_UseCaseDiagram, childDepth, filter);
+				resultViewData.UseCaseDiagramSimpleView = ViewDataServiceFactory.QueryViewData<UseCaseDiagramSimpleViewData>(session, sourceEntity_UseCaseDiagram, childDepth, filter);
 			}
             }
 
@@ -127,14 +127,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			// Optimistic concurrency check: the version the client loaded must still match the
 			// stored entity, otherwise the save is rejected before any field is touched, so a
 			// stale edit never partly overwrites another user's change.
-			if (EntityService.GetEntityVersion((object)targetEntity) != sourceViewData.Version)
+			if (EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version)
 			    throw new MultiUserException (MultiUserExceptionKind.EntityVersionConflict);
         			// A view datum that arrives without a stereotype is given the global
         			// stereotype registered under this node type's name, so the stereotype lookup
         			// further down always receives an id.
         			if( sourceViewData.StereoTypeId == null) 
 		{
-			sourceViewData.StereoTypeId = EntityService.GetEntityId(session, (object)session.GetGlobalStereoTypeByName ("RequirementUseCaseDiagramNode"));
+			sourceViewData.StereoTypeId = EntityService.GetEntityId(session, session.GetGlobalStereoTypeByName("RequirementUseCaseDiagramNode"));
 		}
 
 			// The node's own name is cleared on every save, whatever the client sent.
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 			targetEntity.Instance.IsExpanded = sourceViewData.IsExpanded;
 			// This overwrites the stereotype on every save with whatever StereoTypeId holds at
 			// this point, including the default filled in above.
-			targetEntity.Instance.StereoType = (IStereoType)EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 
 			// Persisting comes last so that every field copied above is in the entity that gets
 			// saved.
@@ -435,7 +435,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             {
         // The semantic element is looked up as a use case diagram revision, so the simple view
         // shows the archived diagram and not the current one.
-        sourceEntity_UseCaseDiagram = EntityService.QueryEntity<UseCaseDiagramRevision>(session, EntityService.GetEntityId(session, (object)((IDiagramElementRevision)sourceEntity.Instance).SemanticElement));
+        sourceEntity_UseCaseDiagram = EntityService.QueryEntity<UseCaseDiagramRevision>(session, EntityService.GetEntityId(session, sourceEntity.Instance.SemanticElement));
       }
       if ( sourceEntity != null)
             {
@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				// Grandchild counts are gathered only at depth 1, as in the live case.
 				if (depth == 1)
 				{
-				    EntityId id = EntityService.GetEntityId(session, (object)sourceEntity);
+				    EntityId id = EntityService.GetEntityId(session, sourceEntity);
 				    grandchildcounts = this.GetGrandChildCounts(session, id);
 				}
 				resultViewData.ZIndex = sourceEntity.Instance.ZIndex;
@@ -455,19 +455,19 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
 				resultViewData.IsExpanded = sourceEntity.Instance.IsExpanded;
 				if (sourceEntity.Instance.StereoType != null)
 				{
-				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object)sourceEntity.Instance.StereoType);
+				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
 				    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 				if ( sourceEntity.UseCaseDiagram != null)
 				{
 				    // The archived use case diagram is read through the same view data type as
 				    // live data, so clients need no separate type.
-				    resultViewData.UseCaseDiagram = ViewDataServiceFactory.QueryViewData<RequirementUseCaseDiagramNodeUseCaseDiagramViewData>(session, (object)sourceEntity.UseCaseDiagram, childDepth, filter, grandchildcounts);
+				    resultViewData.UseCaseDiagram = ViewDataServiceFactory.QueryViewData<RequirementUseCaseDiagramNodeUseCaseDiagramViewData>(session, sourceEntity.UseCaseDiagram, childDepth, filter, grandchildcounts);
 				}            }
             // Set only when a source revision existed and its semantic element resolved.
             if ( sourceEntity_UseCaseDiagram != null)
 			{
-				resultViewData.UseCaseDiagramSimpleView = ViewDataServiceFactory.QueryViewData<UseCaseDiagramSimpleViewData>(session, (object)sourceEntity_UseCaseDiagram, childDepth, filter);
+				resultViewData.UseCaseDiagramSimpleView = ViewDataServiceFactory.QueryViewData<UseCaseDiagramSimpleViewData>(session, sourceEntity_UseCaseDiagram, childDepth, filter);
 			}
         }
     }

@@ -106,9 +106,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 }
                 // The three label views are queried with the full depth, not newDepth, and are
                 // filled even when no relationship exists.
-                resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<LinkEdgeLabelViewData>(session, (sourceEntity.Instance as IDiagramElement), entityType, depth, filter);
-                resultViewData.LinkTargetLabelView = ViewDataServiceFactory.QueryViewData<LinkTargetLabelViewData>(session, (sourceEntity.Instance as IDiagramElement), entityType, depth, filter);
-                resultViewData.LinkSourceLabelView = ViewDataServiceFactory.QueryViewData<LinkSourceLabelViewData>(session, (sourceEntity.Instance as IDiagramElement), entityType, depth, filter);
+                resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<LinkEdgeLabelViewData>(session, sourceEntity.Instance, entityType, depth, filter);
+                resultViewData.LinkTargetLabelView = ViewDataServiceFactory.QueryViewData<LinkTargetLabelViewData>(session, sourceEntity.Instance, entityType, depth, filter);
+                resultViewData.LinkSourceLabelView = ViewDataServiceFactory.QueryViewData<LinkSourceLabelViewData>(session, sourceEntity.Instance, entityType, depth, filter);
                 if (sourceEntity.UseCaseDiagram != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.UseCaseDiagram);
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
                 }
-                resultViewData.CommunicatesRelationship = ViewDataServiceFactory.InitViewData<UseCaseCommunicatesLinkSingleSemanticViewData>(session, (Object)parentEntity, newDepth, filter);
+                resultViewData.CommunicatesRelationship = ViewDataServiceFactory.InitViewData<UseCaseCommunicatesLinkSingleSemanticViewData>(session, parentEntity, newDepth, filter);
                 resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.InitViewData<LinkEdgeLabelViewData>(session, parentEntity, entityType, depth, filter);
                 resultViewData.LinkTargetLabelView = ViewDataServiceFactory.InitViewData<LinkTargetLabelViewData>(session, parentEntity, entityType, depth, filter);
                 resultViewData.LinkSourceLabelView = ViewDataServiceFactory.InitViewData<LinkSourceLabelViewData>(session, parentEntity, entityType, depth, filter);
@@ -241,9 +241,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 }
                 // Label views for revisions are queried from the revision instance without an
                 // entity type argument, unlike the current-entity path.
-                resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<LinkEdgeLabelViewData>(session, (object)sourceEntity.Instance, depth, filter);
-                resultViewData.LinkTargetLabelView = ViewDataServiceFactory.QueryViewData<LinkTargetLabelViewData>(session, (object)sourceEntity.Instance, depth, filter);
-                resultViewData.LinkSourceLabelView = ViewDataServiceFactory.QueryViewData<LinkSourceLabelViewData>(session, (object)sourceEntity.Instance, depth, filter);
+                resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<LinkEdgeLabelViewData>(session, sourceEntity.Instance, depth, filter);
+                resultViewData.LinkTargetLabelView = ViewDataServiceFactory.QueryViewData<LinkTargetLabelViewData>(session, sourceEntity.Instance, depth, filter);
+                resultViewData.LinkSourceLabelView = ViewDataServiceFactory.QueryViewData<LinkSourceLabelViewData>(session, sourceEntity.Instance, depth, filter);
 #pragma warning restore 252, 253
             }
         }

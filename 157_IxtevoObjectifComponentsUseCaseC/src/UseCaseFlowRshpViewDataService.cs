@@ -55,9 +55,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
                 }
 
                 // Wenn an diesem Element ein Parent hängt wird hier die Owner Entity ID gesetzt (z.B. Library als Parent beim Diagram)
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

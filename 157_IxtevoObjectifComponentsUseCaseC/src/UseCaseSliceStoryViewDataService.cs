@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
             {
                 if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((UseCaseStory)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

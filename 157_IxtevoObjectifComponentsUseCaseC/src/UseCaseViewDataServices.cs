@@ -34,34 +34,34 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
         // fields stay at their defaults.
         if (sourceEntity.UseCaseDiagram != null)
         {
-          if (sourceEntity.UseCaseDiagram.Instance.StereoType != (IStereoType) null)
+          if (sourceEntity.UseCaseDiagram.Instance.StereoType != null)
           {
-            resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) sourceEntity.UseCaseDiagram.Instance.StereoType);
+            resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.UseCaseDiagram.Instance.StereoType);
             resultViewData.StereoTypeName = sourceEntity.UseCaseDiagram.Instance.StereoType.Name;
           }
-          resultViewData.UseCaseDiagramId = EntityService.GetEntityId(session, (object) sourceEntity.UseCaseDiagram);
+          resultViewData.UseCaseDiagramId = EntityService.GetEntityId(session, sourceEntity.UseCaseDiagram);
         }
         // Only the first non-null owner diagram in this order becomes OwnerEntityId; a node linked
         // to several owners reports the requirements diagram first, then the parent diagrams in
         // the listed order. If none is set, OwnerEntityId is left as it was.
         if (sourceEntity.RequirementsDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.RequirementsDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.RequirementsDiagram);
         else if (sourceEntity.ParentActivityDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentActivityDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentActivityDiagram);
         else if (sourceEntity.ParentBlockDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentBlockDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentBlockDiagram);
         else if (sourceEntity.ParentClassDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentClassDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentClassDiagram);
         else if (sourceEntity.ParentGoalDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentGoalDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentGoalDiagram);
         else if (sourceEntity.ParentInternalBlockDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentInternalBlockDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentInternalBlockDiagram);
         else if (sourceEntity.ParentPackageDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentPackageDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentPackageDiagram);
         else if (sourceEntity.ParentSystemContextDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentSystemContextDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSystemContextDiagram);
         else if (sourceEntity.ParentUseCaseDiagram != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentUseCaseDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentUseCaseDiagram);
       }
       else if (parentEntity != null)
         resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
@@ -81,12 +81,12 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       // revision, and a missing use case diagram ends the copy after the geometry.
       if (sourceEntity.UseCaseDiagram == null)
         return;
-      if (sourceEntity.UseCaseDiagram.Instance.StereoType != (IStereoTypeRevision) null)
+      if (sourceEntity.UseCaseDiagram.Instance.StereoType != null)
       {
-        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) sourceEntity.UseCaseDiagram.Instance.StereoType);
+        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.UseCaseDiagram.Instance.StereoType);
         resultViewData.StereoTypeName = sourceEntity.UseCaseDiagram.Instance.StereoType.Name;
       }
-      resultViewData.UseCaseDiagramId = EntityService.GetEntityId(session, (object) sourceEntity.UseCaseDiagram);
+      resultViewData.UseCaseDiagramId = EntityService.GetEntityId(session, sourceEntity.UseCaseDiagram);
     }
   }
 
@@ -101,13 +101,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       // Tab layout is per database user and keyed by the view data type, so it is loaded even when
       // there is no entity to copy.
       resultViewData.TabPositionSettings = CoreServices.Utils.SettingsServices.GetTabPositionSettings(session, databaseUser, resultViewData.GetType());
-      if (sourceEntity != (IElement) null)
+      if (sourceEntity != null)
       {
         // Grandchild counts are only gathered for the top-level query; nested queries at other
         // depths skip this lookup.
         if (depth == 1)
         {
-          EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
           this.GetGrandChildCounts(session, entityId);
         }
         resultViewData.ActorCardinality = sourceEntity.ActorCardinality;
@@ -116,9 +116,9 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
         resultViewData.UseCaseConstraints = sourceEntity.UseCaseConstraints;
         resultViewData.Note = sourceEntity.Note;
         resultViewData.Name = sourceEntity.Name;
-        resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, (object) sourceEntity, entityType, depth, filter);
-        if (sourceEntity.Owner != (IElement) null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+        resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
+        if (sourceEntity.Owner != null)
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
@@ -142,14 +142,14 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       // The nested element view data is optional; when absent the element fields of the entity are
       // left untouched.
       if (sourceViewData.Element != null)
-        ViewDataServiceFactory.UpdateViewData(session, (object) targetEntity, (ViewData) sourceViewData.Element);
+        ViewDataServiceFactory.UpdateViewData(session, targetEntity, sourceViewData.Element);
       // Saving happens last so the element update above is part of the same persisted state.
-      session.SaveOrUpdate((object) targetEntity);
+      session.SaveOrUpdate(targetEntity);
     }
 
     protected override ICommunicatesRelationship CreateEntity(RiaSession session, object parentEntity)
     {
-      ICommunicatesRelationship communicatesRelationship = (ICommunicatesRelationship) null;
+      ICommunicatesRelationship communicatesRelationship = null;
       // Actor is checked before the general element case, so a parent that is an actor has the new
       // link's Actor set instead of being added to owned elements.
       if (parentEntity is IActor)
@@ -162,10 +162,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       {
         IElement ownerElement = (IElement) parentEntity;
         communicatesRelationship = new ICommunicatesRelationship();
-        ownerElement.AddItemToOwnedElements((IElement) communicatesRelationship);
+        ownerElement.AddItemToOwnedElements(communicatesRelationship);
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
-        communicatesRelationship = this.CreateEntity(session, (object) ((IDomainEntityWrapper) parentEntity).GetInstance());
+        communicatesRelationship = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
       return communicatesRelationship;
     }
 
@@ -174,11 +174,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       // The result is discarded here too; the revision query below receives the caller's depth
       // unchanged.
       Math.Max(0, depth - 1);
-      if (!(sourceEntity != (IElementRevision) null))
+      if (!(sourceEntity != null))
         return;
       if (depth == 1)
       {
-        EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+        EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
         this.GetGrandChildCounts(session, entityId);
       }
       resultViewData.ActorCardinality = sourceEntity.ActorCardinality;
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDataServices
       resultViewData.Note = sourceEntity.Note;
       resultViewData.Name = sourceEntity.Name;
       // Unlike the entity path, no entity type is passed and no owner id is set from a revision.
-      resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, (object) sourceEntity, depth, filter);
+      resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, depth, filter);
     }
   }
 }
