@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
 
             
-            IEnumerable<KeyValuePair<object, System.Type>> itemsOut_AdditionalChildren = (IEnumerable<KeyValuePair<object, System.Type>>)new List<KeyValuePair<object,System.Type>>();
+            IEnumerable<KeyValuePair<object, System.Type>> itemsOut_AdditionalChildren = new List<KeyValuePair<object, System.Type>>();
             Dictionary<string, long> extensionChildrenCounts = null;
             // When depth is positive the extending children are loaded in full. At depth zero only
             // their counts are taken from childCounts, and those counts are passed on later so the
@@ -592,7 +592,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
 
 
-            IEnumerable<KeyValuePair<object, System.Type>> itemsOut_AdditionalChildren = (IEnumerable<KeyValuePair<object, System.Type>>)new List<KeyValuePair<object, System.Type>>();
+            IEnumerable<KeyValuePair<object, System.Type>> itemsOut_AdditionalChildren = new List<KeyValuePair<object, System.Type>>();
             Dictionary<string, long> extensionChildrenCounts = null;
             if (sourceEntity != null && depth > 0)
             {

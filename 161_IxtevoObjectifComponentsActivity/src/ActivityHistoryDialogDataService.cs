@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
           int depth,
           IEnumerable<Filter> filter)
         {
-            IEnumerable<ActivityRevision> revisions = ( IEnumerable<ActivityRevision> ) new List<ActivityRevision>();
+            IEnumerable<ActivityRevision> revisions = new List<ActivityRevision>();
             if (sourceEntity != null)
             {
                 // This range of 1800 to 2100 serves as an open-ended bound, so in practice every
@@ -35,8 +35,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                                                                               new DateTime(1800, 1, 1),
                                                                               new DateTime(2100, 1, 1));
                 // sourceEntity.Project is passed without a null check.
-                resultViewData.ContextProjectId = EntityService.GetEntityId(session, ( object ) sourceEntity.Project);
-                resultViewData.ContextActivityId = EntityService.GetEntityId(session, ( object ) sourceEntity);
+                resultViewData.ContextProjectId = EntityService.GetEntityId(session, sourceEntity.Project);
+                resultViewData.ContextActivityId = EntityService.GetEntityId(session, sourceEntity);
             }
 
             // Unlike the entity path, a null sourceEntity still falls through and assigns
@@ -45,26 +45,26 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             {
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(session, ( object ) sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                     // The result is discarded, so the entries below are queried without grandchild
                     // counts.
                     this.GetGrandChildCounts(session, entityId);
                 }
 
-                resultViewData.Name = ((IElement) sourceEntity).Name;
-                if (((IElement) sourceEntity).Owner != null)
-                    ((ViewData) resultViewData).OwnerEntityId = EntityService.GetEntityId(session, ( object ) ((IElement) sourceEntity).Owner);
+                resultViewData.Name = sourceEntity.Name;
+                if (sourceEntity.Owner != null)
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else
             {
                 if (parentEntity == null)
                     return;
-                ((ViewData) resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+                resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             }
 
             resultViewData.HistoryEntries =
               ViewDataServiceFactory.QueryViewDataCollection<ActivityHistoryEntryViewData>(session,
-                                                                                           ( IEnumerable ) revisions,
+                                                                                           revisions,
                                                                                            depth, filter);
         }
 
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
           int depth,
           IEnumerable<Filter> filter)
         {
-            IEnumerable<ActivityRevision> revisions = ( IEnumerable<ActivityRevision> ) new List<ActivityRevision>();
+            IEnumerable<ActivityRevision> revisions = new List<ActivityRevision>();
             if (sourceEntity != null)
             {
                 revisions = ActivityRevisionExtension.GetRevisionsByRevisionTime(sourceEntity, session,
@@ -86,34 +86,34 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // the context ids point at current records. The activity may no longer exist, in
                 // which case its id is null.
                 Project contextProject = sourceEntity.Project == null
-                                           ? ( Project ) null
+                                           ? null
                                            : LocateElementsServices.GetEntityByUuid<Project>(session,
-                                                                                      ((IElementRevision) sourceEntity.Project).Uuid
+                                                                                      sourceEntity.Project.Uuid
                                                                                                   .ToString());
                 Activity contextActivity = LocateElementsServices.GetEntityByUuid<Activity>(session,
-                                                                                         ((IElementRevision) sourceEntity).Uuid.ToString());
+                                                                                         sourceEntity.Uuid.ToString());
                 resultViewData.ContextProjectId = contextProject == null
-                                                    ? ( EntityId ) null
-                                                    : EntityService.GetEntityId(session, ( object ) contextProject);
+                                                    ? null
+                                                    : EntityService.GetEntityId(session, contextProject);
                 resultViewData.ContextActivityId = contextActivity == null
-                                                     ? ( EntityId ) null
-                                                     : EntityService.GetEntityId(session, ( object ) contextActivity);
+                                                     ? null
+                                                     : EntityService.GetEntityId(session, contextActivity);
             }
 
             if (sourceEntity != null)
             {
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(session, ( object ) sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                     this.GetGrandChildCounts(session, entityId);
                 }
 
-                resultViewData.Name = ((IElementRevision) sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
             }
 
             resultViewData.HistoryEntries =
               ViewDataServiceFactory.QueryViewDataCollection<ActivityHistoryEntryViewData>(session,
-                                                                                           ( IEnumerable ) revisions,
+                                                                                           revisions,
                                                                                            depth, filter);
         }
     }

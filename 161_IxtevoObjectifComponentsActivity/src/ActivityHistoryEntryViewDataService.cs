@@ -28,23 +28,23 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 return;
             if (depth == 1)
             {
-                EntityId entityId = EntityService.GetEntityId(session, ( object ) sourceEntity);
+                EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                 this.GetGrandChildCounts(session, entityId);
             }
 
             if (sourceEntity.Project != null)
             {
-                resultViewData.ProjectId = EntityService.GetEntityId(session, ( object ) sourceEntity.Project);
+                resultViewData.ProjectId = EntityService.GetEntityId(session, sourceEntity.Project);
                 resultViewData.ProjectProjectKind = sourceEntity.Project.ProjectKind;
                 // The parent organization id is set only when the project has one; otherwise it
                 // stays unset.
                 if (sourceEntity.Project.ParentOrganization != null)
                     resultViewData.ParentOrganizationId =
-                      EntityService.GetEntityId(session, ( object ) sourceEntity.Project.ParentOrganization);
+                      EntityService.GetEntityId(session, sourceEntity.Project.ParentOrganization);
             }
 
             resultViewData.ElementHistoryEntryView =
-              ViewDataServiceFactory.QueryViewData<ElementHistoryEntryViewData>(session, ( object ) sourceEntity, depth,
+              ViewDataServiceFactory.QueryViewData<ElementHistoryEntryViewData>(session, sourceEntity, depth,
                                                                                 filter);
         }
     }

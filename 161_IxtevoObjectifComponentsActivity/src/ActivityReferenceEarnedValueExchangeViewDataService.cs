@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
         protected override void CopyFromEntity(RiaSession session, ActivityReferenceEarnedValueExchangeViewData resultViewData,
                         object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            IEnumerable<KeyPerformanceIndicator> data = (IEnumerable<KeyPerformanceIndicator>)new List<KeyPerformanceIndicator>();
+            IEnumerable<KeyPerformanceIndicator> data = new List<KeyPerformanceIndicator>();
             // Any source that is not an Activity yields an empty indicator list, not null.
             Activity sourceAc = sourceEntity as Activity;
             if (sourceAc != null)

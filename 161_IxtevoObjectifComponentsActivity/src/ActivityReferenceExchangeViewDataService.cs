@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // reuse them instead of issuing the statement again.
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(session, (object)sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                     // Preload entity GrandChildCounts with one single sql statement
                     GetGrandChildCounts(session, entityId);
                 }

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
           IEnumerable<Filter> filter,
           ChildCounts childCounts)
         {
-            IEnumerable<Activity> childActivities = ( IEnumerable<Activity> ) new List<Activity>();
+            IEnumerable<Activity> childActivities = new List<Activity>();
             long? childActivityCount = new long?();
             if (sourceEntity != null)
             {
@@ -46,8 +46,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 
             // The stereotype hierarchy is copied before the null branch below, so it is only set
             // for existing entities.
-            if (sourceEntity != null && ((IElement) sourceEntity).StereoType != null)
-                resultViewData.StereoTypeHierarchy = ((IElement) sourceEntity).StereoType.GetStereoTypeHierarchy(session);
+            if (sourceEntity != null && sourceEntity.StereoType != null)
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             if (sourceEntity == null)
             {
                 // With neither an entity nor a parent there is nothing to fill, so the view data
@@ -58,12 +58,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             }
             else
             {
-                GrandChildCounts grandChildCounts = ( GrandChildCounts ) null;
+                GrandChildCounts grandChildCounts = null;
                 // Grandchild counts are fetched only at depth 1, so the nested collections can
                 // report their sizes without being loaded; at other depths null is passed on.
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(( object ) sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(sourceEntity);
                     grandChildCounts = GetGrandChildCounts(session, entityId);
                 }
 
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 resultViewData.IsStarted = sourceEntity.IsStarted;
                 resultViewData.IsFinished = sourceEntity.IsFinished;
                 resultViewData.CalculationMode = sourceEntity.CalculationMode;
-                resultViewData.Name = ((IElement) sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 IEnumerable<ControlFlow> inputControlFlows =
                   GetItems(session, sourceEntity.InputControlFlows, "InputControlFlows", filter);
                 IEnumerable<ControlFlow> outputControlFlows =
@@ -90,14 +90,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                   GetItems(session, sourceEntity.ActivityResources, "ActivityResources", filter);
                 resultViewData.InputControlFlows =
                   ViewDataServiceFactory.QueryViewDataCollection<PredecessorViewData>(session,
-                                                                                      ( IEnumerable ) inputControlFlows, depth,
+                                                                                      inputControlFlows, depth,
                                                                                       filter, grandChildCounts);
                 resultViewData.OutputControlFlows =
-                  ViewDataServiceFactory.QueryViewDataCollection<SuccessorViewData>(session, ( IEnumerable ) outputControlFlows,
+                  ViewDataServiceFactory.QueryViewDataCollection<SuccessorViewData>(session, outputControlFlows,
                                                                                     depth, filter, grandChildCounts);
                 resultViewData.ActivityResources =
                   ViewDataServiceFactory.QueryViewDataCollection<ActivityResourceViewData>(session,
-                                                                                           ( IEnumerable ) activityResources,
+                                                                                           activityResources,
                                                                                            depth, filter,
                                                                                            grandChildCounts);
                 // At depth 0 the lazy collection gets either the precomputed count or the loaded
@@ -106,28 +106,28 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 if (depth == 0)
                     resultViewData.ChildActivities =
                       ViewDataServiceFactory.QueryLazyViewDataCollection<ActivityViewData>(session, childActivityCount,
-                                                                                           ( IEnumerable ) childActivities);
+                                                                                           childActivities);
                 else
                   resultViewData.ChildActivities =
                     ViewDataServiceFactory.QueryLazyViewDataCollection<ActivityViewData>(session,
-                                                                                         ( IEnumerable ) childActivities,
+                                                                                         childActivities,
                                                                                          depth, filter,
                                                                                          grandChildCounts);
                 // A project parent takes precedence over the generic owner when setting
                 // OwnerEntityId.
                 if (sourceEntity.ParentAsProject != null)
                 {
-                    ((ViewData) resultViewData).OwnerEntityId =
-                      EntityService.GetEntityId(( object ) sourceEntity.ParentAsProject);
+                    resultViewData.OwnerEntityId =
+                      EntityService.GetEntityId(sourceEntity.ParentAsProject);
                 }
                 else
                 {
                     // The early return only skips the owner id, since every other field has
                     // already been copied by this point.
-                    if (((IElement) sourceEntity).Owner == null)
+                    if (sourceEntity.Owner == null)
                         return;
-                    ((ViewData) resultViewData).OwnerEntityId =
-                      EntityService.GetEntityId(( object ) ((IElement) sourceEntity).Owner);
+                    resultViewData.OwnerEntityId =
+                      EntityService.GetEntityId(sourceEntity.Owner);
                 }
             }
         }
@@ -152,25 +152,25 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             targetEntity.IsStarted = sourceViewData.IsStarted;
             targetEntity.IsFinished = sourceViewData.IsFinished;
             targetEntity.CalculationMode = sourceViewData.CalculationMode;
-            ((IElement) targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
             // The activity is saved before its links and resources, so they have a saved owner to
             // point to.
-            session.SaveOrUpdate(( object ) targetEntity);
+            session.SaveOrUpdate(targetEntity);
             // Each owned list is reconciled against the matching view data collection: input links
             // from predecessors, output links from successors, then resources.
-            ViewDataServiceFactory.SaveOwnedEntityList<ControlFlow, PredecessorViewData>(session, ( object ) targetEntity,
-                                                                                         ( IEnumerable<ControlFlow> ) targetEntity.InputControlFlows,
+            ViewDataServiceFactory.SaveOwnedEntityList<ControlFlow, PredecessorViewData>(session, targetEntity,
+                                                                                         targetEntity.InputControlFlows,
                                                                                          sourceViewData.InputControlFlows);
             ViewDataServiceFactory.SaveOwnedEntityList<ControlFlow, SuccessorViewData>(session,
-                                                                                       ( object ) targetEntity,
-                                                                                       ( IEnumerable<ControlFlow> )
+                                                                                       targetEntity,
+                                                                                       
                                                                                        targetEntity
                                                                                            .OutputControlFlows,
                                                                                        sourceViewData
                                                                                            .OutputControlFlows);
             ViewDataServiceFactory
-              .SaveOwnedEntityList<ActivityResource, ActivityResourceViewData>(session, ( object ) targetEntity,
-                                                                               ( IEnumerable<ActivityResource> )
+              .SaveOwnedEntityList<ActivityResource, ActivityResourceViewData>(session, targetEntity,
+                                                                               
                                                                                targetEntity.ActivityResources,
                                                                                sourceViewData.ActivityResources);
         }
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
         /// </summary>
         protected override Activity CreateEntity(RiaSession session, object parentEntity)
         {
-            Activity entity = (Activity)null;
+            Activity entity = null;
             // The Activity and Project checks must come before the IElement check, so that typed
             // parents set Parent or ParentAsProject rather than only the owned-elements list.
             if (parentEntity is Activity)
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             {
                 IElement element = (IElement)parentEntity;
                 entity = new Activity();
-                element.AddItemToOwnedElements((IElement)entity);
+                element.AddItemToOwnedElements(entity);
             }
             else if (typeof(Ixtevo.RiaFramework.RiaServices.IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
                 entity = this.CreateEntity(session, ((Ixtevo.RiaFramework.RiaServices.IDomainEntityWrapper)parentEntity).GetInstance());
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 
         private static string GenerateActivityIdentifier(RiaSession session, Activity activity)
         {
-            return IdentifierGeneration.GenerateIdentifier(session, ((IElement)activity).StereoType, (IElement)activity, true);
+            return IdentifierGeneration.GenerateIdentifier(session, activity.StereoType, activity, true);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
           {
             var wrapper = sourceEntity as ProjectResourceWorkloadChartInstance;
             LoadSettings(session, resultViewData, wrapper);
-            resultViewData.StereoTypeHierarchy = ((IStereoType)wrapper.StereoType).GetStereoTypeHierarchy(session);
+            resultViewData.StereoTypeHierarchy = wrapper.StereoType.GetStereoTypeHierarchy(session);
           }
 
           // This return keeps the fallback below from overwriting the calculated points with an

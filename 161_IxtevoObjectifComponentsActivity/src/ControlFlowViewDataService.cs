@@ -37,24 +37,24 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                     if (sourceEntity.SourceActivity.Project != null)
                     {
                         resultViewData.ProjectId =
-                          EntityService.GetEntityId(session, ( object ) sourceEntity.SourceActivity.Project);
+                          EntityService.GetEntityId(session, sourceEntity.SourceActivity.Project);
                         resultViewData.ProjectSchedulingPrecision = sourceEntity.SourceActivity.Project
                                                                                 .SchedulingPrecision;
                     }
 
                     resultViewData.SourceActivityId =
-                      EntityService.GetEntityId(session, ( object ) sourceEntity.SourceActivity);
+                      EntityService.GetEntityId(session, sourceEntity.SourceActivity);
                 }
 
-                if (((IElement) sourceEntity).Owner == null)
+                if (sourceEntity.Owner == null)
                     return;
-                ((ViewData) resultViewData).OwnerEntityId = EntityService.GetEntityId(session, ( object ) ((IElement) sourceEntity).Owner);
+                resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else
             {
                 if (parentEntity == null)
                     return;
-                ((ViewData) resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+                resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             }
         }
 
@@ -73,12 +73,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             targetEntity.DelayDuration = sourceViewData.DelayDuration;
             targetEntity.DelayDurationUnit = sourceViewData.DelayDurationUnit;
             EntityId sourceActivityId = targetEntity.SourceActivity == null
-                                  ? ( EntityId ) null
-                                  : EntityService.GetEntityId(session, ( object ) targetEntity.SourceActivity);
+                                  ? null
+                                  : EntityService.GetEntityId(session, targetEntity.SourceActivity);
             // Clearing the source activity skips the project update entirely.
             if (sourceViewData.SourceActivityId == null)
             {
-                targetEntity.SourceActivity = ( Activity ) null;
+                targetEntity.SourceActivity = null;
             }
             else if (!sourceViewData.SourceActivityId.EqualsIgnoreVersion(sourceActivityId))
             {
@@ -92,11 +92,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 if (!(sourceActivityId == sourceViewData.SourceActivityId))
                     throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                 EntityId projectId = targetEntity.SourceActivity.Project == null
-                               ? ( EntityId ) null
-                               : EntityService.GetEntityId(session, ( object ) targetEntity.SourceActivity.Project);
+                               ? null
+                               : EntityService.GetEntityId(session, targetEntity.SourceActivity.Project);
                 if (sourceViewData.ProjectId == null)
                 {
-                    targetEntity.SourceActivity.Project = ( Project ) null;
+                    targetEntity.SourceActivity.Project = null;
                 }
                 else if (!sourceViewData.ProjectId.EqualsIgnoreVersion(projectId))
                 {
@@ -111,18 +111,18 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                         throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
                     targetEntity.SourceActivity.Project.SchedulingPrecision =
                       sourceViewData.ProjectSchedulingPrecision;
-                    session.SaveOrUpdate(( object ) targetEntity.SourceActivity.Project);
+                    session.SaveOrUpdate(targetEntity.SourceActivity.Project);
                 }
 
-                session.SaveOrUpdate(( object ) targetEntity.SourceActivity);
+                session.SaveOrUpdate(targetEntity.SourceActivity);
             }
 
-            session.SaveOrUpdate(( object ) targetEntity);
+            session.SaveOrUpdate(targetEntity);
         }
 
         protected override ControlFlow CreateEntity(RiaSession session, object parentEntity)
         {
-            ControlFlow entity = (ControlFlow)null;
+            ControlFlow entity = null;
             // An Activity parent becomes the link's target activity, so links created under an
             // activity are its incoming dependencies.
             if (parentEntity is Activity)
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             {
                 IElement element = (IElement)parentEntity;
                 entity = new ControlFlow();
-                element.AddItemToOwnedElements((IElement)entity);
+                element.AddItemToOwnedElements(entity);
             }
             else if (typeof(Ixtevo.RiaFramework.RiaServices.IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
                 entity = this.CreateEntity(session, ((Ixtevo.RiaFramework.RiaServices.IDomainEntityWrapper)parentEntity).GetInstance());

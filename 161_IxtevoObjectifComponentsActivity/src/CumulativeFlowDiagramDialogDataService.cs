@@ -31,34 +31,34 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 if (element != null)
                 {
                     Pattern owningPattern = IElementExtension.GetOwningPattern(element);
-                    resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, (object)owningPattern) : (EntityId)null;
-                    resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string)null;
+                    resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, owningPattern) : null;
+                    resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : null;
                 }
             }
             else
             {
-                Pattern owningPattern = IElementExtension.GetOwningPattern((IElement)sourceEntity.Instance);
-                resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, (object)owningPattern) : (EntityId)null;
-                resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string)null;
+                Pattern owningPattern = IElementExtension.GetOwningPattern(sourceEntity.Instance);
+                resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, owningPattern) : null;
+                resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : null;
                 // Activity context wins over package context; only one of the two is sent to the
                 // client.
                 if (sourceEntity.ContextActivity != null)
                 {
-                    resultViewData.ContextActivityId = EntityService.GetEntityId(session, (object)sourceEntity.ContextActivity);
+                    resultViewData.ContextActivityId = EntityService.GetEntityId(session, sourceEntity.ContextActivity);
                     resultViewData.ContextActivityName = sourceEntity.ContextActivity.Name;
                 }
                 else if (sourceEntity.ContextPackage != null)
                 {
-                    resultViewData.ContextPackageId = EntityService.GetEntityId(session, (object)sourceEntity.ContextPackage);
+                    resultViewData.ContextPackageId = EntityService.GetEntityId(session, sourceEntity.ContextPackage);
                     resultViewData.ContextPackageName = sourceEntity.ContextPackage.Name;
                 }
 
-                ICollection<ViewData> viewData = (ICollection<ViewData>)new List<ViewData>((IEnumerable<ViewData>)new ViewData[1]
+                ICollection<ViewData> viewData = new List<ViewData>(new ViewData[1]
                 {
-              (ViewData) resultViewData
+              resultViewData
                 });
                 // Passes the partly filled view data so the service can use the context set above.
-                ResultViewData resultViewData1 = (ResultViewData)ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.CumulativeFlowDiagramService", "CalculateStateNamesFromExisitingDataPoints", (object)sourceEntity, viewData, Enumerable.Empty<Filter>());
+                ResultViewData resultViewData1 = (ResultViewData)ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.CumulativeFlowDiagramService", "CalculateStateNamesFromExisitingDataPoints", sourceEntity, viewData, Enumerable.Empty<Filter>());
                 resultViewData.StateNamesFromExistingDataPoints = resultViewData1.StringResult;
                 // A null result becomes an empty string so the client always gets a string.
                 if (string.IsNullOrEmpty(resultViewData.StateNamesFromExistingDataPoints))
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 resultViewData.Name = sourceEntity.Instance.Name;
                 if (sourceEntity.ParentPackage != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.ParentPackage);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentPackage);
                     // Returning here is equivalent to falling through; OwnerEntityId stays unset
                     // when there is no parent package.
                     return;
@@ -91,23 +91,23 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 targetEntity.StereoType = SessionExtension.GetGlobalStereoTypeByType(session, typeof(CumulativeFlowDiagram));
             // Activity is checked first, matching the read side; a package id is ignored when an
             // activity id is present.
-            if (sourceViewData.ContextActivityId != (EntityId)null)
+            if (sourceViewData.ContextActivityId != null)
             {
                 targetEntity.ContextActivity = EntityService.QueryEntity<Activity>(session, sourceViewData.ContextActivityId);
             }
-            else if (sourceViewData.ContextPackageId != (EntityId)null)
+            else if (sourceViewData.ContextPackageId != null)
             {
                 targetEntity.ContextPackage = EntityService.QueryEntity<IPackage>(session, sourceViewData.ContextPackageId);
             }
             else
-                ((IElement)targetEntity.Instance).ReferencedElement = (IElement)null;
+                targetEntity.Instance.ReferencedElement = null;
             targetEntity.DisplayRequirementCount = sourceViewData.DisplayRequirementCount;
             targetEntity.BacklogStateNames = sourceViewData.BacklogStateNames;
             targetEntity.DevelopmentStateNames = sourceViewData.DevelopmentStateNames;
             targetEntity.TestingStateNames = sourceViewData.TestingStateNames;
             targetEntity.RealizedStateNames = sourceViewData.RealizedStateNames;
             targetEntity.Instance.Name = sourceViewData.Name;
-            session.SaveOrUpdate((object)targetEntity);
+            session.SaveOrUpdate(targetEntity);
         }
 
 		/// <summary>
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 		/// </summary>
 		protected override CumulativeFlowDiagram CreateEntity(RiaSession session, object parentEntity)
         {
-            CumulativeFlowDiagram entity = (CumulativeFlowDiagram)null;
+            CumulativeFlowDiagram entity = null;
             if (parentEntity is IPackage)
             {
                 IPackage parentPackage = (IPackage)parentEntity;
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 entity.Instance.Parent = parent;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
-                entity = this.CreateEntity(session, (object) ((IDomainEntityWrapper)parentEntity).GetInstance());
+                entity = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             return entity;
         }
 	}

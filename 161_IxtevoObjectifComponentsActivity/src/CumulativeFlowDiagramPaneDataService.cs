@@ -25,12 +25,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
           IEnumerable<Filter> filter)
         {
             int num = Math.Max(0, depth - 1);
-            IEnumerable<object> data = (IEnumerable<object>)new List<object>();
+            IEnumerable<object> data = new List<object>();
             if (sourceEntity != null)
             {
                 // The remote command computes the whole pane; only its fields are copied, so
                 // resultViewData keeps its own identity for the caller.
-                CumulativeFlowDiagramPaneData paneData = (CumulativeFlowDiagramPaneData)ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.CumulativeFlowDiagramService", "CalculateCumulativeFlowDiagramPane", (object)sourceEntity, Enumerable.Empty<ViewData>(), filter);
+                CumulativeFlowDiagramPaneData paneData = (CumulativeFlowDiagramPaneData)ModelServiceFactory.ExecuteCommand(session, "Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.CumulativeFlowDiagramService", "CalculateCumulativeFlowDiagramPane", sourceEntity, Enumerable.Empty<ViewData>(), filter);
                 resultViewData.Name = paneData.Name;
                 resultViewData.ContextActivityId = paneData.ContextActivityId;
                 resultViewData.ContextActivityName = paneData.ContextActivityName;

@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                     .Select(rship => rship.Requirement.Instance.CurrentState)
                     .Distinct()
                     .ToList()
-                    .Select(state => ((IStateElement)state).StateMachine)
+                    .Select(state => state.StateMachine)
                     .Distinct();
             }
             var allStates = stateMachines

@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
     private IEnumerable<ProjectGroup> GetChildProjectGroups(ProjectGroup projectGroup)
     {
       // Members that are not project groups have a null member group and are skipped.
-      return projectGroup.ChildProjectGroupMembers.Where(pgm => (IElement)pgm.MemberProjectGroup != null).Select(pgm => pgm.MemberProjectGroup);
+      return projectGroup.ChildProjectGroupMembers.Where(pgm => pgm.MemberProjectGroup != null).Select(pgm => pgm.MemberProjectGroup);
     }
   }
 }

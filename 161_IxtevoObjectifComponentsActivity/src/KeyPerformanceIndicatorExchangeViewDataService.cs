@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 			targetEntity.EstimateAtCompleteCosts = sourceViewData.EstimateAtCompleteCosts;
             targetEntity.ActualCosts = sourceViewData.ActualCosts;
 			targetEntity.CostsPerformanceIndex = sourceViewData.CostsPerformanceIndex;
-			session.SaveOrUpdate((object)targetEntity);
+			session.SaveOrUpdate(targetEntity);
 		}
 
 		protected override KeyPerformanceIndicator CreateEntity(RiaSession session, object parentEntity)

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             {
                 IElement rshipElement = (IElement)parentEntity;
                 result = new ActivityRealizeReqRship(session);
-                ((IDependsRelationship)result.Instance).Parent = rshipElement;
+                result.Instance.Parent = rshipElement;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

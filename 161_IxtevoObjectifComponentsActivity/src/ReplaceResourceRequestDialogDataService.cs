@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 List<ResourcePoolUser> appropriateResourcePoolUsers = new List<ResourcePoolUser>();
                 List<ProjectUser> appropriateProjectUsers = new List<ProjectUser>();
                 IEnumerable<ProjectUser> projectUsers = sourceEntity.Project != null
-                    ? (IEnumerable<ProjectUser>)sourceEntity.Project.ProjectUsers
+                    ? sourceEntity.Project.ProjectUsers
                     : Enumerable.Empty<ProjectUser>();
                 foreach (ResourcePoolUser poolUser in sourceEntity.ResourcePool.ResourcePoolUsers)
                 {

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
             object parentEntity, Project sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
             int depth1 = Math.Max(0, depth - 1);
-            IEnumerable<object> data = (IEnumerable<object>)new List<object>();
+            IEnumerable<object> data = new List<object>();
             // State names come from the session's project, not from sourceEntity, so they are
             // loaded even when sourceEntity is null.
             data = GetRequirementStates(session);
@@ -36,12 +36,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 // Grandchild counts are only fetched for a top-level request of depth one.
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(session, (object)sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                     GetGrandChildCounts(session, entityId);
                 }
                 if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object)sourceEntity.Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)
@@ -58,21 +58,21 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
         /// </summary>
         private static IEnumerable<object> GetRequirementStates(RiaSession session)
         {
-            IList<IStereoType> typeWithAllSubStereoTypes = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Requirement)).GetStereoTypeWithAllSubStereoTypes(session, (IElement)SessionExtension.GetProject(session), new StereoTypeContextKind[0]);
+            IList<IStereoType> typeWithAllSubStereoTypes = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Requirement)).GetStereoTypeWithAllSubStereoTypes(session, session.GetProject(), new StereoTypeContextKind[0]);
             var stateNames = RiaSessionExtensions.GetNHibernateSession(session)
                 .CreateCriteria<StereoTypeBehaviour>()
                 .CreateAlias("StateMachine", "sm")
-                .Add(Restrictions.In("StereoType.id", (ICollection)typeWithAllSubStereoTypes.Select<IStereoType, long>((Func<IStereoType, long>)(stereo => stereo.Id)).ToArray<long>()))
+                .Add(Restrictions.In("StereoType.id", typeWithAllSubStereoTypes.Select<IStereoType, long>(stereo => stereo.Id).ToArray<long>()))
                 .Add(Restrictions.Like("sm.HierarchicalOwnerId",
-                    string.Format("{0}%", (object)SessionExtension.GetProject(session).HierarchicalOwnerId)))
+                    string.Format("{0}%", SessionExtension.GetProject(session).HierarchicalOwnerId)))
                 .SetResultTransformer(new DistinctRootEntityResultTransformer())
                 .List<StereoTypeBehaviour>()
-                .Select<StereoTypeBehaviour, IStateMachine>((Func<StereoTypeBehaviour, IStateMachine>)(behaviour => behaviour.StateMachine))
+                .Select<StereoTypeBehaviour, IStateMachine>(behaviour => behaviour.StateMachine)
                 .Distinct<IStateMachine>()
-                .SelectMany<IStateMachine, IState>((Func<IStateMachine, IEnumerable<IState>>)(sm => sm.States.OfType<IState>()))
-                .Select<IState, string>((Func<IState, string>)(state => state.Name))
+                .SelectMany<IStateMachine, IState>(sm => sm.States.OfType<IState>())
+                .Select<IState, string>(state => state.Name)
                 .Distinct<string>();
-            return (IEnumerable<object>)stateNames;
+            return stateNames;
         }
     }
 }

@@ -151,8 +151,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 			{
 				IElement typedParentEntity = (IElement)parentEntity; 
 				 
-				entity = new AssociatedProjectUser(session); 
-				((IDependsRelationship)entity.Instance).Parent = typedParentEntity; 
+				entity = new AssociatedProjectUser(session);
+				entity.Instance.Parent = typedParentEntity; 
 			} 
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

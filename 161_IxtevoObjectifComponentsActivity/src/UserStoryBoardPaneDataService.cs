@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                         .Distinct();
             }
             // The OfType call keeps only IState elements from each machine's States.
-            return stateMachines.SelectMany(sm => (IEnumerable<IStateElement>) sm.States).OfType<IState>()
+            return stateMachines.SelectMany(sm => sm.States).OfType<IState>()
                 .OrderBy(state => state.Position)
                 .ThenBy(state => state.Name);
         }

@@ -62,12 +62,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 					} 
 					// The cast to IElement makes the comparison run against the element interface
 					// rather than the state's own type.
-					if ((IElement)sourceEntity.Requirement.Instance.CurrentState != null) 
+					if (sourceEntity.Requirement.Instance.CurrentState != null) 
 					{
 						resultViewData.RequirementCurrentStateIcon = sourceEntity.Requirement.Instance.CurrentState.Icon; 
 						resultViewData.RequirementCurrentStateId = session.GetEntityId(sourceEntity.Requirement.Instance.CurrentState); 
 						resultViewData.RequirementCurrentStatePosition = sourceEntity.Requirement.Instance.CurrentState.Position; 
-						resultViewData.RequirementCurrentStateName = ((IElement)sourceEntity.Requirement.Instance.CurrentState).Name; 
+						resultViewData.RequirementCurrentStateName = sourceEntity.Requirement.Instance.CurrentState.Name; 
 					}
 				} 
 				// Runs at the same depth and with the same filter as the parent, with the
@@ -154,8 +154,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
 			{
 				IElement typedParentEntity = (IElement)parentEntity; 
 				 
-				entity = new ActivityRealizeReqRship(session); 
-				((IDependsRelationship)entity.Instance).Parent = typedParentEntity; 
+				entity = new ActivityRealizeReqRship(session);
+				entity.Instance.Parent = typedParentEntity; 
 			} 
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
