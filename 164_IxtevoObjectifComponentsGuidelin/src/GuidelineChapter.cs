@@ -670,7 +670,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper
 					// The parent is reassigned only when it actually differs, which avoids a
 					// redundant change. Unlike the value properties, this setter raises no update
 					// callback and does not call Touch.
-					if (Instance.Parent == null || !((object)Instance.Parent).Equals(value.Instance))
+					if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
 					{
 						Instance.Parent = value.Instance;
 					}

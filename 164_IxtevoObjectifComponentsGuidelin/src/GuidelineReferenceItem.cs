@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.GuidelineComponent.GuidelineEntityWrapper
 			{
 				if (Instance == null) return;
 				if (value == null) { Instance.ClientElement = null; return; }
-				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = (IElement)value.Instance;
+				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = value.Instance;
 			}
 		}
 
