@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 Entities.Organization organization = (Entities.Organization)parentEntity;
                 result = new Entities.Project();
-                result.ParentOrganization = (Entities.Organization)organization;
+                result.ParentOrganization = organization;
             }
             else if (parentEntity is Entities.IElement)
             {
@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             {
                 Entities.Project project = (Entities.Project)parentEntity;
                 result = new Entities.ValueStream();
-                result.Container = (Entities.Project)project;
+                result.Container = project;
             }
             else if (parentEntity is Entities.IElement)
             {

@@ -303,9 +303,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                     session, calendars, depth, filter, counts);
                 // Owner is reached through IElement, so the owner id comes from the element
                 // hierarchy and not from a typed property.
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)
@@ -397,7 +397,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                     resultViewData.ProjectId = EntityService.GetEntityId(session, sourceEntity.Project);
                     // The project name is read through IElement, because the name belongs to the
                     // element and not to Project.
-                    resultViewData.ProjectName = ((IElement)sourceEntity.Project).Name;
+                    resultViewData.ProjectName = sourceEntity.Project.Name;
                 }
                 IEnumerable<Calendar> calendars = GetItems<Calendar>(
                     session,
@@ -406,9 +406,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                     filter);
                 resultViewData.Calendars = ViewDataServiceFactory.QueryViewDataCollection<CalendarViewData>(
                     session, calendars, depth, filter, counts);
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 GrandChildCounts grandChildCounts = null;
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                     grandChildCounts = this.GetGrandChildCounts(session, entityId);
                 }
 
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
                 if (sourceEntity.Owner != null)
 			   {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else

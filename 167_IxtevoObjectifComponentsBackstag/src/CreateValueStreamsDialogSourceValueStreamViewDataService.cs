@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             if (sourceEntity != null && sourceEntity.ValueStreamProject != null && sourceEntity.ValueStreamProject.StereoType != null)
             {
                 // The hierarchy is only read when the value stream project has a stereotype.
-                resultViewData.ValueStreamProjectStereoTypeHierarchy = sourceEntity.ValueStreamProject.StereoType.GetStereoTypeHierarchy((RiaSession)session);
+                resultViewData.ValueStreamProjectStereoTypeHierarchy = sourceEntity.ValueStreamProject.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null)
@@ -45,14 +45,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 // result, so the call affects nothing else in this method.
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                     this.GetGrandChildCounts(session, entityId);
                 }
 
                 resultViewData.Name = sourceEntity.Name;
                 if (sourceEntity.ValueStreamProject != null)
                 {
-                    resultViewData.ValueStreamProjectId = EntityService.GetEntityId(session, (object) sourceEntity.ValueStreamProject);
+                    resultViewData.ValueStreamProjectId = EntityService.GetEntityId(session, sourceEntity.ValueStreamProject);
                     resultViewData.ValueStreamProjectName = sourceEntity.ValueStreamProject.Name;
                 }
 
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 // entity is used only when there is no source entity yet.
                 if (sourceEntity.Owner != null)
            {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

@@ -20,9 +20,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
         {
             if (sourceEntity != null)
             {
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

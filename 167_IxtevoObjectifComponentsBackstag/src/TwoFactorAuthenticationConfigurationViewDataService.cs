@@ -30,9 +30,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 resultViewData.TemporaryTwoFactorAuthenticationSecret = sourceEntity.TemporaryTwoFactorAuthenticationSecret;
                 resultViewData.TemporaryTwoFactorAuthenticationSecretExpirationDateTime = sourceEntity.TemporaryTwoFactorAuthenticationSecretExpirationDateTime;
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

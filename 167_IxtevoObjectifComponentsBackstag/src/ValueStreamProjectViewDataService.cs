@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             if (sourceEntity != null && sourceEntity.StereoType != null)
 			{
                 // The stereotype hierarchy is only read when the project has a stereotype.
-                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy((RiaSession)session);
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null)
@@ -42,13 +42,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 if (sourceEntity.CurrentState != null)
                 {
                     resultViewData.CurrentStateIcon = sourceEntity.CurrentState.Icon;
-                    resultViewData.CurrentStateId = EntityService.GetEntityId(session, (object)sourceEntity.CurrentState);
+                    resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.CurrentState);
                     resultViewData.CurrentStateName = sourceEntity.CurrentState.Name;
                 }	
 
                 if (sourceEntity.Owner != null)
 			   {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

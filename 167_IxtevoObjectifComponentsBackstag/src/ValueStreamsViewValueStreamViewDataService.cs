@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
             if (sourceEntity != null && sourceEntity.StereoType != null)
 			{
                 // The stereotype hierarchy is only filled in when a stereotype is assigned.
-                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy((RiaSession)session);
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null)
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 // loads do not query them again.
                 if (depth == 1)
                 {
-                    EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+                    EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
                     grandChildCounts = this.GetGrandChildCounts(session, entityId);
                 }
 
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
                 if (sourceEntity.CurrentState != null)
                 {
                     resultViewData.CurrentStateIcon = sourceEntity.CurrentState.Icon;
-                    resultViewData.CurrentStateId = EntityService.GetEntityId(session, (object)sourceEntity.CurrentState);
+                    resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.CurrentState);
                     resultViewData.CurrentStateName = sourceEntity.CurrentState.Name;
                 }	
 
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
                 if (sourceEntity.Owner != null)
 			   {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
