@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
 
                 foreach (ArtifactRelationship ownedRelationship in ownedElement.ArtifactRelationships)
                 {
-                    if (((IElement)ownedRelationship).IsPatternContextElement(session))
+                    if (ownedRelationship.IsPatternContextElement(session))
                     {
                         list.Add(ownedRelationship);
                     }

@@ -247,12 +247,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreExtensions
                     return wrapper;
 
                 case IDomainElement domainElement:
-                    return (IDomainEntityWrapper)EntityService.GetWrapperInstance(session, domainElement.SubtypeName, element);
+                    return EntityService.GetWrapperInstance(session, domainElement.SubtypeName, element);
 
                 case IDomainDependency dependency:
-                    return (IDomainEntityWrapper)EntityService.GetWrapperInstance(session, dependency.SubtypeName, element);
+                    return EntityService.GetWrapperInstance(session, dependency.SubtypeName, element);
                 case IDiagramElement diagramElement:
-                    return (IDomainEntityWrapper)EntityService.GetWrapperInstance(session, diagramElement.SubtypeName, element);
+                    return EntityService.GetWrapperInstance(session, diagramElement.SubtypeName, element);
                 default:
                     return null;
             }
