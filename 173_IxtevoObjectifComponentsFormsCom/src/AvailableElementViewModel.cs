@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         // to a different id. Going from a non-null id to null also raises, because
         // EqualsIgnoreVersion is called with null. Null to null never raises, and neither does a
         // version-only change.
-        if (contextFormId == null && this._contextFormId != (EntityId)null || contextFormId != (EntityId)null && !contextFormId.EqualsIgnoreVersion(this._contextFormId))
+        if (contextFormId == null && this._contextFormId != null || contextFormId != null && !contextFormId.EqualsIgnoreVersion(this._contextFormId))
           this.FirePropertyChanged(nameof (ContextFormId));
       }
     }
@@ -62,11 +62,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       if (localInitialization)
       {
         viewModel = new AvailableFormViewModel();
-        viewModel.InitNew(this.EntityId, (ViewModel) this);
+        viewModel.InitNew(this.EntityId, this);
       }
       else
-        viewModel = ViewModelService.InitViewModel<AvailableFormViewModel>((ViewModel) this, 0, (ConversationData) null);
-      this._availableForms.Add((ViewModel) this, viewModel);
+        viewModel = ViewModelService.InitViewModel<AvailableFormViewModel>(this, 0, null);
+      this._availableForms.Add(this, viewModel);
       return viewModel;
     }
 
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     {
       // The read-only wrapper shares the backing collection, so Create and Remove changes show
       // through AvailableForms without reassigning it.
-      this.AvailableForms = new ReadOnlyObservableCollection<AvailableFormViewModel>((ObservableCollection<AvailableFormViewModel>) this._availableForms);
+      this.AvailableForms = new ReadOnlyObservableCollection<AvailableFormViewModel>(_availableForms);
     }
 
     /// <summary>
@@ -100,12 +100,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateContextFormId()
     {
-      base.SetValidationError("ContextFormId", (string) null);
+      base.SetValidationError("ContextFormId", null);
     }
 
     private void ValidateAvailableForms()
     {
-      base.SetValidationError("AvailableForms", (string) null);
+      base.SetValidationError("AvailableForms", null);
     }
 
     /// <summary>
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
           base.AddChild(childViewModel, propertyName);
           break;
       }
-      childViewModel.SetParentViewModel((ViewModel) this);
+      childViewModel.SetParentViewModel(this);
     }
 
     public EntityId ContextElementId
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         EntityId contextElementId = this._contextElementId;
         this._contextElementId = value;
         this.Validate();
-        if (contextElementId == null && this._contextElementId != (EntityId)null || contextElementId != (EntityId)null && !contextElementId.EqualsIgnoreVersion(this._contextElementId))
+        if (contextElementId == null && this._contextElementId != null || contextElementId != null && !contextElementId.EqualsIgnoreVersion(this._contextElementId))
           this.FirePropertyChanged(nameof (ContextElementId));
       }
     }
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       this.ContextElementStereoTypeName = availableElementViewData.ContextElementStereoTypeName;
       this.ContextTag = availableElementViewData.ContextTag;
       this.ContextDiagramId = availableElementViewData.ContextDiagramId;
-      this._availableForms.CopyFromViewDataCollection<AvailableFormViewData>((ViewModel) this, availableElementViewData.AvailableForms);
+      this._availableForms.CopyFromViewDataCollection<AvailableFormViewData>(this, availableElementViewData.AvailableForms);
     }
 
     protected  override void CopyToViewData(ViewData viewData)
@@ -211,15 +211,15 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// </summary>
     protected  override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
-      if (this.ContextFormId != (EntityId) null)
+      if (this.ContextFormId != null)
         yield return this.ContextFormId;
-      if (this.ContextElementId != (EntityId) null)
+      if (this.ContextElementId != null)
         yield return this.ContextElementId;
-      if (this.ContextElementStereoTypeId != (EntityId) null)
+      if (this.ContextElementStereoTypeId != null)
         yield return this.ContextElementStereoTypeId;
-      if (this.ContextDiagramId != (EntityId) null)
+      if (this.ContextDiagramId != null)
         yield return this.ContextDiagramId;
     }
 
@@ -234,7 +234,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         EntityId elementStereoTypeId = this._contextElementStereoTypeId;
         this._contextElementStereoTypeId = value;
         this.Validate();
-        if (elementStereoTypeId == null && this._contextElementStereoTypeId != (EntityId) null || elementStereoTypeId != (EntityId) null && !elementStereoTypeId.EqualsIgnoreVersion(this._contextElementStereoTypeId))
+        if (elementStereoTypeId == null && this._contextElementStereoTypeId != null || elementStereoTypeId != null && !elementStereoTypeId.EqualsIgnoreVersion(this._contextElementStereoTypeId))
           this.FirePropertyChanged(nameof (ContextElementStereoTypeId));
       }
     }
@@ -257,22 +257,22 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateContextElementId()
     {
-      base.SetValidationError("ContextElementId", (string) null);
+      base.SetValidationError("ContextElementId", null);
     }
 
     private void ValidateContextElementName()
     {
-      base.SetValidationError("ContextElementName", (string) null);
+      base.SetValidationError("ContextElementName", null);
     }
 
     private void ValidateContextElementStereoTypeId()
     {
-      base.SetValidationError("ContextElementStereoTypeId", (string) null);
+      base.SetValidationError("ContextElementStereoTypeId", null);
     }
 
     private void ValidateContextElementStereoTypeName()
     {
-      base.SetValidationError("ContextElementStereoTypeName", (string) null);
+      base.SetValidationError("ContextElementStereoTypeName", null);
     }
 
     public string ContextTag
@@ -293,7 +293,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateContextTag()
     {
-      base.SetValidationError("ContextTag", (string) null);
+      base.SetValidationError("ContextTag", null);
     }
 
     public EntityId ContextDiagramId
@@ -307,14 +307,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         EntityId contextDiagramId = this._contextDiagramId;
         this._contextDiagramId = value;
         this.Validate();
-        if (contextDiagramId == null && this._contextDiagramId != (EntityId)null || contextDiagramId != (EntityId)null && !contextDiagramId.EqualsIgnoreVersion(this._contextDiagramId))
+        if (contextDiagramId == null && this._contextDiagramId != null || contextDiagramId != null && !contextDiagramId.EqualsIgnoreVersion(this._contextDiagramId))
           this.FirePropertyChanged(nameof (ContextDiagramId));
       }
     }
 
     private void ValidateContextDiagramId()
     {
-      base.SetValidationError("ContextDiagramId", (string) null);
+      base.SetValidationError("ContextDiagramId", null);
     }
   }
 }

@@ -32,11 +32,11 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       if (localInitialization)
       {
         viewModel = new AvailableElementViewModel();
-        viewModel.InitNew(this.EntityId, (ViewModel) this);
+        viewModel.InitNew(this.EntityId, this);
       }
       else
-        viewModel = ViewModelService.InitViewModel<AvailableElementViewModel>((ViewModel) this, 0, (ConversationData) null);
-      this._availableElements.Add((ViewModel) this, viewModel);
+        viewModel = ViewModelService.InitViewModel<AvailableElementViewModel>(this, 0, null);
+      this._availableElements.Add(this, viewModel);
       return viewModel;
     }
 
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     {
       // The read-only view wraps the live backing collection, so adds and removes show up right
       // away.
-      this.AvailableElements = new ReadOnlyObservableCollection<AvailableElementViewModel>((ObservableCollection<AvailableElementViewModel>) this._availableElements);
+      this.AvailableElements = new ReadOnlyObservableCollection<AvailableElementViewModel>(_availableElements);
     }
 
     protected  override void Validate()
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateAvailableElements()
     {
-      base.SetValidationError("AvailableElements", (string) null);
+      base.SetValidationError("AvailableElements", null);
     }
 
     protected  override List<ViewModel> GetChildren()
@@ -84,13 +84,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
           base.AddChild(childViewModel, propertyName);
           break;
       }
-      childViewModel.SetParentViewModel((ViewModel) this);
+      childViewModel.SetParentViewModel(this);
     }
 
     protected  override void CopyFromViewData(ViewData viewData)
     {
       AvailableElementsViewData availableElementsViewData = (AvailableElementsViewData) viewData;
-      this._availableElements.CopyFromViewDataCollection<AvailableElementViewData>((ViewModel) this, availableElementsViewData.AvailableElements);
+      this._availableElements.CopyFromViewDataCollection<AvailableElementViewData>(this, availableElementsViewData.AvailableElements);
     }
 
     protected  override void CopyToViewData(ViewData viewData)
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// </summary>
     protected  override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
     }
   }

@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			// replace placeholders in aribute value with language-dependent ones
 			if (IsDefaultValueSet && DefaultValue is string)
 			{
-				DefaultValue = TextSnippetService.ConvertPlaceholdersToLocalizedPlaceholders((string)DefaultValue, (List<TextSnippetViewModel>)null);
+				DefaultValue = TextSnippetService.ConvertPlaceholdersToLocalizedPlaceholders((string)DefaultValue, null);
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 			// replace placeholders in aribute value with language-independent ones
 			if (bindingViewData.IsDefaultValueSet && bindingViewData.DefaultValue is string)
 			{
-				bindingViewData.DefaultValue = TextSnippetService.ConvertPlaceholdersFromLocalizedPlaceholders((string)bindingViewData.DefaultValue, (List<TextSnippetViewModel>)null);
+				bindingViewData.DefaultValue = TextSnippetService.ConvertPlaceholdersFromLocalizedPlaceholders((string)bindingViewData.DefaultValue, null);
 			}
 
 		}

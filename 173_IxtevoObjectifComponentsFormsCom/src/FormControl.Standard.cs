@@ -371,7 +371,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		{
 			// Message shown when the mandatory check fails and no custom ValidationError is set;
 			// it is looked up through LocalizationService on every read.
-			get { return (string)LocalizationService.Localize("GenericDialog_Validation_IsEmpty"); }
+			get { return LocalizationService.Localize("GenericDialog_Validation_IsEmpty"); }
 		}
 		/// <summary>
 		/// Implements the mandatory rule for the value named by MandatoryPropertyName: a null value

@@ -349,6 +349,6 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		public string MandatoryPropertyName => nameof(this.SelectedValue);
 
 		/// <inheritdoc />
-		public string ValidationErrorFallback => (string)LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
+		public string ValidationErrorFallback => LocalizationService.Localize("GenericDialog_Validation_NoSelectedElement");
     }
 }

@@ -40,14 +40,14 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     protected override IEnumerable<EntityId> GetDevianceCommandContextEntityIds()
     {
       if (!(this.Properties["Property"].Value is QueryRelationshipPropertyViewModel relationshipPropertyViewModel))
-        return (IEnumerable<EntityId>) new List<EntityId>();
+        return new List<EntityId>();
       ReadOnlyObservableCollection<QueryRelationshipTargetViewModel> targets = relationshipPropertyViewModel.ContextIsSource ? relationshipPropertyViewModel.Targets : relationshipPropertyViewModel.Sources;
       if (targets == null)
-        return (IEnumerable<EntityId>) new List<EntityId>();
+        return new List<EntityId>();
       QueryRelationshipTargetViewModel target = targets.SingleOrDefault<QueryRelationshipTargetViewModel>();
       if (target == null)
-        return (IEnumerable<EntityId>) new List<EntityId>();
-      return (IEnumerable<EntityId>) new List<EntityId>() { target.TargetEntityId };
+        return new List<EntityId>();
+      return new List<EntityId>() { target.TargetEntityId };
     }
 
     public override string GetMainPropertyName() => "Property";
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// Property is typed as object. Equality is by reference, so a different instance with equal
     /// content still counts as a change.
     /// </summary>
-    [EditableCustomizableProperty(PropertyGroupKind.Common, "Relationship", ValueSourceKind.Property, new string[] { "PTT_ELEMENTREFERENCEPROPERTY", "IElement" }, null, (RelationshipPropertyKind) 1, (RelationshipPropertyDirectionKind) 0, PreferedControlKind.None)]
+    [EditableCustomizableProperty(PropertyGroupKind.Common, "Relationship", ValueSourceKind.Property, new string[] { "PTT_ELEMENTREFERENCEPROPERTY", "IElement" }, null, (RelationshipPropertyKind) 1, 0, PreferedControlKind.None)]
     public object Property
     {
       get => this._property;
@@ -146,12 +146,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateIsSelectButtonVisible()
     {
-      base.SetValidationError("IsSelectButtonVisible", (string) null);
+      base.SetValidationError("IsSelectButtonVisible", null);
     }
 
     private void ValidateProperty()
     {
-      base.SetValidationError("Property", (string) null);
+      base.SetValidationError("Property", null);
     }
 
     /// <summary>
@@ -173,12 +173,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateIsNavigationButtonVisible()
     {
-      base.SetValidationError("IsNavigationButtonVisible", (string) null);
+      base.SetValidationError("IsNavigationButtonVisible", null);
     }
 
     private void ValidateNavigationKind()
     {
-      base.SetValidationError("NavigationKind", (string) null);
+      base.SetValidationError("NavigationKind", null);
     }
 
     protected  override void CopyToViewData(ViewData viewData)
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     protected  override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
       foreach (EntityId observedEntityId in base.GetObservedEntityIds())
         yield return observedEntityId;
@@ -210,12 +210,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// </summary>
     private void ValidateQueryInstanceSelect()
     {
-      base.SetValidationError("QueryInstanceSelect", (string) null);
+      base.SetValidationError("QueryInstanceSelect", null);
     }
 
     private void ValidateQueryInstanceSelection()
     {
-      base.SetValidationError("QueryInstanceSelection", (string) null);
+      base.SetValidationError("QueryInstanceSelection", null);
     }
 
     [ReferencingCustomizableProperty(ElementReferenceKind.QueryInstance, FormReferenceKind.Display, PropertyGroupKind.Common, "Relationship", true)]
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateIsMandatory()
     {
-      base.SetValidationError("IsMandatory", (string) null);
+      base.SetValidationError("IsMandatory", null);
     }
 
     /// <summary>
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     private void ValidateValidationError()
     {
-      base.SetValidationError("ValidationError", (string) null);
+      base.SetValidationError("ValidationError", null);
     }
 
     /// <summary>

@@ -432,7 +432,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             // The value is stored on the top-most FormDialogModel, not on this control. When there
             // is none, reads return null and writes are dropped.
             var formDialogModel = TopMostViewModel as FormDialogModel;
-            return formDialogModel == null ? (string)null : formDialogModel.ListViewSettings;
+            return formDialogModel == null ? null : formDialogModel.ListViewSettings;
          }
          set
          {

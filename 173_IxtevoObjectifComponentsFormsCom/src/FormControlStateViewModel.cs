@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
       // The combo box is created with a null EntityId and this as parent. Its SelectedValue is
       // bound to the "CurrentState" property.
       this._raiseEventComboBox = new FormControlComboBoxViewModel();
-      this._raiseEventComboBox.InitNew((EntityId) null, (ViewModel) this);
+      this._raiseEventComboBox.InitNew(null, this);
       BindingViewModel bindingViewModel = this._raiseEventComboBox.CreateItemInBindings(true);
       bindingViewModel.Key = "SelectedValue";
       bindingViewModel.Name = "CurrentState";
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     protected  override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (this.EntityId != (EntityId) null)
+      if (this.EntityId != null)
         yield return this.EntityId;
       foreach (EntityId observedEntityId in base.GetObservedEntityIds())
         yield return observedEntityId;
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
     /// A new list is built on each get, so callers may change the returned list without affecting
     /// later reads.
     /// </summary>
-    public override IEnumerable<BindingViewModel> AlwaysRequestedProperties => (IEnumerable<BindingViewModel>) new List<BindingViewModel>()
+    public override IEnumerable<BindingViewModel> AlwaysRequestedProperties => new List<BindingViewModel>()
     {
       new BindingViewModel() { Name = "StereoType" },
       new BindingViewModel() { Name = "CurrentState" },

@@ -985,7 +985,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 		{
 			if(typeFullName == null)
 				throw new ArgumentNullException("typeFullName");
-            var localizedControlName = LocalizationService.Localize(typeFullName) as string;
+            var localizedControlName = LocalizationService.Localize(typeFullName);
 			// A result that is empty or starts with "@" counts as not localized, and the name is
 			// then taken from the class name instead.
 			if (string.IsNullOrEmpty(localizedControlName) || localizedControlName.StartsWith("@"))

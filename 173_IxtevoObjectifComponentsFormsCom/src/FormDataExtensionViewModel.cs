@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             var dummyParentViewData = (ViewData)System.Activator.CreateInstance(parentViewDataType);
             foreach (var viewDataProperty in FormsViewModels.Services.ReflectionService.GetProperties(viewData.GetType()))
             {
-                var formDataExtensionPropertyAttributes = ((System.Collections.IEnumerable)FormsViewModels.Services.ReflectionService.GetCustomAttributes(viewDataProperty, typeof(FormsCommon.DataExtensionPropertyAttribute), true)).Cast<FormsCommon.DataExtensionPropertyAttribute>();
+                var formDataExtensionPropertyAttributes = FormsViewModels.Services.ReflectionService.GetCustomAttributes(viewDataProperty, typeof(FormsCommon.DataExtensionPropertyAttribute), true).Cast<FormsCommon.DataExtensionPropertyAttribute>();
                 // Only properties with exactly one DataExtensionProperty attribute are copied;
                 // none or several means the property is skipped.
                 if (formDataExtensionPropertyAttributes.Count() == 1)
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             var dummyParentViewData = DummyDataExtensionParent.GetViewData<ViewData>();
             foreach (var viewDataProperty in FormsViewModels.Services.ReflectionService.GetProperties(viewData.GetType()))
             {
-                var formDataExtensionPropertyAttributes = ((System.Collections.IEnumerable)FormsViewModels.Services.ReflectionService.GetCustomAttributes(viewDataProperty, typeof(FormsCommon.DataExtensionPropertyAttribute), true)).Cast<FormsCommon.DataExtensionPropertyAttribute>();
+                var formDataExtensionPropertyAttributes = FormsViewModels.Services.ReflectionService.GetCustomAttributes(viewDataProperty, typeof(FormsCommon.DataExtensionPropertyAttribute), true).Cast<FormsCommon.DataExtensionPropertyAttribute>();
                 if (formDataExtensionPropertyAttributes.Count() == 1)
                 {
                     var parentViewDataProperty = dummyParentViewData.GetType().GetProperty(formDataExtensionPropertyAttributes.Single().ParentPropertyName);

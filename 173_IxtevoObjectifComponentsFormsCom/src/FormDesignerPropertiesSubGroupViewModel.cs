@@ -244,8 +244,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 					// gives "Order Total".
 					if (parts.Count() == 3)
 					{
-						string typeName = (string)LocalizationService.Localize(parts[0]);
-						string attributeName = (string)LocalizationService.Localize(parts[2]);					
+						string typeName = LocalizationService.Localize(parts[0]);
+						string attributeName = LocalizationService.Localize(parts[2]);					
 						// A null or "@"-prefixed lookup result counts as untranslated, and the raw
 						// part is used instead.
 						if(typeName == null || typeName.StartsWith("@")) 
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 					{
 						// Any other form is localized whole; if untranslated, the text after the
 						// last underscore is used, so "Form_Caption" becomes "Caption".
-						string name = (string)LocalizationService.Localize(_technicalName);
+						string name = LocalizationService.Localize(_technicalName);
 						if (name == null || name.StartsWith("@"))
 							Name = _technicalName.Split('_').Last();
 						else

@@ -1111,7 +1111,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 						// falls through to the duplicate check below.
 						if (controlsBindingToStereoType.Count(c => true) < 1 || (controlsBindingToStereoType.Count(c => true) == 1 && ((!(formControl is FormControlStateViewModel) && controlsBindingToStereoType.OfType<FormControlStateViewModel>().Count(c => true) == 1) || (formControl is FormControlStateViewModel && !controlsBindingToStereoType.OfType<FormControlStateViewModel>().Any()))))
 						{
-							controlsBindingToStereoType.Add(formControl as FormControlViewModel);
+							controlsBindingToStereoType.Add(formControl);
 							// A name counts as taken only when both Name and ContextIsSource
 							// match. The same property bound once with the context as source and
 							// once without is two distinct entries, not a duplicate.

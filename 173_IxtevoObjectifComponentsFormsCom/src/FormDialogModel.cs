@@ -735,7 +735,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
             // be set first. Validation and notification run even when nothing changed.
             set
             {
-                _isSaveAndNewChecked = (Data == null || (Data as QueryPropertiesViewModel).IsCreateWithFormContext) && !(IsReadOnly) && Layout.AllowSaveAndNew && value;
+                _isSaveAndNewChecked = (Data == null || Data.IsCreateWithFormContext) && !(IsReadOnly) && Layout.AllowSaveAndNew && value;
                 Validate();
                 FirePropertyChanged("IsSaveAndNewChecked");
             }
@@ -749,7 +749,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
                 {
                     return false;
                 }
-                return (Data as QueryPropertiesViewModel).IsCreateWithFormContext;
+                return Data.IsCreateWithFormContext;
             }
         }
 
@@ -895,7 +895,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
         public bool IsDocumentPane => Layout != null && Layout.ContainerType == FormLayoutContainerKind.DocumentPane;
 
-        public object ContainerKind => Layout == null ? null : (object)Layout.ContainerType;
+        public object ContainerKind => Layout == null ? null : Layout.ContainerType;
 
         /// <summary>
         /// Forwards to Data. Without Data the getter returns null and the setter does nothing.
@@ -904,12 +904,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             get
             {
-                var queryPropertiesViewModel = Data as QueryPropertiesViewModel;
+                var queryPropertiesViewModel = Data;
                 return queryPropertiesViewModel?.ParentIdForCreateReference;
             }
             set
             {
-                var queryPropertiesViewModel = Data as QueryPropertiesViewModel;
+                var queryPropertiesViewModel = Data;
                 if (queryPropertiesViewModel == null)
                 {
                     return;

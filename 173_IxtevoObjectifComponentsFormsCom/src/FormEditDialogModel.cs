@@ -1384,7 +1384,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
         private string LocalizeValidationError(string errorLocalizationKey)
         {
-            return LocalizationService.Localize(errorLocalizationKey) as string;
+            return LocalizationService.Localize(errorLocalizationKey);
         }
 
         #endregion

@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         return false;
       }
 
-      if (! (this as IBrowserWithStereoTypeValidation).HasViewModelValidStereoTypeHierarchy(viewModel))
+      if (! this.HasViewModelValidStereoTypeHierarchy(viewModel))
       {
         return false;
       }
@@ -505,7 +505,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
 
     public bool IsStereoTypeHierarchyAccepted(string stereoTypeHierarchyToCheck)
     {
-      return (this as IBrowserWithStereoTypeValidation).IsValidStereoTypeHierarchy(stereoTypeHierarchyToCheck);
+      return this.IsValidStereoTypeHierarchy(stereoTypeHierarchyToCheck);
     }
 
     public IList<string> GetAcceptedStereoTypeHierarchies()

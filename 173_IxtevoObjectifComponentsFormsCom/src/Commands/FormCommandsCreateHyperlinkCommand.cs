@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
         /// </summary>
         public override void Execute( ViewModel contextViewModel, object contextView )
         {
-            LinkCreatorService.TrySaveArtefactAsHyperlink( contextViewModel, DevianceContextEntityId, ( IGeographicalRegion )null );
+            LinkCreatorService.TrySaveArtefactAsHyperlink( contextViewModel, DevianceContextEntityId, null);
         }
     }
 }

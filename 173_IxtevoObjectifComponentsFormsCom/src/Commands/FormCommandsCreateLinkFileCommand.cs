@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
         /// </summary>
         public override void Execute( ViewModel contextViewModel, object contextView )
         {
-            LinkCreatorService.TrySaveArtefactAsLinkFile( contextViewModel, DevianceContextEntityId, ( IGeographicalRegion )null );
+            LinkCreatorService.TrySaveArtefactAsLinkFile( contextViewModel, DevianceContextEntityId, null);
         }
     }
 }

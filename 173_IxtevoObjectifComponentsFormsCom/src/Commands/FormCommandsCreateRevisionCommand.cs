@@ -56,8 +56,8 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             }
             catch( Exception )
             {
-                string title = (string)LocalizationService.Localize( "CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption" );
-                string text = (string)LocalizationService.Localize( "CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage" );
+                string title = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string text = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
 
                 ViewModelService.ViewService.ShowErrorMessageBox( text, title, contextViewModel );
             }

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 
         protected override string GetConfirmCaption( ViewModel contextViewModel, object contextView )
         {
-            string returnString = (string)LocalizationService.Localize( "FormCommandsDeleteCommand_ConfirmCaption" );
+            string returnString = LocalizationService.Localize("FormCommandsDeleteCommand_ConfirmCaption");
 
             // A result starting with "@" is treated as a missing translation, and the English
             // fallback is used.
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
 
         protected override string GetConfirmQuestion( ViewModel contextViewModel, object contextView )
         {
-            string returnString = (string)LocalizationService.Localize( "FormCommandsDeleteCommand_ConfirmQuestion" );
+            string returnString = LocalizationService.Localize("FormCommandsDeleteCommand_ConfirmQuestion");
 
             if( returnString.StartsWith( "@" ) )
             {

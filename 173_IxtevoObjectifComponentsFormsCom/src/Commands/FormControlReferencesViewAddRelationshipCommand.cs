@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             // A dialog defined by the relationship property's own query takes precedence; the
             // browser operation for the execution context is used only when that returns null.
             var dialogModel = SelectFromQueryHelper.QueryDialog(relationshipProperty, contextViewModel, true, existingEntryIds)
-                              ?? ViewModelService.ExecuteOperation(modelServiceId, modelOperation, contextViewModel.TopMostViewModel, inputViewModels, filters, new List<ViewModel>(), false, (ConversationData)null) as ViewModel;
+                              ?? ViewModelService.ExecuteOperation(modelServiceId, modelOperation, contextViewModel.TopMostViewModel, inputViewModels, filters, new List<ViewModel>(), false, null);
             // If setup fails the dialog is removed from the factory before rethrowing, so no
             // unreachable instance is left behind.
             try
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             // are read directly.
             if (dialogModel is SelectFromQueryDialogModel || dialogModel is SelectFromHierarchicalQueryDialogModel)
             {
-                entityInfos = ViewModelService.ExecuteOperation(DialogModelServiceId, QueryEntityInfosOperationId, contextViewModel, selectedElements, new ViewModel[0], false, (ConversationData)null) as EntityContextCollectionViewModel;
+                entityInfos = ViewModelService.ExecuteOperation(DialogModelServiceId, QueryEntityInfosOperationId, contextViewModel, selectedElements, new ViewModel[0], false, null) as EntityContextCollectionViewModel;
             }
             var contextCollection = GetCollection(relationshipProperty);
             bool allowsMultipleRelationshipsToTarget = relationshipProperty.AllowsMultipleRelationshipsToTarget;
@@ -393,7 +393,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             
             var formElement = new ElementViewModel();
             formElement.Init(formDialogModel.ContextEntityId, null);
-            var properties = ViewModelService.ExecuteOperation(DialogModelServiceId, QueryRelationshipModelOperationId, existingReference, new ViewModel[] { relationshipProperty, formElement }, new ViewModel[0], false, (ConversationData)null) as QueryRelationshipPropertiesViewModel;
+            var properties = ViewModelService.ExecuteOperation(DialogModelServiceId, QueryRelationshipModelOperationId, existingReference, new ViewModel[] { relationshipProperty, formElement }, new ViewModel[0], false, null) as QueryRelationshipPropertiesViewModel;
             if (properties != null)
             {
                 foreach (var createdItem in newTargets)

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
                 selectFromQueryDialogModel = ViewModelService.QueryViewModel<SelectFromQueryDialogModel>(
                    existingReferenceControl.QueryInstanceId,
                    0,
-                   null) as SelectFromQueryDialogModel;
+                   null);
             }
             catch (Exception exception)
             {
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Helpers
                 selectFromHierarchicalQueryDialogModel = ViewModelService.QueryViewModel<SelectFromHierarchicalQueryDialogModel>(
                    existingReferenceControl.HierarchicalQueryId,
                    0,
-                   null) as SelectFromHierarchicalQueryDialogModel;
+                   null);
             }
             catch (Exception exception)
             {
