@@ -34,53 +34,53 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       ChildCounts childCounts)
     {
       IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Project> projects =
-        (IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Project>) new List<
+        new List<
           Ixtevo.Objectif.Components.EntityComponent.Entities.Project>();
       if (sourceEntity != null)
         projects = GetItems<Ixtevo.Objectif.Components.EntityComponent.Entities.Project>(session,
           sourceEntity.Projects, "Projects", filter);
       IEnumerable<KeyValuePair<object, System.Type>> additionalChildren =
-        (IEnumerable<KeyValuePair<object, System.Type>>) new List<KeyValuePair<object, System.Type>>();
-      Dictionary<string, long> lazyChildCounts = (Dictionary<string, long>) null;
+        new List<KeyValuePair<object, System.Type>>();
+      Dictionary<string, long> lazyChildCounts = null;
       // When depth is above 0, extension children are loaded in full. When depth is 0, the node is
       // a lazy leaf: per-extension child counts are taken from childCounts and passed on, so the
       // children can be shown as counts only.
       if (sourceEntity != null && depth > 0)
         additionalChildren = ViewDataServiceFactory.LoadExtendingEntities<OrganizationBrowserOrganizationViewData>(
-          session, "AdditionalChildren", (object) sourceEntity, filter);
+          session, "AdditionalChildren", sourceEntity, filter);
       else if (sourceEntity != null)
       {
         // childCounts is dereferenced only on this depth-0 path, so callers must supply it when
         // depth is 0 and sourceEntity is set.
         lazyChildCounts = childCounts.GetExtensionChildrenCounts("AdditionalChildren");
         additionalChildren = ViewDataServiceFactory.LoadExtendingEntities<OrganizationBrowserOrganizationViewData>(
-          session, "AdditionalChildren", (object) sourceEntity, filter, childCounts);
+          session, "AdditionalChildren", sourceEntity, filter, childCounts);
       }
       if (sourceEntity != null && sourceEntity.StereoType != null)
         resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
       if (sourceEntity != null)
       {
         // Grandchild counts are fetched only at depth 1. At other depths, null is passed down.
-        GrandChildCounts grandChildCounts = (GrandChildCounts) null;
+        GrandChildCounts grandChildCounts = null;
         if (depth == 1)
         {
-          EntityId id = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId id = EntityService.GetEntityId(session, sourceEntity);
           grandChildCounts = base.GetGrandChildCounts(session, id);
         }
         resultViewData.Name = sourceEntity.Name;
         if (sourceEntity.StereoType != null)
         {
-          resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) sourceEntity.StereoType);
+          resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
           resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
         }
         IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization> organizations = GetItems<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization>(session, sourceEntity.ChildOrganizations, "ChildOrganizations", filter);
-        resultViewData.ChildOrganizations = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserOrganizationViewData>(session, (IEnumerable) organizations, depth, filter, grandChildCounts);
-        resultViewData.Projects = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserProjectViewData>(session, (IEnumerable) projects, depth, filter, grandChildCounts);
+        resultViewData.ChildOrganizations = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserOrganizationViewData>(session, organizations, depth, filter, grandChildCounts);
+        resultViewData.Projects = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserProjectViewData>(session, projects, depth, filter, grandChildCounts);
         // lazyChildCounts stays null unless depth is 0, so only leaf nodes get count-only
         // extension children.
         resultViewData.AdditionalChildren = ViewDataServiceFactory.QueryLazyViewDataCollection<ViewData>(session, additionalChildren, depth, filter, grandChildCounts, lazyChildCounts);
         if (sourceEntity.Owner != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
@@ -102,15 +102,15 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
       // The organization is saved before its child list so the children have a persisted owner.
       // Projects are not written back.
-      session.SaveOrUpdate((object) targetEntity);
-      ViewDataServiceFactory.SaveOwnedEntityList<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization, OrganizationBrowserOrganizationViewData>(session, (object) targetEntity, (IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization>) targetEntity.ChildOrganizations, sourceViewData.ChildOrganizations);
+      session.SaveOrUpdate(targetEntity);
+      ViewDataServiceFactory.SaveOwnedEntityList<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization, OrganizationBrowserOrganizationViewData>(session, targetEntity, targetEntity.ChildOrganizations, sourceViewData.ChildOrganizations);
     }
 
     protected override Ixtevo.Objectif.Components.EntityComponent.Entities.Organization CreateEntity(
       RiaSession session,
       object parentEntity)
     {
-      Ixtevo.Objectif.Components.EntityComponent.Entities.Organization entity = (Ixtevo.Objectif.Components.EntityComponent.Entities.Organization) null;
+      Ixtevo.Objectif.Components.EntityComponent.Entities.Organization entity = null;
       // The Organization case must come before IElement. A wrapper is unwrapped recursively. An
       // unknown parent type gives null, and a null parent throws on GetType().
       switch (parentEntity)
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         case IElement _:
           IElement ielement = (IElement) parentEntity;
           entity = new Ixtevo.Objectif.Components.EntityComponent.Entities.Organization();
-          ielement.AddItemToOwnedElements((IElement) entity);
+          ielement.AddItemToOwnedElements(entity);
           break;
         default:
           if (typeof (RiaServices.IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))

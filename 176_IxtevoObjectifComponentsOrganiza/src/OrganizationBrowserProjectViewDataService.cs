@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       ChildCounts childCounts)
     {
       IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.ValueStream> valueStreams =
-        (IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.ValueStream>) new List<
+        new List<
           Ixtevo.Objectif.Components.EntityComponent.Entities.ValueStream>();
       long? childCount1 = new long?();
       if (sourceEntity != null)
@@ -52,27 +52,27 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
       if (sourceEntity != null)
       {
-        GrandChildCounts grandChildCounts = (GrandChildCounts) null;
+        GrandChildCounts grandChildCounts = null;
         if (depth == 1)
         {
-          EntityId id = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId id = EntityService.GetEntityId(session, sourceEntity);
           grandChildCounts = base.GetGrandChildCounts(session, id);
         }
         resultViewData.Name = sourceEntity.Name;
         if (sourceEntity.StereoType != null)
         {
-          resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) sourceEntity.StereoType);
+          resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
           resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
         }
         // At depth 0, the lazy collection is built from either the count or the loaded list,
         // whichever the branch above filled. At deeper levels, the list is expanded with
         // grandChildCounts.
         if (depth == 0)
-          resultViewData.ContainedValueStreams = ViewDataServiceFactory.QueryLazyViewDataCollection<ValueStreamViewData>(session, childCount1, (IEnumerable) valueStreams);
+          resultViewData.ContainedValueStreams = ViewDataServiceFactory.QueryLazyViewDataCollection<ValueStreamViewData>(session, childCount1, valueStreams);
         else
-          resultViewData.ContainedValueStreams = ViewDataServiceFactory.QueryLazyViewDataCollection<ValueStreamViewData>(session, (IEnumerable) valueStreams, depth, filter, grandChildCounts);
+          resultViewData.ContainedValueStreams = ViewDataServiceFactory.QueryLazyViewDataCollection<ValueStreamViewData>(session, valueStreams, depth, filter, grandChildCounts);
         if (sourceEntity.Owner != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {

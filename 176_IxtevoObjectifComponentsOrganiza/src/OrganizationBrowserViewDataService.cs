@@ -33,16 +33,16 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
     {
       // Each child list starts empty so it stays non-null when there is no source entity. Such
       // lists are only filled when sourceEntity exists.
-      IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Project> projects = (IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Project>) new List<Ixtevo.Objectif.Components.EntityComponent.Entities.Project>();
+      IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Project> projects = new List<Ixtevo.Objectif.Components.EntityComponent.Entities.Project>();
       if (sourceEntity != null)
         projects = GetItems<Ixtevo.Objectif.Components.EntityComponent.Entities.Project>(session, sourceEntity.Projects, "Projects", filter);
-      IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.ResourcePool> resourcePools1 = (IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.ResourcePool>) new List<Ixtevo.Objectif.Components.EntityComponent.Entities.ResourcePool>();
+      IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.ResourcePool> resourcePools1 = new List<Ixtevo.Objectif.Components.EntityComponent.Entities.ResourcePool>();
       if (sourceEntity != null)
         resourcePools1 = GetItems<Ixtevo.Objectif.Components.EntityComponent.Entities.ResourcePool>(session, sourceEntity.ResourcePools, "ResourcePools", filter);
-      IEnumerable<KeyValuePair<object, System.Type>> additionalChildren = (IEnumerable<KeyValuePair<object, System.Type>>) new List<KeyValuePair<object, System.Type>>();
+      IEnumerable<KeyValuePair<object, System.Type>> additionalChildren = new List<KeyValuePair<object, System.Type>>();
       if (sourceEntity != null)
-        additionalChildren = ViewDataServiceFactory.LoadExtendingEntities<OrganizationBrowserViewData>(session, "AdditionalChildren", (object) sourceEntity, filter);
-      GrandChildCounts grandChildCounts = (GrandChildCounts) null;
+        additionalChildren = ViewDataServiceFactory.LoadExtendingEntities<OrganizationBrowserViewData>(session, "AdditionalChildren", sourceEntity, filter);
+      GrandChildCounts grandChildCounts = null;
       if (sourceEntity != null)
       {
         // Grandchild counts are fetched only one level above the leaves (depth 1). The child view
@@ -50,18 +50,18 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         // the collections get null.
         if (depth == 1)
         {
-          EntityId id = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId id = EntityService.GetEntityId(session, sourceEntity);
           grandChildCounts = base.GetGrandChildCounts(session, id);
         }
         IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization> organizations = GetItems<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization>(session, sourceEntity.ChildOrganizations, "ChildOrganizations", filter);
         // All four collections share the same depth, filter and grandChildCounts, so the tree
         // below this node is built to the same level for every child kind.
-        resultViewData.ChildOrganizations = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserOrganizationViewData>(session, (IEnumerable) organizations, depth, filter, grandChildCounts);
-        resultViewData.Projects = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserProjectViewData>(session, (IEnumerable) projects, depth, filter, grandChildCounts);
-        resultViewData.ResourcePools = ViewDataServiceFactory.QueryViewDataCollection<ResourcePoolViewData>(session, (IEnumerable) resourcePools1, depth, filter, grandChildCounts);
+        resultViewData.ChildOrganizations = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserOrganizationViewData>(session, organizations, depth, filter, grandChildCounts);
+        resultViewData.Projects = ViewDataServiceFactory.QueryViewDataCollection<OrganizationBrowserProjectViewData>(session, projects, depth, filter, grandChildCounts);
+        resultViewData.ResourcePools = ViewDataServiceFactory.QueryViewDataCollection<ResourcePoolViewData>(session, resourcePools1, depth, filter, grandChildCounts);
         resultViewData.AdditionalChildren = ViewDataServiceFactory.QueryViewDataCollection<ViewData>(session, additionalChildren, depth, filter, grandChildCounts);
         if (sourceEntity.Owner != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
@@ -95,15 +95,15 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       // The organization is saved before its child list, so children saved by SaveOwnedEntityList
       // refer to a persisted owner. Only ChildOrganizations are written back. Projects, resource
       // pools and extension children are not.
-      session.SaveOrUpdate((object) targetEntity);
-      ViewDataServiceFactory.SaveOwnedEntityList<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization, OrganizationBrowserOrganizationViewData>(session, (object) targetEntity, (IEnumerable<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization>) targetEntity.ChildOrganizations, sourceViewData.ChildOrganizations);
+      session.SaveOrUpdate(targetEntity);
+      ViewDataServiceFactory.SaveOwnedEntityList<Ixtevo.Objectif.Components.EntityComponent.Entities.Organization, OrganizationBrowserOrganizationViewData>(session, targetEntity, targetEntity.ChildOrganizations, sourceViewData.ChildOrganizations);
     }
 
     protected override Ixtevo.Objectif.Components.EntityComponent.Entities.Organization CreateEntity(
       RiaSession session,
       object parentEntity)
     {
-      Ixtevo.Objectif.Components.EntityComponent.Entities.Organization entity = (Ixtevo.Objectif.Components.EntityComponent.Entities.Organization) null;
+      Ixtevo.Objectif.Components.EntityComponent.Entities.Organization entity = null;
       // Order matters here. The Organization case must come before IElement, so an organization
       // parent sets ParentOrganization instead of being added to owned elements. A wrapper is
       // unwrapped and the call is retried on its instance. Any other parent type returns null.
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         case IElement _:
           IElement ielement = (IElement) parentEntity;
           entity = new Ixtevo.Objectif.Components.EntityComponent.Entities.Organization();
-          ielement.AddItemToOwnedElements((IElement) entity);
+          ielement.AddItemToOwnedElements(entity);
           break;
         default:
           // parentEntity.GetType() throws on a null parent, because null matches no case and falls
@@ -145,19 +145,19 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       // Templates or Forms stereotype is therefore excluded from the Packages collection. The
       // existing filter is not passed back; only this one filter is yielded.
       CombinedCondition condition = new CombinedCondition();
-      condition.AddSubCondition((ConditionBase) new Ixtevo.RiaFramework.RiaFilter.PredicateCondition()
+      condition.AddSubCondition(new Ixtevo.RiaFramework.RiaFilter.PredicateCondition()
       {
         PredicateType = "HasStereoType",
         Param = "Settings",
         Negate = true
       });
-      condition.AddSubCondition((ConditionBase) new Ixtevo.RiaFramework.RiaFilter.PredicateCondition()
+      condition.AddSubCondition(new Ixtevo.RiaFramework.RiaFilter.PredicateCondition()
       {
         PredicateType = "HasStereoType",
         Param = "Templates",
         Negate = true
       });
-      condition.AddSubCondition((ConditionBase) new Ixtevo.RiaFramework.RiaFilter.PredicateCondition()
+      condition.AddSubCondition(new Ixtevo.RiaFramework.RiaFilter.PredicateCondition()
       {
         PredicateType = "HasStereoType",
         Param = "Forms",
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       {
         CollectionName = "Packages",
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
-        Condition = (ConditionBase) condition
+        Condition = condition
       };
     }
   }

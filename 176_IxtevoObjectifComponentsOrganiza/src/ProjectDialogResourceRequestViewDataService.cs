@@ -30,12 +30,12 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         resultViewData.Probability = sourceEntity.Probability;
         if (sourceEntity.ResourcePool != null)
         {
-          resultViewData.ResourcePoolId = EntityService.GetEntityId(session, (object) sourceEntity.ResourcePool);
+          resultViewData.ResourcePoolId = EntityService.GetEntityId(session, sourceEntity.ResourcePool);
           resultViewData.ResourcePoolName = sourceEntity.ResourcePool.Name;
         }
         if (sourceEntity.Owner == null)
           return;
-        resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+        resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       if (targetEntity.Name == null)
         targetEntity.Name = "";
       if (targetEntity.StereoType == null)
-        targetEntity.StereoType = (IStereoType) session.GetGlobalStereoTypeByType(typeof (ResourceRequest));
+        targetEntity.StereoType = session.GetGlobalStereoTypeByType(typeof(ResourceRequest));
       targetEntity.CreationDate = sourceViewData.CreationDate;
       targetEntity.WorkTime = sourceViewData.WorkTime;
       targetEntity.ResourcePool = session.QueryEntity<ResourcePool>(sourceViewData.ResourcePoolId);
@@ -61,12 +61,12 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       targetEntity.DateTo = sourceViewData.DateTo;
       targetEntity.ConfirmedWorkingTime = sourceViewData.ConfirmedWorkingTime;
       targetEntity.Probability = sourceViewData.Probability;
-      session.SaveOrUpdate((object) targetEntity);
+      session.SaveOrUpdate(targetEntity);
     }
 
     protected override ResourceRequest CreateEntity(RiaSession session, object parentEntity)
     {
-      ResourceRequest entity = (ResourceRequest) null;
+      ResourceRequest entity = null;
       if (parentEntity is Project)
       {
         Project project = (Project) parentEntity;
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       {
         IElement element = (IElement) parentEntity;
         entity = new ResourceRequest();
-        element.AddItemToOwnedElements((IElement) entity);
+        element.AddItemToOwnedElements(entity);
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         entity = this.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       resultViewData.Probability = sourceEntity.Probability;
       if (sourceEntity.ResourcePool == null)
         return;
-      resultViewData.ResourcePoolId = EntityService.GetEntityId(session, (object) sourceEntity.ResourcePool);
+      resultViewData.ResourcePoolId = EntityService.GetEntityId(session, sourceEntity.ResourcePool);
       resultViewData.ResourcePoolName = sourceEntity.ResourcePool.Name;
     }
   }

@@ -27,22 +27,22 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         resultViewData.RelativeAvailability = sourceEntity.RelativeAvailability;
         if (sourceEntity.StereoType != null)
         {
-          resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) sourceEntity.StereoType);
+          resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
           resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
         }
         if (sourceEntity.User != null)
         {
-          resultViewData.UserId = EntityService.GetEntityId(session, (object) sourceEntity.User);
+          resultViewData.UserId = EntityService.GetEntityId(session, sourceEntity.User);
           resultViewData.UserIsAdministrator = sourceEntity.User.IsAdministrator;
           if (sourceEntity.User.DatabaseUser != null)
           {
-            resultViewData.DatabaseUserId = EntityService.GetEntityId(session, (object) sourceEntity.User.DatabaseUser);
+            resultViewData.DatabaseUserId = EntityService.GetEntityId(session, sourceEntity.User.DatabaseUser);
             resultViewData.UserFullName = sourceEntity.User.DatabaseUser.FullName;
           }
         }
         if (sourceEntity.Owner == null)
           return;
-        resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+        resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
@@ -58,18 +58,18 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       ResourcePoolDialogResourcePoolUserViewData sourceViewData)
     {
       if (targetEntity.StereoType == null)
-        targetEntity.StereoType = (IStereoType) session.GetGlobalStereoTypeByType(typeof (ResourcePoolUser));
+        targetEntity.StereoType = session.GetGlobalStereoTypeByType(typeof(ResourcePoolUser));
       if (sourceViewData.UserId != null && sourceViewData.DatabaseUserId == null)
       {
         User user = session.QueryEntity<User>(sourceViewData.UserId);
         if (user != null)
-          sourceViewData.DatabaseUserId = (EntityId) EntityService.GetEntityId(session, (object) user.DatabaseUser);
+          sourceViewData.DatabaseUserId = EntityService.GetEntityId(session, user.DatabaseUser);
       }
       targetEntity.RelativeAvailability = sourceViewData.RelativeAvailability;
-      EntityId entityId = targetEntity.User == null ? (EntityId) null : EntityService.GetEntityId(session, (object) targetEntity.User);
+      EntityId entityId = targetEntity.User == null ? null : EntityService.GetEntityId(session, targetEntity.User);
       if (sourceViewData.UserId == null)
       {
-        targetEntity.User = (User) null;
+        targetEntity.User = null;
       }
       else if (!sourceViewData.UserId.EqualsIgnoreVersion(entityId))
       {
@@ -80,10 +80,10 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         if (entityId == sourceViewData.UserId)
         {
           targetEntity.User.IsAdministrator = sourceViewData.UserIsAdministrator;
-          EntityId databaseUserId = targetEntity.User.DatabaseUser == null ? (EntityId) null : EntityService.GetEntityId(session, (object) targetEntity.User.DatabaseUser);
+          EntityId databaseUserId = targetEntity.User.DatabaseUser == null ? null : EntityService.GetEntityId(session, targetEntity.User.DatabaseUser);
           if (sourceViewData.DatabaseUserId == null)
           {
-            targetEntity.User.DatabaseUser = (DatabaseUser) null;
+            targetEntity.User.DatabaseUser = null;
           }
           else if (!sourceViewData.DatabaseUserId.EqualsIgnoreVersion(databaseUserId))
           {
@@ -94,17 +94,17 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
             if (databaseUserId == sourceViewData.DatabaseUserId)
             {
               targetEntity.User.DatabaseUser.FullName = sourceViewData.UserFullName;
-              session.SaveOrUpdate((object) targetEntity.User.DatabaseUser);
+              session.SaveOrUpdate(targetEntity.User.DatabaseUser);
             }
             else
               throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
           }
-          session.SaveOrUpdate((object) targetEntity.User);
+          session.SaveOrUpdate(targetEntity.User);
         }
         else
           throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       }
-      session.SaveOrUpdate((object) targetEntity);
+      session.SaveOrUpdate(targetEntity);
     }
 
     protected override ResourcePoolUser CreateEntity(
@@ -113,14 +113,14 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       ResourcePoolDialogResourcePoolUserViewData sourceViewData)
     {
       ResourcePoolUser entity = this.CreateEntity(session, parentEntity);
-      entity.StereoType = (IStereoType) session.GetGlobalStereoTypeByType(typeof (ResourcePoolUser));
-      ((IElement) entity).Name = string.Empty;
+      entity.StereoType = session.GetGlobalStereoTypeByType(typeof(ResourcePoolUser));
+      entity.Name = string.Empty;
       return entity;
     }
 
     protected override ResourcePoolUser CreateEntity(RiaSession session, object parentEntity)
     {
-      ResourcePoolUser entity = (ResourcePoolUser) null;
+      ResourcePoolUser entity = null;
       if (parentEntity is ResourcePool)
       {
         ResourcePool resourcePool = (ResourcePool) parentEntity;
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       {
         IElement element = (IElement) parentEntity;
         entity = new ResourcePoolUser();
-        element.AddItemToOwnedElements((IElement) entity);
+        element.AddItemToOwnedElements(entity);
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         entity = this.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
@@ -151,16 +151,16 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       resultViewData.RelativeAvailability = sourceEntity.RelativeAvailability;
       if (sourceEntity.StereoType != null)
       {
-        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) sourceEntity.StereoType);
+        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
         resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
       }
       if (sourceEntity.User == null)
         return;
-      resultViewData.UserId = EntityService.GetEntityId(session, (object) sourceEntity.User);
+      resultViewData.UserId = EntityService.GetEntityId(session, sourceEntity.User);
       resultViewData.UserIsAdministrator = sourceEntity.User.IsAdministrator;
       if (sourceEntity.User.DatabaseUser == null)
         return;
-      resultViewData.DatabaseUserId = EntityService.GetEntityId(session, (object) sourceEntity.User.DatabaseUser);
+      resultViewData.DatabaseUserId = EntityService.GetEntityId(session, sourceEntity.User.DatabaseUser);
       resultViewData.UserFullName = sourceEntity.User.DatabaseUser.FullName;
     }
   }

@@ -22,7 +22,7 @@ public class ResourcePoolUserViewDataService : EntityViewDataServiceBase<Resourc
   // Full availability of 100 shows the bare name; for example 50 gives "Name (50%)".
   if(sourceEntity.RelativeAvailability != 100)
     DisplayName = string.Format("{0} ({1}%)", DisplayName, sourceEntity.RelativeAvailability);
-  ((ResourcePoolUserViewData)resultViewData).Name = DisplayName;
+  resultViewData.Name = DisplayName;
       }
       if(sourceEntity != null)
       {

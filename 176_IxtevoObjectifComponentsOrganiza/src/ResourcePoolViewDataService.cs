@@ -65,9 +65,9 @@ public class ResourcePoolViewDataService : EntityViewDataServiceBase<ResourcePoo
         // Depth 0 yields a lazy collection from count1 alone; deeper levels convert the loaded
         // members at the same depth.
         if(depth == 0)
-          resultViewData.ResourcePoolUsers = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourcePoolUserViewData>(session, count1, (System.Collections.IEnumerable)entities1);
+          resultViewData.ResourcePoolUsers = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourcePoolUserViewData>(session, count1, entities1);
         else
-          resultViewData.ResourcePoolUsers = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourcePoolUserViewData>(session, (System.Collections.IEnumerable)entities1, depth, filter, grandChildCounts);
+          resultViewData.ResourcePoolUsers = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourcePoolUserViewData>(session, entities1, depth, filter, grandChildCounts);
         if(sourceEntity.Owner != null)
           resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
@@ -80,9 +80,9 @@ public class ResourcePoolViewDataService : EntityViewDataServiceBase<ResourcePoo
       }
       // This runs even when sourceEntity is null, giving an empty request list with a null count.
       if(depth == 0)
-        resultViewData.ResourceRequests = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourceRequestViewData>(session, count2, (System.Collections.IEnumerable)entities2);
+        resultViewData.ResourceRequests = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourceRequestViewData>(session, count2, entities2);
       else
-        resultViewData.ResourceRequests = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourceRequestViewData>(session, (System.Collections.IEnumerable)entities2, depth, filter);
+        resultViewData.ResourceRequests = ViewDataServiceFactory.QueryLazyViewDataCollection<ResourceRequestViewData>(session, entities2, depth, filter);
     }
 
     /// <summary>

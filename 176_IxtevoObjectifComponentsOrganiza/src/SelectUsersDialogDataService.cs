@@ -26,16 +26,16 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       {
         if (depth == 1)
         {
-          EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
           this.GetGrandChildCounts(session, entityId);
         }
         resultViewData.Name = sourceEntity.Name;
         if (sourceEntity.Owner != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else if (parentEntity != null)
         resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
-      resultViewData.Users = ViewDataServiceFactory.QueryViewDataCollection<UserViewData>(session, (IEnumerable) users, depth, filter);
+      resultViewData.Users = ViewDataServiceFactory.QueryViewDataCollection<UserViewData>(session, users, depth, filter);
     }
 
     private IEnumerable<User> GetChildUsers(Organization organization)
@@ -43,10 +43,10 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       if (organization == null)
         return Enumerable.Empty<User>();
       List<User> users = new List<User>();
-      users.AddRange((IEnumerable<User>) organization.Users);
+      users.AddRange(organization.Users);
       foreach (Organization childOrganization in organization.ChildOrganizations)
         users.AddRange(this.GetChildUsers(childOrganization));
-      return (IEnumerable<User>) users;
+      return users;
     }
   }
 }

@@ -23,18 +23,18 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       {
         if (sourceEntity.ParentOrganization != null)
         {
-          resultViewData.ParentOrganizationId = EntityService.GetEntityId(session, (object) sourceEntity.ParentOrganization);
+          resultViewData.ParentOrganizationId = EntityService.GetEntityId(session, sourceEntity.ParentOrganization);
           resultViewData.ParentOrganizationName = sourceEntity.ParentOrganization.Name;
         }
         if (sourceEntity.DatabaseUser != null)
         {
-          resultViewData.DatabaseUserId = EntityService.GetEntityId(session, (object) sourceEntity.DatabaseUser);
+          resultViewData.DatabaseUserId = EntityService.GetEntityId(session, sourceEntity.DatabaseUser);
           resultViewData.DatabaseUserLogin = sourceEntity.DatabaseUser.Login;
           resultViewData.Name = sourceEntity.DatabaseUser.FullName;
         }
         if (sourceEntity.Owner == null)
           return;
-        resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+        resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else
       {
