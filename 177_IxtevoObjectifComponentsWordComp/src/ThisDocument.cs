@@ -913,9 +913,9 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
         {
             ActionsPane.Show();
             ActionsPane.Controls.Add(_paneManagerHost);
-            _paneManagerHost.Anchor = ((System.Windows.Forms.AnchorStyles)(((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
+            _paneManagerHost.Anchor = ((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom)
                                              | System.Windows.Forms.AnchorStyles.Left)
-                                            | System.Windows.Forms.AnchorStyles.Right));
+                                            | System.Windows.Forms.AnchorStyles.Right;
         
             ActionsPane.OrientationChanged += ActionsPaneOrientationChanged;
         }
