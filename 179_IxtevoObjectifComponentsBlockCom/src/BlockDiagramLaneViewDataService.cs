@@ -127,13 +127,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             if (parentEntity is BlockDiagramRegion)
             {
                 BlockDiagramRegion blockDiagramRegion = parentEntity as BlockDiagramRegion;
-                result = new BlockDiagramLane(session) { BlockDiagramRegion = blockDiagramRegion } as BlockDiagramLane;
+                result = new BlockDiagramLane(session) { BlockDiagramRegion = blockDiagramRegion };
 
             }
             else if (parentEntity is IElement)
             {
                 IElement instance = parentEntity as IElement;
-                result = new BlockDiagramLane(session) { Instance = { Parent = instance } } as BlockDiagramLane;
+                result = new BlockDiagramLane(session) { Instance = { Parent = instance } };
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

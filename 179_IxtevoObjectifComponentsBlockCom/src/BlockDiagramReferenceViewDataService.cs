@@ -28,9 +28,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         {
             if (sourceEntity != null)
             {
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeHierarchy = ((IElement)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
+					resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
 				}
 				
 				// This repeats the outer null test and so always holds here.
@@ -42,14 +42,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				
 				        // The display name is taken from the linked diagram, not from the
 				        // reference itself, so a reference with no diagram shows no name.
-				        resultViewData.Name = ((IElement)sourceEntity.BlockDiagram.Instance).Name;
+				        resultViewData.Name = sourceEntity.BlockDiagram.Instance.Name;
 					}
 					
-				    if (((IElement)sourceEntity.Instance).StereoType != null)
+				    if (sourceEntity.Instance.StereoType != null)
 				    {
-				        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
+				        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
 				
-				        resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+				        resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 					}
 					
 				    if (sourceEntity.ParentPackage != null)
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
           	// The diagram link is always overwritten, so a null BlockDiagramId yields whatever
           	// QueryEntity returns for a null id.
           	targetEntity.BlockDiagram = EntityService.QueryEntity<BlockDiagram>(session, sourceViewData.BlockDiagramId);
-			((IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 			
 			session.SaveOrUpdate(targetEntity);
         }
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			{
 				IElement parent = (IElement)parentEntity;
 				newEntity = new BlockDiagramReference(session);
-				((IDependsRelationship)newEntity.Instance).Parent = parent;
+				newEntity.Instance.Parent = parent;
 			}
 			else if(typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

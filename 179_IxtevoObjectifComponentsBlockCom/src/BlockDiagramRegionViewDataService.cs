@@ -128,13 +128,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             if (parentEntity is BlockDiagram)
             {
                 BlockDiagram blockDiagram = parentEntity as BlockDiagram;
-                result = new BlockDiagramRegion(session) { BlockDiagram = blockDiagram } as BlockDiagramRegion;
+                result = new BlockDiagramRegion(session) { BlockDiagram = blockDiagram };
 
             }
             else if (parentEntity is IElement)
             {
                 IElement instance = parentEntity as IElement;
-                result = new BlockDiagramRegion(session) { Instance = { Parent = instance } } as BlockDiagramRegion;
+                result = new BlockDiagramRegion(session) { Instance = { Parent = instance } };
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

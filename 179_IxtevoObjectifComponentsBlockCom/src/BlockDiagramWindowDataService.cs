@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
 			var oldContextId = targetEntity.DiagramContext == null
 				? null
-				: EntityService.GetEntityId(session, (IElement)targetEntity.DiagramContext);
+				: EntityService.GetEntityId(session, targetEntity.DiagramContext);
 
 			// Four outcomes: a null id clears the context; an id for a different entity, compared
 			// ignoring version, loads and attaches that entity; an id equal under == to the
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
 			var oldPackageId = targetEntity.Package == null
 				? null
-				: EntityService.GetEntityId(session, (IElement)targetEntity.Package);
+				: EntityService.GetEntityId(session, targetEntity.Package);
 
 			// Same four-way rule as the diagram context, applied to the package. When this branch
 			// throws, the context may already have been reassigned, or renamed and saved.

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // is left unset; a set BlockInterface must have a non-null Instance.
             if (sourceEntity.BlockInterface != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.BlockInterface.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.BlockInterface.Instance, session);
             }
 
             var node = sourceEntity.Instance;
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // IElementRevision.
             if (sourceEntity.BlockInterface != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.BlockInterface.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.BlockInterface.Instance, session);
             }
 
             var node = sourceEntity.Instance;

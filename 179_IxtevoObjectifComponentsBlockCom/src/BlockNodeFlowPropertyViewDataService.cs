@@ -29,9 +29,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         {
             if (sourceEntity != null)
             {
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeHierarchy = ((IElement)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
+					resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
 				}
 				
 				// This repeats the outer null test and so always holds here.
@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 						
 				    resultViewData.Out = sourceEntity.Out;
 						
-				    resultViewData.Name = ((IElement)sourceEntity.Instance).Name;
+				    resultViewData.Name = sourceEntity.Instance.Name;
 						
 				    if (sourceEntity.Type != null)
 				    {
@@ -51,11 +51,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				        resultViewData.TypeName = sourceEntity.Type.Name;
 					}
 					
-				    if (((IElement)sourceEntity.Instance).StereoType != null)
+				    if (sourceEntity.Instance.StereoType != null)
 				    {
-				        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
+				        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
 				
-				        resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+				        resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 					}
 					
 				    // A flow specification takes precedence as owner; the block is used only when
@@ -85,9 +85,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         {
             if (sourceEntity != null)
             {
-				if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeHierarchy = ((IElementRevision)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
+					resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
 				}
 				
 				// This repeats the outer null test and so always holds here.
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 						
 				    resultViewData.Out = sourceEntity.Out;
 						
-				    resultViewData.Name = ((IElementRevision)sourceEntity.Instance).Name;
+				    resultViewData.Name = sourceEntity.Instance.Name;
 						
 				    if (sourceEntity.Type != null)
 				    {
@@ -106,11 +106,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				        resultViewData.TypeName = sourceEntity.Type.Name;
 					}
 					
-				    if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+				    if (sourceEntity.Instance.StereoType != null)
 				    {
-				        resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.Instance).StereoType);
+				        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
 				
-				        resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.Instance).StereoType.Name;
+				        resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 					}
 				}
             }

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // block the colour is left unset; a set Block must have a non-null Instance.
             if (sourceEntity.Block != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Block.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Block.Instance, session);
             }
 
             var node = sourceEntity.Instance;
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // not an IElement.
             if (sourceEntity.Block != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Block.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Block.Instance, session);
             }
 
             var node = sourceEntity.Instance;

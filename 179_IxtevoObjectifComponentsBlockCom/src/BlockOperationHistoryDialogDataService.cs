@@ -81,14 +81,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                     EntityId blockOperationId = EntityService.GetEntityId(session, sourceEntity);
                     GrandChildCounts grandChildCounts = GetGrandChildCounts(session, blockOperationId);
                 }
-                resultViewData.Name = ((IElement)sourceEntity.Instance).Name;
+                resultViewData.Name = sourceEntity.Instance.Name;
                 // The owning block is preferred, and the pattern parent is the owner only when the
                 // operation has no block.
                 if (sourceEntity.Block != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Block);
                 }
-                else if (((IElement)sourceEntity.ParentAsPattern) != null)
+                else if (sourceEntity.ParentAsPattern != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentAsPattern);
                 }
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 }
                 // The name is the one stored in this revision, and no owner id is set on this
                 // path.
-                resultViewData.Name = ((IElementRevision)sourceEntity.Instance).Name;
+                resultViewData.Name = sourceEntity.Instance.Name;
             }
             /* At the moment we cannot handle hierarchical view data structures.
              * If one is created chilren identifiers must be set correspondingly.

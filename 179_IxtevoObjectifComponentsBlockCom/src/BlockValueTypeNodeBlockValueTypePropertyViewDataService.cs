@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
       else if (parentEntity is IElement) {
         IElement element = (IElement)parentEntity;
         result = new BlockValueTypeProperty(session);
-        ((IDomainElement)result.Instance).Parent = element;
+        result.Instance.Parent = element;
       }
       else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
         result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());

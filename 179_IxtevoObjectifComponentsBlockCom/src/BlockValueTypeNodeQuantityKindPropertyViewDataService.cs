@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				entity = new QuantityKindProperty(session);
 
 
-				((IDomainElement)entity.Instance).Parent = castedParentEntity;
+				entity.Instance.Parent = castedParentEntity;
 			}
 			else
 			{

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // colour is left unset.
             if (sourceEntity.ValueType != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.ValueType.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.ValueType.Instance, session);
             }
 
             var node = sourceEntity.Instance;
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // The value type revision's instance is an IElementRevision, so that cast is used.
             if (sourceEntity.ValueType != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.ValueType.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.ValueType.Instance, session);
             }
 
             var node = sourceEntity.Instance;

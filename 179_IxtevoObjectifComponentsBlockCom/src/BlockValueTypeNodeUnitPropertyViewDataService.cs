@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				entity = new UnitProperty(session);
 
 
-				((IDomainElement)entity.Instance).Parent = castedParentEntity;
+				entity.Instance.Parent = castedParentEntity;
 			}
 			else
 			{

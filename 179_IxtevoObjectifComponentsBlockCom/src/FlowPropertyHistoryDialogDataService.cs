@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                     EntityId flowPropertyId = EntityService.GetEntityId(session, sourceEntity);
                     GrandChildCounts grandChildCounts = GetGrandChildCounts(session, flowPropertyId);
                 }
-                resultViewData.Name = ((IElement)sourceEntity.Instance).Name;
+                resultViewData.Name = sourceEntity.Instance.Name;
                 // The flow specification is preferred as owner, and the block is used only when no
                 // flow specification is set.
                 if (sourceEntity.FlowSpecification != null)
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 }
                 // The name comes from this revision's instance, and no owner id is set from a
                 // revision.
-                resultViewData.Name = ((IElementRevision)sourceEntity.Instance).Name;
+                resultViewData.Name = sourceEntity.Instance.Name;
             }
             /* At the moment we cannot handle hierarchical view data structures.
              * If one is created chilren identifiers must be set correspondingly.

@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 			else if (parentEntity is IElement) {
 				IElement parentElement = (IElement)parentEntity;
 				result = new FlowSpecificationNode(session);
-				((IDiagramElement)result.Instance).Parent = parentElement;
+				result.Instance.Parent = parentElement;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
 				result = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // flow specification the colour is left unset.
             if (sourceEntity.FlowSpecification != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.FlowSpecification.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.FlowSpecification.Instance, session);
             }
 
             var node = sourceEntity.Instance;
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // The flow specification revision's instance must be cast to IElementRevision.
             if (sourceEntity.FlowSpecification != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.FlowSpecification.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.FlowSpecification.Instance, session);
             }
 
             var node = sourceEntity.Instance;

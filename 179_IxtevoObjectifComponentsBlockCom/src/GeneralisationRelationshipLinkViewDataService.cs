@@ -71,10 +71,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 
                 // The instance is cast to IElement to reach its stereotype; this is the only path
                 // by which the stereotype is read for the live entity.
-                if( ( (IElement)sourceEntity.Instance ).StereoType != null )
+                if(sourceEntity.Instance.StereoType != null )
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId( session, ( (IElement)sourceEntity.Instance ).StereoType );
-                    resultViewData.StereoTypeName = ( (IElement)sourceEntity.Instance ).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId( session, sourceEntity.Instance.StereoType );
+                    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
 
                 if( sourceEntity.GeneralisationRelationship != null )
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             targetEntity.Instance.Source = EntityService.QueryEntity<IDiagramElement>( session, sourceViewData.SourceNodeId );
             targetEntity.Instance.Target = EntityService.QueryEntity<IDiagramElement>( session, sourceViewData.TargetNodeId );
 
-            (targetEntity.Instance as IElement).StereoType = EntityService.QueryEntity<IStereoType>( session, sourceViewData.StereoTypeId );
+            targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>( session, sourceViewData.StereoTypeId );
 
             // A null semantic part detaches the relationship; this code does not delete the
             // relationship.

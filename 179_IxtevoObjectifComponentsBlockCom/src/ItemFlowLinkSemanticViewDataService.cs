@@ -49,18 +49,18 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				    resultViewData.TargetPortIsConjugated = sourceEntity.TargetPort.IsConjugated;
 				    resultViewData.TargetPortOut = sourceEntity.TargetPort.Out;
 			    }
-			    if (sourceEntity.Instance.ClientElement != (IElement) null)
+			    if (sourceEntity.Instance.ClientElement != null)
 			    {
 				    resultViewData.ClientElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ClientElement);
 			    }
 
-			    if (sourceEntity.Instance.StereoType != (IStereoType) null)
+			    if (sourceEntity.Instance.StereoType != null)
 			    {
 				    resultViewData.StereoTypeId   = EntityService.GetEntityId( session,    sourceEntity.Instance.StereoType );
 				    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 			    }
 
-			    if (sourceEntity.Instance.ServerElement != (IElement) null)
+			    if (sourceEntity.Instance.ServerElement != null)
 			    {
 				    resultViewData.ServerElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ServerElement);
 			    }
@@ -108,18 +108,18 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				    resultViewData.TargetPortIsConjugated = sourceEntity.TargetPort.IsConjugated;
 				    resultViewData.TargetPortOut = sourceEntity.TargetPort.Out;
 			    }
-			    if (sourceEntity.Instance.ClientElement != (EntityComponent.EntityRevisions.IElementRevision) null)
+			    if (sourceEntity.Instance.ClientElement != null)
 			    {
 				    resultViewData.ClientElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ClientElement);
 			    }
 
-			    if (sourceEntity.Instance.StereoType != (EntityComponent.EntityRevisions.IStereoTypeRevision) null)
+			    if (sourceEntity.Instance.StereoType != null)
 			    {
 				    resultViewData.StereoTypeId   = EntityService.GetEntityId( session,    sourceEntity.Instance.StereoType );
 				    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 			    }
 
-			    if (sourceEntity.Instance.ServerElement != (EntityComponent.EntityRevisions.IElementRevision) null)
+			    if (sourceEntity.Instance.ServerElement != null)
 			    {
 				    resultViewData.ServerElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ServerElement);
 			    }

@@ -90,8 +90,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
     /// </summary>
     protected override void CopyToEntity(RiaSession session, PartNode targetEntity, PartNodeViewData sourceViewData)
     {
-       ((IElement)targetEntity.Instance).Name = "";
-       ((IElement)targetEntity.Instance).StereoType = session.GetGlobalStereoTypeByName("PartNode");
+       targetEntity.Instance.Name = "";
+       targetEntity.Instance.StereoType = session.GetGlobalStereoTypeByName("PartNode");
        targetEntity.Instance.ZIndex = sourceViewData.ZIndex;
        targetEntity.Instance.IsExpanded = sourceViewData.IsExpanded;
        targetEntity.Instance.RelativeCompartmentHeightsAsString = sourceViewData.RelativeCompartmentHeightsAsString;

@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			{
 				var parentElement = (IElement)parentEntity;
 				result = new BlockAggregation(session);
-				((IDependsRelationship)result.Instance).Parent = parentElement;
+				result.Instance.Parent = parentElement;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices {
 			if(sourceViewData.BlockOperationId == null)
 				targetEntity.BlockOperation = null;
 			else if(!sourceViewData.BlockOperationId.EqualsIgnoreVersion(entityId))
-				targetEntity.BlockOperation = (BlockOperation)EntityService.QueryEntity<BlockOperation>(session, sourceViewData.BlockOperationId);
+				targetEntity.BlockOperation = EntityService.QueryEntity<BlockOperation>(session, sourceViewData.BlockOperationId);
 			else if(entityId == sourceViewData.BlockOperationId)
 			{
 				targetEntity.BlockOperation.Instance.Name = sourceViewData.BlockOperationName;

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 }
                 // The name comes from the live port instance, while the revision overload below
                 // reads it from the revision's instance.
-                resultViewData.Name = ((IElement)sourceEntity.Instance).Name;
+                resultViewData.Name = sourceEntity.Instance.Name;
                 if (sourceEntity.Block != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Block);
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 }
                 // The name is taken as it was in this revision, and no owner id is set on this
                 // path.
-                resultViewData.Name = ((IElementRevision)sourceEntity.Instance).Name;
+                resultViewData.Name = sourceEntity.Instance.Name;
             }
             /* At the moment we cannot handle hierarchical view data structures.
              * If one is created chilren identifiers must be set correspondingly.

@@ -48,11 +48,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				resultViewData.Description = sourceEntity.Description;
 				resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, sourceEntity.Instance, entityType, depth, filter);
 				// Package takes precedence over pattern when both owners are set.
-				if (sourceEntity.Package != (IElement)null)
+				if (sourceEntity.Package != null)
 				{
 					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Package);
 				}
-				else if (sourceEntity.ParentAsPattern != (IElement)null)
+				else if (sourceEntity.ParentAsPattern != null)
 				{
 					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentAsPattern);
 				}

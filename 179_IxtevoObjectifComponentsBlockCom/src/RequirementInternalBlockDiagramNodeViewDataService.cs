@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
         object untypedParentEntity = parentEntity;
         if (sourceEntity != null && sourceEntity.InternalBlockDiagram != null)
         {
-            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.InternalBlockDiagram.Instance, session);
+            resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.InternalBlockDiagram.Instance, session);
         }
         
         

@@ -59,11 +59,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             {
                 // The package takes precedence, so a block that has both a package and a pattern
                 // parent is owned by the package.
-                if (((IElement)sourceEntity.Package) != null)
+                if (sourceEntity.Package != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Package);
                 }
-                else if (((IElement)sourceEntity.ParentAsPattern) != null)
+                else if (sourceEntity.ParentAsPattern != null)
                 {
                     resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentAsPattern);
                 }

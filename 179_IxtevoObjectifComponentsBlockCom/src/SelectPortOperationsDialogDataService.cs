@@ -49,20 +49,20 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
                 }
                 // Only the stereotype of the port's instance is copied, and the id and name stay
                 // unset when it has none.
-                if (((IElement)sourceEntity.Instance).StereoType != null)
+                if (sourceEntity.Instance.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
-                if (((IElement)sourceEntity.Type) != null)
+                if (sourceEntity.Type != null)
                 {
                     resultViewData.TypeId = EntityService.GetEntityId(session, sourceEntity.Type);
-                    resultViewData.TypeName = ((IElement)sourceEntity.Type).Name;
+                    resultViewData.TypeName = sourceEntity.Type.Name;
                 }
                 if (sourceEntity.Block != null)
                 {
                     resultViewData.BlockId = EntityService.GetEntityId(session, sourceEntity.Block);
-                    resultViewData.BlockName = ((IElement)sourceEntity.Block.Instance).Name;
+                    resultViewData.BlockName = sourceEntity.Block.Instance.Name;
                 }
                 // The port's block serves as both the displayed block and the owner of the dialog
                 // data.

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // left unset.
             if (sourceEntity.Signal != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElement)sourceEntity.Signal.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Signal.Instance, session);
             }
 
             var node = sourceEntity.Instance;
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             // The signal instance of a revision is an IElementRevision, so that cast is used here.
             if (sourceEntity.Signal != null)
             {
-                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor((IElementRevision)sourceEntity.Signal.Instance, session);
+                resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper.GetStereoTypeCustomColor(sourceEntity.Signal.Instance, session);
             }
 
             var node = sourceEntity.Instance;

@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
             {
                 var parentElement = (IElement)parentEntity;
                 result = new StandardPortPartNode(session);
-                ((IDiagramElement)result.Instance).Parent = parentElement;
+                result.Instance.Parent = parentElement;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -71,10 +71,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				}
 
 				// This overwrites the default stereotype only when the entity has one of its own.
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 
 				if (sourceEntity.StandardPortRealizesRelationship != null)
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			targetEntity.Instance.WaypointsAsString = sourceViewData.WaypointsAsString;
 			targetEntity.Instance.EdgeLabelX = sourceViewData.EdgeLabelX;
 			targetEntity.Instance.EdgeLabelY = sourceViewData.EdgeLabelY;
-				((IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+				targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 				targetEntity.Instance.Source = EntityService.QueryEntity<IDiagramElement>(session, sourceViewData.SourceNodeId);
 				targetEntity.Instance.Target = EntityService.QueryEntity<IDiagramElement>(session, sourceViewData.TargetNodeId);
 				
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			{
 				IElement owner = (IElement)parentEntity;
 				entity = new StandardPortRealizesLink(session);
-                ((IDiagramElement)entity.Instance).Parent = owner;
+                entity.Instance.Parent = owner;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
@@ -240,10 +240,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				    resultViewData.SourceNodeId = EntityService.GetEntityId(session, sourceEntity.Instance.Source);
 				}
 
-				if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 
 				if (sourceEntity.StandardPortRealizesRelationship != null)

@@ -38,23 +38,23 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			}
 
 			if (sourceEntity != null)
-			{								resultViewData.Name = ((IElement)sourceEntity.Instance).Name;
+			{								resultViewData.Name = sourceEntity.Instance.Name;
 				// Client and server ids are copied only when set, so a half-connected relationship
 				// still maps.
-				if (((IDependsRelationship)sourceEntity.Instance).ClientElement != null)
+				if (sourceEntity.Instance.ClientElement != null)
 				{
-				    resultViewData.ClientElementId = EntityService.GetEntityId(session, ((IDependsRelationship)sourceEntity.Instance).ClientElement);
+				    resultViewData.ClientElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ClientElement);
 				}
 
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 
-				if (((IDependsRelationship)sourceEntity.Instance).ServerElement != null)
+				if (sourceEntity.Instance.ServerElement != null)
 				{
-				    resultViewData.ServerElementId = EntityService.GetEntityId(session, ((IDependsRelationship)sourceEntity.Instance).ServerElement);
+				    resultViewData.ServerElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ServerElement);
 				}
 
 								// The owner is the parent standard port when there is one;
@@ -93,10 +93,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 		        sourceViewData.StereoTypeId = EntityService.GetEntityId(session, SessionExtension.GetGlobalStereoTypeByName(session, "StandardPortUsesRelationship"));
 		    }
 		
-				((IElement)targetEntity.Instance).Name = sourceViewData.Name;
-				((IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
-				((IDependsRelationship)targetEntity.Instance).ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
-				((IDependsRelationship)targetEntity.Instance).ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
+				targetEntity.Instance.Name = sourceViewData.Name;
+				targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+				targetEntity.Instance.ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
+				targetEntity.Instance.ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
 				
 				// Name, stereotype and both endpoints are all set before the single save.
 				session.SaveOrUpdate(targetEntity);
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			{
 				IElement owner = (IElement)parentEntity;
 				entity = new StandardPortUsesRelationship(session);
-                ((IDependsRelationship)entity.Instance).Parent = owner;
+                entity.Instance.Parent = owner;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
@@ -143,21 +143,21 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 			// Revisions yield no owner id, and a null revision leaves the view data as it was.
 			if (sourceEntity != null)
 			{				
-								resultViewData.Name = ((IElementRevision)sourceEntity.Instance).Name;
-				if (((IDependsRelationshipRevision)sourceEntity.Instance).ClientElement != null)
+								resultViewData.Name = sourceEntity.Instance.Name;
+				if (sourceEntity.Instance.ClientElement != null)
 				{
-				    resultViewData.ClientElementId = EntityService.GetEntityId(session, ((IDependsRelationshipRevision)sourceEntity.Instance).ClientElement);
+				    resultViewData.ClientElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ClientElement);
 				}
 
-				if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 
-				if (((IDependsRelationshipRevision)sourceEntity.Instance).ServerElement != null)
+				if (sourceEntity.Instance.ServerElement != null)
 				{
-				    resultViewData.ServerElementId = EntityService.GetEntityId(session, ((IDependsRelationshipRevision)sourceEntity.Instance).ServerElement);
+				    resultViewData.ServerElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ServerElement);
 				}
 
 				

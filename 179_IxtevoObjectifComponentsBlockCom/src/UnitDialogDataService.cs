@@ -65,11 +65,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewDataServices
 				resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, sourceEntity.Instance, entityType, depth, filter);
 				// The package takes precedence over the pattern as owner. If neither is set,
 				// OwnerEntityId is left unchanged.
-				if ((IElement)sourceEntity.Package != null) //last element id owner should be Package
+				if (sourceEntity.Package != null) //last element id owner should be Package
 				{
 					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Package);
 				}
-				else if ((IElement)sourceEntity.ParentAsPattern != null)
+				else if (sourceEntity.ParentAsPattern != null)
 				{
 					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentAsPattern);
 				}
