@@ -321,8 +321,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 
                 if (value is null)
                     Instance.Parent = null;
-                else if (Instance.Parent is null || !Object.Equals(Instance.Parent, ((DashBoard)value).Instance))
-                    Instance.Parent = ((DashBoard)value).Instance;
+                else if (Instance.Parent is null || !Object.Equals(Instance.Parent, value.Instance))
+                    Instance.Parent = value.Instance;
             }
 		}
 
@@ -344,8 +344,8 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 
                 if (value is null)
 					Instance.ReferencedElement = null;
-                else if (Instance.ReferencedElement is null || !Object.Equals(Instance.ReferencedElement, (global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)value))
-					Instance.ReferencedElement = (global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)value;
+                else if (Instance.ReferencedElement is null || !Object.Equals(Instance.ReferencedElement, value))
+					Instance.ReferencedElement = value;
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 
     public override object GetInstance()
     {
-      return (object) this.Instance;
+      return Instance;
     }
 
     public override bool IsEntityTransient => this.Instance.IsEntityTransient;
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     public static void AddValidationMethod(
       Func<RiaSession, GeneratedExcelFileConfiguration, string> validationMethod)
     {
-      GeneratedExcelFileConfiguration.ValidationMethod = (Func<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Combine((Delegate) GeneratedExcelFileConfiguration.ValidationMethod, (Delegate) validationMethod);
+      GeneratedExcelFileConfiguration.ValidationMethod = (Func<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Combine(ValidationMethod, validationMethod);
     }
 
     /// <summary>
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     public static void RemoveValidationMethod(
       Func<RiaSession, GeneratedExcelFileConfiguration, string> validationMethod)
     {
-      GeneratedExcelFileConfiguration.ValidationMethod = (Func<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Remove((Delegate) GeneratedExcelFileConfiguration.ValidationMethod, (Delegate) validationMethod);
+      GeneratedExcelFileConfiguration.ValidationMethod = (Func<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Remove(ValidationMethod, validationMethod);
     }
 
     public override void EntityUpdated(string propertyName)
@@ -134,13 +134,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     public static void AddUpdatedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration, string> updatedMethod)
     {
-      GeneratedExcelFileConfiguration.UpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Combine((Delegate) GeneratedExcelFileConfiguration.UpdatedMethod, (Delegate) updatedMethod);
+      GeneratedExcelFileConfiguration.UpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Combine(UpdatedMethod, updatedMethod);
     }
 
     public static void RemoveUpdatedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration, string> updatedMethod)
     {
-      GeneratedExcelFileConfiguration.UpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Remove((Delegate) GeneratedExcelFileConfiguration.UpdatedMethod, (Delegate) updatedMethod);
+      GeneratedExcelFileConfiguration.UpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration, string>) Delegate.Remove(UpdatedMethod, updatedMethod);
     }
 
     public override void EntitySaved()
@@ -162,13 +162,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     public static void AddSavedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration> savedMethod)
     {
-      GeneratedExcelFileConfiguration.SavedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Combine((Delegate) GeneratedExcelFileConfiguration.SavedMethod, (Delegate) savedMethod);
+      GeneratedExcelFileConfiguration.SavedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Combine(SavedMethod, savedMethod);
     }
 
     public static void RemoveSavedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration> savedMethod)
     {
-      GeneratedExcelFileConfiguration.SavedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Remove((Delegate) GeneratedExcelFileConfiguration.SavedMethod, (Delegate) savedMethod);
+      GeneratedExcelFileConfiguration.SavedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Remove(SavedMethod, savedMethod);
     }
 
     public override void EntityDeleted()
@@ -190,13 +190,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     public static void AddDeletedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration> deletedMethod)
     {
-      GeneratedExcelFileConfiguration.DeletedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Combine((Delegate) GeneratedExcelFileConfiguration.DeletedMethod, (Delegate) deletedMethod);
+      GeneratedExcelFileConfiguration.DeletedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Combine(DeletedMethod, deletedMethod);
     }
 
     public static void RemoveDeletedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration> deletedMethod)
     {
-      GeneratedExcelFileConfiguration.DeletedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Remove((Delegate) GeneratedExcelFileConfiguration.DeletedMethod, (Delegate) deletedMethod);
+      GeneratedExcelFileConfiguration.DeletedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Remove(DeletedMethod, deletedMethod);
     }
 
     public static Action<RiaSession, GeneratedExcelFileConfiguration> EntityLifecycleUpdatedMethod
@@ -211,13 +211,13 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
     public static void AddEntityLifecycleUpdatedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration> entityLifecycleUpdatedMethod)
     {
-      GeneratedExcelFileConfiguration.EntityLifecycleUpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Combine((Delegate) GeneratedExcelFileConfiguration.EntityLifecycleUpdatedMethod, (Delegate) entityLifecycleUpdatedMethod);
+      GeneratedExcelFileConfiguration.EntityLifecycleUpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
     }
 
     public static void RemoveEntityLifecycleUpdatedMethod(
       Action<RiaSession, GeneratedExcelFileConfiguration> entityLifecycleUpdatedMethod)
     {
-      GeneratedExcelFileConfiguration.EntityLifecycleUpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Remove((Delegate) GeneratedExcelFileConfiguration.EntityLifecycleUpdatedMethod, (Delegate) entityLifecycleUpdatedMethod);
+      GeneratedExcelFileConfiguration.EntityLifecycleUpdatedMethod = (Action<RiaSession, GeneratedExcelFileConfiguration>) Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
     }
 
     public override void EntityLifecycleUpdated()
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       if (instance == null)
         throw new ArgumentNullException(nameof (instance));
       this.RiaSession = session;
-      this.Instance = session.UnproxyEntity<IDomainElement>((object) instance);
+      this.Instance = session.UnproxyEntity<IDomainElement>(instance);
     }
 
     [DomainElementProperty]
@@ -288,7 +288,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       get
       {
         long num = 0;
-        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "StartRow"));
+        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "StartRow");
         long? nullable;
         if (domainElementProperty != null)
         {
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       // raised, even for 0.
       set
       {
-        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "StartRow"));
+        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "StartRow");
         if (property == null)
         {
           property = new IDomainElementProperty()
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       get
       {
         bool flag = false;
-        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "CreateHeadings"));
+        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "CreateHeadings");
         bool? nullable1;
         if (domainElementProperty != null)
         {
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       }
       set
       {
-        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "CreateHeadings"));
+        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "CreateHeadings");
         if (property == null)
         {
           property = new IDomainElementProperty()
@@ -390,7 +390,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       get
       {
         bool flag = false;
-        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "OpenFileAfterGeneration"));
+        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "OpenFileAfterGeneration");
         bool? nullable1;
         if (domainElementProperty != null)
         {
@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       }
       set
       {
-        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "OpenFileAfterGeneration"));
+        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "OpenFileAfterGeneration");
         if (property == null)
         {
           property = new IDomainElementProperty()
@@ -437,14 +437,14 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       get
       {
         string str = "";
-        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "WorksheetName"));
+        IDomainElementProperty domainElementProperty = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "WorksheetName");
         if (domainElementProperty != null && domainElementProperty.ValueAsString != null)
           str = domainElementProperty.ValueAsString;
         return str;
       }
       set
       {
-        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "WorksheetName"));
+        IDomainElementProperty property = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "WorksheetName");
         if (property == null)
         {
           property = new IDomainElementProperty()
@@ -486,9 +486,9 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
         if (this.Instance == null)
           return;
         if (value == null)
-          this.Instance.Parent = (IElement) null;
-        else if (this.Instance.Parent == null || !this.Instance.Parent.Equals((object) value))
-          this.Instance.Parent = (IElement) value;
+          this.Instance.Parent = null;
+        else if (this.Instance.Parent == null || !this.Instance.Parent.Equals(value))
+          this.Instance.Parent = value;
       }
     }
 
@@ -500,17 +500,17 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       get
       {
         if (this.Instance == null)
-          return (QueryInstance) null;
+          return null;
         IDomainElement instance = this.Instance;
-        IElement valueAsReference = instance != null ? instance.GetDomainProperty("QueryInstance")?.ValueAsReference : (IElement) null;
-        return valueAsReference == null ? (QueryInstance) null : (object) valueAsReference as QueryInstance;
+        IElement valueAsReference = instance != null ? instance.GetDomainProperty("QueryInstance")?.ValueAsReference : null;
+        return valueAsReference == null ? null : (object) valueAsReference as QueryInstance;
       }
       set
       {
         if (this.Instance == null)
           return;
         IDomainElementProperty domainProperty = this.Instance.GetDomainProperty("QueryInstance");
-        IElement element = (IElement) value;
+        IElement element = value;
         // Clearing removes the reference row entirely instead of storing null. If there is no row,
         // it does nothing and raises nothing.
         if (element == null)
@@ -532,7 +532,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
             };
           // Setting the reference that is already stored is a no-op. Equality follows the
           // element's own Equals.
-          if (domainProperty.ValueAsReference != null && domainProperty.ValueAsReference.Equals((object) element))
+          if (domainProperty.ValueAsReference != null && domainProperty.ValueAsReference.Equals(element))
             return;
           domainProperty.ValueAsReference = element;
           this.EntityUpdated("QueryInstance");
@@ -550,17 +550,17 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
       get
       {
         if (this.Instance == null)
-          return (HierarchicalQuery) null;
+          return null;
         IDomainElement instance = this.Instance;
-        IElement valueAsReference = instance != null ? instance.GetDomainProperty("HierarchicalQuery")?.ValueAsReference : (IElement) null;
-        return valueAsReference == null ? (HierarchicalQuery) null : (object) valueAsReference as HierarchicalQuery;
+        IElement valueAsReference = instance != null ? instance.GetDomainProperty("HierarchicalQuery")?.ValueAsReference : null;
+        return valueAsReference == null ? null : (object) valueAsReference as HierarchicalQuery;
       }
       set
       {
         if (this.Instance == null)
           return;
         IDomainElementProperty domainProperty = this.Instance.GetDomainProperty("HierarchicalQuery");
-        IElement element = (IElement) value;
+        IElement element = value;
         if (element == null)
         {
           if (domainProperty == null)
@@ -577,7 +577,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
               PropertyName = "HierarchicalQuery",
               DomainElement = this.Instance
             };
-          if (domainProperty.ValueAsReference != null && domainProperty.ValueAsReference.Equals((object) element))
+          if (domainProperty.ValueAsReference != null && domainProperty.ValueAsReference.Equals(element))
             return;
           domainProperty.ValueAsReference = element;
           this.EntityUpdated("HierarchicalQuery");

@@ -373,7 +373,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 				// must match the one the child type stamps on new instances. Each call builds
 				// fresh wrappers and a new list, so adding to the returned list does not change
 				// the element.
-				foreach (IDomainElement instance in this.Instance.DomainElements.Where(p => ((IDomainElement)p).SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.PowerPointFileReference"))
+				foreach (IDomainElement instance in this.Instance.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.PowerPointFileReference"))
 					instances.Add(new PowerPointFileReference(RiaSession, instance));
 				return instances;
 			}
@@ -394,7 +394,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 				}
 				// This is the same string match as for file references. The list is rebuilt on
 				// every access, so keep the result when iterating repeatedly.
-				foreach (IDomainElement instance in this.Instance.DomainElements.Where(p => ((IDomainElement)p).SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.PowerPointBookmarkMapping"))
+				foreach (IDomainElement instance in this.Instance.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.PowerPointBookmarkMapping"))
 					instances.Add(new PowerPointBookmarkMapping(RiaSession, instance));
 				return instances;
 			}

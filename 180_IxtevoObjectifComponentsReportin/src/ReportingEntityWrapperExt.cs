@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 			// The cast to IElement is what exposes the inverse-reference lookup; "QueryInstance"
 			// must match the property name in the InverseDomainElementProperty attribute, or the
 			// lookup and the declared metadata will disagree.
-			foreach (Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement generatedexcelfileconfigurationWraped in ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)queryInstance).GetReferencingDomainElementsForInverseReverence("QueryInstance", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.GeneratedExcelFileConfiguration"))
+			foreach (Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement generatedexcelfileconfigurationWraped in queryInstance.GetReferencingDomainElementsForInverseReverence("QueryInstance", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.GeneratedExcelFileConfiguration"))
 			{
 					// Each wrapper is bound to the caller's session, so the returned objects
 					// belong to that session and should not be used with another.
@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper
 			IList<GeneratedExcelFileConfiguration> generatedexcelfileconfigurations = new List<GeneratedExcelFileConfiguration>();
 			// Same lookup as for QueryInstance, keyed on "HierarchicalQuery"; this string must
 			// stay in step with the attribute above.
-			foreach (Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement generatedexcelfileconfigurationWraped in ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)hierarchicalQuery).GetReferencingDomainElementsForInverseReverence("HierarchicalQuery", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.GeneratedExcelFileConfiguration"))
+			foreach (Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement generatedexcelfileconfigurationWraped in hierarchicalQuery.GetReferencingDomainElementsForInverseReverence("HierarchicalQuery", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.GeneratedExcelFileConfiguration"))
 			{
 					// Wrappers are created in the order the lookup yields them; no sorting or
 					// de-duplication happens here.
