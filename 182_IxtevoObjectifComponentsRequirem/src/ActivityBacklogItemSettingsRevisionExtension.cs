@@ -35,7 +35,7 @@ public static class ActivityBacklogItemSettingsRevisionExtension
       IDomainElementRevision elementRevision2 = elementRevision1;
       return new ActivityBacklogItemSettingsRevision(session, elementRevision2);
     }
-    return (ActivityBacklogItemSettingsRevision) null;
+    return null;
   }
 
   public static IList<ActivityBacklogItemSettingsRevision> GetRevisionsByRevisionTime(
@@ -51,14 +51,14 @@ public static class ActivityBacklogItemSettingsRevisionExtension
     // Equal start and end times are allowed; only a start after the end is rejected.
     if (startRevisionTime > endRevisionTime)
       throw new ArgumentException("Start revision time can't be bigger than end date.", nameof (startRevisionTime));
-    IList<ActivityBacklogItemSettingsRevision> backlogItemSettingsRevisionList1 = (IList<ActivityBacklogItemSettingsRevision>) new List<ActivityBacklogItemSettingsRevision>();
+    IList<ActivityBacklogItemSettingsRevision> backlogItemSettingsRevisionList1 = new List<ActivityBacklogItemSettingsRevision>();
     // A wrapper with no instance has no history, so an empty list is returned instead of an
     // exception.
     if (wrapper.Instance == null)
       return backlogItemSettingsRevisionList1;
     // Revisions of other subtypes in the range are skipped silently, so the list may be shorter
     // than the raw revision list.
-    foreach (IDomainElementRevision elementRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IDomainElementRevision>((Func<IDomainElementRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ActivityBacklogItemSettings")))
+    foreach (IDomainElementRevision elementRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IDomainElementRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ActivityBacklogItemSettings"))
       backlogItemSettingsRevisionList1.Add(new ActivityBacklogItemSettingsRevision(session, elementRevision));
     return backlogItemSettingsRevisionList1;
   }

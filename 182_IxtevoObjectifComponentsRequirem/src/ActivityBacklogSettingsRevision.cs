@@ -34,7 +34,7 @@ public class ActivityBacklogSettingsRevision : AbstractDomainEntityWrapperRevisi
   [DomainElementInstanceProperty]
   public long Version => this.Instance != null ? this.Instance.Version : 0L;
 
-  public override object GetInstance() => (object) this.Instance;
+  public override object GetInstance() => Instance;
 
   /// <summary>
   /// Unlike Id and Version, this dereferences Instance directly and throws if it is null.
@@ -43,12 +43,12 @@ public class ActivityBacklogSettingsRevision : AbstractDomainEntityWrapperRevisi
   public string Name => this.Instance.Name;
 
   [Subsets(typeof (IElementRevision), "StereoType")]
-  public IStereoTypeRevision StereoType => ((IElementRevision) this.Instance).StereoType;
+  public IStereoTypeRevision StereoType => Instance.StereoType;
 
   [Subsets(typeof (IElementRevision), "AllProperties")]
   public ReadOnlyCollection<IPropertyRevision> AllProperties
   {
-    get => ((IElementRevision) this.Instance).AllProperties;
+    get => Instance.AllProperties;
   }
 
   /// <summary>
@@ -74,7 +74,7 @@ public class ActivityBacklogSettingsRevision : AbstractDomainEntityWrapperRevisi
     get
     {
       string viewUuid = "";
-      IDomainElementPropertyRevision elementPropertyRevision = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == "ViewUuid"));
+      IDomainElementPropertyRevision elementPropertyRevision = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == "ViewUuid");
       if (elementPropertyRevision != null && elementPropertyRevision.ValueAsString != null)
         viewUuid = elementPropertyRevision.ValueAsString;
       return viewUuid;
@@ -90,7 +90,7 @@ public class ActivityBacklogSettingsRevision : AbstractDomainEntityWrapperRevisi
     get
     {
       bool headersExpanded = false;
-      IDomainElementPropertyRevision elementPropertyRevision = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == "GridHeadersExpanded"));
+      IDomainElementPropertyRevision elementPropertyRevision = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == "GridHeadersExpanded");
       if (elementPropertyRevision != null && elementPropertyRevision.ValueAsBool.HasValue)
         headersExpanded = elementPropertyRevision.ValueAsBool.Value;
       return headersExpanded;
@@ -106,7 +106,7 @@ public class ActivityBacklogSettingsRevision : AbstractDomainEntityWrapperRevisi
     get
     {
       bool groupingAreaExpanded = false;
-      IDomainElementPropertyRevision elementPropertyRevision = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == "GridGroupingAreaExpanded"));
+      IDomainElementPropertyRevision elementPropertyRevision = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == "GridGroupingAreaExpanded");
       if (elementPropertyRevision != null && elementPropertyRevision.ValueAsBool.HasValue)
         groupingAreaExpanded = elementPropertyRevision.ValueAsBool.Value;
       return groupingAreaExpanded;
@@ -123,7 +123,7 @@ public class ActivityBacklogSettingsRevision : AbstractDomainEntityWrapperRevisi
     {
       IElementRevision parent = this.Instance?.Parent;
       if (parent == null)
-        return (UserRevision) null;
+        return null;
       // A parent that is already a UserRevision is returned as is, which avoids a query.
       if (parent is UserRevision parent1)
         return parent1;

@@ -34,7 +34,7 @@ public static class ActivityBacklogSettingsRevisionExtension
       IDomainElementRevision elementRevision2 = elementRevision1;
       return new ActivityBacklogSettingsRevision(session, elementRevision2);
     }
-    return (ActivityBacklogSettingsRevision) null;
+    return null;
   }
 
   public static IList<ActivityBacklogSettingsRevision> GetRevisionsByRevisionTime(
@@ -50,11 +50,11 @@ public static class ActivityBacklogSettingsRevisionExtension
     // The range is accepted when start equals end.
     if (startRevisionTime > endRevisionTime)
       throw new ArgumentException("Start revision time can't be bigger than end date.", nameof (startRevisionTime));
-    IList<ActivityBacklogSettingsRevision> backlogSettingsRevisionList1 = (IList<ActivityBacklogSettingsRevision>) new List<ActivityBacklogSettingsRevision>();
+    IList<ActivityBacklogSettingsRevision> backlogSettingsRevisionList1 = new List<ActivityBacklogSettingsRevision>();
     // Without an instance, the result is an empty list, never null.
     if (wrapper.Instance == null)
       return backlogSettingsRevisionList1;
-    foreach (IDomainElementRevision elementRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IDomainElementRevision>((Func<IDomainElementRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ActivityBacklogSettings")))
+    foreach (IDomainElementRevision elementRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IDomainElementRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ActivityBacklogSettings"))
       backlogSettingsRevisionList1.Add(new ActivityBacklogSettingsRevision(session, elementRevision));
     return backlogSettingsRevisionList1;
   }

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 
             // The fully qualified type name must match exactly, so renaming or moving
             // GoalDerivedReqLink makes every lookup return null.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.GoalDerivedReqLink")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.GoalDerivedReqLink")
             {
                 return new GoalDerivedReqLinkRevision(session, revision);
             }
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
 
             var revisions = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime);
-            foreach (var revision in revisions.Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.GoalDerivedReqLink"))
+            foreach (var revision in revisions.Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.GoalDerivedReqLink"))
             {
                 result.Add(new GoalDerivedReqLinkRevision(session, revision));
             }

@@ -28,7 +28,7 @@ public class MailDerivedReqRshpRevision : AbstractDomainEntityWrapperRevision
   [DomainElementInstanceProperty]
   public long Version => this.Instance != null ? this.Instance.Version : 0L;
 
-  public override object GetInstance() => (object) this.Instance;
+  public override object GetInstance() => Instance;
 
   /// <summary>
   /// Throws if Instance is null, unlike Id and Version, which fall back to 0.
@@ -37,12 +37,12 @@ public class MailDerivedReqRshpRevision : AbstractDomainEntityWrapperRevision
   public string Name => this.Instance.Name;
 
   [Subsets(typeof (IElementRevision), "StereoType")]
-  public IStereoTypeRevision StereoType => ((IElementRevision) this.Instance).StereoType;
+  public IStereoTypeRevision StereoType => Instance.StereoType;
 
   [Subsets(typeof (IElementRevision), "AllProperties")]
   public ReadOnlyCollection<IPropertyRevision> AllProperties
   {
-    get => ((IElementRevision) this.Instance).AllProperties;
+    get => Instance.AllProperties;
   }
 
   /// <summary>
@@ -69,7 +69,7 @@ public class MailDerivedReqRshpRevision : AbstractDomainEntityWrapperRevision
     {
       IElementRevision parent = ((IDependsRelationshipRevision) this.Instance)?.Parent;
       if (parent == null)
-        return (RequirementRevision) null;
+        return null;
       IDomainElementRevision elementRevision = parent as IDomainElementRevision;
       // A parent that is not already a domain element revision is loaded at its own context
       // revision point.
@@ -77,7 +77,7 @@ public class MailDerivedReqRshpRevision : AbstractDomainEntityWrapperRevision
         elementRevision = EntityService.QueryEntity<IDomainElementRevision>(this.RiaSession, parent.Id, parent.ContextRevisionPointId);
       // Only an element whose subtype name is Requirement is wrapped; any other owner type gives
       // null.
-      return elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? new RequirementRevision(this.RiaSession, elementRevision) : (RequirementRevision) null;
+      return elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? new RequirementRevision(this.RiaSession, elementRevision) : null;
     }
   }
 
@@ -91,12 +91,12 @@ public class MailDerivedReqRshpRevision : AbstractDomainEntityWrapperRevision
     {
       IElementRevision clientElement = ((IDependsRelationshipRevision) this.Instance)?.ClientElement;
       if (clientElement == null)
-        return (RequirementRevision) null;
+        return null;
       IDomainElementRevision elementRevision = clientElement as IDomainElementRevision;
       if (elementRevision == null)
         elementRevision = EntityService.QueryEntity<IDomainElementRevision>(this.RiaSession, clientElement.Id, clientElement.ContextRevisionPointId);
       // A client element of another subtype gives null, not an exception.
-      return elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? new RequirementRevision(this.RiaSession, elementRevision) : (RequirementRevision) null;
+      return elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? new RequirementRevision(this.RiaSession, elementRevision) : null;
     }
   }
 
@@ -111,7 +111,7 @@ public class MailDerivedReqRshpRevision : AbstractDomainEntityWrapperRevision
       IElementRevision serverElement = ((IDependsRelationshipRevision) this.Instance)?.ServerElement;
       // A server element that is already a MailRevision is returned without a query; otherwise it
       // is loaded at its context revision point.
-      return serverElement == null ? (MailRevision) null : (serverElement is MailRevision mailRevision ? mailRevision : EntityService.QueryEntity<MailRevision>(this.RiaSession, serverElement.Id, serverElement.ContextRevisionPointId));
+      return serverElement == null ? null : (serverElement is MailRevision mailRevision ? mailRevision : EntityService.QueryEntity<MailRevision>(this.RiaSession, serverElement.Id, serverElement.ContextRevisionPointId));
     }
   }
 }

@@ -33,7 +33,7 @@ public static class MailDerivedReqRshpRevisionExtension
       IDomainDependencyRevision dependencyRevision2 = dependencyRevision1;
       return new MailDerivedReqRshpRevision(session, dependencyRevision2);
     }
-    return (MailDerivedReqRshpRevision) null;
+    return null;
   }
 
   public static IList<MailDerivedReqRshpRevision> GetRevisionsByRevisionTime(
@@ -49,12 +49,12 @@ public static class MailDerivedReqRshpRevisionExtension
     // Equal start and end times pass; only a reversed range throws.
     if (startRevisionTime > endRevisionTime)
       throw new ArgumentException("Start revision time can't be bigger than end date.", nameof (startRevisionTime));
-    IList<MailDerivedReqRshpRevision> derivedReqRshpRevisionList1 = (IList<MailDerivedReqRshpRevision>) new List<MailDerivedReqRshpRevision>();
+    IList<MailDerivedReqRshpRevision> derivedReqRshpRevisionList1 = new List<MailDerivedReqRshpRevision>();
     // A wrapper without an instance yields an empty list.
     if (wrapper.Instance == null)
       return derivedReqRshpRevisionList1;
     // Dependencies of other subtypes inside the range are dropped.
-    foreach (IDomainDependencyRevision dependencyRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.MailDerivedReqRshp")))
+    foreach (IDomainDependencyRevision dependencyRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where<IDomainDependencyRevision>(el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.MailDerivedReqRshp"))
       derivedReqRshpRevisionList1.Add(new MailDerivedReqRshpRevision(session, dependencyRevision));
     return derivedReqRshpRevisionList1;
   }

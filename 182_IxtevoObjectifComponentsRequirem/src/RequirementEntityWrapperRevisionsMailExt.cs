@@ -18,10 +18,10 @@ public static class RequirementEntityWrapperRevisionsMailExt
     this MailRevision mailRevision,
     RiaSession session)
   {
-    IList<MailDerivedReqRshpRevision> derivedReqRshpRevisionList = (IList<MailDerivedReqRshpRevision>) new List<MailDerivedReqRshpRevision>();
+    IList<MailDerivedReqRshpRevision> derivedReqRshpRevisionList = new List<MailDerivedReqRshpRevision>();
     // Only clients that are dependency revisions with the MailDerivedReqRshp subtype are returned;
     // with none, the list is empty, not null.
-    foreach (IDomainDependencyRevision dependencyRevision in (IEnumerable<IDomainDependencyRevision>) mailRevision.Clients.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.MailDerivedReqRshp")))
+    foreach (IDomainDependencyRevision dependencyRevision in mailRevision.Clients.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.MailDerivedReqRshp"))
       derivedReqRshpRevisionList.Add(new MailDerivedReqRshpRevision(session, dependencyRevision));
     return derivedReqRshpRevisionList;
   }

@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
                     result = EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, subsettedElement.Id, subsettedElement.ContextRevisionPointId);
                 }
                 if (((result != null)
-                            && (((IDiagramElementRevision)(result)).SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram"))) {
+                            && (result.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram"))) {
                     return new RequirementsDiagramRevision(this.RiaSession, result);
                 }
                 return null;

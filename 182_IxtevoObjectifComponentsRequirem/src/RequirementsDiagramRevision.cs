@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         {
             get
             {
-                return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Name;
+                return Instance.Name;
             }
         }
 
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         {
             get
             {
-                return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).StereoType;
+                return Instance.StereoType;
             }
         }
 
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
         {
             get
             {
-                return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).AllProperties;
+                return Instance.AllProperties;
             }
         }
 

@@ -161,7 +161,7 @@ public class UseCaseDerivedReqLinkRevision : AbstractDomainEntityWrapperRevision
             {
                 return null;
             }
-            var element = resultElement as IDiagramElementRevision ?? EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, resultElement.Id, resultElement.ContextRevisionPointId);
+            var element = resultElement ?? EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, resultElement.Id, resultElement.ContextRevisionPointId);
             if ((element != null ? element.SubtypeName : null) == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode")
             {
                 return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.UseCaseNodeRevision", element);

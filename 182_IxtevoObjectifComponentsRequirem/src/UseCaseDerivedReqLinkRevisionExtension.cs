@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 
             // The subtype string must equal this wrapper's fully qualified name exactly; a
             // namespace or class rename breaks the match.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.UseCaseDerivedReqLink")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.UseCaseDerivedReqLink")
             {
                 return new UseCaseDerivedReqLinkRevision(session, revision);
             }
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
             }
 
             var revisions = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime);
-            foreach (var revision in revisions.Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.UseCaseDerivedReqLink"))
+            foreach (var revision in revisions.Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.UseCaseDerivedReqLink"))
             {
                 result.Add(new UseCaseDerivedReqLinkRevision(session, revision));
             }
