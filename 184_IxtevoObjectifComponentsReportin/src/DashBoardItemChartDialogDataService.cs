@@ -64,15 +64,15 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingViewDataService
                 {
                     var owningPattern = elementWhereIsPlaced.GetOwningPattern();
                     // Both template fields are null together when no template owns the element.
-                    resultViewData.OwningPatternId = owningPattern != null ? session.GetEntityId(owningPattern) : (EntityId) null;
-                    resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string) null;
+                    resultViewData.OwningPatternId = owningPattern != null ? session.GetEntityId(owningPattern) : null;
+                    resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : null;
                 }
             }
             else if (sourceEntity != null)
             {
                 var owningPattern = sourceEntity.Instance.GetOwningPattern();
-                resultViewData.OwningPatternId = owningPattern != null ? session.GetEntityId(owningPattern) : (EntityId) null;
-                resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string) null;
+                resultViewData.OwningPatternId = owningPattern != null ? session.GetEntityId(owningPattern) : null;
+                resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : null;
             }
 
             if (sourceEntity != null)
