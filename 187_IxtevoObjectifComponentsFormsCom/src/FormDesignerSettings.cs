@@ -374,7 +374,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
 				}
 				else if (Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value))
 				{
-					Instance.ReferencedElement = (IElement)value;
+					Instance.ReferencedElement = value;
 				}
 			}
 		}
@@ -402,9 +402,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
 				{
 					Instance.Parent = null;
 				}
-				else if (Instance.Parent == null || !Instance.Parent.Equals((object)value))
+				else if (Instance.Parent == null || !Instance.Parent.Equals(value))
 				{
-					Instance.Parent = (IElement)value;
+					Instance.Parent = value;
 				}
 			}
 		}

@@ -33,23 +33,23 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
         protected RiaSession RiaSession { get; private set; }
         public IDomainElement Instance { get; private set; }
         public override Object GetInstance() { return this.Instance; }
-        public override bool IsEntityTransient { get { return ((IElement)this.Instance).IsEntityTransient; } }
-        public override bool IsEntityPersistent { get { return ((IElement)this.Instance).IsEntityPersistent; } }
-        public override bool IsEntityDeleted { get { return ((IElement)this.Instance).IsEntityDeleted; } }
+        public override bool IsEntityTransient { get { return Instance.IsEntityTransient; } }
+        public override bool IsEntityPersistent { get { return Instance.IsEntityPersistent; } }
+        public override bool IsEntityDeleted { get { return Instance.IsEntityDeleted; } }
         /// <summary>
         /// Returns 0 for a wrapper without an instance, so 0 also stands for an entity that has not
         /// been persisted yet.
         /// </summary>
         [DomainElementInstanceProperty()]
         public long Id {
-            get { return (((IElement)this.Instance  != null)? ((IElement)this.Instance).Id : 0L); }
+            get { return ((Instance != null)? Instance.Id : 0L); }
         }
         /// <summary>
         /// As with Id, 0 means there is no instance to read a version from.
         /// </summary>
         [DomainElementInstanceProperty()]
         public long Version {
-            get { return (((IElement)this.Instance  != null)? ((IElement)this.Instance).Version : 0L); }
+            get { return ((Instance != null)? Instance.Version : 0L); }
         }
         /// <summary>
         /// Runs every registered validator in the order it was added and joins their messages. It
@@ -415,7 +415,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
                 if (domainElementProperty != null)
                 {
                     if (domainElementProperty.ValueAsLong.HasValue) {
-                        result = (long)(domainElementProperty.ValueAsLong.Value);
+                        result = domainElementProperty.ValueAsLong.Value;
                     }
                 }
                 return result;
@@ -452,7 +452,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
                 if (domainElementProperty != null)
                 {
                     if (domainElementProperty.ValueAsLong.HasValue) {
-                        result = (long)(domainElementProperty.ValueAsLong.Value);
+                        result = domainElementProperty.ValueAsLong.Value;
                     }
                 }
                 return result;
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
                 if (domainElementProperty != null)
                 {
                     if (domainElementProperty.ValueAsLong.HasValue) {
-                        result = (long)(domainElementProperty.ValueAsLong.Value);
+                        result = domainElementProperty.ValueAsLong.Value;
                     }
                 }
                 return result;
@@ -520,7 +520,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
                 if (domainElementProperty != null)
                 {
                     if (domainElementProperty.ValueAsLong.HasValue) {
-                        result = (long)(domainElementProperty.ValueAsLong.Value);
+                        result = domainElementProperty.ValueAsLong.Value;
                     }
                 }
                 return result;
@@ -556,7 +556,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
                 if (domainElementProperty != null)
                 {
                     if (domainElementProperty.ValueAsBool.HasValue) {
-                        result = (bool)(domainElementProperty.ValueAsBool.Value);
+                        result = domainElementProperty.ValueAsBool.Value;
                     }
                 }
                 return result;
@@ -602,7 +602,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappers
                 if (domainElementProperty != null)
                 {
                     if (domainElementProperty.ValueAsBool.HasValue) {
-                        result = (bool)(domainElementProperty.ValueAsBool.Value);
+                        result = domainElementProperty.ValueAsBool.Value;
                     }
                 }
                 return result;
