@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
                         // partition is returned.
                         foreach (var sourceFileToImportPair in fileProductsToImport)
                         {
-                            importedLocalFiles.Add(sourceFileToImportPair.Key.Oid, ((IElement)sourceFileToImportPair.Value).Id);
+                            importedLocalFiles.Add(sourceFileToImportPair.Key.Oid, sourceFileToImportPair.Value.Id);
                         }
 
                         logger.InfoFormat("     '{0}' with id {1}, import step {2}/{3} of files finished. {4} file(s) were imported [s: {5}]",

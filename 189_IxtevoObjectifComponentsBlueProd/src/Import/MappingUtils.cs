@@ -464,7 +464,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
             // 36,000,000,000 * 8 = 432,000,000,000 ticks (12 hours). The invariant culture is
             // used, so a comma decimal separator does not parse, and an unparsable value yields 0
             // rather than defaultValue.
-            return Convert.ToInt64( result * (double) TimeSpan.TicksPerHour * 8);
+            return Convert.ToInt64( result * TimeSpan.TicksPerHour * 8);
         }
 
         internal static void AddRange<TKey, TValue>( this IDictionary<TKey, TValue> dictionary,

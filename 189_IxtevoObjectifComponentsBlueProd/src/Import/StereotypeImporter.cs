@@ -270,20 +270,20 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 			ImportedMetatypeInfo importedMetatype = new ImportedMetatypeInfo
 			{
 				MetatypeId = mappedMetatype.Identifier,
-				ParentId = hasParent ? parentMetatype.MetatypeId : (long?)null,
-				IdentifierPropertyType = hasParent ? parentMetatype.IdentifierPropertyType : (long?)null,
+				ParentId = hasParent ? parentMetatype.MetatypeId : null,
+				IdentifierPropertyType = hasParent ? parentMetatype.IdentifierPropertyType : null,
 				ContentPropertyType = hasParent ? parentMetatype.ContentPropertyType : null,
 				SourceOtherPropertyType = hasParent ? parentMetatype.SourceOtherPropertyType : null,
 				ApproachAndReasonPropertyType = hasParent ? parentMetatype.ApproachAndReasonPropertyType : null,
 				RemarksToAcceptancePropertyType = hasParent ? parentMetatype.RemarksToAcceptancePropertyType : null,
-				PlannedWorkloadPropertyType = hasParent ? parentMetatype.PlannedWorkloadPropertyType : (long?)null,
+				PlannedWorkloadPropertyType = hasParent ? parentMetatype.PlannedWorkloadPropertyType : null,
 				IsContentPropertyTypeFormatted = hasParent && parentMetatype.IsContentPropertyTypeFormatted,
 				IsRemarksToAcceptancePropertyTypeFormatted = hasParent && parentMetatype.IsRemarksToAcceptancePropertyTypeFormatted,
 				IsApproachAndReasonPropertyTypeFormatted = hasParent && parentMetatype.IsApproachAndReasonPropertyTypeFormatted,
 				IsSourceOtherPropertyTypeFormatted = hasParent && parentMetatype.IsSourceOtherPropertyTypeFormatted,
-				FilesPropertyType = hasParent ? parentMetatype.FilesPropertyType : (long?)null,
-				BasicRequirementsPropertyType = hasParent ? parentMetatype.BasicRequirementsPropertyType : (long?)null,
-				ContainsReqRshipPropertyType = hasParent ? parentMetatype.ContainsReqRshipPropertyType : (long?)null,
+				FilesPropertyType = hasParent ? parentMetatype.FilesPropertyType : null,
+				BasicRequirementsPropertyType = hasParent ? parentMetatype.BasicRequirementsPropertyType : null,
+				ContainsReqRshipPropertyType = hasParent ? parentMetatype.ContainsReqRshipPropertyType : null,
 				StereoTypeInfo = GetStereoTypeInfo(session, stereoType)
 			};
 
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 			}
 
 			IState defaultState = stateMachine.GetInitialState();
-			stereoTypeInfo.DefaultState = defaultState != null ? defaultState.Id : (long?)null;
+			stereoTypeInfo.DefaultState = defaultState != null ? defaultState.Id : null;
 			return stereoTypeInfo;
 		}
 

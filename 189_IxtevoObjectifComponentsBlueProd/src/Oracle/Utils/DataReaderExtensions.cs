@@ -26,12 +26,12 @@ namespace Ixtevo.Objectif.Components.BlueProductImportComponent.BlueProductImpor
 
 		public static long? GetNullableLong(this OracleDataReader reader, int index)
 		{
-			return reader.IsDBNull(index) ? (long?) null : (long?) reader.GetInt64(index);
+			return reader.IsDBNull(index) ? null : reader.GetInt64(index);
 		}
 
 		public static DateTime? GetNullableDate(this OracleDataReader reader, int index)
 		{
-			return reader.IsDBNull(index) ? (DateTime?) null : (DateTime?) reader.GetDateTime(index);
+			return reader.IsDBNull(index) ? null : reader.GetDateTime(index);
 		}
 	}
 }
