@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
 
             if (artefactPropertyViewModel.ParentStereotypeId != null)
             {
-                  if (((ViewModel) artefactPropertyViewModel).ParentViewModel is ArtefactsExcelMappingViewModel managerViewModel)
+                  if (artefactPropertyViewModel.ParentViewModel is ArtefactsExcelMappingViewModel managerViewModel)
                   {
                         var artifact = ApplicationService.WorkspaceMenu.GetStereoTypeHierarchicalIdByNameFromCache("Artifact");
                         var artifactRelationship = ApplicationService.WorkspaceMenu.GetStereoTypeHierarchicalIdByNameFromCache("ArtifactRelationship");
@@ -203,10 +203,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
                 if (propertyViewModel.IsMapped)
                 {
                     string questionMessage =
-                        (string)LocalizationService.Localize(
+                        LocalizationService.Localize(
                             "ArtefactsExcelMappingDialog_ConfirmQuestion_OverrideMappedProperty");
                     string questionCaption =
-                        (string)LocalizationService.Localize(
+                        LocalizationService.Localize(
                             "ArtefactsExcelMappingDialog_ConfirmCaption_OverrideMappedProperty");
                     if (WpfViewService.ApplicationService.ShowWarningMessageBoxOkCancel(questionMessage,
                             questionCaption))
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
                         {
                             notFittingMapping.ArtefactPropertyName = "Artefact_Uninitialized";
                             notFittingMapping.ArtefactDisplayName =
-                                (string)LocalizationService.Localize("Artefact_Uninitialized", false);
+                                LocalizationService.Localize("Artefact_Uninitialized", false);
                             foreach (PropertyValueToExcelValueMappingViewModel valueMapping in notFittingMapping
                                          .ExistingValueMappings)
                             {
@@ -409,9 +409,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
             // is written only when that owner is the selected column.
             ArtefactPropertyToExcelColumnViewModel connectedPropertyValueParent = null;
 
-            if (viewModel.SelectedPropertyValueToExcelValueMapping != null && ((ViewModel) viewModel.SelectedPropertyValueToExcelValueMapping).ParentViewModel != null)
+            if (viewModel.SelectedPropertyValueToExcelValueMapping != null && viewModel.SelectedPropertyValueToExcelValueMapping.ParentViewModel != null)
             {
-                connectedPropertyValueParent = ((ViewModel)viewModel.SelectedPropertyValueToExcelValueMapping).ParentViewModel as ArtefactPropertyToExcelColumnViewModel;
+                connectedPropertyValueParent = viewModel.SelectedPropertyValueToExcelValueMapping.ParentViewModel as ArtefactPropertyToExcelColumnViewModel;
             }
 
             // For workload properties, the picked value sets the unit rather than a cell mapping.
@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductXaml.Dialogs
                 // Workload values are matched by localized display text, using the key
                 // "WorkloadUnit_" plus the enum name, for example "WorkloadUnit_HumanDays".
                 this.PropertyValues.SelectedItem = propertyValueItemsSource
-                    .FirstOrDefault(val => val.Value == (string)LocalizationService.Localize("WorkloadUnit_" + viewModel.WorkloadUnit));
+                    .FirstOrDefault(val => val.Value == LocalizationService.Localize("WorkloadUnit_" + viewModel.WorkloadUnit));
             }
         }
 
