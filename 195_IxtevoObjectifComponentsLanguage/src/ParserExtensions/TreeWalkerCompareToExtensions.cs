@@ -549,7 +549,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
       long bitValue = 0;
       // Modifiers unknown to the language's specifier map add nothing to the bit value.
       foreach (string modifier in modifiers)
-        if (modifierMap.ContainsModifier(modifier)) bitValue += (long)modifierMap.BitmaskOfModifier(modifier);
+        if (modifierMap.ContainsModifier(modifier)) bitValue += modifierMap.BitmaskOfModifier(modifier);
 
       ModifierCombination otherModifierMap = language.GetSpecifiers(languageElementType);
       long tempOtherSpecifiers = 0;
@@ -558,7 +558,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageCommon.ParserExte
       // Assign a weighting value to each otherModifier
       long otherBitValue = 0;
       foreach (string otherModifier in otherModifiers)
-        if (otherModifierMap.ContainsModifier(otherModifier)) otherBitValue += (long)otherModifierMap.BitmaskOfModifier(otherModifier);
+        if (otherModifierMap.ContainsModifier(otherModifier)) otherBitValue += otherModifierMap.BitmaskOfModifier(otherModifier);
 
       // Only the bits of the given specifier are compared, so every other modifier is ignored. For
       // example, 'public static' and 'private static' agree on STATIC, while 'static' and no
