@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsEntityWrappersRevisions
 
             // If the wrapped instance is not an IElement, this returns an empty list instead of
             // querying for revisions.
-            if (wrapper.Instance as IElement == null)
+            if (wrapper.Instance == null)
             {
                 return result;
             }
