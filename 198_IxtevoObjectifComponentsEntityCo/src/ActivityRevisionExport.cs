@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 		public override ActivityRevision GetEntity(EntityIdentifier entityIdentifier, RevisionExportContext context)
 		{
 			ActivityRevision result = base.GetEntity(entityIdentifier, context);
-			((IElementRevision)result).ContextRevisionPointId = context.ContextRevisionPointId;
+			result.ContextRevisionPointId = context.ContextRevisionPointId;
 			return result;
 		}
 

@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The revision point is set through the IElementRevision interface, the same view used
             // when the entity is passed to the shared element exporter.
             var entity = base.GetEntity(entityIdentifier, context);
-            ((IElementRevision)entity).ContextRevisionPointId = context.ContextRevisionPointId;
+            entity.ContextRevisionPointId = context.ContextRevisionPointId;
             return entity;
         }
     }

@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override CustomizedViewTypeRevision GetEntity(EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             CustomizedViewTypeRevision result = base.GetEntity(entityIdentifier, context);
-            ((IElementRevision)result).ContextRevisionPointId = context.ContextRevisionPointId;
+            result.ContextRevisionPointId = context.ContextRevisionPointId;
             return result;
         }
 

@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override DirectoryProductRevision GetEntity(EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             DirectoryProductRevision entity = base.GetEntity( entityIdentifier, context );
-            ((IElementRevision)entity).ContextRevisionPointId = context.ContextRevisionPointId;
+            entity.ContextRevisionPointId = context.ContextRevisionPointId;
             return entity;
         }
     }

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The inherited element attributes are written first, through the shared element
             // exporter. Only then are the relationship's own attributes appended to the same start
             // tag.
-            context.IElementRevisionExportInstance.WriteXmiValueAttributes((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), writer, context);
+            context.IElementRevisionExportInstance.WriteXmiValueAttributes(entity, writer, context);
         // Each property is written only when the context allows it and the value is not null. A
         // missing attribute in the output therefore means either that the property was excluded or
         // that it was null, not that it was empty.
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The base element references are written before the relationship's own reference, all
             // on the same start tag.
-            context.IElementRevisionExportInstance.WriteXmiReferenceAttributes((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), writer, context);
+            context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
             // The UseCase reference uses the use case exporter's XMI id. It matches the id written
             // on the use case element, which MarkDependencies queues for export.
             IUseCaseRevision useCase = entity.GetUseCase(context.RevisionExportCache);
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The relationship has no file streams of its own, so only the element-level
             // references are written.
-            context.IElementRevisionExportInstance.WriteFileStreamReferences((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, writer, context);
+            context.IElementRevisionExportInstance.WriteFileStreamReferences(entity, entityIdentifier, writer, context);
         }
     
 /// <summary>
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The relationship has no file streams of its own, so only the element-level streams
             // are written.
-            context.IElementRevisionExportInstance.WriteFileStreams((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, writer, context);
+            context.IElementRevisionExportInstance.WriteFileStreams(entity, entityIdentifier, writer, context);
         }
     
 /// <summary>
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // Child object elements come only from the element level, because the relationship
             // adds none.
-            context.IElementRevisionExportInstance.WriteXmiObjectElements((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, writer, context);
+            context.IElementRevisionExportInstance.WriteXmiObjectElements(entity, entityIdentifier, writer, context);
         }           
     
 /// <summary>
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The base element's dependencies are marked first. The use case marked next is added
             // on top of them, not in their place.
-            context.IElementRevisionExportInstance.MarkDependencies((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, context);
+            context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
             // The identifier can be null when GetUseCase returns null, so the use case is only
             // marked when the identifier is set.
             EntityIdentifier associatedUseCaseIdentifier = GetAssociatedUseCaseIdentifier(entity, context);
@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The relationship contributes no children of its own, so only the element-level
             // children are marked.
-            context.IElementRevisionExportInstance.MarkChildren((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, context);
+            context.IElementRevisionExportInstance.MarkChildren(entity, entityIdentifier, context);
         }
     
 /// <summary>
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The UUID is taken from the element level, so relationships and other elements share
             // one id scheme.
-            return context.IElementRevisionExportInstance.GetUuid((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), context);
+            return context.IElementRevisionExportInstance.GetUuid(entity, context);
         }
     
 /// <summary>
@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The OUID is taken from the element level, so it follows the same scheme as every
             // element.
-            return context.IElementRevisionExportInstance.GetOuid((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), context);
+            return context.IElementRevisionExportInstance.GetOuid(entity, context);
         }
     
 /// <summary>
@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The CUID is taken from the element level, so it follows the same scheme as every
             // element.
-            return context.IElementRevisionExportInstance.GetCuid((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), context);
+            return context.IElementRevisionExportInstance.GetCuid(entity, context);
         }
         
 /// <summary>
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The inherited element attributes come first, then Note. That is the only value
             // attribute of its own that this relationship writes.
-            context.IElementRevisionExportInstance.WriteXmiValueAttributes((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), writer, context);
+            context.IElementRevisionExportInstance.WriteXmiValueAttributes(entity, writer, context);
         // Note is written only when the context allows it and the value is not null, so a missing
         // attribute can mean either case.
         if (this.ExportProperty("Note", context))
@@ -322,7 +322,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
    /// <param name="context">Context holding infos relevant to the export process.</param>
     public override void WriteXmiReferenceAttributes(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IUsesRelationshipRevision entity, XmlWriter writer, RevisionExportContext context)
         {
-            context.IElementRevisionExportInstance.WriteXmiReferenceAttributes((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), writer, context);
+            context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
             // The IncludedUseCase reference uses the use case exporter's XMI id. It matches the id
             // of the element that MarkDependencies queues for export.
             IUseCaseRevision includedUseCase = entity.GetIncludedUseCase(context.RevisionExportCache);
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The relationship has no file streams of its own, so only the element-level
             // references are written.
-            context.IElementRevisionExportInstance.WriteFileStreamReferences((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, writer, context);
+            context.IElementRevisionExportInstance.WriteFileStreamReferences(entity, entityIdentifier, writer, context);
         }
     
 /// <summary>
@@ -360,7 +360,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The relationship has no file streams of its own, so only the element-level streams
             // are written.
-            context.IElementRevisionExportInstance.WriteFileStreams((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, writer, context);
+            context.IElementRevisionExportInstance.WriteFileStreams(entity, entityIdentifier, writer, context);
         }
     
 /// <summary>
@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // Child object elements come only from the element level, because the relationship
             // adds none.
-            context.IElementRevisionExportInstance.WriteXmiObjectElements((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, writer, context);
+            context.IElementRevisionExportInstance.WriteXmiObjectElements(entity, entityIdentifier, writer, context);
         }           
     
 /// <summary>
@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
     public override void MarkDependencies(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IUsesRelationshipRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             // The base element's dependencies are marked first, then the included use case.
-            context.IElementRevisionExportInstance.MarkDependencies((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, context);
+            context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
             // The identifier can be null when GetIncludedUseCase returns null, so the included use
             // case is only marked when the identifier is set.
             EntityIdentifier associatedIncludedUseCaseIdentifier = GetAssociatedIncludedUseCaseIdentifier(entity, context);
@@ -408,7 +408,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The relationship contributes no children of its own, so only the element-level
             // children are marked.
-            context.IElementRevisionExportInstance.MarkChildren((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), entityIdentifier, context);
+            context.IElementRevisionExportInstance.MarkChildren(entity, entityIdentifier, context);
         }
     
 /// <summary>
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
     public override System.String GetUuid(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IUsesRelationshipRevision entity, RevisionExportContext context)
         {
             // The UUID is taken from the element level, as in the communicates exporter.
-            return context.IElementRevisionExportInstance.GetUuid((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), context);
+            return context.IElementRevisionExportInstance.GetUuid(entity, context);
         }
     
 /// <summary>
@@ -432,7 +432,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
     public override System.String GetOuid(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IUsesRelationshipRevision entity, RevisionExportContext context)
         {
             // The OUID is taken from the element level, as in the communicates exporter.
-            return context.IElementRevisionExportInstance.GetOuid((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), context);
+            return context.IElementRevisionExportInstance.GetOuid(entity, context);
         }
     
 /// <summary>
@@ -444,7 +444,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
     public override System.String GetCuid(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IUsesRelationshipRevision entity, RevisionExportContext context)
         {
             // The CUID is taken from the element level, as in the communicates exporter.
-            return context.IElementRevisionExportInstance.GetCuid((entity as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), context);
+            return context.IElementRevisionExportInstance.GetCuid(entity, context);
         }
         
 /// <summary>

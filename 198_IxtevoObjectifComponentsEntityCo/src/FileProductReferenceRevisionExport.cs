@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The revision point is set through the IElementRevision interface, which is the
             // contract the element exporter reads from when resolving related entities.
             FileProductReferenceRevision entity = base.GetEntity(entityIdentifier, context);
-            ((IElementRevision)entity).ContextRevisionPointId = context.ContextRevisionPointId;
+            entity.ContextRevisionPointId = context.ContextRevisionPointId;
             return entity;
         }
     }

@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override FileProductRevision GetEntity(EntityIdentifier entityIdentifier, RevisionExportContext context)
         {
             FileProductRevision entity = base.GetEntity( entityIdentifier, context );
-            ((IElementRevision)entity).ContextRevisionPointId = context.ContextRevisionPointId;
+            entity.ContextRevisionPointId = context.ContextRevisionPointId;
             return entity;
         }
         private EntityIdentifier GetAssociatedExtensionIdentifier( FileProductRevision entity, RevisionExportContext context )

@@ -85,7 +85,7 @@ public class FunctionalScopeCompositionRevisionExport :
     RevisionExportContext context)
   {
     FunctionalScopeRevision scopeRevision = entity.GetIncludingFunctionalScope(context.RevisionExportCache);
-    return scopeRevision != null ? new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(scopeRevision.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(scopeRevision, context)) : (ExportImportBaseComponent.XmiExportImport.EntityIdentifier) null;
+    return scopeRevision != null ? new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(scopeRevision.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(scopeRevision, context)) : null;
   }
 
   public override string GetOuid(FunctionalScopeCompositionRevision entity, RevisionExportContext context) => XmlConvert.ToString(entity.Ouid);
@@ -95,7 +95,7 @@ public class FunctionalScopeCompositionRevisionExport :
     RevisionExportContext context)
   {
     FunctionalScopeRevision scopeRevision = entity.GetIncludedFunctionalScope(context.RevisionExportCache);
-    return scopeRevision == null ? (ExportImportBaseComponent.XmiExportImport.EntityIdentifier) null : new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(scopeRevision.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(scopeRevision, context));
+    return scopeRevision == null ? null : new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(scopeRevision.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(scopeRevision, context));
   }
 
   public override string GetCuid(FunctionalScopeCompositionRevision entity, RevisionExportContext context) => XmlConvert.ToString(entity.Cuid);

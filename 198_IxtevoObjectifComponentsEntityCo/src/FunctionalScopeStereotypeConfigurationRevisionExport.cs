@@ -95,7 +95,7 @@ public class FunctionalScopeStereotypeConfigurationRevisionExport :
     RevisionExportContext context)
   {
     FunctionalScopeRevision functionalScope = entity.GetFunctionalScope(context.RevisionExportCache);
-    return functionalScope != null ? new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(functionalScope.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(functionalScope, context)) : (ExportImportBaseComponent.XmiExportImport.EntityIdentifier) null;
+    return functionalScope != null ? new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(functionalScope.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(functionalScope, context)) : null;
   }
 
   public override string GetOuid(FunctionalScopeStereotypeConfigurationRevision entity, RevisionExportContext context) => XmlConvert.ToString(entity.Ouid);
@@ -105,7 +105,7 @@ public class FunctionalScopeStereotypeConfigurationRevisionExport :
     RevisionExportContext context)
   {
     IStereoTypeRevision stereoType = entity.GetStereoType(context.RevisionExportCache);
-    return stereoType == null ? (ExportImportBaseComponent.XmiExportImport.EntityIdentifier) null : new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(stereoType.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(stereoType, context));
+    return stereoType == null ? null : new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(stereoType.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(stereoType, context));
   }
 
   public override string GetCuid(FunctionalScopeStereotypeConfigurationRevision entity, RevisionExportContext context) => XmlConvert.ToString(entity.Cuid);

@@ -38,13 +38,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             var contextStereoType = entity.GetContextStereoType(context.RevisionExportCache);
             if (contextStereoType != null)
             {
-                writer.WriteAttributeString("ContextStereoType", context.IStereoTypeRevisionExportInstance.GetXmiId((IStereoTypeRevision)contextStereoType, context));
+                writer.WriteAttributeString("ContextStereoType", context.IStereoTypeRevisionExportInstance.GetXmiId(contextStereoType, context));
             }
 
             var derivedContextStereotype = entity.GetDerivedContextStereoType(context.RevisionExportCache);
             if (derivedContextStereotype != null)
             {
-                writer.WriteAttributeString("DerivedContextStereoType", context.IStereoTypeRevisionExportInstance.GetXmiId((IStereoTypeRevision)derivedContextStereotype, context));
+                writer.WriteAttributeString("DerivedContextStereoType", context.IStereoTypeRevisionExportInstance.GetXmiId(derivedContextStereotype, context));
             }
         }
 

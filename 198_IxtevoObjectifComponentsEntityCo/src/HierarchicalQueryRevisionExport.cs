@@ -47,14 +47,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // Enum values go through the context's XML enum converter, so the written text follows
             // the converter's mapping rather than the plain enum ToString. ExecutionKind,
             // WorkloadUnit and TimeUnit are always written, regardless of the property filter.
-            writer.WriteAttributeString("ExecutionKind", ((Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ExportContextBase)context).XmlEnumConvert.ToString(entity.ExecutionKind));
+            writer.WriteAttributeString("ExecutionKind", context.XmlEnumConvert.ToString(entity.ExecutionKind));
             if (this.ExportProperty("Color", context) && entity.Color.HasValue)
             {
                 // Color is written only when it has a value, using its XML numeric form.
                 writer.WriteAttributeString("Color", XmlConvert.ToString(((entity.Color.Value))));
             }
-            writer.WriteAttributeString("WorkloadUnit", ((Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ExportContextBase)context).XmlEnumConvert.ToString(entity.WorkloadUnit));
-            writer.WriteAttributeString("TimeUnit", ((Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ExportContextBase)context).XmlEnumConvert.ToString(entity.TimeUnit));
+            writer.WriteAttributeString("WorkloadUnit", context.XmlEnumConvert.ToString(entity.WorkloadUnit));
+            writer.WriteAttributeString("TimeUnit", context.XmlEnumConvert.ToString(entity.TimeUnit));
             writer.WriteAttributeString("ShowMultiLineRTF", XmlConvert.ToString(((entity.ShowMultiLineRTF))));
             if (this.ExportProperty("DerivedEntityOrWrapperTypeFullName", context) && entity.DerivedEntityOrWrapperTypeFullName != null)
             {
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 
         public override void WriteTypeAttribute(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.HierarchicalQueryRevision entity, System.Xml.XmlWriter xmlWriter, RevisionExportContext context)
         {
-            RevisionedEntityTypeAttribute revEntityAttribute = RevisionedEntityTypeAttribute.GetFromType(((System.Object)entity).GetType());
+            RevisionedEntityTypeAttribute revEntityAttribute = RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
             // The type attribute goes in the XMI namespace, and its value is qualified with the
             // export's entities namespace, so the writer emits or reuses a prefix for that
             // namespace. The local name comes from the revisioned entity type, not from the

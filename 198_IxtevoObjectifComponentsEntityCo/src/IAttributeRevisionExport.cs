@@ -112,13 +112,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       // The XMI id is the revisioned entity type's name plus the attribute id, e.g. type name
       // "IAttribute" and id 42 give "IAttribute_42", so ids stay distinct across entity kinds that
       // share numeric ids.
-      RevisionedEntityTypeAttribute fromType = RevisionedEntityTypeAttribute.GetFromType(((object) entity).GetType());
+      RevisionedEntityTypeAttribute fromType = RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
       return string.Format("{0}_{1}", fromType.EntityType.Name, GetEntityIdentifier(entity, context));
     }
 
     public override void WriteTypeAttribute(IAttributeRevision entity, XmlWriter xmlWriter, RevisionExportContext context)
     {
-      RevisionedEntityTypeAttribute fromType = RevisionedEntityTypeAttribute.GetFromType(((object) entity).GetType());
+      RevisionedEntityTypeAttribute fromType = RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
       // The xmi:type attribute is qualified by the context's entities namespace, so the writer
       // emits or reuses a prefix bound to that namespace.
       xmlWriter.WriteStartAttribute("type", "http://www.omg.org/XMI");
@@ -131,13 +131,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       ITypeRevision type = entity.GetType(context.RevisionExportCache);
       // The identifier uses the runtime type of the related object, so the exporter looked up from
       // it matches the concrete revision class, not the interface.
-      return !ReferenceEquals((object) type, (object) null) ? new EntityIdentifier(((object) type).GetType(), (object) EntityManager.GetIdentifier((object) type, (IContext) context)) : (EntityIdentifier) null;
+      return !ReferenceEquals(type, null) ? new EntityIdentifier(type.GetType(), EntityManager.GetIdentifier(type, context)) : null;
     }
 
     private EntityIdentifier GetAssociatedClassPropertyIdentifier(IAttributeRevision entity, RevisionExportContext context)
     {
       IClassPropertyRevision classProperty = entity.GetClassProperty(context.RevisionExportCache);
-      return !ReferenceEquals((object) classProperty, (object) null) ? new EntityIdentifier(((object) classProperty).GetType(), (object) EntityManager.GetIdentifier((object) classProperty, (IContext) context)) : (EntityIdentifier) null;
+      return !ReferenceEquals(classProperty, null) ? new EntityIdentifier(classProperty.GetType(), EntityManager.GetIdentifier(classProperty, context)) : null;
     }
 
     public override IAttributeRevision GetEntity(
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       RevisionExportContext context)
     {
       IAggregationRevision implementedPartAggregation = entity.ImplementedPartAggregation;
-      return !ReferenceEquals((object) implementedPartAggregation, (object) null) ? new EntityIdentifier(((object) implementedPartAggregation).GetType(), (object) EntityManager.GetIdentifier((object) implementedPartAggregation, (IContext) context)) : (EntityIdentifier) null;
+      return !ReferenceEquals(implementedPartAggregation, null) ? new EntityIdentifier(implementedPartAggregation.GetType(), EntityManager.GetIdentifier(implementedPartAggregation, context)) : null;
     }
 
     private static EntityIdentifier GetAssociatedImplementedContainerAggregationIdentifier(
@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       RevisionExportContext context)
     {
       IAggregationRevision implementedContainerAggregation = entity.ImplementedContainerAggregation;
-      return !ReferenceEquals((object) implementedContainerAggregation, (object) null) ? new EntityIdentifier(((object) implementedContainerAggregation).GetType(), (object) EntityManager.GetIdentifier((object) implementedContainerAggregation, (IContext) context)) : (EntityIdentifier) null;
+      return !ReferenceEquals(implementedContainerAggregation, null) ? new EntityIdentifier(implementedContainerAggregation.GetType(), EntityManager.GetIdentifier(implementedContainerAggregation, context)) : null;
     }
 
     private static EntityIdentifier GetAssociatedImplementedSecondAssociationIdentifier(
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       RevisionExportContext context)
     {
       IAssociationRevision implementedSecondAssociation = entity.ImplementedSecondAssociation;
-      return !ReferenceEquals((object) implementedSecondAssociation, (object) null) ? new EntityIdentifier(((object) implementedSecondAssociation).GetType(), (object) EntityManager.GetIdentifier((object) implementedSecondAssociation, (IContext) context)) : (EntityIdentifier) null;
+      return !ReferenceEquals(implementedSecondAssociation, null) ? new EntityIdentifier(implementedSecondAssociation.GetType(), EntityManager.GetIdentifier(implementedSecondAssociation, context)) : null;
     }
 
     private static EntityIdentifier GetAssociatedImplementedFirstAssociationIdentifier(
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
       RevisionExportContext context)
     {
       IAssociationRevision implementedFirstAssociation = entity.ImplementedFirstAssociation;
-      return !ReferenceEquals((object) implementedFirstAssociation, (object) null) ? new EntityIdentifier(((object) implementedFirstAssociation).GetType(), (object) EntityManager.GetIdentifier((object) implementedFirstAssociation, (IContext) context)) : (EntityIdentifier) null;
+      return !ReferenceEquals(implementedFirstAssociation, null) ? new EntityIdentifier(implementedFirstAssociation.GetType(), EntityManager.GetIdentifier(implementedFirstAssociation, context)) : null;
     }
   }
 }

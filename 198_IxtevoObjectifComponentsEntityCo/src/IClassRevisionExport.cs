@@ -153,7 +153,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         private EntityIdentifier GetAssociatedModelActivityObjectElementIdentifier(IClassRevision entity, RevisionExportContext context)
         {
             ModelActivityElementRevision elem = entity.GetModelActivityObjectElement(context.RevisionExportCache);
-            if(elem != (ModelActivityElementRevision)null)
+            if(elem != null)
             {
                 return new EntityIdentifier(elem.GetType(), EntityManager.GetIdentifier(elem, context));
             }

@@ -26,17 +26,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         /// </summary>
         public override void WriteXmiValueAttributes( IStereoTypeRevision entity, XmlWriter writer, RevisionExportContext context )
         {
-            writer.WriteAttributeString( "Name", ( System.String ) entity.Name );
+            writer.WriteAttributeString( "Name", entity.Name);
             writer.WriteAttributeString( "BuildIn", XmlConvert.ToString( entity.BuildIn ) );
             writer.WriteAttributeString( "Visible", XmlConvert.ToString( entity.Visible ) );
-            writer.WriteAttributeString( "InStepType", ( System.String ) entity.InStepType );
-            writer.WriteAttributeString( "ObjectiFType", ( System.String ) entity.ObjectiFType );
+            writer.WriteAttributeString( "InStepType", entity.InStepType);
+            writer.WriteAttributeString( "ObjectiFType", entity.ObjectiFType);
 
             if( ExportProperty( "Rationale", context ) )
             {
                 if( entity.Rationale != null )
                 {
-                    writer.WriteAttributeString( "Rationale", ( System.String ) entity.Rationale );
+                    writer.WriteAttributeString( "Rationale", entity.Rationale);
                 }
             }
 
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             {
                 if( entity.RshipSourceRoleName != null )
                 {
-                    writer.WriteAttributeString( "RshipSourceRoleName", ( System.String ) entity.RshipSourceRoleName );
+                    writer.WriteAttributeString( "RshipSourceRoleName", entity.RshipSourceRoleName);
                 }
             }
 
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             {
                 if( entity.RshipTargetRoleName != null )
                 {
-                    writer.WriteAttributeString( "RshipTargetRoleName", ( System.String ) entity.RshipTargetRoleName );
+                    writer.WriteAttributeString( "RshipTargetRoleName", entity.RshipTargetRoleName);
                 }
             }
         }

@@ -18,14 +18,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // No attachment-specific values exist here. Only the common relationship attributes
             // are emitted.
             context.IDependsRelationshipRevisionExportInstance.WriteXmiValueAttributes(
-                (IDependsRelationshipRevision) entity, writer, context);
+                entity, writer, context);
         }
 
         public override void WriteXmiReferenceAttributes(MailAttachmentRshipRevision entity, XmlWriter writer,
             RevisionExportContext context)
         {
             context.IDependsRelationshipRevisionExportInstance.WriteXmiReferenceAttributes(
-                (IDependsRelationshipRevision) entity, writer, context);
+                entity, writer, context);
         }
 
         public override void WriteFileStreamReferences(MailAttachmentRshipRevision entity,
@@ -34,21 +34,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // File stream references and contents come from the relationship exporter, so attached
             // file data follows the same path as other dependency links.
             context.IDependsRelationshipRevisionExportInstance.WriteFileStreamReferences(
-                (IDependsRelationshipRevision) entity, entityIdentifier, writer, context);
+                entity, entityIdentifier, writer, context);
         }
 
         public override void WriteFileStreams(MailAttachmentRshipRevision entity,
             EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
         {
             context.IDependsRelationshipRevisionExportInstance.WriteFileStreams(
-                (IDependsRelationshipRevision) entity, entityIdentifier, writer, context);
+                entity, entityIdentifier, writer, context);
         }
 
         public override void WriteXmiObjectElements(MailAttachmentRshipRevision entity,
             EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
         {
             context.IDependsRelationshipRevisionExportInstance.WriteXmiObjectElements(
-                (IDependsRelationshipRevision) entity, entityIdentifier, writer, context);
+                entity, entityIdentifier, writer, context);
         }
 
         public override void MarkDependencies(MailAttachmentRshipRevision entity,
@@ -56,32 +56,32 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // Marking dependencies pulls both linked entities into the export, so a link never
             // points at an element that was left out.
-            context.IDependsRelationshipRevisionExportInstance.MarkDependencies((IDependsRelationshipRevision) entity,
+            context.IDependsRelationshipRevisionExportInstance.MarkDependencies(entity,
                 entityIdentifier, context);
         }
 
         public override void MarkChildren(MailAttachmentRshipRevision entity, EntityIdentifier entityIdentifier,
             RevisionExportContext context)
         {
-            context.IDependsRelationshipRevisionExportInstance.MarkChildren((IDependsRelationshipRevision) entity,
+            context.IDependsRelationshipRevisionExportInstance.MarkChildren(entity,
                 entityIdentifier, context);
         }
 
         public override string GetUuid(MailAttachmentRshipRevision entity, RevisionExportContext context)
         {
-            return context.IDependsRelationshipRevisionExportInstance.GetUuid((IDependsRelationshipRevision) entity,
+            return context.IDependsRelationshipRevisionExportInstance.GetUuid(entity,
                 context);
         }
 
         public override string GetOuid(MailAttachmentRshipRevision entity, RevisionExportContext context)
         {
-            return context.IDependsRelationshipRevisionExportInstance.GetOuid((IDependsRelationshipRevision) entity,
+            return context.IDependsRelationshipRevisionExportInstance.GetOuid(entity,
                 context);
         }
 
         public override string GetCuid(MailAttachmentRshipRevision entity, RevisionExportContext context)
         {
-            return context.IDependsRelationshipRevisionExportInstance.GetCuid((IDependsRelationshipRevision) entity,
+            return context.IDependsRelationshipRevisionExportInstance.GetCuid(entity,
                 context);
         }
 
@@ -98,8 +98,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
                 RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
             // Example: the type name "MailAttachmentRship" with id 7 gives
             // "MailAttachmentRship_7".
-            return string.Format("{0}_{1}", (object) fromType.EntityType.Name,
-                (object) this.GetEntityIdentifier(entity, context));
+            return string.Format("{0}_{1}", fromType.EntityType.Name,
+                this.GetEntityIdentifier(entity, context));
         }
 
         public override void WriteTypeAttribute(MailAttachmentRshipRevision entity, XmlWriter xmlWriter,
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // xmi:type names the entity type resolved from the revision class, not the revision
             // class itself. Importers therefore map it to the live entity.
             xmlWriter.WriteStartAttribute("type", "http://www.omg.org/XMI");
-            xmlWriter.WriteQualifiedName(fromType.EntityType.Name, ((ExportContextBase) context).EntitiesNamespace);
+            xmlWriter.WriteQualifiedName(fromType.EntityType.Name, context.EntitiesNamespace);
             xmlWriter.WriteEndAttribute();
         }
 
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The cast to IElementRevision assumes that this relationship revision also implements
             // it. The revision point must be set before the shared exporters read it.
             MailAttachmentRshipRevision entity = base.GetEntity(entityIdentifier, context);
-            ((IElementRevision) entity).ContextRevisionPointId = context.ContextRevisionPointId;
+            entity.ContextRevisionPointId = context.ContextRevisionPointId;
             return entity;
         }
     }

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // The common element attributes are written first, so the mail fields follow them on
             // the same start element.
-            context.IElementRevisionExportInstance.WriteXmiValueAttributes((IElementRevision) entity, writer,
+            context.IElementRevisionExportInstance.WriteXmiValueAttributes(entity, writer,
                 context);
             // Subject, Body, To, From and ThreadTopic are always written. They are not checked
             // against ExportProperty or null, unlike CC, Bcc and MessageId.
@@ -27,12 +27,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             writer.WriteAttributeString("To", entity.To);
             // An optional attribute is written only when the context enables the property and it
             // has a value. If it is left out, the attribute is absent, not empty.
-            if (this.ExportProperty("CC", (ExportContextBase) context) && entity.CC != null)
+            if (this.ExportProperty("CC", context) && entity.CC != null)
             {
                 writer.WriteAttributeString("CC", entity.CC);
             }
 
-            if (this.ExportProperty("Bcc", (ExportContextBase) context) && entity.Bcc != null)
+            if (this.ExportProperty("Bcc", context) && entity.Bcc != null)
             {
                 writer.WriteAttributeString("Bcc", entity.Bcc);
             }
@@ -40,8 +40,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             writer.WriteAttributeString("From", entity.From);
             // Enum values go through the context's XmlEnumConvert, so the exported text follows
             // that converter and not the enum's ToString.
-            writer.WriteAttributeString("MailPriority", ((ExportContextBase) context).XmlEnumConvert.ToString((object) entity.MailPriority));
-            if (this.ExportProperty("ReceiveDateTime", (ExportContextBase) context))
+            writer.WriteAttributeString("MailPriority", context.XmlEnumConvert.ToString(entity.MailPriority));
+            if (this.ExportProperty("ReceiveDateTime", context))
             {
                 DateTime? receiveDateTime = entity.ReceiveDateTime;
                 if (receiveDateTime.HasValue)
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             }
 
             writer.WriteAttributeString("ThreadTopic", entity.ThreadTopic);
-            if (this.ExportProperty("MessageId", (ExportContextBase) context) && entity.MessageId != null)
+            if (this.ExportProperty("MessageId", context) && entity.MessageId != null)
             {
                 writer.WriteAttributeString("MessageId", entity.MessageId);
             }
@@ -62,63 +62,63 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // XmlConvert writes the boolean as lowercase "true" or "false", as XML Schema
             // requires.
             writer.WriteAttributeString("Seen", XmlConvert.ToString(entity.Seen));
-            writer.WriteAttributeString("MailReceiveProtocol", ((ExportContextBase) context).XmlEnumConvert.ToString((object) entity.MailReceiveProtocol));
+            writer.WriteAttributeString("MailReceiveProtocol", context.XmlEnumConvert.ToString(entity.MailReceiveProtocol));
         }
 
         public override void WriteXmiReferenceAttributes(MailRevision entity, XmlWriter writer,
             RevisionExportContext context)
         {
-            context.IElementRevisionExportInstance.WriteXmiReferenceAttributes((IElementRevision) entity, writer,
+            context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer,
                 context);
         }
 
         public override void WriteFileStreamReferences(MailRevision entity, EntityIdentifier entityIdentifier,
             XmlWriter writer, RevisionExportContext context)
         {
-            context.IElementRevisionExportInstance.WriteFileStreamReferences((IElementRevision) entity,
+            context.IElementRevisionExportInstance.WriteFileStreamReferences(entity,
                 entityIdentifier, writer, context);
         }
 
         public override void WriteFileStreams(MailRevision entity, EntityIdentifier entityIdentifier,
             XmlWriter writer, RevisionExportContext context)
         {
-            context.IElementRevisionExportInstance.WriteFileStreams((IElementRevision) entity, entityIdentifier,
+            context.IElementRevisionExportInstance.WriteFileStreams(entity, entityIdentifier,
                 writer, context);
         }
 
         public override void WriteXmiObjectElements(MailRevision entity, EntityIdentifier entityIdentifier,
             XmlWriter writer, RevisionExportContext context)
         {
-            context.IElementRevisionExportInstance.WriteXmiObjectElements((IElementRevision) entity,
+            context.IElementRevisionExportInstance.WriteXmiObjectElements(entity,
                 entityIdentifier, writer, context);
         }
 
         public override void MarkDependencies(MailRevision entity, EntityIdentifier entityIdentifier,
             RevisionExportContext context)
         {
-            context.IElementRevisionExportInstance.MarkDependencies((IElementRevision) entity, entityIdentifier,
+            context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier,
                 context);
         }
 
         public override void MarkChildren(MailRevision entity, EntityIdentifier entityIdentifier,
             RevisionExportContext context)
         {
-            context.IElementRevisionExportInstance.MarkChildren((IElementRevision) entity, entityIdentifier, context);
+            context.IElementRevisionExportInstance.MarkChildren(entity, entityIdentifier, context);
         }
 
         public override string GetUuid(MailRevision entity, RevisionExportContext context)
         {
-            return context.IElementRevisionExportInstance.GetUuid((IElementRevision) entity, context);
+            return context.IElementRevisionExportInstance.GetUuid(entity, context);
         }
 
         public override string GetOuid(MailRevision entity, RevisionExportContext context)
         {
-            return context.IElementRevisionExportInstance.GetOuid((IElementRevision) entity, context);
+            return context.IElementRevisionExportInstance.GetOuid(entity, context);
         }
 
         public override string GetCuid(MailRevision entity, RevisionExportContext context)
         {
-            return context.IElementRevisionExportInstance.GetCuid((IElementRevision) entity, context);
+            return context.IElementRevisionExportInstance.GetCuid(entity, context);
         }
 
         public override object GetEntityIdentifier(MailRevision entity, RevisionExportContext context)
@@ -133,8 +133,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
                 RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
             // Gives ids such as "Mail_42", assuming the attribute maps to entity type Mail and
             // MailId is 42. Several revisions of one mail share the same id.
-            return string.Format("{0}_{1}", (object) fromType.EntityType.Name,
-                (object) this.GetEntityIdentifier(entity, context));
+            return string.Format("{0}_{1}", fromType.EntityType.Name,
+                this.GetEntityIdentifier(entity, context));
         }
 
         public override void WriteTypeAttribute(MailRevision entity, XmlWriter xmlWriter,
@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // Writes an xmi:type attribute whose value is a qualified name in the entities
             // namespace. XmlWriter adds or reuses a prefix declared for that namespace.
             xmlWriter.WriteStartAttribute("type", "http://www.omg.org/XMI");
-            xmlWriter.WriteQualifiedName(fromType.EntityType.Name, ((ExportContextBase) context).EntitiesNamespace);
+            xmlWriter.WriteQualifiedName(fromType.EntityType.Name, context.EntitiesNamespace);
             xmlWriter.WriteEndAttribute();
         }
 
@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The fetched revision is tagged with the context's revision point, so the shared
             // element logic reads the state at that point.
             MailRevision entity = base.GetEntity(entityIdentifier, context);
-            ((IElementRevision) entity).ContextRevisionPointId = context.ContextRevisionPointId;
+            entity.ContextRevisionPointId = context.ContextRevisionPointId;
             return entity;
         }
     }

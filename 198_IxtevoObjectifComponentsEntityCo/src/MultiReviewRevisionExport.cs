@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 		public override MultiReviewRevision GetEntity(EntityIdentifier entityIdentifier, RevisionExportContext context)
 		{
 			var exportedEntity = base.GetEntity(entityIdentifier, context);
-			((IElementRevision)exportedEntity).ContextRevisionPointId = context.ContextRevisionPointId;
+			exportedEntity.ContextRevisionPointId = context.ContextRevisionPointId;
 			return exportedEntity;
 		}
 	}

@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
     public override PatternCompositionRevision GetEntity(EntityIdentifier entityIdentifier, RevisionExportContext context)
     {
       PatternCompositionRevision pattern = base.GetEntity(entityIdentifier, context);
-     ((IElementRevision)pattern).ContextRevisionPointId = context.ContextRevisionPointId;
+     pattern.ContextRevisionPointId = context.ContextRevisionPointId;
       return pattern;
     }
   }

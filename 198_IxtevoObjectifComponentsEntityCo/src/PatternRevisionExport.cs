@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The cast to IElementRevision is needed to set ContextRevisionPointId, so that later
             // lookups resolve at the export's revision point.
             var result = base.GetEntity(entityIdentifier, context);
-            ((IElementRevision)result).ContextRevisionPointId = context.ContextRevisionPointId;
+            result.ContextRevisionPointId = context.ContextRevisionPointId;
 
             return result;
         }

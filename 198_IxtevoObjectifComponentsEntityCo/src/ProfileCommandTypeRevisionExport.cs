@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // Flagged as having a parent before registration, so the entry is not also emitted at
             // the top level.
             entityIdentifier.HasParent = true;
-            ((ExportContextBase)context).GetExporterInstance(parentProfileComponentIdentifier.Type).MarkForExport(parentProfileComponentIdentifier, context);
+            context.GetExporterInstance(parentProfileComponentIdentifier.Type).MarkForExport(parentProfileComponentIdentifier, context);
             // The collection name must stay in step with the name the profile component exporter
             // uses for these children.
             this.AddMarkedChildEntity(parentProfileComponentIdentifier, "ProfileCommandTypes", entityIdentifier, context);

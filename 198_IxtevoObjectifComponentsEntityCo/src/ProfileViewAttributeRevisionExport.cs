@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // Set before the parent is marked, so this entry is treated as owned and not written
             // at the top level.
             entityIdentifier.HasParent = true;
-            ((ExportContextBase)context).GetExporterInstance(parentProfileComponentIdentifier.Type).MarkForExport(parentProfileComponentIdentifier, context);
+            context.GetExporterInstance(parentProfileComponentIdentifier.Type).MarkForExport(parentProfileComponentIdentifier, context);
             // The collection name must match the one the profile component exporter writes its
             // children under.
             this.AddMarkedChildEntity(parentProfileComponentIdentifier, "ProfileViewAttributes", entityIdentifier, context);

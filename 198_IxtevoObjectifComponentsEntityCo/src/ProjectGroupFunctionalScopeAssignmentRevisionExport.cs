@@ -85,7 +85,7 @@ public class ProjectGroupFunctionalScopeAssignmentRevisionExport :
     RevisionExportContext context)
   {
     ProjectGroupRevision parentProjectGroup = entity.GetParentProjectGroup(context.RevisionExportCache);
-    return parentProjectGroup != null ? new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(parentProjectGroup.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(parentProjectGroup, context)) : (ExportImportBaseComponent.XmiExportImport.EntityIdentifier) null;
+    return parentProjectGroup != null ? new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(parentProjectGroup.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(parentProjectGroup, context)) : null;
   }
 
   public override string GetOuid(ProjectGroupFunctionalScopeAssignmentRevision entity, RevisionExportContext context) => XmlConvert.ToString(entity.Ouid);
@@ -95,7 +95,7 @@ public class ProjectGroupFunctionalScopeAssignmentRevisionExport :
     RevisionExportContext context)
   {
     FunctionalScopeRevision functionalScope = entity.GetFunctionalScope(context.RevisionExportCache);
-    return functionalScope == null ? (ExportImportBaseComponent.XmiExportImport.EntityIdentifier) null : new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(functionalScope.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(functionalScope, context));
+    return functionalScope == null ? null : new ExportImportBaseComponent.XmiExportImport.EntityIdentifier(functionalScope.GetType(), ExportImportBaseComponent.XmiExportImport.EntityManager.GetIdentifier(functionalScope, context));
   }
 
   public override string GetCuid(ProjectGroupFunctionalScopeAssignmentRevision entity, RevisionExportContext context) => XmlConvert.ToString(entity.Cuid);

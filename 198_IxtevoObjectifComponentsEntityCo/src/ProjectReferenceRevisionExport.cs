@@ -18,14 +18,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // Only the common relationship attributes are written. A project reference adds no
             // value attributes of its own.
             context.IDependsRelationshipRevisionExportInstance.WriteXmiValueAttributes(
-                (IDependsRelationshipRevision) entity, writer, context);
+                entity, writer, context);
         }
 
         public override void WriteXmiReferenceAttributes(ProjectReferenceRevision entity, XmlWriter writer,
             RevisionExportContext context)
         {
             context.IDependsRelationshipRevisionExportInstance.WriteXmiReferenceAttributes(
-                (IDependsRelationshipRevision) entity, writer, context);
+                entity, writer, context);
         }
 
         public override void WriteFileStreamReferences(ProjectReferenceRevision entity,
@@ -34,21 +34,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // File stream handling is handed over unchanged. Any file content comes from the
             // relationship logic.
             context.IDependsRelationshipRevisionExportInstance.WriteFileStreamReferences(
-                (IDependsRelationshipRevision) entity, entityIdentifier, writer, context);
+                entity, entityIdentifier, writer, context);
         }
 
         public override void WriteFileStreams(ProjectReferenceRevision entity,
             EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
         {
             context.IDependsRelationshipRevisionExportInstance.WriteFileStreams(
-                (IDependsRelationshipRevision) entity, entityIdentifier, writer, context);
+                entity, entityIdentifier, writer, context);
         }
 
         public override void WriteXmiObjectElements(ProjectReferenceRevision entity,
             EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
         {
             context.IDependsRelationshipRevisionExportInstance.WriteXmiObjectElements(
-                (IDependsRelationshipRevision) entity, entityIdentifier, writer, context);
+                entity, entityIdentifier, writer, context);
         }
 
         public override void MarkDependencies(ProjectReferenceRevision entity,
@@ -56,32 +56,32 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             // Marking dependencies ensures that both the referencing and the referenced elements
             // are included before the reference is written.
-            context.IDependsRelationshipRevisionExportInstance.MarkDependencies((IDependsRelationshipRevision) entity,
+            context.IDependsRelationshipRevisionExportInstance.MarkDependencies(entity,
                 entityIdentifier, context);
         }
 
         public override void MarkChildren(ProjectReferenceRevision entity, EntityIdentifier entityIdentifier,
             RevisionExportContext context)
         {
-            context.IDependsRelationshipRevisionExportInstance.MarkChildren((IDependsRelationshipRevision) entity,
+            context.IDependsRelationshipRevisionExportInstance.MarkChildren(entity,
                 entityIdentifier, context);
         }
 
         public override string GetUuid(ProjectReferenceRevision entity, RevisionExportContext context)
         {
-            return context.IDependsRelationshipRevisionExportInstance.GetUuid((IDependsRelationshipRevision) entity,
+            return context.IDependsRelationshipRevisionExportInstance.GetUuid(entity,
                 context);
         }
 
         public override string GetOuid(ProjectReferenceRevision entity, RevisionExportContext context)
         {
-            return context.IDependsRelationshipRevisionExportInstance.GetOuid((IDependsRelationshipRevision) entity,
+            return context.IDependsRelationshipRevisionExportInstance.GetOuid(entity,
                 context);
         }
 
         public override string GetCuid(ProjectReferenceRevision entity, RevisionExportContext context)
         {
-            return context.IDependsRelationshipRevisionExportInstance.GetCuid((IDependsRelationshipRevision) entity,
+            return context.IDependsRelationshipRevisionExportInstance.GetCuid(entity,
                 context);
         }
 
@@ -97,8 +97,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             RevisionedEntityTypeAttribute fromType =
                 RevisionedEntityTypeAttribute.GetFromType(entity.GetType());
             // Example: the type name "ProjectReference" with id 12 gives "ProjectReference_12".
-            return string.Format("{0}_{1}", (object) fromType.EntityType.Name,
-                (object) this.GetEntityIdentifier(entity, context));
+            return string.Format("{0}_{1}", fromType.EntityType.Name,
+                this.GetEntityIdentifier(entity, context));
         }
 
         public override void WriteTypeAttribute(ProjectReferenceRevision entity, XmlWriter xmlWriter,
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // The xmi:type value is qualified with the context's entities namespace, which must be
             // the same for every exporter so that types resolve consistently.
             xmlWriter.WriteStartAttribute("type", "http://www.omg.org/XMI");
-            xmlWriter.WriteQualifiedName(fromType.EntityType.Name, ((ExportContextBase) context).EntitiesNamespace);
+            xmlWriter.WriteQualifiedName(fromType.EntityType.Name, context.EntitiesNamespace);
             xmlWriter.WriteEndAttribute();
         }
 
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
             // revision as of the export's point in time. This relies on the revision also
             // implementing IElementRevision.
             ProjectReferenceRevision entity = base.GetEntity(entityIdentifier, context);
-            ((IElementRevision) entity).ContextRevisionPointId = context.ContextRevisionPointId;
+            entity.ContextRevisionPointId = context.ContextRevisionPointId;
             return entity;
         }
     }

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         public override void WriteXmiValueAttributes(UserRevision entity, XmlWriter writer, RevisionExportContext context)
         {
             // The inherited IElement attributes are written before the user's own attributes.
-            context.IElementRevisionExportInstance.WriteXmiValueAttributes((IElementRevision)entity, writer, context);
+            context.IElementRevisionExportInstance.WriteXmiValueAttributes(entity, writer, context);
             // Password, LastLogin and DefaultRootPath are written only when the context allows the
             // property and the value is non-null. The remaining attributes are always written.
             if (ExportProperty("Password", context))
