@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
           Ixtevo.Objectif.Components.EntityComponent.Entities.IElement ownerOfTheNewEntity = ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)parentEntity);
           
           entityToCreate = new Ixtevo.Objectif.Components.EntityComponent.Entities.Organization();
-          ownerOfTheNewEntity.AddItemToOwnedElements(((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)entityToCreate));
+          ownerOfTheNewEntity.AddItemToOwnedElements(entityToCreate);
         }
         else {
           // A null parent makes GetType throw here, since neither type test above matches null.
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
           Ixtevo.Objectif.Components.EntityComponent.Entities.IElement ownerOfTheNewEntity = ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)parentEntity);
           
           entityToCreate = new Ixtevo.Objectif.Components.EntityComponent.Entities.Project();
-          ownerOfTheNewEntity.AddItemToOwnedElements(((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)entityToCreate));
+          ownerOfTheNewEntity.AddItemToOwnedElements(entityToCreate);
         }
         else {
           // A null parent makes GetType throw here.

@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
           Ixtevo.Objectif.Components.EntityComponent.Entities.IElement ownerOfTheNewEntity = ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)parentEntity);
           
           entityToCreate = new Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectReference();
-          ((Ixtevo.Objectif.Components.EntityComponent.Entities.IDependsRelationship)(entityToCreate)).Parent = ownerOfTheNewEntity;
+          entityToCreate.Parent = ownerOfTheNewEntity;
         }
         else {
           // A null parent makes GetType throw here, and wrappers are unwrapped and tried again.

@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             {
                 // The current state is cast to IStateElement to reach its state machine. A current
                 // state that does not implement IStateElement throws here.
-                stateMachine = ((IStateElement)sourceEntity.CurrentState).StateMachine;
+                stateMachine = sourceEntity.CurrentState.StateMachine;
             }
 
             if (sourceEntity != null)

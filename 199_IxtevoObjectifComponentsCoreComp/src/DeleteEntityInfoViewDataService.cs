@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
       int childDepth = Math.Max(0, depth - 1);
       // Defaults to an empty sequence, so References is still set to a collection when the source
       // is not an element.
-      IEnumerable<object> referencedBy = new List<object>() as IEnumerable<object>;
+      IEnumerable<object> referencedBy = new List<object>();
 
       // IElement
       IElement sourceElement;

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     {
       int childDepth = Math.Max(0, depth - 1);
 
-      IEnumerable<ElementAccess> elementAccessEntities = new List<ElementAccess>() as IEnumerable<ElementAccess>;
+      IEnumerable<ElementAccess> elementAccessEntities = new List<ElementAccess>();
       if (sourceEntity != null)
       {
         elementAccessEntities = GetItems(session, sourceEntity.ElementAccesses, "ElementAccesses", filter);

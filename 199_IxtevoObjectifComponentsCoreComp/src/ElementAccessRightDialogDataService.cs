@@ -261,14 +261,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
         projectElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
         // A size is only stored for SpecifiedSize; any other limit setting clears MaxFileSize to
         // null.
-        projectElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited ? (double?)dialogViewData.ContextMaxFileSize : null;
+        projectElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited ? dialogViewData.ContextMaxFileSize : null;
         return;
       }
       var organizationElement = targetEntity as Organization;
       if (organizationElement != null) {
         organizationElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
         organizationElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited
-          ? (double?)dialogViewData.ContextMaxFileSize
+          ? dialogViewData.ContextMaxFileSize
           : null;
         return;
       }
@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
       if (packageElement != null) {
         packageElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
         packageElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited
-          ? (double?)dialogViewData.ContextMaxFileSize
+          ? dialogViewData.ContextMaxFileSize
           : null;
         return;
       }
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
 
       directoryProductElement.UploadFileSizeLimit = dialogViewData.ContextUploadFileSizeLimit;
       directoryProductElement.MaxFileSize = dialogViewData.ContextUploadFileSizeLimit == UploadFileSizeLimit.Limited
-        ? (double?)dialogViewData.ContextMaxFileSize
+        ? dialogViewData.ContextMaxFileSize
         : null;
     }
   } // class ElementAccessRightDialogDataService

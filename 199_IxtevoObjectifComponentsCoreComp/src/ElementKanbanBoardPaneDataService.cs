@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                     return;
                 }
 
-                IStateMachine stateMachine = stereoType.GetContextStateMachine(session, (IElement)session.GetProject());
+                IStateMachine stateMachine = stereoType.GetContextStateMachine(session, session.GetProject());
                 if (stateMachine == null)
                 {
                     // A stereotype without a context state machine has no states to build columns
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             }
 
-            resultViewData.StateGroups = ViewDataServiceFactory.QueryViewDataCollection<ElementKanbanBoardPaneStateGroupViewData>(session, (IEnumerable)stateGroups, depth, filter);
+            resultViewData.StateGroups = ViewDataServiceFactory.QueryViewDataCollection<ElementKanbanBoardPaneStateGroupViewData>(session, stateGroups, depth, filter);
 
             if (selectedInstanceSetting != null)
             {
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
             // Elements must be filled here, because AfterCopyFromEntity throws when Elements is
             // null.
-            resultViewData.Elements = ViewDataServiceFactory.QueryViewDataCollection<ElementKanbanBoardPaneElementViewData>(session, (IEnumerable)ownedElements, depth, filter);
+            resultViewData.Elements = ViewDataServiceFactory.QueryViewDataCollection<ElementKanbanBoardPaneElementViewData>(session, ownedElements, depth, filter);
         }
 
         /// <inheritdoc/>
@@ -661,7 +661,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             {
                 FullName = projectUser.User.DatabaseUser.FullName,
                 ProjectUserEntityId = EntityService.GetEntityId(session, projectUser.User),
-                MemberProjectGroupUuids = projectUser.MemberOfGroup.Select(pgm => ((IElement)pgm.ProjectGroup).Uuid).ToList(),
+                MemberProjectGroupUuids = projectUser.MemberOfGroup.Select(pgm => pgm.ProjectGroup.Uuid).ToList(),
                 Login = projectUser.User.DatabaseUser.Login,
                 Initials = projectUser.User.DatabaseUser.Initials,
             });
@@ -713,7 +713,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 {
                     FullName = projectUserObject.User.DatabaseUser.FullName,
                     ProjectUserEntityId = EntityService.GetEntityId(session, projectUserObject.User),
-                    MemberProjectGroupUuids = projectUserObject.MemberOfGroup.Select(pgm => ((IElement)pgm.ProjectGroup).Uuid).ToList(),
+                    MemberProjectGroupUuids = projectUserObject.MemberOfGroup.Select(pgm => pgm.ProjectGroup.Uuid).ToList(),
                     Login = projectUserObject.User.DatabaseUser.Login,
                     Initials = projectUserObject.User.DatabaseUser.Initials,
                 });
@@ -763,7 +763,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 {
                     FullName = projectUser.User.DatabaseUser.FullName,
                     ProjectUserEntityId = EntityService.GetEntityId(session, projectUser.User),
-                    MemberProjectGroupUuids = projectUser.MemberOfGroup.Select(pgm => ((IElement)pgm.ProjectGroup).Uuid).ToList(),
+                    MemberProjectGroupUuids = projectUser.MemberOfGroup.Select(pgm => pgm.ProjectGroup.Uuid).ToList(),
                     Login = projectUser.User.DatabaseUser.Login,
                     Initials = projectUser.User.DatabaseUser.Initials,
                 });

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
                 if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object)sourceEntity.StereoType);
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
                     resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
 

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     protected override void CopyFromEntity(RiaSession session, ElementsWithCurrentStateIdViewData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
     {
       int childDepth = Math.Max(0, depth - 1);
-      IEnumerable<IElement> elementEntities = new List<IElement>() as IEnumerable<IElement>;
+      IEnumerable<IElement> elementEntities = new List<IElement>();
 
       resultViewData.Elements = ViewDataServiceFactory.QueryViewDataCollection<ElementWithCurrentStateIdViewData>(session, elementEntities, depth, filter);
     }

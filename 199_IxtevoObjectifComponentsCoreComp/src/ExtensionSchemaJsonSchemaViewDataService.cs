@@ -21,12 +21,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
         /// </summary>
         protected override void CopyFromEntity(RiaSession session, ExtensionSchemaJsonSchemaViewData resultViewData, object parentEntity, ExtensionSchema sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            if ((sourceEntity as IElement) != null)
+            if (sourceEntity != null)
             {
                 resultViewData.Schema = sourceEntity.Schema;
-                resultViewData.Name = ((IElement)sourceEntity).Name;
-                if (((IElement)sourceEntity).Owner != null)
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                resultViewData.Name = sourceEntity.Name;
+                if (sourceEntity.Owner != null)
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else if (parentEntity != null)
                 resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             // Schema and name are written before SaveOrUpdate so they are persisted in the same
             // save.
             targetEntity.Schema = sourceViewData.Schema;
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
             session.SaveOrUpdate(targetEntity);
         }
 
@@ -83,18 +83,18 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
         /// </summary>
         protected override void CopyFromEntity(RiaSession session, ExtensionSchemaViewData resultViewData, object parentEntity, ExtensionSchema sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity as IElement != null && resultViewData != null)
-                resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(((IElement)sourceEntity).StereoType, session);
-            if (sourceEntity as IElement != null)
+            if (sourceEntity != null && resultViewData != null)
+                resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
+            if (sourceEntity != null)
             {
-                resultViewData.Name = ((IElement)sourceEntity).Name;
-                if (((IElement)sourceEntity).StereoType != null)
+                resultViewData.Name = sourceEntity.Name;
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
-                if (((IElement)sourceEntity).Owner != null)
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                if (sourceEntity.Owner != null)
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else if (parentEntity != null)
                 resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
@@ -106,8 +106,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
         /// </summary>
         protected override void CopyToEntity(RiaSession session, ExtensionSchema targetEntity, ExtensionSchemaViewData sourceViewData)
         {
-            ((IElement)targetEntity).Name = sourceViewData.Name;
-            ((IElement)targetEntity).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            targetEntity.Name = sourceViewData.Name;
+            targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
             session.SaveOrUpdate(targetEntity);
         }
 
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             // Depth one level lower for nested views, never below zero.
             int elementViewsGrandChildrenDepth = Math.Max(0, depth - 1);
             object targetEntityView = null;
-            if (sourceEntity as IElement != null)
+            if (sourceEntity != null)
             {
                 // Grand-child counts are fetched only at depth 1; the result is not kept here.
                 if (depth == 1)
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 }
                 resultViewData.EntityOrWrapperType = sourceEntity.EntityOrWrapperType;
                 resultViewData.Schema = sourceEntity.Schema;
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 resultViewData.Description = sourceEntity.Description;
                 if (sourceEntity.ContextStereoType != null)
                 {
@@ -183,8 +183,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                     resultViewData.ContextStereoTypeName = sourceEntity.ContextStereoType.Name;
                 }
                 resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementStateViewData>(session, sourceEntity, entityType, depth, filter);
-                if (((IElement)sourceEntity).Owner != null)
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                if (sourceEntity.Owner != null)
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else
             {
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             else
                 targetEntity.EntityOrWrapperType = sourceViewData.EntityOrWrapperType;
             targetEntity.Schema = sourceViewData.Schema;
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
             targetEntity.Description = sourceViewData.Description;
             // The context stereotype is always overwritten, even when the id resolves to nothing.
             targetEntity.ContextStereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.ContextStereoTypeId);

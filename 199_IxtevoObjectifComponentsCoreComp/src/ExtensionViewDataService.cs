@@ -23,17 +23,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             // For depth above 0 children are loaded without precomputed counts; at depth 0 the
             // counts from childCounts are passed so the lazy collection can report sizes without
             // loading.
-            if (sourceEntity as IElement != null && depth > 0)
+            if (sourceEntity != null && depth > 0)
                 targetEntityViews = ViewDataServiceFactory.LoadExtendingEntities<ExtensionViewData>(session, "AdditionalChildren", sourceEntity, filter);
-            else if (sourceEntity as IElement != null)
+            else if (sourceEntity != null)
             {
                 // childCounts must be non-null for a depth 0 element, or this throws.
                 additionalChildrenCounts = childCounts.GetExtensionChildrenCounts("AdditionalChildren");
                 targetEntityViews = ViewDataServiceFactory.LoadExtendingEntities<ExtensionViewData>(session, "AdditionalChildren", sourceEntity, filter, childCounts);
             }
-            if (sourceEntity as IElement != null && resultViewData != null)
-                resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(((IElement)sourceEntity).StereoType, session);
-            if (sourceEntity as IElement != null)
+            if (sourceEntity != null && resultViewData != null)
+                resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.StereoType, session);
+            if (sourceEntity != null)
             {
                 GrandChildCounts elementViewsGrandChildCounts = null;
                 // Grand-child counts are computed only at depth 1 and passed on to the lazy
@@ -43,15 +43,15 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                     EntityId id = EntityService.GetEntityId(session, sourceEntity);
                     elementViewsGrandChildCounts = GetGrandChildCounts(session, id);
                 }
-                resultViewData.Name = ((IElement)sourceEntity).Name;
-                if (((IElement)sourceEntity).StereoType != null)
+                resultViewData.Name = sourceEntity.Name;
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
                 resultViewData.AdditionalChildren = ViewDataServiceFactory.QueryLazyViewDataCollection<ViewData>(session, targetEntityViews, depth, filter, elementViewsGrandChildCounts, additionalChildrenCounts);
-                if (((IElement)sourceEntity).Owner != null)
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                if (sourceEntity.Owner != null)
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else if (parentEntity != null)
                 resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
@@ -59,8 +59,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 
         protected override void CopyToEntity(RiaSession session, Extension targetEntity, ExtensionViewData sourceViewData)
         {
-            ((IElement)targetEntity).Name = sourceViewData.Name;
-            ((IElement)targetEntity).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            targetEntity.Name = sourceViewData.Name;
+            targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
             // Name and stereotype are set before SaveOrUpdate so both go into the same save.
             session.SaveOrUpdate(targetEntity);
         }

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 				resultViewData.ReviewKind = sourceEntity.ReviewKind;
 				resultViewData.IsNecessary = sourceEntity.IsNecessary;
 				resultViewData.CumulativeReviewComments = sourceEntity.CumulativeReviewComments;
-				resultViewData.Name = (sourceEntity as IElement).Name;
+				resultViewData.Name = sourceEntity.Name;
 
                 var items_ChildMultiReviewAttachments = GetItems(session, sourceEntity.ChildMultiReviewAttachments, "ChildMultiReviewAttachments", filter);
                 var items_ChildMultiReviewComments = GetItems(session, sourceEntity.ChildMultiReviewComments, "ChildMultiReviewComments", filter);
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			targetEntity.ReviewKind = sourceViewData.ReviewKind;
 			targetEntity.IsNecessary = sourceViewData.IsNecessary;
 			targetEntity.CumulativeReviewComments = sourceViewData.CumulativeReviewComments;
-			(targetEntity as IElement).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 
 			if (sourceViewData.Element != null)
 			{
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
                 {
                     // For removed elements the view data's own Id is parsed as a long; a
                     // non-numeric Id throws a FormatException here.
-                    long elementId = long.Parse((item as ViewData).Id);
+                    long elementId = long.Parse(item.Id);
                     ReviewService.RemoveChildReview(session, targetEntity, elementId);
                 }                                                                          
 			}

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             {
                 var parent = parentEntity as IElement;
                 newComment = new MultiReviewComment();
-                ((IDependsRelationship)newComment).Parent = parent;
+                newComment.Parent = parent;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 					grandChildCounts = this.GetGrandChildCounts(session, entityId);
 				}
 
-				resultViewData.Name = (sourceEntity as IElement).Name;
+				resultViewData.Name = sourceEntity.Name;
 
 				if (sourceEntity.StereoType != null)
 				{
@@ -83,9 +83,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 		/// </summary>
 		protected override void CopyToEntity(RiaSession session, MultiReview targetEntity, MultiReviewViewData sourceViewData)
 		{
-			(targetEntity as IElement).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 
-			(targetEntity as IElement).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+			targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 
 			session.SaveOrUpdate(targetEntity);
 		}

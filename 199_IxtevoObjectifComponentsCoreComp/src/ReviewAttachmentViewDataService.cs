@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 						resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.FileProduct.CurrentState);
 						// The state is read through IElement here, while the revision path reads
 						// it through IElementRevision.
-						resultViewData.CurrentStateName = ((IElement)sourceEntity.FileProduct.CurrentState).Name;
+						resultViewData.CurrentStateName = sourceEntity.FileProduct.CurrentState.Name;
 					}
 				}
 				if (sourceEntity.Owner != null)
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 				{
 					resultViewData.CurrentStateIcon = sourceEntity.FileProduct.CurrentState.Icon;
 					resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.FileProduct.CurrentState);
-					resultViewData.CurrentStateName = ((IElementRevision)sourceEntity.FileProduct.CurrentState).Name;
+					resultViewData.CurrentStateName = sourceEntity.FileProduct.CurrentState.Name;
 				}
 			}
 		}

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 				{
 					resultViewData.CurrentStateIcon = sourceEntity.CurrentState.Icon;
 					resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.CurrentState);
-					resultViewData.CurrentStateName = ((IElement)sourceEntity.CurrentState).Name;
+					resultViewData.CurrentStateName = sourceEntity.CurrentState.Name;
 				}
 				if (sourceEntity.Reviewer != null)
 				{
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 				{
 					resultViewData.CurrentStateIcon = sourceEntity.CurrentState.Icon;
 					resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.CurrentState);
-					resultViewData.CurrentStateName = ((IElementRevision)sourceEntity.CurrentState).Name;
+					resultViewData.CurrentStateName = sourceEntity.CurrentState.Name;
 				}
 				if (sourceEntity.Reviewer != null)
 				{

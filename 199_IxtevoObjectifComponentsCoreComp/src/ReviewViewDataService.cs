@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			{
 				// Each yielded pair couples a bound review wrapper with ReviewViewData, so the
 				// caller builds every extra child as a review node.
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IUseCase)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IUseCase)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas.SystemRequirementViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
 			{
 				var entityWrapper_Requirement = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IDomainElement)entityWrapper_Requirement.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IDomainElement)entityWrapper_Requirement.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.ArtifactComponent.ArtifactViewDatas.ArtifactTreeViewItemData" && extensionPointName == "AdditionalChildren" && parentEntity is Entities.Artifact)
 			{
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.Artifact)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.Artifact)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDatas.DocumentViewData" && extensionPointName == "AdditionalChildren" && parentEntity is Entities.Document)
 			{
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.Document)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.Document)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.GoalViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")
 			{
 				var entityWrapper_Goal = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IDomainElement)entityWrapper_Goal.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IDomainElement)entityWrapper_Goal.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas.ElementGroupViewData" && extensionPointName == "AdditionalChildren" && parentEntity is Entities.ElementGroup)
 			{
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.ElementGroup)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.ElementGroup)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas.TestCaseViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")
 			{
 				var entityWrapper_TestCase = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IDomainElement)entityWrapper_TestCase.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IDomainElement)entityWrapper_TestCase.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas.SystemPackageViewData" && extensionPointName == "AdditionalChildren" && parentEntity is Entities.IPackage)
 			{
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IPackage)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IPackage)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas.DirectoryProductViewData" && extensionPointName == "AdditionalChildren" && parentEntity is Entities.DirectoryProduct)
 			{
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.DirectoryProduct)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.DirectoryProduct)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			}
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas.FileProductViewData" && extensionPointName == "AdditionalChildren" && parentEntity is Entities.FileProduct)
 			{
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.FileProduct)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.FileProduct)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 				var entityWrapper_RequirementsDiagram = (AbstractDomainEntityWrapper)parentEntity;
 				// Diagram wrappers unwrap to IAbstractDiagram and are then treated as IElement to
 				// read their Reviews.
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_RequirementsDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_RequirementsDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.BlockDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
 			{
 				var entityWrapper_BlockDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_BlockDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_BlockDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.BlockComponent.BlockViewDatas.InternalBlockDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
 			{
 				var entityWrapper_InternalBlockDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_InternalBlockDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_InternalBlockDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.ClassComponent.ClassViewDatas.ClassDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")
 			{
 				var entityWrapper_ClassDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_ClassDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_ClassDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.GoalDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")
 			{
 				var entityWrapper_GoalDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_GoalDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_GoalDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.SystemContextDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram")
 			{
 				var entityWrapper_SystemContextDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_SystemContextDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_SystemContextDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDatas.ActivityDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
 			{
 				var entityWrapper_ActivityDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_ActivityDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_ActivityDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -262,7 +262,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.PackageComponent.PackageViewDatas.PackageDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")
 			{
 				var entityWrapper_PackageDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_PackageDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_PackageDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas.UseCaseDiagramViewData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
 			{
 				var entityWrapper_UseCaseDiagram = (AbstractDomainEntityWrapper)parentEntity;
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IAbstractDiagram)entityWrapper_UseCaseDiagram.GetInstance()).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IAbstractDiagram)entityWrapper_UseCaseDiagram.GetInstance()).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));
@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
 			// no GetInstance unwrap is needed here.
 			if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas.SystemProcessStateMachineViewData" && extensionPointName == "AdditionalChildren" && parentEntity is Entities.IStateMachine)
 			{
-				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IElement)(Entities.IStateMachine)parentEntity).Reviews, "Reviews", filter);
+				var boundEntityWrappers = GetItems<Review>(session, ((Entities.IStateMachine)parentEntity).Reviews, "Reviews", filter);
 				foreach (var boundEntityWrapper in boundEntityWrappers)
 				{
 					yield return new KeyValuePair<object, Type>(boundEntityWrapper, typeof(ReviewViewData));

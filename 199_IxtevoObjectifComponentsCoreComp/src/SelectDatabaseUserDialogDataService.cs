@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
     protected override void CopyFromEntity(RiaSession session, SelectDatabaseUserDialogData resultViewData, object parentEntity, object sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
     {
       int childDepth = Math.Max(0, depth - 1);
-      IEnumerable<DatabaseUser> databaseUserEntities = new List<DatabaseUser>() as IEnumerable<DatabaseUser>;
+      IEnumerable<DatabaseUser> databaseUserEntities = new List<DatabaseUser>();
 
       resultViewData.DatabaseUsers = ViewDataServiceFactory.QueryViewDataCollection<SelectDatabaseUserViewData>(session, databaseUserEntities, depth, filter);
 

@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             {
                 // The database user is looked up by the id in the view data and replaces the
                 // current one.
-                targetEntity.User.DatabaseUser = (DatabaseUser)EntityService.QueryEntity<DatabaseUser>(session, sourceViewData.DatabaseUserId);
+                targetEntity.User.DatabaseUser = EntityService.QueryEntity<DatabaseUser>(session, sourceViewData.DatabaseUserId);
             }
 
             session.SaveOrUpdate(targetEntity);

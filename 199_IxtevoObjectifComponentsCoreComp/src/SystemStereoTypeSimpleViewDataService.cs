@@ -109,13 +109,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices {
 			if (sourceEntity.ParentAsOrganization != null) {
 							// Both parent ids may be set when both parents are present; the owner
 							// below prefers the organization.
-							resultViewData.ParentAsOrganizationId = session.GetEntityId((Object) sourceEntity.ParentAsOrganization);
+							resultViewData.ParentAsOrganizationId = session.GetEntityId(sourceEntity.ParentAsOrganization);
 						}
 			/*
 					query$AssignParentDocumentTypeProperty.cs
 				*/
 			if (sourceEntity.ParentAsProject != null) {
-							resultViewData.ParentAsProjectId = session.GetEntityId((Object) sourceEntity.ParentAsProject);
+							resultViewData.ParentAsProjectId = session.GetEntityId(sourceEntity.ParentAsProject);
 						}
 			
 
@@ -280,7 +280,7 @@ protected override void CopyFromEntityRevision(
 				*/
 			if (sourceEntity.ParentAsOrganization != null) {
 							// The revision variant sets parent ids but never sets OwnerEntityId.
-							resultViewData.ParentAsOrganizationId = session.GetEntityId((Object) sourceEntity.ParentAsOrganization);
+							resultViewData.ParentAsOrganizationId = session.GetEntityId(sourceEntity.ParentAsOrganization);
 						}
 			/*
 					query$AssignParentDocumentTypeProperty.cs
@@ -288,7 +288,7 @@ protected override void CopyFromEntityRevision(
 			if (sourceEntity.ParentAsProject != null) {
 							// When sourceEntity is null the revision variant leaves every field
 							// except ObjectifType at its default.
-							resultViewData.ParentAsProjectId = session.GetEntityId((Object) sourceEntity.ParentAsProject);
+							resultViewData.ParentAsProjectId = session.GetEntityId(sourceEntity.ParentAsProject);
 						}
 			
 

@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewDataServices
             result.Name = string.Empty;
             result.StereoType = session.GetGlobalStereoTypeByType(typeof(VariationConfiguration));
             // Element is taken from the resolved Parent, so a wrapper parent also sets it.
-            result.Element = result.Parent as IElement;
+            result.Element = result.Parent;
 
             return result;
         }
