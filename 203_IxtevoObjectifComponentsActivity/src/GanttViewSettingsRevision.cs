@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 {
                     if (result.ValueAsDateTime != null)
                     {
-                        returnValue = (DateTime?)result.ValueAsDateTime;
+                        returnValue = result.ValueAsDateTime;
                     }
                 }
                 return returnValue;
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 {
                     if (result.ValueAsDateTime != null)
                     {
-                        returnValue = (DateTime?)result.ValueAsDateTime;
+                        returnValue = result.ValueAsDateTime;
                     }
                 }
                 return returnValue;
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 {
                     if (result.ValueAsDateTime != null)
                     {
-                        returnValue = (DateTime?)result.ValueAsDateTime;
+                        returnValue = result.ValueAsDateTime;
                     }
                 }
                 return returnValue;

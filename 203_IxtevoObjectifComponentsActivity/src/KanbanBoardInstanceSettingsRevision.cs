@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 string returnValue = "";
                 // The first property named exactly ViewUuid wins; any later duplicates are
                 // ignored.
-                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, ((global::System.Func<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision, bool>)(p => (p.PropertyName == "ViewUuid"))));
+                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, p => (p.PropertyName == "ViewUuid"));
                 if (((item != null) 
                             && (item.ValueAsString != null))) {
                     returnValue = item.ValueAsString;
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 // A missing property or a null ValueAsBool both read as false, so they look the
                 // same as an explicit false.
                 bool returnValue = false;
-                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, ((global::System.Func<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision, bool>)(p => (p.PropertyName == "OnlyShowAssociatedRequirements"))));
+                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, p => (p.PropertyName == "OnlyShowAssociatedRequirements"));
                 if ((item != null)) {
                     // ValueAsBool can be null, so Value is read only after this check; reading it
                     // without the check would throw.
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 // A missing or null stored value reads as 0, so 0 cannot be told apart from an
                 // unset value.
                 long returnValue = 0L;
-                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, ((global::System.Func<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision, bool>)(p => (p.PropertyName == "SortingKind"))));
+                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, p => (p.PropertyName == "SortingKind"));
                 if ((item != null)) {
                     if ((item.ValueAsLong != null)) {
                         returnValue = item.ValueAsLong.Value;

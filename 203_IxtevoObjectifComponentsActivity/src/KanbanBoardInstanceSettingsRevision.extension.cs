@@ -74,8 +74,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
             }
             // Revisions of other subtypes in the range are dropped, so the result holds only
             // KanbanBoardInstanceSettings revisions, in the order the lookup returns them.
-            foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision el in global::System.Linq.Enumerable.Where(global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevisionExtension.GetRevisionsByRevisionTime(wrapper.Instance, session, startRevisionTime, endRevisionTime), ((global::System.Func<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision, bool>)(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoa" +
-                            "rdInstanceSettings"))))) {
+            foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision el in global::System.Linq.Enumerable.Where(global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevisionExtension.GetRevisionsByRevisionTime(wrapper.Instance, session, startRevisionTime, endRevisionTime), el => (el.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoa" +
+                            "rdInstanceSettings"))) {
                 // Every wrapper gets the caller's session, which its User getter uses for later
                 // queries.
                 returnList.Add(new global::Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions.KanbanBoardInstanceSettingsRevision(session, el));

@@ -141,8 +141,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 }
                 // Only client dependencies whose SubtypeName matches this exact text are kept; all
                 // other client relationships are skipped.
-                foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainDependencyRevision elem in global::System.Linq.Enumerable.Where(global::System.Linq.Enumerable.OfType<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainDependencyRevision>(origList), ((global::System.Func<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainDependencyRevision, bool>)(p => (p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.Vi" +
-                            "ewGroupReferenceItem"))))) {
+                foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainDependencyRevision elem in global::System.Linq.Enumerable.Where(global::System.Linq.Enumerable.OfType<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainDependencyRevision>(origList), p => (p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.Vi" +
+                            "ewGroupReferenceItem"))) {
                     // Each match is wrapped as a ViewGroupReferenceItemRevision by type name and
                     // shares this object's session.
                     list.Add(global::Ixtevo.RiaFramework.RiaServices.EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevi" +
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
                 string returnValue = "";
                 // Properties are matched by exact name and the first match is used, so duplicate
                 // entries after it are ignored.
-                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, ((global::System.Func<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision, bool>)(p => (p.PropertyName == "StateGroups"))));
+                global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementPropertyRevision item = global::System.Linq.Enumerable.FirstOrDefault(this.Instance.DomainElementProperties, p => (p.PropertyName == "StateGroups"));
                 if (((item != null) 
                             && (item.ValueAsString != null))) {
                     returnValue = item.ValueAsString;

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
             }
             // Revisions in the range whose SubtypeName is not KanbanBoard are left out, so the
             // list can be shorter than the element's full history.
-            foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision el in global::System.Linq.Enumerable.Where(global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevisionExtension.GetRevisionsByRevisionTime(wrapper.Instance, session, startRevisionTime, endRevisionTime), ((global::System.Func<global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision, bool>)(el => (el.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoard"))))) {
+            foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevision el in global::System.Linq.Enumerable.Where(global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDomainElementRevisionExtension.GetRevisionsByRevisionTime(wrapper.Instance, session, startRevisionTime, endRevisionTime), el => (el.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoard"))) {
                 returnList.Add(new global::Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRevisions.KanbanBoardRevision(session, el));
             }
             return returnList;

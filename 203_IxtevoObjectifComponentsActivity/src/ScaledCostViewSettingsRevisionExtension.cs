@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
 
             IList<ScaledCostViewSettingsRevision> list = new List<ScaledCostViewSettingsRevision>();
             // A wrapper with no element gives an empty list rather than an exception.
-            if ((IElement)wrapper.Instance == null)
+            if (wrapper.Instance == null)
             {
                 return list;
             }

@@ -53,19 +53,19 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
 		{
 			// Casts without a null check: this throws if the instance does not also implement
 			// IElementRevision.
-			get { return ((IElementRevision)this.Instance).Name; }
+			get { return Instance.Name; }
 		}
 
 		[Subsets(typeof(IElementRevision), "StereoType")]
 		public IStereoTypeRevision StereoType
 		{
-			get { return ((IElementRevision)this.Instance).StereoType; }
+			get { return Instance.StereoType; }
 		}
 
 		[Subsets(typeof(IElementRevision), "AllProperties")]
 		public ReadOnlyCollection<IPropertyRevision> AllProperties
 		{
-			get { return ((IElementRevision)this.Instance).AllProperties; }
+			get { return Instance.AllProperties; }
 		}
 
 		
