@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationXaml.Re
         public Notification()
         {
             InitializeComponent();
-            this.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, (Action)delegate ()
+            this.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, delegate ()
             {
                 SetWindowScreen(this, GetWindowScreen(Application.Current.MainWindow));
             });
