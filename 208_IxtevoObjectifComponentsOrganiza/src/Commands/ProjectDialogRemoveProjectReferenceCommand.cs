@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         private string GetDeleteConfirmCaption()
         {
             // The as cast yields null if Localize returns something other than a string.
-            string caption = LocalizationService.Localize("ProjectDialogRemoveProjectReferenceCommand_Delete_ConfirmCaption") as string;
+            string caption = LocalizationService.Localize("ProjectDialogRemoveProjectReferenceCommand_Delete_ConfirmCaption");
             // A result starting with "@" is treated as an unresolved key, and the English caption
             // is used in its place.
             if (caption.StartsWith("@"))
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         {
             // The question text comes from localization, and the same "@" rule applies as for the
             // caption.
-            string question = LocalizationService.Localize("ProjectDialogRemoveProjectReferenceCommand_Delete_ConfirmQuestion") as string;
+            string question = LocalizationService.Localize("ProjectDialogRemoveProjectReferenceCommand_Delete_ConfirmQuestion");
             // An unresolved key, shown by a leading "@", falls back to the English question text.
             if (question.StartsWith("@"))
             {
