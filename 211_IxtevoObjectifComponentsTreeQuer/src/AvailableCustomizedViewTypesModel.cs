@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
 			}
 			else
 			{
-				item = ViewModelService.InitViewModel<AvailableCustomizedViewTypeModel>(this, 0, (ConversationData)null);
+				item = ViewModelService.InitViewModel<AvailableCustomizedViewTypeModel>(this, 0, null);
 			}
 			// The item is only registered here, after initialization on either path, so
 			// AvailableCustomizedViewTypes never shows a half-initialized entry.
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
 			}
 			else
 			{
-				item = ViewModelService.InitViewModel<AvailableQueryInstanceModel>(this, 0, (ConversationData)null);
+				item = ViewModelService.InitViewModel<AvailableQueryInstanceModel>(this, 0, null);
 			}
 			// The item is added only after it is initialized, on either path.
 			_availableQueryInstances.Add(this, item);

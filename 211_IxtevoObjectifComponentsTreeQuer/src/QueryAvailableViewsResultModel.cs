@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels
 			}
 			else
 			{
-				item = ViewModelService.InitViewModel<AvailableCustomizedViewTypesModel>(this, 0, (ConversationData)null);
+				item = ViewModelService.InitViewModel<AvailableCustomizedViewTypesModel>(this, 0, null);
 			}
 			// The child is added only after it is initialized, so EntitiesWithViews never lists a
 			// half-built item.

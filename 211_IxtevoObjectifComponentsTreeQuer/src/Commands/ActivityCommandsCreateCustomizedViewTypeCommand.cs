@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     private CustomizedViewTypeDialogModel SetActivityAsContextElement(CustomizedViewTypeDialogModel contextTypeDialogModel, EntityId activityId)
     {
       var renameDialog = new RenameElementViewModel();
-      renameDialog.Init(activityId, (EntityId)null);
+      renameDialog.Init(activityId, null);
       ViewModelService.QueryViewModel( renameDialog );
       contextTypeDialogModel.SetContextElement(activityId, renameDialog.ElementName);
       contextTypeDialogModel.Name = renameDialog.ElementName;

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     {
       // Same call shape as the link file command; only the output differs, a hyperlink instead of
       // a file.
-      LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId, (IGeographicalRegion)null);
+      LinkCreatorService.TrySaveArtefactAsHyperlink(contextViewModel, DevianceContextEntityId, null);
     }
   }
 }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     {
       // Passes the current entity's id with a null region, so the link file carries no
       // geographical region.
-      LinkCreatorService.TrySaveArtefactAsLinkFile( contextViewModel, DevianceContextEntityId, (IGeographicalRegion)null );
+      LinkCreatorService.TrySaveArtefactAsLinkFile( contextViewModel, DevianceContextEntityId, null);
     }
   }
 }

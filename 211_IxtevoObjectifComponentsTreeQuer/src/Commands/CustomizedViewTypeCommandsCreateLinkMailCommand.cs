@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Comm
     public override void Execute( ViewModel contextViewModel, object contextView)
     {
       // A null region is passed here too, so the mailed link carries no geographical region.
-      LinkCreatorService.TryCreateLinkMail( contextViewModel, DevianceContextEntityId , (IGeographicalRegion)null);
+      LinkCreatorService.TryCreateLinkMail( contextViewModel, DevianceContextEntityId , null);
     }
   }
 }

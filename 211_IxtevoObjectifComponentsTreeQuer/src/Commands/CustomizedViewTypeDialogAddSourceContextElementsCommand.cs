@@ -15,7 +15,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands
 {
     [CommandPosition(2300)]
-    [CommandRequiredAccessRight((AccessKind)AccessKind.Create)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class CustomizedViewTypeDialogAddSourceContextElementsCommand : SelectFromDialogAndProcessCmd<CustomizedViewTypeDialogModel, SelectElementsOrActivitiesFromProjectsDialogModel>
     {
         protected override string ModelServiceId

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Exte
       {
         // The menu header is looked up through a localization key, so the text depends on the
         // active culture.
-        return (string)LocalizationService.Localize("DynamicMenuHeader_ShowArtifactCustomizedViews#DevianceContextLocalization");
+        return LocalizationService.Localize("DynamicMenuHeader_ShowArtifactCustomizedViews#DevianceContextLocalization");
       }
     }
   }

@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Util
         // plain list.
         return sortedList == null
             ? unsortedList.Cast<ViewModel>().ToList()
-            : (IList)sortedList.ToList();
+            : sortedList.ToList();
       };
 
       // Only these two collection types accept a SortFunction; any other IEnumerable is left alone
