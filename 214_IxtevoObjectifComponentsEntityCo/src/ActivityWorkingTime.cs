@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// identity can tell them apart.
 			if (IsEntityTransient && item.IsEntityTransient)
 			{
-				return (object)this == (object)item;
+				return this == (object)item;
 			}
 			else
 			{

@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			{
 				// Compared as IElement, so the check uses that type's equality rather than this
 				// class's own operator.
-				if ((IElement)_hierarchicalQuery != (IElement)value)
+				if (_hierarchicalQuery != value)
 				{
 					_hierarchicalQuery = value;
 				}

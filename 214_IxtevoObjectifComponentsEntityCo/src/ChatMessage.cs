@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             set
             {
-                if ((IElement)_sendByUser != (IElement)value)
+                if (_sendByUser != value)
                 {
                     _sendByUser = value;
                 }

@@ -98,11 +98,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // after. This keeps its ClassExtendsRelationships collection consistent. Assigning the
             // same value does nothing.
             set {
-                if ((IElement)_classExtensionPoint != value) {
-                    if ((IElement)_classExtensionPoint != null)
+                if (_classExtensionPoint != value) {
+                    if (_classExtensionPoint != null)
                         _classExtensionPoint.InternalRemoveItemFromClassExtendsRelationships(this);
                     _classExtensionPoint = value;
-                    if ((IElement)_classExtensionPoint != null)
+                    if (_classExtensionPoint != null)
                         _classExtensionPoint.InternalAddItemToClassExtendsRelationships(this);
                 }
             }

@@ -172,14 +172,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             set {
                 // Casting to IElement makes these comparisons reference comparisons, because
                 // interfaces carry no operator overloads.
-                if ((IElement)_classExtensionPoint != value) {
+                if (_classExtensionPoint != value) {
                     // Detach from the old owner before switching and attach to the new one after.
                     // This keeps the owner's Constraints collection matching this field. Assigning
                     // the current value does nothing.
-                    if ((IElement)_classExtensionPoint != null)
+                    if (_classExtensionPoint != null)
                         _classExtensionPoint.InternalRemoveItemFromConstraints(this);
                     _classExtensionPoint = value;
-                    if ((IElement)_classExtensionPoint != null)
+                    if (_classExtensionPoint != null)
                         _classExtensionPoint.InternalAddItemToConstraints(this);
                 }
             }

@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // instances from counting as equal.
             if (this.IsEntityTransient && aCommandExtensionView.IsEntityTransient)
             {
-                return (object)this == (object)aCommandExtensionView;
+                return this == (object)aCommandExtensionView;
             }
             else
             {
@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // null and non-null are not.
             if (((object)item1) != null)
             {
-                return item1.Equals((object)item2);
+                return item1.Equals(item2);
             }
             else
             {

@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // The resource is taken out of the old user's resource list before it joins the
                 // new one's, so both sides stay consistent.
-                if ((object)_user != (object)value)
+                if (_user != (object)value)
                 {
                     if ((object)_user != null)
                         _user.InternalRemoveItemFromCostCenterResources(this);
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             set
             {
                 // Keeps the cost center's resource list in step with this reference.
-                if ((object)_costCenter != (object)value)
+                if (_costCenter != (object)value)
                 {
                     if ((object)_costCenter != null)
                         _costCenter.InternalRemoveItemFromCostCenterResources(this);
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (entity == null)
                 return false;
             if (IsEntityTransient && entity.IsEntityTransient)
-                return (object)this == (object)entity;
+                return this == (object)entity;
             return Id == entity.Id;
         }
 

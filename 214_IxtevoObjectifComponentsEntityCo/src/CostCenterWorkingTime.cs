@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // Only a real change touches the collections. The booking is taken out of the old
                 // user's list before the new one gets it, so it is never in two users' lists.
-                if ((object)_user != (object)value)
+                if (_user != (object)value)
                 {
                     if ((object)_user != null)
                         _user.InternalRemoveItemFromCostCenterWorkingTimes(this);
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // Keeps the cost center's working-time list in step with this reference, as the
                 // User setter does.
-                if ((object)_costCenter != (object)value)
+                if (_costCenter != (object)value)
                 {
                     if ((object)_costCenter != null)
                         _costCenter.InternalRemoveItemFromCostCenterWorkingTimes(this);
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (entity == null)
                 return false;
             if (IsEntityTransient && entity.IsEntityTransient)
-                return (object)this == (object)entity;
+                return this == (object)entity;
             return Id == entity.Id;
         }
 

@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 					{
 						if (fileProduct != null)
 						{
-							fileProducts.Add(fileProduct as FileProduct);
+							fileProducts.Add(fileProduct);
 						}
 					}
 				}
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 					{
 						if (workingFolder != null)
 						{
-							workingFolders.Add(workingFolder as WorkingFolder);
+							workingFolders.Add(workingFolder);
 						}
 					}
 				}
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 					{
 						if (subDirectoryProduct != null)
 						{
-							subDirectoryProducts.Add(subDirectoryProduct as DirectoryProduct);
+							subDirectoryProducts.Add(subDirectoryProduct);
 						}
 					}
 				}
@@ -301,7 +301,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 					{
 						if (userWorkingFolder != null)
 						{
-							userWorkingFolders.Add(userWorkingFolder as WorkingFolder);
+							userWorkingFolders.Add(userWorkingFolder);
 						}
 					}
 				}
@@ -573,7 +573,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 					{
 						if (fileProductReference != null)
 						{
-							fileProductReferences.Add(fileProductReference as FileProductReference);
+							fileProductReferences.Add(fileProductReference);
 						}
 					}
 				}
@@ -596,7 +596,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 					{
 						if (childDirectoryProductReference != null)
 						{
-							childDirectoryProductReferences.Add(childDirectoryProductReference as DirectoryProductReference);
+							childDirectoryProductReferences.Add(childDirectoryProductReference);
 						}
 					}
 				}

@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             // We need property level access here, that's why we use "as" instead of typecast
             if(IsEntityTransient && item.IsEntityTransient)
-                return (Object)this == (Object)item;
+                return this == (Object)item;
             else
                 return this.Id == item.Id;
         }

@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// are the same object. In every other case equality is by Id alone.
 			if (IsEntityTransient && that.IsEntityTransient)
 			{
-				return (object)this == (object)that;		//Transient objects dont exist in the database.
+				return this == (object)that;		//Transient objects dont exist in the database.
 			}
 			else
 			{

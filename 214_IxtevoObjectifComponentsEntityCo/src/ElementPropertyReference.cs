@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			// are equal only when they are the same instance; otherwise equality goes by Id.
 			if (IsEntityTransient && compareTo.IsEntityTransient)
 			{
-				return (object)this == (object)compareTo;
+				return this == (object)compareTo;
 			}
 			else
 			{

@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// otherwise any two new objects would match.
 			if (this.IsEntityTransient && other.IsEntityTransient)
 			{
-				return (object)this == (object)other;
+				return this == (object)other;
 			}
 			// A transient object compared with a persistent one falls through to Id comparison,
 			// which fails because the Id is still 0.

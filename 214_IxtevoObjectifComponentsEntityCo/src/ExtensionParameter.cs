@@ -364,7 +364,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             // Delegate.Combine accepts a null current value. Adding the same handler twice makes
             // it run twice.
-            ValidationMethod = (Func<ExtensionParameter, NHibernate.ISession, string>)Delegate.Combine(ValidationMethod, (Func<ExtensionParameter, NHibernate.ISession, string>)validationMethod);
+            ValidationMethod = (Func<ExtensionParameter, NHibernate.ISession, string>)Delegate.Combine(ValidationMethod, validationMethod);
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             // Delegate.Remove drops the last matching occurrence. It leaves the chain unchanged
             // when the handler is not present, and yields null when the chain becomes empty.
-            ValidationMethod = (Func<ExtensionParameter, NHibernate.ISession, string>)Delegate.Remove(ValidationMethod, (Func<ExtensionParameter, NHibernate.ISession, string>)validationMethod);
+            ValidationMethod = (Func<ExtensionParameter, NHibernate.ISession, string>)Delegate.Remove(ValidationMethod, validationMethod);
         }
 
         #endregion
@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void AddDeletedMethod(Action<NHibernate.ISession, ExtensionParameter> deletedMethod)
         {
-            DeletedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Combine(DeletedMethod, (Action<NHibernate.ISession, ExtensionParameter>)deletedMethod);
+            DeletedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Combine(DeletedMethod, deletedMethod);
         }
 
         /// <summary>
@@ -409,7 +409,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void RemoveDeletedMethod(Action<NHibernate.ISession, ExtensionParameter> deletedMethod)
         {
-            DeletedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Remove(DeletedMethod, (Action<NHibernate.ISession, ExtensionParameter>)deletedMethod);
+            DeletedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Remove(DeletedMethod, deletedMethod);
         }
 
         #endregion
@@ -430,7 +430,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void AddUpdatedMethod(Action<NHibernate.ISession, ExtensionParameter, string> updatedMethod)
         {
-            UpdatedMethod = (Action<NHibernate.ISession, ExtensionParameter, string>)Delegate.Combine(UpdatedMethod, (Action<NHibernate.ISession, ExtensionParameter, string>)updatedMethod);
+            UpdatedMethod = (Action<NHibernate.ISession, ExtensionParameter, string>)Delegate.Combine(UpdatedMethod, updatedMethod);
         }
 
         /// <summary>
@@ -441,7 +441,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void RemoveUpdatedMethod(Action<NHibernate.ISession, ExtensionParameter, string> updatedMethod)
         {
-            UpdatedMethod = (Action<NHibernate.ISession, ExtensionParameter, string>)Delegate.Remove(UpdatedMethod, (Action<NHibernate.ISession, ExtensionParameter, string>)updatedMethod);
+            UpdatedMethod = (Action<NHibernate.ISession, ExtensionParameter, string>)Delegate.Remove(UpdatedMethod, updatedMethod);
         }
 
         #endregion
@@ -462,7 +462,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void AddSavedMethod(Action<NHibernate.ISession, ExtensionParameter> savedMethod)
         {
-            SavedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Combine(SavedMethod, (Action<NHibernate.ISession, ExtensionParameter>)savedMethod);
+            SavedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Combine(SavedMethod, savedMethod);
         }
 
         /// <summary>
@@ -473,7 +473,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void RemoveSavedMethod(Action<NHibernate.ISession, ExtensionParameter> savedMethod)
         {
-            SavedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Remove(SavedMethod, (Action<NHibernate.ISession, ExtensionParameter>)savedMethod);
+            SavedMethod = (Action<NHibernate.ISession, ExtensionParameter>)Delegate.Remove(SavedMethod, savedMethod);
         }
 
         #endregion

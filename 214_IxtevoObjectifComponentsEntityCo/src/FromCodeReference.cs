@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             }
             if ((this.IsEntityTransient && item.IsEntityTransient))
             {
-                return ((object)this == (object)item);
+                return (this == (object)item);
             }
             return (this.Id == item.Id);
         }

@@ -339,7 +339,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             //take requested ids into account
             if (this.IsEntityTransient && other.IsEntityTransient){
-                return (object)other == (object)this;
+                return other == (object)this;
             }
 
             //take identity columns into account

@@ -306,7 +306,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // Reference comparison avoids the overloaded operator and skips reassigning the same
         // instance.
-        if ( (object)_functionalScope != (object)value )
+        if (_functionalScope != (object)value )
         {
           // The old scope's collection is updated first, then the field, then the new scope's
           // collection.
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       // Unsaved instances are equal only when they are the same object. Otherwise equality
       // compares Id.
       if ( this.IsEntityTransient && other.IsEntityTransient )
-        return ( (object)this == (object)other );
+        return (this == (object)other );
       else
         return this.Id == other.Id;
     }

@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                 // Compares references rather than using the overloaded equality. Two transient
                 // instances, or two instances with the same Id, would otherwise count as equal,
                 // and the parent's collection would not be updated.
-                if ((object)_hierarchicalQuery != (object)value)
+                if (_hierarchicalQuery != (object)value)
                 {
                     if (_hierarchicalQuery != null)
                     {
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // instance.
             if (IsEntityTransient && other.IsEntityTransient)
             {
-                return (object)this == (object)other;
+                return this == (object)other;
             }
 
             // If only one side is transient, the Ids still decide. A transient item (Id 0) can

@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // Compares references, so a different instance that is equal by Id is still
                 // treated as a new parent.
-                if ((object)_parentQuery != (object)value)
+                if (_parentQuery != (object)value)
                 {
                     if (_parentQuery != null)
                     {
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
             if (IsEntityTransient && other.IsEntityTransient)
             {
-                return (object)this == (object)other;
+                return this == (object)other;
             }
 
             return this.Id == other.Id;

@@ -420,8 +420,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                 // The (object) casts force reference comparison instead of calling the overloaded
                 // equality of the parent type. That avoids recursion and keeps a lazy proxy from
                 // being initialised just to compare it.
-                if ((object)current != (object)value) {
-                    if ((object)current != (object)null) { 
+                if (current != (object)value) {
+                    if (current != (object)null) { 
                         // The item is detached from the old parent before the field changes and
                         // attached to the new one afterwards. This keeps both sides of the
                         // bidirectional collection consistent. Assigning the same instance again
@@ -431,7 +431,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                     
                     this._hierarchicalQuery = value;
                     
-                    if ((object)value != (object)null) { 
+                    if (value != (object)null) { 
                         value.InternalAddItemToQueryProperties(this); 
                     }
                 }
@@ -451,7 +451,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             // used instead. If only one of the two is transient, the comparison falls through to
             // Id.
             if (this.IsEntityTransient && item.IsEntityTransient) { 
-                return (object)this == (object)item; 
+                return this == (object)item; 
             }
             
             // Persistent entities are equal when their database Id matches, even if they are
@@ -516,7 +516,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
             // The session passed in by NHibernate is remembered, so listeners, validators and
             // Remove can use it later. An instance that has never been loaded, saved, updated or
             // deleted through a session has a null session.
-            if ((object)this._session != (object)s) { 
+            if (_session != s) { 
                 this._session = s; 
             }
             
@@ -524,7 +524,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
         
         LifecycleVeto ILifecycle.OnSave(NHibernate.ISession s) {
-            if ((object)this._session != (object)s) { 
+            if (_session != s) { 
                 this._session = s; 
             }
             
@@ -536,7 +536,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
         
         LifecycleVeto ILifecycle.OnUpdate(NHibernate.ISession s) {
-            if ((object)this._session != (object)s) { 
+            if (_session != s) { 
                 this._session = s; 
             }
             
@@ -546,7 +546,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
         }
         
         LifecycleVeto ILifecycle.OnDelete(NHibernate.ISession s) {
-            if ((object)this._session != (object)s) { 
+            if (_session != s) { 
                 this._session = s; 
             }
             
@@ -832,7 +832,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
                 // A persistent entity can only be deleted through the session it was loaded or
                 // saved with. A transient entity is ignored silently, because it has no database
                 // row.
-                if ((object)this._session == null) {
+                if (_session == null) {
                     throw new System.Exception("_session is null.");
                 }
                 

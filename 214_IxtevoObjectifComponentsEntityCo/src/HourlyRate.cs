@@ -416,7 +416,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             // A null chain is accepted by Delegate.Combine. Registering a handler twice makes it
             // run twice.
-            ValidationMethod = (Func<HourlyRate, NHibernate.ISession, string>)Delegate.Combine(ValidationMethod, (Func<HourlyRate, NHibernate.ISession, string>)validationMethod);
+            ValidationMethod = (Func<HourlyRate, NHibernate.ISession, string>)Delegate.Combine(ValidationMethod, validationMethod);
         }
 
         /// <summary>
@@ -429,7 +429,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
             // Removes the last matching occurrence. Removing a handler that is not registered
             // leaves the chain unchanged.
-            ValidationMethod = (Func<HourlyRate, NHibernate.ISession, string>)Delegate.Remove(ValidationMethod, (Func<HourlyRate, NHibernate.ISession, string>)validationMethod);
+            ValidationMethod = (Func<HourlyRate, NHibernate.ISession, string>)Delegate.Remove(ValidationMethod, validationMethod);
         }
 
         #endregion
@@ -450,7 +450,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void AddDeletedMethod(Action<NHibernate.ISession, HourlyRate> deletedMethod)
         {
-            DeletedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Combine(DeletedMethod, (Action<NHibernate.ISession, HourlyRate>)deletedMethod);
+            DeletedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Combine(DeletedMethod, deletedMethod);
         }
 
         /// <summary>
@@ -461,7 +461,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void RemoveDeletedMethod(Action<NHibernate.ISession, HourlyRate> deletedMethod)
         {
-            DeletedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Remove(DeletedMethod, (Action<NHibernate.ISession, HourlyRate>)deletedMethod);
+            DeletedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Remove(DeletedMethod, deletedMethod);
         }
 
         #endregion
@@ -482,7 +482,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void AddUpdatedMethod(Action<NHibernate.ISession, HourlyRate, string> updatedMethod)
         {
-            UpdatedMethod = (Action<NHibernate.ISession, HourlyRate, string>)Delegate.Combine(UpdatedMethod, (Action<NHibernate.ISession, HourlyRate, string>)updatedMethod);
+            UpdatedMethod = (Action<NHibernate.ISession, HourlyRate, string>)Delegate.Combine(UpdatedMethod, updatedMethod);
         }
 
         /// <summary>
@@ -493,7 +493,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void RemoveUpdatedMethod(Action<NHibernate.ISession, HourlyRate, string> updatedMethod)
         {
-            UpdatedMethod = (Action<NHibernate.ISession, HourlyRate, string>)Delegate.Remove(UpdatedMethod, (Action<NHibernate.ISession, HourlyRate, string>)updatedMethod);
+            UpdatedMethod = (Action<NHibernate.ISession, HourlyRate, string>)Delegate.Remove(UpdatedMethod, updatedMethod);
         }
 
         #endregion
@@ -514,7 +514,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void AddSavedMethod(Action<NHibernate.ISession, HourlyRate> savedMethod)
         {
-            SavedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Combine(SavedMethod, (Action<NHibernate.ISession, HourlyRate>)savedMethod);
+            SavedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Combine(SavedMethod, savedMethod);
         }
 
         /// <summary>
@@ -525,7 +525,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         /// </remarks>
         public static void RemoveSavedMethod(Action<NHibernate.ISession, HourlyRate> savedMethod)
         {
-            SavedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Remove(SavedMethod, (Action<NHibernate.ISession, HourlyRate>)savedMethod);
+            SavedMethod = (Action<NHibernate.ISession, HourlyRate>)Delegate.Remove(SavedMethod, savedMethod);
         }
 
         #endregion

@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
           return (Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramLane)initializer.GetImplementation();
         }
         return
-            ((Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramLane)_abstractDiagramLane);
+            _abstractDiagramLane;
       }
       set
       {
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // nothing, the result is null.
         if (owner is NHibernate.Proxy.INHibernateProxy && _session != null)
         {
-          owner = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)_session.Get<Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode>(owner.Id);
+          owner = _session.Get<Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode>(owner.Id);
           if (owner != null)
           {
             owner = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)_session.GetSessionImplementation().PersistenceContext.Unproxy(owner);

@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 			if (SavedMethod != null)
 			{
-				SavedMethod(_session, (IAbstractDiagramNode)this);
+				SavedMethod(_session, this);
 			}
 		}
 
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		{
 			if (DeletedMethod != null)
 			{
-				DeletedMethod(_session, (IAbstractDiagramNode)this);
+				DeletedMethod(_session, this);
 			}
 			// Removes parts used only by this node before the base delete takes the node itself
 			// out.
@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		public override void InvokeUpdatedMethods(string propertyName)
 		{
 			// Node hooks first, then the base class hooks.
-			UpdatedMethod?.Invoke(_session, (IAbstractDiagramNode)this, propertyName);
+			UpdatedMethod?.Invoke(_session, this, propertyName);
 			base.InvokeUpdatedMethods(propertyName);
 		}
 	}

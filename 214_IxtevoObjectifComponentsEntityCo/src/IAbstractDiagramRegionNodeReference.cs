@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
           return (Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramRegion)initializer.GetImplementation();
         }
         return
-            ((Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramRegion)_abstractDiagramRegion);
+            _abstractDiagramRegion;
       }
       set
       {
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // cast as it is, so a proxy that is not an IAbstractDiagramNode gives null.
         if (owner is NHibernate.Proxy.INHibernateProxy && _session != null)
         {
-          owner = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)_session.Get<Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode>(owner.Id);
+          owner = _session.Get<Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode>(owner.Id);
           if (owner != null)
           {
             owner = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)_session.GetSessionImplementation().PersistenceContext.Unproxy(owner);

@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				// a session the proxy is returned as it is, and the cast may give null.
 				IElement owner = this.InternalGetOwner();
 				if(owner is NHibernate.Proxy.INHibernateProxy && this._session != null) {
-					owner = this._session.Get<IClass>((owner as IElement).Id);
+					owner = this._session.Get<IClass>(owner.Id);
 					
 					if(owner != null) {
 						owner = (IClass)this._session.GetSessionImplementation().PersistenceContext.Unproxy(owner);

@@ -774,7 +774,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         if (!_implementedContainerAggregation.Contains(value))
                         {   // reverse navigation
                             _implementedContainerAggregation.Add(value);
-                            ((IAggregation)value).SetPartProperty(this);
+                            value.SetPartProperty(this);
                         }
 
                         // Keeps exactly one container aggregation. Every other aggregation loses
@@ -865,7 +865,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         if (!_implementedPartAggregation.Contains(value))
                         {   // reverse navigation
                             _implementedPartAggregation.Add(value);
-                            ((IAggregation)value).SetContainerProperty(this);
+                            value.SetContainerProperty(this);
                         }
 
                         // Keeps exactly one part aggregation. Every other aggregation loses its
@@ -956,7 +956,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         if (!_implementedSecondAssociation.Contains(value))
                         {   // reverse navigation
                             _implementedSecondAssociation.Add(value);
-                            ((IAssociation)value).SetFirstProperty(this);
+                            value.SetFirstProperty(this);
                         }
 
                         // Keeps exactly one second association. Every other association loses its
@@ -1047,7 +1047,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                         if (!_implementedFirstAssociation.Contains(value))
                         {   // reverse navigation
                             _implementedFirstAssociation.Add(value);
-                            ((IAssociation)value).SetSecondProperty(this);
+                            value.SetSecondProperty(this);
                         }
 
                         // Keeps exactly one first association. Every other association loses its

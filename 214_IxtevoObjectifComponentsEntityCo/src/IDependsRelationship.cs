@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 				// returned as it is.
 				if (_clientElement is NHibernate.Proxy.INHibernateProxy && _session != null)
 				{
-					_clientElement = (IElement)_session.Get<IElement>(_clientElement.Id);
+					_clientElement = _session.Get<IElement>(_clientElement.Id);
 					_clientElement = (IElement)_session.GetSessionImplementation().PersistenceContext.Unproxy(_clientElement);
 				}
 				return _clientElement;
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			{
 				if (_serverElement is NHibernate.Proxy.INHibernateProxy && _session != null)
 				{
-					_serverElement = (IElement)_session.Get<IElement>(_serverElement.Id);
+					_serverElement = _session.Get<IElement>(_serverElement.Id);
 					_serverElement = (IElement)_session.GetSessionImplementation().PersistenceContext.Unproxy(_serverElement);
 				}
 				return _serverElement;
@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 			if (SavedMethod != null)
 			{
-				SavedMethod(_session, (IDependsRelationship)this);
+				SavedMethod(_session, this);
 			}
 		}
 
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		{
 			if (DeletedMethod != null)
 			{
-				DeletedMethod(_session, (IDependsRelationship)this);
+				DeletedMethod(_session, this);
 			}
 			// Clearing both ends takes this relationship out of the Servers and Clients
 			// collections of its elements before the base delete runs.
@@ -382,7 +382,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		public override void InvokeUpdatedMethods(string propertyName)
 		{
 			// This class's update hooks run before those of the base classes.
-			UpdatedMethod?.Invoke(_session, (IDependsRelationship)this, propertyName);
+			UpdatedMethod?.Invoke(_session, this, propertyName);
 			base.InvokeUpdatedMethods(propertyName);
 		}
 	}

@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // The casts to IElement make this a reference comparison, since IElement is not
                 // shown defining ==; assigning the same element again does nothing.
-                if ((IElement) _diagramElement != (IElement) value)
+                if (_diagramElement != value)
                 {
                     // Detach from the old owner before switching so that its property collection
                     // no longer lists this item.
@@ -419,7 +419,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // Two unsaved items both have Id 0, so they are equal only when they are the same
             // reference. Otherwise equality compares Id.
             if (IsEntityTransient && item.IsEntityTransient)
-                return (object) this == (object) item;
+                return this == (object) item;
             else
                 return Id == item.Id;
         }

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
 			if (SavedMethod != null)
 			{
-				SavedMethod(_session, (IDomainDependency)this);
+				SavedMethod(_session, this);
 			}
 		}
 
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		{
 			if (DeletedMethod != null)
 			{
-				DeletedMethod(_session, (IDomainDependency)this);
+				DeletedMethod(_session, this);
 			}
 			MultiLinkMerger.RemoveObsoleteUniquePartsOfRelationship(_session, this);
 
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		/// <param name="propertyName">The name of the updated property.</param>
 		public override void InvokeUpdatedMethods(string propertyName)
 		{
-			UpdatedMethod?.Invoke(_session, (IDomainDependency)this, propertyName);
+			UpdatedMethod?.Invoke(_session, this, propertyName);
 			base.InvokeUpdatedMethods(propertyName);
 		}
 	}

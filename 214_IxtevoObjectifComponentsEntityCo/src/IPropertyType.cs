@@ -750,7 +750,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	        {
 	            // The casts make this comparison use the operator visible for IElement rather than
 	            // one declared on Project.
-	            if ((IElement)_contextProject != (IElement)value)
+	            if (_contextProject != value)
 	            {
 	                _contextProject = value;
 	            }
@@ -771,7 +771,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	        }
 	        set
 	        {
-	            if ((IElement)_contextOrganization != (IElement)value)
+	            if (_contextOrganization != value)
 	            {
 	                _contextOrganization = value;
 	            }

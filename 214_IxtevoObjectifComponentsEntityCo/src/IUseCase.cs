@@ -271,7 +271,7 @@ using System.Collections.Generic;
         {
             get
             {
-                IElement owner = InternalGetOwner() as IElement;
+                IElement owner = InternalGetOwner();
                 // When the owner is a proxy and a session exists, it is loaded again as an
                 // IPackage and unproxied. An owner of another type, such as a Pattern, gives null,
                 // and so does a Get that finds nothing.
@@ -790,7 +790,7 @@ using System.Collections.Generic;
         {
             get
             {
-                IElement owner = InternalGetOwner() as IElement;
+                IElement owner = InternalGetOwner();
                 // This works the same way as Parent, except that it resolves the owner as a
                 // Pattern, so at most one of Parent and ParentAsPattern is non-null.
                 if (owner is NHibernate.Proxy.INHibernateProxy && _session != null)

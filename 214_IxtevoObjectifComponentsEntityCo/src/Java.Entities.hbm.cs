@@ -199,15 +199,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			set {
 				// Casting to IElement compares references and bypasses any == defined on
 				// ConfigurableAiAssistant. Assigning the current assistant again does nothing.
-				if ((IElement)this._configurableAiAssistant != (IElement)value) {
-					if ((IElement)this._configurableAiAssistant != null) {
+				if (_configurableAiAssistant != value) {
+					if (_configurableAiAssistant != null) {
 						// The prompt leaves the old assistant's list before the field changes and
 						// joins the new one after. This keeps the prompt in at most one list at a
 						// time.
 						_configurableAiAssistant.InternalRemoveItemFromConfiguredChainOfThought(this);
 					}
 					_configurableAiAssistant = value;
-					if ((IElement)this._configurableAiAssistant != null) {
+					if (_configurableAiAssistant != null) {
 						_configurableAiAssistant.InternalAddItemToConfiguredChainOfThought(this);
 					}
 				}
@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (item == null) return false;
 			// A transient object is only ever equal to itself. Two unsaved prompts with Id 0 would
 			// otherwise match. Once either side has a version, equality is by Id alone.
-			if (this.IsEntityTransient && item.IsEntityTransient) return (object) this == (object) item;//A bit strange but valid argueing that a transient object is only equal to itself, regardless of key values :)
+			if (this.IsEntityTransient && item.IsEntityTransient) return this == (object) item;//A bit strange but valid argueing that a transient object is only equal to itself, regardless of key values :)
 			return (this.Id == item.Id);
 		}
 		
@@ -660,7 +660,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (item == null) return false;
 			// A transient object is only ever equal to itself. Once either side has a version,
 			// equality is by Id.
-			if (this.IsEntityTransient && item.IsEntityTransient) return (object) this == (object) item;//A bit strange but valid argueing that a transient object is only equal to itself, regardless of key values :)
+			if (this.IsEntityTransient && item.IsEntityTransient) return this == (object) item;//A bit strange but valid argueing that a transient object is only equal to itself, regardless of key values :)
 			return (this.Id == item.Id);
 		}
 		

@@ -358,7 +358,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 			if (this.IsEntityTransient && obj2.IsEntityTransient)
 			{
-				return ((Object) this == (object) obj2);
+				return (this == (object) obj2);
 			}
 			return (this.Id == obj2.Id);
 		}

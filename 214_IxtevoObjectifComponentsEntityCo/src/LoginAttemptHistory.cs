@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// apart. As soon as either side is saved, equality compares Ids.
 			if (this.IsEntityTransient && obj2.IsEntityTransient)
 			{
-				return ((Object) this == (object) obj2);
+				return (this == (object) obj2);
 			}
 			return (this.Id == obj2.Id);
 		}

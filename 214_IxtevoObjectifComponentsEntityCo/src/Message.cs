@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 if (_sharedElement != value)
                 {
-                    _sharedElement = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)value;
+                    _sharedElement = value;
 
                 }
             }

@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     if (o != null)
                         o = (IElement)_session.GetSessionImplementation().PersistenceContext.Unproxy(o);
                 }
-                return o as IElement;
+                return o;
             }
             set
             {

@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         	{
         		// Both sides are cast to IElement so the comparison is the reference comparison on
         		// that interface rather than this type's overloaded equality.
-        		if ((IElement)_modelActivity != (IElement)value)
+        		if (_modelActivity != value)
         		{
         			
         			if (_modelActivity != null)
@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         	}
         	if (IsEntityTransient && other.IsEntityTransient)
         	{
-        		return (Object)this == (Object)other;
+        		return this == (Object)other;
         	}
         	return Id == other.Id;
         }

@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     entity = _session.Get<MultiReview>(entity.Id);
                     if (entity != null)
                     {
-                        entity = (MultiReview)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy((object)entity);
+                        entity = (MultiReview)_session.GetSessionImplementation().PersistenceContext.Unproxy(entity);
                     }
                 }
                 return entity as MultiReview;
@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     entity = _session.Get<MultiReview>(entity.Id);
                     if (entity != null)
                     {
-                        entity = (MultiReview)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy((object)entity);
+                        entity = (MultiReview)_session.GetSessionImplementation().PersistenceContext.Unproxy(entity);
                     }
                 }
                 return entity as MultiReview;
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     entity = _session.Get<FileProduct>(entity.Id);
                     if (entity != null)
                     {
-                        entity = (FileProduct)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy((object)entity);
+                        entity = (FileProduct)_session.GetSessionImplementation().PersistenceContext.Unproxy(entity);
                     }
                 }
                 return entity as FileProduct;

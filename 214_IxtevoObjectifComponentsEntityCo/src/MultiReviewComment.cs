@@ -300,7 +300,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     entity = _session.Get<MultiReview>(entity.Id);
                     if (entity != null)
                     {
-                        entity = (MultiReview)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy((object)entity);
+                        entity = (MultiReview)_session.GetSessionImplementation().PersistenceContext.Unproxy(entity);
                     }
                 }
                 // Returns null when the owner is missing or not a MultiReview.
@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     entity = _session.Get<MultiReview>(entity.Id);
                     if (entity != null)
                     {
-                        entity = (MultiReview)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy((object)entity);
+                        entity = (MultiReview)_session.GetSessionImplementation().PersistenceContext.Unproxy(entity);
                     }
                 }
                 return entity as MultiReview;
@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
                     entity = _session.Get<ProjectUser>(entity.Id);
                     if (entity != null)
                     {
-                        entity = (ProjectUser)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy((object)entity);
+                        entity = (ProjectUser)_session.GetSessionImplementation().PersistenceContext.Unproxy(entity);
                     }
                 }
                 return entity as ProjectUser;

@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			// Two unsaved instances share Id 0, so they only count as equal by reference.
 			if (this.IsEntityTransient && other.IsEntityTransient)
 			{
-				return (object)this == (object)other;
+				return this == (object)other;
 			}
 			return Id == other.Id;
 		}

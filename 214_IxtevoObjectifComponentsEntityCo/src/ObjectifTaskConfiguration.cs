@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 return (object)item2 is null;
             }
-            return item1.Equals((object)item2);
+            return item1.Equals(item2);
         }
 
         /// <summary>Operator !=</summary>

@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			{
 				// Both sides are cast to IElement so the comparison is between references, not
 				// through Pattern's own operator. This suggests Pattern implements IElement.
-				if ((IElement)_pattern != (IElement)value)
+				if (_pattern != value)
 				{
 					// The configuration leaves the old pattern's collection before it joins the
 					// new one, which keeps both sides of the association consistent. Assigning
@@ -390,7 +390,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			// meaningful. Once either side is persisted, comparison uses Id alone.
 			if (IsEntityTransient && item.IsEntityTransient)
 			{
-				return ((object)this == (object)item);
+				return (this == (object)item);
 			} 
 			return Id == item.Id;
 		}
@@ -503,7 +503,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			// OnLoad and every later lazy load or Remove call have a session to use.
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			OnLoad();
 		}
@@ -517,7 +517,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		{
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			OnSave();
 			return LifecycleVeto.NoVeto;
@@ -532,7 +532,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		{
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			OnUpdate();
 			return LifecycleVeto.NoVeto;
@@ -547,7 +547,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		{
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			// Setting the version first marks the entity as deleted before OnDelete runs. Any
 			// setter that checks IsEntityDeleted already sees the deleted state while references
@@ -854,7 +854,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				result = _session.Get<T>(currentAssociation.Id);
                 if (result != null)
                 {
-                    result = (T)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy(result);
+                    result = (T)_session.GetSessionImplementation().PersistenceContext.Unproxy(result);
                 }
 			}
 			// An association of a different type, or a null one, gives default(T) instead of
@@ -1017,7 +1017,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				result = _session.Get<T>(currentAssociation.Id);
                 if (result != null)
                 {
-                    result = (T)(object)_session.GetSessionImplementation().PersistenceContext.Unproxy(result);
+                    result = (T)_session.GetSessionImplementation().PersistenceContext.Unproxy(result);
                 }
 			}
 			if (result is T)

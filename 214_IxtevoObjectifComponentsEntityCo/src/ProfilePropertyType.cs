@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         		// The old profile is detached before the new one is attached, so the profile's
         		// collection never holds this record twice. The IElement casts make this a
         		// reference comparison.
-        		if ((IElement)_profile != (IElement)value)
+        		if (_profile != value)
         		{
         			
         			if (_profile != null)
@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         	}
         	if (IsEntityTransient && other.IsEntityTransient)
         	{
-        		return (Object)this == (Object)other;
+        		return this == (Object)other;
         	}
         	return Id == other.Id;
         }

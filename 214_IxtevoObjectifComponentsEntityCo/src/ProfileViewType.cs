@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (!(obj is ProfileViewType otherEntity))
                 return false;
             else if (IsEntityTransient && otherEntity.IsEntityTransient)
-                return (object)this == (object)otherEntity;
+                return this == (object)otherEntity;
             else
                 return (this.Id == otherEntity.Id);
         }

@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // This uses a reference check. Assigning the same instance does nothing, which avoids a
         // redundant remove and add on the parent's Budgets collection.
-        if((object)this._project != (object)value)
+        if(_project != (object)value)
         {
           // The old project must drop this budget from its Budgets before the field changes.
           if((object)this._project != null)
@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // This keeps ValueStream.Budgets in step with this field. The old stream is detached
         // before the new one is attached.
-        if((object)this._valueStream != (object)value)
+        if(_valueStream != (object)value)
         {
           if((object)this._valueStream != null)
           {
@@ -387,11 +387,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // This branch rarely happens,
         // as it indicates, that you are comparing two transient items
-        return (object)this == (object)item;
+        return this == (object)item;
       }
       // Identity is the Id only. A deleted instance still matches a freshly loaded one with the
       // same Id.
-      return (global::System.Int64)this.Id == (global::System.Int64)item.Id;
+      return Id == item.Id;
     }
 
     /// <summary>
@@ -438,8 +438,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     {
       // The hash combines the type name with the Id, for example the type name followed by "|7"
       // for Id 7. All transient budgets share the hash for Id 0.
-      string str = "Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectBudget|" + (string)((global::System.Object)this.Id).ToString();
-      return (global::System.Int32)str.GetHashCode();
+      string str = "Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectBudget|" + Id.ToString();
+      return str.GetHashCode();
     }
 
     /// <summary>
@@ -489,7 +489,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     {
       // The most recent callback's session replaces any earlier one. Later calls to Remove and the
       // hooks use it.
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -502,7 +502,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [global::System.Diagnostics.DebuggerNonUserCode]
     global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnSave(global::NHibernate.ISession s)
     {
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -517,7 +517,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [global::System.Diagnostics.DebuggerNonUserCode]
     global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnUpdate(global::NHibernate.ISession s)
     {
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -531,7 +531,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [global::System.Diagnostics.DebuggerNonUserCode]
     global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnDelete(global::NHibernate.ISession s)
     {
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -799,7 +799,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
           throw new global::System.Exception("_session is null.");
         }
-        this._session.Delete((global::System.Object)this);
+        this._session.Delete(this);
       }
     }
 

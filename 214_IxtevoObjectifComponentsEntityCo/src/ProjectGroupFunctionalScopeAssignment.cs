@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // Reference comparison avoids the overloaded == on the other type. It also skips the work
         // when the same instance is assigned again.
-        if ( (object)_functionalScope != (object)value )
+        if (_functionalScope != (object)value )
         {
           // The entity must be detached from the old scope's collection before the field changes.
           // Otherwise the old scope keeps a stale entry.
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // Same two-sided update as FunctionalScope. Setting null only removes this assignment from
         // the current group.
-        if ( (object)_parentProjectGroup != (object)value )
+        if (_parentProjectGroup != (object)value )
         {
           if ( _parentProjectGroup != null ) _parentProjectGroup.InternalRemoveItemFromFunctionalScopeAssignments( this );
           _parentProjectGroup = value;
@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       // Version, equality falls back to Id. For example, a transient instance (Id 0) equals a
       // persistent one only when that one also has Id 0.
       if ( this.IsEntityTransient && other.IsEntityTransient )
-        return ( (object)this == (object)other );
+        return (this == (object)other );
       else
         return this.Id == other.Id;
     }

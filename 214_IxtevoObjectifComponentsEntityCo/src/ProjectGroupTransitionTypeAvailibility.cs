@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // This compares references, not Equals. Reassigning the same instance therefore leaves
         // both collections untouched, while a different instance with the same Id still triggers
         // the remove and add.
-        if((object)this._projectGroup != (object)value)
+        if(_projectGroup != (object)value)
         {
           // The old parent must drop this item before the field changes; otherwise the item would
           // still be listed in the old group's TransitionTypeAvailabilities.
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // This uses a reference check for the same reason as ProjectGroup, keeping the
         // ProjectGroupAvailabilities collection on the transition type in step with this field.
-        if((object)this._transitionType != (object)value)
+        if(_transitionType != (object)value)
         {
           if((object)this._transitionType != null)
           {
@@ -329,11 +329,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // This branch rarely happens,
         // as it indicates, that you are comparing two transient items
-        return (object)this == (object)item;
+        return this == (object)item;
       }
       // Persistent identity is the database Id alone. A deleted item (Version -1) still equals a
       // loaded copy with the same Id.
-      return (global::System.Int64)this.Id == (global::System.Int64)item.Id;
+      return Id == item.Id;
     }
 
     /// <summary>
@@ -382,8 +382,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       // The hash is built from the full type name and the Id. For example, Id 42 hashes the text
       // of the type name followed by "|42". Every transient instance has Id 0 and so shares one
       // hash code.
-      string str = "Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectGroupTransitionTypeAvailibility|" + (string)((global::System.Object)this.Id).ToString();
-      return (global::System.Int32)str.GetHashCode();
+      string str = "Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectGroupTransitionTypeAvailibility|" + Id.ToString();
+      return str.GetHashCode();
     }
 
     /// <summary>
@@ -433,7 +433,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     {
       // This keeps the session of the latest callback. Later Remove and hook calls use whichever
       // session last touched the entity.
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -446,7 +446,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [global::System.Diagnostics.DebuggerNonUserCode]
     global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnSave(global::NHibernate.ISession s)
     {
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -461,7 +461,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [global::System.Diagnostics.DebuggerNonUserCode]
     global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnUpdate(global::NHibernate.ISession s)
     {
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -475,7 +475,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     [global::System.Diagnostics.DebuggerNonUserCode]
     global::NHibernate.Classic.LifecycleVeto global::NHibernate.Classic.ILifecycle.OnDelete(global::NHibernate.ISession s)
     {
-      if((object)this._session != (object)s)
+      if(_session != s)
       {
         this._session = s;
       }
@@ -746,7 +746,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
           throw new global::System.Exception("_session is null.");
         }
-        this._session.Delete((global::System.Object)this);
+        this._session.Delete(this);
       }
     }
 

@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 	{
 		
 		[LargeTextFormatAttribute("Undefined")]
-		[QueryAccessRestrictionAttribute((QueryAccessRestrictionKind)0)]
+		[QueryAccessRestrictionAttribute(0)]
 		public virtual string WhereConditions
 		{
 			get
@@ -432,7 +432,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		[LargeTextFormatAttribute("XML")]
-		[QueryAccessRestrictionAttribute((QueryAccessRestrictionKind)0)]
+		[QueryAccessRestrictionAttribute(0)]
 		public virtual string ContextMenuConfiguration
 		{
 			get
@@ -631,22 +631,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		public virtual T GetToCreateEntityTargetAs<T>()
 		{
             IElement toCreateEntityTarget = this._toCreateEntityTarget;
-            object innerEntity = (object)toCreateEntityTarget;
+            object innerEntity = toCreateEntityTarget;
             // For a proxied target the entity is loaded as T by the same id and unproxied, so T
             // can be a more specific type than IElement. If the load fails, or the result is not a
             // T, default(T) is returned.
             if (toCreateEntityTarget is NHibernate.Proxy.INHibernateProxy && this._session != null)
             {
-                innerEntity = (object)this._session.Get<T>(toCreateEntityTarget.Id);
+                innerEntity = this._session.Get<T>(toCreateEntityTarget.Id);
                 if (innerEntity != null)
-                    innerEntity = (object)(T)this._session.GetSessionImplementation().PersistenceContext.Unproxy(innerEntity);
+                    innerEntity = (T)this._session.GetSessionImplementation().PersistenceContext.Unproxy(innerEntity);
             }
             if (innerEntity is T)
                 return (T)innerEntity;
             return default(T);
 		}
 		
-		[QueryAccessRestrictionAttribute((QueryAccessRestrictionKind)0)]
+		[QueryAccessRestrictionAttribute(0)]
 		public virtual bool ShowMultiLineRTF
 		{
 			get
@@ -730,7 +730,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		}
 		
 		[LargeTextFormatAttribute("Undefined")]
-		[QueryAccessRestrictionAttribute((QueryAccessRestrictionKind)0)]
+		[QueryAccessRestrictionAttribute(0)]
 		public virtual string ContextWhereConditions
 		{
 			get
@@ -744,7 +744,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		
-		[QueryAccessRestrictionAttribute((QueryAccessRestrictionKind)0)]
+		[QueryAccessRestrictionAttribute(0)]
 		public virtual bool ShowRowNumbers
 		{
 			get
@@ -784,7 +784,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			}
 		}
 		
-		[QueryAccessRestrictionAttribute((QueryAccessRestrictionKind)0)]
+		[QueryAccessRestrictionAttribute(0)]
 		public virtual bool ShowRTFAsPlainText
 		{
 			get

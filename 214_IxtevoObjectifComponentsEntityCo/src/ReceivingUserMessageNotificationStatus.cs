@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             {
                 // Casting both sides to the interface makes this a reference comparison and
                 // bypasses any == operator on DatabaseUser.
-                if ((IElement)_receivedByUser != (IElement)value)
+                if (_receivedByUser != value)
                 {
                     _receivedByUser = value;
                 }

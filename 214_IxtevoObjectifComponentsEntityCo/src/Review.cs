@@ -358,7 +358,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		    set
 			{
 				//Avoid cyclic invocation problems.
-				if((Owner is null) || !Owner.Equals((object) value))
+				if((Owner is null) || !Owner.Equals(value))
 				{
 					// Owner is assigned only when it differs. This keeps its handling from running
 					// again on an equal value, which could loop back here.
@@ -508,7 +508,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		    set
 			{
 				//Avoid cyclic invocation problems.
-				if((Owner is null) || !Owner.Equals((object) value))
+				if((Owner is null) || !Owner.Equals(value))
 				{
 					// Ownership is shared with ParentElementToReview, so setting either one
 					// replaces the other.

@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			set {
 				// The casts to object make this a reference comparison, so a proxy and its loaded
 				// target count as different values and both trigger the move.
-				if ((object)_organization != (object)value) {
+				if (_organization != (object)value) {
 					if ((object)_organization != null) {
 						_organization.InternalRemoveItemFromStereotypeSettings(this);
 					}
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				return _project;
 			}
 			set {
-				if ((object)_project != (object)value) {
+				if (_project != (object)value) {
 					if ((object)_project != null) {
 						_project.InternalRemoveItemFromStereotypeSettings(this);
 					}
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			if (IsEntityTransient && other.IsEntityTransient) {
 				// Two new entities both have Id 0, so only the reference tells them apart; a new
 				// one and a saved one are still compared by Id.
-				return ((object)this == (object)other);
+				return (this == (object)other);
 			}
 
 			return this.Id == other.Id;

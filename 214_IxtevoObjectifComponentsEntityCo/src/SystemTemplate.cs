@@ -399,7 +399,7 @@ public virtual void InvokeUpdatedMethods(string propertyName)
 					return false;
 				// handle the case of comparing two NEW objects
 				if (IsEntityTransient && other.IsEntityTransient)
-					return (object)this == (object)other;
+					return this == (object)other;
 				return Id == other.Id;
 			}
 			public static bool operator ==(SystemTemplate item1, SystemTemplate item2)

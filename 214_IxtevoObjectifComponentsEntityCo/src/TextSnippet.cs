@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			{
 				// The cast to IElement makes this a reference comparison. No reverse collection is
 				// maintained for this association, and assigning it does not notify listeners.
-				if ((IElement)_contextProject != (IElement)value)
+				if (_contextProject != value)
 				{ 
 					_contextProject = value;
 				}
@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 				// As with ContextProject, this is a plain reference swap with no reverse
 				// collection and no listener notification. Nothing here enforces that only one of
 				// project or organization is set.
-				if ((IElement)_contextOrganization != (IElement)value)
+				if (_contextOrganization != value)
 				{ 
 					_contextOrganization = value;
 				}
@@ -380,7 +380,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 			// are compared by Id.
 			if (IsEntityTransient && item.IsEntityTransient)
 			{
-				return ((object)this == (object)item);
+				return (this == (object)item);
 			} 
 			return Id == item.Id;
 		}
@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		{
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			OnLoad();
 		}
@@ -501,7 +501,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		{
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			OnSave();
 			return LifecycleVeto.NoVeto;
@@ -516,7 +516,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		{
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			OnUpdate();
 			return LifecycleVeto.NoVeto;
@@ -531,7 +531,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities {
 		{
 			if (_session != s)
 			{
-				_session = (ISession)s;
+				_session = s;
 			}
 			// The deleted marker is set before OnDelete runs, so all code inside OnDelete already
 			// sees IsEntityDeleted as true.

@@ -942,14 +942,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     void ILifecycle.OnLoad(ISession s, object id) {
       // The session is captured on every lifecycle event so callbacks and Remove use the session
       // that loaded or saved the entity.
-      if((object)_session != (object)s) {
+      if(_session != s) {
         _session = s;
       }
       OnLoad();
     }
     
     LifecycleVeto ILifecycle.OnSave(ISession s) {
-      if((object)_session != (object)s) {
+      if(_session != s) {
         _session = s;
       }
       OnSave();
@@ -957,7 +957,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     }
     
     LifecycleVeto ILifecycle.OnUpdate(ISession s) {
-      if((object)_session != (object)s) {
+      if(_session != s) {
         _session = s;
       }
       OnUpdate();
@@ -965,7 +965,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
     }
     
     LifecycleVeto ILifecycle.OnDelete(ISession s) {
-      if((object)_session != (object)s) {
+      if(_session != s) {
         _session = s;
       }
       // The version is set to -1 before OnDelete runs, so IsEntityDeleted is already true inside

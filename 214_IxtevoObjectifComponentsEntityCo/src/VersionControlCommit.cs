@@ -385,7 +385,7 @@ public class VersionControlCommit : ILifecycle, IValidatable
                 {
                 // The other side is updated through its internal setter, keeping the one-to-one
                 // link in sync without recursing back into this public setter.
-                value.SetVersionControlCommit((VersionControlCommit)this);
+                value.SetVersionControlCommit(this);
                 }
             }
         }

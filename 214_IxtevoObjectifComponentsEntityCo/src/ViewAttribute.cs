@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // new attributes apart.
             if (this.IsEntityTransient && aViewAttribute.IsEntityTransient)
             {
-                return (object)this == (object)aViewAttribute;
+                return this == (object)aViewAttribute;
             }
             else
             {
@@ -268,7 +268,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             // The cast to object stops the operator from calling itself. Null equals only null.
             if (((object)item1) != null)
             {
-                return item1.Equals((object)item2);
+                return item1.Equals(item2);
             }
             else
             {

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
             if (!(obj is ViewCommandType otherEntity))
                 return false;
             else if (IsEntityTransient && otherEntity.IsEntityTransient)
-                return (object)this == (object)otherEntity;
+                return this == (object)otherEntity;
             else
                 return (this.Id == otherEntity.Id);
         }

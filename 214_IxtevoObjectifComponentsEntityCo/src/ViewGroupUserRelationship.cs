@@ -200,12 +200,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // entity operator overloads. Assigning the same reference, or null to null, skips the
         // back-collection updates. When the value does change, the old owner is detached before
         // the new one is attached, so the instance is never listed under both.
-        if ((IElement)_viewGroup != (IElement)value)
+        if (_viewGroup != value)
         {
-          if ((IElement)_viewGroup != null)
+          if (_viewGroup != null)
             _viewGroup.InternalRemoveItemFromViewGroupUserRelationships(this);
           _viewGroup = value;
-          if ((IElement)_viewGroup != null)
+          if (_viewGroup != null)
             _viewGroup.InternalAddItemToViewGroupUserRelationships(this);
         }
       }
@@ -227,12 +227,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       }
       set
       {
-        if ((IElement)_user != (IElement)value)
+        if (_user != value)
         {
-          if ((IElement)_user != null)
+          if (_user != null)
             _user.InternalRemoveItemFromViewGroupUserRelationships(this);
           _user = value;
-          if ((IElement)_user != null)
+          if (_user != null)
             _user.InternalAddItemToViewGroupUserRelationships(this);
         }
       }
@@ -254,12 +254,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       }
       set
       {
-        if ((IElement)_projectUser != (IElement)value)
+        if (_projectUser != value)
         {
-          if ((IElement)_projectUser != null)
+          if (_projectUser != null)
             _projectUser.InternalRemoveItemFromViewGroupUserRelationships(this);
           _projectUser = value;
-          if ((IElement)_projectUser != null)
+          if (_projectUser != null)
             _projectUser.InternalAddItemToViewGroupUserRelationships(this);
         }
       }
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // test if this is the same object (this is the same behaviour as in .Net)
         // 
         // This is because a transient object does not have a reliable identifier.
-        return (object)this == (object)that;
+        return this == (object)that;
       }
       // A transient instance compared with a persistent one falls through to the Id check. This is
       // false unless their Ids happen to match.

@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		#region ==, != operators
 		public static bool operator ==(WorkingDay item1, WorkingDay item2)
 		{
-			var obj = item1 as WorkingDay;
+			var obj = item1;
 			if ((object)obj != null)
 				return obj.Equals(item2);
 			else
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			get {if (_user is NHibernate.Proxy.INHibernateProxy) { NHibernate.Proxy.INHibernateProxy impl = _user as NHibernate.Proxy.INHibernateProxy; NHibernate.Proxy.ILazyInitializer init = impl.HibernateLazyInitializer; if (init.IsUninitialized) init.Initialize(); return (User)init.GetImplementation();  } else return _user; }
 			// Comparing as object avoids calling the entity's overloaded equality. Only a real
 			// change moves this day from the old user's list to the new one.
-			set {if  ((object)_user != (object)value)
+			set {if  (_user != (object)value)
       {if ((object)_user != null) _user.InternalRemoveItemFromWorkingDays(this);
       _user = value;
       if ((object)_user != null) _user.InternalAddItemToWorkingDays(this);
@@ -434,7 +434,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 			get {if (_project is NHibernate.Proxy.INHibernateProxy) { NHibernate.Proxy.INHibernateProxy impl = _project as NHibernate.Proxy.INHibernateProxy; NHibernate.Proxy.ILazyInitializer init = impl.HibernateLazyInitializer; if (init.IsUninitialized) init.Initialize(); return (Project)init.GetImplementation();  } else return _project; }
 			// This follows the same rule as User: only a reference change re-registers the day
 			// with the owning projects.
-			set {if  ((object)_project != (object)value)
+			set {if  (_project != (object)value)
       {if ((object)_project != null) _project.InternalRemoveItemFromWorkingDays(this);
       _project = value;
       if ((object)_project != null) _project.InternalAddItemToWorkingDays(this);

@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         return false;
       // Unsaved intervals compare by instance, and stored ones compare by Id.
       if (this.IsEntityTransient && other.IsEntityTransient)
-        return (object)this == (object)other;
+        return this == (object)other;
       return this.Id == other.Id;
     }
 
@@ -400,14 +400,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         // The field is set directly, and the parent is then told to add this interval. This skips
         // the setter's removal from an earlier parent, which an interval that has just been
         // created does not have.
-        this._workingWeekday = (WorkingWeekday)((WorkingWeekday)value);
+        this._workingWeekday = (WorkingWeekday)value;
         ((WorkingWeekday)value).InternalAddItemToWorkingDayTimeIntervals(this);
       }
       if (attributes.Find("WorkingDay", out value))
       {
         // This works like WorkingWeekday above: the field is assigned and this interval is added
         // to the day's collection.
-        this._workingDay = (WorkingDay)((WorkingDay)value);
+        this._workingDay = (WorkingDay)value;
         ((WorkingDay)value).InternalAddItemToWorkingDayTimeIntervals(this);
       }
     }

@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       // equal. Once either side has a version, Id decides, so a loaded object and a proxy for the
       // same row compare equal.
       if (this.IsEntityTransient && other.IsEntityTransient)
-        return (object)this == (object)other;
+        return this == (object)other;
       return this.Id == other.Id;
     }
 
@@ -374,7 +374,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       {
         // Convert.ToInt64 accepts any convertible numeric or string value. The other entries need
         // values of the exact target type, or the cast throws InvalidCastException.
-        this._priority = (long)Convert.ToInt64(value);
+        this._priority = Convert.ToInt64(value);
       }
       if (attributes.Find("Description", out value))
       {
@@ -382,7 +382,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
       }
       if (attributes.Find("Color", out value))
       {
-        this._color = (long)Convert.ToInt64(value);
+        this._color = Convert.ToInt64(value);
       }
       if (attributes.Find("IsDefault", out value))
       {
