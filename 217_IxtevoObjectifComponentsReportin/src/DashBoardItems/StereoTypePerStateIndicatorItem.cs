@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingServices.DashBo
 
             // Example: 3 of 12 elements in a final state gives 3 * 100 / 12 = 25.0; with no
             // elements the value is 0 rather than a division by zero.
-            resultViewData.Value = allSum > 0 ? ((((double)finishedSum) * 100) / ((double)allSum)) : 0.0;
+            resultViewData.Value = allSum > 0 ? ((((double)finishedSum) * 100) / allSum) : 0.0;
         }
 
         protected override DashBoardReportingUnit GetReportingUnit()
