@@ -307,7 +307,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             get
             {
-                return Instance == null ? null : ((IDependsRelationship)Instance).GetParentAs<IPackage>();
+                return Instance == null ? null : Instance.GetParentAs<IPackage>();
             }
             set
             {
@@ -320,11 +320,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                 if (value == null)
                 {
-                    ((IDependsRelationship)Instance).Parent = null;
+                    Instance.Parent = null;
                 }
-                else if(((IDependsRelationship)Instance).Parent == null || ((IDependsRelationship)Instance).Parent.Equals(value) == false)
+                else if(Instance.Parent == null || Instance.Parent.Equals(value) == false)
                 {
-                    ((IDependsRelationship)Instance).Parent = value;
+                    Instance.Parent = value;
                 }
             }
         }
@@ -336,7 +336,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             get
             {
-                return Instance == null ? null : ((IDependsRelationship)Instance).Parent;
+                return Instance == null ? null : Instance.Parent;
             }
             set
             {
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     return;
                 }
 
-                ((IDependsRelationship)Instance).Parent = value;
+                Instance.Parent = value;
             }
         }
 
@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         {
             get
             {
-                return Instance == null ? null : ((IDependsRelationship)Instance).GetClientElementAs<IPackage>();
+                return Instance == null ? null : Instance.GetClientElementAs<IPackage>();
             }
             set
             {
@@ -365,11 +365,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                 if (value == null)
                 {
-                    ((IDependsRelationship)Instance).ClientElement = null;
+                    Instance.ClientElement = null;
                 }
-                else if(((IDependsRelationship)Instance).ClientElement == null || ((IDependsRelationship)Instance).ClientElement.Equals(value) == false)
+                else if(Instance.ClientElement == null || Instance.ClientElement.Equals(value) == false)
                 {
-                    ((IDependsRelationship)Instance).ClientElement = value;
+                    Instance.ClientElement = value;
                 }
             }
         }
@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     return null;
                 }
 
-                var IAbstractDiagramType_associated = ((IDependsRelationship)Instance).GetServerElementAs<IAbstractDiagram>();
+                var IAbstractDiagramType_associated = Instance.GetServerElementAs<IAbstractDiagram>();
                 // Only a server element whose SubtypeName matches the diagram wrapper's name is
                 // wrapped; any other diagram kind, or no server element, yields null. A new
                 // wrapper object is made on every read.
@@ -399,11 +399,11 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                 if (value == null)
                 {
-                    ((IDependsRelationship)Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                 }
-                else if(((IDependsRelationship)Instance).ServerElement == null || ((IDependsRelationship)Instance).ServerElement.Equals(value.Instance) == false)
+                else if(Instance.ServerElement == null || Instance.ServerElement.Equals(value.Instance) == false)
                 {
-                    ((IDependsRelationship)Instance).ServerElement = value.Instance;
+                    Instance.ServerElement = value.Instance;
                 }
             }
         }

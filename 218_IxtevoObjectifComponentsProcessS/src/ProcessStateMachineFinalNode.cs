@@ -160,8 +160,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     
                     // The semantic element is written only when it changes, so reassigning the
                     // same pseudo-state causes no write.
-                    if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals((IElement) value)) {
-                        Instance.SemanticElement = (IElement) value;        
+                    if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value)) {
+                        Instance.SemanticElement = value;        
                     }
                 }
         }        
@@ -199,8 +199,8 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                     
                     // The parent is written only when it differs from the current one. Setting the
                     // same diagram again causes no write.
-                    if (Instance.Parent == null || !Instance.Parent.Equals((IElement) value.Instance)) {
-                        Instance.Parent = (IElement) value.Instance;        
+                    if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance)) {
+                        Instance.Parent = value.Instance;        
                     }
                 }
         }

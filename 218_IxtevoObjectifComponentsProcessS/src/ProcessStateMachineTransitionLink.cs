@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         // A source whose SubtypeName is not the state node subtype reads as null. The same link
         // can therefore report a SourceStateNode or a SourceAnyStateNode, but never both at once.
         if ((((result != null) 
-                    && (((Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode)(result)).SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineStateNode"))))
+                    && (result.SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineStateNode"))))
         {
           return new Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineStateNode(RiaSession, result);
         }
@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         // TargetFinalNode and TargetStateNode both read the single Target of the edge and differ
         // only in the subtype they accept. At most one of them is non-null.
         if ((((result != null) 
-                    && (((Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode)(result)).SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineFinalNode"))))
+                    && (result.SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineFinalNode"))))
         {
           return new Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineFinalNode(RiaSession, result);
         }
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           result = RiaFramework.RiaServices.EntityService.QueryEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode>(RiaSession, mandatory.Id);
         }
         if ((((result != null) 
-                    && (((Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode)(result)).SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineStateNode"))))
+                    && (result.SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineStateNode"))))
         {
           return new Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineStateNode(RiaSession, result);
         }
@@ -570,7 +570,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     {
       // Delegate.Combine treats a null side as absent, so the first registration simply becomes
       // the whole list. Registering the same delegate twice makes it run twice.
-      ValidationMethod = ((Func<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Combine(((System.Delegate)(ValidationMethod)), ((System.Delegate)(validationMethod)))));
+      ValidationMethod = ((Func<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Combine(ValidationMethod, validationMethod)));
     }
 
     /// <summary>
@@ -581,7 +581,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     {
        // Delegate.Remove drops the last matching occurrence only. Removing the final hook leaves
        // the list null, which the invokers treat as no hooks.
-       ValidationMethod = ((Func<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Remove(((System.Delegate)(ValidationMethod)), ((System.Delegate)(validationMethod)))));
+       ValidationMethod = ((Func<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Remove(ValidationMethod, validationMethod)));
     }
 
     /// <summary>
@@ -590,7 +590,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="updatedMethod">The user defined updated method.</param>
     public static void AddUpdatedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string> updatedMethod)
     {
-       UpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Combine(((System.Delegate)(UpdatedMethod)), ((System.Delegate)(updatedMethod)))));
+       UpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Combine(UpdatedMethod, updatedMethod)));
     }
 
     /// <summary>
@@ -599,7 +599,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="updatedMethod">The user defined updated method.</param>
     public static void RemoveUpdatedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string> updatedMethod)
     {
-       UpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Remove(((System.Delegate)(UpdatedMethod)), ((System.Delegate)(updatedMethod)))));
+       UpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink, string>)((object)System.Delegate.Remove(UpdatedMethod, updatedMethod)));
     }
 
     /// <summary>
@@ -635,7 +635,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="savedMethod">The user defined saved method.</param>
     public static void AddSavedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink> savedMethod)
     {
-       SavedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Combine(((System.Delegate)(SavedMethod)), ((System.Delegate)(savedMethod)))));
+       SavedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Combine(SavedMethod, savedMethod)));
     }
 
     /// <summary>
@@ -644,7 +644,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="savedMethod">The user defined saved method.</param>
     public static void RemoveSavedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink> savedMethod)
     {
-       SavedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Remove(((System.Delegate)(SavedMethod)), ((System.Delegate)(savedMethod)))));
+       SavedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Remove(SavedMethod, savedMethod)));
     }
 
     /// <summary>
@@ -653,7 +653,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="deletedMethod">The user defined deleted method.</param>
     public static void AddDeletedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink> deletedMethod)
     {
-       DeletedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Combine(((System.Delegate)(DeletedMethod)), ((System.Delegate)(deletedMethod)))));
+       DeletedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Combine(DeletedMethod, deletedMethod)));
     }
 
     /// <summary>
@@ -662,7 +662,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="deletedMethod">The user defined deleted method.</param>
     public static void RemoveDeletedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink> deletedMethod)
     {
-       DeletedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Remove(((System.Delegate)(DeletedMethod)), ((System.Delegate)(deletedMethod)))));
+       DeletedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Remove(DeletedMethod, deletedMethod)));
     }
 
     /// <summary>
@@ -687,7 +687,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="entityLifecycleUpdatedMethod">The user defined entity lifecycle updated method.</param>
     public static void AddEntityLifecycleUpdatedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink> entityLifecycleUpdatedMethod)
     {
-       EntityLifecycleUpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Combine(((System.Delegate)(EntityLifecycleUpdatedMethod)), ((System.Delegate)(entityLifecycleUpdatedMethod)))));
+       EntityLifecycleUpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod)));
     }
 
     /// <summary>
@@ -696,7 +696,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
     /// <param name="entityLifecycleUpdatedMethod">The user defined entity lifecycle updated method.</param>
     public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink> entityLifecycleUpdatedMethod)
     {
-       EntityLifecycleUpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Remove(((System.Delegate)(EntityLifecycleUpdatedMethod)), ((System.Delegate)(entityLifecycleUpdatedMethod)))));
+       EntityLifecycleUpdatedMethod = ((Action<RiaSession, Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineTransitionLink>)((object)System.Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod)));
     }
 
     /// <summary>
@@ -740,7 +740,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         // This accepts only sources whose SubtypeName marks them as any state nodes, and it shares
         // Source with SourceStateNode.
         if ((((result != null) 
-                    && (((Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode)(result)).SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineAnyStateNode"))))
+                    && (result.SubtypeName == "Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineAnyStateNode"))))
         {
           return new Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineEntityWrappers.ProcessStateMachineAnyStateNode(RiaSession, result);
         }
