@@ -86,10 +86,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
             // Handled after rendering so the error box appears over a visible dialog.
             if (model.InvalidDateOnLoad)
             {
-                ((ViewModel)model).IsDirty = true;
+                model.IsDirty = true;
                 // Reset before the message box so the error shows only once.
                 model.InvalidDateOnLoad = false;
-                ViewModelService.ViewService.ShowErrorMessageBox((string)LocalizationManager.Instance.Localize("RoadMapInvalidDateTimeNowExceedsMaxDate_ErrorText", true, false, false), model.GetInvalidDateChangedErrorCaption((string)LocalizationService.Localize("RoadMapInvalidDateDialog_MaxDate")), null);
+                ViewModelService.ViewService.ShowErrorMessageBox((string)LocalizationManager.Instance.Localize("RoadMapInvalidDateTimeNowExceedsMaxDate_ErrorText", true, false, false), model.GetInvalidDateChangedErrorCaption(LocalizationService.Localize("RoadMapInvalidDateDialog_MaxDate")), null);
             }
         }
     }

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
                 // calendar has working-day intervals inside the request dates.
                 if (resourcePoolModel.RelativeAvailability != 100 && ReplaceResourceRequestViewModelHelper.UserCalendarHasWorkingDayTimeIntervalsSetInRequestInterval(resourcePoolModel, model.GetRequestDateFrom(), model.GetRequestDateTo()))
                 {
-                    var message = (string)LocalizationService.Localize("ReplaceResourceRequestDialog_Msg_WarningUserHasWeekDayTimeIntervals");
+                    var message = LocalizationService.Localize("ReplaceResourceRequestDialog_Msg_WarningUserHasWeekDayTimeIntervals");
                     ViewModelService.ViewService.ShowMessageBox(message, Title, this);
                 }
                 
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
                 // availability, declining unchecks the user.
                 if (!ReplaceResourceRequestViewModelHelper.IsUserAvailableInRequestInterval(resourcePoolModel, model.GetRequestDateFrom(), model.GetRequestDateTo()))
                 {
-                    var message = (string)LocalizationService.Localize("ReplaceResourceRequestDialog_Msg_UserNotAvailableAssignAnyway");
+                    var message = LocalizationService.Localize("ReplaceResourceRequestDialog_Msg_UserNotAvailableAssignAnyway");
                     if (ViewModelService.ViewService.Confirm(message, Title, this))
                     {
                         ReplaceResourceRequestViewModelHelper.CreateDefaultProjectUserAvailability(model, resourcePoolModel, selectedUser, true);

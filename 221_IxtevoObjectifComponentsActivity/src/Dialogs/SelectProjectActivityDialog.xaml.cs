@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Dialogs
 			}
 			else
 			{
-				string message = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+				string message = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
 				// A leading "@" means no localized text was found, so a fixed English fallback is
 				// shown instead.
 				if (message.StartsWith("@")) message = "Please select an element.";

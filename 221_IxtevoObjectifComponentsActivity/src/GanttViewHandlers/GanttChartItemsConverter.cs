@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.GanttViewHan
         /// </summary>
         internal double PercentageDoneToCompletion(long percentageDone)
         {
-            return (double)percentageDone / 100.0;
+            return percentageDone / 100.0;
         }
 
         internal long CompletionToPercentageDone(double completion)

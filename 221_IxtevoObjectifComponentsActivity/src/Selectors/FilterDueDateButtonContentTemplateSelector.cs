@@ -19,13 +19,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Selectors
                 // use the Active-named icon.
                 if (filterKind != FilterDateRestrictionKind.NoDate)
                 {
-                    return container.TryFindResource("GeneralIcon_DueDateFilter") as DataTemplate;
+                    return container.TryFindResource("GeneralIcon_DueDateFilter");
                 }
 
-                return container.TryFindResource("GeneralIcon_DueDateFilterActive") as DataTemplate;
+                return container.TryFindResource("GeneralIcon_DueDateFilterActive");
             }
 
-            return container.TryFindResource("GeneralIcon_DueDateFilterActive") as DataTemplate;
+            return container.TryFindResource("GeneralIcon_DueDateFilterActive");
         }
     }
 }

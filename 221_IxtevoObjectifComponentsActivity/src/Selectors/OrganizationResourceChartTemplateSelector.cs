@@ -22,11 +22,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Selectors
                 var chartType = (OrganizationResourceChartType)element.ChartType;
                 if (chartType == OrganizationResourceChartType.Bar_AvailableAndPlannedWorkingTimes)
                 {
-                    return container.TryFindResource("ChartTemplate_OrganizationResource_AvailableAndPlannedWorkingTime") as DataTemplate;
+                    return container.TryFindResource("ChartTemplate_OrganizationResource_AvailableAndPlannedWorkingTime");
                 }
                 else if (chartType == OrganizationResourceChartType.Bar_WorkingTimeFreeCapacities)
                 {
-                    return container.TryFindResource("ChartTemplate_OrganizationResource_FreeCapacities") as DataTemplate;
+                    return container.TryFindResource("ChartTemplate_OrganizationResource_FreeCapacities");
                 }
             }
 

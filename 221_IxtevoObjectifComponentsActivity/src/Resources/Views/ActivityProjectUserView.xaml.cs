@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                                                              ActivityResourceWorkingTimePerDayViewModel;
                     if (resourceWorkingTimePerDayViewModel == null)
                     {
-                        var errorMessage = (string) LocalizationService.Localize(
+                        var errorMessage = LocalizationService.Localize(
                             "ActivityProjectUserView_Exception_SavingPlannedWorkingTimeFailed");
                         // A localization result starting with "@" is treated as a missing key, so
                         // the English fallback text is used.
@@ -170,13 +170,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
                         var activityViewModel = new ActivityViewModel();
                         activityViewModel.Init(resourceWorkingTimePerDayViewModel.ActivityId, null);
 
-                        var plannedWorkingTimeIsFix = (bool) (((ResultViewModel)(
+                        var plannedWorkingTimeIsFix = ((ResultViewModel)(
                                    ViewModelService.ExecuteOperation
                                        ("Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.ProjectPlanService",
                                            "HasActivityFixedResources",
                                            activityViewModel,
                                            activityViewModel))).
-                                                                     BooleanResult);
+                                                                     BooleanResult;
 
                         if (plannedWorkingTimeIsFix)
                         {

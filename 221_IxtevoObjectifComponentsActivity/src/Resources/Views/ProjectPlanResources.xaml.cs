@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 			try
 			{
 				ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, activityViewModel.ProjectPlanView.GetType());
-				new ActivityChangedHandler().ChangeActivityStereoType((IActivityView)activityViewModel);
+				new ActivityChangedHandler().ChangeActivityStereoType(activityViewModel);
 
 			}
 			catch (Exception ex)
@@ -234,17 +234,17 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 			{
 				// The create row is found by reference, by matching the child item's Tag against
 				// the parent's create view model.
-				ganttChartItemOfCreateActivity = parentGanntChartItem.Children.FirstOrDefault(c => ((DataTreeGridItem)c).Tag == parentActivity.CreateActivityViewModel);
+				ganttChartItemOfCreateActivity = parentGanntChartItem.Children.FirstOrDefault(c => c.Tag == parentActivity.CreateActivityViewModel);
 			}
 			else if (parentActivityView is ProjectRootViewModel projectRootViewModel)
 			{
-				ganttChartItemOfCreateActivity = parentGanntChartItem.Children.FirstOrDefault(c => ((DataTreeGridItem)c).Tag == projectRootViewModel.CreateActivityViewModel);
+				ganttChartItemOfCreateActivity = parentGanntChartItem.Children.FirstOrDefault(c => c.Tag == projectRootViewModel.CreateActivityViewModel);
 			}
 			if (ganttChartItemOfCreateActivity == null)
 			{
 				return;
 			}
-			((DlhSoft.Windows.Controls.DataTreeGridItem)ganttChartItemOfCreateActivity).DataTreeGrid?.ScrollIntoView(ganttChartItemOfCreateActivity);
+			ganttChartItemOfCreateActivity.DataTreeGrid?.ScrollIntoView(ganttChartItemOfCreateActivity);
 		}
 
 		private void RemoveInlineCreateOfActivitiesButton_Click(object sender, RoutedEventArgs e)

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
             _ganttChart = ganttChartDataGrid;
             Loaded += ProjectPlanWithResourceWorkloadChartView_Loaded;
             RefreshChart += OnRefreshChart;
-            ((UIElement)_ganttChart).KeyDown += OnKeyDown;
+            _ganttChart.KeyDown += OnKeyDown;
         }
 
         private void OnKeyDown(object sender, KeyEventArgs e)
@@ -368,11 +368,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityXaml.Resources.Vi
 
             // Using this formula when gantt chart view is within the workload chart view
             var width = Math.Max(
-                Math.Min(((double)(ganttChartVisibleTimeRangeEndTicks - ganttChartVisibleTimeRangeStartTicks) /
+                Math.Min(((ganttChartVisibleTimeRangeEndTicks - ganttChartVisibleTimeRangeStartTicks) /
                           (double)reportRangeMinMaxTicksDifference), 1), 0);
 
             // The distance between the minimum value in the chart and the first visible tick in the Gantt chart
-            var offsetLeft = (double)(reportRangeMinTicks - ganttChartVisibleTimeRangeStartTicks) / (double)reportRangeMinMaxTicksDifference;
+            var offsetLeft = (reportRangeMinTicks - ganttChartVisibleTimeRangeStartTicks) / (double)reportRangeMinMaxTicksDifference;
 
             // XamDataChart.WindowRect shows the visible range, so if left == 0 and width == 1, the entire chart is visible
             var moveLeft = offsetLeft < 0 ? Math.Abs(offsetLeft) : 0;
