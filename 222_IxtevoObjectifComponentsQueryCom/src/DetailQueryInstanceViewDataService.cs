@@ -89,9 +89,9 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                     session, selectedProperties, depth, filter, grandChildCounts);
 
                 // Owner is read through IElement.
-                if(((IElement)sourceEntity).Owner != null)
+                if(sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

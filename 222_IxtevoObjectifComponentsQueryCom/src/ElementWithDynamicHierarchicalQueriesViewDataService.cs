@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
                 Element context = session.GetContext(sourceEntity);
                 // Passing no query asks for every available query for the stereotype, not one
                 // related to a given query.
-                stereoTypes = sourceEntity.StereoType.GetAllAvailableHierarchicalQueriesForStereotype(session, context, (HierarchicalQuery)null);
+                stereoTypes = sourceEntity.StereoType.GetAllAvailableHierarchicalQueriesForStereotype(session, context, null);
             }
             if (sourceEntity != null)
             {

@@ -40,14 +40,14 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             {
                 // Command items come from the wrapper extension, not from a mapped collection on
                 // the entity, and are then narrowed by the "ChildQueryCommandItems" filter.
-                childQueryCommandItems = GetItems<QueryCommandItem>(session, ((IEnumerable<QueryCommandItem>)QueryEntityWrappersHierarchicalQueryExt.GetChildQueryCommandItems(sourceEntity, session)), "ChildQueryCommandItems", filter);
+                childQueryCommandItems = GetItems<QueryCommandItem>(session, sourceEntity.GetChildQueryCommandItems(session), "ChildQueryCommandItems", filter);
             }
             IEnumerable<QueryPatternItem> childQueryPatternItems = new List<QueryPatternItem>();
             if (sourceEntity != null)
             {
                 // Pattern items are read through the wrapper extension in the same way and
                 // narrowed by the "ChildQueryPatternItems" filter.
-                childQueryPatternItems = GetItems<QueryPatternItem>(session, ((IEnumerable<QueryPatternItem>)QueryEntityWrappersHierarchicalQueryExt.GetChildQueryPatternItems(sourceEntity, session)), "ChildQueryPatternItems", filter);
+                childQueryPatternItems = GetItems<QueryPatternItem>(session, sourceEntity.GetChildQueryPatternItems(session), "ChildQueryPatternItems", filter);
             }
 
             // A null source entity means a new, unsaved query. In that case only the owner id is

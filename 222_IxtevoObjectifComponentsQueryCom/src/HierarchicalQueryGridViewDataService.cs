@@ -62,13 +62,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
             // unlike the null check in the system service.
             if (sourceEntity != null)
             {
-                resultViewData.StereoTypeHierarchy = (((IElement)sourceEntity).StereoType).GetStereoTypeHierarchy(session);
+                resultViewData.StereoTypeHierarchy = (sourceEntity.StereoType).GetStereoTypeHierarchy(session);
             }
         }
 
         protected override void CopyToEntity(RiaSession session, HierarchicalQuery targetEntity, HierarchicalQueryGridViewData sourceViewData)
         {
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
             // The query is saved before its owned command and pattern item lists, so those items
             // are saved after their owner.
             session.SaveOrUpdate(targetEntity);

@@ -38,23 +38,23 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       // Nested single view data is loaded one level shallower, never below zero; a depth of 0
       // stays 0.
       int childDepth = Math.Max(0, depth - 1);
-      QueryInstance detailQueryInstance = (QueryInstance) null;
-      QueryType queryType = (QueryType) null;
-      IEnumerable<object> sqlFilterFragmentBuilders = (IEnumerable<object>) new List<object>();
-      IEnumerable<QueryCommandItem> commandItems = (IEnumerable<QueryCommandItem>) new List<QueryCommandItem>();
+      QueryInstance detailQueryInstance = null;
+      QueryType queryType = null;
+      IEnumerable<object> sqlFilterFragmentBuilders = new List<object>();
+      IEnumerable<QueryCommandItem> commandItems = new List<QueryCommandItem>();
       if (sourceEntity != null)
-        commandItems = GetItems<QueryCommandItem>(session, (IEnumerable<QueryCommandItem>) sourceEntity.GetChildQueryCommandItems(session), "ChildQueryCommandItems", filter);
-      IEnumerable<QueryPatternItem> queryPatternItems = (IEnumerable<QueryPatternItem>) new List<QueryPatternItem>();
+        commandItems = GetItems<QueryCommandItem>(session, sourceEntity.GetChildQueryCommandItems(session), "ChildQueryCommandItems", filter);
+      IEnumerable<QueryPatternItem> queryPatternItems = new List<QueryPatternItem>();
       if (sourceEntity != null)
-        queryPatternItems = GetItems<QueryPatternItem>(session, (IEnumerable<QueryPatternItem>) sourceEntity.GetChildQueryPatternItems(session), "ChildQueryPatternItems", filter);
-      IEnumerable<IStereoType> stereoTypes = (IEnumerable<IStereoType>) new List<IStereoType>();
-      IEnumerable<object> contextFilterProperties = (IEnumerable<object>) new List<object>();
+        queryPatternItems = GetItems<QueryPatternItem>(session, sourceEntity.GetChildQueryPatternItems(session), "ChildQueryPatternItems", filter);
+      IEnumerable<IStereoType> stereoTypes = new List<IStereoType>();
+      IEnumerable<object> contextFilterProperties = new List<object>();
       // A new query starts from the global QueryInstance stereotype and empty where conditions.
       // Owning pattern and context filter properties are only set when the parent is an element.
       if (sourceEntity == null)
       {
         IStereoType stereoType = session.GetGlobalStereoTypeByType(typeof (QueryInstance));
-        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) stereoType);
+        resultViewData.StereoTypeId = EntityService.GetEntityId(session, stereoType);
         resultViewData.StereoTypeName = stereoType.Name;
         resultViewData.WhereConditions = string.Empty;
         if (parentEntity != null && parentEntity is IElement element)
@@ -62,31 +62,31 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
           // A parent that is itself a pattern is used as the owning pattern directly rather than
           // looking up its owner.
           Pattern owningPattern = parentEntity is Pattern pattern ? pattern : element.GetOwningPattern();
-          resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, (object) owningPattern) : (EntityId) null;
-          resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string) null;
-          contextFilterProperties = (IEnumerable<object>) QueryInstanceDialogDataService.GetAvailableContextFilterProperties(session, element);
+          resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, owningPattern) : null;
+          resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : null;
+          contextFilterProperties = QueryInstanceDialogDataService.GetAvailableContextFilterProperties(session, element);
         }
       }
       else
       {
         if (sourceEntity.StereoType != null)
           resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
-        Pattern owningPattern = (Pattern) sourceEntity.GetOwningPattern();
-        resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, (object) owningPattern) : (EntityId) null;
-        resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : (string) null;
-        contextFilterProperties = (IEnumerable<object>) QueryInstanceDialogDataService.GetAvailableContextFilterProperties(session, (IElement) sourceEntity);
+        Pattern owningPattern = sourceEntity.GetOwningPattern();
+        resultViewData.OwningPatternId = owningPattern != null ? EntityService.GetEntityId(session, owningPattern) : null;
+        resultViewData.OwningPatternHierarchicalId = owningPattern != null ? owningPattern.HierarchicalOwnerId : null;
+        contextFilterProperties = QueryInstanceDialogDataService.GetAvailableContextFilterProperties(session, sourceEntity);
         queryType = sourceEntity.QueryType;
         if (sourceEntity.DetailQueryInstance != null)
           detailQueryInstance = sourceEntity.DetailQueryInstance;
         else
-          resultViewData.DetailQueryInstance = ViewDataServiceFactory.InitViewData<DetailQueryInstanceViewData>(session, (object) sourceEntity, 1, filter);
+          resultViewData.DetailQueryInstance = ViewDataServiceFactory.InitViewData<DetailQueryInstanceViewData>(session, sourceEntity, 1, filter);
         if (queryType != null)
         {
           if (EntityService.TryGetKnownEntityOrEntityWrapperTypeByFullName(queryType.ContextElementFullName, out Type contextElementType))
           {
             // Only builders available in the current session context are kept. The sequence is
             // deferred and is evaluated when the view data collection is built below.
-            sqlFilterFragmentBuilders = FilterService.GetSqlFilterFragmentBuildersForQueryInstance(contextElementType).Where<ISqlFilterFragmentBuilder>((Func<ISqlFilterFragmentBuilder, bool>) (f => f.IsAvailableInSessionContext(session)));
+            sqlFilterFragmentBuilders = FilterService.GetSqlFilterFragmentBuildersForQueryInstance(contextElementType).Where<ISqlFilterFragmentBuilder>(f => f.IsAvailableInSessionContext(session));
             if (typeof (IDomainEntityWrapper).IsAssignableFrom(contextElementType))
             {
               DomainEntityWrapperAttribute wrapperAttribute = DomainEntityWrapperAttribute.GetFromType(contextElementType);
@@ -109,23 +109,23 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
           {
             // The context stereotype is added after its substereotypes, so it is always offered
             // last in the list, even when it has no substereotypes.
-            List<IStereoType> list = contextStereoType.GetAllSubStereoTypesForContext(session, session.GetContext((IElement) sourceEntity)).ToList<IStereoType>();
+            List<IStereoType> list = contextStereoType.GetAllSubStereoTypesForContext(session, session.GetContext(sourceEntity)).ToList<IStereoType>();
             list.Add(contextStereoType);
-            stereoTypes = (IEnumerable<IStereoType>) list;
+            stereoTypes = list;
           }
         }
       }
       DatabaseUser databaseUser = session.GetDatabaseUser();
       // Tab positions are stored per database user and per view data type.
-      resultViewData.TabPositionSettings = SettingsServices.GetTabPositionSettings(session, databaseUser, ((object) resultViewData).GetType());
+      resultViewData.TabPositionSettings = SettingsServices.GetTabPositionSettings(session, databaseUser, resultViewData.GetType());
       if (sourceEntity != null)
       {
-        GrandChildCounts grandChildCounts = (GrandChildCounts) null;
+        GrandChildCounts grandChildCounts = null;
         // Grandchild counts are fetched only at depth 1 and otherwise passed on as null to the
         // collection builders.
         if (depth == 1)
         {
-          EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
           grandChildCounts = this.GetGrandChildCounts(session, entityId);
         }
         resultViewData.WhereConditions = sourceEntity.WhereConditions;
@@ -144,37 +144,37 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         resultViewData.ShowRTFAsPlainText = sourceEntity.ShowRTFAsPlainText;
         if (sourceEntity.ToCreateEntityTarget != null)
         {
-          resultViewData.ToCreateEntityTargetId = EntityService.GetEntityId(session, (object) sourceEntity.ToCreateEntityTarget);
+          resultViewData.ToCreateEntityTargetId = EntityService.GetEntityId(session, sourceEntity.ToCreateEntityTarget);
           resultViewData.ToCreateEntityTargetName = sourceEntity.ToCreateEntityTarget.Name;
         }
         if (sourceEntity.QueryType != null)
         {
-          resultViewData.QueryTypeId = EntityService.GetEntityId(session, (object) sourceEntity.QueryType);
+          resultViewData.QueryTypeId = EntityService.GetEntityId(session, sourceEntity.QueryType);
           resultViewData.QueryTypeName = sourceEntity.QueryType.Name;
         }
         if (sourceEntity.StereoType != null)
         {
-          resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) sourceEntity.StereoType);
+          resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
           resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
         }
-        IEnumerable<QueryProperty> queryProperties = GetItems<QueryProperty>(session, (IEnumerable<QueryProperty>) sourceEntity.QueryProperties, "QueryProperties", filter);
-        IEnumerable<QueryInstanceContextElement> contextElements = GetItems<QueryInstanceContextElement>(session, (IEnumerable<QueryInstanceContextElement>) sourceEntity.ContextElements, "ContextElements", filter);
-        resultViewData.QueryProperties = ViewDataServiceFactory.QueryViewDataCollection<QueryInstancePropertyViewData>(session, (IEnumerable) queryProperties, depth, filter, grandChildCounts);
-        resultViewData.CommandItems = ViewDataServiceFactory.QueryViewDataCollection<QueryCommandItemViewData>(session, (IEnumerable) commandItems, depth, filter, grandChildCounts);
-        resultViewData.PatternItems = ViewDataServiceFactory.QueryViewDataCollection<QueryPatternItemViewData>(session, (IEnumerable) queryPatternItems, depth, filter, grandChildCounts);
-        resultViewData.ContextElements = ViewDataServiceFactory.QueryViewDataCollection<QueryInstanceContextElementViewData>(session, (IEnumerable) contextElements, depth, filter, grandChildCounts);
+        IEnumerable<QueryProperty> queryProperties = GetItems<QueryProperty>(session, sourceEntity.QueryProperties, "QueryProperties", filter);
+        IEnumerable<QueryInstanceContextElement> contextElements = GetItems<QueryInstanceContextElement>(session, sourceEntity.ContextElements, "ContextElements", filter);
+        resultViewData.QueryProperties = ViewDataServiceFactory.QueryViewDataCollection<QueryInstancePropertyViewData>(session, queryProperties, depth, filter, grandChildCounts);
+        resultViewData.CommandItems = ViewDataServiceFactory.QueryViewDataCollection<QueryCommandItemViewData>(session, commandItems, depth, filter, grandChildCounts);
+        resultViewData.PatternItems = ViewDataServiceFactory.QueryViewDataCollection<QueryPatternItemViewData>(session, queryPatternItems, depth, filter, grandChildCounts);
+        resultViewData.ContextElements = ViewDataServiceFactory.QueryViewDataCollection<QueryInstanceContextElementViewData>(session, contextElements, depth, filter, grandChildCounts);
         if (sourceEntity.Owner != null)
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.Owner);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
       }
       else if (parentEntity != null)
         resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
       if (detailQueryInstance != null)
-        resultViewData.DetailQueryInstance = ViewDataServiceFactory.QueryViewData<DetailQueryInstanceViewData>(session, (object) detailQueryInstance, childDepth, filter);
+        resultViewData.DetailQueryInstance = ViewDataServiceFactory.QueryViewData<DetailQueryInstanceViewData>(session, detailQueryInstance, childDepth, filter);
       if (queryType != null)
-        resultViewData.QueryTypePropertySelectionView = ViewDataServiceFactory.QueryViewData<QueryTypePropertySelectionViewData>(session, (object) queryType, childDepth, filter);
-      resultViewData.SqlFilterFragments = ViewDataServiceFactory.QueryViewDataCollection<SqlFilterFragmentViewData>(session, (IEnumerable) sqlFilterFragmentBuilders, depth, filter);
-      resultViewData.StereoTypeViews = ViewDataServiceFactory.QueryViewDataCollection<StereoTypeViewData>(session, (IEnumerable) stereoTypes, depth, filter);
-      resultViewData.AvailableContextFilterProperties = ViewDataServiceFactory.QueryViewDataCollection<ContextFilterPropertyViewData>(session, (IEnumerable) contextFilterProperties, depth, filter);
+        resultViewData.QueryTypePropertySelectionView = ViewDataServiceFactory.QueryViewData<QueryTypePropertySelectionViewData>(session, queryType, childDepth, filter);
+      resultViewData.SqlFilterFragments = ViewDataServiceFactory.QueryViewDataCollection<SqlFilterFragmentViewData>(session, sqlFilterFragmentBuilders, depth, filter);
+      resultViewData.StereoTypeViews = ViewDataServiceFactory.QueryViewDataCollection<StereoTypeViewData>(session, stereoTypes, depth, filter);
+      resultViewData.AvailableContextFilterProperties = ViewDataServiceFactory.QueryViewDataCollection<ContextFilterPropertyViewData>(session, contextFilterProperties, depth, filter);
     }
 
     protected override void CopyToEntity(
@@ -188,21 +188,21 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       // query type. A null detail query type on the selected query type accepts any detail query
       // type. This runs before the query type below is reassigned, so it is checked against the
       // type being saved, not the one stored.
-      if (sourceViewData.DetailQueryInstance == null || sourceViewData.DetailQueryInstance.QueryTypeId == (EntityId) null || detailQueryType.DetailQueryType != null && !sourceViewData.DetailQueryInstance.QueryTypeId.EqualsIgnoreVersion(EntityService.GetEntityId(session, (object) detailQueryType.DetailQueryType)))
+      if (sourceViewData.DetailQueryInstance == null || sourceViewData.DetailQueryInstance.QueryTypeId == null || detailQueryType.DetailQueryType != null && !sourceViewData.DetailQueryInstance.QueryTypeId.EqualsIgnoreVersion(EntityService.GetEntityId(session, detailQueryType.DetailQueryType)))
       {
         if (targetEntity.DetailQueryInstance != null)
-          session.Delete((object) targetEntity.DetailQueryInstance);
+          session.Delete(targetEntity.DetailQueryInstance);
       }
       else if (targetEntity.DetailQueryInstance == null)
       {
-        if (sourceViewData.DetailQueryInstance.OwnerEntityId == (EntityId) null)
-          sourceViewData.DetailQueryInstance.OwnerEntityId = EntityService.GetEntityId(session, (object) targetEntity);
+        if (sourceViewData.DetailQueryInstance.OwnerEntityId == null)
+          sourceViewData.DetailQueryInstance.OwnerEntityId = EntityService.GetEntityId(session, targetEntity);
         // A new detail query without an owner is attached to this query before it is inserted.
-        ViewDataServiceFactory.InsertViewData(session, (ViewData) sourceViewData.DetailQueryInstance);
+        ViewDataServiceFactory.InsertViewData(session, sourceViewData.DetailQueryInstance);
       }
       else
-        ViewDataServiceFactory.UpdateViewData(session, (ViewData) sourceViewData.DetailQueryInstance);
-      SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, ((object) sourceViewData).GetType());
+        ViewDataServiceFactory.UpdateViewData(session, sourceViewData.DetailQueryInstance);
+      SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings, sourceViewData.GetType());
       targetEntity.WhereConditions = sourceViewData.WhereConditions;
       targetEntity.Name = sourceViewData.Name;
       targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
@@ -219,13 +219,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       targetEntity.GridPagingIsEnabled = sourceViewData.GridPagingIsEnabled;
       targetEntity.GridPagingDefaultSize = sourceViewData.GridPagingDefaultSize;
       targetEntity.ShowRTFAsPlainText = sourceViewData.ShowRTFAsPlainText;
-      EntityId target = targetEntity.ToCreateEntityTarget == null ? (EntityId) null : EntityService.GetEntityId(session, (object) targetEntity.ToCreateEntityTarget);
+      EntityId target = targetEntity.ToCreateEntityTarget == null ? null : EntityService.GetEntityId(session, targetEntity.ToCreateEntityTarget);
       // Four outcomes for the create target: a null id clears it, an id that differs even ignoring
       // version switches to another element, an identical id including version renames the current
       // target, and a same element with another version means someone else changed it meanwhile,
       // so the save fails with a version mismatch.
-      if (sourceViewData.ToCreateEntityTargetId == (EntityId) null)
-        targetEntity.ToCreateEntityTarget = (IElement) null;
+      if (sourceViewData.ToCreateEntityTargetId == null)
+        targetEntity.ToCreateEntityTarget = null;
       else if (!sourceViewData.ToCreateEntityTargetId.EqualsIgnoreVersion(target))
         targetEntity.ToCreateEntityTarget = EntityService.QueryEntity<IElement>(session, sourceViewData.ToCreateEntityTargetId);
       else if (target == sourceViewData.ToCreateEntityTargetId)
@@ -233,17 +233,17 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         // Only reached when the target is unchanged, so the dialog's target name is written back
         // onto the shared element itself.
         targetEntity.ToCreateEntityTarget.Name = sourceViewData.ToCreateEntityTargetName;
-        session.SaveOrUpdate((object) targetEntity.ToCreateEntityTarget);
+        session.SaveOrUpdate(targetEntity.ToCreateEntityTarget);
       }
       else
         throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
       // The query is saved before its owned lists so that new children can refer to a persisted
       // owner.
-      session.SaveOrUpdate((object) targetEntity);
-      ViewDataServiceFactory.SaveOwnedEntityList<QueryProperty, QueryInstancePropertyViewData>(session, (object) targetEntity, (IEnumerable<QueryProperty>) targetEntity.QueryProperties, sourceViewData.QueryProperties);
-      ViewDataServiceFactory.SaveOwnedEntityList<QueryCommandItem, QueryCommandItemViewData>(session, (object) targetEntity, targetEntity.GetChildQueryCommandItems(session), sourceViewData.CommandItems);
-      ViewDataServiceFactory.SaveOwnedEntityList<QueryPatternItem, QueryPatternItemViewData>(session, (object) targetEntity, targetEntity.GetChildQueryPatternItems(session), sourceViewData.PatternItems);
-      ViewDataServiceFactory.SaveOwnedEntityList<QueryInstanceContextElement, QueryInstanceContextElementViewData>(session, (object) targetEntity, (IEnumerable<QueryInstanceContextElement>) targetEntity.ContextElements, sourceViewData.ContextElements);
+      session.SaveOrUpdate(targetEntity);
+      ViewDataServiceFactory.SaveOwnedEntityList<QueryProperty, QueryInstancePropertyViewData>(session, targetEntity, targetEntity.QueryProperties, sourceViewData.QueryProperties);
+      ViewDataServiceFactory.SaveOwnedEntityList<QueryCommandItem, QueryCommandItemViewData>(session, targetEntity, targetEntity.GetChildQueryCommandItems(session), sourceViewData.CommandItems);
+      ViewDataServiceFactory.SaveOwnedEntityList<QueryPatternItem, QueryPatternItemViewData>(session, targetEntity, targetEntity.GetChildQueryPatternItems(session), sourceViewData.PatternItems);
+      ViewDataServiceFactory.SaveOwnedEntityList<QueryInstanceContextElement, QueryInstanceContextElementViewData>(session, targetEntity, targetEntity.ContextElements, sourceViewData.ContextElements);
     }
 
     protected override QueryInstance CreateEntity(
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       entity.Name = sourceViewData.Name;
       entity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
       entity.QueryType = EntityService.QueryEntity<QueryType>(session, sourceViewData.QueryTypeId);
-      session.SaveOrUpdate((object) entity);
+      session.SaveOrUpdate(entity);
       return entity;
     }
 
@@ -289,11 +289,11 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       else if (parentEntity is IElement)
       {
         QueryInstance queryInstance = new QueryInstance();
-        ((IElement) parentEntity).AddItemToOwnedElements((IElement) queryInstance);
+        ((IElement) parentEntity).AddItemToOwnedElements(queryInstance);
         entity = queryInstance;
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
-        entity = this.CreateEntity(session, (object) ((IDomainEntityWrapper) parentEntity).GetInstance());
+        entity = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
       return entity;
     }
 
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       RiaSession session,
       IElement queryContext)
     {
-      IList<ContextFilterPropertyInfo> filterPropertyInfos = (IList<ContextFilterPropertyInfo>) new List<ContextFilterPropertyInfo>();
+      IList<ContextFilterPropertyInfo> filterPropertyInfos = new List<ContextFilterPropertyInfo>();
       if (queryContext == null || !(queryContext.GetElementContext(session) is Organization elementContext))
         return filterPropertyInfos;
       // The organization and all its project ids, so user defined properties from every project
@@ -329,7 +329,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
         contextFilterPropertyInfos.Add(QueryInstanceDialogDataService.GetBuiltInPropertyInfo(contextEntityType, builtInPropertyInfo));
       contextFilterPropertyInfos.Add(QueryInstanceDialogDataService.GetStereoTypeNamePropertyInfo(contextEntityType));
       contextFilterPropertyInfos.Add(QueryInstanceDialogDataService.GetCurrentStateNamePropertyInfo(contextEntityType));
-      foreach (IPropertyType userDefinedProperty in contextEntityType.GetUserDefinedProperties(riaSession, (IElement) contextOrganization, multiProjectContextIds).Where<IPropertyType>(new Func<IPropertyType, bool>(QueryInstanceDialogDataService.IsUserDefinedPropertyValidContextFilterProperty)))
+      foreach (IPropertyType userDefinedProperty in contextEntityType.GetUserDefinedProperties(riaSession, contextOrganization, multiProjectContextIds).Where<IPropertyType>(new Func<IPropertyType, bool>(QueryInstanceDialogDataService.IsUserDefinedPropertyValidContextFilterProperty)))
         contextFilterPropertyInfos.Add(QueryInstanceDialogDataService.GetUserDefinedPropertyInfo(contextEntityType, userDefinedProperty));
     }
 
@@ -389,7 +389,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
       filterPropertyInfo.NavigationPathLocalizationStrings.Add(contextType.FullName);
       // Enum values are ordered by their Position, so the list follows the configured order rather
       // than by name.
-      filterPropertyInfo.AcceptedValues = filterPropertyInfo.PropertyTypeKind != PropertyTypeKind.Enum ? new List<string>() : ((IEnumPropertyType) userDefinedProperty).Values.OrderBy<IEnumPropertyTypeValue, long>((Func<IEnumPropertyTypeValue, long>) (v => v.Position)).Select<IEnumPropertyTypeValue, string>((Func<IEnumPropertyTypeValue, string>) (v => v.Name)).ToList<string>();
+      filterPropertyInfo.AcceptedValues = filterPropertyInfo.PropertyTypeKind != PropertyTypeKind.Enum ? new List<string>() : ((IEnumPropertyType) userDefinedProperty).Values.OrderBy<IEnumPropertyTypeValue, long>(v => v.Position).Select<IEnumPropertyTypeValue, string>(v => v.Name).ToList<string>();
       return filterPropertyInfo;
     }
 

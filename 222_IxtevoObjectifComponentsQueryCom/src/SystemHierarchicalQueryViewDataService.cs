@@ -21,24 +21,24 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
 
             // The stereotype hierarchy is filled only when a stereotype is set, because there is
             // nothing to walk otherwise.
-            if ((sourceEntity != null) && ((IElement)(sourceEntity)).StereoType != null)
+            if ((sourceEntity != null) && sourceEntity.StereoType != null)
             {
-                resultViewData.StereoTypeHierarchy = ((IElement)(sourceEntity)).StereoType.GetStereoTypeHierarchy(session);
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null)
             {
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 resultViewData.Icon = sourceEntity.Icon;
 
-                if (((IElement)sourceEntity).StereoType != null)
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
 
-                if (((IElement)sourceEntity).Owner != null)
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                if (sourceEntity.Owner != null)
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else if (parentEntity != null)
             {
@@ -48,8 +48,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewDataServices
 
         protected override void CopyToEntity(RiaSession session, HierarchicalQuery targetEntity, SystemHierarchicalQueryViewData sourceViewData)
         {
-            ((IElement)targetEntity).Name = sourceViewData.Name;
-            ((IElement)targetEntity).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            targetEntity.Name = sourceViewData.Name;
+            targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 
             targetEntity.Icon = sourceViewData.Icon;
             session.SaveOrUpdate(targetEntity);
