@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
         internal static IEnumerable<string> GetForbiddenStereoTypeHidsByProductProfile(RiaSession session)
         {
             var nhSession = session.GetNHibernateSession();
-            return (IEnumerable<string>)nhSession.CreateSQLQuery("SELECT IStereoType.HierarchicalSuperStereotypeId FROM [Profile] inner join IElement on [Profile].ProfileID = IElementID INNER JOIN ProfileStereoType on [Profile].ProfileID = ProfileStereoType.ProfileID INNER JOIN IStereoType on IStereoType.IStereoTypeID = ProfileStereoType.StereoTypeID WHERE [Profile].OrganizationID is NULL AND [Profile].ProjectID is NULL AND [Profile].IsBuildIn = 1;").List<string>();
+            return nhSession.CreateSQLQuery("SELECT IStereoType.HierarchicalSuperStereotypeId FROM [Profile] inner join IElement on [Profile].ProfileID = IElementID INNER JOIN ProfileStereoType on [Profile].ProfileID = ProfileStereoType.ProfileID INNER JOIN IStereoType on IStereoType.IStereoTypeID = ProfileStereoType.StereoTypeID WHERE [Profile].OrganizationID is NULL AND [Profile].ProjectID is NULL AND [Profile].IsBuildIn = 1;").List<string>();
         }
     }
 }

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 				// A wrapper is unwrapped and the call repeats on the wrapped instance, so wrappers
 				// nested several deep still reach the Profile. Any other parent type yields null
 				// and nothing is attached.
-				newEntity = (ProfilePropertyType)CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return newEntity;
 		}
@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
 				// The unwrapped instance goes back through this method, so only a ProfileComponent
 				// ever leaves here. Any other parent type gives null.
-				newEntity = (ProfileComponent)CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return newEntity;
 		}
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
 				// The call repeats on the wrapped instance. A parent that is neither a
 				// ProfileComponent nor a wrapper gives null.
-				newEntity = (ProfileViewType)CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return newEntity;
 		}
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
 				// The same unwrapping applies as for view types. Only a ProfileComponent gets the
 				// new attribute added to its list.
-				newEntity = (ProfileViewAttribute)CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return newEntity;
 		}
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.ProfileConfigurationComponent.ProfileConfig
 			} else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType())) {
 				// The same unwrapping applies as for view types. Only a ProfileComponent gets the
 				// new command type added to its list.
-				newEntity = (ProfileCommandType)CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+				newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
 			}
 			return newEntity;
 		}
