@@ -29,17 +29,17 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                     resultViewData.TestCaseId = EntityService.GetEntityId(session, sourceEntity.TestCase);
                     // Name, type and status are read from the wrapped IElement instance rather
                     // than the wrapper.
-                    resultViewData.TestCaseName = ((IElement)sourceEntity.TestCase.Instance).Name;
-                    if (((IElement)sourceEntity.TestCase.Instance).StereoType != null)
+                    resultViewData.TestCaseName = sourceEntity.TestCase.Instance.Name;
+                    if (sourceEntity.TestCase.Instance.StereoType != null)
                     {
-                        resultViewData.TestCaseStereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.TestCase.Instance).StereoType);
-                        resultViewData.TestCaseStereoTypeName = ((IElement)sourceEntity.TestCase.Instance).StereoType.Name;
+                        resultViewData.TestCaseStereoTypeId = EntityService.GetEntityId(session, sourceEntity.TestCase.Instance.StereoType);
+                        resultViewData.TestCaseStereoTypeName = sourceEntity.TestCase.Instance.StereoType.Name;
                     }
-                    if (((IElement)sourceEntity.TestCase.Instance).CurrentState != null)
+                    if (sourceEntity.TestCase.Instance.CurrentState != null)
                     {
-                        resultViewData.TestCaseCurrentStateIcon = ((IElement)sourceEntity.TestCase.Instance).CurrentState.Icon;
-                        resultViewData.TestCaseCurrentStateId = EntityService.GetEntityId(session, ((IElement)sourceEntity.TestCase.Instance).CurrentState);
-                        resultViewData.TestCaseCurrentStateName = ((IElement)sourceEntity.TestCase.Instance).CurrentState.Name;
+                        resultViewData.TestCaseCurrentStateIcon = sourceEntity.TestCase.Instance.CurrentState.Icon;
+                        resultViewData.TestCaseCurrentStateId = EntityService.GetEntityId(session, sourceEntity.TestCase.Instance.CurrentState);
+                        resultViewData.TestCaseCurrentStateName = sourceEntity.TestCase.Instance.CurrentState.Name;
                     }
                 }
                 // The owner is the test case that holds the attachment, not the file whose list
@@ -70,17 +70,17 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                 if (sourceEntity.TestCase != null)
                 {
                     resultViewData.TestCaseId = EntityService.GetEntityId(session, sourceEntity.TestCase);
-                    resultViewData.TestCaseName = ((IElementRevision)sourceEntity.TestCase.Instance).Name;
-                    if (((IElementRevision)sourceEntity.TestCase.Instance).StereoType != null)
+                    resultViewData.TestCaseName = sourceEntity.TestCase.Instance.Name;
+                    if (sourceEntity.TestCase.Instance.StereoType != null)
                     {
-                        resultViewData.TestCaseStereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.TestCase.Instance).StereoType);
-                        resultViewData.TestCaseStereoTypeName = ((IElementRevision)sourceEntity.TestCase.Instance).StereoType.Name;
+                        resultViewData.TestCaseStereoTypeId = EntityService.GetEntityId(session, sourceEntity.TestCase.Instance.StereoType);
+                        resultViewData.TestCaseStereoTypeName = sourceEntity.TestCase.Instance.StereoType.Name;
                     }
-                    if (((IElementRevision)sourceEntity.TestCase.Instance).CurrentState != null)
+                    if (sourceEntity.TestCase.Instance.CurrentState != null)
                     {
-                        resultViewData.TestCaseCurrentStateIcon = ((IElementRevision)sourceEntity.TestCase.Instance).CurrentState.Icon;
-                        resultViewData.TestCaseCurrentStateId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.TestCase.Instance).CurrentState);
-                        resultViewData.TestCaseCurrentStateName = ((IElementRevision)sourceEntity.TestCase.Instance).CurrentState.Name;
+                        resultViewData.TestCaseCurrentStateIcon = sourceEntity.TestCase.Instance.CurrentState.Icon;
+                        resultViewData.TestCaseCurrentStateId = EntityService.GetEntityId(session, sourceEntity.TestCase.Instance.CurrentState);
+                        resultViewData.TestCaseCurrentStateName = sourceEntity.TestCase.Instance.CurrentState.Name;
                     }
                 }
             }

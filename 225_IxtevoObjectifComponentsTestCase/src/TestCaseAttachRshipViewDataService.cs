@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             {
                 IElement parent = (IElement)parentEntity;
                 resultEntity = new TestCaseAttachRship(session);
-                ((IDependsRelationship)resultEntity.Instance).Parent = parent;
+                resultEntity.Instance.Parent = parent;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

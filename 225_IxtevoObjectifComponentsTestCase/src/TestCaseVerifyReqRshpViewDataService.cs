@@ -98,12 +98,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             // is written back into the view data for the query below.
             if (targetEntity.SourceTestCase == null && sourceViewData.TestCaseId == null)
             {
-                sourceViewData.TestCaseId = EntityService.GetEntityId(session, ((TestCaseVerifyReqRshp)targetEntity).ParentTestCase);
+                sourceViewData.TestCaseId = EntityService.GetEntityId(session, targetEntity.ParentTestCase);
             }
             // Name must not stay null, so an empty string is stored instead.
-            if (((TestCaseVerifyReqRshp)targetEntity).Name == null)
+            if (targetEntity.Name == null)
             {
-                ((TestCaseVerifyReqRshp)targetEntity).Name = string.Empty;
+                targetEntity.Name = string.Empty;
             }
             //Sets the StereoType, if it is null, because the StereoType Editor is NOT available in VerifyReqRshp Dialog
             if (targetEntity.StereoType == null)
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                 // Uses the global stereotype for the link type as the default.
                 targetEntity.StereoType = session.GetGlobalStereoTypeByType(targetEntity.GetType());
             }
-            ((TestCaseVerifyReqRshp)targetEntity).Instance.ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.TestCaseId);
+            targetEntity.Instance.ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.TestCaseId);
             // The current requirement id, or null if the link has none yet, is used to tell a
             // requirement swap from a rename.
             var srcRequirementId = targetEntity.Instance.ServerElement == null ?null: EntityService.GetEntityId(session, targetEntity.Instance.ServerElement);
@@ -119,11 +119,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             // compared ignoring version, replaces it.
             if (sourceViewData.RequirementId == null)
             {
-                ((TestCaseVerifyReqRshp)targetEntity).Instance.ServerElement = null;
+                targetEntity.Instance.ServerElement = null;
             }
             else if (!sourceViewData.RequirementId.EqualsIgnoreVersion(srcRequirementId))
             {
-                ((TestCaseVerifyReqRshp)targetEntity).Instance.ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.RequirementId);
+                targetEntity.Instance.ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.RequirementId);
             }
             else
             {
@@ -132,9 +132,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
                 // conflict.
                 if (srcRequirementId == sourceViewData.RequirementId)
                 {
-                    ((TestCaseVerifyReqRshp)targetEntity).Instance.ServerElement.Name = sourceViewData.RequirementName;   //If User renamed the Req, then set this name here
+                    targetEntity.Instance.ServerElement.Name = sourceViewData.RequirementName;   //If User renamed the Req, then set this name here
                                                                                                                             // required to create RequirementChange message
-                    session.SaveOrUpdate(((TestCaseVerifyReqRshp)targetEntity).Instance.ServerElement);
+                    session.SaveOrUpdate(targetEntity.Instance.ServerElement);
                 }
                 else
                 {
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             {
                 newEntity = CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
-            return (TestCaseVerifyReqRshp)newEntity;
+            return newEntity;
         }
     }
 }

@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
             {
                 IElement parent = (IElement)parentEntity;
                 resultEntity = new TestCaseVerifyUseCaseLink(session);
-                ((IDiagramElement)resultEntity.Instance).Parent = parent;
+                resultEntity.Instance.Parent = parent;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -55,10 +55,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 				{
 					resultViewData.TargetNodeId = EntityService.GetEntityId(session, sourceEntity.Instance.Target);
 				}
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 				if (sourceEntity.TestCaseNode != null)
 				{
@@ -121,10 +121,10 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDataServices
 				}
 				// Revisions expose the stereotype through the revision interface, so the cast
 				// differs from the live-entity path.
-				if (((EntityRevisions.IElementRevision)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((EntityRevisions.IElementRevision)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((EntityRevisions.IElementRevision)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 				if (sourceEntity.TestCaseNode != null)
 				{
