@@ -83,25 +83,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             {
                 targetEntity.ActivityElement = null;
             }
-            else if ((sourceViewData.ActivityElement as ViewData).IsTransient)
+            else if (sourceViewData.ActivityElement.IsTransient)
             {
                 // A transient action element is inserted first, then the node is linked to the
                 // stored entity found by the new id.
-                EntityId _activityElementId = ViewDataServiceFactory.InsertViewData(session, (ViewData)sourceViewData.ActivityElement);
+                EntityId _activityElementId = ViewDataServiceFactory.InsertViewData(session, sourceViewData.ActivityElement);
 
-                targetEntity.ActivityElement = (ModelActivityElement)EntityService.QueryEntity<ModelActivityElement>(session, _activityElementId);
+                targetEntity.ActivityElement = EntityService.QueryEntity<ModelActivityElement>(session, _activityElementId);
             }
             else
             {
                 // Relinking happens only when the element id differs; values are still pushed to
                 // the linked element afterwards.
                 if (targetEntity.ActivityElement == null
-                    || (sourceViewData.ActivityElement as ViewData).EntityId != EntityService.GetEntityId(session, targetEntity.ActivityElement))
+                    || sourceViewData.ActivityElement.EntityId != EntityService.GetEntityId(session, targetEntity.ActivityElement))
                 {
-                    targetEntity.ActivityElement = (ModelActivityElement)EntityService.QueryEntity<ModelActivityElement>(session, (sourceViewData.ActivityElement as ViewData).EntityId);
+                    targetEntity.ActivityElement = EntityService.QueryEntity<ModelActivityElement>(session, sourceViewData.ActivityElement.EntityId);
                 }
 
-                ViewDataServiceFactory.UpdateViewData(session, (ViewData)sourceViewData.ActivityElement);
+                ViewDataServiceFactory.UpdateViewData(session, sourceViewData.ActivityElement);
             }
             session.SaveOrUpdate(targetEntity);
         }

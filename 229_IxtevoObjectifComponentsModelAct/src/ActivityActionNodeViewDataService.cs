@@ -98,25 +98,25 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 // A null semantic element detaches the existing one from the node.
                 targetEntity.ActivityElement = null;
             }
-            else if ((sourceViewData.ActivityElement as ViewData).IsTransient)
+            else if (sourceViewData.ActivityElement.IsTransient)
             {
                 // A transient element has no entity yet, so it is inserted first and the new
                 // entity is loaded by the returned id.
-                EntityId _activityElementId = ViewDataServiceFactory.InsertViewData(session, (ViewData)sourceViewData.ActivityElement);
+                EntityId _activityElementId = ViewDataServiceFactory.InsertViewData(session, sourceViewData.ActivityElement);
 
-                targetEntity.ActivityElement = (ModelActivityElement)EntityService.QueryEntity<ModelActivityElement>(session, _activityElementId);
+                targetEntity.ActivityElement = EntityService.QueryEntity<ModelActivityElement>(session, _activityElementId);
             }
             else
             {
                 // The reference is replaced only when the view data points to a different entity;
                 // the values are updated either way.
                 if (targetEntity.ActivityElement == null
-                    || (sourceViewData.ActivityElement as ViewData).EntityId != EntityService.GetEntityId(session, targetEntity.ActivityElement))
+                    || sourceViewData.ActivityElement.EntityId != EntityService.GetEntityId(session, targetEntity.ActivityElement))
                 {
-                    targetEntity.ActivityElement = (ModelActivityElement)EntityService.QueryEntity<ModelActivityElement>(session, (sourceViewData.ActivityElement as ViewData).EntityId);
+                    targetEntity.ActivityElement = EntityService.QueryEntity<ModelActivityElement>(session, sourceViewData.ActivityElement.EntityId);
                 }
 
-                ViewDataServiceFactory.UpdateViewData(session, (ViewData)sourceViewData.ActivityElement);
+                ViewDataServiceFactory.UpdateViewData(session, sourceViewData.ActivityElement);
             }
             session.SaveOrUpdate(targetEntity);
         }

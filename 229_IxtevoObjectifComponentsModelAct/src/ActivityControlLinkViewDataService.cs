@@ -87,14 +87,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				}
 		
 
-				if (((IElement)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 		
 			
-				if (((IElement)sourceEntity.ActivityFlow) != null)
+				if (sourceEntity.ActivityFlow != null)
 				{	// need to check for null, could be undefined due to query
 					// The flow is nested one level shallower, clamped at 0. For example, depth 3
 					// gives 2 and depth 0 stays 0.
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 			{
 				var owner = (IElement)parentEntity;
 				resultEntity = new ActivityControlLink(session);
-				((IDiagramElement)resultEntity.Instance).Parent = owner;
+				resultEntity.Instance.Parent = owner;
 			}
 
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
@@ -319,14 +319,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				}
 		
 
-				if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 		
 			
-				if (((IElementRevision)sourceEntity.ActivityFlow) != null)
+				if (sourceEntity.ActivityFlow != null)
 				{	// need to check for null, could be undefined due to query
 					resultViewData.ActivityFlow = ViewDataServiceFactory.QueryViewData<ActivityControlLinkSingleSemanticViewData>(session, sourceEntity.ActivityFlow, next, filter, grandchildCounts); 
 				}

@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // A null source entity means the dialog is opening for a new decision node. Otherwise
             // it is editing an existing one.
-            if ((IElement)sourceEntity != null) { // EDIT
+            if (sourceEntity != null) { // EDIT
                 // Grandchild counts are preloaded only for the top-level request, not for nested
                 // requests.
                 if (depth == 1)
@@ -48,14 +48,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                     GetGrandChildCounts(session, sourceEntityId);
                 }
                 resultViewData.Note = sourceEntity.Note;
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 // The shared element data uses the same depth and filter as this request.
                 resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
 
                 // An element without an owner leaves OwnerEntityId unset rather than failing.
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // Note and name are copied as given. Null values overwrite what was stored.
             targetEntity.Note = sourceViewData.Note;
 
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
 
             // Shared element fields are left untouched when the dialog sends no element data.
             if (sourceViewData.Element != null)

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 if (sourceEntity.ActivityDiagram != null)
                 {
                     // The owning diagram's id is kept in the dialog data for later saves.
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ActivityDiagram as object);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ActivityDiagram);
                 }
             }
             else

@@ -24,17 +24,17 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // from the parent the caller passed.
             if (sourceEntity != null)
             {
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 resultViewData.Note = sourceEntity.Note;
-                if (((IElement)sourceEntity).StereoType != null)
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 sourceViewData.Name = "";
             }
 
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
             targetEntity.Note = sourceViewData.Note;
 
             session.SaveOrUpdate(targetEntity);
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // Kind and stereotype are set after the parent link; a parent that matches no branch
             // yields null here and this line throws.
             entity.Kind = ActivityElementKind.Control_Decision;
-            ((IElement)entity).StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_DECISION);
+            entity.StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_DECISION);
 
             return entity;
         }
@@ -118,13 +118,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             if (sourceEntity != null)
             {
-                resultViewData.Name = ((IElementRevision)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 resultViewData.Note = sourceEntity.Note;
 
-                if (((IElementRevision)sourceEntity).StereoType != null)
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElementRevision)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
             }
         }

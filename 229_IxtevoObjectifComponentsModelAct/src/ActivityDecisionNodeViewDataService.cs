@@ -43,14 +43,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				resultViewData.X = sourceEntity.Instance.X;
 				resultViewData.Y = sourceEntity.Instance.Y;
 				// Stereotype id and name stay unset when the node has no stereotype.
-				if (((IElement) sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
 					resultViewData.StereoTypeId =
-						EntityService.GetEntityId(session, ((IElement) sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElement) sourceEntity.Instance).StereoType.Name;
+						EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 
-				if (((IElement) sourceEntity.ActivityElement) != null)
+				if (sourceEntity.ActivityElement != null)
 				{
 					resultViewData.ActivityElement = ViewDataServiceFactory.QueryViewData<ActivityDecisionNodeSemanticViewData>(session,
 						sourceEntity.ActivityElement, childDepth, filter, grandChildCounts);
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 			{
 				// A missing or changed link is replaced by the entity with the client's id; the
 				// element is updated in both cases.
-				if (((IElement) targetEntity.ActivityElement == null) ||
+				if ((targetEntity.ActivityElement == null) ||
 				    sourceViewData.ActivityElement.EntityId != EntityService.GetEntityId(session, targetEntity.ActivityElement))
 					targetEntity.ActivityElement =
 						EntityService.QueryEntity<ModelActivityElement>(session, sourceViewData.ActivityElement.EntityId);
@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 			else if (parentEntity is IElement element)
 			{
 				entity = new ActivityDecisionNode(session);
-				((IDiagramElement) entity.Instance).Parent = element;
+				entity.Instance.Parent = element;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{
@@ -167,13 +167,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				resultViewData.Width = sourceEntity.Instance.Width;
 				resultViewData.X = sourceEntity.Instance.X;
 				resultViewData.Y = sourceEntity.Instance.Y;
-				if (((IElementRevision) sourceEntity.Instance).StereoType != null)
+				if (sourceEntity.Instance.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision) sourceEntity.Instance).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision) sourceEntity.Instance).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
 
-				if (((IElementRevision) sourceEntity.ActivityElement) != null)
+				if (sourceEntity.ActivityElement != null)
 				{
 					resultViewData.ActivityElement = ViewDataServiceFactory.QueryViewData<ActivityDecisionNodeSemanticViewData>(session,
 						sourceEntity.ActivityElement, childDepth, filter, grandChildCounts);

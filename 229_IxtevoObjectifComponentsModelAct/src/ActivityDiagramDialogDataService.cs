@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             
             // Captures the current context id, or null when there is no context, to compare with
             // the id the client sent.
-            var diagramContextId = (EntityId)(targetEntity.DiagramContext == null ? (EntityId)null : EntityService.GetEntityId(session, targetEntity.DiagramContext));
+            var diagramContextId = targetEntity.DiagramContext == null ? null : EntityService.GetEntityId(session, targetEntity.DiagramContext);
             // A null id from the client clears the context. A different id (ignoring version)
             // switches to that element. The same id including version renames the context. The
             // same id with another version means another session changed the context, so the save

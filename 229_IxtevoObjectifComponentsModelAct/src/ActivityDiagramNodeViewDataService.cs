@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             if (null != sourceEntity && null != sourceEntity.ActivityDiagram)
             {
                 resultViewData.StereoTypeCustomColor = StereoTypeCustomColorHelper
-                    .GetStereoTypeCustomColor((IElement)sourceEntity.ActivityDiagram.Instance, session);
+                    .GetStereoTypeCustomColor(sourceEntity.ActivityDiagram.Instance, session);
             }
             
             if (null != sourceEntity)
@@ -64,10 +64,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 resultViewData.Height = sourceEntity.Instance.Height;
                 // The stereotype is optional. When it is missing, StereoTypeId and StereoTypeName
                 // keep whatever values the view data already holds.
-                if (((IElement)sourceEntity.Instance).StereoType != null)
+                if (sourceEntity.Instance.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
                 if (null != sourceEntity.ActivityDiagram)
                 {
@@ -84,39 +84,39 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 // under none of them keeps its existing OwnerEntityId.
                 if (null != sourceEntity.ParentActivityDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentActivityDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentActivityDiagram);
                 }
                 else if (null != sourceEntity.ParentBlockDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentBlockDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentBlockDiagram);
                 }
                 else if (null != sourceEntity.ParentClassDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentClassDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentClassDiagram);
                 }
                 else if (null != sourceEntity.ParentGoalDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentGoalDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentGoalDiagram);
                 }
                 else if (null != sourceEntity.ParentInternalBlockDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentInternalBlockDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentInternalBlockDiagram);
                 }
                 else if (null != sourceEntity.ParentPackageDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentPackageDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentPackageDiagram);
                 }
                 else if (null != sourceEntity.ParentRequirementsDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentRequirementsDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentRequirementsDiagram);
                 }
                 else if (null != sourceEntity.ParentSystemContextDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSystemContextDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentSystemContextDiagram);
                 }
                 else if (null != sourceEntity.ParentUseCaseDiagram)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentUseCaseDiagram);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentUseCaseDiagram);
                 }
                 
             }
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 // be created under. A null parent leaves it unset.
                 if (null != parentEntity)
                 {
-                    ((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
                 }
                 
                 // The nested views get initial values from the parent instead of being queried,
@@ -167,10 +167,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 resultViewData.Height = sourceEntity.Instance.Height;
                 // The stereotype on a revision is optional; without one the id and name fields are
                 // left as they are.
-                if (((IElementRevision)sourceEntity.Instance).StereoType != null)
+                if (sourceEntity.Instance.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity.Instance).StereoType);
-                    resultViewData.StereoTypeName = ((IElementRevision)sourceEntity.Instance).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
                 // Both nested views are built from the diagram linked in the revision.
                 if (null != sourceEntity.ActivityDiagram)
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             targetEntity.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
             // A creation element id links the node to an existing activity diagram. Without one,
             // the current link is left as it is.
-            if (sourceViewData.CreationSemanticElementId != (EntityId)null)
+            if (sourceViewData.CreationSemanticElementId != null)
             {
                 targetEntity.ActivityDiagram = EntityService.QueryEntity<ActivityDiagram>(session, sourceViewData.CreationSemanticElementId);
             }
@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             targetEntity.Instance.X = sourceViewData.X;
             targetEntity.Instance.Y = sourceViewData.Y;
             targetEntity.Instance.Height = sourceViewData.Height;
-            ((IElement)targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
             // Saved at the end so that all the fields above are written in one update.
             session.SaveOrUpdate(targetEntity);
         }

@@ -32,23 +32,23 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             // Stereotype data comes from the reference itself, while Name comes from the
             // referenced diagram, so renaming the diagram changes the shown name.
-            if (sourceEntity != null && ((IElement)sourceEntity.Instance).StereoType != null)
+            if (sourceEntity != null && sourceEntity.Instance.StereoType != null)
             {
-                resultViewData.StereoTypeHierarchy = ((IElement)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
+                resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null)
             {
-                if (((IElement)sourceEntity.Instance).StereoType != null)
+                if (sourceEntity.Instance.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity.Instance).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity.Instance).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
                 }
 
                 if (sourceEntity.ActivityDiagram != null)
                 {
                     resultViewData.ActivityDiagramId = EntityService.GetEntityId(session, sourceEntity.ActivityDiagram);
-                    resultViewData.Name = ((IElement)sourceEntity.ActivityDiagram.Instance).Name;
+                    resultViewData.Name = sourceEntity.ActivityDiagram.Instance.Name;
                 }
 
                 if (sourceEntity.ParentPackage != null)
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             // The owner id may not be a package; then the query result is expected to be null and
             // the client package is left as it was.
-            IPackage ownerPackage = (IPackage)EntityService.QueryEntity<IPackage>(session, ((ViewData)sourceViewData).OwnerEntityId);
+            IPackage ownerPackage = EntityService.QueryEntity<IPackage>(session, sourceViewData.OwnerEntityId);
 
             // The client package is set once only, so a later save with another owner does not
             // move an existing reference.
@@ -96,8 +96,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // The diagram and stereotype are always reassigned from the ids, so a null diagram id
             // clears the link target according to the query result.
-            targetEntity.ActivityDiagram = (ActivityDiagram)EntityService.QueryEntity<ActivityDiagram>(session, sourceViewData.ActivityDiagramId);
-            ((IElement)targetEntity.Instance).StereoType = (IStereoType)EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+            targetEntity.ActivityDiagram = EntityService.QueryEntity<ActivityDiagram>(session, sourceViewData.ActivityDiagramId);
+            targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 
             session.SaveOrUpdate(targetEntity);
         }
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             {
                 IElement client = (IElement)parentEntity;
                 newInstance = new ActivityDiagramReference(session);
-                ((IDependsRelationship)newInstance.Instance).Parent = client;
+                newInstance.Instance.Parent = client;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

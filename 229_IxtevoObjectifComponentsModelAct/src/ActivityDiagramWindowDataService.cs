@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 // below.
                 if (depth == 1)
                 {
-                    Ixtevo.RiaFramework.RiaViewData.EntityId ownerEntityId = EntityService.GetEntityId((RiaSession)session, (object)sourceEntity);
+                    Ixtevo.RiaFramework.RiaViewData.EntityId ownerEntityId = EntityService.GetEntityId(session, sourceEntity);
                     gcc = base.GetGrandChildCounts(session, ownerEntityId);
                 }
 
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 resultViewData.DiagramDescription = sourceEntity.Instance.DiagramDescription;
                 if (sourceEntity.Instance.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId((RiaSession)session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
                     // The null-conditional is redundant inside this check but harmless. The id and
                     // the name are always set together.
                     resultViewData.StereoTypeName = sourceEntity.Instance.StereoType?.Name;
@@ -63,12 +63,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
                 if (sourceEntity.RefinedModelActivityElement != null)
                 {
-                    resultViewData.RefinedModelActivityElementId = EntityService.GetEntityId((RiaSession)session, sourceEntity.RefinedModelActivityElement);
+                    resultViewData.RefinedModelActivityElementId = EntityService.GetEntityId(session, sourceEntity.RefinedModelActivityElement);
                 }
 
                 if (sourceEntity.DiagramContext != null)
                 {
-                    resultViewData.DiagramContextId = EntityService.GetEntityId((RiaSession)session, sourceEntity.DiagramContext);
+                    resultViewData.DiagramContextId = EntityService.GetEntityId(session, sourceEntity.DiagramContext);
                     resultViewData.DiagramContextName = sourceEntity.DiagramContext.Name;
                 }
 
@@ -107,13 +107,13 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 // parentEntity branch below only runs when sourceEntity is null.
                 if (sourceEntity.Activity != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId((RiaSession)session, (object)sourceEntity.Activity);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Activity);
                     return;
                 }
             }
             else if (parentEntity != null)
             {
-                resultViewData.OwnerEntityId = EntityService.GetEntityId((RiaSession)session, parentEntity);
+                resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
             }
         }
 
@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // This is the id of the context currently stored on the diagram, used to tell whether
             // the client kept, changed or dropped it. It stays null when the diagram has no
             // context.
-            EntityId diagramContextId = ((targetEntity.DiagramContext == null) ? null : EntityService.GetEntityId((RiaSession)session, targetEntity.DiagramContext));
+            EntityId diagramContextId = ((targetEntity.DiagramContext == null) ? null : EntityService.GetEntityId(session, targetEntity.DiagramContext));
             // A null id from the client means the context was removed, so the reference is
             // cleared. This branch never renames or deletes the element itself.
             if (sourceViewData.DiagramContextId == null)
@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 // way the live diagram does it.
                 if (depth == 1)
                 {
-                    Ixtevo.RiaFramework.RiaViewData.EntityId ownerEntityId = EntityService.GetEntityId((RiaSession)session, (object)sourceEntity);
+                    Ixtevo.RiaFramework.RiaViewData.EntityId ownerEntityId = EntityService.GetEntityId(session, sourceEntity);
                     gcc = base.GetGrandChildCounts(session, ownerEntityId);
                 }
 
@@ -247,18 +247,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 resultViewData.DiagramDescription = sourceEntity.Instance.DiagramDescription;
                 if (sourceEntity.Instance.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId((RiaSession)session, sourceEntity.Instance.StereoType);
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
                     resultViewData.StereoTypeName = sourceEntity.Instance.StereoType?.Name;
                 }
 
                 if (sourceEntity.RefinedModelActivityElement != null)
                 {
-                    resultViewData.RefinedModelActivityElementId = EntityService.GetEntityId((RiaSession)session, sourceEntity.RefinedModelActivityElement);
+                    resultViewData.RefinedModelActivityElementId = EntityService.GetEntityId(session, sourceEntity.RefinedModelActivityElement);
                 }
 
                 if (sourceEntity.DiagramContext != null)
                 {
-                    resultViewData.DiagramContextId = EntityService.GetEntityId((RiaSession)session, sourceEntity.DiagramContext);
+                    resultViewData.DiagramContextId = EntityService.GetEntityId(session, sourceEntity.DiagramContext);
                     resultViewData.DiagramContextName = sourceEntity.DiagramContext.Name;
                 }
 

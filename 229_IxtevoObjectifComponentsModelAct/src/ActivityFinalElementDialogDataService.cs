@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // A null source entity means a new final node is being prepared. Otherwise an existing
             // one is read.
-            if ((IElement)sourceEntity != null) { // EDIT
+            if (sourceEntity != null) { // EDIT
                 // Grandchild counts are preloaded only when depth is exactly one.
                 if (depth == 1)
                 {
@@ -46,14 +46,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                     GetGrandChildCounts(session, sourceEntityId);
                 }
                 resultViewData.Note = sourceEntity.Note;
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 // Shared element data follows the same depth and filter as the request.
                 resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
 
                 // An element with no owner leaves OwnerEntityId unset.
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // Note and name overwrite the stored values as received, null included.
             targetEntity.Note = sourceViewData.Note;
 
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
 
             // Shared element fields are unchanged when the dialog sends no element data.
             if (sourceViewData.Element != null)

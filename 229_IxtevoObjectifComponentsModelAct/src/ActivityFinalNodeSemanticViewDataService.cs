@@ -23,17 +23,17 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // parent the caller passed.
             if (sourceEntity != null)
             {
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 resultViewData.Note = sourceEntity.Note;
-                if (((IElement)sourceEntity).StereoType != null)
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 sourceViewData.Name = "";
             }
 
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
             targetEntity.Note = sourceViewData.Note;
 
             session.SaveOrUpdate(targetEntity);
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // A parent that matches no branch of the overload below yields null, and this line
             // then throws.
             entity.Kind = ActivityElementKind.Control_Activity_Final;
-            ((IElement)entity).StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_FINAL);
+            entity.StereoType = session.GetGlobalStereoTypeByName(STEREOTYPE.MODEL_ACTIVITY_FINAL);
 
             return entity;
         }
@@ -115,12 +115,12 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             if (sourceEntity != null)
             {
-                resultViewData.Name = ((IElementRevision)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 resultViewData.Note = sourceEntity.Note;
-                if (((IElementRevision)sourceEntity).StereoType != null)
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElementRevision)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
             }
         }

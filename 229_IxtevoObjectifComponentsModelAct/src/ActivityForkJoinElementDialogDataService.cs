@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             
             // A null source entity means the dialog is opening for a new element. Otherwise it is
             // editing an existing one. The cast to IElement does not change the null test.
-            if ((IElement)sourceEntity != null) { // EDIT
+            if (sourceEntity != null) { // EDIT
                 // Grandchild counts are preloaded only for the top-level request. Nested requests
                 // at other depths skip this query.
                 if (depth == 1)
@@ -53,15 +53,15 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 }
                 resultViewData.Note = sourceEntity.Note;
                 resultViewData.ForkJoinKind = sourceEntity.ForkJoinKind;
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 // The shared element data is queried at the same depth and filter as this dialog,
                 // so nested data matches the caller's request.
                 resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
 
                 // An element with no owner leaves OwnerEntityId unset rather than failing.
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // dialog overwrite stored values unchanged.
             targetEntity.Note = sourceViewData.Note;
             targetEntity.ForkJoinKind = sourceViewData.ForkJoinKind; // エンティティ記録
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
             
             // Element data is optional. When it is absent, the shared element fields on the entity
             // stay as they were.

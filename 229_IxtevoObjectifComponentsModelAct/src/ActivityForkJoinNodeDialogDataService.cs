@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 {
                     // The owning diagram's id is kept in the dialog data so CopyToEntity can set
                     // the owner again when saving.
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ActivityDiagram as object);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ActivityDiagram);
                 }
             }
             else

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // A null source entity means a new initial node is being prepared. Otherwise an
             // existing one is read.
-            if ((IElement)sourceEntity != null) { // EDIT
+            if (sourceEntity != null) { // EDIT
                 // Grandchild counts are preloaded only for the top-level request.
                 if (depth == 1)
                 {
@@ -46,14 +46,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                     GetGrandChildCounts(session, sourceEntityId);
                 }
                 resultViewData.Note = sourceEntity.Note;
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 // The shared element data is read at the caller's depth and filter.
                 resultViewData.Element = ViewDataServiceFactory.QueryViewData<ElementViewData>(session, sourceEntity, entityType, depth, filter);
 
                 // When there is no owner, OwnerEntityId stays unset.
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // Note and name are written as received, including null values.
             targetEntity.Note = sourceViewData.Note;
             
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
 
             // When element data is absent, the shared element fields are kept as stored.
             if (sourceViewData.Element != null)

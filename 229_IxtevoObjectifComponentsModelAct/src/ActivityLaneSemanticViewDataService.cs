@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				}
 		
 
-				resultViewData.Name = ((IElement)sourceEntity).Name;
+				resultViewData.Name = sourceEntity.Name;
 
 				resultViewData.IsDimension = sourceEntity.IsDimension;
 
@@ -46,10 +46,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				resultViewData.IsExternal = sourceEntity.IsExternal;
 
 
-				if (((IElement)sourceEntity).StereoType != null)
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-					resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
 		
 			
@@ -61,9 +61,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 	
 
 				// The owner id stays unset when the partition has no owner.
-				if (((IElement)sourceEntity).Owner != null)
+				if (sourceEntity.Owner != null)
 				{
-					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
 				}
 	
 			}
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 			// client copy and the entity match.
 			if (sourceViewData.Name == null)
 				sourceViewData.Name = "";
-			((IElement)targetEntity).Name = sourceViewData.Name;
+			targetEntity.Name = sourceViewData.Name;
 			targetEntity.IsDimension = sourceViewData.IsDimension;
 			targetEntity.IsExternal = sourceViewData.IsExternal;
 		
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 		protected override ModelActivityPartition CreateEntity(RiaSession session, Object parentEntity, ActivityLaneSemanticViewData sourceViewData)
 		{
 			var partition = this.CreateEntity(session, parentEntity);
-			((IElement)partition).StereoType = session.GetGlobalStereoTypeByName(Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon.STEREOTYPE.MODEL_ACTIVITY_PARTITION);
+			partition.StereoType = session.GetGlobalStereoTypeByName(Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityCommon.STEREOTYPE.MODEL_ACTIVITY_PARTITION);
 			return partition;
 
 		}
@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				}
 		
 
-				resultViewData.Name = ((IElementRevision)sourceEntity).Name;
+				resultViewData.Name = sourceEntity.Name;
 
 				resultViewData.IsDimension = sourceEntity.IsDimension;
 
@@ -181,10 +181,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 				resultViewData.IsExternal = sourceEntity.IsExternal;
 
 
-				if (((IElementRevision)sourceEntity).StereoType != null)
+				if (sourceEntity.StereoType != null)
 				{
-					resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElementRevision)sourceEntity).StereoType);
-					resultViewData.StereoTypeName = ((IElementRevision)sourceEntity).StereoType.Name;
+					resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+					resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
 				}
 		
 			

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             {
                 // GetItems applies the filter to the relationship collection under the given
                 // collection name.
-                IEnumerable<ActDiagramRefinesUseCaseRshp> entityCollection = (IEnumerable<ActDiagramRefinesUseCaseRshp>)((IUseCase)parentEntity).GetActDiagramRefinesUseCaseRshp(session);
+                IEnumerable<ActDiagramRefinesUseCaseRshp> entityCollection = ((IUseCase)parentEntity).GetActDiagramRefinesUseCaseRshp(session);
                 foreach (var entity in GetItems<ActDiagramRefinesUseCaseRshp>(session, entityCollection, "ActDiagramRefinesUseCaseRshp", filter))
                 {
                     yield return new KeyValuePair<object, Type>(entity, typeof(AssignedActDiagramViewData));
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             }
             if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas.UseCaseDialogData" && extensionPointName == "AdditionalChildren" && parentEntity is IUseCaseRevision)
             {
-                IEnumerable<ActDiagramRefinesUseCaseRshpRevision> entityCollection = (IEnumerable<ActDiagramRefinesUseCaseRshpRevision>)((IUseCaseRevision)parentEntity).GetActDiagramRefinesUseCaseRshp(session);
+                IEnumerable<ActDiagramRefinesUseCaseRshpRevision> entityCollection = ((IUseCaseRevision)parentEntity).GetActDiagramRefinesUseCaseRshp(session);
                 foreach (var entity in GetItems<ActDiagramRefinesUseCaseRshpRevision>(session, entityCollection, "ActDiagramRefinesUseCaseRshp", filter))
                 {
                     yield return new KeyValuePair<object, Type>(entity, typeof(AssignedActDiagramViewData));

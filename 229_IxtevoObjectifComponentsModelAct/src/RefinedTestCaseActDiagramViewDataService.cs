@@ -90,7 +90,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 AbstractDomainEntityWrapper testCaseEntity = (AbstractDomainEntityWrapper)parentEntity;
                 // Relationships are read as dependency targets of the test case wrapper and
                 // filtered under that collection name.
-                IEnumerable<ActDiagramRefinesTestCaseRshp> entityCollection = (IEnumerable<ActDiagramRefinesTestCaseRshp>)testCaseEntity.GetDomainDependencyTargets<ActDiagramRefinesTestCaseRshp>(session);
+                IEnumerable<ActDiagramRefinesTestCaseRshp> entityCollection = testCaseEntity.GetDomainDependencyTargets<ActDiagramRefinesTestCaseRshp>(session);
                 foreach (var entity in GetItems<ActDiagramRefinesTestCaseRshp>(session, entityCollection, "DomainDependencyTargets", filter))
                 {
                     yield return new KeyValuePair<object, Type>(entity, typeof(RefinedTestCaseActDiagramViewData));
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             if (parentViewDataType.FullName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseViewDatas.TestCaseDialogData" && extensionPointName == "AdditionalChildren" && parentEntity.GetType().FullName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseRevision")
             {
                 AbstractDomainEntityWrapperRevision testCaseEntityRevision = (AbstractDomainEntityWrapperRevision)parentEntity;
-                IEnumerable<ActDiagramRefinesTestCaseRshpRevision> entityCollection = (IEnumerable<ActDiagramRefinesTestCaseRshpRevision>)testCaseEntityRevision.GetDomainDependencyTargets<ActDiagramRefinesTestCaseRshpRevision>(session);
+                IEnumerable<ActDiagramRefinesTestCaseRshpRevision> entityCollection = testCaseEntityRevision.GetDomainDependencyTargets<ActDiagramRefinesTestCaseRshpRevision>(session);
                 foreach (var entity in GetItems<ActDiagramRefinesTestCaseRshpRevision>(session, entityCollection, "DomainDependencyTargets", filter))
                 {
                     yield return new KeyValuePair<object, Type>(entity, typeof(RefinedTestCaseActDiagramViewData));

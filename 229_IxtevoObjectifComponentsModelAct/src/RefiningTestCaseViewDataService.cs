@@ -32,24 +32,24 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         {
             // Unlike the use-case link, this reads the target through the generic server element,
             // so any element type can be the test-case end.
-            if (sourceEntity != null && ((IDependsRelationship)sourceEntity.Instance).ServerElement != null && ((IDependsRelationship)sourceEntity.Instance).ServerElement.StereoType != null)
+            if (sourceEntity != null && sourceEntity.Instance.ServerElement != null && sourceEntity.Instance.ServerElement.StereoType != null)
             {
-                resultViewData.ServerElementStereoTypeHierarchy = ((IDependsRelationship)sourceEntity.Instance).ServerElement.StereoType.GetStereoTypeHierarchy(session);
+                resultViewData.ServerElementStereoTypeHierarchy = sourceEntity.Instance.ServerElement.StereoType.GetStereoTypeHierarchy(session);
             }
 
             // With no entity, only the owner id is set, from the parent, so a new record can be
             // bound to its container.
             if (sourceEntity != null)
             {
-                if (((IDependsRelationship)sourceEntity.Instance).ClientElement != null)
+                if (sourceEntity.Instance.ClientElement != null)
                 {
-                    resultViewData.ClientElementId = EntityService.GetEntityId(session, ((IDependsRelationship)sourceEntity.Instance).ClientElement);
+                    resultViewData.ClientElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ClientElement);
                 }
 
-                if (((IDependsRelationship)sourceEntity.Instance).ServerElement != null)
+                if (sourceEntity.Instance.ServerElement != null)
                 {
-                    resultViewData.ServerElementId = EntityService.GetEntityId(session, ((IDependsRelationship)sourceEntity.Instance).ServerElement);
-                    resultViewData.ServerElementName = ((IDependsRelationship)sourceEntity.Instance).ServerElement.Name;
+                    resultViewData.ServerElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ServerElement);
+                    resultViewData.ServerElementName = sourceEntity.Instance.ServerElement.Name;
                 }
 
                 if (sourceEntity.ParentActivityDiagram != null)
@@ -78,8 +78,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 sourceViewData.ClientElementId = EntityService.GetEntityId(session, targetEntity.ParentActivityDiagram);
             }
 
-            ((IDependsRelationship)targetEntity.Instance).ServerElement = (IElement)EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
-            ((IDependsRelationship)targetEntity.Instance).ClientElement = (IElement)EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
+            targetEntity.Instance.ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
+            targetEntity.Instance.ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
 
             // Saving follows both assignments so one call never stores only one end.
             session.SaveOrUpdate(targetEntity);
@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             {
                 IElement client = (IElement)parentEntity;
                 newInstance = new ActDiagramRefinesTestCaseRshp(session);
-                ((IDependsRelationship)newInstance.Instance).Parent = client;
+                newInstance.Instance.Parent = client;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -32,9 +32,9 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             // The stereotype hierarchy is filled only when the entity, its target use case and
             // that use case's stereotype are all present; otherwise the field keeps whatever the
             // view data already held.
-            if (sourceEntity != null && sourceEntity.TargetUseCase != null && ((IElement)sourceEntity.TargetUseCase).StereoType != null)
+            if (sourceEntity != null && sourceEntity.TargetUseCase != null && sourceEntity.TargetUseCase.StereoType != null)
             {
-                resultViewData.TargetUseCaseStereoTypeHierarchy = ((IElement)sourceEntity.TargetUseCase).StereoType.GetStereoTypeHierarchy(session);
+                resultViewData.TargetUseCaseStereoTypeHierarchy = sourceEntity.TargetUseCase.StereoType.GetStereoTypeHierarchy(session);
             }
 
             // With no entity, only the owner id is set, taken from the parent, so a new record can
@@ -44,14 +44,14 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
                 if (sourceEntity.TargetUseCase != null)
                 {
                     resultViewData.TargetUseCaseId = EntityService.GetEntityId(session, sourceEntity.TargetUseCase);
-                    resultViewData.TargetUseCaseName = ((IElement)sourceEntity.TargetUseCase).Name;
+                    resultViewData.TargetUseCaseName = sourceEntity.TargetUseCase.Name;
                 }
 
                 // The client element is read through the wrapped dependency instance, not the
                 // wrapper, so this id reflects what CopyToEntity stored there.
-                if (((IDependsRelationship)sourceEntity.Instance).ClientElement != null)
+                if (sourceEntity.Instance.ClientElement != null)
                 {
-                    resultViewData.ClientElementId = EntityService.GetEntityId(session, ((IDependsRelationship)sourceEntity.Instance).ClientElement);
+                    resultViewData.ClientElementId = EntityService.GetEntityId(session, sourceEntity.Instance.ClientElement);
                 }
 
                 if (sourceEntity.ParentActivityDiagram != null)
@@ -83,8 +83,8 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
 
             // A null id passed here sets the target use case from whatever the query returns for
             // null; the assignment is not skipped.
-            targetEntity.TargetUseCase = (IUseCase)EntityService.QueryEntity<IUseCase>(session, sourceViewData.TargetUseCaseId);
-            ((IDependsRelationship)targetEntity.Instance).ClientElement = (IElement)EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
+            targetEntity.TargetUseCase = EntityService.QueryEntity<IUseCase>(session, sourceViewData.TargetUseCaseId);
+            targetEntity.Instance.ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
 
             // Saving happens after both ends are assigned, so the stored link never holds only one
             // of them from this call.
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             {
                 IElement client = (IElement)parentEntity;
                 newInstance = new ActDiagramRefinesUseCaseRshp(session);
-                ((IDependsRelationship)newInstance.Instance).Parent = client;
+                newInstance.Instance.Parent = client;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

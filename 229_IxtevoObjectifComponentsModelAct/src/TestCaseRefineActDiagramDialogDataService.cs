@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
             IDomainElement newInstance = null;
             if (parentEntity is IElement parentElement)
             {
-                newInstance = (IDomainElement)new IDomainElement(  );
+                newInstance = new IDomainElement();
 
                 // Use navigation property to create relation and set back reference children.Add( newInstance) works as well.
                 newInstance.Parent = parentElement;

@@ -28,34 +28,34 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         protected override void CopyFromEntity(RiaSession session, UseCaseRefineActDiagramDialogData resultViewData, object parentEntity, IUseCase sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
             // Both parts check the same parent, so a parent of any type is shown as the package.
-            if (sourceEntity != null && (IElement)sourceEntity.Parent != null && sourceEntity.Parent != null)
+            if (sourceEntity != null && sourceEntity.Parent != null && sourceEntity.Parent != null)
             {
                 resultViewData.ParentPackageId = EntityService.GetEntityId(session, sourceEntity.Parent);
-                resultViewData.ParentPackageName = ((IElement)sourceEntity.Parent).Name;
+                resultViewData.ParentPackageName = sourceEntity.Parent.Name;
             }
 
             // The cast to Pattern means the owning pattern must be a Pattern or null; both pattern
             // fields are null when there is none.
-            Pattern owningPattern = sourceEntity != null ? (Pattern)((IElement)sourceEntity).GetOwningPattern() : null;
+            Pattern owningPattern = sourceEntity != null ? sourceEntity.GetOwningPattern() : null;
             resultViewData.OwningPatternId = owningPattern != null
                 ? EntityService.GetEntityId(session, owningPattern)
                 : null;
             resultViewData.OwningPatternHierarchicalId = owningPattern != null
-                ? ((IElement)owningPattern).HierarchicalOwnerId
+                ? owningPattern.HierarchicalOwnerId
                 : null;
 
             // The use case's own name is shown as the diagram name as well, so the dialog starts
             // with a diagram named after the use case.
-            resultViewData.ActivityDiagramName = sourceEntity != null ? ((IElement)sourceEntity).Name : null;
+            resultViewData.ActivityDiagramName = sourceEntity != null ? sourceEntity.Name : null;
 
             // This null test separates an existing use case from a new one that has only a parent.
             if (sourceEntity != null)
             {
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewDat
         /// <param name="sourceViewData">ViewData-Quelle</param>
         protected override void CopyToEntity(RiaSession session, IUseCase targetEntity, UseCaseRefineActDiagramDialogData sourceViewData)
         {
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
 
             // Only the name is written back; the pattern and package fields are for display.
             session.SaveOrUpdate(targetEntity);
