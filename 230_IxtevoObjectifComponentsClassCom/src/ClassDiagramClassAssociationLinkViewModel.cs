@@ -544,10 +544,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 			// values are copied first and child view models last. Each assignment goes through its
 			// setter, so every changed value runs Validate and raises its change on its own.
 			ClassDiagramClassAssociationLinkViewData classDiagramClassAssociationLinkViewData = (ClassDiagramClassAssociationLinkViewData)viewData;
-			IsEdgeLabelVisible = (bool)classDiagramClassAssociationLinkViewData.IsEdgeLabelVisible;
-			IsSourceLabelVisible = (bool)classDiagramClassAssociationLinkViewData.IsSourceLabelVisible;
-			IsTargetLabelVisible = (bool)classDiagramClassAssociationLinkViewData.IsTargetLabelVisible;
-			WaypointsAsString = (System.String)classDiagramClassAssociationLinkViewData.WaypointsAsString;
+			IsEdgeLabelVisible = classDiagramClassAssociationLinkViewData.IsEdgeLabelVisible;
+			IsSourceLabelVisible = classDiagramClassAssociationLinkViewData.IsSourceLabelVisible;
+			IsTargetLabelVisible = classDiagramClassAssociationLinkViewData.IsTargetLabelVisible;
+			WaypointsAsString = classDiagramClassAssociationLinkViewData.WaypointsAsString;
 			EdgeLabelX = (double)classDiagramClassAssociationLinkViewData.EdgeLabelX;
 			EdgeLabelY = (double)classDiagramClassAssociationLinkViewData.EdgeLabelY;
 			SourceLabelX = (double)classDiagramClassAssociationLinkViewData.SourceLabelX;
@@ -556,22 +556,22 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 			TargetLabelY = (double)classDiagramClassAssociationLinkViewData.TargetLabelY;
 			// These write the same fields as SourceLabelAnchor, TargetLabelAnchor and
 			// EdgeLabelAnchor, but only the AsString names are raised.
-			SourceLabelAnchorAsString = (LabelAnchorKind)classDiagramClassAssociationLinkViewData.SourceLabelAnchorAsString;
-			TargetLabelAnchorAsString = (LabelAnchorKind)classDiagramClassAssociationLinkViewData.TargetLabelAnchorAsString;
-			EdgeLabelAnchorAsString = (LabelAnchorKind)classDiagramClassAssociationLinkViewData.EdgeLabelAnchorAsString;
-			SourceNodeId = (EntityId)classDiagramClassAssociationLinkViewData.SourceNodeId;
-			TargetNodeId = (EntityId)classDiagramClassAssociationLinkViewData.TargetNodeId;
-			CurrentEdgeJoinKind = (EdgeJoinKind)classDiagramClassAssociationLinkViewData.CurrentEdgeJoinKind;
-			StereoTypeId = (EntityId)classDiagramClassAssociationLinkViewData.StereoTypeId;
+			SourceLabelAnchorAsString = classDiagramClassAssociationLinkViewData.SourceLabelAnchorAsString;
+			TargetLabelAnchorAsString = classDiagramClassAssociationLinkViewData.TargetLabelAnchorAsString;
+			EdgeLabelAnchorAsString = classDiagramClassAssociationLinkViewData.EdgeLabelAnchorAsString;
+			SourceNodeId = classDiagramClassAssociationLinkViewData.SourceNodeId;
+			TargetNodeId = classDiagramClassAssociationLinkViewData.TargetNodeId;
+			CurrentEdgeJoinKind = classDiagramClassAssociationLinkViewData.CurrentEdgeJoinKind;
+			StereoTypeId = classDiagramClassAssociationLinkViewData.StereoTypeId;
 			StereoTypeName = classDiagramClassAssociationLinkViewData.StereoTypeName;
-			SourceNodeIntermediaryId = (string)classDiagramClassAssociationLinkViewData.SourceNodeIntermediaryId;
-			TargetNodeIntermediaryId = (string)classDiagramClassAssociationLinkViewData.TargetNodeIntermediaryId;
+			SourceNodeIntermediaryId = classDiagramClassAssociationLinkViewData.SourceNodeIntermediaryId;
+			TargetNodeIntermediaryId = classDiagramClassAssociationLinkViewData.TargetNodeIntermediaryId;
 			// A child is fetched or created through the factory with this instance as parent. A
 			// null child in the view data clears the matching property here.
-			Association = null != classDiagramClassAssociationLinkViewData.Association ? ViewModelFactory.GetOrCreate<ClassAssociationLinkSingleSemanticViewModel>((ViewModel)this, (ViewData)classDiagramClassAssociationLinkViewData.Association) : null;
-			LinkTargetLabelView = null != classDiagramClassAssociationLinkViewData.LinkTargetLabelView ? ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.LinkTargetLabelViewModel>((ViewModel)this, (ViewData)classDiagramClassAssociationLinkViewData.LinkTargetLabelView) : null;
-			LinkSourceLabelView = null != classDiagramClassAssociationLinkViewData.LinkSourceLabelView ? ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.LinkSourceLabelViewModel>((ViewModel)this, (ViewData)classDiagramClassAssociationLinkViewData.LinkSourceLabelView) : null;
-			LinkEdgeLabelView = null != classDiagramClassAssociationLinkViewData.LinkEdgeLabelView ? ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.LinkEdgeLabelViewModel>((ViewModel)this, (ViewData)classDiagramClassAssociationLinkViewData.LinkEdgeLabelView) : null;
+			Association = null != classDiagramClassAssociationLinkViewData.Association ? ViewModelFactory.GetOrCreate<ClassAssociationLinkSingleSemanticViewModel>(this, classDiagramClassAssociationLinkViewData.Association) : null;
+			LinkTargetLabelView = null != classDiagramClassAssociationLinkViewData.LinkTargetLabelView ? ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.LinkTargetLabelViewModel>(this, classDiagramClassAssociationLinkViewData.LinkTargetLabelView) : null;
+			LinkSourceLabelView = null != classDiagramClassAssociationLinkViewData.LinkSourceLabelView ? ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.LinkSourceLabelViewModel>(this, classDiagramClassAssociationLinkViewData.LinkSourceLabelView) : null;
+			LinkEdgeLabelView = null != classDiagramClassAssociationLinkViewData.LinkEdgeLabelView ? ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.LinkEdgeLabelViewModel>(this, classDiagramClassAssociationLinkViewData.LinkEdgeLabelView) : null;
 		}
 
 		protected override void CopyToViewData(ViewData viewData)
@@ -729,7 +729,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 						// Reference comparison decides the change. The parent is set before
 						// Validate and the notification, so handlers already see the child
 						// attached. Setting null leaves the previous child's parent as it was.
-						_association.SetParentViewModel((ViewModel)this);
+						_association.SetParentViewModel(this);
 					}
 					Validate();
 					FirePropertyChanged("Association");
@@ -896,7 +896,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 					_linkTargetLabelView = value;
 					if (null != _linkTargetLabelView)
 					{
-						_linkTargetLabelView.SetParentViewModel((ViewModel)this);
+						_linkTargetLabelView.SetParentViewModel(this);
 					}
 					Validate();
 					FirePropertyChanged("LinkTargetLabelView");
@@ -919,7 +919,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 					_linkSourceLabelView = value;
 					if (null != _linkSourceLabelView)
 					{
-						_linkSourceLabelView.SetParentViewModel((ViewModel)this);
+						_linkSourceLabelView.SetParentViewModel(this);
 					}
 					Validate();
 					FirePropertyChanged("LinkSourceLabelView");
@@ -942,7 +942,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 					_linkEdgeLabelView = value;
 					if (null != _linkEdgeLabelView)
 					{
-						_linkEdgeLabelView.SetParentViewModel((ViewModel)this);
+						_linkEdgeLabelView.SetParentViewModel(this);
 					}
 					Validate();
 					FirePropertyChanged("LinkEdgeLabelView");

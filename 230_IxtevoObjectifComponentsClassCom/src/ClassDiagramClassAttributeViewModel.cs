@@ -163,40 +163,40 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 
 			// Each setter below runs Validate, so loading the data validates the model once for
 			// every field.
-			Name = (string)d.Name;
+			Name = d.Name;
 
 
 			// The id is assigned even when equal, so a newer version of the same entity replaces
 			// the stored one without raising a change.
-			TypeId = (EntityId)d.TypeId;
+			TypeId = d.TypeId;
 
-			TypeName = (string)d.TypeName;
+			TypeName = d.TypeName;
 
-			TechnicalName = (string)d.TechnicalName;
+			TechnicalName = d.TechnicalName;
 
-			IntermediaryId = (string)d.IntermediaryId;
+			IntermediaryId = d.IntermediaryId;
 
-			ImplementedPartAggregationId = (EntityId)d.ImplementedPartAggregationId;
+			ImplementedPartAggregationId = d.ImplementedPartAggregationId;
 
-			ImplementedContainerAggregationId = (EntityId)d.ImplementedContainerAggregationId;
+			ImplementedContainerAggregationId = d.ImplementedContainerAggregationId;
 
-			ImplementedSecondAssociationId = (EntityId)d.ImplementedSecondAssociationId;
+			ImplementedSecondAssociationId = d.ImplementedSecondAssociationId;
 
-			ImplementedFirstAssociationId = (EntityId)d.ImplementedFirstAssociationId;
+			ImplementedFirstAssociationId = d.ImplementedFirstAssociationId;
 
 		}
 
 		protected override void CopyToViewData(ViewData viewData)
 		{
 			ClassDiagramClassAttributeViewData d = (ClassDiagramClassAttributeViewData)viewData;
-			d.Name = (string)Name;
-			d.TypeId = (EntityId)TypeId;
-			d.TechnicalName = (string)TechnicalName;
-			d.ImplementedPartAggregationId = (EntityId)ImplementedPartAggregationId;
-			d.ImplementedContainerAggregationId = (EntityId)ImplementedContainerAggregationId;
-			d.ImplementedSecondAssociationId = (EntityId)ImplementedSecondAssociationId;
-			d.ImplementedFirstAssociationId = (EntityId)ImplementedFirstAssociationId;
-			d.IntermediaryId = (string)IntermediaryId;
+			d.Name = Name;
+			d.TypeId = TypeId;
+			d.TechnicalName = TechnicalName;
+			d.ImplementedPartAggregationId = ImplementedPartAggregationId;
+			d.ImplementedContainerAggregationId = ImplementedContainerAggregationId;
+			d.ImplementedSecondAssociationId = ImplementedSecondAssociationId;
+			d.ImplementedFirstAssociationId = ImplementedFirstAssociationId;
+			d.IntermediaryId = IntermediaryId;
 		}
 
 		#endregion
@@ -317,15 +317,15 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 
 			// Overwrites the GUID created by the constructor, so the copy and the original share
 			// one intermediary id.
-			copy.IntermediaryId = (string)IntermediaryId;
+			copy.IntermediaryId = IntermediaryId;
 
-			copy.Name = (string)Name;
+			copy.Name = Name;
 
-			copy.TechnicalName = (string)TechnicalName;
+			copy.TechnicalName = TechnicalName;
 
-			copy.TypeName = (string)TypeName;
+			copy.TypeName = TypeName;
             // The four Implemented ids are not copied, so on the copy they start as null.
-            copy.TypeId = (EntityId)TypeId;
+            copy.TypeId = TypeId;
 			
 			return copy;
 		}	

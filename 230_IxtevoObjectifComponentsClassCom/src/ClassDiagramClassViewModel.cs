@@ -215,9 +215,9 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 
 			// Name is read from the data but CopyToViewData does not write it back, so it only
 			// travels from data to model.
-			Name = (string)d.Name;
+			Name = d.Name;
 
-			AssignedLanguage = (string)d.AssignedLanguage;
+			AssignedLanguage = d.AssignedLanguage;
 
 			// Updates the existing collection from the data instead of replacing it, so the
 			// read-only wrappers and the observers set up in the constructor stay valid.
@@ -233,7 +233,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 			// Builds new view data collections from the current children each time this runs.
 			d.Attributes = _attributes.GetViewDataCollection<ClassDiagramClassAttributeViewData>();
 			d.ClassProperties = _classProperties.GetViewDataCollection<ClassDiagramClassPropertyViewData>();
-			d.AssignedLanguage = (string)AssignedLanguage;
+			d.AssignedLanguage = AssignedLanguage;
 
 		}
 
@@ -280,8 +280,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
 				copy._classProperties.Add(item.BuildCopy());
 			}
 
-			copy.Name = (string)Name;
-			copy.AssignedLanguage = (string)AssignedLanguage;
+			copy.Name = Name;
+			copy.AssignedLanguage = AssignedLanguage;
 
 			return copy;
 		}

@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels
             // A null or empty name is rejected, but a name of only spaces passes this check.
             if (String.IsNullOrEmpty(_name))
             {
-                error = (String)Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+                error = Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
             }
 
             SetValidationError("Name", error);

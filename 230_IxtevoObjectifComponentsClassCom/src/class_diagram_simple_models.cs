@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels {
 					this._simpleClassExtendsRelLinks.Add((ClassDiagramClassExtendsRelationshipLinkSimpleViewModel) childViewModel);
 					break;
 				case "AdditionalChildren" :
-					this._additionalChildren.Add((ViewModel) childViewModel);
+					this._additionalChildren.Add(childViewModel);
 					break;
 				default:
 					base.AddChild(childViewModel, propertyName);

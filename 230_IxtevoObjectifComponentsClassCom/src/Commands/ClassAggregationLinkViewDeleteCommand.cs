@@ -13,7 +13,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     {
         protected override string GetConfirmCaption(ClassAggregationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassAggregationLinkViewDeleteCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ClassAggregationLinkViewDeleteCommand_ConfirmCaption");
 
             if (result.StartsWith("@"))
             {
@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
         protected override string GetConfirmQuestion(ClassAggregationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassAggregationLinkViewDeleteCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ClassAggregationLinkViewDeleteCommand_ConfirmQuestion");
 
             if (result.StartsWith("@"))
             {
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     {
         protected override string GetConfirmCaption(ClassAggregationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassAggregationLinkViewDeleteSymbolCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ClassAggregationLinkViewDeleteSymbolCommand_ConfirmCaption");
 
             if (result.StartsWith("@"))
             {
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
         protected override string GetConfirmQuestion(ClassAggregationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassAggregationLinkViewDeleteSymbolCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ClassAggregationLinkViewDeleteSymbolCommand_ConfirmQuestion");
 
             if (result.StartsWith("@"))
             {

@@ -34,6 +34,6 @@ public class ClassAggregationLinkViewHideCaptionsCommand : ViewModelCommand<Clas
     contextViewModel.IsEdgeLabelVisible = false;
 
     // The three flags are written back in a single update.
-    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, (ConversationData)null);
+    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, null);
   }
 }

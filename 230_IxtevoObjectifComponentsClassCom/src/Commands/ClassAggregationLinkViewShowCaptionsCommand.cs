@@ -33,6 +33,6 @@ public class ClassAggregationLinkViewShowCaptionsCommand : ViewModelCommand<Clas
     contextViewModel.IsEdgeLabelVisible = true;
 
     // Persists and refreshes the link view model.
-    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, (ConversationData)null);
+    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, null);
   }
 }

@@ -101,6 +101,6 @@ public class ClassAggregationSharedPartViewHideLabelsCommand : ViewModelCommand<
 
     // The graph edge, not the clicked shared part, is passed as the object to update, because the
     // changed flags live on the edge and its unique parts.
-    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, graphEdge, true, (ConversationData)null);
+    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, graphEdge, true, null);
  }
 }

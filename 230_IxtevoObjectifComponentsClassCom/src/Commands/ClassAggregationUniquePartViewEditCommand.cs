@@ -21,11 +21,11 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 		public override void Execute(ClassAggregationUniquePartViewModel contextViewModel, object contextView)
 		{
 			// Query depth 0 loads only the top-level aggregation dialog model.
-			ClassDiagramAggregationDialogModel classDiagramAggregationDialogModel = ViewModelService.QueryViewModel<ClassDiagramAggregationDialogModel>((ViewModel)contextViewModel.Aggregation, 0);
+			ClassDiagramAggregationDialogModel classDiagramAggregationDialogModel = ViewModelService.QueryViewModel<ClassDiagramAggregationDialogModel>(contextViewModel.Aggregation, 0);
 			// The copy is taken before the dialog can change anything, so UpdateAggregation gets
 			// the original values to compare with the edited ones.
 			ClassDiagramAggregationDialogModel classDiagramAggregationDialogModel2 = classDiagramAggregationDialogModel.BuildCopy();
-			classDiagramAggregationDialogModel.IsReadOnly = !((ViewModel)classDiagramAggregationDialogModel).HasWriteAccessKind;
+			classDiagramAggregationDialogModel.IsReadOnly = !classDiagramAggregationDialogModel.HasWriteAccessKind;
 			if (ViewModelService.ViewService.ShowDialog(classDiagramAggregationDialogModel, contextView))
 			{
 				// Everything here runs only when the dialog returns true. On cancel, nothing is
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			}
 			// The dialog model is always removed from the factory, whether confirmed or cancelled,
 			// so no instance is left behind.
-			ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel)classDiagramAggregationDialogModel, true);
+			ViewModelFactory.RemoveViewModelInstanceFromFactory(classDiagramAggregationDialogModel, true);
 		}
 	}
 }

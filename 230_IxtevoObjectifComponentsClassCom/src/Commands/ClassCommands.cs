@@ -168,8 +168,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
       }
       catch (System.Exception)
       {
-        string caption = (string) LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-        string errorMessage = (string) LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+        string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+        string errorMessage = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
         ViewModelService.ViewService.ShowErrorMessageBox(errorMessage, caption, contextViewModel);
       }
     }
@@ -330,7 +330,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     /// </summary>
     protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
     {
-      var caption = (string) LocalizationService.Localize("EnumerationCommandsDeleteCommand_ConfirmCaption");
+      var caption = LocalizationService.Localize("EnumerationCommandsDeleteCommand_ConfirmCaption");
       if (caption.StartsWith("@"))
       {
         caption = "Delete Enumeration";
@@ -340,7 +340,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
     protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
     {
-      var question = (string) LocalizationService.Localize("EnumerationCommandsDeleteCommand_ConfirmQuestion");
+      var question = LocalizationService.Localize("EnumerationCommandsDeleteCommand_ConfirmQuestion");
       if (question.StartsWith("@"))
       {
         // The "{0}" placeholder receives the element name. A localized question should keep it for

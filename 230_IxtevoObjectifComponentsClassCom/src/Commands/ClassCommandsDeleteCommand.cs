@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
     protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
     {
-      string caption = (string)LocalizationService.Localize("ClassCommandsDeleteCommand_ConfirmCaption");
+      string caption = LocalizationService.Localize("ClassCommandsDeleteCommand_ConfirmCaption");
       // A result starting with "@" is taken as a missing localization entry, so the English
       // caption is used.
       if (caption.StartsWith("@"))
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
     protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
     {
-      string question = (string)LocalizationService.Localize("ClassCommandsDeleteCommand_ConfirmQuestion");
+      string question = LocalizationService.Localize("ClassCommandsDeleteCommand_ConfirmQuestion");
       // An untranslated question key falls back to a fixed English question.
       if (question.StartsWith("@"))
       {

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			{
 				text = "Are you sure you want to remove this ClassDependsRelationship?";
 			}
-			return string.Format(text, (object)contextViewModel.DependsRelationship.DependsRelationshipName);
+			return string.Format(text, contextViewModel.DependsRelationship.DependsRelationshipName);
 		}
 
 		public override void Execute(ClassDependsRelationshipLinkViewModel contextViewModel, object contextView)

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			// left as it is.
 			if (dialogModel.DependsRelationship != null)
 			{
-				dialogModel.IsReadOnly = !((ViewModel)dialogModel.DependsRelationship).HasWriteAccessKind;
+				dialogModel.IsReadOnly = !dialogModel.DependsRelationship.HasWriteAccessKind;
 				// The nested relationship model mirrors the dialog's flag, so its own fields
 				// follow the same read-only state.
 				dialogModel.DependsRelationship.IsReadOnly = dialogModel.IsReadOnly;

@@ -33,6 +33,6 @@ public class ClassDependsRelationshipLinkViewHideCaptionsCommand : ViewModelComm
     contextViewModel.IsEdgeLabelVisible = false;
 
     // Saves and re-queries this view model so the diagram reflects the change.
-    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, (ConversationData)null);
+    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, null);
   }
 }

@@ -35,6 +35,6 @@ public class ClassDependsRelationshipLinkViewShowCaptionsCommand : ViewModelComm
 
     // Persists the change and refreshes this same view model; the null conversation means no
     // conversation context is passed.
-    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, (ConversationData)null);
+    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, null);
   }
 }

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(ClassDiagramClassAssociationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteAssociationCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteAssociationCommand_ConfirmCaption");
 
             if (result.StartsWith("@"))
             {
@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
         protected override string GetConfirmQuestion(ClassDiagramClassAssociationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteAssociationCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteAssociationCommand_ConfirmQuestion");
 
             if (result.StartsWith("@"))
             {
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     {
         protected override string GetConfirmCaption(ClassDiagramClassAssociationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteSymbolCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteSymbolCommand_ConfirmCaption");
 
             if (result.StartsWith("@"))
             {
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
         protected override string GetConfirmQuestion(ClassDiagramClassAssociationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteSymbolCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ClassDiagramClassAssociationLinkViewDeleteSymbolCommand_ConfirmQuestion");
 
             if (result.StartsWith("@"))
             {

@@ -36,6 +36,6 @@ public class ClassDiagramClassAssociationLinkViewHideCaptionsCommand : ViewModel
     contextViewModel.IsEdgeLabelVisible = false;
 
     // One update persists all three flags and refreshes the view model.
-    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, (ConversationData)null);
+    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, null);
   }
 }

@@ -36,6 +36,6 @@ public class ClassDiagramClassAssociationLinkViewShowCaptionsCommand : ViewModel
     contextViewModel.IsEdgeLabelVisible = true;
 
     // Persists all three flags in one update of this view model.
-    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, (ConversationData)null);
+    ViewModelService.UpdateViewModelAndQueryResult(contextViewModel, contextViewModel, true, null);
   }
 }

@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 		/// </summary>
 		public override bool IsVisible(ClassDiagramClassNodeViewModel contextViewModel)
 		{
-			return ((ViewModelCommand<ClassDiagramClassNodeViewModel>)this).CanExecute(contextViewModel);
+			return this.CanExecute(contextViewModel);
 		}
 
 		public override bool CanExecute(ClassDiagramClassNodeViewModel contextViewModel)

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     {
       // An "@" prefix on the localized text means no translation was found, so the English
       // fallback is used.
-      var caption = (string) LocalizationService.Localize("ClassDiagramClassNodeViewDeleteSymbolCommand_ConfirmCaption");
+      var caption = LocalizationService.Localize("ClassDiagramClassNodeViewDeleteSymbolCommand_ConfirmCaption");
       if (caption.StartsWith("@"))
       {
         caption = "Remove Class";
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     }
     protected override string GetConfirmQuestion(ClassDiagramClassNodeViewModel contextViewModel, object contextView)
     {
-      var question = (string) LocalizationService.Localize("ClassDiagramClassNodeViewDeleteSymbolCommand_ConfirmQuestion");
+      var question = LocalizationService.Localize("ClassDiagramClassNodeViewDeleteSymbolCommand_ConfirmQuestion");
       if (question.StartsWith("@"))
       {
         question = "Are you sure you want to remove the class from the diagram?";

@@ -47,8 +47,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
       }
       catch(Exception)
       {
-        string caption = (String)LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
-        string message = (String)LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+        string caption = LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+        string message = LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
         ViewModelService.ViewService.ShowErrorMessageBox(message, caption, contextViewModel);
       }
     }

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
     protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
     {
-      string caption = (string)LocalizationService.Localize("ClassDiagramCommandsDeleteCommand_ConfirmCaption");
+      string caption = LocalizationService.Localize("ClassDiagramCommandsDeleteCommand_ConfirmCaption");
       // A result starting with "@" is taken as a missing localization entry, so the English
       // caption is used instead.
       if (caption.StartsWith("@"))
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
     protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
     {
-      string question = (string)LocalizationService.Localize("ClassDiagramCommandsDeleteCommand_ConfirmQuestion");
+      string question = LocalizationService.Localize("ClassDiagramCommandsDeleteCommand_ConfirmQuestion");
       // Same "@" rule as the caption: an untranslated key falls back to a fixed English question.
       if (question.StartsWith("@"))
       {

@@ -15,8 +15,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         {
             // The user must confirm before the last revision is restored; declining changes
             // nothing.
-            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as string,
-                LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as string, contextViewModel))
+            if (ViewModelService.ViewService.Confirm(LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion"),
+                LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption"), contextViewModel))
             {
                 RevisionService.RestoreLastDiagramRevision(contextViewModel);
             }

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			ClassEventDialogModel classEventDialogModel = ViewModelService.QueryViewModel<ClassEventDialogModel>(contextViewModel.EntityId, DialogModelQueryDepth);
 			// Read-only is set before the dialog is shown, so a user without write access can view
 			// but not edit.
-			classEventDialogModel.IsReadOnly = !((ViewModel)classEventDialogModel).HasWriteAccessKind;
+			classEventDialogModel.IsReadOnly = !classEventDialogModel.HasWriteAccessKind;
 			ViewModelService.ViewService.ShowDialog(classEventDialogModel, contextView);
 		}
 	}

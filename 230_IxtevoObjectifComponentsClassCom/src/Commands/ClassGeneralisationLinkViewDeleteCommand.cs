@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
     {
         protected override string GetConfirmCaption(ClassGeneralisationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassGeneralisationLinkViewDeleteCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ClassGeneralisationLinkViewDeleteCommand_ConfirmCaption");
 
             if (result.StartsWith("@"))
             {
@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
         protected override string GetConfirmQuestion(ClassGeneralisationLinkViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassGeneralisationLinkViewDeleteCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ClassGeneralisationLinkViewDeleteCommand_ConfirmQuestion");
 
             if (result.StartsWith("@"))
             {

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 		{
 			// Querying by entity id gives the full class event dialog model behind this node
 			// entry.
-			ClassEventDialogModel classEventDialogModel = ViewModelService.QueryViewModel<ClassEventDialogModel>(((ViewModel)contextViewModel).EntityId, DialogModelQueryDepth);
+			ClassEventDialogModel classEventDialogModel = ViewModelService.QueryViewModel<ClassEventDialogModel>(contextViewModel.EntityId, DialogModelQueryDepth);
 			ViewModelService.ViewService.ShowDialog(classEventDialogModel, contextView);
 		}
 	}

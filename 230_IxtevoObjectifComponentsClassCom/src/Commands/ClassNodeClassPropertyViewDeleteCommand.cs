@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			{
 				text = "Are you sure you want to delete {0}?";
 			}
-			return string.Format(text, (object)contextViewModel.Name);
+			return string.Format(text, contextViewModel.Name);
 		}
 
 		public override void Execute(ClassNodeClassPropertyViewModel contextViewModel, object contextView)

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 		{
 			// The dialog model is queried by the node item's entity id. That loads the property's
 			// full dialog data, not the node's view data.
-			ClassPropertyDialogModel classPropertyDialogModel = ViewModelService.QueryViewModel<ClassPropertyDialogModel>(((ViewModel)contextViewModel).EntityId, DialogModelQueryDepth);
+			ClassPropertyDialogModel classPropertyDialogModel = ViewModelService.QueryViewModel<ClassPropertyDialogModel>(contextViewModel.EntityId, DialogModelQueryDepth);
 			ViewModelService.ViewService.ShowDialog(classPropertyDialogModel, contextView);
 		}
 	}

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			{
 				text = "Are you sure you want to delete {0}?";
 			}
-			return string.Format(text, (object)contextViewModel.Name);
+			return string.Format(text, contextViewModel.Name);
 		}
 
 		public override void Execute(ClassNodeDelegateViewModel contextViewModel, object contextView)

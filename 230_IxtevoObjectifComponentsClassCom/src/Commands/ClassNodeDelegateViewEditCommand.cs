@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 		{
 			// The dialog model is loaded by the node's entity id, so edits apply to the delegate
 			// entity itself.
-			DelegateDialogModel delegateDialogModel = ViewModelService.QueryViewModel<DelegateDialogModel>(((ViewModel)contextViewModel).EntityId, DialogModelQueryDepth);
+			DelegateDialogModel delegateDialogModel = ViewModelService.QueryViewModel<DelegateDialogModel>(contextViewModel.EntityId, DialogModelQueryDepth);
 			ViewModelService.ViewService.ShowDialog(delegateDialogModel, contextView);
 		}
 	}

@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
         {
             // Localize returns a text starting with "@" when no translation exists, and the
             // English default is used in that case.
-            string result = (string)LocalizationService.Localize("ClassPropertyViewDeleteClassPropertyCommand_ConfirmCaption");
+            string result = LocalizationService.Localize("ClassPropertyViewDeleteClassPropertyCommand_ConfirmCaption");
 
             if (result.StartsWith("@"))
             {
@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
         protected override string GetConfirmQuestion(ClassPropertyViewModel contextViewModel, object contextView)
         {
-            string result = (string)LocalizationService.Localize("ClassPropertyViewDeleteClassPropertyCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize("ClassPropertyViewDeleteClassPropertyCommand_ConfirmQuestion");
 
             if (result.StartsWith("@"))
             {

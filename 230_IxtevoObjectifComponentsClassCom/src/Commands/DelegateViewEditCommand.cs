@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 			DelegateDialogModel delegateDialogModel = ViewModelService.QueryViewModel<DelegateDialogModel>(contextViewModel.EntityId, DialogModelQueryDepth);
 			// This must happen before ShowDialog so that the read-only state is in force while the
 			// dialog is open.
-			delegateDialogModel.IsReadOnly = !((ViewModel)delegateDialogModel).HasWriteAccessKind;
+			delegateDialogModel.IsReadOnly = !delegateDialogModel.HasWriteAccessKind;
 			ViewModelService.ViewService.ShowDialog(delegateDialogModel, contextView);
 		}
 	}

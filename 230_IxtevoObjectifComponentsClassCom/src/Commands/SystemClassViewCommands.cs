@@ -104,8 +104,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
                 // back would likely change nothing; the user must confirm before forcing it.
                 if (CmdUtil.LocalFileHasChanged(sourceFilePath, true) == false)
                 {
-                    string confirmCaption = (string)LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmCaption_ForceReverseEngineering");
-                    string confirmQuestion = (string)LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmQuestion_ForceReverseEngineering");
+                    string confirmCaption = LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmCaption_ForceReverseEngineering");
+                    string confirmQuestion = LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmQuestion_ForceReverseEngineering");
                     //
                     // Confirm whether to continue.
                     bool cont = ViewModelService.ViewService.Confirm(confirmQuestion, confirmCaption, contextView);
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
                     
                        // Method bodies are filled in from the repository before generating, so the
                        // temp file matches what a fresh Generate would have written.
-                       IList<object> syntaxTree = LCClient.ScanTreeFromRepositoryForBodies((List<object>)mergeCodeFile.SyntaxTreeView.SyntaxTree, currentLanguage);
+                       IList<object> syntaxTree = LCClient.ScanTreeFromRepositoryForBodies(mergeCodeFile.SyntaxTreeView.SyntaxTree, currentLanguage);
 
 						if (!currentLanguage.Generate(
 							LanguageElementType.COMPILATION_UNIT,
@@ -213,8 +213,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 							// Confirm whether to continue.
 							// ----------------------------
 
-							string confirmCaption = (string)LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmCaption_MergeSuccessfull");
-							string confirmQuestion = (string)LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmQuestion_MergeSuccessfull");
+							string confirmCaption = LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmCaption_MergeSuccessfull");
+							string confirmQuestion = LocalizationService.Localize("SystemClassViewReverseEngineeringCommand_ConfirmQuestion_MergeSuccessfull");
 							cont = ViewModelService.ViewService.Confirm(confirmQuestion, confirmCaption, contextView);
 						}
 					}
@@ -422,7 +422,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
 			CodeFileInfoModel codeFile = (CodeFileInfoModel)ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, null, executeAsync, null);
 
-			IList<object> syntaxTree = (List<object>)codeFile.SyntaxTreeView.SyntaxTree;
+			IList<object> syntaxTree = codeFile.SyntaxTreeView.SyntaxTree;
 
 			string filePath = codeFile.SyntaxTreeView.SourceFileInfoView.Path;
 
@@ -457,8 +457,8 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 				// Question whether to continue.
 				// -----------------------------
 
-				string confirmCaption = (string)LocalizationService.Localize("SystemClassViewGenerateCommand_ConfirmCaption_OverwriteLocalFile");
-				string confirmQuestion = (string)LocalizationService.Localize("SystemClassViewGenerateCommand_ConfirmQuestion_OverwriteLocalFile");
+				string confirmCaption = LocalizationService.Localize("SystemClassViewGenerateCommand_ConfirmCaption_OverwriteLocalFile");
+				string confirmQuestion = LocalizationService.Localize("SystemClassViewGenerateCommand_ConfirmQuestion_OverwriteLocalFile");
 				bool cont = ViewModelService.ViewService.Confirm(confirmQuestion, confirmCaption, null);
 
 				if (!cont)
@@ -595,7 +595,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
 
 			CodeFileInfoModel codeFile = (CodeFileInfoModel)ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, contextViewModel, null, executeAsync, null);
 
-			IList<object> syntaxTree = (List<object>)codeFile.SyntaxTreeView.SyntaxTree;
+			IList<object> syntaxTree = codeFile.SyntaxTreeView.SyntaxTree;
 
 			string filePath = codeFile.SyntaxTreeView.SourceFileInfoView.Path;
 

@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Commands
             // Setting the kind marks the dialog dirty; resetting the flag keeps an untouched
             // dialog from counting as changed.
             dialog.Kind = MethodKind.METHODKIND_OPERATOR;
-            ((ViewModel)dialog).IsDirty = false;
+            dialog.IsDirty = false;
 
             ViewModelService.ViewService.ShowDialog(dialog, contextView);
         }

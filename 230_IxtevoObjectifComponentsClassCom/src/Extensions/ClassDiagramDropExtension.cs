@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Extensions
             // member list. This assumes ParentViewModel is set.
             redrawViewModels.Add(targetViewModel.ParentViewModel);
 
-            ViewModelService.ExecuteOperation(ModelServiceId, operationName, targetViewModel, dragViewModels, redrawViewModels, false, (ConversationData)null);
+            ViewModelService.ExecuteOperation(ModelServiceId, operationName, targetViewModel, dragViewModels, redrawViewModels, false, null);
         }
     }
 }

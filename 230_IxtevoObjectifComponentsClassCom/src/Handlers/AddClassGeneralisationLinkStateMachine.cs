@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 			// new semantic part
 			//-----------------
 			ClassGeneralisationLinkSemanticViewModel newRelationship = new ClassGeneralisationLinkSemanticViewModel();
-			((ViewModel)newRelationship).InitNew(targetNode.SemanticElementId);
+			newRelationship.InitNew(targetNode.SemanticElementId);
 			// The new link is public and unnamed; the source node is the superclass and the target
 			// node the subclass.
 			newRelationship.AccessType = AccessRight.ACCESS_PUBLIC;
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewModels.Handlers
 				StereoTypeId = clickedEdge.Generalisation.StereoTypeId
 			};
 
-			((ViewModel)tmpUniquePart2.Generalisation).Init(((ViewModel)clickedEdge.Generalisation).EntityId, ((ViewModel)clickedEdge.Generalisation).OwnerEntityId);
+			tmpUniquePart2.Generalisation.Init(clickedEdge.Generalisation.EntityId, clickedEdge.Generalisation.OwnerEntityId);
 
 			// The old subclass label keeps its visibility and position by copying the clicked
 			// edge's target label into the second unique part.
