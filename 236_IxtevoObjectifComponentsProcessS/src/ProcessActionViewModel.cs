@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         public void RefreshProperties()
         {
-            FirePropertyChanged((string)null);
+            FirePropertyChanged(null);
         }
 
         private void ValidateActionType()

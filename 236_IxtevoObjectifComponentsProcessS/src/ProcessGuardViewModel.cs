@@ -183,7 +183,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         public void RefreshProperties()
         {
-            FirePropertyChanged((string)null);
+            FirePropertyChanged(null);
         }
 
         /// <summary>

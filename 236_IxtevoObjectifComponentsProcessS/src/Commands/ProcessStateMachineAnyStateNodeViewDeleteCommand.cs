@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			{
 			// A localized value starting with "@" is treated as an unresolved key and replaced by
 			// the English text.
-			var caption = (string)(LocalizationService.Localize("ProcessStateMachineAnyStateNodeViewDeleteCommand_ConfirmCaption"));
+			var caption = LocalizationService.Localize("ProcessStateMachineAnyStateNodeViewDeleteCommand_ConfirmCaption");
 			if (caption.StartsWith("@"))
 				{
 				// Fallback caption for when no localized text is found.
@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		/// <see cref="DeleteViewCmd{T}.GetConfirmQuestion"/>
 		protected override string GetConfirmQuestion(ProcessStateMachineAnyStateNodeViewModel contextViewModel, object contextView)
 			{
-			var question = (string)(LocalizationService.Localize("ProcessStateMachineAnyStateNodeViewDeleteCommand_ConfirmQuestion"));
+			var question = LocalizationService.Localize("ProcessStateMachineAnyStateNodeViewDeleteCommand_ConfirmQuestion");
 			if (question.StartsWith("@"))
 				{
 				// The fallback keeps the {0} placeholder so the format call below still works.

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override string GetConfirmCaption(ProcessStateMachineDiagramReferenceViewModel contextViewModel, object contextView)
 		{
-			string caption = (string) LocalizationService.Localize("ProcessStateMachineDiagramReferenceViewDeleteCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("ProcessStateMachineDiagramReferenceViewDeleteCommand_ConfirmCaption");
 			// A localized value starting with "@" is taken as an unresolved key, so the English
 			// default is used instead.
 			if (caption.StartsWith("@"))
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		protected override string GetConfirmQuestion(ProcessStateMachineDiagramReferenceViewModel contextViewModel, object contextView)
 		{
 			string question =
-				(string) LocalizationService.Localize("ProcessStateMachineDiagramReferenceViewDeleteCommand_ConfirmQuestion");
+				LocalizationService.Localize("ProcessStateMachineDiagramReferenceViewDeleteCommand_ConfirmQuestion");
 			if (question.StartsWith("@"))
 			{
 				question = "Do you really want to delete {0}?";

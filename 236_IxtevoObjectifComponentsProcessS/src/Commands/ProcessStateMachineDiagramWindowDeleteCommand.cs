@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 			{
 			// A leading "@" marks an unresolved localization key, so the English caption is used
 			// instead.
-			var valueBaseString = (string)(LocalizationService.Localize("StateMachineCommandsDeleteCommand_ConfirmCaption"));
+			var valueBaseString = LocalizationService.Localize("StateMachineCommandsDeleteCommand_ConfirmCaption");
 			if (valueBaseString.StartsWith("@"))
 				{
 				valueBaseString = $"Delete State Machine";
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		protected override string GetConfirmQuestion(ProcessStateMachineDiagramWindowModel contextViewModel, object contextView)
 			{
 			// Same rule: a result starting with "@" falls back to the built-in question.
-			var valueBaseString = (string)(LocalizationService.Localize("StateMachineCommandsDeleteCommand_ConfirmQuestion"));
+			var valueBaseString = LocalizationService.Localize("StateMachineCommandsDeleteCommand_ConfirmQuestion");
 			if (valueBaseString.StartsWith("@"))
 				{
 				valueBaseString = "Are you sure you want to delete the state machine?";

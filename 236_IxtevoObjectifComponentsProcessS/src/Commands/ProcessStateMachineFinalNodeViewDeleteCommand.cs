@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override string GetConfirmCaption(ProcessStateMachineFinalNodeViewModel contextViewModel, object contextView)
 		{
-			string caption = (string) LocalizationService.Localize("ProcessStateMachineFinalNodeViewDeleteCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("ProcessStateMachineFinalNodeViewDeleteCommand_ConfirmCaption");
 			// A localized value starting with "@" is taken as an unresolved key, so the English
 			// default is used instead.
 			if (caption.StartsWith("@"))
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override string GetConfirmQuestion(ProcessStateMachineFinalNodeViewModel contextViewModel, object contextView)
 		{
-			string question = (string) LocalizationService.Localize("ProcessStateMachineFinalNodeViewDeleteCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("ProcessStateMachineFinalNodeViewDeleteCommand_ConfirmQuestion");
 			if (question.StartsWith("@"))
 			{
 				question = "Do you really want to delete {0}?";

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override string GetConfirmCaption(ProcessStateMachineInitialNodeViewModel contextViewModel, object contextView)
 		{
-			string caption = (string) LocalizationService.Localize("ProcessStateMachineInitialNodeViewDeleteCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("ProcessStateMachineInitialNodeViewDeleteCommand_ConfirmCaption");
 			// A localized value starting with "@" is taken as an unresolved key, so the English
 			// default is used instead.
 			if (caption.StartsWith("@"))
@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override string GetConfirmQuestion(ProcessStateMachineInitialNodeViewModel contextViewModel, object contextView)
 		{
-			string question = (string) LocalizationService.Localize("ProcessStateMachineInitialNodeViewDeleteCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("ProcessStateMachineInitialNodeViewDeleteCommand_ConfirmQuestion");
 			if (question.StartsWith("@"))
 			{
 				question = "Do you really want to delete {0}?";

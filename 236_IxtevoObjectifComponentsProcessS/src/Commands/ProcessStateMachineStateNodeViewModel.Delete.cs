@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       /// </summary>
       protected override string GetConfirmCaption(ProcessStateMachineStateNodeViewModel contextViewModel, object contextView)
       {
-         string result = (string)LocalizationService.Localize("ProcessStateMachineStateNodeViewDeleteCommand_ConfirmCaption");
+         string result = LocalizationService.Localize("ProcessStateMachineStateNodeViewDeleteCommand_ConfirmCaption");
          if (result.StartsWith("@"))
             result = "Delete element";
          return result;
@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
       protected override string GetConfirmQuestion(ProcessStateMachineStateNodeViewModel contextViewModel, object contextView)
       {
-         string result = (string)LocalizationService.Localize("ProcessStateMachineStateNodeViewDeleteCommand_ConfirmQuestion");
+         string result = LocalizationService.Localize("ProcessStateMachineStateNodeViewDeleteCommand_ConfirmQuestion");
          if (result.StartsWith("@"))
             result = "Do you really want to delete \"{0}\"?";
 

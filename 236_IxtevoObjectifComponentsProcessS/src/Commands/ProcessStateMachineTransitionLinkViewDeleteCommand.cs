@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override string GetConfirmCaption(ProcessStateMachineTransitionLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = (string) LocalizationService.Localize("ProcessStateMachineTransitionLinkViewDeleteCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("ProcessStateMachineTransitionLinkViewDeleteCommand_ConfirmCaption");
 			// A localized value starting with "@" is taken as an unresolved key, so the English
 			// default is used instead.
 			if (caption.StartsWith("@"))
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 		protected override string GetConfirmQuestion(ProcessStateMachineTransitionLinkViewModel contextViewModel, object contextView)
 		{
-			string question = (string) LocalizationService.Localize("ProcessStateMachineTransitionLinkViewDeleteCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("ProcessStateMachineTransitionLinkViewDeleteCommand_ConfirmQuestion");
 			if (question.StartsWith("@"))
 			{
 				question = "Do you really want to delete the transition {0}?";

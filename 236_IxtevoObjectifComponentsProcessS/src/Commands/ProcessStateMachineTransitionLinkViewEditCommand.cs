@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
 			// Write access is read from the dialog model itself, unlike the state node edit, which
 			// reads it from the semantic element.
-			if (dialogModel.SemanticElement != null && !((ViewModel) dialogModel).HasWriteAccessKind)
+			if (dialogModel.SemanticElement != null && !dialogModel.HasWriteAccessKind)
 			{
 				dialogModel.SemanticElement.IsReadOnly = true;
 			}

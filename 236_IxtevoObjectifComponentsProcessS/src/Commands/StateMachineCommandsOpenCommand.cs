@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		public override void Execute(ViewModel contextViewModel, object contextView)
 		{
 			// Get the state machine view model for the context entity.
-			SystemProcessStateMachineViewModel stateMachineViewModel = ViewModelService.QueryViewModel<SystemProcessStateMachineViewModel>(DevianceContextEntityId) as SystemProcessStateMachineViewModel;
+			SystemProcessStateMachineViewModel stateMachineViewModel = ViewModelService.QueryViewModel<SystemProcessStateMachineViewModel>(DevianceContextEntityId);
 
 		    //open the first state machine diagram	
             SystemProcessStateMachineDiagramViewModel selectedStateMachineDiagram = stateMachineViewModel.StateMachineDiagrams.FirstOrDefault();
