@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.LanguageComponent.LanguageClient.Declaratio
 				// language or the system types are not picked up.
 				if (syntaxTokens == null)
 				{
-					syntaxTokens = this.Language.GetSyntaxTokens(this.LanguageElementType, (IEnumerable<string>)this.SystemTypes);
+					syntaxTokens = this.Language.GetSyntaxTokens(this.LanguageElementType, SystemTypes);
 				}
 				return syntaxTokens;
 			}
