@@ -110,12 +110,12 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
 
         public TreeQuery CreateQuery(RiaSession session, ViewType viewType, CustomizedViewType customizedViewType, String queryKey, Boolean withSubQueries, RevisionPoint contextRevisionPoint, Int32 queryDepth, IEnumerable<Filter> filters)
         {
-            return CreateQuery(session, viewType, customizedViewType, queryKey, withSubQueries, contextRevisionPoint, (ConditionBase)null, queryDepth, filters);
+            return CreateQuery(session, viewType, customizedViewType, queryKey, withSubQueries, contextRevisionPoint, null, queryDepth, filters);
         }
 
         public TreeQuery CreateQuery(RiaSession session, ViewType viewType, CustomizedViewType customizedViewType, String queryKey, Boolean withSubQueries, RevisionPoint contextRevisionPoint, IEnumerable<Filter> filters)
         {
-            return CreateQuery(session, viewType, customizedViewType, queryKey, withSubQueries, contextRevisionPoint, (ConditionBase)null, 0, filters);
+            return CreateQuery(session, viewType, customizedViewType, queryKey, withSubQueries, contextRevisionPoint, null, 0, filters);
         }
 
         internal ConditionBase CreateQueryFilter(RiaSession session, TreeQuery query, CustomizedViewType customizedViewType, ViewType viewType, 
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                 {
                     // The match is by attribute name among the view type's own attributes; a name
                     // with no match leaves the condition without SQL info.
-                    var viewAttribute = builtInViewAttributes.Find(va => va.Name == ((SimpleCondition)simpleCondition).PropertyName);
+                    var viewAttribute = builtInViewAttributes.Find(va => va.Name == simpleCondition.PropertyName);
                     if (viewAttribute != null)
                     {
                         var queryTable = GetQueryTableForAttribute(query, viewAttribute);
@@ -251,8 +251,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                                 // replaced by their integer value, because the column stores the
                                 // number; a name that is not a member of the enum makes Enum.Parse
                                 // throw.
-                                int pIndex = (int)Enum.Parse(property.PropertyType, ((SimpleCondition)simpleCondition).Param);
-                                ((SimpleCondition)simpleCondition).Param = pIndex.ToString();
+                                int pIndex = (int)Enum.Parse(property.PropertyType, simpleCondition.Param);
+                                simpleCondition.Param = pIndex.ToString();
                             }
                         }
                         else if ((property != null) && (property is TreeQueryDomainElementProperty))
@@ -604,7 +604,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                 column.FullTypeName = p.PropertyType.AssemblyQualifiedName;
                 column.LargeTextFormat = p.LargeTextFormat;
                 column.ByteArrayFormat = p.ByteArrayFormat;
-                ((ViewData)column).EntityId = p.CustomizedViewAttributeId;
+                column.EntityId = p.CustomizedViewAttributeId;
                 column.IsBuiltInProperty = p.IsBuiltInProperty;
                 column.IsReadOnly = p.IsReadOnly;
                 column.IsUserDefinedProperty = p is TreeQueryElementUserDefinedProperty;
@@ -948,7 +948,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
             CustomizedViewTypePath customizedViewTypePath = customizedViewAttribute.CustomizedViewTypePath;
             // A customized path that no longer resolves to a view type path throws instead of
             // silently falling back to the source table.
-            ViewTypePath viewTypePath = customizedViewTypePath == null ? null : ((CustomizedViewTypePath)customizedViewTypePath).GetViewTypePath(session);
+            ViewTypePath viewTypePath = customizedViewTypePath == null ? null : customizedViewTypePath.GetViewTypePath(session);
             if (customizedViewTypePath != null && viewTypePath == null)
             {
                 throw new Exception(String.Format("Viewtype {0} not found", customizedViewTypePath.PathUuid));
@@ -1363,7 +1363,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                         //don't query if the connection is for another service
                         continue;
                     }
-                    var subFilter = RiaService.GetFilter(((Request)subTreeRequest).Filter);
+                    var subFilter = RiaService.GetFilter(subTreeRequest.Filter);
                     Int64 revisionPointId = GetRevisionPointId(entityId);
                     RevisionPoint revisionPoint = null;
                     if (revisionPointId != 0)
@@ -1536,7 +1536,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                         user = projectUser.User;
                     }
                 }
-                CustomizedViewTypeSettings customizedSettings = user == null ? null : user.GetCustomizedViewTypeSettings(session, ((IElement)customizedViewType).Uuid);
+                CustomizedViewTypeSettings customizedSettings = user == null ? null : user.GetCustomizedViewTypeSettings(session, customizedViewType.Uuid);
                 if (customizedSettings != null)
                 {
                     settings = ViewDataServiceFactory.QueryViewData<CustomizedViewTypeSettingsViewData>(session, customizedSettings);
@@ -1544,7 +1544,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices
                 else
                 {
                     settings = ViewDataServiceFactory.InitViewData<CustomizedViewTypeSettingsViewData>(session, user, 0, Enumerable.Empty<Filter>());
-                    settings.CustomizedViewTypeUuid = ((IElement)customizedViewType).Uuid.ToString();
+                    settings.CustomizedViewTypeUuid = customizedViewType.Uuid.ToString();
                 }
             }
             catch (Exception) { }

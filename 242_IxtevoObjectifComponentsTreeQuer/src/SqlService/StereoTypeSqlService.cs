@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             // This lookup is not filtered by project or revision point, and only its first row is
             // used. The milestone's own chain then serves as the prefix for its descendants.
             string stereoTypeQuery = string.Format("SELECT [IStereoTypeID], [HierarchicalSuperStereotypeId] FROM [{0}] WHERE [Name] = 'Milestone'", stereoTypeTable);
-            Hashtable milestoneStereoType = ((IQuery)NHibernateSession.CreateSQLQuery(stereoTypeQuery))
+            Hashtable milestoneStereoType = NHibernateSession.CreateSQLQuery(stereoTypeQuery)
                 .SetResultTransformer(new AliasToEntityMapResultTransformer())
                 .List()
                 .Cast<Hashtable>()
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
             // The project id is a long, formatted straight into the SQL. The chain prefix is bound
             // as a parameter instead.
             string stereoTypeCombinedQuery = string.Format("SELECT [IStereoTypeID] FROM [{0}] WHERE [{1}] LIKE :hierarchyIdPathPattern AND [ParentAsProjectID] = {2} {3}", stereoTypeTable, hierarchicalSuperStereoTypeIdColumn, elementContext.Id, conditionalPart);
-            IQuery stereotypeQuery = ((IQuery)NHibernateSession.CreateSQLQuery(stereoTypeCombinedQuery))
+            IQuery stereotypeQuery = NHibernateSession.CreateSQLQuery(stereoTypeCombinedQuery)
                 .SetString("hierarchyIdPathPattern", milestoneStereotypeHierarchyIdPath + "_%")
                 .SetResultTransformer(new AliasToEntityMapResultTransformer());
             HashSet<long> returnList = new HashSet<long>();
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
                 stereoTypeStatement = string.Format("Select {0} As Id, {1} As HId From {2} Where {3}", stereoTypeIdColumn, hierarchicalSuperStereoTypeIdColumn, stereoTypeTable, revisionInfoStatement);
             }
 
-            IQuery stereotypeQuery = ((IQuery)NHibernateSession.CreateSQLQuery(stereoTypeStatement))
+            IQuery stereotypeQuery = NHibernateSession.CreateSQLQuery(stereoTypeStatement)
                 .SetResultTransformer(new AliasToEntityMapResultTransformer());
 
             Dictionary<string, string> returnList = new Dictionary<string, string>();
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryServices.SqlSer
                 stereoTypeStatement = string.Format("Select {0} As Id, {1} As Name From {2} Where {3}", stereoTypeIdColumn, nameColumn, stereoTypeTable, revisionInfoStatement);
             }
 
-            IQuery stereotypeQuery = ((IQuery)NHibernateSession.CreateSQLQuery(stereoTypeStatement))
+            IQuery stereotypeQuery = NHibernateSession.CreateSQLQuery(stereoTypeStatement)
                 .SetResultTransformer(new AliasToEntityMapResultTransformer());
 
             Dictionary<string, string> returnList = new Dictionary<string, string>();
