@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                 {
                     // The localized result is cast to string. A non-string result would throw
                     // InvalidCastException.
-                    return (string)LocalizationService.Localize(Message);
+                    return LocalizationService.Localize(Message);
                 }
 
                 return Message;
