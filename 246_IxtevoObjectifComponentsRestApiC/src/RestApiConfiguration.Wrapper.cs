@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
       // Properties added here go into the element's collection without this wrapper's change
       // notification. Adding one whose name matches a typed property changes what that property's
       // getter finds.
-      Instance.AddItemToAllProperties((IProperty)item);
+      Instance.AddItemToAllProperties(item);
     }
 
     /// <summary>
@@ -340,7 +340,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
     /// <param name="item">The item to remove from the collection.</param>
     public void RemoveItemFromAllProperties(IProperty item)
     {
-      Instance.RemoveItemFromAllProperties((IProperty)item);
+      Instance.RemoveItemFromAllProperties(item);
     }
 
   }

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
         // later entries are ignored. A missing property or a null value both read as an empty
         // string.
         IDomainElementProperty p = Instance.DomainElementProperties.FirstOrDefault(x => x.PropertyName == "Application");
-        if (p != null && p.ValueAsString != null) res = (String)p.ValueAsString;
+        if (p != null && p.ValueAsString != null) res = p.ValueAsString;
         return res;
       }
       set
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
           Instance.Touch();
           // If the property does not exist, create a new one
         }
-        else if (((String)p.ValueAsString) != value)
+        else if (p.ValueAsString != value)
         {
 					// If an update has actually taken place, update the property
           p.ValueAsString = value;
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
         // This getter reads the stored value only when it is non-null; a missing property gives an
         // empty string, never null.
         IDomainElementProperty p = Instance.DomainElementProperties.FirstOrDefault(x => x.PropertyName == "Login");
-        if (p != null && p.ValueAsString != null) res = (String)p.ValueAsString;
+        if (p != null && p.ValueAsString != null) res = p.ValueAsString;
         return res;
       }
       set
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
           Instance.Touch();
           // If the property does not exist, create a new one
         }
-        else if (((String)p.ValueAsString) != value)
+        else if (p.ValueAsString != value)
         {
 					// If an update has actually taken place, update the property
           p.ValueAsString = value;
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
         // The password is kept as plain property text like the other strings, and this getter
         // returns it unchanged.
         IDomainElementProperty p = Instance.DomainElementProperties.FirstOrDefault(x => x.PropertyName == "Password");
-        if (p != null && p.ValueAsString != null) res = (String)p.ValueAsString;
+        if (p != null && p.ValueAsString != null) res = p.ValueAsString;
         return res;
       }
       set
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
           Instance.Touch();
           // If the property does not exist, create a new one
         }
-        else if (((String)p.ValueAsString) != value)
+        else if (p.ValueAsString != value)
         {
 					// If an update has actually taken place, update the property
           p.ValueAsString = value;
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
         // The URL is returned exactly as stored; this wrapper applies no format check, and
         // checking is left to any registered validators.
         IDomainElementProperty p = Instance.DomainElementProperties.FirstOrDefault(x => x.PropertyName == "Url");
-        if (p != null && p.ValueAsString != null) res = (String)p.ValueAsString;
+        if (p != null && p.ValueAsString != null) res = p.ValueAsString;
         return res;
       }
       set
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
           Instance.Touch();
           // If the property does not exist, create a new one
         }
-        else if (((String)p.ValueAsString) != value)
+        else if (p.ValueAsString != value)
         {
 					// If an update has actually taken place, update the property
           p.ValueAsString = value;
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
         String res = "";
         // The value is opaque text to this wrapper and is stored and compared as a whole string.
         IDomainElementProperty p = Instance.DomainElementProperties.FirstOrDefault(x => x.PropertyName == "AdditionalConfiguration");
-        if (p != null && p.ValueAsString != null) res = (String)p.ValueAsString;
+        if (p != null && p.ValueAsString != null) res = p.ValueAsString;
         return res;
       }
       set
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
           Instance.Touch();
           // If the property does not exist, create a new one
         }
-        else if (((String)p.ValueAsString) != value)
+        else if (p.ValueAsString != value)
         {
 					// If an update has actually taken place, update the property
           p.ValueAsString = value;
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
     {
       // The project is the owning parent. A parent of another type gives null here, depending on
       // how GetParentAs behaves.
-      get { if (Instance == null) return (Project)null; else return Instance.GetParentAs<Project>(); }
+      get { if (Instance == null) return null; else return Instance.GetParentAs<Project>(); }
       set
       {
         // A wrapper without an element ignores assignments silently instead of throwing.
@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
     {
       // The target package lives in ReferencedElement, so it shares that slot with any other use
       // of the element's reference.
-      get { if (Instance == null) return (IPackage)null; else return Instance.GetReferencedElementAs<IPackage>(); }
+      get { if (Instance == null) return null; else return Instance.GetReferencedElementAs<IPackage>(); }
       set
       {
         if (Instance == null) return;
@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
     {
       get
       {
-        if (Instance == null) return (QueryInstance)null;
+        if (Instance == null) return null;
         // The as-cast returns null when the stored reference is some other element type, rather
         // than throwing.
         return Instance.GetDomainProperty("QueryInstance")?.ValueAsReference as QueryInstance;
@@ -367,7 +367,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
     {
       get
       {
-        if (Instance == null) return (HierarchicalQuery)null;
+        if (Instance == null) return null;
         return Instance.GetDomainProperty("HierarchicalQuery")?.ValueAsReference as HierarchicalQuery;
       }
       set
@@ -407,7 +407,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiEntityWrappers
     {
       get
       {
-        if (Instance == null) return (DirectoryProduct)null;
+        if (Instance == null) return null;
         // DirectoryProduct follows the same rules: null removes the entry and a different element
         // replaces it.
         return Instance.GetDomainProperty("DirectoryProduct")?.ValueAsReference as DirectoryProduct;
