@@ -126,9 +126,9 @@ namespace Ixtevo.Objectif.Components.HelpComponent.HelpProvider
             if (viewModelCommand is DynamicViewModelCommand)
                 return;
 
-            string localizedText = LocalizationService.Localize(viewModelCommand.GetType().FullName + "#DevianceContextLocalization", false) as string;
+            string localizedText = LocalizationService.Localize(viewModelCommand.GetType().FullName + "#DevianceContextLocalization", false);
             if (string.IsNullOrEmpty(localizedText))
-                localizedText = LocalizationService.Localize(viewModelCommand.GetType().FullName) as string;
+                localizedText = LocalizationService.Localize(viewModelCommand.GetType().FullName);
 
             if (!string.IsNullOrEmpty(viewModelCommand.ContextMenuGroup))
             {                
