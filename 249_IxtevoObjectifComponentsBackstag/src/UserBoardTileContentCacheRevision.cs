@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersR
 				IDomainElementPropertyRevision p = this.Instance.DomainElementProperties.FirstOrDefault(property => property.PropertyName == "ValueAsByteArray");
 				if (p != null && p.ValueAsByteArray != null)
 				{
-					value = (byte[])p.ValueAsByteArray;
+					value = p.ValueAsByteArray;
 				}
 				return value;
 			}
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersR
 				IDomainElementPropertyRevision p = this.Instance.DomainElementProperties.FirstOrDefault(property => property.PropertyName == "ViewTypeUuid");
 				if (p != null && p.ValueAsString != null)
 				{
-					value = (string)p.ValueAsString;
+					value = p.ValueAsString;
 				}
 				return value;
 			}

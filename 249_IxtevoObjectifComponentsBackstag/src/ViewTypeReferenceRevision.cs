@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersR
 				IDomainElementPropertyRevision p = this.Instance.DomainElementProperties.FirstOrDefault(property => property.PropertyName == "ViewTypeUuid");
 				if (p != null && p.ValueAsString != null)
 				{
-					value = (string)p.ValueAsString;
+					value = p.ValueAsString;
 				}
 				return value;
 			}
