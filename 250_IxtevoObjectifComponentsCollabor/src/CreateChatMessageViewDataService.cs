@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
                 // collection, which is then filtered by name before being turned into view data at
                 // the same depth.
                 IEnumerable<ReceivingUserMessageNotificationStatus> receivingUserMessageNotificationStatusRawList =
-                    GetItems(session, ((Message)sourceEntity).ReceivingUserMessageNotificationStatus, "ReceivingUserMessageNotificationStatus", filter);
+                    GetItems(session, sourceEntity.ReceivingUserMessageNotificationStatus, "ReceivingUserMessageNotificationStatus", filter);
                 resultViewData.ReceivingUserMessageNotificationStatus = ViewDataServiceFactory.QueryViewDataCollection<ReceivingUserMessageNotificationStatusViewData>(session, receivingUserMessageNotificationStatusRawList, depth, filter, grandChildCounts);
 
                 // A message without a chat keeps whatever owner the view data already had.
