@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 // The query id comes from the customized view type when one exists, otherwise from
                 // the base view type. Both branches are cast to object so that the conditional has
                 // one type.
-                viewData.QueryId = EntityService.GetEntityId(session, ((object)customizedViewType != null ? (object)customizedViewType : viewType));
+                viewData.QueryId = EntityService.GetEntityId(session, ((object)customizedViewType != null ? customizedViewType : viewType));
                 // Without a customized view type the name is empty, and the Settings and
                 // StereoTypeHierarchy below stay unset.
                 viewData.Name = (customizedViewType != null ? customizedViewType.Name : string.Empty);
@@ -352,7 +352,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 // When no context element is set, the query falls back to the project of the
                 // package that owns the customized view.
-                element = ((IElement)customizedViewType.GetPackage(session)).GetProject();
+                element = customizedViewType.GetPackage(session).GetProject();
             }
 
             // The element can still be null here, for example when the package has no project. The

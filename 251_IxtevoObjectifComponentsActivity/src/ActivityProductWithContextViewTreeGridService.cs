@@ -106,7 +106,7 @@ public override List<ViewData> CreateViewDatas(RiaSession session, ViewType view
         
 // The query id is the entity id of the customized view type when there is one, otherwise that of
 // the plain view type.
-viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? (object)viewType);
+viewData.QueryId = EntityService.GetEntityId(session, (object)customizedViewType ?? viewType);
 
 viewData.Name = (customizedViewType != null ? customizedViewType.Name : 
                                                             string.Empty);

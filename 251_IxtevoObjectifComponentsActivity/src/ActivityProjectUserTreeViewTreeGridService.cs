@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                         ProjectUserId = resource.ProjectUser != null ? resource.ProjectUser.EntityId : null,
                         ActivityStartDate = activity.StartDate,
                         ActivityEndDate = activity.EndDate,
-                        PlannedWorkingTime = (double)resource.PlannedWorkingTime,
+                        PlannedWorkingTime = resource.PlannedWorkingTime,
                         PlannedWorkingTimeOnFirstDay = resource.PlannedWorkingTimeOnFirstDay,
                         PlannedWorkingTimeOnLastDay = resource.PlannedWorkingTimeOnLastDay,
                         ActivityResourceWorkingTimes = resource.ActivityResourceWorkingTimes,

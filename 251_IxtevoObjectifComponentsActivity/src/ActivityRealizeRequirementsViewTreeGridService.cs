@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// The cast to object lets ?? pick between two different types. The customized view
 				// type's id wins when present; otherwise the plain view type's id is used.
 				viewData.QueryId = EntityService.GetEntityId(session, ((object)customizedViewType ?? viewType));
-				viewData.Name = ((IElement)customizedViewType != null) ? customizedViewType.Name : string.Empty;
+				viewData.Name = (customizedViewType != null) ? customizedViewType.Name : string.Empty;
 				viewData.GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery));
 				viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 				viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);
@@ -124,11 +124,11 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			foreach (ActivityRealizeRequirementsViewData viewData in result)
 			{
 				viewData.Settings = GetSettings(session, customizedViewType, viewData.GridColumns.Items);
-				if ((IElement)customizedViewType != null) viewData.StereoTypeHierarchy = ((CustomizedViewType)customizedViewType).StereoType.GetStereoTypeHierarchy(session);
+				if (customizedViewType != null) viewData.StereoTypeHierarchy = customizedViewType.StereoType.GetStereoTypeHierarchy(session);
 				// Without a customized view type, units default to Second for workload and
 				// Millisecond for time.
-				viewData.WorkloadUnit = (IElement)customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.Second;
-				viewData.TimeUnit = (IElement)customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Tick;
+				viewData.WorkloadUnit = customizedViewType != null ? customizedViewType.WorkloadUnit : WorkloadUnit.Second;
+				viewData.TimeUnit = customizedViewType != null ? customizedViewType.TimeUnit : TimeUnit.Tick;
 			}
 			return result;
 		}
@@ -285,14 +285,14 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 			ViewType viewType;
 			var customizedViewType = contextEntity as CustomizedViewType;
 			viewType = customizedViewType.GetViewType(session);
-			if ((IElement)customizedViewType == null) throw new ArgumentException("context entity must be of type CustomizedViewType", "contextEntity");
+			if (customizedViewType == null) throw new ArgumentException("context entity must be of type CustomizedViewType", "contextEntity");
 
 			RevisionPoint revisionPoint = GetRevisionPoint(session, revisionPointId);
 			var query = CreateQuery(session, viewType, customizedViewType, GetQueryKey(viewType), true, revisionPoint, 0, filter);
 			IElement contextElement = customizedViewType.ContextElement;
 			// Without an explicit context element, the project of the customized view's package is
 			// used.
-			if (contextElement == null) contextElement = ((IElement)customizedViewType.GetPackage(session)).GetProject();
+			if (contextElement == null) contextElement = customizedViewType.GetPackage(session).GetProject();
 			// The message is a "_MESSAGE_|key|argument" string carrying the customized view name.
 			if (contextElement == null) throw new Exception(string.Format("_MESSAGE_|TreeQueryComponent_Exceptions_CustomizedViewTypeHasNoContextElementSet|{0}", customizedViewType.Name));
 			// The base query is limited to this single element id, so at most one project row is

@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
             // Negative times are clamped to zero before conversion, so non-working days show 0
             // hours. The result is cast to long, dropping any fractional hour.
-            activityWorkingTimePerDayViewData.PlannedWorkingTime = (double)(long)TickCalculator.ConvertTicksInTimeUnit(Math.Max(0, plannedWorkingTime), TimeUnit.Hour, 288000000000L);
+            activityWorkingTimePerDayViewData.PlannedWorkingTime = (long)TickCalculator.ConvertTicksInTimeUnit(Math.Max(0, plannedWorkingTime), TimeUnit.Hour, 288000000000L);
         }
 
         private string GetDateKey(DateTime date)

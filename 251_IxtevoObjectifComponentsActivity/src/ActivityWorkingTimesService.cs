@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             ActivityWorkingTimePerDayViewData mindeeAcutalWorkingTimeViewData =
                 CreateActivityWorkingTimePerDayViewData(workingTimeViewData.DateValue.Value,
                     workingTimeViewData.ProjectUserId, activityId);
-            mindeeAcutalWorkingTimeViewData.TotalActualWorkingTime = (double)workingTimeViewData.ActualWorkingTime;
+            mindeeAcutalWorkingTimeViewData.TotalActualWorkingTime = workingTimeViewData.ActualWorkingTime;
             return mindeeAcutalWorkingTimeViewData;
         }
 
@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             long employeePresence = TimeRecordingService.GetAvailableEmployeePresence(employee?.User, date);
             bool hasEmployeePresence = employeePresence != 0;
             workingTimePerDayViewData.HasEmployeePresence = hasEmployeePresence;
-            workingTimePerDayViewData.EmployeePresence = (double)employeePresence;
+            workingTimePerDayViewData.EmployeePresence = employeePresence;
 
             // Recorded presence takes precedence over the calendar plan. A presence of exactly
             // zero counts as no presence, and the converted planned time is used instead.

@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 CalendarWorkingDayTimeIntervalViewData linkedViewData = new CalendarWorkingDayTimeIntervalViewData
                 {
-                    QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? (object)customizedViewType : viewType),
+                    QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? customizedViewType : viewType),
                     DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataResultRow, queryResult.TreeQuery.ContextRevisionPoint),
                     StartTime = (DateTime)viewDataResultRow[queryResult.BuiltInPropertyQueryResultAliases["StartTime"]],
@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                         if (subTreeRequest == null)
                         {
                             childTreeGridService.LoadSubTree(session, customizedChildViewType, childViewType,
-                                (ViewData)childViewData, null, depth - 1, filters);
+                                childViewData, null, depth - 1, filters);
                         }
                         else if (subTreeRequest.TryGetSubTreeSubRequest(childViewData.ViewDataId, out childSubTreeRequest))
                         {

@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 CalendarWorkingDayViewData viewData = new CalendarWorkingDayViewData();
                 // The query id comes from the customised view type when one is given, so
                 // customised and plain views get different ids.
-                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null? (object)customizedViewType: viewType);
+                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null? customizedViewType : viewType);
                 viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so revision
                 // rows resolve to the entity they belong to.

@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
                 // CreateCostCenterViewDatas is called separately for each row, with the session
                 // user and no project user.
-                var costCenterViews = TimeRecordingService.CreateCostCenterViewDatas(session, user, baseLinesDate, (ProjectUser)null);
+                var costCenterViews = TimeRecordingService.CreateCostCenterViewDatas(session, user, baseLinesDate, null);
                 // Cost centers are ordered by Name, so the list order stays the same for the
                 // client.
                 viewData.CostCenters = new ViewDataCollection<CostCenterTimeRecordingViewData>(costCenterViews.ToList().OrderBy(cc => cc.Name).ToList());
@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                         viewDataSqlResultRow
                     );
 
-                    viewData.RootOrganization = childViewDatas.Cast<OrganizationTimeRecordingRowViewData>().ToList().Cast<OrganizationTimeRecordingRowViewData>().FirstOrDefault() as OrganizationTimeRecordingRowViewData;
+                    viewData.RootOrganization = childViewDatas.Cast<OrganizationTimeRecordingRowViewData>().ToList().Cast<OrganizationTimeRecordingRowViewData>().FirstOrDefault();
                 }
             }
         }

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
                 // The query id comes from the customized view type when one is present, otherwise
                 // from the plain view type.
-                viewData.QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? (object)customizedViewType : viewType);
+                viewData.QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? customizedViewType : viewType);
                 viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, row, queryResult.TreeQuery.ContextRevisionPoint);
                 // Assumes the ProjectKind built-in property was added to the query; a missing

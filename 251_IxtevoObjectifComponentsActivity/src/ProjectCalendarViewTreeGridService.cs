@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
       {
         ProjectCalendarViewData viewData = new ProjectCalendarViewData()
         {
-          QueryId = EntityService.GetEntityId(session, (customizedViewType == null) ? (object)viewType : (object)customizedViewType),
+          QueryId = EntityService.GetEntityId(session, (customizedViewType == null) ? viewType : customizedViewType),
           DataServiceKind = DataServiceKind.TreeQueryService,
           EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
           DefaultWorkingDayStartTime = (System.DateTime)sqlResultRow[queryResult.BuiltInPropertyQueryResultAliases["DefaultWorkingDayStartTime"]],

@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 							// Only the first group from the child results is kept, because a
 							// member has at most one MemberGroup; further rows are dropped and an
 							// empty result leaves MemberGroup null.
-							viewData.MemberGroup = ((List<ProjectGroupCalculationViewData>)childViewDatas.Cast<ProjectGroupCalculationViewData>().ToList()).FirstOrDefault();
+							viewData.MemberGroup = childViewDatas.Cast<ProjectGroupCalculationViewData>().ToList().FirstOrDefault();
 						}
 					}
 				}
@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 				// The hidden PROJECTGROUP column links each member row back to its parent group
 				// row. It is not shown in the grid.
 				TreeQueryColumnValueProperty contextProperty = new TreeQueryColumnValueProperty(thisQuery.SourceTable, typeof(long), "PROJECTGROUP");
-				((TreeQueryProperty)contextProperty).IsHidden = true;
+				contextProperty.IsHidden = true;
 				thisQuery.TreeQueryProperties.Add(contextProperty);
 				thisQuery.ContextProperty = contextProperty;
 			}

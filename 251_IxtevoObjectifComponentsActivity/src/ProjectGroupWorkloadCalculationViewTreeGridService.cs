@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 			viewData.AdditionalChildRows = new LazyViewDataCollection<ViewData>(0);
 
-			((ViewData)viewData).AreLazyChildrenLoaded = true;
+			viewData.AreLazyChildrenLoaded = true;
 		}
 
 		/// <summary>

@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices{
          // before any view rows are built from it.
          ExecuteSqlManualViewCompositionSubQueries(session, sqlService, query, queryContext, viewType, customizedViewType);
 
-         return this.CreateViewDatas(session, viewType, customizedViewType, query.Key, sqlService.Result, (Hashtable)null);
+         return this.CreateViewDatas(session, viewType, customizedViewType, query.Key, sqlService.Result, null);
       }
       /// <summary>
       /// Resets the additional child rows to an empty lazy collection and marks lazy children as

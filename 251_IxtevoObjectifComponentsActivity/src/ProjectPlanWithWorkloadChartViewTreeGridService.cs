@@ -493,7 +493,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
       // If the customized view type has no context element, the project is taken from its package.
       // This cast assumes the package is an IPackage.
       if (project == null)
-        project = ((IPackage)customizedViewType.GetPackage(session)).GetProject();
+        project = customizedViewType.GetPackage(session).GetProject();
       if (project == null)
         throw new Exception(string.Format("_MESSAGE_|TreeQueryComponent_Exceptions_CustomizedViewTypeHasNoContextElementSet|{0}", customizedViewType.Name));
       var elementIdentifiers = new List<String> { project.Id.ToString() };

@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 var viewData = new ProjectResourceWorkloadCalculationViewData();
 			    // When a customized view type is given, its id becomes the query id in place of
 			    // the base view type's id.
-			    viewData.QueryId = EntityService.GetEntityId(session, customizedViewType == null ? (object)viewType : (object)customizedViewType);
+			    viewData.QueryId = EntityService.GetEntityId(session, customizedViewType == null ? viewType : customizedViewType);
 			    viewData.DataServiceKind = RiaFramework.RiaViewData.DataServiceKind.TreeQueryService;
 			    // The entity id is built against the query's context revision point, so the same
 			    // project read at another revision gets a different id.

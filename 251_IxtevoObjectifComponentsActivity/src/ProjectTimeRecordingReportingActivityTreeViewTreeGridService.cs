@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             foreach (Hashtable resultRow in resultRows)
             {
                 ProjectTimeRecordingReportingActivityTreeViewData viewData = new ProjectTimeRecordingReportingActivityTreeViewData();
-                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType);
+                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? customizedViewType : viewType);
                 viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);
                 // These are hard casts. A null date or name in the database arrives as DBNull and

@@ -257,7 +257,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             CustomizedViewType customizedViewType = contextEntity as CustomizedViewType;
             // The cast to IElement makes the null check use the reference comparison of that
             // interface instead of any operator defined on CustomizedViewType.
-            if ((IElement)customizedViewType == null)
+            if (customizedViewType == null)
             {
                 throw new ArgumentException("context entity must be of type CustomizedViewType", "contextEntity");
             }
@@ -428,10 +428,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 ProjectTimeRecordingViewData projectTimeRecordingViewData = new ProjectTimeRecordingViewData()
                 {
                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType == null
-                            ? (object)viewType
+                            ? viewType
                             : customizedViewType),
 
-                    Name = ((IElement)customizedViewType != null ? customizedViewType.Name : string.Empty),
+                    Name = (customizedViewType != null ? customizedViewType.Name : string.Empty),
                     GridColumns = new ViewDataCollection<GridColumnViewData>(GetTreeGridColumns(queryResult.TreeQuery)),
                     DataServiceKind = DataServiceKind.TreeQueryService,
                     EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, sqlRow, queryResult.TreeQuery.ContextRevisionPoint),
@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
                 projectTimeRecordingViewData.CurrentProjectUserId = EntityService.GetEntityId(session, projectUser);
 
-                if((IElement)customizedViewType != null)
+                if(customizedViewType != null)
                 {
                     projectTimeRecordingViewData.StereoTypeHierarchy = customizedViewType.StereoType.GetStereoTypeHierarchy(session);
                 }
@@ -573,7 +573,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         {
             // Without a customized view type there are no settings to create, so the rows are left
             // without them.
-            if ((IElement)customizedViewType == null)
+            if (customizedViewType == null)
             {
                 return;
             }
@@ -582,7 +582,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             User user = EntityService.QueryEntity<User>(session, objectifSessionInfo.UserEntityId);
             // If the session user entity cannot be found, the settings are skipped instead of
             // failing the query.
-            if ((IElement)user == null)
+            if (user == null)
             {
                 return;
             }

@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 {
                     return;
                 }
-                LoadViewDataForLazyChildCollections(session, customizedViewType, viewType, (ProjectUserCalculationViewData)typedViewData, subTreeRequest, depth, filters);
+                LoadViewDataForLazyChildCollections(session, customizedViewType, viewType, typedViewData, subTreeRequest, depth, filters);
             }
             else
             {
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 }
                 if (subTreeRequest.AreLazyChildrenLoaded)
                 {
-                    LoadViewDataForLazyChildCollections(session, customizedViewType, viewType, (ProjectUserCalculationViewData)typedViewData, subTreeRequest, depth, filters);
+                    LoadViewDataForLazyChildCollections(session, customizedViewType, viewType, typedViewData, subTreeRequest, depth, filters);
                 }
             }
 

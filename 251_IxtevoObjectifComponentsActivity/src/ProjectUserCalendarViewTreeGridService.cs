@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 ProjectUserCalendarViewData viewData = new ProjectUserCalendarViewData();
                 // The query id refers to the customized view type when there is one, so rows from
                 // a customized grid are tied to that customization.
-                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType);
+                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? customizedViewType : viewType);
                 viewData.DataServiceKind = DataServiceKind.QueryDataService;
                 // The entity id is built at the query's context revision point, so rows read from
                 // revision tables identify the historical entity state.

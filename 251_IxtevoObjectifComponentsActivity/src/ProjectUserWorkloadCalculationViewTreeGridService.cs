@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
       {
         var viewData = new COM.ActivityComponent.ActivityViewDatas.ProjectUserWorkloadCalculationViewData()
         {
-          QueryId = MORA.EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType),
+          QueryId = MORA.EntityService.GetEntityId(session, customizedViewType != null ? customizedViewType : viewType),
           DataServiceKind = RF.RiaViewData.DataServiceKind.TreeQueryService,
           EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint),
           ProjectId = queryResult.GetResultEntityId(viewDataSqlResultRow, "ProjectId", "PROJECT"),

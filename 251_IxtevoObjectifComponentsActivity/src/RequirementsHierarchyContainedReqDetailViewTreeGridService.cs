@@ -469,7 +469,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 							// unlisted subtrees keep their client state.
 							if(subTreeRequest == null)
 							{
-								childTreeGridServiceBase.LoadSubTree(session, childCustomizedViewType, childViewType, subViewData, (SubTreeRequest)null, depth - 1, filters);
+								childTreeGridServiceBase.LoadSubTree(session, childCustomizedViewType, childViewType, subViewData, null, depth - 1, filters);
 							}
 							else if(subTreeRequest.TryGetSubTreeSubRequest(subViewData.ViewDataId, out var subTreeSubRequest))
 							{

@@ -248,10 +248,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             if (parentTable.BaseTableByEntityName("IDependsRelationship") != null && viewTypePath.NavigationProperty == "Activity" && viewTypePath.TargetElementFullName == "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity")
                 return new TreeQueryJoin(viewTypeNavigationPath, parentTable, "IDependsRelationship", "ClientElementID", this.GetQueryTable_Activity(treeQuery.CreateTableAlias("Activity"), parentTable.IsRevisionTable), "IElement", "IElementID") { IsBuiltIn = true};
             if (parentTable.BaseTableByEntityName("IElement") != null && viewTypePath.NavigationProperty == "StereoType" && viewTypePath.TargetElementFullName == "Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType")
-                return new TreeQueryJoin(viewTypeNavigationPath, parentTable, "IElement", "StereoTypeID", this.GetQueryTable_IStereoType(treeQuery.CreateTableAlias("IStereoType"), parentTable.IsRevisionTable), (string) null, "IStereoTypeID") { IsBuiltIn = true};
+                return new TreeQueryJoin(viewTypeNavigationPath, parentTable, "IElement", "StereoTypeID", this.GetQueryTable_IStereoType(treeQuery.CreateTableAlias("IStereoType"), parentTable.IsRevisionTable), null, "IStereoTypeID") { IsBuiltIn = true};
             if (parentTable.BaseTableByEntityName("IElement") != null && viewTypePath.NavigationProperty == "CurrentState" && viewTypePath.TargetElementFullName == "Ixtevo.Objectif.Components.EntityComponent.Entities.IState")
-                return new TreeQueryJoin(viewTypeNavigationPath, parentTable, "IElement", "CurrentStateID", this.GetQueryTable_IState(treeQuery.CreateTableAlias("IState"), parentTable.IsRevisionTable), (string) null, "IStateID") { IsBuiltIn = true};
-            return (TreeQueryJoin) null;
+                return new TreeQueryJoin(viewTypeNavigationPath, parentTable, "IElement", "CurrentStateID", this.GetQueryTable_IState(treeQuery.CreateTableAlias("IState"), parentTable.IsRevisionTable), null, "IStateID") { IsBuiltIn = true};
+            return null;
         }
         
         public override TreeQueryProperty CreateProperty(TreeQueryTable attributeTable, ViewAttribute viewAttribute, CustomizedViewAttribute customizedViewAttribute)
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // The customized display name wins when a customization exists. Lookup still uses the
             // unmodified view attribute name, so renaming a column never changes which property is
             // built.
-            string str = customizedViewAttribute != (CustomizedViewAttribute) null ? customizedViewAttribute.DisplayName : viewAttribute.Name;
+            string str = customizedViewAttribute != null ? customizedViewAttribute.DisplayName : viewAttribute.Name;
             if (viewAttribute.Name == "RelativeWorkload")
                 return this.CreateRelativeWorkloadProperty(attributeTable, viewAttribute, str);
             if (viewAttribute.Name == "WorkloadUnit")
@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             RequirementsHierarchyRealizingActivityViewData viewData = new RequirementsHierarchyRealizingActivityViewData();
             // The query id is that of the customized view when one is given, and of the base view
             // type otherwise.
-            viewData.QueryId = EntityService.GetEntityId(session, (object) customizedViewType == null ? (object) viewType : (object) customizedViewType);
+            viewData.QueryId = EntityService.GetEntityId(session, (object) customizedViewType == null ? viewType : customizedViewType);
             viewData.DataServiceKind = DataServiceKind.TreeQueryService;
             viewData.EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, resultRow, queryResult.TreeQuery.ContextRevisionPoint);
             // RelativeWorkload is a domain element property, so it is read through the typed
@@ -368,12 +368,12 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // Additional child rows always start empty, with a count of 0. They are filled only
             // when a subtree load asks for them.
             viewData.AdditionalChildRows = new LazyViewDataCollection<ViewData>(0L);
-            viewDataList.Add((ViewData) viewData);
+            viewDataList.Add(viewData);
           }
           // Stereotype hierarchies are filled in one pass over the whole list after all rows are
           // built. Each row needs a StereoTypeId, which is why CreateStereoTypeHierarchyProperty
           // is a non-selectable custom property and never a SQL column.
-          new StereoTypeSqlService(session.GetNHibernateSession()).SetStereotypeHierarchy((IEnumerable<ViewData>) viewDataList, "StereoTypeId", "StereoTypeHierarchy");
+          new StereoTypeSqlService(session.GetNHibernateSession()).SetStereotypeHierarchy(viewDataList, "StereoTypeId", "StereoTypeHierarchy");
           return viewDataList;
         }
 
@@ -397,7 +397,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           querySqlService.ExecuteSqlBaseQuery(queryContext);
           querySqlService.ExecuteSqlSubQueries();
           this.ExecuteSqlManualViewCompositionSubQueries(session, querySqlService, query, queryContext, viewType, customizedViewType);
-          return this.CreateViewDatas(session, viewType, customizedViewType, query.Key, querySqlService.Result, (Hashtable) null);
+          return this.CreateViewDatas(session, viewType, customizedViewType, query.Key, querySqlService.Result, null);
         }
         
         public void LoadViewDataForLazyChildCollections(RiaSession session, CustomizedViewType customizedViewType, ViewType viewType, RequirementsHierarchyRealizingActivityViewData viewData, SubTreeRequest subTreeRequest, int queryDepth, IEnumerable<Filter> filters)
@@ -433,8 +433,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             if (subTreeRequest.AreLazyChildrenLoaded)
                 this.LoadViewDataForLazyChildCollections(session, customizedViewType, viewType, viewData1, subTreeRequest, depth, filters);
           }
-          ViewType viewType1 = (ViewType) null;
-          CustomizedViewType customizedViewType1 = (CustomizedViewType) null;
+          ViewType viewType1 = null;
+          CustomizedViewType customizedViewType1 = null;
           SubTreeRequest subTreeRequest1 = new SubTreeRequest();
           IEnumerable<ViewData> viewDatas;
           foreach (ViewTypeComposition childViewTypeComposition in viewType.ChildViewTypeCompositions)
@@ -444,13 +444,13 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
               customizedViewType1 = this.GetCustomizedChildViewFromViewComposition(viewType, customizedViewType, childViewTypeComposition);
               TreeGridServiceBase treeGridQueryService = this.GetTreeGridQueryService(session, childViewTypeComposition.ChildViewType);
-              viewDatas = (IEnumerable<ViewData>) null;
+              viewDatas = null;
               if (viewDatas != null)
               {
                 foreach (ViewData viewData2 in viewDatas)
                 {
                   if (subTreeRequest == null)
-                    treeGridQueryService.LoadSubTree(session, customizedViewType1, viewType1, viewData2, (SubTreeRequest) null, depth - 1, filters);
+                    treeGridQueryService.LoadSubTree(session, customizedViewType1, viewType1, viewData2, null, depth - 1, filters);
                   else if (subTreeRequest.TryGetSubTreeSubRequest(viewData2.ViewDataId, out subTreeRequest1))
                     treeGridQueryService.LoadSubTree(session, customizedViewType1, viewType1, viewData2, subTreeRequest1, depth - 1, filters);
                 }
@@ -461,7 +461,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           // Extension children load one level deeper with the same filters, and only when lazy
           // children were created.
           if (viewData1.AdditionalChildRows != null)
-            this.LoadSubTreeForViewTypeExtensions(session, customizedViewType, viewType, (IEnumerable<ViewData>) viewData1.AdditionalChildRows.Items, subTreeRequest, depth - 1, filters);
+            this.LoadSubTreeForViewTypeExtensions(session, customizedViewType, viewType, viewData1.AdditionalChildRows.Items, subTreeRequest, depth - 1, filters);
         }
         
         public override void SetQueryContextForViewTypeComposition(TreeQuery parentQuery, TreeQuery thisQuery, ViewTypeComposition viewTypeComposition)
@@ -478,7 +478,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // grid column.
             TreeQueryColumnValueProperty columnValueProperty1 = new TreeQueryColumnValueProperty(thisQuery.SourceTable.BaseTableByEntityName("IDependsRelationship"), typeof (long), "ServerElementID");
             columnValueProperty1.IsHidden = true;
-            thisQuery.TreeQueryProperties.Add((TreeQueryProperty) columnValueProperty1);
+            thisQuery.TreeQueryProperties.Add(columnValueProperty1);
             thisQuery.ContextProperty = columnValueProperty1;
           }
           // The second mapping runs on its own rather than as an else branch. A parent matching
@@ -490,7 +490,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           thisQuery.ParentQueryContextIdentifierFieldName = parentQuery.SourceTable.EntityIdentifierField;
           TreeQueryColumnValueProperty columnValueProperty2 = new TreeQueryColumnValueProperty(thisQuery.SourceTable.BaseTableByEntityName("IDependsRelationship"), typeof (long), "ServerElementID");
           columnValueProperty2.IsHidden = true;
-          thisQuery.TreeQueryProperties.Add((TreeQueryProperty) columnValueProperty2);
+          thisQuery.TreeQueryProperties.Add(columnValueProperty2);
           thisQuery.ContextProperty = columnValueProperty2;
         }
         
@@ -515,7 +515,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
         
         public override ViewData QueryTreeGrid(RiaSession session, object contextEntity, long revisionPointId, ViewData contextViewData, IEnumerable<Filter> filter)
         {
-          return (ViewData) null;
+          return null;
         }
         
         public TreeQueryTable GetQueryTable_ActivityRealizeReqRship(string tableAlias, bool getRevisionTable)
@@ -707,7 +707,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
           TreeQueryTable stereoTypeTable = attributeTable;
           Type valueType = typeof (string);
           string viewAttributeName = viewAttribute.Name;
-          var tqp = new TreeQueryCustomProperty(stereoTypeTable, (Type) valueType, viewAttributeName, displayName);
+          var tqp = new TreeQueryCustomProperty(stereoTypeTable, valueType, viewAttributeName, displayName);
           tqp.BuiltInPropertyName = "StereoTypeHierarchy";
           tqp.IsBuiltInProperty = true;
           tqp.IsSelectable = false;

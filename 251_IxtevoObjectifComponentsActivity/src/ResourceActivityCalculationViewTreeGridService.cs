@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             {
                 var viewData = new ResourceActivityCalculationViewData()
                 {
-                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType!=null?(object)customizedViewType:viewType)
+                     QueryId = EntityService.GetEntityId(session, (object)customizedViewType!=null? customizedViewType : viewType)
                      , DataServiceKind = DataServiceKind.TreeQueryService
                      , EntityId = queryResult.TreeQuery.SourceTable.CreateEntityId(session, viewDataSqlResultRow, queryResult.TreeQuery.ContextRevisionPoint)
                      ,

@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 
                 // The customized view type's id is used when there is one, otherwise the plain
                 // view type's id.
-                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? (object)customizedViewType : viewType);
+                viewData.QueryId = EntityService.GetEntityId(session, customizedViewType != null ? customizedViewType : viewType);
                 viewData.DataServiceKind = DataServiceKind.TreeQueryService;
 
 				// these properties are hardcoded here, but may be overridden below by built-in property values 

@@ -381,7 +381,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                        ProjectUserId = resourceViewData.ProjectUser != null ? resourceViewData.ProjectUser.EntityId : null,
                        ActivityStartDate = resourceViewData.ActivityStartDate,
                        ActivityEndDate = resourceViewData.ActivityEndDate,
-                       PlannedWorkingTime = (double)resourceViewData.PlannedWorkingTime,
+                       PlannedWorkingTime = resourceViewData.PlannedWorkingTime,
                        PlannedWorkingTimeOnFirstDay = resourceViewData.PlannedWorkingTimeOnFirstDay,
                        PlannedWorkingTimeOnLastDay = resourceViewData.PlannedWorkingTimeOnLastDay,
                        ActivityResourceWorkingTimes = resourceViewData.ActivityResourceWorkingTimes

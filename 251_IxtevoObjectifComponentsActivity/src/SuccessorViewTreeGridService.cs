@@ -415,7 +415,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
 
 				// A customized view type takes precedence over the plain view type as the query
 				// identity.
-				viewData.QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? (object)customizedViewType : (object)viewType);
+				viewData.QueryId = EntityService.GetEntityId(session, (customizedViewType != null) ? customizedViewType : viewType);
 				viewData.DataServiceKind = DataServiceKind.QueryDataService;				
 				// The entity id is built against the query's context revision point, so revision
 				// rows resolve to the entity as of that point.

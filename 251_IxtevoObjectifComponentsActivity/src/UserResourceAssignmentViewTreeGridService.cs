@@ -453,7 +453,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
             // fallback and only counts when it is an Organization.
             IElement contextElement = customizedViewType.ContextElement;
             if (contextElement == null)
-                contextElement = ((IElement)customizedViewType.GetPackage(session)).GetElementContext(session) as Organization;
+                contextElement = customizedViewType.GetPackage(session).GetElementContext(session) as Organization;
 
             // Without an Organization context element there is no root row to restrict to, so the
             // query is refused with a message key the client can localise.

@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityQueryServices
                 UserWorkloadCalculationViewData viewData = new UserWorkloadCalculationViewData();
                 // The query id comes from the customized view type when one is present, so
                 // customized and default views of the same type get distinct ids.
-                viewData.QueryId = EntityService.GetEntityId(session, ((customizedViewType != null) ? (object)customizedViewType : viewType));
+                viewData.QueryId = EntityService.GetEntityId(session, ((customizedViewType != null) ? customizedViewType : viewType));
                 viewData.DataServiceKind = DataServiceKind.TreeQueryService;
                 // The entity id is built against the query's context revision point, so the same
                 // row can yield a different id when the query targets a revision table rather than
