@@ -47,8 +47,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
         {
             // Filter entries are "label|pattern" pairs, so localized labels must not contain a
             // pipe character.
-            var sxmiFiles = (string)LocalizationService.Localize("FileFormat_SXMI");
-            var allFiles = (string)LocalizationService.Localize("FileFormat_AllFiles");
+            var sxmiFiles = LocalizationService.Localize("FileFormat_SXMI");
+            var allFiles = LocalizationService.Localize("FileFormat_AllFiles");
 
             var dialog = new OpenFileDialog
             {

@@ -39,8 +39,8 @@ namespace Ixtevo.Objectif.Components.OrganizationBrowserComponent.OrganizationBr
       {
          // Labels are localized; the .sxmi entry comes first, so it is the initially selected
          // filter.
-         var xmiText = (string)LocalizationService.Localize("FileFormat_SXMI");
-         var allFilesText = (string)LocalizationService.Localize("FileFormat_AllFiles");
+         var xmiText = LocalizationService.Localize("FileFormat_SXMI");
+         var allFilesText = LocalizationService.Localize("FileFormat_AllFiles");
          var dlg = new OpenFileDialog { RestoreDirectory = true, Filter = string.Format("{0} (*.sxmi)|*.sxmi|{1} (*.*)|*.*", xmiText, allFilesText) };
 
          var result = dlg.ShowDialog();
