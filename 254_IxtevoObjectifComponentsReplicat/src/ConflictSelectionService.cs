@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
                         // Unticking keeps the entity partially marked (null) while something
                         // outside its subtree or some referencing entity still needs it, so it
                         // cannot be fully deselected.
-                        markForImport = context.HasExternalSubtreeConflicts || context.ReferencingEntities.Count > 0 ? (bool?)null : false;
+                        markForImport = context.HasExternalSubtreeConflicts || context.ReferencingEntities.Count > 0 ? null : false;
                     }
                     else
                     {
@@ -689,7 +689,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
                 {
                     // When every child is unmarked, the node still stays partial while referencing
                     // entities need it.
-                    conflictViewModel.IsMarkedForImport = conflictViewModel.ReferencingEntities.Count == 0 ? false : (bool?)null;
+                    conflictViewModel.IsMarkedForImport = conflictViewModel.ReferencingEntities.Count == 0 ? false : null;
                     return;
                 }
 

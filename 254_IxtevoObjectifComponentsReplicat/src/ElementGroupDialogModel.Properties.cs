@@ -206,7 +206,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 			}
 			else
 			{
-				newItem = (Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.ElementGroupCriterionViewModel) ViewModelService.InitViewModel<ElementGroupCriterionViewModel>(this);
+				newItem = ViewModelService.InitViewModel<ElementGroupCriterionViewModel>(this);
 			}
 
 			_elementGroupCriteria.Add(this, newItem);

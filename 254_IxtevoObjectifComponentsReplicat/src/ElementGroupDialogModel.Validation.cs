@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 			// Both null and "" count as empty; whitespace-only names pass this check.
 			if (string.IsNullOrEmpty(_name)) 
 			{ 
-				errorText = (string)Localize("GenericDialog_Validation_NameIsEmpty");
+				errorText = Localize("GenericDialog_Validation_NameIsEmpty");
 			}
 
 			SetValidationError("Name", errorText);

@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 			}
 			else
 			{
-				newItem = (Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.ElementGroupItemViewModel) ViewModelService.InitViewModel<ElementGroupItemViewModel>(this);
+				newItem = ViewModelService.InitViewModel<ElementGroupItemViewModel>(this);
 			}
 
 			_groupItems.Add(this, newItem);

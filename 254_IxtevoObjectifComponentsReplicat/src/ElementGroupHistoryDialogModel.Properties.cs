@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 			}
 			else
 			{
-				newItem = (Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.ElementGroupHistoryEntryViewModel) ViewModelService.InitViewModel<ElementGroupHistoryEntryViewModel>(this);
+				newItem = ViewModelService.InitViewModel<ElementGroupHistoryEntryViewModel>(this);
 			}
 
 			_historyEntries.Add(this, newItem);

@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
             // which rejects only null.
             if (string.IsNullOrEmpty(_filePath))
             {
-                message = (string)
+                message =
                           LocalizationService.Localize(
                               "GenericDialog_Validation_FilePathIsEmpty");
             }

@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels
 
          if (string.IsNullOrWhiteSpace(_variantName))
          {
-            validationError = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+            validationError = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
          }
 
          SetValidationError(nameof(VariantName), validationError);

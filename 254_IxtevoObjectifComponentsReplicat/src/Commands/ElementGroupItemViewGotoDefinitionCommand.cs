@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         {
             return new List<ViewModel>
             {
-                (ViewModel) contextViewModel
+                contextViewModel
             };
         }
 

@@ -262,8 +262,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
             }
 
             ViewModelService.ViewService.ShowErrorMessageBox(
-                String.Format((string)LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxContent"), names),
-                (string)LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxCaption"),
+                String.Format(LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxContent"), names),
+                LocalizationService.Localize("ElementGroup_AddElements_SelectedElementsDoNotSatisfyCriteriaMsgBoxCaption"),
                 null);
         }
     }

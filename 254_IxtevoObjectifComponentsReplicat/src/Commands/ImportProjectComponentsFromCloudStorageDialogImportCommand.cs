@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                         else
                         {
                             dialogModel.OperationCanceled = true;
-                            dialogModel.ImportOperationStatusMessage = (string)LocalizationService.Localize("ImportProjectDialog_OperationCanceled");
+                            dialogModel.ImportOperationStatusMessage = LocalizationService.Localize("ImportProjectDialog_OperationCanceled");
                             dialogModel.IsImportInProgress = false;
                             ViewModelService.RollbackConversation(conversation);
                         }
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         {
             ViewModelService.CommitConversation(conversation);
             dialogModel.OperationSucceeded = true;
-            dialogModel.ImportOperationStatusMessage = (string)LocalizationService.Localize("ImportProjectDialog_OperationSucceeded");
+            dialogModel.ImportOperationStatusMessage = LocalizationService.Localize("ImportProjectDialog_OperationSucceeded");
             dialogModel.IsImportInProgress = false;
         }
 
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         {
             ViewModelService.RollbackConversation(conversation);
             dialogModel.OperationFailed = true;
-            dialogModel.ImportOperationStatusMessage = (string)LocalizationService.Localize("ImportProjectDialog_OperationFailed");
+            dialogModel.ImportOperationStatusMessage = LocalizationService.Localize("ImportProjectDialog_OperationFailed");
             dialogModel.ImportOperationStatusMessage += Environment.NewLine;
             dialogModel.ImportOperationStatusMessage += LocalizationManager.Instance.Localize(ex.Message, false, true, false)?.ToString();
             dialogModel.IsImportInProgress = false;

@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
                         else
                         {
                             dialogModel.OperationCanceled = true;
-                            dialogModel.OperationStatus = (string)LocalizationService.Localize("UpdateOrganizationTemplateVariantDialog_OperationCanceled");
+                            dialogModel.OperationStatus = LocalizationService.Localize("UpdateOrganizationTemplateVariantDialog_OperationCanceled");
                             dialogModel.IsMergeInProgress = false;
                             ViewModelService.RollbackConversation(conversation);
                         }
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         {
             ViewModelService.CommitConversation(conversation);
             dialogModel.OperationSucceeded = true;
-            dialogModel.OperationStatus = (string)LocalizationService.Localize("UpdateOrganizationTemplateVariantDialog_OperationSucceeded");
+            dialogModel.OperationStatus = LocalizationService.Localize("UpdateOrganizationTemplateVariantDialog_OperationSucceeded");
             dialogModel.IsMergeInProgress = false;
         }
 
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewModels.
         {
             ViewModelService.RollbackConversation(conversation);
             dialogModel.OperationFailed = true;
-            dialogModel.OperationStatus = (string)LocalizationService.Localize("UpdateOrganizationTemplateVariantDialog_OperationFailed");
+            dialogModel.OperationStatus = LocalizationService.Localize("UpdateOrganizationTemplateVariantDialog_OperationFailed");
             dialogModel.OperationStatus += Environment.NewLine;
             dialogModel.OperationStatus += LocalizationManager.Instance.Localize(ex.Message, false, true, false)?.ToString();
             dialogModel.IsMergeInProgress = false;
