@@ -35,7 +35,7 @@ get
     { 
         if (Instance != null)
         {
-            return ((IElementRevision)Instance).Id;
+            return Instance.Id;
         }
         return 0;
 	}
@@ -51,7 +51,7 @@ get
     { 
         if (Instance != null)
         {
-            return ((IElementRevision)Instance).Version;
+            return Instance.Version;
         }
         return 0;
 	}
@@ -76,7 +76,7 @@ get
 		// Unlike Id and Version, this getter has no null check on Instance. The constructor
 		// rejects a null instance, and the setter is private, so Instance cannot become null after
 		// construction.
-		return ((IElementRevision)Instance).Name;
+		return Instance.Name;
 	}
 }
 
@@ -88,7 +88,7 @@ public IStereoTypeRevision StereoType
 {
 get 
     { 
-		return ((IElementRevision)Instance).StereoType;
+		return Instance.StereoType;
 	}
 }
 
@@ -100,7 +100,7 @@ public ReadOnlyCollection<IPropertyRevision> AllProperties
 {
 get 
     { 
-		return ((IElementRevision)Instance).AllProperties;
+		return Instance.AllProperties;
 	}
 }
 

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // Revisions whose subtype name differs are dropped, so the result can be shorter than
             // the underlying history, or empty.
             foreach (var element in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((EntityRevisions.IDomainDependencyRevision el) => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ActivityActionDerivedBlockRshp"))
-                revisions.Add(new ActivityActionDerivedBlockRshpRevision(session, (EntityRevisions.IDomainDependencyRevision)element));
+                revisions.Add(new ActivityActionDerivedBlockRshpRevision(session, element));
 
             return revisions;
         }

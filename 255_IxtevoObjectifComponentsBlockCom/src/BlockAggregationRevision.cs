@@ -419,7 +419,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 // element; in that case it is re-fetched by Id at the same ContextRevisionPointId,
                 // so the result reflects the parent as it stood in this revision, not its current
                 // state.
-                IElementRevision @object = (IElementRevision)Instance?.Parent;
+                IElementRevision @object = Instance?.Parent;
                 if (@object==null) return null;
                 IDomainElementRevision domainElement = @object as IDomainElementRevision;
                 // The re-query only happens when the cast fails, so each access to ParentBlock may
@@ -466,7 +466,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 // The ServerElement of this dependency is the part side of the aggregation; it is
                 // resolved the same way as ParentBlock, including the re-query at the revision
                 // point when the cast fails.
-                IElementRevision @object = (IElementRevision)Instance?.ServerElement;
+                IElementRevision @object = Instance?.ServerElement;
                 if (@object==null) return null;
                 IDomainElementRevision domainElement = @object as IDomainElementRevision;
                 if (domainElement == null) domainElement = RiaFramework.RiaServices.EntityService.QueryEntity<IDomainElementRevision>(RiaSession, @object.Id, @object.ContextRevisionPointId);
@@ -508,7 +508,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 // The ClientElement is the container side of the aggregation, the block that holds
                 // the part; the lookup mirrors Part, so swapping ClientElement and ServerElement
                 // here would exchange Container and Part.
-                IElementRevision @object = (IElementRevision)Instance?.ClientElement;
+                IElementRevision @object = Instance?.ClientElement;
                 if (@object==null) return null;
                 IDomainElementRevision domainElement = @object as IDomainElementRevision;
                 if (domainElement == null) domainElement = RiaFramework.RiaServices.EntityService.QueryEntity<IDomainElementRevision>(RiaSession, @object.Id, @object.ContextRevisionPointId);

@@ -42,7 +42,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // The cast throws InvalidCastException if the version does not implement
             // IDiagramElementRevision. The null check runs first, so a null result never reaches
             // the cast.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAssociationLink")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAssociationLink")
             {
                 return new BlockAssociationLinkRevision(session, revision);
             }
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // The same cast applies to each element, so one non-diagram version in the range makes
             // enumeration throw partway through.
-            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAssociationLink"))
+            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAssociationLink"))
             {
                 wrappers.Add(new BlockAssociationLinkRevision(session, el));
             }

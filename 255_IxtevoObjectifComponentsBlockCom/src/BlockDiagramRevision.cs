@@ -689,7 +689,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 // other kind is looked up again by Id at its own revision point.
                 if (semanticElement is IElementRevision)
                 {
-                    return (IElementRevision)semanticElement;
+                    return semanticElement;
                 }
                 
                 return EntityService.QueryEntity<IElementRevision>(this.RiaSession, semanticElement.Id, semanticElement.ContextRevisionPointId);

@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
       // Each revision is cast to IDiagramElementRevision to read SubtypeName. Revisions of other
       // subtypes in the window are silently skipped.
-      foreach (var instance in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram"))
+      foreach (var instance in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram"))
       {
         result.Add(new BlockDiagramRevision(session, instance));
       }

@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // Entries whose subtype name differs are left out, so the list may be empty.
             foreach (var element in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((EntityRevisions.IDomainElementRevision el) => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.CustomElement"))
-                revisions.Add(new CustomElementRevision(session, (EntityRevisions.IDomainElementRevision)element));
+                revisions.Add(new CustomElementRevision(session, element));
 
             return revisions;
         }
@@ -306,7 +306,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             }
 
             foreach (var element in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((EntityRevisions.IDomainElementRevision el) => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.CustomElement"))
-                revisions.Add(new CustomElementRevision(session, (EntityRevisions.IDomainElementRevision)element));
+                revisions.Add(new CustomElementRevision(session, element));
 
             return revisions;
         }
@@ -413,7 +413,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 // changes to it are not stored.
                 foreach (var element in Instance.ChildDiagramElements.OfType<EntityRevisions.IAbstractDiagramLaneRevision>().Where((EntityRevisions.IAbstractDiagramLaneRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramLane"))
                 {
-                    resultList.Add(new BlockDiagramLaneRevision(RiaSession, (EntityRevisions.IAbstractDiagramLaneRevision)element));
+                    resultList.Add(new BlockDiagramLaneRevision(RiaSession, element));
                 }
                 return resultList;
             }

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		{
 			// The null guard gives 0 rather than throwing, which keeps Id readable even for a
 			// wrapper with no instance.
-			get { return (Instance != null) ? (Int64)Instance.Id : 0; }
+			get { return (Instance != null) ? Instance.Id : 0; }
 		}
 		
 		/// <summary>
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		[DomainElementInstanceProperty]
 		public Int64 Version
 		{
-			get { return (Instance != null) ? (Int64)Instance.Version : 0; }
+			get { return (Instance != null) ? Instance.Version : 0; }
 		}
 		
 		/// <summary>
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		[DomainElementInstanceProperty]
 		public Int64 Id
 		{
-			get { return (Instance != null) ? (Int64)Instance.Id : 0; }
+			get { return (Instance != null) ? Instance.Id : 0; }
 		}
 		
 		/// <summary>
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		[DomainElementInstanceProperty]
 		public Int64 Version
 		{
-			get { return (Instance != null) ? (Int64)Instance.Version : 0; }
+			get { return (Instance != null) ? Instance.Version : 0; }
 		}
 		
 		/// <summary>
@@ -397,7 +397,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 				}
 				// Unlike the other references, no subtype check is applied. Any referenced element
 				// is returned, at the same revision point, without wrapping.
-				return ((e as IElementRevision) ?? EntityService.QueryEntity<IElementRevision>(RiaSession, e.Id, e.ContextRevisionPointId)) is IElementRevision r ? r : null;
+				return (e ?? EntityService.QueryEntity<IElementRevision>(RiaSession, e.Id, e.ContextRevisionPointId)) is IElementRevision r ? r : null;
 			}
 		}
 		

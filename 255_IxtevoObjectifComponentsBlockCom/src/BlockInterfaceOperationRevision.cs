@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             {
                 // The null guard returns 0 as the Id when there is no instance; an Id of 0
                 // therefore means no element, not a real one.
-                return (this.Instance != null) ? ((IElementRevision)this.Instance).Id : 0;
+                return (this.Instance != null) ? Instance.Id : 0;
             }
         }
 
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             get
             {
                 // As with Id, a missing instance reports version 0.
-                return (this.Instance != null) ? ((IElementRevision)this.Instance).Version : 0;
+                return (this.Instance != null) ? Instance.Version : 0;
             }
         }
 

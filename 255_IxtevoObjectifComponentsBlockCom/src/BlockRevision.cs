@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             {
                // This cast is not null-guarded, unlike Id and Version. It throws an
                // InvalidCastException if the revision does not also implement IElementRevision.
-               return ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Name;
+               return Instance.Name;
             }
         }
         [Ixtevo.RiaFramework.RiaEntityAttributes.Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "StereoType")]
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         {
             get
             {
-               return ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).StereoType;
+               return Instance.StereoType;
             }
         }
         [Ixtevo.RiaFramework.RiaEntityAttributes.Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "AllProperties")]
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         {
             get
             {
-               return ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).AllProperties;
+               return Instance.AllProperties;
             }
         }
 

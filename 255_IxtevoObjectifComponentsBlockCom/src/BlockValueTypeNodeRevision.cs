@@ -38,20 +38,20 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		[DomainElementInstanceProperty]
 		public string Name
 		{
-			get { return ((IElementRevision)Instance).Name; }
+			get { return Instance.Name; }
 		}
 		
 		[Subsets(typeof(IElementRevision), "StereoType")]
 		public IStereoTypeRevision StereoType
 		{
-			get { return ((IElementRevision)Instance).StereoType; }
+			get { return Instance.StereoType; }
 		}
 		
 		
 		[Subsets(typeof(IElementRevision), "AllProperties")]
 		public ReadOnlyCollection<IPropertyRevision> AllProperties
 		{
-			get { return ((IElementRevision)Instance).AllProperties; }
+			get { return Instance.AllProperties; }
 		}
 		
 		#endregion
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 			{
 				throw new ArgumentNullException("session");
 			}
-			if (((IElementRevision)instance) == null)
+			if (instance == null)
 			{
 				throw new ArgumentNullException("instance");
 			}

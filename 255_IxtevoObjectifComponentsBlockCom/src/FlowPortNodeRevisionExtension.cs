@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // SubtypeName is read through IDiagramElementRevision; a revision not implementing
             // that interface makes the cast throw InvalidCastException.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPortNode")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPortNode")
             {
                 return new FlowPortNodeRevision(session, revision);
             }
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             }
             // The same cast applies to every element, so one revision without
             // IDiagramElementRevision aborts the whole lookup.
-            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPortNode"))
+            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPortNode"))
             {
                 result.Add(new FlowPortNodeRevision(session, revision));
             }

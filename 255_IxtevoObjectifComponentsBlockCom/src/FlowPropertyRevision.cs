@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
               Boolean theReturnValue = false;
               // Matches the property name exactly and takes only the first match, so any further
               // "In" entries are ignored.
-              IDomainElementPropertyRevision attribute = ((IDomainElementRevision) Instance).DomainElementProperties.FirstOrDefault(p => p.PropertyName == "In");
+              IDomainElementPropertyRevision attribute = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "In");
               if (attribute != null)
               {
                   if (attribute.ValueAsBool.HasValue)
@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
           {
               Boolean theReturnValue = false;
               // Same rule as In: a missing "Out" property or a null value gives false.
-              IDomainElementPropertyRevision attribute = ((IDomainElementRevision) Instance).DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Out");
+              IDomainElementPropertyRevision attribute = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Out");
               if (attribute != null)
               {
                   if (attribute.ValueAsBool.HasValue)
@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
           get 
           {
               String theReturnValue = "";
-              IDomainElementPropertyRevision attribute = ((IDomainElementRevision) Instance).DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
+              IDomainElementPropertyRevision attribute = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
               if (attribute != null)
               {
                   if (attribute.ValueAsRtf != null)
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
               IElementRevision referenceToBeConvertedToWrapper = Instance?.ReferencedElement;
               if (referenceToBeConvertedToWrapper != null)
               {
-                  theReturnValue = referenceToBeConvertedToWrapper as IElementRevision;
+                  theReturnValue = referenceToBeConvertedToWrapper;
                   if (theReturnValue == null)
                   {
                       // Looks the element up by Id and ContextRevisionPointId so the result stays

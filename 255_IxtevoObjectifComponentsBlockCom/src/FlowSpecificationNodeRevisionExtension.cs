@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // SubtypeName is read through IDiagramElementRevision; a revision not implementing
             // that interface makes the cast throw InvalidCastException.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecificationNode")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecificationNode")
             {
                 return new FlowSpecificationNodeRevision(session, revision);
             }
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             }
             // Every element is cast before filtering, so a single revision lacking
             // IDiagramElementRevision throws instead of being skipped.
-            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecificationNode"))
+            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecificationNode"))
             {
                 result.Add(new FlowSpecificationNodeRevision(session, revision));
             }

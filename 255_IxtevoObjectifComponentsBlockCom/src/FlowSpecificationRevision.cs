@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
           {
               String theReturnValue = "";
               // Only the first property named exactly "Description" is used.
-              IDomainElementPropertyRevision attribute = ((IDomainElementRevision) Instance).DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
+              IDomainElementPropertyRevision attribute = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
               if (attribute != null)
               {
                   if (attribute.ValueAsRtf != null)

@@ -62,13 +62,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         {
           // Name, StereoType and AllProperties dereference Instance without the null check used by
           // Id and Version; this relies on the constructor's guarantee that Instance is set.
-          get { return (string)Instance.Name; }
+          get { return Instance.Name; }
         }
         /// StereoType
         [Subsets(typeof(IElementRevision), "StereoType")]
         public IStereoTypeRevision StereoType
         {
-          get { return (IStereoTypeRevision)Instance.StereoType; }
+          get { return Instance.StereoType; }
         }
         /// AllProperties
         [Subsets(typeof(IElementRevision), "AllProperties")]
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         {
           // The explicit cast throws InvalidCastException if the stored collection is not exactly
           // a ReadOnlyCollection of IPropertyRevision.
-          get { return (ReadOnlyCollection<IPropertyRevision>)Instance.AllProperties; }
+          get { return Instance.AllProperties; }
         }
         #endregion Domain element: StandardPortNodeRevision
 
@@ -349,19 +349,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         [DomainElementInstancePropertyAttribute]
         public string Name
         {
-          get { return (string)Instance.Name; }
+          get { return Instance.Name; }
         }
         /// StereoType
         [Subsets(typeof(IElementRevision), "StereoType")]
         public IStereoTypeRevision StereoType
         {
-          get { return (IStereoTypeRevision)Instance.StereoType; }
+          get { return Instance.StereoType; }
         }
         /// AllProperties
         [Subsets(typeof(IElementRevision), "AllProperties")]
         public ReadOnlyCollection<IPropertyRevision> AllProperties
         {
-          get { return (ReadOnlyCollection<IPropertyRevision>)Instance.AllProperties; }
+          get { return Instance.AllProperties; }
         }
         #endregion Domain element: StandardPortRealizesRelationshipRevision
 
@@ -515,7 +515,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
           // When the property is absent or its RTF value is null, this returns an empty string
           // rather than null. Only the first property named Description is used, and the match on
           // the name is case-sensitive.
-          get { string ds = ""; var p = Instance.DomainDependencyProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return (string) ds; }
+          get { string ds = ""; var p = Instance.DomainDependencyProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return ds; }
         }
 
         #endregion Domain Element

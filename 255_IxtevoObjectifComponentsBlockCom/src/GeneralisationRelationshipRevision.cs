@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 			{
 				// The cast assumes the instance is also an IElementRevision. If it is not, reading
 				// this property throws.
-				return ((IElementRevision)Instance).Name;
+				return Instance.Name;
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		{
 			get
 			{
-				return ((IElementRevision)Instance).StereoType;
+				return Instance.StereoType;
 			}
 		}
 
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		{
 			get
 			{
-				return ((IElementRevision)Instance).AllProperties;
+				return Instance.AllProperties;
 			}
 		}
 
@@ -120,7 +120,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 				// Only diagram edges whose SubtypeName is the live GeneralisationRelationshipLink
 				// type are wrapped. Other diagram elements of this element are skipped. The
 				// subtype string names the live wrapper type, not the revision type.
-				foreach (IAbstractDiagramEdgeRevision c in ((IElementRevision)(Instance)).DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationshipLink"))
+				foreach (IAbstractDiagramEdgeRevision c in Instance.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationshipLink"))
 				{
 					result.Add(new GeneralisationRelationshipLinkRevision(RiaSession, c));
 				}

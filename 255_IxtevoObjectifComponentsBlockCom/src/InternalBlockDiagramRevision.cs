@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 			    // The instance is cast to IDiagramElementRevision to reach
 			    // DiagramElementProperties. If several properties share the name, only the first
 			    // one is used.
-			    var diagramElementPropertyRevision = ((IDiagramElementRevision)Instance).DiagramElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
+			    var diagramElementPropertyRevision = Instance.DiagramElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
 				if (diagramElementPropertyRevision != null && diagramElementPropertyRevision.ValueAsString != null)
 				{
                     value = diagramElementPropertyRevision.ValueAsString;
@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		            // The result is converted with "as", so a created object that is not an
 		            // IDomainEntityWrapper is added as a null entry rather than raising an error.
 		            // Callers should expect nulls in these lists.
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.InternalBlockDiagramSatisfiesReqLinkRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.InternalBlockDiagramSatisfiesReqLinkRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -413,7 +413,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.Servers == null) return res;
 		        foreach (var diagramElement in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RefinesReqRship"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RefinesReqRshipRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RefinesReqRshipRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -431,7 +431,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -449,7 +449,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.NoteNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -467,7 +467,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.Clients == null) return res;
 		        foreach (var diagramElement in Instance.Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions.ViewGroupReferenceItemRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions.ViewGroupReferenceItemRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -524,7 +524,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementDiagramNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementDiagramNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementDiagramNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -555,7 +555,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.RequirementPackageDiagramNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.RequirementPackageDiagramNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.RequirementPackageDiagramNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -569,7 +569,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.RequirementClassDiagramNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.RequirementClassDiagramNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.RequirementClassDiagramNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -583,7 +583,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RequirementUseCaseDiagramNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.RequirementUseCaseDiagramNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.RequirementUseCaseDiagramNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -624,7 +624,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        // character. Anything else is skipped without notice.
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagramNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.GoalDiagramNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.GoalDiagramNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -638,7 +638,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagramNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions.ActivityDiagramNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions.ActivityDiagramNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }
@@ -656,7 +656,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 		        if (Instance?.ChildDiagramElements == null) return res;
 		        foreach (var diagramElement in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagramNode"))
 		        {
-		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.SystemContextDiagramNodeRevision", diagramElement) as IDomainEntityWrapper);
+		            res.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.SystemContextDiagramNodeRevision", diagramElement));
 		        }
 		        return res;
 		    }

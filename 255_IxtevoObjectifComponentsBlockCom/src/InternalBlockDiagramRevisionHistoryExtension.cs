@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
       // The cast to IDiagramElementRevision exposes SubtypeName. Only InternalBlockDiagram
       // revisions are kept, so plain BlockDiagram revisions are excluded.
-      foreach (var instance in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram"))
+      foreach (var instance in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram"))
       {
         result.Add(new InternalBlockDiagramRevision(session, instance));
       }

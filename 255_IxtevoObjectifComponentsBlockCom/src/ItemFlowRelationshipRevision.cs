@@ -37,10 +37,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     #region IElementRevision
 
     [DomainElementInstanceProperty]
-    public Int64 Id => Instance == null ? 0 : ((EntityRevisions.IElementRevision)Instance).Id;
+    public Int64 Id => Instance == null ? 0 : Instance.Id;
 
     [DomainElementInstanceProperty]
-    public Int64 Version => Instance == null ? 0 : ((EntityRevisions.IElementRevision)Instance).Version;
+    public Int64 Version => Instance == null ? 0 : Instance.Version;
 
     #endregion IElementRevision
 
@@ -56,14 +56,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
 
     [DomainElementInstanceProperty]
-    public string Name => ((EntityRevisions.IElementRevision)Instance).Name;
+    public string Name => Instance.Name;
 
     [Subsets(typeof(EntityRevisions.IElementRevision), nameof(EntityRevisions.IElementRevision.StereoType))]
-    public EntityRevisions.IStereoTypeRevision StereoType => ((EntityRevisions.IElementRevision)Instance).StereoType;
+    public EntityRevisions.IStereoTypeRevision StereoType => Instance.StereoType;
 
 
     [Subsets(typeof(EntityRevisions.IElementRevision), nameof(EntityRevisions.IElementRevision.AllProperties))]
-    public ReadOnlyCollection<EntityRevisions.IPropertyRevision> AllProperties => ((EntityRevisions.IElementRevision)Instance).AllProperties;
+    public ReadOnlyCollection<EntityRevisions.IPropertyRevision> AllProperties => Instance.AllProperties;
 
     #endregion IDiagramElementRevision
 

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // implementing that interface throws InvalidCastException instead of yielding null.
             // The full PartNode name must match exactly, so StandardPortPartNode versions are not
             // returned here.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PartNode")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PartNode")
             {
                 // The caller's session goes to the revision wrapper.
                 return new PartNodeRevision(session, revision);
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // Every version in the range is cast to IDiagramElementRevision, so one version not
             // implementing that interface makes the call throw. Only exact PartNode subtypes are
             // kept; order follows the underlying query.
-            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PartNode"))
+            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PartNode"))
             {
                 // Each kept version is wrapped with the caller's session.
                 revisions.Add(new PartNodeRevision(session, revision));

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // With no underlying instance, an empty list is returned instead of querying the
             // history.
-            if ((IElement)wrapper.Instance == null)
+            if (wrapper.Instance == null)
             {
                 return toReturn;
             }

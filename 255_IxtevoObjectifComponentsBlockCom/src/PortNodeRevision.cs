@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 {
                     // Id and Version are read through the element revision interface; an unset
                     // wrapper reports 0 for both.
-                    return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Id;
+                    return Instance.Id;
                 }
                 return 0;
             } 
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             {
                 if (Instance != null)
                 {
-                    return ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Version;
+                    return Instance.Version;
                 }
                 return 0;
             } 
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 {
                     // Owners of any other subtype give null, so a port shape placed directly on a
                     // diagram has a null BlockNode.
-                    if (((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)objRevision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockNode")
+                    if (objRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockNode")
                     {
                         return new global::Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockNodeRevision(RiaSession, objRevision);
                     }
@@ -239,7 +239,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 {
                     // The match is on the exact subtype name string, so renaming the
                     // InternalBlockDiagram wrapper type would silently make this property null.
-                    if (((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)objRevision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
+                    if (objRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
                     {
                         return new global::Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.InternalBlockDiagramRevision(RiaSession, objRevision);
                     }
@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 }
                 // Only outgoing edges whose subtype is the item-flow link are kept; other kinds of
                 // outgoing edges are skipped.
-                foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p in ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)Instance).OutgoingSimpleEdges.Where(p => ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
+                foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p in Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
                 {
                     joinList.Add(new ItemFlowRelationshipLinkRevision(RiaSession, p));
                 }
@@ -284,7 +284,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
                 }
                 // Incoming edges are filtered by the same subtype name as the outgoing ones, so
                 // both lists hold only item-flow links.
-                foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p in ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)Instance).IncomingSimpleEdges.Where(p => ((global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
+                foreach (global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p in Instance.IncomingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
                 {
                     joinList.Add(new ItemFlowRelationshipLinkRevision(RiaSession, p));
                 }

@@ -34,16 +34,16 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     /// The wrapped revision is exposed as an object so that generic revision handling can reach it
     /// without knowing the port type.
     /// </summary>
-    public override object GetInstance() => (object) this.Instance;
+    public override object GetInstance() => Instance;
 
     [DomainElementInstanceProperty]
-    public string Name => ((IElementRevision) this.Instance).Name;
+    public string Name => Instance.Name;
 
     [Subsets(typeof (IElementRevision), "StereoType")]
-    public IStereoTypeRevision StereoType => ((IElementRevision) this.Instance).StereoType;
+    public IStereoTypeRevision StereoType => Instance.StereoType;
 
     [Subsets(typeof (IElementRevision), "AllProperties")]
-    public ReadOnlyCollection<IPropertyRevision> AllProperties => ((IElementRevision) this.Instance).AllProperties;
+    public ReadOnlyCollection<IPropertyRevision> AllProperties => Instance.AllProperties;
 
     public PortRevision(RiaSession session, IDomainElementRevision instance)
     {
@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         // The flag is looked up by property name. Renaming the C# property would change
         // nameof(IsAtomic) and stop it matching stored rows. A missing row or a null value reads
         // as false, the same as a stored false.
-        IDomainElementPropertyRevision elementPropertyRevision = ((IEnumerable<IDomainElementPropertyRevision>) this.Instance.DomainElementProperties).FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == nameof (IsAtomic)));
+        IDomainElementPropertyRevision elementPropertyRevision = Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == nameof(IsAtomic));
         if (elementPropertyRevision != null && elementPropertyRevision.ValueAsBool.HasValue)
           isAtomic = elementPropertyRevision.ValueAsBool.Value;
         return isAtomic;
@@ -81,13 +81,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         // Every collection getter returns a fresh list, never null. The Instance null check cannot
         // trigger after construction, because the constructor rejects a null instance and the
         // setter is private.
-        IList<PortNodeRevision> portNodes = (IList<PortNodeRevision>) new List<PortNodeRevision>();
+        IList<PortNodeRevision> portNodes = new List<PortNodeRevision>();
         if (this.Instance == null)
           return portNodes;
         // Diagram elements are matched on the live wrapper's subtype name, not the revision type
         // name. A subtype string that does not match exactly drops the node silently, leaving an
         // empty list rather than raising an error.
-        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in ((IEnumerable) this.Instance.DiagramElements).OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>((Func<IAbstractDiagramNodeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortNode")))
+        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in Instance.DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortNode"))
           portNodes.Add(new PortNodeRevision(this.RiaSession, diagramNodeRevision));
         return portNodes;
       }
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         string description = "";
         // The lookup is on the literal "Description" and reads only the RTF value. A row that
         // exists but has no RTF content gives an empty string, never null.
-        IDomainElementPropertyRevision elementPropertyRevision = ((IEnumerable<IDomainElementPropertyRevision>) this.Instance.DomainElementProperties).FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == "Description"));
+        IDomainElementPropertyRevision elementPropertyRevision = Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == "Description");
         if (elementPropertyRevision != null && elementPropertyRevision.ValueAsRtf != null)
           description = elementPropertyRevision.ValueAsRtf;
         return description;
@@ -113,13 +113,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<PortPartRevision> portParts = (IList<PortPartRevision>) new List<PortPartRevision>();
+        IList<PortPartRevision> portParts = new List<PortPartRevision>();
         if (this.Instance == null)
           return portParts;
         // Port parts are not owned by the port. They are found among the elements that reference
         // it, which goes through the session, so this may cost a query on each read. The list is
         // rebuilt on every access.
-        foreach (IDomainElementRevision domainElementRevision in ((IEnumerable) this.Instance.GetReferencingElements(this.RiaSession)).OfType<IDomainElementRevision>().Where<IDomainElementRevision>((Func<IDomainElementRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPart")))
+        foreach (IDomainElementRevision domainElementRevision in this.Instance.GetReferencingElements(this.RiaSession).OfType<IDomainElementRevision>().Where<IDomainElementRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPart"))
           portParts.Add(new PortPartRevision(this.RiaSession, domainElementRevision));
         return portParts;
       }
@@ -133,7 +133,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         bool @in = false;
         // The literal "In" is used because "in" is a C# keyword. The result is false whenever the
         // row is absent or its value is unset.
-        IDomainElementPropertyRevision elementPropertyRevision = ((IEnumerable<IDomainElementPropertyRevision>) this.Instance.DomainElementProperties).FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == "In"));
+        IDomainElementPropertyRevision elementPropertyRevision = Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == "In");
         if (elementPropertyRevision != null && elementPropertyRevision.ValueAsBool.HasValue)
           @in = elementPropertyRevision.ValueAsBool.Value;
         return @in;
@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       get
       {
         bool out1 = false;
-        IDomainElementPropertyRevision elementPropertyRevision = ((IEnumerable<IDomainElementPropertyRevision>) this.Instance.DomainElementProperties).FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == "Out"));
+        IDomainElementPropertyRevision elementPropertyRevision = Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == "Out");
         if (elementPropertyRevision != null && elementPropertyRevision.ValueAsBool.HasValue)
           out1 = elementPropertyRevision.ValueAsBool.Value;
         return out1;
@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
         bool isConjugated = false;
         // As with IsAtomic, the lookup is keyed by nameof, so the property name and the stored
         // property name must stay identical.
-        IDomainElementPropertyRevision elementPropertyRevision = ((IEnumerable<IDomainElementPropertyRevision>) this.Instance.DomainElementProperties).FirstOrDefault<IDomainElementPropertyRevision>((Func<IDomainElementPropertyRevision, bool>) (p => p.PropertyName == nameof (IsConjugated)));
+        IDomainElementPropertyRevision elementPropertyRevision = Instance.DomainElementProperties.FirstOrDefault<IDomainElementPropertyRevision>(p => p.PropertyName == nameof(IsConjugated));
         if (elementPropertyRevision != null && elementPropertyRevision.ValueAsBool.HasValue)
           isConjugated = elementPropertyRevision.ValueAsBool.Value;
         return isConjugated;
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       {
         IElementRevision referencedElement = this.Instance?.ReferencedElement;
         if (referencedElement == null)
-          return (IDomainElementRevision) null;
+          return null;
         // Same resolution as Block: a referenced element that is not already a domain element is
         // fetched by id within its own context revision point. If the query finds nothing, the
         // result is whatever QueryEntity returns.
@@ -188,13 +188,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<PortFlowPropertyRshipRevision> propertyRshipRevisionList = (IList<PortFlowPropertyRshipRevision>) new List<PortFlowPropertyRshipRevision>();
+        IList<PortFlowPropertyRshipRevision> propertyRshipRevisionList = new List<PortFlowPropertyRshipRevision>();
         if (this.Instance == null)
           return propertyRshipRevisionList;
         // Dependencies and Servers are filtered with the same subtype name.
         // ChildPortFlowPropertyRships and PortFlowPropertyRships can therefore both hold wrappers
         // of the same relationship, seen through different collections.
-        foreach (IDomainDependencyRevision dependencyRevision in ((IEnumerable) this.Instance.Dependencies).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship")))
+        foreach (IDomainDependencyRevision dependencyRevision in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship"))
           propertyRshipRevisionList.Add(new PortFlowPropertyRshipRevision(this.RiaSession, dependencyRevision));
         return propertyRshipRevisionList;
       }
@@ -205,10 +205,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<ItemFlowRelationshipRevision> relationshipRevisionList = (IList<ItemFlowRelationshipRevision>) new List<ItemFlowRelationshipRevision>();
+        IList<ItemFlowRelationshipRevision> relationshipRevisionList = new List<ItemFlowRelationshipRevision>();
         if (this.Instance == null)
           return relationshipRevisionList;
-        foreach (IDomainDependencyRevision dependencyRevision in ((IEnumerable) this.Instance.Dependencies).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship")))
+        foreach (IDomainDependencyRevision dependencyRevision in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship"))
           relationshipRevisionList.Add(new ItemFlowRelationshipRevision(this.RiaSession, dependencyRevision));
         return relationshipRevisionList;
       }
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       {
         IElementRevision elementRevision = this.Instance?.Parent;
         if (elementRevision == null)
-          return (BlockRevision) null;
+          return null;
         IDomainElementRevision parent = elementRevision as IDomainElementRevision;
         // The parent may come back as a plain element revision. It is then re-queried at the same
         // context revision point, so the owner is read as it stood in this revision.
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
           parent = EntityService.QueryEntity<IDomainElementRevision>(this.RiaSession, elementRevision.Id, elementRevision.ContextRevisionPointId);
         // A parent that resolves but is not a Block subtype yields null rather than a wrapper. So
         // a port owned by anything else reports no Block, the same as a port with no owner.
-        return parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block" ? new BlockRevision(this.RiaSession, parent) : (BlockRevision) null;
+        return parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block" ? new BlockRevision(this.RiaSession, parent) : null;
       }
     }
 
@@ -238,13 +238,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<PortFlowPropertyRshipRevision> propertyRshipRevisionList = (IList<PortFlowPropertyRshipRevision>) new List<PortFlowPropertyRshipRevision>();
+        IList<PortFlowPropertyRshipRevision> propertyRshipRevisionList = new List<PortFlowPropertyRshipRevision>();
         if (this.Instance == null)
           return propertyRshipRevisionList;
         // Servers and Clients split the same relationship kinds by direction. Here the port is on
         // the Servers side, which is what OutgoingItemFlowRelationships and
         // PortBlockOperationRships also use. IncomingItemFlowRelationships reads Clients instead.
-        foreach (IDomainDependencyRevision dependencyRevision in ((IEnumerable) this.Instance.Servers).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship")))
+        foreach (IDomainDependencyRevision dependencyRevision in Instance.Servers.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship"))
           propertyRshipRevisionList.Add(new PortFlowPropertyRshipRevision(this.RiaSession, dependencyRevision));
         return propertyRshipRevisionList;
       }
@@ -255,10 +255,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<ItemFlowRelationshipRevision> relationshipRevisionList = (IList<ItemFlowRelationshipRevision>) new List<ItemFlowRelationshipRevision>();
+        IList<ItemFlowRelationshipRevision> relationshipRevisionList = new List<ItemFlowRelationshipRevision>();
         if (this.Instance == null)
           return relationshipRevisionList;
-        foreach (IDomainDependencyRevision dependencyRevision in ((IEnumerable) this.Instance.Servers).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship")))
+        foreach (IDomainDependencyRevision dependencyRevision in Instance.Servers.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship"))
           relationshipRevisionList.Add(new ItemFlowRelationshipRevision(this.RiaSession, dependencyRevision));
         return relationshipRevisionList;
       }
@@ -269,10 +269,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<ItemFlowRelationshipRevision> relationshipRevisionList = (IList<ItemFlowRelationshipRevision>) new List<ItemFlowRelationshipRevision>();
+        IList<ItemFlowRelationshipRevision> relationshipRevisionList = new List<ItemFlowRelationshipRevision>();
         if (this.Instance == null)
           return relationshipRevisionList;
-        foreach (IDomainDependencyRevision dependencyRevision in ((IEnumerable) this.Instance.Clients).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship")))
+        foreach (IDomainDependencyRevision dependencyRevision in Instance.Clients.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship"))
           relationshipRevisionList.Add(new ItemFlowRelationshipRevision(this.RiaSession, dependencyRevision));
         return relationshipRevisionList;
       }
@@ -283,10 +283,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<PortBlockOperationRshipRevision> operationRshipRevisionList = (IList<PortBlockOperationRshipRevision>) new List<PortBlockOperationRshipRevision>();
+        IList<PortBlockOperationRshipRevision> operationRshipRevisionList = new List<PortBlockOperationRshipRevision>();
         if (this.Instance == null)
           return operationRshipRevisionList;
-        foreach (IDomainDependencyRevision dependencyRevision in ((IEnumerable) this.Instance.Dependencies).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortBlockOperationRship")))
+        foreach (IDomainDependencyRevision dependencyRevision in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortBlockOperationRship"))
           operationRshipRevisionList.Add(new PortBlockOperationRshipRevision(this.RiaSession, dependencyRevision));
         return operationRshipRevisionList;
       }
@@ -297,10 +297,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<PortBlockOperationRshipRevision> operationRshipRevisionList = (IList<PortBlockOperationRshipRevision>) new List<PortBlockOperationRshipRevision>();
+        IList<PortBlockOperationRshipRevision> operationRshipRevisionList = new List<PortBlockOperationRshipRevision>();
         if (this.Instance == null)
           return operationRshipRevisionList;
-        foreach (IDomainDependencyRevision dependencyRevision in ((IEnumerable) this.Instance.Servers).OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>((Func<IDomainDependencyRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortBlockOperationRship")))
+        foreach (IDomainDependencyRevision dependencyRevision in Instance.Servers.OfType<IDomainDependencyRevision>().Where<IDomainDependencyRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortBlockOperationRship"))
           operationRshipRevisionList.Add(new PortBlockOperationRshipRevision(this.RiaSession, dependencyRevision));
         return operationRshipRevisionList;
       }

@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             var toReturn = new List<PortRevision>();
 
             // A wrapper with no underlying instance gives an empty list rather than an exception.
-            if ((IElement)wrapper.Instance == null)
+            if (wrapper.Instance == null)
             {
                 return toReturn;
             }

@@ -26,16 +26,16 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     /// instance.
     /// </summary>
     [DomainElementInstanceProperty()]
-    public long Id => ((IElementRevision) this.Instance != (IElementRevision) null ?  
-                      ((IElementRevision) this.Instance).Id : 
-                      (long) 0);
+    public long Id => (Instance != null ?
+                      Instance.Id :
+                      0);
 
     [DomainElementInstanceProperty()]
-    public long Version => ((IElementRevision) this.Instance != (IElementRevision) null ?  
-                           ((IElementRevision) this.Instance).Version : 
-                           (long) 0);
+    public long Version => (Instance != null ?
+                           Instance.Version :
+                           0);
 
-    public override object GetInstance() => (object) this.Instance;
+    public override object GetInstance() => Instance;
 
     /// <summary>
     /// Unlike Id and Version, this has no null guard and reads the instance directly.
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       }
       // The cast to IElementRevision makes this a reference comparison through that interface
       // rather than any operator defined on the node revision type.
-      if ((IElementRevision) instance == (IElementRevision) null)
+      if (instance == null)
       {
         throw new ArgumentNullException("instance");
       }
@@ -82,17 +82,17 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       {
         // The semantic element may arrive as a bare element revision, so only its id and revision
         // point are relied on here.
-        var abstractDomainElementRevision1 = (IElementRevision) ((IDiagramElementRevision) this.Instance)?.SemanticElement;
+        var abstractDomainElementRevision1 = ((IDiagramElementRevision)this.Instance)?.SemanticElement;
         if (abstractDomainElementRevision1 == null)
-          return (ReferencePropertyRevision) null;
+          return null;
         // When the element is not already a domain element revision, it is queried again by id
         // within the same revision point so that the match stays inside this snapshot.
         var abstractDomainElementRevision2 = abstractDomainElementRevision1 as IDomainElementRevision ?? EntityService.QueryEntity<IDomainElementRevision>(this.RiaSession, abstractDomainElementRevision1.Id, abstractDomainElementRevision1.ContextRevisionPointId);
         // The subtype is compared as an exact full type name, so a renamed or derived subtype is
         // not matched.
-        return ((IElementRevision) abstractDomainElementRevision2 != (IElementRevision) null && abstractDomainElementRevision2.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty" ? 
-        new ReferencePropertyRevision(this.RiaSession, abstractDomainElementRevision2) : 
-        (ReferencePropertyRevision) null);
+        return (abstractDomainElementRevision2 != null && abstractDomainElementRevision2.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty" ? 
+        new ReferencePropertyRevision(this.RiaSession, abstractDomainElementRevision2) :
+        null);
       }
     }
 
@@ -104,12 +104,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<StandardPortPartNodeRevision> standardPortPartNodeList = (IList<StandardPortPartNodeRevision>) new List<StandardPortPartNodeRevision>();
-        if ((IElementRevision) this.Instance == (IElementRevision) null)
+        IList<StandardPortPartNodeRevision> standardPortPartNodeList = new List<StandardPortPartNodeRevision>();
+        if (Instance == null)
           return standardPortPartNodeList;
         // Only node children are considered, and a child is kept only when its subtype name equals
         // this exact string, so other port kinds are left out.
-        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in ((IElementRevision) this.Instance).ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>((Func<IAbstractDiagramNodeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode")))
+        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode"))
           standardPortPartNodeList.Add(new StandardPortPartNodeRevision(this.RiaSession, diagramNodeRevision));
         return standardPortPartNodeList;
       }
@@ -120,11 +120,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<FlowPortPartNodeRevision> flowPortPartNodeList = (IList<FlowPortPartNodeRevision>) new List<FlowPortPartNodeRevision>();
-        if ((IElementRevision) this.Instance == (IElementRevision) null)
+        IList<FlowPortPartNodeRevision> flowPortPartNodeList = new List<FlowPortPartNodeRevision>();
+        if (Instance == null)
           return flowPortPartNodeList;
         // Same filter as the standard ports, but matching the flow port subtype name instead.
-        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in ((IElementRevision) this.Instance).ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>((Func<IAbstractDiagramNodeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPortPartNode")))
+        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowPortPartNode"))
           flowPortPartNodeList.Add(new FlowPortPartNodeRevision(this.RiaSession, diagramNodeRevision));
         return flowPortPartNodeList;
       }
@@ -138,15 +138,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var elementRevision1 = (IElementRevision) ((IDiagramElementRevision) this.Instance)?.Parent;
+        var elementRevision1 = ((IDiagramElementRevision)this.Instance)?.Parent;
         if (elementRevision1 == null)
-          return (InternalBlockDiagramRevision) null;
+          return null;
         // A parent that is not already a diagram revision is queried by id at its own revision
         // point.
         var elementRevision2 = elementRevision1 as IAbstractDiagramRevision ?? EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, elementRevision1.Id, elementRevision1.ContextRevisionPointId);
-        return (elementRevision2 != null && ((IDiagramElementRevision) elementRevision2).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram" ? 
-        new InternalBlockDiagramRevision(this.RiaSession, elementRevision2) : 
-        (InternalBlockDiagramRevision) null);
+        return (elementRevision2 != null && elementRevision2.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram" ? 
+        new InternalBlockDiagramRevision(this.RiaSession, elementRevision2) :
+        null);
       }
     }
 
@@ -157,10 +157,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<ConnectorRelationshipLinkRevision> linkRevisionList = (IList<ConnectorRelationshipLinkRevision>) new List<ConnectorRelationshipLinkRevision>();
-        if ((IElementRevision) this.Instance == (IElementRevision) null)
+        IList<ConnectorRelationshipLinkRevision> linkRevisionList = new List<ConnectorRelationshipLinkRevision>();
+        if (Instance == null)
           return linkRevisionList;
-        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IDiagramElementRevision) this.Instance).OutgoingSimpleEdges.Where<IAbstractDiagramEdgeRevision>((Func<IAbstractDiagramEdgeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink")))
+        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.OutgoingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink"))
           linkRevisionList.Add(new ConnectorRelationshipLinkRevision(this.RiaSession, diagramEdgeRevision));
         return linkRevisionList;
       }
@@ -173,10 +173,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<ConnectorRelationshipLinkRevision> linkRevisionList = (IList<ConnectorRelationshipLinkRevision>) new List<ConnectorRelationshipLinkRevision>();
-        if ((IElementRevision) this.Instance == (IElementRevision) null)
+        IList<ConnectorRelationshipLinkRevision> linkRevisionList = new List<ConnectorRelationshipLinkRevision>();
+        if (Instance == null)
           return linkRevisionList;
-        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IDiagramElementRevision) this.Instance).IncomingSimpleEdges.Where<IAbstractDiagramEdgeRevision>((Func<IAbstractDiagramEdgeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink")))
+        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.IncomingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink"))
           linkRevisionList.Add(new ConnectorRelationshipLinkRevision(this.RiaSession, diagramEdgeRevision));
         return linkRevisionList;
       }
@@ -191,10 +191,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<PortPartNodeRevision> portPartNodeList = (IList<PortPartNodeRevision>) new List<PortPartNodeRevision>();
-        if ((IElementRevision) this.Instance == (IElementRevision) null)
+        IList<PortPartNodeRevision> portPartNodeList = new List<PortPartNodeRevision>();
+        if (Instance == null)
           return portPartNodeList;
-        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in ((IElementRevision) this.Instance).ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>((Func<IAbstractDiagramNodeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPartNode")))
+        foreach (IAbstractDiagramNodeRevision diagramNodeRevision in Instance.ChildDiagramElements.OfType<IAbstractDiagramNodeRevision>().Where<IAbstractDiagramNodeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPartNode"))
           portPartNodeList.Add(new PortPartNodeRevision(this.RiaSession, diagramNodeRevision));
         return portPartNodeList;
       }
@@ -207,10 +207,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<ItemFlowRelationshipLinkRevision> linkRevisionList = (IList<ItemFlowRelationshipLinkRevision>) new List<ItemFlowRelationshipLinkRevision>();
-        if ((IElementRevision) this.Instance == (IElementRevision) null)
+        IList<ItemFlowRelationshipLinkRevision> linkRevisionList = new List<ItemFlowRelationshipLinkRevision>();
+        if (Instance == null)
           return linkRevisionList;
-        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IDiagramElementRevision) this.Instance).OutgoingSimpleEdges.Where<IAbstractDiagramEdgeRevision>((Func<IAbstractDiagramEdgeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink")))
+        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.OutgoingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
           linkRevisionList.Add(new ItemFlowRelationshipLinkRevision(this.RiaSession, diagramEdgeRevision));
         return linkRevisionList;
       }
@@ -224,10 +224,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        IList<ItemFlowRelationshipLinkRevision> linkRevisionList = (IList<ItemFlowRelationshipLinkRevision>) new List<ItemFlowRelationshipLinkRevision>();
-        if ((IElementRevision) this.Instance == (IElementRevision) null)
+        IList<ItemFlowRelationshipLinkRevision> linkRevisionList = new List<ItemFlowRelationshipLinkRevision>();
+        if (Instance == null)
           return linkRevisionList;
-        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IDiagramElementRevision) this.Instance).IncomingSimpleEdges.Where<IAbstractDiagramEdgeRevision>((Func<IAbstractDiagramEdgeRevision, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink")))
+        foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.IncomingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
           linkRevisionList.Add(new ItemFlowRelationshipLinkRevision(this.RiaSession, diagramEdgeRevision));
         return linkRevisionList;
       }

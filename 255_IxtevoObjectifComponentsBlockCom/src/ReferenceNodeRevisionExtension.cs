@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The null check comes before the cast, which keeps a missing version from reaching
             // it. A version that does not implement the interface throws InvalidCastException.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceNode")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceNode")
             {
                 return new ReferenceNodeRevision(session, revision);
             }
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // Each element is cast during filtering, so an incompatible version in the range
             // throws while the loop runs.
-            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceNode"))
+            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceNode"))
             {
                 wrappers.Add(new ReferenceNodeRevision(session, el));
             }

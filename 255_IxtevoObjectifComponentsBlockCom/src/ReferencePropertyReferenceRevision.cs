@@ -23,16 +23,16 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     /// Falls back to 0 without an instance, even though the constructor forbids a null instance.
     /// </summary>
     [DomainElementInstanceProperty()]
-    public long Id => ((IElementRevision) this.Instance != (IElementRevision) null ?  
-                      ((IElementRevision) this.Instance).Id : 
-                      (long) 0);
+    public long Id => (Instance != null ?
+                      Instance.Id :
+                      0);
 
     [DomainElementInstanceProperty()]
-    public long Version => ((IElementRevision) this.Instance != (IElementRevision) null ?  
-                           ((IElementRevision) this.Instance).Version : 
-                           (long) 0);
+    public long Version => (Instance != null ?
+                           Instance.Version :
+                           0);
 
-    public override object GetInstance() => (object) this.Instance;
+    public override object GetInstance() => Instance;
 
     [DomainElementInstanceProperty()]
     public string Name => this.Instance.Name;
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       {
         throw new ArgumentNullException("session");
       }
-      if ((IElementRevision) instance == (IElementRevision) null)
+      if (instance == null)
       {
         throw new ArgumentNullException("instance");
       }
@@ -73,13 +73,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       {
         var p = this.Instance?.ReferencedElement;
         if (p == null)
-          return (ReferencePropertyRevision) null;
+          return null;
         // A target that is not already a domain element revision is queried by id at its own
         // revision point.
         var abstractDomainElementRevision = p as IDomainElementRevision ?? EntityService.QueryEntity<IDomainElementRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
-        return ((IElementRevision) abstractDomainElementRevision != (IElementRevision) null && abstractDomainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty" ? 
-        new ReferencePropertyRevision(this.RiaSession, abstractDomainElementRevision) : 
-        (ReferencePropertyRevision) null);
+        return (abstractDomainElementRevision != null && abstractDomainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty" ? 
+        new ReferencePropertyRevision(this.RiaSession, abstractDomainElementRevision) :
+        null);
       }
     }
 
@@ -94,13 +94,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       {
         var p = this.Instance?.Parent;
         if (p == null)
-          return (BlockAggregationRevision) null;
+          return null;
         // The parent is looked up as a dependency revision, and any other kind of owner yields
         // null.
         var abstractDomainElementRevision = p as IDomainDependencyRevision ?? EntityService.QueryEntity<IDomainDependencyRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
-        return ((IElementRevision) abstractDomainElementRevision != (IElementRevision) null && abstractDomainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAggregation" ? 
-        new BlockAggregationRevision(this.RiaSession, abstractDomainElementRevision) : 
-        (BlockAggregationRevision) null);
+        return (abstractDomainElementRevision != null && abstractDomainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAggregation" ? 
+        new BlockAggregationRevision(this.RiaSession, abstractDomainElementRevision) :
+        null);
       }
     }
 
@@ -111,13 +111,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
       {
         var p = this.Instance?.Parent;
         if (p == null)
-          return (BlockAssociationRevision) null;
+          return null;
         // Uses the same lookup as the aggregation, and differs only in the subtype name it
         // accepts.
         var abstractDomainElementRevision = p as IDomainDependencyRevision ?? EntityService.QueryEntity<IDomainDependencyRevision>(this.RiaSession, p.Id, p.ContextRevisionPointId);
-        return ((IElementRevision) abstractDomainElementRevision != (IElementRevision) null && abstractDomainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAssociation" ? 
-        new BlockAssociationRevision(this.RiaSession, abstractDomainElementRevision) : 
-        (BlockAssociationRevision) null);
+        return (abstractDomainElementRevision != null && abstractDomainElementRevision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockAssociation" ? 
+        new BlockAssociationRevision(this.RiaSession, abstractDomainElementRevision) :
+        null);
       }
     }
   }

@@ -34,7 +34,7 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
                 {
                     return this.Instance.Id;
                 }
-                return ((Int64)(0));
+                return 0;
             }
         }
       /// <summary>
@@ -52,7 +52,7 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
                 {
                     return this.Instance.Version;
                 }
-                return ((Int64)(0));
+                return 0;
             }
         }
         /// <summary>
@@ -61,7 +61,7 @@ using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
         /// <returns>The instance of the revision.</returns>
         public override System.Object GetInstance()
         {
-        return (Object)this.Instance;
+        return Instance;
         }
 
       /// <summary>

@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // SubtypeName is read through IDiagramElementRevision, the interface that diagram
             // nodes and links expose it on. The string must match the PortNode wrapper's full type
             // name, or no revision is returned.
-            if (rev != null && ((IDiagramElementRevision)rev).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortNode")
+            if (rev != null && rev.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortNode")
             {
                 return new PortNodeRevision(session, rev);
             }
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // Only revisions whose diagram subtype is PortNode are kept. Other subtypes in the
             // same range are dropped, not reported as errors.
-            foreach (var currentRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortNode"))
+            foreach (var currentRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortNode"))
             {
                 revisions.Add(new PortNodeRevision(session, currentRevision));
             }
@@ -223,7 +223,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // The subtype is read through IDiagramElementRevision, as for the other diagram
             // wrappers. A mismatch with the full ItemFlowRelationshipLink type name yields null,
             // not an exception.
-            if (rev != null && ((IDiagramElementRevision)rev).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink")
+            if (rev != null && rev.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink")
             {
                 return new ItemFlowRelationshipLinkRevision(session, rev);
             }
@@ -265,7 +265,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // Link revisions of another subtype in the range are filtered out. An empty result can
             // mean no revisions, or only revisions of other subtypes.
-            foreach (var currentRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
+            foreach (var currentRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationshipLink"))
             {
                 revisions.Add(new ItemFlowRelationshipLinkRevision(session, currentRevision));
             }
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             var rev = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // A PortPartNode revision is returned only when its diagram subtype matches this exact
             // type name. Otherwise the caller gets null.
-            if (rev != null && ((IDiagramElementRevision)rev).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPartNode")
+            if (rev != null && rev.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPartNode")
             {
                 return new PortPartNodeRevision(session, rev);
             }
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 
             // The filter keeps only PortPartNode diagram revisions, so other node kinds sharing
             // the instance history are excluded.
-            foreach (var currentRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPartNode"))
+            foreach (var currentRevision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortPartNode"))
             {
                 revisions.Add(new PortPartNodeRevision(session, currentRevision));
             }
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // Diagram elements that are not IAbstractDiagramRevision, or whose subtype is not
             // BlockDiagram, are excluded. Diagrams of other kinds with this element as context
             // never appear here.
-            foreach (IAbstractDiagramRevision iAbstractDiagramRevision_v in iElementRevision.DiagramElements.OfType<IAbstractDiagramRevision>().Where(p => (((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")))
+            foreach (IAbstractDiagramRevision iAbstractDiagramRevision_v in iElementRevision.DiagramElements.OfType<IAbstractDiagramRevision>().Where(p => (p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")))
             {
                 list.Add(new BlockDiagramRevision(session, iAbstractDiagramRevision_v));
             }

@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // The revision is cast to IDiagramElementRevision to read its subtype name; a revision
             // not implementing that interface makes the cast throw InvalidCastException instead of
             // returning null. The name must match exactly, including the namespace.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalNode")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalNode")
             {
                 // The caller's session goes to the revision wrapper.
                 return new SignalNodeRevision(session, revision);
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // The same interface cast applies to every version in the range, so one version not
             // implementing IDiagramElementRevision makes the whole call throw. Versions of other
             // subtypes are skipped; order follows the underlying query.
-            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalNode"))
+            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalNode"))
             {
                 // Each kept version is wrapped with the caller's session.
                 revisions.Add(new SignalNodeRevision(session, revision));

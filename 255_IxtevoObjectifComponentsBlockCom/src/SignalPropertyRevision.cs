@@ -50,19 +50,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     	public String Name
     	{
     		// Assumes Instance is also an IElementRevision; a failed cast throws here.
-    		get { return ((IElementRevision)Instance).Name; }
+    		get { return Instance.Name; }
     	}
     
     	[Subsets(typeof(IElementRevision), "StereoType")]
     	public IStereoTypeRevision StereoType
     	{
-    		get { return ((IElementRevision)Instance).StereoType; }
+    		get { return Instance.StereoType; }
     	}
     
     	[Subsets(typeof(IElementRevision), "AllProperties")]
     	public ReadOnlyCollection<IPropertyRevision> AllProperties
     	{
-    		get { return ((IElementRevision)Instance).AllProperties; }
+    		get { return Instance.AllProperties; }
     	}
 
     	public SignalPropertyRevision(RiaSession session, IDomainElementRevision instance)

@@ -54,19 +54,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     	{
     		// Unlike Id and Version, this has no null check and assumes Instance also implements
     		// IElementRevision, so a failed cast throws.
-    		get { return ((IElementRevision)Instance).Name; }
+    		get { return Instance.Name; }
     	}
     
     	[Subsets(typeof(IElementRevision), "StereoType")]
     	public IStereoTypeRevision StereoType
     	{
-    		get { return ((IElementRevision)Instance).StereoType; }
+    		get { return Instance.StereoType; }
     	}
     
     	[Subsets(typeof(IElementRevision), "AllProperties")]
     	public ReadOnlyCollection<IPropertyRevision> AllProperties
     	{
-    		get { return ((IElementRevision)Instance).AllProperties; }
+    		get { return Instance.AllProperties; }
     	}
 
     	public SignalRevision(RiaSession session, IDomainElementRevision instance)
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     			}
     			// Only diagram nodes whose SubtypeName is exactly the SignalNode type name are
     			// kept. Nodes of other subtypes on the same element are skipped.
-    			foreach(var item in ((IElementRevision)Instance).DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalNode"))
+    			foreach(var item in Instance.DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalNode"))
     			{
     				result.Add(new SignalNodeRevision(RiaSession, item));
     			}
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     			}
     			// The same element's DomainElements can hold other kinds of child. The exact
     			// subtype match keeps only SignalProperty children.
-    			foreach(IDomainElementRevision item in ((IElementRevision)Instance).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalProperty"))
+    			foreach(IDomainElementRevision item in Instance.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalProperty"))
     			{
     				result.Add(new SignalPropertyRevision(RiaSession, item));
     			}
@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     			// Dependencies, Servers and Clients are all filtered to the same
     			// GeneralisationRelationship subtype. The only difference between the three lists
     			// is which collection they draw from.
-    			foreach(var item in ((IElementRevision)Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationship"))
+    			foreach(var item in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationship"))
     			{
     				result.Add(new GeneralisationRelationshipRevision(RiaSession, item));
     			}
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     				return result;
     			}
     			// Servers gives the generalisations that lead to the signals this one specialises.
-    			foreach(var item in ((IElementRevision)Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationship"))
+    			foreach(var item in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationship"))
     			{
     				result.Add(new GeneralisationRelationshipRevision(RiaSession, item));
     			}
@@ -223,7 +223,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     				return result;
     			}
     			// Clients gives the generalisations that lead to signals specialising this one.
-    			foreach(var item in ((IElementRevision)Instance).Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationship"))
+    			foreach(var item in Instance.Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationship"))
     			{
     				result.Add(new GeneralisationRelationshipRevision(RiaSession, item));
     			}

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // that interface throws InvalidCastException rather than returning null. The full
             // StandardPortPartNode name must match exactly, with case, so PartNode or
             // StandardPortPart versions are excluded and renaming the class breaks old matches.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode")
             {
                 // The caller's session is passed to the revision wrapper for later queries.
                 return new StandardPortPartNodeRevision(session, revision);
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
             // The interface cast runs for every version in the range, so a single version not
             // implementing IDiagramElementRevision makes the whole call throw. Other subtypes are
             // skipped; order follows the underlying query.
-            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode"))
+            foreach (var revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode"))
             {
                 // Each kept version is wrapped with the same session the caller supplied.
                 revisions.Add(new StandardPortPartNodeRevision(session, revision));

@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 				string result = "";
 				// Takes the first property named "Symbol"; a missing property and a null value
 				// both give an empty string, never null.
-				IDomainElementPropertyRevision domainElementPropertyRevision = ((IEnumerable<IDomainElementPropertyRevision>)Instance.DomainElementProperties).FirstOrDefault((Func<IDomainElementPropertyRevision, bool>)((IDomainElementPropertyRevision p) => p.PropertyName == "Symbol"));
+				IDomainElementPropertyRevision domainElementPropertyRevision = Instance.DomainElementProperties.FirstOrDefault((IDomainElementPropertyRevision p) => p.PropertyName == "Symbol");
 				if (domainElementPropertyRevision != null && domainElementPropertyRevision.ValueAsString != null)
 				{
 					result = domainElementPropertyRevision.ValueAsString;
@@ -121,7 +121,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 				string result = "";
 				// Reads the RTF form of "Description", matching the LargeTextFormat attribute; a
 				// missing property or null value gives an empty string.
-				IDomainElementPropertyRevision domainElementPropertyRevision = ((IEnumerable<IDomainElementPropertyRevision>)Instance.DomainElementProperties).FirstOrDefault((Func<IDomainElementPropertyRevision, bool>)((IDomainElementPropertyRevision p) => p.PropertyName == "Description"));
+				IDomainElementPropertyRevision domainElementPropertyRevision = Instance.DomainElementProperties.FirstOrDefault((IDomainElementPropertyRevision p) => p.PropertyName == "Description");
 				if (domainElementPropertyRevision != null && domainElementPropertyRevision.ValueAsRtf != null)
 				{
 					result = domainElementPropertyRevision.ValueAsRtf;
@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
 				}
 				// Only diagram nodes whose subtype name is exactly the UnitNode wrapper are kept;
 				// the string must stay in step with that type's full name.
-				foreach (IAbstractDiagramNodeRevision item in ((IEnumerable<IAbstractDiagramNodeRevision>)Instance.DiagramElements).OfType<IAbstractDiagramNodeRevision>().Where((IAbstractDiagramNodeRevision p) => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.UnitNode"))
+				foreach (IAbstractDiagramNodeRevision item in ((IEnumerable<IAbstractDiagramNodeRevision>)Instance.DiagramElements).OfType<IAbstractDiagramNodeRevision>().Where((IAbstractDiagramNodeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.UnitNode"))
 				{
 					list.Add(new UnitNodeRevision(RiaSession, item));
 				}
