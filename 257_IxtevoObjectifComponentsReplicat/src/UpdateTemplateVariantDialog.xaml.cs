@@ -73,9 +73,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml
         if (this.DataContext is not ExportOrganizationDialogModel model)
           return;
 
-        string sxmiFilter = (string)LocalizationService.Localize("FileFormat_SXMI");
-        string xmiFilter = (string)LocalizationService.Localize("FileFormat_XMI");
-        string allFilesFilter = (string)LocalizationService.Localize("FileFormat_AllFiles");
+        string sxmiFilter = LocalizationService.Localize("FileFormat_SXMI");
+        string xmiFilter = LocalizationService.Localize("FileFormat_XMI");
+        string allFilesFilter = LocalizationService.Localize("FileFormat_AllFiles");
 
         Microsoft.Win32.SaveFileDialog saveFileDialog = new Microsoft.Win32.SaveFileDialog
         {
@@ -131,8 +131,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml
 
       private bool ConfirmUnsecureExport(ExportOrganizationDialogModel dialogModel)
       {
-        string message = (string)LocalizationService.Localize("ExportOrganizationDialog_ConfirmUnsecureExport_Message");
-        string caption = (string)LocalizationService.Localize("ExportOrganizationDialog_ConfirmUnsecureExport_Caption");
+        string message = LocalizationService.Localize("ExportOrganizationDialog_ConfirmUnsecureExport_Message");
+        string caption = LocalizationService.Localize("ExportOrganizationDialog_ConfirmUnsecureExport_Caption");
 
         return MessageBox.Show(
           message,

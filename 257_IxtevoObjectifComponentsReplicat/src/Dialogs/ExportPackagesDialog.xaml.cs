@@ -29,9 +29,9 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Dialog
                 return;
             }
 
-            string sxmi = (string)LocalizationService.Localize("FileFormat_SXMI");
-            string xmi = (string)LocalizationService.Localize("FileFormat_XMI");
-            string allFiles = (string)LocalizationService.Localize("FileFormat_AllFiles");
+            string sxmi = LocalizationService.Localize("FileFormat_SXMI");
+            string xmi = LocalizationService.Localize("FileFormat_XMI");
+            string allFiles = LocalizationService.Localize("FileFormat_AllFiles");
 
             // Filter index 1 is .sxmi (encrypted), 2 is .xmi, matching the current encryption
             // choice.
@@ -85,8 +85,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Dialog
 
         private bool ConfirmUnsecureExport(ExportPackagesDialogModel dialogModel)
         {
-            var message = (string)LocalizationService.Localize("ExportPackagesDialog_ConfirmUnsecureExport_Message");
-            var caption = (string)LocalizationService.Localize("ExportPackagesDialog_ConfirmUnsecureExport_Caption");
+            var message = LocalizationService.Localize("ExportPackagesDialog_ConfirmUnsecureExport_Message");
+            var caption = LocalizationService.Localize("ExportPackagesDialog_ConfirmUnsecureExport_Caption");
 
             var result = MessageBox.Show(message, caption, MessageBoxButton.YesNo, MessageBoxImage.Warning);
             return result == MessageBoxResult.Yes;

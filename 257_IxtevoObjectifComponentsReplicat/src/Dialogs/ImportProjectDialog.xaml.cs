@@ -21,8 +21,8 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationXaml.Dialog
 
         private void SelectInputFile(object sender, RoutedEventArgs e)
         {
-            var caption = (string)LocalizationService.Localize("FileFormat_SXMI");
-            var allFiles = (string)LocalizationService.Localize("FileFormat_AllFiles");
+            var caption = LocalizationService.Localize("FileFormat_SXMI");
+            var allFiles = LocalizationService.Localize("FileFormat_AllFiles");
 
             OpenFileDialog dialog = new OpenFileDialog
             {
