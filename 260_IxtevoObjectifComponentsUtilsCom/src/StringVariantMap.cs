@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.MTUTIL
 
         public void Add(Object pi_vItem, string pi_sKey)
         {
-            if (string.IsNullOrEmpty((string)pi_sKey))
+            if (string.IsNullOrEmpty(pi_sKey))
             {
                 // The arguments are in message/paramName order, so the message reads "pi_sKey" and
                 // the parameter name reads "key is required".
