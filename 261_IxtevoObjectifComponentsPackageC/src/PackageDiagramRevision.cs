@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
                 if (parent == null)
                     return null;
                 if (parent is IElementRevision)
-                    return (parent as IElementRevision);
+                    return parent;
                 else
                     return EntityService.QueryEntity<IElementRevision>(RiaSession, parent.Id, parent.ContextRevisionPointId);
             }

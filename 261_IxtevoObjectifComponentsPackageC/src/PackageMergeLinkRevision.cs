@@ -27,11 +27,11 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
             return Instance;
         }
         [DomainElementInstanceProperty]
-        public string Name => ((IElementRevision)Instance).Name;
+        public string Name => Instance.Name;
         [Subsets(typeof(IElementRevision), nameof(IElementRevision.StereoType))]
-        public IStereoTypeRevision StereoType => ((IElementRevision)Instance).StereoType;
+        public IStereoTypeRevision StereoType => Instance.StereoType;
         [Subsets(typeof(IElementRevision), nameof(IElementRevision.AllProperties))]
-        public ReadOnlyCollection<IPropertyRevision> AllProperties => ((IElementRevision)Instance).AllProperties;
+        public ReadOnlyCollection<IPropertyRevision> AllProperties => Instance.AllProperties;
         public PackageMergeLinkRevision(RiaSession session, IAbstractDiagramEdgeRevision instance)
         {
             if (session == null) throw new ArgumentNullException(nameof(session));
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
             {
                 var edg = Instance?.TopmostSharedPart;
                 if (edg == null) return null;
-                var depr = edg as IAbstractSharedEdgePartRevision ??
+                var depr = edg ??
                     EntityService.QueryEntity<IAbstractSharedEdgePartRevision>(RiaSession, edg.Id, edg.ContextRevisionPointId);
                 return (depr != null && depr.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeSharedPart") ? new PackageMergeSharedPartRevision(RiaSession, depr) : null;
             }

@@ -29,11 +29,11 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
             return Instance;
         }
         [DomainElementInstanceProperty]
-        public string Name => ((IElementRevision)Instance).Name;
+        public string Name => Instance.Name;
         [Subsets(typeof(IElementRevision), nameof(IElementRevision.StereoType))]
-        public IStereoTypeRevision StereoType => ((IElementRevision)Instance).StereoType;
+        public IStereoTypeRevision StereoType => Instance.StereoType;
         [Subsets(typeof(IElementRevision), nameof(IElementRevision.AllProperties))]
-        public ReadOnlyCollection<IPropertyRevision> AllProperties => ((IElementRevision)Instance).AllProperties;
+        public ReadOnlyCollection<IPropertyRevision> AllProperties => Instance.AllProperties;
         public PackageMergeRevision(RiaSession session, IDomainDependencyRevision instance)
         {
             if (session == null) throw new ArgumentNullException(nameof(session));
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
                 if (Instance == null) return lst;
                 // Keeps only edges whose subtype name matches the package merge link exactly;
                 // other diagram edges of this dependency are skipped without an error.
-                foreach (var edg in Instance.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
+                foreach (var edg in Instance.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
                     lst.Add(new PackageMergeLinkRevision(RiaSession, edg));
                 return lst;
             }
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
                 if (Instance == null) return lst;
                 // Same filtering as the links, applied to unique edge parts with the package merge
                 // unique part subtype.
-                foreach (var edg in Instance.DiagramElements.OfType<IAbstractUniqueEdgePartRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeUniquePart"))
+                foreach (var edg in Instance.DiagramElements.OfType<IAbstractUniqueEdgePartRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeUniquePart"))
                     lst.Add(new PackageMergeUniquePartRevision(RiaSession, edg));
                 return lst;
             }
@@ -106,6 +106,6 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         
         [DomainElementInstanceProperty]
         [LargeTextFormat("RTF")]
-        public String Note => (Instance != null) ? ((IDependsRelationshipRevision)Instance).Note : null;
+        public String Note => (Instance != null) ? Instance.Note : null;
     }
 }

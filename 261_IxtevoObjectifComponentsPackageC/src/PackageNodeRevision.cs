@@ -36,35 +36,35 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         /// than an exception.
         /// </summary>
         [DomainElementInstanceProperty]
-        public long Id => this.Instance != null ? ((IElementRevision) this.Instance).Id : 0;
+        public long Id => this.Instance != null ? Instance.Id : 0;
 
         /// <summary>
         /// Returns 0 for the version when there is no instance, in the same way as Id.
         /// </summary>
         [DomainElementInstanceProperty]
-        public long Version => this.Instance != null ? ((IElementRevision) this.Instance).Version : 0;
+        public long Version => this.Instance != null ? Instance.Version : 0;
 
         public override object GetInstance()
         {
-            return (object) this.Instance;
+            return Instance;
         }
 
         [DomainElementInstanceProperty]
-        public string Name => ((IElementRevision) this.Instance).Name;
+        public string Name => Instance.Name;
 
         /// <summary>
         /// This exposes the element's StereoType relation on the wrapper, as the Subsets attribute
         /// on IElementRevision declares.
         /// </summary>
         [Subsets(typeof(IElementRevision), "StereoType")]
-        public IStereoTypeRevision StereoType => ((IElementRevision)Instance).StereoType;
+        public IStereoTypeRevision StereoType => Instance.StereoType;
 
         /// <summary>
         /// Returns the element's own read-only collection, so callers cannot add or remove
         /// properties through it.
         /// </summary>
         [Subsets(typeof(IElementRevision), "AllProperties")]
-        public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties => ((IElementRevision)Instance).AllProperties;
+        public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties => Instance.AllProperties;
 
         /// <summary>
         /// Both arguments are required. The session is kept for later lookups and for building the
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
                 // A node with no semantic element has no package, so this returns null and never
                 // throws.
                 if (o == null)
-                    return (IPackageRevision)null;
+                    return null;
                 // If the element already is a package revision, it is returned as is, with no
                 // lookup through the session.
                 if (o is IPackageRevision)
@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
             {
                 IElementRevision o = ((IDiagramElementRevision)this.Instance)?.Parent;
                 if (o == null)
-                    return (PackageDiagramRevision)null;
+                    return null;
                 // The parent may already be a diagram revision. Otherwise it is looked up again by
                 // its id and revision point, so the result comes from the same saved revision as
                 // this node.
@@ -123,9 +123,9 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
                 // as this node's package diagram. Any other kind of diagram gives null rather than
                 // a wrapper of the wrong type, so this string must match that type's full name
                 // exactly.
-                if (diagramRevision != (IElementRevision) null && ((IDiagramElementRevision)diagramRevision).SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")
+                if (diagramRevision != null && diagramRevision.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")
                     return new PackageDiagramRevision(this.RiaSession, diagramRevision);
-                return (PackageDiagramRevision)null;
+                return null;
             }
         }
 
@@ -136,13 +136,13 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
                 // Every relation getter builds a new list on each call, so changing the returned
                 // list never changes the revision. Callers should cache the list if they read it
                 // often.
-                IList<PackageImportLinkRevision> PackageImportLinkRevisionList = (IList<PackageImportLinkRevision>)new List<PackageImportLinkRevision>();
+                IList<PackageImportLinkRevision> PackageImportLinkRevisionList = new List<PackageImportLinkRevision>();
                 if (this.Instance == null)
                     return PackageImportLinkRevisionList;
                 // JoinedEdges is read as a plain IEnumerable, and OfType drops any item that is
                 // not a diagram edge revision before the subtype filter runs. Items of another
                 // kind are skipped, and no cast exception is raised.
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((System.Collections.IEnumerable)((IDiagramElementRevision)this.Instance).JoinedEdges).OfType<IAbstractDiagramEdgeRevision>().Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.JoinedEdges.OfType<IAbstractDiagramEdgeRevision>().Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportLink"))
                     PackageImportLinkRevisionList.Add(new PackageImportLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return PackageImportLinkRevisionList;
             }
@@ -152,10 +152,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageMergeLinkRevision> mergeLinkRevisionList = (IList<PackageMergeLinkRevision>)new List<PackageMergeLinkRevision>();
+                IList<PackageMergeLinkRevision> mergeLinkRevisionList = new List<PackageMergeLinkRevision>();
                 if (this.Instance == null)
                     return mergeLinkRevisionList;
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((System.Collections.IEnumerable)((IDiagramElementRevision)this.Instance).JoinedEdges).OfType<IAbstractDiagramEdgeRevision>().Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.JoinedEdges.OfType<IAbstractDiagramEdgeRevision>().Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
                     mergeLinkRevisionList.Add(new PackageMergeLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return mergeLinkRevisionList;
             }
@@ -165,12 +165,12 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageImportUniquePartRevision> uniquePartRevisionList = (IList<PackageImportUniquePartRevision>)new List<PackageImportUniquePartRevision>();
+                IList<PackageImportUniquePartRevision> uniquePartRevisionList = new List<PackageImportUniquePartRevision>();
                 if (this.Instance == null)
                     return uniquePartRevisionList;
                 // Forked edges are unique edge parts, not whole edges. They are filtered by the
                 // unique-part subtype name and wrapped as unique-part revisions.
-                foreach (IAbstractUniqueEdgePartRevision edgePartRevision in ((System.Collections.IEnumerable)((IDiagramElementRevision)this.Instance).ForkedEdges).OfType<IAbstractUniqueEdgePartRevision>().Where<IAbstractUniqueEdgePartRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportUniquePart"))
+                foreach (IAbstractUniqueEdgePartRevision edgePartRevision in Instance.ForkedEdges.OfType<IAbstractUniqueEdgePartRevision>().Where<IAbstractUniqueEdgePartRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportUniquePart"))
                     uniquePartRevisionList.Add(new PackageImportUniquePartRevision(this.RiaSession, edgePartRevision));
                 return uniquePartRevisionList;
             }
@@ -180,10 +180,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageMergeUniquePartRevision> packageMergeForkWrapperList = (IList<PackageMergeUniquePartRevision>)new List<PackageMergeUniquePartRevision>();
+                IList<PackageMergeUniquePartRevision> packageMergeForkWrapperList = new List<PackageMergeUniquePartRevision>();
                 if (this.Instance == null)
                     return packageMergeForkWrapperList;
-                foreach (IAbstractUniqueEdgePartRevision edgePartRevision in ((System.Collections.IEnumerable)((IDiagramElementRevision)this.Instance).ForkedEdges).OfType<IAbstractUniqueEdgePartRevision>().Where<IAbstractUniqueEdgePartRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeUniquePart"))
+                foreach (IAbstractUniqueEdgePartRevision edgePartRevision in Instance.ForkedEdges.OfType<IAbstractUniqueEdgePartRevision>().Where<IAbstractUniqueEdgePartRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeUniquePart"))
                     packageMergeForkWrapperList.Add(new PackageMergeUniquePartRevision(this.RiaSession, edgePartRevision));
                 return packageMergeForkWrapperList;
             }
@@ -193,13 +193,13 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageImportLinkRevision> PackageImportLinkRevisionList = (IList<PackageImportLinkRevision>)new List<PackageImportLinkRevision>();
+                IList<PackageImportLinkRevision> PackageImportLinkRevisionList = new List<PackageImportLinkRevision>();
                 if (this.Instance == null)
                     return PackageImportLinkRevisionList;
                 // Outgoing simple edges are cast straight to IEnumerable of edge revisions, so
                 // every item must already be of that type. Only edges whose SubtypeName equals the
                 // PackageImportLink type name are kept.
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>)((IDiagramElementRevision)this.Instance).OutgoingSimpleEdges).Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.OutgoingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportLink"))
                     PackageImportLinkRevisionList.Add(new PackageImportLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return PackageImportLinkRevisionList;
             }
@@ -209,10 +209,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageMergeLinkRevision> mergeLinkRevisionList = (IList<PackageMergeLinkRevision>)new List<PackageMergeLinkRevision>();
+                IList<PackageMergeLinkRevision> mergeLinkRevisionList = new List<PackageMergeLinkRevision>();
                 if (this.Instance == null)
                     return mergeLinkRevisionList;
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>)((IDiagramElementRevision)this.Instance).OutgoingSimpleEdges).Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.OutgoingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
                     mergeLinkRevisionList.Add(new PackageMergeLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return mergeLinkRevisionList;
             }
@@ -222,10 +222,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageContainmentLinkRevision> containmentLinkRevisionList = (IList<PackageContainmentLinkRevision>)new List<PackageContainmentLinkRevision>();
+                IList<PackageContainmentLinkRevision> containmentLinkRevisionList = new List<PackageContainmentLinkRevision>();
                 if (this.Instance == null)
                     return containmentLinkRevisionList;
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>)((IDiagramElementRevision)this.Instance).OutgoingSimpleEdges).Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageContainmentLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.OutgoingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageContainmentLink"))
                     containmentLinkRevisionList.Add(new PackageContainmentLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return containmentLinkRevisionList;
             }
@@ -235,12 +235,12 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageImportLinkRevision> PackageImportLinkRevisionList = (IList<PackageImportLinkRevision>)new List<PackageImportLinkRevision>();
+                IList<PackageImportLinkRevision> PackageImportLinkRevisionList = new List<PackageImportLinkRevision>();
                 if (this.Instance == null)
                     return PackageImportLinkRevisionList;
                 // Incoming simple edges are matched by exact SubtypeName. An edge whose subtype
                 // string differs in any way is left out of the list, with no error.
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>)((IDiagramElementRevision)this.Instance).IncomingSimpleEdges).Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.IncomingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageImportLink"))
                     PackageImportLinkRevisionList.Add(new PackageImportLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return PackageImportLinkRevisionList;
             }
@@ -250,10 +250,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageMergeLinkRevision> mergeLinkRevisionList = (IList<PackageMergeLinkRevision>)new List<PackageMergeLinkRevision>();
+                IList<PackageMergeLinkRevision> mergeLinkRevisionList = new List<PackageMergeLinkRevision>();
                 if (this.Instance == null)
                     return mergeLinkRevisionList;
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>)((IDiagramElementRevision)this.Instance).IncomingSimpleEdges).Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.IncomingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageMergeLink"))
                     mergeLinkRevisionList.Add(new PackageMergeLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return mergeLinkRevisionList;
             }
@@ -263,10 +263,10 @@ namespace Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevis
         {
             get
             {
-                IList<PackageContainmentLinkRevision> containmentLinkRevisionList = (IList<PackageContainmentLinkRevision>)new List<PackageContainmentLinkRevision>();
+                IList<PackageContainmentLinkRevision> containmentLinkRevisionList = new List<PackageContainmentLinkRevision>();
                 if (this.Instance == null)
                     return containmentLinkRevisionList;
-                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in ((IEnumerable<IAbstractDiagramEdgeRevision>)((IDiagramElementRevision)this.Instance).IncomingSimpleEdges).Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageContainmentLink"))
+                foreach (IAbstractDiagramEdgeRevision diagramEdgeRevision in Instance.IncomingSimpleEdges.Where<IAbstractDiagramEdgeRevision>(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageContainmentLink"))
                     containmentLinkRevisionList.Add(new PackageContainmentLinkRevision(this.RiaSession, diagramEdgeRevision));
                 return containmentLinkRevisionList;
             }
