@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
                 TryCreateLinkFileAsByteArray(productlineLink, out linkFileBytes);
 
                 // create email subject
-                var emailSubject = LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Subject|" + productlineLink.ReferencedElementName) as string;
+                var emailSubject = LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Subject|" + productlineLink.ReferencedElementName);
 
                 // The stream is built on the byte array and then written again from position 0, so
                 // it stays the same length and ends positioned at its end.
@@ -167,27 +167,27 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
         public static string CreateMailBody(string artefactName, ProductlineLink productlineLink, string hyperlink)
         {
             var builder = new StringBuilder();
-            builder.AppendLine((string)LocalizationService.Localize("ShareArtefact_Messages_LinkMail_Message_Body_Header"));
+            builder.AppendLine(LocalizationService.Localize("ShareArtefact_Messages_LinkMail_Message_Body_Header"));
 
-            builder.AppendLine((string)LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Content|" + productlineLink.CreatedByUser + "|" + artefactName));
+            builder.AppendLine(LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Content|" + productlineLink.CreatedByUser + "|" + artefactName));
 
             // The active workspace wins over the link's own context type: with an active project,
             // the project line is always used.
             if (WorkspaceService.GetActiveProject() != null || productlineLink.Context.EntityTypeId == ProjectTypeId)
             {
-                builder.AppendLine((string)LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Project|" + productlineLink.ContextName));
+                builder.AppendLine(LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Project|" + productlineLink.ContextName));
             }
             else if (WorkspaceService.GetActiveOrganization() != null || productlineLink.Context.EntityTypeId == OrganizationTypeId)
             {
-                builder.AppendLine((string)LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Organisation|" + productlineLink.ContextName));
+                builder.AppendLine(LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Organisation|" + productlineLink.ContextName));
             }
             else
             {
-                builder.AppendLine((string)LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_OrgProj|" + productlineLink.ContextName));
+                builder.AppendLine(LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_OrgProj|" + productlineLink.ContextName));
             }
 
             builder.AppendLine(string.Empty);
-            builder.AppendLine((string)LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Link|" + hyperlink));
+            builder.AppendLine(LocalizationService.Localize("_MESSAGE_|ShareArtefact_Messages_LinkMail_Message_Body_Link|" + hyperlink));
 
             return builder.ToString();
         }
@@ -540,7 +540,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
                 XElement productlineLinkXElement;
                 if (!productlineLink.TryCreateXElement(out productlineLinkXElement))
                 {
-                    ErrorProvider.Instance.AddError(new GeneralError((string)LocalizationService.Localize("ShareArtefact_Messages_LinkFileSavedFailed"), string.Empty));
+                    ErrorProvider.Instance.AddError(new GeneralError(LocalizationService.Localize("ShareArtefact_Messages_LinkFileSavedFailed"), string.Empty));
                     linkFileBytes = new byte[]{};
                     return false;
                 }
@@ -553,7 +553,7 @@ namespace Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewMod
             catch (Exception ex)
             {
                 _logger.Error("TryCreateLinkFileAsByteArray Failed: " + ex.Message, ex);
-                ErrorProvider.Instance.AddError(new GeneralError((string)LocalizationService.Localize("ShareArtefact_Messages_LinkFileSavedFailed"), string.Empty));
+                ErrorProvider.Instance.AddError(new GeneralError(LocalizationService.Localize("ShareArtefact_Messages_LinkFileSavedFailed"), string.Empty));
                 linkFileBytes = new byte[] { };
                 return false;
             }
