@@ -659,13 +659,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryXaml.Resources.Views
             for (var i = e.DropDownItems.Count - 1; i >= 0; i--)
             {
                 // The cast throws if an item is not a ComboBoxDataItem.
-                if (allreadyAdded.Contains(((ComboBoxDataItem)e.DropDownItems[i]).DisplayText))
+                if (allreadyAdded.Contains(e.DropDownItems[i].DisplayText))
                 {
                     e.DropDownItems.RemoveAt(i);
                 }
                 else
                 {
-                    allreadyAdded.Add(((ComboBoxDataItem)e.DropDownItems[i]).DisplayText);
+                    allreadyAdded.Add(e.DropDownItems[i].DisplayText);
                 }
             }
         }
