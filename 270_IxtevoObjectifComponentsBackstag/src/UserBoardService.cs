@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             // loop on the tiles
             foreach (UserBoardTile tile in tiles)
             {
-                UserBoardTileGroup tileGroup = (UserBoardTileGroup)tile.UserBoardTileGroup;
+                UserBoardTileGroup tileGroup = tile.UserBoardTileGroup;
 
                 bool isFirstIndex = tile.TileIndex == tileGroup.UserBoardTiles.Min(cur => cur.TileIndex);
                 bool isLastIndex = tile.TileIndex == tileGroup.UserBoardTiles.Max(cur => cur.TileIndex);
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             {
                 return;
             }
-            UserBoardTileGroup oldGroup = (UserBoardTileGroup)tile.UserBoardTileGroup;
+            UserBoardTileGroup oldGroup = tile.UserBoardTileGroup;
             if (newGroup != oldGroup)
             {
                 tile.SetOwnerWrapper(newGroup);
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             tile.CustomColor = 0;
             TryUpdateProjectSettingsTileCustomColor(session, tile);
 
-            UserBoardTileGroup tileGroup = (UserBoardTileGroup)tile.UserBoardTileGroup;
+            UserBoardTileGroup tileGroup = tile.UserBoardTileGroup;
 
             if (tile.IsFlowBreak)
             {

@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
                 // Rounded to 10 decimals so repeated shares like 1/3 stay comparable when stored
                 // and summed.
-                relativeMemberAvailability = Math.Round(relativeAvailability / (double)remainingGroupCount, 10);
+                relativeMemberAvailability = Math.Round(relativeAvailability / remainingGroupCount, 10);
 
                 if (relativeMemberAvailability < 0 || relativeMemberAvailability > 1)
                 {

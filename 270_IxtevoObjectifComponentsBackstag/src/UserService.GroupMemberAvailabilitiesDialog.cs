@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             // entity is queried only once before the Any checks.
             IEnumerable<ProjectGroup> inputProjectGroups = inputViewDatas.OfType<ProjectGroupEntryViewData>().Select((pu) =>
             {
-                return (ProjectGroup)EntityService.QueryEntity<ProjectGroup>(session, pu.EntityId);
+                return EntityService.QueryEntity<ProjectGroup>(session, pu.EntityId);
             }).ToList();
             if (!inputProjectGroups.Any())
             {
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             IEnumerable<ProjectUser> inputProjectUsers = inputViewDatas.OfType<ProjectUserEntryViewData>().Select((pu) =>
             {
-                return (ProjectUser)EntityService.QueryEntity<ProjectUser>(session, pu.EntityId);
+                return EntityService.QueryEntity<ProjectUser>(session, pu.EntityId);
             }).ToList();
             if (!inputProjectUsers.Any())
             {
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             // which is handled below.
             IList<ProjectUser> inputProjectUsers = inputProjectGroupMembers.Where(m => m.MemberProjectUser != null).Select(m =>
             {
-                return (ProjectUser)EntityService.QueryEntity<ProjectUser>(session, m.MemberProjectUser.EntityId);
+                return EntityService.QueryEntity<ProjectUser>(session, m.MemberProjectUser.EntityId);
             }).ToList();
 
             // Groups come from two sources: group members of the moved rows, and plain
@@ -63,10 +63,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
             // ways appears twice.
             IList<ProjectGroup> inputProjectGroups = inputProjectGroupMembers.Where(m => m.MemberProjectGroup != null).Select(m =>
             {
-                return (ProjectGroup)EntityService.QueryEntity<ProjectGroup>(session, m.MemberProjectGroup.EntityId);
+                return EntityService.QueryEntity<ProjectGroup>(session, m.MemberProjectGroup.EntityId);
             }).Concat(inputViewDatas.OfType<ProjectGroupEntryViewData>().Select(pg =>
             {
-                return (ProjectGroup)EntityService.QueryEntity<ProjectGroup>(session, pg.EntityId);
+                return EntityService.QueryEntity<ProjectGroup>(session, pg.EntityId);
             })).ToList();
             
             // Only the move dialog passes these calculations. Copy and plain add pass null, so
@@ -106,15 +106,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageServices
 
             IList<ProjectUser> inputProjectUsers = inputProjectGroupMembers.Where(m => m.MemberProjectUser != null).Select(m =>
             {
-                return (ProjectUser)EntityService.QueryEntity<ProjectUser>(session, m.MemberProjectUser.EntityId);
+                return EntityService.QueryEntity<ProjectUser>(session, m.MemberProjectUser.EntityId);
             }).ToList();
 
             IList<ProjectGroup> inputProjectGroups = inputProjectGroupMembers.Where(m => m.MemberProjectGroup != null).Select(m =>
             {
-                return (ProjectGroup)EntityService.QueryEntity<ProjectGroup>(session, m.MemberProjectGroup.EntityId);
+                return EntityService.QueryEntity<ProjectGroup>(session, m.MemberProjectGroup.EntityId);
             }).Concat(inputViewDatas.OfType<ProjectGroupEntryViewData>().Select(pg =>
             {
-                return (ProjectGroup)EntityService.QueryEntity<ProjectGroup>(session, pg.EntityId);
+                return EntityService.QueryEntity<ProjectGroup>(session, pg.EntityId);
             })).ToList();
 
             // Copy keeps the source memberships, so it passes no calculations, unlike the move
