@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalServices
 
             // The identifier is derived from the goal's stereotype, so goals with different
             // stereotypes draw from their own identifier schemes.
-            goal.Identifier = IdentifierGeneration.GenerateIdentifier(session, goal.StereoType, (IElement)goal.Instance, true);
+            goal.Identifier = IdentifierGeneration.GenerateIdentifier(session, goal.StereoType, goal.Instance, true);
             session.SaveOrUpdate(goal);
         }
     }
@@ -198,7 +198,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalServices
                 identifierSessionDataInitialized = true;
             }
 
-            stakeholder.Identifier = IdentifierGeneration.GenerateIdentifier(session, stakeholder.StereoType, (IElement)stakeholder.Instance, true);
+            stakeholder.Identifier = IdentifierGeneration.GenerateIdentifier(session, stakeholder.StereoType, stakeholder.Instance, true);
             session.SaveOrUpdate(stakeholder);
         }
     }
@@ -284,8 +284,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalServices
                     // The requirement wrapper is created from the element's subtype name and then
                     // bound to the queried element, because requirements can be of several wrapper
                     // types.
-                    interestship.Requirement = (IDomainEntityWrapper)EntityService.GetWrapperInstance(session, requirementElement.SubtypeName);
-                    ((IDependsRelationship)interestship.Instance).ServerElement = requirementElement;
+                    interestship.Requirement = EntityService.GetWrapperInstance(session, requirementElement.SubtypeName);
+                    interestship.Instance.ServerElement = requirementElement;
                     interestship.Name = string.Empty;
                     interestship.StereoType = stereotypeToCreateRelationship;
 
