@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 			{
 				writer.WriteStartElement("LayoutButton");
 
-				SerializeFormControlProperties((FormControlViewData) button, writer, serializeDesignerProperties);
+				SerializeFormControlProperties(button, writer, serializeDesignerProperties);
 
 				SerializeProperty("Type", button.Type, writer);
 				SerializeProperty("Caption", button.Caption, writer);
@@ -176,7 +176,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 			{
 				writer.WriteStartElement("Label");
 
-				SerializeFormControlProperties((FormControlViewData) label, writer, serializeDesignerProperties);
+				SerializeFormControlProperties(label, writer, serializeDesignerProperties);
 
 				SerializeProperty("Location", label.Location, writer);
 				SerializeProperty("Caption", label.Caption, writer);
@@ -343,7 +343,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 			FormControlPanelViewData formPanel, XmlWriter writer, string currentElementName, bool serializeDesignerProperties)
 		{
 			// First, add everything that's relevant for all FormPanels.
-			SerializeFormControlProperties((FormControlViewData) formPanel, writer, serializeDesignerProperties);
+			SerializeFormControlProperties(formPanel, writer, serializeDesignerProperties);
 
 			SerializeProperty("Orientation", formPanel.Orientation, writer);
 			if (formPanel is FormControlTabPageViewData)
@@ -704,7 +704,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 						break;
 				}
 
-				DeserializeFormControlProperties((FormControlViewData) formButton, reader, deserializeDesignerProperties, strict);
+				DeserializeFormControlProperties(formButton, reader, deserializeDesignerProperties, strict);
 				formButton.Type = type;
 				formButton.Caption = DeserializeProperty<string>("Caption", null, "LayoutButton", reader, strict);
 				formButton.IsDefault = DeserializeProperty<bool>("IsDefault", false, "LayoutButton", reader, strict);
@@ -779,7 +779,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 
 				var label = new FormControlLabelViewData();
 
-				DeserializeFormControlProperties((FormControlViewData) label, reader, deserializeDesignerProperties, strict);
+				DeserializeFormControlProperties(label, reader, deserializeDesignerProperties, strict);
 
 				label.Caption = DeserializeProperty<string>("Caption", null, "Label", reader, strict);
 				label.Visibility = DeserializeProperty<VisibilityKind>("Visibility", VisibilityKind.Collapsed, "Label", reader, strict);
@@ -1190,7 +1190,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 		private FormControlPanelViewData DeserializeRecursive(
 			FormControlPanelViewData formPanel, XmlReader reader, bool deserializeDesignerProperties, bool strict)
 		{
-			DeserializeFormControlProperties((FormControlViewData) formPanel, reader, deserializeDesignerProperties, strict);
+			DeserializeFormControlProperties(formPanel, reader, deserializeDesignerProperties, strict);
 
 			formPanel.Orientation = DeserializeProperty<OrientationKind>(
 				"Orientation", OrientationKind.Vertical, null, reader, strict);
@@ -1286,7 +1286,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas.XmlSerializat
 					};
 
 					DeserializeFormControlProperties(
-						(FormControlViewData) tabControl, reader, deserializeDesignerProperties, strict);
+						tabControl, reader, deserializeDesignerProperties, strict);
 
 					if (deserializeDesignerProperties)
 					{
