@@ -36,13 +36,13 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                 if (this._textBlock == null)
                     this._textBlock = new TextBlock();
 
-                this._textBlock.SetBinding(TextBlock.TextProperty, (BindingBase) cellBinding);
-                return (FrameworkElement) this._textBlock;
+                this._textBlock.SetBinding(TextBlock.TextProperty, cellBinding);
+                return _textBlock;
             }
 
             // Columns with no view model show their binding path as plain text.
             if (columnViewModel == null)
-                return (FrameworkElement) new Label() {Content = cellBinding?.Path == null ? (object)string.Empty : (object)cellBinding.Path.ToString()};
+                return new Label() { Content = cellBinding?.Path == null ? string.Empty : cellBinding.Path.ToString() };
 
             return _content = GetReadOnlyControl(cell);
         }
@@ -264,9 +264,9 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
         {
             // The path goes through the cell control's DataContext, so a key of "Name" becomes
             // "DataContext.Name", or "DataContext[2]" for an indexer key such as "[2]".
-            return new Binding(string.Format("DataContext.{0}", (object) bindingSource.Column.Key))
+            return new Binding(string.Format("DataContext.{0}", bindingSource.Column.Key))
             {
-                Source = (object) bindingSource.Control,
+                Source = bindingSource.Control,
                 Converter = bindingSource.Column.ValueConverter,
                 ConverterParameter = bindingSource.Column.ValueConverterParameter
             };
@@ -282,13 +282,13 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                 _editor.DataContext = null;
 
             _editor = null;
-            _content = (FrameworkElement)null;
+            _content = null;
         }
         
         public override void ResetContent()
         {
             if (_cellObj != null)
-                _cellObj.DataContext = (object) null;
+                _cellObj.DataContext = null;
             base.ResetContent();
         }
 
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                 control.ClearValue(FrameworkElement.StyleProperty);
             }
             else
-                control.SetValue(FrameworkElement.StyleProperty, (object) style);
+                control.SetValue(FrameworkElement.StyleProperty, style);
         }
 
         private readonly XamCellContentProvider.CellValueObject _cellObj;

@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
             if (!_shareColumnLayout && level > 0)
             {
                 bool isFirstColumn = false;
-                if (((ColumnBase)column).ColumnLayout.Columns.FirstOrDefault() == column)
+                if (column.ColumnLayout.Columns.FirstOrDefault() == column)
                 {
                     isFirstColumn = true;
                 }
@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
                 // column.
                 var widthBinding = new Binding("ActualWidth")
                 {
-                    Source = gridColumnCollection[((ColumnBase)column).Key],
+                    Source = gridColumnCollection[column.Key],
                     Converter = XamGridColumnWidthConverter.Instance,
                 };
 

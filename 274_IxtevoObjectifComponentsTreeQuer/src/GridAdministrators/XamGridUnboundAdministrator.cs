@@ -355,9 +355,9 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.GridAdmini
       PropertyInfo isExpandedPropertyInfo = rowViewModel.GetType().GetProperty("IsExpanded");
       if (isExpandedPropertyInfo != null &&
         (bool)isExpandedPropertyInfo.GetValue(rowViewModel, null) &&
-        !((ExpandableRowBase)initializeRowEventArgs.Row).IsExpanded)
+        !initializeRowEventArgs.Row.IsExpanded)
       {
-        ((ExpandableRowBase)initializeRowEventArgs.Row).IsExpanded = true;
+        initializeRowEventArgs.Row.IsExpanded = true;
       }
     }
 

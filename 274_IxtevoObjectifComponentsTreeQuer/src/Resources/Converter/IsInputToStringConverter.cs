@@ -19,8 +19,8 @@ namespace Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryXaml.Resources.
 			if (!(value is bool))
 				return value;
 			return ((bool)value)
-				? (string)LocalizationService.Localize("TreeGridView_ColumnValue_Input")
-				: (string)LocalizationService.Localize("TreeGridView_ColumnValue_Output");
+				? LocalizationService.Localize("TreeGridView_ColumnValue_Input")
+				: LocalizationService.Localize("TreeGridView_ColumnValue_Output");
 		}
 
 		/// <summary>
