@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// </value>
         public override bool IsEntityTransient
         {
-            get { return ((IElement)Instance).IsEntityTransient; }
+            get { return Instance.IsEntityTransient; }
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// </value>
         public override bool IsEntityPersistent
         {
-            get { return ((IElement)Instance).IsEntityPersistent; }
+            get { return Instance.IsEntityPersistent; }
         }
 
         /// <summary>
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// </value>
         public override bool IsEntityDeleted
         {
-            get { return ((IElement)Instance).IsEntityDeleted; }
+            get { return Instance.IsEntityDeleted; }
         }
 
         /// <summary>
@@ -108,9 +108,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
             get
             {
                 // A missing instance reports Id 0 rather than throwing.
-                if (((IElement)Instance) != null)
+                if (Instance != null)
                 {
-                    return ((IElement)Instance).Id;
+                    return Instance.Id;
                 }
                 return 0L;
             }
@@ -124,9 +124,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                if (((IElement)Instance) != null)
+                if (Instance != null)
                 {
-                    return ((IElement)Instance).Version;
+                    return Instance.Version;
                 }
                 // A missing instance reports version 0.
                 return 0L;
@@ -177,8 +177,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         [DomainElementInstanceProperty()]
         public string Name
         {
-             get { return ((IElement)Instance).Name; }
-             set { ((IElement)Instance).Name = value; }
+             get { return Instance.Name; }
+             set { Instance.Name = value; }
         }
 
         /// <summary>
@@ -187,8 +187,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         [Subsets(typeof(IElement), "StereoType")]
         public IStereoType StereoType
         {
-            get { return ((IElement)Instance).StereoType; }
-            set { ((IElement)Instance).StereoType = value; }
+            get { return Instance.StereoType; }
+            set { Instance.StereoType = value; }
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         [Subsets(typeof(IElement), "AllProperties")]
         public System.Collections.ObjectModel.ReadOnlyCollection<IProperty> AllProperties
         {
-            get { return ((IElement)Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// </summary>
         public void AddItemToAllProperties(IProperty item)
         {
-            ((IElement)Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// </summary>
         public void RemoveItemFromAllProperties(IProperty item)
         {
-            ((IElement)Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
             // The null check casts to IElement first, in line with the other null checks in this
             // wrapper.
-            if (((IElement)instance) == null)
+            if (instance == null)
             {
                 throw new ArgumentNullException("instance");
             }
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
             this.RiaSession = session;
             // The instance is unproxied before it is stored, so Instance always holds the object
             // returned by EntityService.UnproxyEntity.
-            this.Instance = EntityService.UnproxyEntity<IDomainElement>(session, (object)instance);
+            this.Instance = EntityService.UnproxyEntity<IDomainElement>(session, instance);
         }
         
         /// <summary>
@@ -293,13 +293,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                      // Listeners therefore already see the new text when they read
                      // StepDiscription.
                      EntityUpdated("StepDiscription");
-                     ((IElement)Instance).Touch();
+                     Instance.Touch();
                  }
                  else if (domainElementProperty.ValueAsRtf != value)
                  {
                     domainElementProperty.ValueAsRtf = value;
                     EntityUpdated("StepDiscription");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                  }
              }
         }
@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
              get 
              {
-                 if (((IElement)Instance) == null)
+                 if (Instance == null)
                  {
                      return null;
                  }
@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                  // A parent of any other subtype yields null rather than a wrong wrapper. Each
                  // call builds a new TestCaseScenario wrapper, so two reads never return the same
                  // object.
-                 if (((IElement)typedInstance) != null && typedInstance.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseScenario")
+                 if (typedInstance != null && typedInstance.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseScenario")
                  {
                      return new TestCaseScenario(RiaSession, typedInstance);
                  }
@@ -328,7 +328,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
              }
              set
              {
-                 if (((IElement)Instance) == null)
+                 if (Instance == null)
                  {
                      return;
                  }
@@ -340,9 +340,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                  }
                  // The parent is only assigned when it actually differs. Reassigning the current
                  // parent leaves Instance.Parent untouched.
-                 if (Instance.Parent == null || !((object)Instance.Parent).Equals(value.Instance))
+                 if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
                  {
-                    Instance.Parent = (IElement)value.Instance;
+                    Instance.Parent = value.Instance;
                  }
              }
         }
@@ -580,11 +580,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
             IList<TestCase> childTestCases = new List<TestCase>();
             // Children are filtered by subtype name, so other domain elements under the package
             // are left out. An empty package gives an empty list, never null.
-            foreach (IDomainElement iChildTestCase in ((IElement)iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase"))
+            foreach (IDomainElement iChildTestCase in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase"))
             {
                 // A new TestCase wrapper is built for each matching child on every call. The
                 // wrappers are not cached.
-                childTestCases.Add(new TestCase(session, (IDomainElement)iChildTestCase));
+                childTestCases.Add(new TestCase(session, iChildTestCase));
             }
             return childTestCases;
         }

@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 				if (Instance == null)
 					return null;
 
-				var parentProxy = ((IDependsRelationship)Instance).GetParentAs< Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>();
+				var parentProxy = Instance.GetParentAs< Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>();
 				// A parent that is not stamped as a TestCase gives null, even if the dependency
 				// does have a parent.
 				if(parentProxy != null && parentProxy.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")
@@ -311,13 +311,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 					return;
 
 				if (value == null)
-					((IDependsRelationship)Instance).Parent = null;
+					Instance.Parent = null;
 				else
 				{
 					// The parent is only assigned when it actually changes, which avoids marking
 					// the entity as modified and raising update notifications for no reason.
-					if ( ((IDependsRelationship)Instance).Parent == null || !((IDependsRelationship)Instance).Parent.Equals(((IElement)value.Instance)))
-						((IDependsRelationship)Instance).Parent = value.Instance;
+					if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
+						Instance.Parent = value.Instance;
 				}
 			}
 		}
@@ -332,7 +332,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
 				// The TestCase is the client side of the dependency and the ProjectUser is the
 				// server side; Parent and TestCase are separate links and are set independently.
-				var clientElement = ((IDependsRelationship)Instance).GetClientElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>();
+				var clientElement = Instance.GetClientElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>();
 
 				if (clientElement != null && clientElement.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")
 				{
@@ -348,11 +348,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 					return;
 
 				if (value == null)
-					((IDependsRelationship)Instance).ClientElement = null;
+					Instance.ClientElement = null;
 				else
 				{
-					if ( ((IDependsRelationship)Instance).ClientElement == null || !((IDependsRelationship)Instance).ClientElement.Equals(((IElement)value.Instance)))
-						((IDependsRelationship)Instance).ClientElement = value.Instance;
+					if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance))
+						Instance.ClientElement = value.Instance;
 				}
 			}
 		}
@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 				if (Instance == null)
 					return null;
 
-				return ((IDependsRelationship)Instance).GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectUser>();
+				return Instance.GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectUser>();
 			}
 			
 			set
@@ -374,13 +374,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 					return;
 
 				if (value == null)
-					((IDependsRelationship)Instance).ServerElement = null;
+					Instance.ServerElement = null;
 				else
 				{
 					// The same no-op guard applies here; ProjectUser is returned without a subtype
 					// check, unlike the TestCase side.
-					if ( ((IDependsRelationship)Instance).ServerElement == null || !((IDependsRelationship)Instance).ServerElement.Equals(((IElement)value)))
-						((IDependsRelationship)Instance).ServerElement = ((IElement)value);
+					if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value))
+						Instance.ServerElement = value;
 				}
 			}
 		}

@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                return ((IElement)this.Instance).IsEntityTransient;
+                return Instance.IsEntityTransient;
             }
         }
 
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                return ((IElement)this.Instance).IsEntityPersistent;
+                return Instance.IsEntityPersistent;
             }
         }
 
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                return ((IElement)this.Instance).IsEntityDeleted;
+                return Instance.IsEntityDeleted;
             }
         }
 
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                return ((IElement)this.Instance) != null ? ((IElement)this.Instance).Id : 0;
+                return Instance != null ? Instance.Id : 0;
             }
         }
 
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                return ((IElement)this.Instance) != null ? ((IElement)this.Instance).Version : 0;
+                return Instance != null ? Instance.Version : 0;
             }
         }
 
@@ -387,11 +387,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                return ((IElement)this.Instance).Name;
+                return Instance.Name;
             }
             set
             {
-                ((IElement)this.Instance).Name = value;
+                Instance.Name = value;
             }
         }
 
@@ -403,11 +403,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                return ((IElement)this.Instance).StereoType;
+                return Instance.StereoType;
             }
             set
             {
-                ((IElement)this.Instance).StereoType = value;
+                Instance.StereoType = value;
             }
         }
 
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         [Subsets(typeof(IElement), "AllProperties")]
         public System.Collections.ObjectModel.ReadOnlyCollection<IProperty> AllProperties
         {
-            get { return ((IElement)this.Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
 
         #endregion Associations Read-Only
@@ -433,7 +433,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <param name="item">Instance of IProperty to be added</param>
         public void AddItemToAllProperties(IProperty item)
         {
-            ((IElement)this.Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
 
         /// <summary>
@@ -442,7 +442,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         /// <param name="item">Instance of IProperty to be removed</param>
         public void RemoveItemFromAllProperties(IProperty item)
         {
-            ((IElement)this.Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
         #endregion Item Manipulation
@@ -471,7 +471,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
             // on other wrappers look for that exact string to recognise the edge as a
             // TestCaseControlLink.
             this.Instance = new IAbstractDiagramEdge();
-            ((IDiagramElement)this.Instance).SubtypeName = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink";
+            Instance.SubtypeName = "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink";
         }
 
         /// <summary>
@@ -487,7 +487,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
             }
 
             // The cast to IElement makes the null check use the IElement view of the instance.
-            if ((IElement)instance == null)
+            if (instance == null)
             {
                 throw new ArgumentNullException("instance");
             }
@@ -514,16 +514,16 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return null;
                 }
 
                 // The semantic element is only wrapped when its subtype name matches
                 // TestCaseControlFlow exactly; any other dependency, or none, gives null.
-                IDomainDependency semanticElementDependency = ((IDiagramElement)this.Instance).GetSemanticElementAs<IDomainDependency>();
+                IDomainDependency semanticElementDependency = Instance.GetSemanticElementAs<IDomainDependency>();
 
-                if ((IElement)semanticElementDependency != null && semanticElementDependency.SubtypeName 
+                if (semanticElementDependency != null && semanticElementDependency.SubtypeName 
                     == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlFlow")
                 {
                     // Each read builds a new wrapper, so two reads give different wrapper objects
@@ -536,24 +536,24 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
             set
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return;
                 }
 
                 if (value == null)
                 {
-                    ((IDiagramElement)this.Instance).SemanticElement = null;
+                    Instance.SemanticElement = null;
                     return;
                 }
 
                 // The semantic element is only assigned when it actually changes, which avoids a
                 // write, and any change notification that may come with it, when the same flow is
                 // set again.
-                if (((IDiagramElement)this.Instance).SemanticElement == null
-                    || !((IDiagramElement)this.Instance).SemanticElement.Equals(value.Instance))
+                if (Instance.SemanticElement == null
+                    || !Instance.SemanticElement.Equals(value.Instance))
                 {
-                    ((IDiagramElement)this.Instance).SemanticElement = (IElement)value.Instance;
+                    Instance.SemanticElement = value.Instance;
                 }
             }
         }
@@ -574,7 +574,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return null;
                 }
@@ -582,7 +582,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // Only a parent with the RequirementsDiagram subtype name is returned. If the
                 // parent is a use case diagram, this getter returns null and UseCaseDiagram
                 // returns the wrapper.
-                IDiagramElement diagramOwner = ((IDiagramElement)this.Instance).GetParentAs<IDiagramElement>();
+                IDiagramElement diagramOwner = Instance.GetParentAs<IDiagramElement>();
 
                 if (diagramOwner?.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")
                 {
@@ -596,7 +596,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
             set
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return;
                 }
@@ -605,15 +605,15 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // either one to null detaches the edge from whichever diagram owns it.
                 if (value == null)
                 {
-                    ((IDiagramElement)this.Instance).Parent = null;
+                    Instance.Parent = null;
                     return;
                 }
 
                 // A wrapper whose instance is not an IDiagramElement gives null from the as cast,
                 // so the Parent ends up cleared instead of an error being thrown.
-                if (((IDiagramElement)this.Instance).Parent == null || !((IDiagramElement)this.Instance).Parent.Equals(value.GetInstance() as IDiagramElement))
+                if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance() as IDiagramElement))
                 {
-                    ((IDiagramElement)this.Instance).Parent = (IElement)(value.GetInstance() as IDiagramElement);
+                    Instance.Parent = value.GetInstance() as IDiagramElement;
                 }
             }
         }
@@ -630,12 +630,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         {
             get
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return null;
                 }
 
-                IDiagramElement diagramOwner = ((IDiagramElement)this.Instance).GetParentAs<IDiagramElement>();
+                IDiagramElement diagramOwner = Instance.GetParentAs<IDiagramElement>();
 
                 if (diagramOwner?.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
                 {
@@ -649,20 +649,20 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
             set
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return;
                 }
 
                 if (value == null)
                 {
-                    ((IDiagramElement)this.Instance).Parent = null;
+                    Instance.Parent = null;
                     return;
                 }
 
-                if (((IDiagramElement)this.Instance).Parent == null || !((IDiagramElement)this.Instance).Parent.Equals(value.GetInstance() as IDiagramElement))
+                if (Instance.Parent == null || !Instance.Parent.Equals(value.GetInstance() as IDiagramElement))
                 {
-                    ((IDiagramElement)this.Instance).Parent = (IElement)(value.GetInstance() as IDiagramElement);
+                    Instance.Parent = value.GetInstance() as IDiagramElement;
                 }
             }
         }
@@ -681,7 +681,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
             {
                 IDiagramElement semanticElement = this.Instance?.Source;
 
-                if ((IElement)semanticElement == null)
+                if (semanticElement == null)
                 {
                     return null;
                 }
@@ -690,14 +690,14 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // node is loaded again by Id as an IAbstractDiagramNode before the subtype is
                 // checked.
                 IAbstractDiagramNode nodeElement = semanticElement as IAbstractDiagramNode;
-                if ((IElement)nodeElement == null)
+                if (nodeElement == null)
                 {
-                    nodeElement = EntityService.QueryEntity<IAbstractDiagramNode>(this.RiaSession, ((IElement)semanticElement).Id);
+                    nodeElement = EntityService.QueryEntity<IAbstractDiagramNode>(this.RiaSession, semanticElement.Id);
                 }
 
                 // A source node whose subtype is not TestCaseNode gives null, even though the edge
                 // does have a source.
-                if ((IElement)nodeElement != null && ((IDiagramElement)nodeElement).SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode")
+                if (nodeElement != null && nodeElement.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode")
                 {
                     return new TestCaseNode(this.RiaSession, nodeElement);
                 }
@@ -707,7 +707,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
             set
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return;
                 }
@@ -720,9 +720,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
                 // The value is compared with Equals on the underlying entities, so setting a
                 // wrapper over the node that is already the source does not write it again.
-                if ((IElement)this.Instance.Source == null || !((IElement)this.Instance.Source).Equals(value.Instance))
+                if (Instance.Source == null || !Instance.Source.Equals(value.Instance))
                 {
-                    this.Instance.Source = (IDiagramElement)value.Instance;
+                    this.Instance.Source = value.Instance;
                 }
             }
         }
@@ -736,7 +736,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
             {
                 IDiagramElement semanticElement = this.Instance?.Target;
 
-                if ((IElement)semanticElement == null)
+                if (semanticElement == null)
                 {
                     return null;
                 }
@@ -744,12 +744,12 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // Works the same way as the predecessor lookup, but uses Target in place of
                 // Source.
                 IAbstractDiagramNode nodeElement = semanticElement as IAbstractDiagramNode;
-                if ((IElement)nodeElement == null)
+                if (nodeElement == null)
                 {
-                    nodeElement = EntityService.QueryEntity<IAbstractDiagramNode>(this.RiaSession, ((IElement)semanticElement).Id);
+                    nodeElement = EntityService.QueryEntity<IAbstractDiagramNode>(this.RiaSession, semanticElement.Id);
                 }
 
-                if ((IElement)nodeElement != null && ((IDiagramElement)nodeElement).SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode")
+                if (nodeElement != null && nodeElement.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode")
                 {
                     return new TestCaseNode(this.RiaSession, nodeElement);
                 }
@@ -759,7 +759,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
             set
             {
-                if ((IElement)this.Instance == null)
+                if (Instance == null)
                 {
                     return;
                 }
@@ -772,9 +772,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
                 // As with the source, the write is skipped when the target entity is already equal
                 // to the new value.
-                if ((IElement)this.Instance.Target == null || !((IElement)this.Instance.Target).Equals(value.Instance))
+                if (Instance.Target == null || !Instance.Target.Equals(value.Instance))
                 {
-                    this.Instance.Target = (IDiagramElement)value.Instance;
+                    this.Instance.Target = value.Instance;
                 }
             }
         }

@@ -15,8 +15,8 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
     [Subsets(typeof (IElement), "DomainElements")]
     public static IList<TestCase> GetPatternTestCases(this Pattern pattern, RiaSession session)
     {
-      IList<TestCase> testCaseList = (IList<TestCase>) new List<TestCase>();
-      foreach (IDomainElement domainElement in Enumerable.Where<IDomainElement>((IEnumerable<IDomainElement>) ((IElement) pattern).DomainElements, (Func<IDomainElement, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase")))
+      IList<TestCase> testCaseList = new List<TestCase>();
+      foreach (IDomainElement domainElement in Enumerable.Where<IDomainElement>(pattern.DomainElements, p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase"))
         testCaseList.Add(new TestCase(session, domainElement));
       return testCaseList;
     }

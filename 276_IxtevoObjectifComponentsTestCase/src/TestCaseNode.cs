@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // matches; any other semantic element yields null rather than a wrong wrapper.
                 IDomainElement internalInstance = Instance.GetSemanticElementAs<IDomainElement>();
                 if ((internalInstance != null) && (internalInstance.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCase"))
-                    return new TestCase((RiaSession)RiaSession, internalInstance);
+                    return new TestCase(RiaSession, internalInstance);
 
                 return null;
             }
@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // and fresh wrappers are built on every read, so changes to the list do not reach
                 // the diagram.
                 foreach (IAbstractDiagramEdge p in Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqLink"))
-                    res.Add(new TestCaseVerifyReqLink((RiaSession)RiaSession, p)); 
+                    res.Add(new TestCaseVerifyReqLink(RiaSession, p)); 
 
                 return res;
             }
@@ -400,7 +400,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // Same filtering as the requirement links, but for the use-case verify subtype;
                 // the list is rebuilt on each read.
                 foreach (IAbstractDiagramEdge p in Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseLink"))
-                    res.Add(new TestCaseVerifyUseCaseLink((RiaSession)RiaSession, p)); 
+                    res.Add(new TestCaseVerifyUseCaseLink(RiaSession, p)); 
 
                 return res;
             }
@@ -458,7 +458,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // on incoming edges, so one link shows up as a successor of its source and a
                 // predecessor of its target.
                 foreach (IAbstractDiagramEdge p in Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink"))
-                    res.Add(new TestCaseControlLink((RiaSession)RiaSession, p));
+                    res.Add(new TestCaseControlLink(RiaSession, p));
 
                 return res;
             }
@@ -478,7 +478,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
                 // Incoming edges of the control-link subtype; a new list is returned on every
                 // read.
                 foreach (IAbstractDiagramEdge p in Instance.IncomingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink"))
-                    res.Add(new TestCaseControlLink((RiaSession)RiaSession, p)); 
+                    res.Add(new TestCaseControlLink(RiaSession, p)); 
  
                 return res;
             }

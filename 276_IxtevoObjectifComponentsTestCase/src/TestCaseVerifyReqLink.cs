@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 
     public override object GetInstance()
     {
-      return (object) this.Instance;
+      return Instance;
     }
 
     public override bool IsEntityTransient
@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
       this.RiaSession = session;
       // The entity is unproxied first, so Instance holds the underlying edge rather than whatever
       // proxy was passed in.
-      this.Instance = EntityService.UnproxyEntity<IAbstractDiagramEdge>(session, (object) instance);
+      this.Instance = EntityService.UnproxyEntity<IAbstractDiagramEdge>(session, instance);
     }
 
     public TestCaseVerifyReqLink(RiaSession session)
@@ -156,13 +156,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
       get
       {
         if (this.Instance == null)
-          return (TestCaseVerifyReqRshp) null;
+          return null;
         // Only a dependency whose subtype name matches exactly is wrapped; any other semantic
         // element reads as null rather than failing.
         IDomainDependency semanticElementAs = this.Instance.GetSemanticElementAs<IDomainDependency>();
         if (semanticElementAs != null && semanticElementAs.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqRshp")
           return new TestCaseVerifyReqRshp(this.RiaSession, semanticElementAs);
-        return (TestCaseVerifyReqRshp) null;
+        return null;
       }
       set
       {
@@ -170,15 +170,15 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
           return;
         if (value == null)
         {
-          this.Instance.SemanticElement = (IElement) null;
+          this.Instance.SemanticElement = null;
         }
         else
         {
           // Assigning the same element again is skipped, so a repeated set does not write to the
           // entity.
-          if (!(this.Instance.SemanticElement == null) && this.Instance.SemanticElement.Equals((object) value.Instance))
+          if (!(this.Instance.SemanticElement == null) && this.Instance.SemanticElement.Equals(value.Instance))
             return;
-          this.Instance.SemanticElement = (IElement) value.Instance;
+          this.Instance.SemanticElement = value.Instance;
         }
       }
     }
@@ -187,9 +187,9 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
     {
       get
       {
-        IDiagramElement diagramElement = this.Instance == null ? (IDiagramElement) null : (IDiagramElement) this.Instance.Source;
+        IDiagramElement diagramElement = this.Instance == null ? null : Instance.Source;
         if (diagramElement == null)
-          return (TestCaseNode) null;
+          return null;
         IAbstractDiagramNode abstractDiagramNode = diagramElement as IAbstractDiagramNode;
         // When the source is a diagram element but not typed as a node, it is fetched again by Id
         // as a node before the subtype check.
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
           abstractDiagramNode = EntityService.QueryEntity<IAbstractDiagramNode>(this.RiaSession, diagramElement.Id);
         if (abstractDiagramNode != null && abstractDiagramNode.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode")
           return new TestCaseNode(this.RiaSession, abstractDiagramNode);
-        return (TestCaseNode) null;
+        return null;
       }
       set
       {
@@ -205,13 +205,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
           return;
         if (value == null)
         {
-          this.Instance.Source = (IDiagramElement) null;
+          this.Instance.Source = null;
         }
         else
         {
-          if (this.Instance.Source != null && this.Instance.Source.Equals((object) value.Instance))
+          if (this.Instance.Source != null && this.Instance.Source.Equals(value.Instance))
             return;
-          this.Instance.Source = (IDiagramElement) value.Instance;
+          this.Instance.Source = value.Instance;
         }
       }
     }
@@ -222,13 +222,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
       get
       {
         if (this.Instance == null)
-          return (IDomainEntityWrapper) null;
+          return null;
         // The owning diagram is the edge's parent; it is returned only when its subtype is a
         // requirements diagram, so a link on a use case diagram reads null here.
-        IDiagramElement parentAs = ((IDiagramElement) this.Instance).GetParentAs<IDiagramElement>();
+        IDiagramElement parentAs = Instance.GetParentAs<IDiagramElement>();
         if (parentAs != null && parentAs.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")
-          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram", (object) parentAs);
-        return (IDomainEntityWrapper) null;
+          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram", parentAs);
+        return null;
       }
       set
       {
@@ -236,13 +236,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
           return;
         if (value == null)
         {
-          ((IDiagramElement) this.Instance).Parent = (IElement) null;
+          Instance.Parent = null;
         }
         else
         {
-          if (((IDiagramElement) this.Instance).Parent != null && ((IDiagramElement) this.Instance).Parent.Equals((object) (value.GetInstance() as IDiagramElement)))
+          if (Instance.Parent != null && Instance.Parent.Equals(value.GetInstance() as IDiagramElement))
             return;
-          ((IDiagramElement) this.Instance).Parent = (IElement) (value.GetInstance() as IDiagramElement);
+          Instance.Parent = value.GetInstance() as IDiagramElement;
         }
       }
     }
@@ -251,15 +251,15 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
     {
       get
       {
-        IDiagramElement semanticElement = this.Instance == null ? (IDiagramElement) null : (IDiagramElement) this.Instance.Target;
+        IDiagramElement semanticElement = this.Instance == null ? null : Instance.Target;
         if (semanticElement == null)
-          return (IDomainEntityWrapper) null;
+          return null;
         IDiagramElement diagramElement = semanticElement;
         if (diagramElement == null)
           diagramElement = EntityService.QueryEntity<IDiagramElement>(this.RiaSession, semanticElement.Id);
         if (diagramElement != null && diagramElement.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementNode")
-          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementNode", (object) diagramElement);
-        return (IDomainEntityWrapper) null;
+          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementNode", diagramElement);
+        return null;
       }
       set
       {
@@ -267,11 +267,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
           return;
         if (value == null)
         {
-          this.Instance.Target = (IDiagramElement) null;
+          this.Instance.Target = null;
         }
         else
         {
-          if (this.Instance.Target != null && this.Instance.Target.Equals((object) (value.GetInstance() as IDiagramElement)))
+          if (this.Instance.Target != null && this.Instance.Target.Equals(value.GetInstance() as IDiagramElement))
             return;
           // As with the parent, a wrapper whose instance is not a diagram element clears the
           // target.
@@ -425,11 +425,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
       get
       {
         if (this.Instance == null)
-          return (IDomainEntityWrapper) null;
-        IDiagramElement parentAs = ((IDiagramElement) this.Instance).GetParentAs<IDiagramElement>();
+          return null;
+        IDiagramElement parentAs = Instance.GetParentAs<IDiagramElement>();
         if (parentAs != null && parentAs.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
-          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram", (object) parentAs);
-        return (IDomainEntityWrapper) null;
+          return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram", parentAs);
+        return null;
       }
       set
       {
@@ -437,13 +437,13 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
           return;
         if (value == null)
         {
-          ((IDiagramElement) this.Instance).Parent = (IElement) null;
+          Instance.Parent = null;
         }
         else
         {
-          if (((IDiagramElement) this.Instance).Parent != null && ((IDiagramElement) this.Instance).Parent.Equals((object) (value.GetInstance() as IDiagramElement)))
+          if (Instance.Parent != null && Instance.Parent.Equals(value.GetInstance() as IDiagramElement))
             return;
-          ((IDiagramElement) this.Instance).Parent = (IElement) (value.GetInstance() as IDiagramElement);
+          Instance.Parent = value.GetInstance() as IDiagramElement;
         }
       }
     }

@@ -22,11 +22,11 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
         return string.Empty;
       // The count includes this relationship itself, so a count of 1 is the normal case and only 2
       // or more means a duplicate.
-      int length = testCaseVerifyReqRshp.SourceTestCase.TestCaseVerifyReqRshps.Count<TestCaseVerifyReqRshp>((Func<TestCaseVerifyReqRshp, bool>) (cur => ((IDomainElement) cur.TargetRequirement.GetInstance()).Id.Equals(((IDomainElement) testCaseVerifyReqRshp.TargetRequirement.GetInstance()).Id)));
+      int length = testCaseVerifyReqRshp.SourceTestCase.TestCaseVerifyReqRshps.Count<TestCaseVerifyReqRshp>(cur => ((IDomainElement)cur.TargetRequirement.GetInstance()).Id.Equals(((IDomainElement)testCaseVerifyReqRshp.TargetRequirement.GetInstance()).Id));
       string name1 = testCaseVerifyReqRshp.SourceTestCase.Name;
       string name2 = ((IDomainElement) testCaseVerifyReqRshp.TargetRequirement.GetInstance()).Name;
       if (length > 1)
-        return string.Format("_MESSAGE_|{0}_{1}|{2}|{3}", (object) "TestCaseVerifyReqRshipValidationExtension", (object) "Exceptions_RelationshipAlreadyExists", (object) name2, (object) name1);
+        return string.Format("_MESSAGE_|{0}_{1}|{2}|{3}", "TestCaseVerifyReqRshipValidationExtension", "Exceptions_RelationshipAlreadyExists", name2, name1);
       return string.Empty;
     }
   }

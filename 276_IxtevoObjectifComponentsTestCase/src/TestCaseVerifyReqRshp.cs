@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 					// The messages are joined with a line break between them.
 					validate += (string.IsNullOrEmpty(validate) ? "" : Environment.NewLine) + subscriber(RiaSession, this);	
 				}
-				return validate as string;
+				return validate;
 			}
 			else
 			{

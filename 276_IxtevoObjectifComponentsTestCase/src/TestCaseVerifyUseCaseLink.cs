@@ -495,7 +495,7 @@ namespace Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper
 				
 				// Target is already declared as IDiagramElement, so the cast always succeeds when
 				// Target is not null and the query after ?? does not run.
-				var idiagramElement = value as IDiagramElement ?? EntityService.QueryEntity<IDiagramElement>(RiaSession, value.Id);
+				var idiagramElement = value ?? EntityService.QueryEntity<IDiagramElement>(RiaSession, value.Id);
 				if (idiagramElement?.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode") {
 					return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode", idiagramElement);
 				} else {
