@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				{
                     // A wrapper for the target is obtained by subtype name from the same session,
                     // so this assembly needs no compile-time reference to the target's component.
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueChartInstance", serverElement);
 				}
 				return null;
             }
@@ -391,7 +391,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram", serverElement);
 				}
 				return null;
             }
@@ -465,7 +465,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationResourceChartInstance", serverElement);
 				}
 				return null;
             }
@@ -561,7 +561,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.OrganizationPerformanceChartInstance", serverElement);
 				}
 				return null;
             }
@@ -597,7 +597,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram", serverElement);
 				}
 				return null;
             }
@@ -633,7 +633,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram", serverElement);
 				}
 				return null;
             }
@@ -669,7 +669,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram", serverElement);
 				}
 				return null;
             }
@@ -705,7 +705,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram", serverElement);
 				}
 				return null;
             }
@@ -741,7 +741,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram", serverElement);
 				}
 				return null;
             }
@@ -777,7 +777,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectResourceWorkloadChartInstance")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectResourceWorkloadChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectResourceWorkloadChartInstance", serverElement);
 				}
 				return null;
             }
@@ -813,7 +813,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram", serverElement);
 				}
 				return null;
             }
@@ -1035,7 +1035,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstance")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.OrganizationRoadMapChartInstance", serverElement);
 				}
 				return null;
             }
@@ -1071,7 +1071,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram", serverElement);
 				}
 				return null;
             }
@@ -1107,7 +1107,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueAnalysis")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueAnalysis", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueAnalysis", serverElement);
 				}
 				return null;
             }
@@ -1143,7 +1143,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserStoryBoard")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserStoryBoard", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserStoryBoard", serverElement);
 				}
 				return null;
             }
@@ -1179,7 +1179,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.BurnupChartInstance")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.BurnupChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.BurnupChartInstance", serverElement);
 				}
 				return null;
             }
@@ -1265,7 +1265,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapper.DashBoard", serverElement);
 				}
 				return null;
             }
@@ -1301,7 +1301,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.CumulativeFlowDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.CumulativeFlowDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.CumulativeFlowDiagram", serverElement);
 				}
 				return null;
             }
@@ -1371,7 +1371,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDiagramElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram", serverElement);
 				}
 				return null;
             }
@@ -1407,7 +1407,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoard")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoard", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.KanbanBoard", serverElement);
 				}
 				return null;
             }
@@ -1443,7 +1443,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers.ElementKanbanBoard")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers.ElementKanbanBoard", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers.ElementKanbanBoard", serverElement);
 				}
 				return null;
             }
@@ -1569,7 +1569,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstance")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.ProjectRoadMapChartInstance", serverElement);
 				}
 				return null;
             }
@@ -1605,7 +1605,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
 				var serverElement = this.Instance.GetServerElementAs<IDomainElement>();
 				if (serverElement?.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueTreeMapChartInstance")
 				{
-                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueTreeMapChartInstance", serverElement) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.EarnedValueTreeMapChartInstance", serverElement);
 				}
 				return null;
             }

@@ -448,7 +448,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
                 if (this.Instance == null) return null;
                 // The getter returns the referenced element as a Pattern, while the setter accepts
                 // any Pattern and stores it in the untyped ReferencedElement.
-                return (Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern)this.Instance.GetReferencedElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern>();
+                return this.Instance.GetReferencedElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern>();
             }
             set
             {
@@ -473,7 +473,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
                 if (this.Instance == null) return null;
                 // ParentViewGroup reads Parent, and ViewGroup below reads ClientElement. These are
                 // two separate links and may point at different view groups.
-                return (Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup)this.Instance.GetParentAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup>();
+                return this.Instance.GetParentAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup>();
             }
             set
             {
@@ -493,7 +493,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             get
             {
                 if (this.Instance == null) return null;
-                return (Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup)this.Instance.GetClientElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup>();
+                return this.Instance.GetClientElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup>();
             }
             set
             {
@@ -515,7 +515,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
                 if (this.Instance == null) return null;
                 // The pattern context is stored as the dependency's server element, and the owning
                 // view group as its client element.
-                return (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance.GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IElement>();
+                return this.Instance.GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IElement>();
             }
             set
             {

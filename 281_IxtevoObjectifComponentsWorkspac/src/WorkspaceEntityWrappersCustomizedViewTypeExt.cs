@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupReferenceItem> result = new List<ViewGroupReferenceItem>();
             // Clients is the opposite end from ViewGroup's Servers, so the same reference-item
             // dependency shows up on both sides.
-            foreach (IDomainDependency item in ((IElement)customizedViewType).Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
+            foreach (IDomainDependency item in customizedViewType.Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
             {
                 result.Add(new ViewGroupReferenceItem(session, item));
             }

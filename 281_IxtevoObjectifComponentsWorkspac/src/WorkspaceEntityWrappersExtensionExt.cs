@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupCommandItem> results = new List<ViewGroupCommandItem>();
             // Dependencies from other element types that use the same property name are filtered
             // out by SubtypeName.
-            foreach (IDomainDependency referencingDomainDependency in ((IElement)documentTemplate).GetReferencingDomainDependenciesForInverseReference("DynamicDocumentTemplate", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
+            foreach (IDomainDependency referencingDomainDependency in documentTemplate.GetReferencingDomainDependenciesForInverseReference("DynamicDocumentTemplate", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
             {
                 // Each match is wrapped anew; the list is empty when nothing refers to the
                 // template.
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupCommandItem> results = new List<ViewGroupCommandItem>();
             // The string passed here must agree with the property name in the attribute above, or
             // the query and its metadata describe different links.
-            foreach (IDomainDependency referencingDomainDependency in ((IElement)extension).GetReferencingDomainDependenciesForInverseReference("Extension", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
+            foreach (IDomainDependency referencingDomainDependency in extension.GetReferencingDomainDependenciesForInverseReference("Extension", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
             {
                 results.Add(new ViewGroupCommandItem(session, referencingDomainDependency));
             }
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupCommandItem> results = new List<ViewGroupCommandItem>();
             // Only ViewGroupCommandItem subtypes are kept; other dependencies on the assistant are
             // ignored.
-            foreach (IDomainDependency referencingDomainDependency in ((IElement)configurableAiAssistant).GetReferencingDomainDependenciesForInverseReference("ConfigurableAiAssistant", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
+            foreach (IDomainDependency referencingDomainDependency in configurableAiAssistant.GetReferencingDomainDependenciesForInverseReference("ConfigurableAiAssistant", session).Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
             {
                 results.Add(new ViewGroupCommandItem(session, referencingDomainDependency));
             }

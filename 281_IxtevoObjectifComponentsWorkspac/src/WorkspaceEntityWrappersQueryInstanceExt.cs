@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupReferenceItem> result = new List<ViewGroupReferenceItem>();
             // Only IDomainDependency entries in Clients whose subtype matches
             // ViewGroupReferenceItem are wrapped; an empty Clients yields an empty list.
-            foreach (IDomainDependency item in ((IElement)queryInstance).Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
+            foreach (IDomainDependency item in queryInstance.Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
             {
                 result.Add(new ViewGroupReferenceItem(session, item));
             }

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupReferenceItem> result = new List<ViewGroupReferenceItem>();
             // Reference items that a state machine takes part in are found through Clients,
             // filtered by the exact wrapper subtype name.
-            foreach (IDomainDependency item in ((IElement)iStateMachine).Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
+            foreach (IDomainDependency item in iStateMachine.Clients.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
             {
                 result.Add(new ViewGroupReferenceItem(session, item));
             }

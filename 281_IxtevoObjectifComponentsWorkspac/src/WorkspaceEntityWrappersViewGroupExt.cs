@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupReferenceItem> result = new List<ViewGroupReferenceItem>();
             // Dependencies are the links this view group owns; entries that are not
             // IDomainDependency are skipped by OfType before the subtype filter.
-            foreach (IDomainDependency item in ((IElement)viewGroup).Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
+            foreach (IDomainDependency item in viewGroup.Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
             {
                 result.Add(new ViewGroupReferenceItem(session, item));
             }
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupReferenceItem> result = new List<ViewGroupReferenceItem>();
             // Servers holds the dependencies that point at this view group, so this lists
             // references made to it, while the Child variant lists references it makes.
-            foreach (IDomainDependency item in ((IElement)viewGroup).Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
+            foreach (IDomainDependency item in viewGroup.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem"))
             {
                 result.Add(new ViewGroupReferenceItem(session, item));
             }
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupCommandItem> result = new List<ViewGroupCommandItem>();
             // The subtype string must match the wrapper's full name exactly; the comparison is
             // ordinal and case-sensitive.
-            foreach (IDomainDependency item in ((IElement)viewGroup).Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
+            foreach (IDomainDependency item in viewGroup.Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
             {
                 result.Add(new ViewGroupCommandItem(session, item));
             }
@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupCommandItem> result = new List<ViewGroupCommandItem>();
             // Uses Servers, so it returns command items that target this view group rather than
             // those it owns.
-            foreach (IDomainDependency item in ((IElement)viewGroup).Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
+            foreach (IDomainDependency item in viewGroup.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem"))
             {
                 result.Add(new ViewGroupCommandItem(session, item));
             }
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupPatternItem> result = new List<ViewGroupPatternItem>();
             // Pattern items that the view group owns are read from Dependencies, matched by exact
             // subtype name.
-            foreach (IDomainDependency item in ((IElement)viewGroup).Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupPatternItem"))
+            foreach (IDomainDependency item in viewGroup.Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupPatternItem"))
             {
                 result.Add(new ViewGroupPatternItem(session, item));
             }
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupPatternItem> result = new List<ViewGroupPatternItem>();
             // Servers side of pattern items: items from other elements that point at this view
             // group.
-            foreach (IDomainDependency item in ((IElement)viewGroup).Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupPatternItem"))
+            foreach (IDomainDependency item in viewGroup.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupPatternItem"))
             {
                 result.Add(new ViewGroupPatternItem(session, item));
             }
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupLinkItem> result = new List<ViewGroupLinkItem>();
             // Link items are stored as owned domain elements, not dependencies, so they have no
             // Servers counterpart here and need no OfType filter.
-            foreach (IDomainElement item in ((IElement)viewGroup).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupLinkItem"))
+            foreach (IDomainElement item in viewGroup.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupLinkItem"))
             {
                 result.Add(new ViewGroupLinkItem(session, item));
             }
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers
             IList<ViewGroupSeparatorItem> result = new List<ViewGroupSeparatorItem>();
             // Separators are owned domain elements too; an element whose SubtypeName is null never
             // matches and is left out.
-            foreach (IDomainElement item in ((IElement)viewGroup).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupSeparatorItem"))
+            foreach (IDomainElement item in viewGroup.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupSeparatorItem"))
             {
                 result.Add(new ViewGroupSeparatorItem(session, item));
             }
