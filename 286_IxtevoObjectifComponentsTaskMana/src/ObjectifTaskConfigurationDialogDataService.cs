@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataSer
 			// Project takes precedence over Organization; with neither set, or with no source
 			// entity, the session context decides which task list is offered.
 			var objectifTaskContextKind = sourceEntity?.Project ??
-			                              (sourceEntity?.Organization ?? (IElement) session.GetContextOrDefault());
+			                              (sourceEntity?.Organization ?? session.GetContextOrDefault());
 
 			// Only tasks whose flags include the matching context kind and whose service, if any,
 			// can be resolved are offered.

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManagerViewDataSer
                 {
                     resultViewData.DocumentTemplateId = EntityService.GetEntityId(session, sourceEntity.DocumentTemplate);
                     // The name is read through IElement rather than from the template type itself.
-                    resultViewData.DocumentTemplateName = ((IElement)sourceEntity.DocumentTemplate).Name;
+                    resultViewData.DocumentTemplateName = sourceEntity.DocumentTemplate.Name;
                 }
                 if (sourceEntity.StereoType != null)
                 {
