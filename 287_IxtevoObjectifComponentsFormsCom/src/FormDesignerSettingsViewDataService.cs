@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
             {
                 // The wrapper is unwrapped and the method recurses on the inner instance, so a
                 // wrapped user or element is handled the same way.
-                settings = (FormDesignerSettings)this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
+                settings = this.CreateEntity(session, ((IDomainEntityWrapper)parentEntity).GetInstance());
             }
             return settings;
         }

@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                 {
                     // The owner id is read through IElement, so the form must implement it when it
                     // has an owner.
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)

@@ -45,9 +45,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                     resultViewData.QueryInstanceId = EntityService.GetEntityId(session, sourceEntity.QueryInstance);
                 }
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else

@@ -117,13 +117,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                 if (sourceEntity.HierarchicalQuery != null)
                 {
                     resultViewData.HierarchicalQueryId = EntityService.GetEntityId(session, sourceEntity.HierarchicalQuery);
-                    resultViewData.HierarchicalQueryName = ((IElement)sourceEntity.HierarchicalQuery).Name;
+                    resultViewData.HierarchicalQueryName = sourceEntity.HierarchicalQuery.Name;
                 }
 
                 if (sourceEntity.QueryInstance != null)
                 {
                     resultViewData.QueryInstanceId = EntityService.GetEntityId(session, sourceEntity.QueryInstance);
-                    resultViewData.QueryInstanceName = ((IElement)sourceEntity.QueryInstance).Name;
+                    resultViewData.QueryInstanceName = sourceEntity.QueryInstance.Name;
                 }
 
                 // The counts found at depth 1 are passed on to the query property collection.
@@ -134,9 +134,9 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                     filter,
                     children);
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -188,13 +188,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                 if (sourceEntity.HierarchicalQuery != null)
                 {
                     resultViewData.HierarchicalQueryId = EntityService.GetEntityId(session, sourceEntity.HierarchicalQuery);
-                    resultViewData.HierarchicalQueryName = ((IElementRevision)sourceEntity.HierarchicalQuery).Name;
+                    resultViewData.HierarchicalQueryName = sourceEntity.HierarchicalQuery.Name;
                 }
 
                 if (sourceEntity.QueryInstance != null)
                 {
                     resultViewData.QueryInstanceId = EntityService.GetEntityId(session, sourceEntity.QueryInstance);
-                    resultViewData.QueryInstanceName = ((IElementRevision)sourceEntity.QueryInstance).Name;
+                    resultViewData.QueryInstanceName = sourceEntity.QueryInstance.Name;
                 }
 
                 resultViewData.QueryProperties = ViewDataServiceFactory.QueryViewDataCollection<QueryInstanceQueryPropertyViewData>(
@@ -210,23 +210,23 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
         protected override void CopyToEntity(RiaSession session, FormReference targetEntity, FormReferenceViewData sourceViewData)
         {
             // A null name is replaced with an empty string before saving.
-            if (((IElement)targetEntity).Name == null)
+            if (targetEntity.Name == null)
             {
-                ((IElement)targetEntity).Name = string.Empty;
+                targetEntity.Name = string.Empty;
             }
 
             //For StereoTypes 
-            var contextElement = ((IElement)targetEntity).GetElementContext(session);
+            var contextElement = targetEntity.GetElementContext(session);
 
             // A stereotype is only given when none is set yet. The context must be a Project, or
             // else it is treated as an Organization.
-            if (((IElement)targetEntity).StereoType == null
+            if (targetEntity.StereoType == null
                 && contextElement != null)
             {
                 var project = contextElement as Project;
                 var organization = project == null ? contextElement as Organization : null;
 
-                ((IElement)targetEntity).StereoType = project != null
+                targetEntity.StereoType = project != null
                     ? project.GetStereoTypeByType(session, targetEntity.GetType())
                     : organization.GetStereoTypeByType(session, targetEntity.GetType());
             }
@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                 var parent = (IElement)parentEntity;
 
                 result = new FormReference();
-                ((IDependsRelationship)result).Parent = parent;
+                result.Parent = parent;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

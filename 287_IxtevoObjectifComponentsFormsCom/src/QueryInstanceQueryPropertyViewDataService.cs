@@ -37,18 +37,18 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
                 resultViewData.DisplayName = sourceEntity.DisplayName;
 
                 // Position id and number are set together, or both are left unset.
-                if (((IElement)sourceEntity).ElementPosition != null)
+                if (sourceEntity.ElementPosition != null)
                 {
                     resultViewData.ElementPositionId = EntityService.GetEntityId(session,
-                        ((IElement)sourceEntity).ElementPosition);
+                        sourceEntity.ElementPosition);
 
                     resultViewData.ElementPositionPosition =
-                        ((IElement)sourceEntity).ElementPosition.Position;
+                        sourceEntity.ElementPosition.Position;
                 }
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else
@@ -78,13 +78,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewDataServices
             {
                 resultViewData.DisplayName = sourceEntity.DisplayName;
 
-                if (((IElementRevision)sourceEntity).ElementPosition != null)
+                if (sourceEntity.ElementPosition != null)
                 {
                     resultViewData.ElementPositionId = EntityService.GetEntityId(session,
-                        ((IElementRevision)sourceEntity).ElementPosition);
+                        sourceEntity.ElementPosition);
 
                     resultViewData.ElementPositionPosition =
-                        ((IElementRevision)sourceEntity).ElementPosition.Position;
+                        sourceEntity.ElementPosition.Position;
                 }
             }
         }
