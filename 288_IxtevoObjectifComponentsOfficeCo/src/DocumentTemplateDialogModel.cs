@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
       TabPositionSettings = documentTemplateDialogData.TabPositionSettings;
       // The child model is created through the factory with this dialog as parent; a null
       // ElementView in the data clears the child instead of creating an empty one.
-      ElementView = documentTemplateDialogData.ElementView == null ? null : ViewModelFactory.GetOrCreate<ElementViewModel>(this, (ViewData) documentTemplateDialogData.ElementView);
+      ElementView = documentTemplateDialogData.ElementView == null ? null : ViewModelFactory.GetOrCreate<ElementViewModel>(this, documentTemplateDialogData.ElementView);
       // Runs after ContextStereoTypeName is copied, so a reload drops any pending selection and
       // DisplayedContextStereoTypeName falls back to the stored name.
       NewlySelectedContextStereoTypeName = null;
@@ -166,9 +166,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
     /// </summary>
     protected override IEnumerable<EntityId> GetObservedEntityIds()
     {
-      if (EntityId != (EntityId) null)
+      if (EntityId != null)
         yield return EntityId;
-      if (ContextStereoTypeId != (EntityId) null)
+      if (ContextStereoTypeId != null)
         yield return ContextStereoTypeId;
     }
 
@@ -184,7 +184,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
         // Fires when null becomes non-null, or when a non-null id changes to another entity; a
         // version-only change on the same entity stays silent. Going from non-null to null also
         // fires, because EqualsIgnoreVersion is false there.
-        if (contextStereoTypeId == (EntityId) null && _contextStereoTypeId != (EntityId) null || contextStereoTypeId != (EntityId) null && !contextStereoTypeId.EqualsIgnoreVersion(_contextStereoTypeId))
+        if (contextStereoTypeId == null && _contextStereoTypeId != null || contextStereoTypeId != null && !contextStereoTypeId.EqualsIgnoreVersion(_contextStereoTypeId))
           FirePropertyChanged(nameof (ContextStereoTypeId));
       }
     }

@@ -106,9 +106,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
         _stereoTypeId = value;
         // Returns without an event when the id stays null, or when an old id matches the new one
         // ignoring version. Null to non-null, non-null to null, and a different entity all fire.
-        if (!(stereoTypeId == (EntityId) null) || !(_stereoTypeId != (EntityId) null))
+        if (!(stereoTypeId == null) || !(_stereoTypeId != null))
         {
-          if (!(stereoTypeId != (EntityId) null))
+          if (!(stereoTypeId != null))
             return;
           if (stereoTypeId.EqualsIgnoreVersion(_stereoTypeId))
             return;
@@ -212,9 +212,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
         _contextStereoTypeId = value;
         // Same change rule as StereoTypeId: a version-only change of the same context entity
         // raises no event.
-        if (!(contextStereoTypeId == (EntityId) null) || !(_contextStereoTypeId != (EntityId) null))
+        if (!(contextStereoTypeId == null) || !(_contextStereoTypeId != null))
         {
-          if (!(contextStereoTypeId != (EntityId) null))
+          if (!(contextStereoTypeId != null))
             return;
           if (contextStereoTypeId.EqualsIgnoreVersion(_contextStereoTypeId))
             return;
@@ -251,9 +251,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
         _elementPositionId = value;
         // Same change rule as StereoTypeId: a version-only change of the same position entity
         // raises no event.
-        if (!(elementPositionId == (EntityId) null) || !(_elementPositionId != (EntityId) null))
+        if (!(elementPositionId == null) || !(_elementPositionId != null))
         {
-          if (!(elementPositionId != (EntityId) null))
+          if (!(elementPositionId != null))
             return;
           if (elementPositionId.EqualsIgnoreVersion(_elementPositionId))
             return;
@@ -272,9 +272,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels
         _lockedByUser = value;
         // Same change rule as StereoTypeId. Unlocking (non-null to null) fires, and re-locking by
         // the same user in a newer version does not.
-        if (!(lockedByUser == (EntityId) null) || !(_lockedByUser != (EntityId) null))
+        if (!(lockedByUser == null) || !(_lockedByUser != null))
         {
-          if (!(lockedByUser != (EntityId) null))
+          if (!(lockedByUser != null))
             return;
           if (lockedByUser.EqualsIgnoreVersion(_lockedByUser))
             return;

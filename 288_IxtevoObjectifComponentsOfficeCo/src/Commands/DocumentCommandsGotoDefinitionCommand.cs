@@ -32,20 +32,20 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// Navigation is delegated to GotoDefinitionService using the deviance context id; the nullable
     /// argument is passed unset.
     /// </summary>
-    public override void Execute(ViewModel contextViewModel, object contextView) => GotoDefinitionService.GotoDefinition(contextViewModel, this.DevianceContextEntityId, this.ModelServiceId, this.OperationId, (IEnumerable<ViewModel>) this.GetViewModelsToRefresh(contextViewModel), this.GetExecuteAsync(contextViewModel), new bool?(), true, false);
+    public override void Execute(ViewModel contextViewModel, object contextView) => GotoDefinitionService.GotoDefinition(contextViewModel, this.DevianceContextEntityId, this.ModelServiceId, this.OperationId, this.GetViewModelsToRefresh(contextViewModel), this.GetExecuteAsync(contextViewModel), new bool?(), true, false);
 
     /// <summary>
     /// Yields exactly one input view model, built from the deviance context id.
     /// </summary>
     protected override IEnumerable<ViewModel> GetInputViewModels(ViewModel contextViewModel)
     {
-      yield return (ViewModel) GotoDefinitionService.GetInputViewModel(this.DevianceContextEntityId);
+      yield return GotoDefinitionService.GetInputViewModel(this.DevianceContextEntityId);
     }
 
     /// <summary>
     /// This overload returns the context browser instead of navigating, honouring the caller's
     /// async flag.
     /// </summary>
-    public override ViewModel Execute(ViewModel contextViewModel, bool executeAsync) => (ViewModel) GotoDefinitionService.QueryContextBrowser(contextViewModel, this.DevianceContextEntityId, this.ModelServiceId, this.OperationId, (IEnumerable<ViewModel>) this.GetViewModelsToRefresh(contextViewModel), executeAsync);
+    public override ViewModel Execute(ViewModel contextViewModel, bool executeAsync) => GotoDefinitionService.QueryContextBrowser(contextViewModel, this.DevianceContextEntityId, this.ModelServiceId, this.OperationId, this.GetViewModelsToRefresh(contextViewModel), executeAsync);
   }
 }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     public override DocumentDialogModel QueryViewModelToProceed(
       DocumentHistoryEntryViewModel contextViewModel)
     {
-      DocumentDialogModel documentDialogModel = ViewModelService.QueryViewModel<DocumentDialogModel>((ViewModel) contextViewModel);
+      DocumentDialogModel documentDialogModel = ViewModelService.QueryViewModel<DocumentDialogModel>(contextViewModel);
       documentDialogModel.IsReadOnly = true;
       return documentDialogModel;
     }
@@ -28,9 +28,9 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     {
       // The callback removes the dialog model from the factory once it closes, whatever the
       // result.
-      ViewModelService.ViewService.ShowDialog((ViewModel) viewModelToShow, (object) null, (ViewModel) null, delegate(DialogResult result)
+      ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, delegate(DialogResult result)
       {
-        ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel) viewModelToShow, true);
+        ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, true);
       });
     }
 

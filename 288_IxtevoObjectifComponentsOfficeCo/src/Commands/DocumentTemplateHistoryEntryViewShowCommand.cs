@@ -17,10 +17,10 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     /// </summary>
     public override void Execute(DocumentTemplateHistoryEntryViewModel contextViewModel, object contextView)
     {
-      DocumentTemplateDialogModel dialog = ViewModelService.QueryViewModel<DocumentTemplateDialogModel>((ViewModel) contextViewModel);
+      DocumentTemplateDialogModel dialog = ViewModelService.QueryViewModel<DocumentTemplateDialogModel>(contextViewModel);
       dialog.IsReadOnly = true;
       // The dialog model is removed from the factory when the dialog closes, whatever the result.
-      ViewModelService.ViewService.ShowDialog((ViewModel) dialog, contextView, (ViewModel) contextViewModel, (DialogCallback) (result => ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel) dialog, true)));
+      ViewModelService.ViewService.ShowDialog(dialog, contextView, contextViewModel, result => ViewModelFactory.RemoveViewModelInstanceFromFactory(dialog, true));
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
 					// maxima 4 and 7 give positions 8, 9, 10 for three picks. The maxima are read
 					// before any insert, so they stay the same across the loop and num supplies
 					// the spacing.
-					long position = Math.Max((contextViewModel.ChildDocuments.Count > 0) ? contextViewModel.ChildDocuments.Max((DocumentViewModel c) => c.Position) : 0, (contextViewModel.ChildDocumentCompositions.Count > 0) ? contextViewModel.ChildDocumentCompositions.Max((DocumentCompositionViewModel c) => c.Position) : 0) + (long)num;
+					long position = Math.Max((contextViewModel.ChildDocuments.Count > 0) ? contextViewModel.ChildDocuments.Max((DocumentViewModel c) => c.Position) : 0, (contextViewModel.ChildDocumentCompositions.Count > 0) ? contextViewModel.ChildDocumentCompositions.Max((DocumentCompositionViewModel c) => c.Position) : 0) + num;
 					documentCompositionViewModel.Position = position;
 					collection.Add(new ViewModelInsertRequest(contextViewModel, documentCompositionViewModel, typeof(DocumentCompositionViewModel), "ChildDocumentCompositions"));
 					num++;

@@ -34,15 +34,15 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
       // With an active project the browser offers project-context global stereotypes, otherwise
       // organization-context ones.
       Filter filter = WorkspaceService.GetActiveProject() != null ? StereoTypeFilterHelper.GetFilterForProjectContextGlobalStereoTypes() : StereoTypeFilterHelper.GetFilterForOrganizationContextGlobalStereoTypes();
-      SelectStereoTypeDialogModel browser = (SelectStereoTypeDialogModel) ViewModelService.ExecuteOperation(ModelServiceId, OperationId, (ViewModel) contextViewModel, (ViewModel) queryBrowserInfoModel, (IEnumerable<Filter>) new Filter[1]
+      SelectStereoTypeDialogModel browser = (SelectStereoTypeDialogModel) ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, queryBrowserInfoModel, new Filter[1]
       {
         filter
-      }, (IEnumerable<ViewModel>) viewModelsToRefresh);
+      }, viewModelsToRefresh);
       // Opens the browser at the stereotype chosen before, if there is one.
       if (contextViewModel.ContextStereoTypeId != null)
-        BrowserService.ExpandSelectElementBrowser((ViewModel) browser, contextViewModel.ContextStereoTypeId);
+        BrowserService.ExpandSelectElementBrowser(browser, contextViewModel.ContextStereoTypeId);
       // Cancel keeps the earlier stereotype.
-      if (!ViewModelService.ViewService.ShowDialog((ViewModel) browser, contextView))
+      if (!ViewModelService.ViewService.ShowDialog(browser, contextView))
         return;
       if (browser.SelectedElement != null)
       {
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
         // fails on a null property.
         PropertyInfo property = browser.SelectedElement.GetType().GetProperty("Name", typeof (string));
         contextViewModel.ContextStereoTypeId = browser.SelectedElement.EntityId;
-        contextViewModel.NewlySelectedContextStereoTypeName = (string) property.GetValue((object) browser.SelectedElement);
+        contextViewModel.NewlySelectedContextStereoTypeName = (string) property.GetValue(browser.SelectedElement);
       }
       else
       {

@@ -32,16 +32,16 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
       Filter typeFilter = GetTypeFilter();
       // The filter admits packages or document templates, so the browser lists only those as
       // candidates.
-      SelectElementDialogModel browser = (SelectElementDialogModel) ViewModelService.ExecuteOperation(ModelServiceId, OperationId, (ViewModel) contextViewModel, (ViewModel) queryBrowserInfoModel, (IEnumerable<Filter>) new Filter[1]
+      SelectElementDialogModel browser = (SelectElementDialogModel) ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, queryBrowserInfoModel, new Filter[1]
       {
         typeFilter
-      }, (IEnumerable<ViewModel>) viewModelsToRefresh);
+      }, viewModelsToRefresh);
       // Expanding to the current owner lets the user start from the earlier choice; skipped when
       // nothing is chosen yet.
       if (contextViewModel.OwnerEntityId != null)
-        BrowserService.ExpandSelectElementBrowser((ViewModel) browser, contextViewModel.OwnerEntityId);
+        BrowserService.ExpandSelectElementBrowser(browser, contextViewModel.OwnerEntityId);
       // A cancelled dialog leaves the owner and the name unchanged.
-      if (!ViewModelService.ViewService.ShowDialog((ViewModel) browser, contextView))
+      if (!ViewModelService.ViewService.ShowDialog(browser, contextView))
         return;
       if (browser.SelectedElement != null)
       {
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
         // call throws.
         PropertyInfo property = browser.SelectedElement.GetType().GetProperty("Name", typeof (string));
         contextViewModel.SetOwnerEntityId(browser.SelectedElement.EntityId);
-        contextViewModel.NewlySelectedPackageName = (string) property.GetValue((object) browser.SelectedElement);
+        contextViewModel.NewlySelectedPackageName = (string) property.GetValue(browser.SelectedElement);
       }
       else
       {
@@ -68,12 +68,12 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
     private static Filter GetTypeFilter()
     {
       CombinedCondition combinedCondition = new CombinedCondition();
-      ((CombinedCondition) combinedCondition).AddSubCondition((ConditionBase) new PredicateCondition()
+      combinedCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"
       });
-      ((CombinedCondition) combinedCondition).AddSubCondition((ConditionBase) new PredicateCondition()
+      combinedCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DocumentTemplate",
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewModels.Co
       {
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement",
         CollectionName = "*",
-        Condition = (ConditionBase) combinedCondition
+        Condition = combinedCondition
       };
     }
   }
