@@ -43,33 +43,33 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             // The transient, persistent and deleted flags cast Instance to IElement. A null
             // instance or one that does not implement IElement throws here instead of returning
             // false.
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).IsEntityTransient; }
+            get { return Instance.IsEntityTransient; }
         }
         
         public override bool IsEntityPersistent
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).IsEntityPersistent;
+            get { return Instance.IsEntityPersistent;
             
             }
         }
 
         public override bool IsEntityDeleted
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).IsEntityDeleted; }
+            get { return Instance.IsEntityDeleted; }
         }
         
         [Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainElementInstanceProperty()]
         public long Id
         {
             // Id and Version fall back to 0 when there is no wrapped instance.
-            get { return ((Instance == null) ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Id); }
+            get { return ((Instance == null) ? 0 : Instance.Id); }
         }
         
         
         [Ixtevo.RiaFramework.RiaServices.EntityWrapper.DomainElementInstanceProperty()]
         public long Version
         {
-            get { return ((Instance == null) ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Version); }
+            get { return ((Instance == null) ? 0 : Instance.Version); }
         }
 
         public override string Validate()
@@ -104,31 +104,31 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         {
             // Name, StereoType and the property list pass straight through to the IElement view of
             // Instance, with no null guard.
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Name; }
-            set { ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Name = value; }
+            get { return Instance.Name; }
+            set { Instance.Name = value; }
         }
         
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "StereoType")]
         public Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType StereoType
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).StereoType; }
-            set { ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).StereoType = value; }
+            get { return Instance.StereoType; }
+            set { Instance.StereoType = value; }
         }
         
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "AllProperties")]
         public System.Collections.ObjectModel.ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty> AllProperties
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
 
         public void AddItemToAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
 
         public void RemoveItemFromAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
         public ContextElementRuleApplication(RiaSession session, Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency instance)
@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             RiaSession = session;
             // The wrapper stores whatever UnproxyEntity returns, not the argument itself. Later
             // casts and Equals comparisons act on that returned object.
-            Instance = (Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency)EntityService.UnproxyEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency>(session, instance);
+            Instance = EntityService.UnproxyEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency>(session, instance);
         }
 
         public ContextElementRuleApplication(RiaSession session)

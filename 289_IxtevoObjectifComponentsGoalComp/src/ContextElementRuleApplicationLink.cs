@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 
 			RiaSession = session;
 			Instance = new IAbstractDiagramEdge();
-			((IDiagramElement)Instance).SubtypeName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.ContextElementRuleApplicationLink";
+			Instance.SubtypeName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.ContextElementRuleApplicationLink";
 		}
 
 		
@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 
 				// A semantic element of another subtype reads as null here, not as a mismatched
 				// wrapper.
-				var value = (IDomainDependency)((IDiagramElement)Instance).GetSemanticElementAs<IDomainDependency>();
+				var value = Instance.GetSemanticElementAs<IDomainDependency>();
 				if (value != null && value.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.ContextElementRuleApplication")
 					return new ContextElementRuleApplication(RiaSession, value);
 
@@ -141,15 +141,15 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 
 				if (value == null)
 				{
-					((IDiagramElement)Instance).SemanticElement = null;
+					Instance.SemanticElement = null;
 					return;
 				}
 
 				// Assigns only when the element actually differs, so re-setting the same value
 				// causes no change on the edge.
-				if (((IDiagramElement)Instance).SemanticElement == null ||
-				!((IDiagramElement)Instance).SemanticElement.Equals(value.Instance))
-					((IDiagramElement)Instance).SemanticElement = (IElement)value.Instance;
+				if (Instance.SemanticElement == null ||
+				!Instance.SemanticElement.Equals(value.Instance))
+					Instance.SemanticElement = value.Instance;
 			}
 		}
 		/// <summary>
@@ -164,8 +164,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 				if (Instance == null)
 					return null;
 
-				var value = (IAbstractDiagram)((IDiagramElement)Instance).GetParentAs<IAbstractDiagram>();
-				if (value != null && ((IDiagramElement)value).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram")
+				var value = Instance.GetParentAs<IAbstractDiagram>();
+				if (value != null && value.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram")
 					return new SystemContextDiagram(RiaSession, value);
 
 				return null;
@@ -177,15 +177,15 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 
 				if (value == null)
 				{
-					((IDiagramElement)Instance).Parent = null;
+					Instance.Parent = null;
 					return;
 				}
 
 				// Assigns only when the parent differs, so re-setting the same diagram causes no
 				// change on the edge.
-				if (((IDiagramElement)Instance).Parent == null ||
-				!((IDiagramElement)Instance).Parent.Equals(value.Instance))
-					((IDiagramElement)Instance).Parent = (IElement)value.Instance;
+				if (Instance.Parent == null ||
+				!Instance.Parent.Equals(value.Instance))
+					Instance.Parent = value.Instance;
 			}
 		}
 
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		        // Assigns only when the source differs, so re-setting the same node causes no
 		        // change on the edge.
 		        if (Instance.Source == null || !Instance.Source.Equals(value.Instance))
-		            Instance.Source = (IDiagramElement)value.Instance;
+		            Instance.Source = value.Instance;
 		    }
 		}
 
@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		        // Assigns only when the target differs, so re-setting the same node causes no
 		        // change on the edge.
 		        if (Instance.Target == null || !Instance.Target.Equals(value.Instance))
-		            Instance.Target = (IDiagramElement)value.Instance;
+		            Instance.Target = value.Instance;
 		    }
 		}
 

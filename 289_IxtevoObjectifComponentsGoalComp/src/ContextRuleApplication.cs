@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 if (this.Instance == null)
                     return null;
-                IDomainElement newValue = ((IDependsRelationship)this.Instance).GetParentAs<IDomainElement>();
+                IDomainElement newValue = Instance.GetParentAs<IDomainElement>();
                 // A parent is wrapped only when its subtype name matches the SystemContextRule
                 // wrapper. Any other kind of owner reads as null, even though a parent exists.
                 if ((newValue != null) && (newValue.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextRule"))
@@ -270,14 +270,14 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 // unwanted link to a rule is broken.
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).Parent = null;
+                    Instance.Parent = null;
                     return;
                 }
                 // The parent is reassigned only when it actually differs from the new value's
                 // underlying instance. This keeps assigning the same rule from touching the
                 // relationship again.
-                if ((((IDependsRelationship)this.Instance).Parent == null) || (!((IDependsRelationship)this.Instance).Parent.Equals(value.Instance)))
-                    ((IDependsRelationship)this.Instance).Parent = value.Instance;
+                if ((Instance.Parent == null) || (!Instance.Parent.Equals(value.Instance)))
+                    Instance.Parent = value.Instance;
             }
         }
         #endregion // Property ParentSystemContextRule
@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 if (this.Instance == null)
                     return null;
-                IDomainElement newValue = ((IDependsRelationship)this.Instance).GetClientElementAs<IDomainElement>();
+                IDomainElement newValue = Instance.GetClientElementAs<IDomainElement>();
                 // The client element is exposed only when its subtype marks it as a
                 // SystemContextRule. Otherwise the getter returns null rather than a wrapper of
                 // the wrong type.
@@ -311,13 +311,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                     return;
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ClientElement = null;
+                    Instance.ClientElement = null;
                     return;
                 }
                 // The client element is written only when it changes, so re-assigning the same
                 // rule leaves the stored dependency untouched.
-                if ((((IDependsRelationship)this.Instance).ClientElement == null) || (!((IDependsRelationship)this.Instance).ClientElement.Equals(value.Instance)))
-                    ((IDependsRelationship)this.Instance).ClientElement = value.Instance;
+                if ((Instance.ClientElement == null) || (!Instance.ClientElement.Equals(value.Instance)))
+                    Instance.ClientElement = value.Instance;
             }
         }
         #endregion // Property AppliedSystemContextRule
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 if (this.Instance == null)
                     return null;
-                IDomainElement newValue = ((IDependsRelationship)this.Instance).GetServerElementAs<IDomainElement>();
+                IDomainElement newValue = Instance.GetServerElementAs<IDomainElement>();
                 // The server element is exposed only when its subtype marks it as a PlannedSystem.
                 // A target of any other kind reads as null.
                 if ((newValue != null) && (newValue.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.PlannedSystem"))
@@ -350,13 +350,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                     return;
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                     return;
                 }
                 // The server element is written only when it differs from the current one, so
                 // repeated assignment of the same planned system is a no-op.
-                if ((((IDependsRelationship)this.Instance).ServerElement == null) || (!((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance)))
-                    ((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+                if ((Instance.ServerElement == null) || (!Instance.ServerElement.Equals(value.Instance)))
+                    Instance.ServerElement = value.Instance;
             }
         }
         #endregion // Property ApplyingPlannedSystem

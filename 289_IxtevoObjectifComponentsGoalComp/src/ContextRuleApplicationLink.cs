@@ -126,7 +126,7 @@ return null;
 // The semantic element is read as an IDomainDependency, and only dependencies whose SubtypeName
 // matches ContextRuleApplication are wrapped, so a link bound to another dependency kind reads as
 // null.
-var result = (Instance as IDiagramElement).GetSemanticElementAs<IDomainDependency>();
+var result = Instance.GetSemanticElementAs<IDomainDependency>();
 if ((result != null) && (result.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.ContextRuleApplication"))
 {
 return new ContextRuleApplication(RiaSession, result);

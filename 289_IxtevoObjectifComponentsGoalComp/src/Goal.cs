@@ -1183,7 +1183,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
       {
         // This yields null when there is no instance, whereas the RTF getter Content returns an
         // empty string in that case.
-        return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Content");
+        return Instance?.GetDomainPropertyValueAsPlainText("Content");
       }
      }
 
@@ -1195,7 +1195,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 	{ 
       get
       {
-        return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Restrictions");
+        return Instance?.GetDomainPropertyValueAsPlainText("Restrictions");
       }
      }
 
@@ -1207,7 +1207,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 	{ 
       get
       {
-        return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Source");
+        return Instance?.GetDomainPropertyValueAsPlainText("Source");
       }
      }
 
@@ -1219,7 +1219,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 	{ 
       get
       {
-        return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Reason");
+        return Instance?.GetDomainPropertyValueAsPlainText("Reason");
       }
      }
 
@@ -1231,7 +1231,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 	{ 
       get
       {
-        return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Risks");
+        return Instance?.GetDomainPropertyValueAsPlainText("Risks");
       }
      }
 
@@ -1243,7 +1243,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 	{ 
       get
       {
-        return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("BenefitForStakeholder");
+        return Instance?.GetDomainPropertyValueAsPlainText("BenefitForStakeholder");
       }
      }
 

@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			{
 				// Id and Version report zero when no edge is wrapped; Name, StereoType and
 				// AllProperties have no such guard.
-				return Instance == null ? 0 : (long) Instance.Id;
+				return Instance == null ? 0 : Instance.Id;
 			}
 		}
 	
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			get
 			{
-				return Instance == null ? 0 : (long) Instance.Version;
+				return Instance == null ? 0 : Instance.Version;
 			}
 		}
 	
@@ -80,11 +80,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			get
 			{
-				return (string) Instance.Name;
+				return Instance.Name;
 			}			
             set
 			{
-				Instance.Name = (string) value;
+				Instance.Name = value;
 			}
 		}
 	
@@ -93,11 +93,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			get
 			{
-				return (IStereoType) Instance.StereoType;
+				return Instance.StereoType;
 			}
 			set
 			{
-				Instance.StereoType = (IStereoType) value;
+				Instance.StereoType = value;
 			}
 		}
 	
@@ -106,18 +106,18 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			get
 			{
-				return (System.Collections.ObjectModel.ReadOnlyCollection<IProperty>) Instance.AllProperties;
+				return Instance.AllProperties;
 			}
 		}
 	
 		public void AddItemToAllProperties(IProperty item)
 		{
-			 Instance.AddItemToAllProperties((IProperty) item);
+			 Instance.AddItemToAllProperties(item);
 		}
 	
 		public void RemoveItemFromAllProperties(IProperty item)
 		{
-			 Instance.RemoveItemFromAllProperties((IProperty) item);
+			 Instance.RemoveItemFromAllProperties(item);
 		}
 	
 
@@ -177,9 +177,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 {
 					// The assignment is skipped when the same element is already set, which avoids
 					// a redundant change on the entity.
-					if (this.Instance.SemanticElement == null || !((object) this.Instance.SemanticElement).Equals(value.Instance))
+					if (this.Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value.Instance))
 					{
-						this.Instance.SemanticElement = (IElement) value.Instance;
+						this.Instance.SemanticElement = value.Instance;
 					}
 				}
 			}
@@ -207,9 +207,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 }
                 else
                 {
-					if (this.Instance.Parent == null || !((object) this.Instance.Parent).Equals(value.Instance))
+					if (this.Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
 					{
-						this.Instance.Parent = (IElement) value.Instance;
+						this.Instance.Parent = value.Instance;
 					}
 				}
 			}
@@ -238,9 +238,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 }
                 else
                 {
-					if (this.Instance.Source == null || !((object) this.Instance.Source).Equals(value.Instance))
+					if (this.Instance.Source == null || !Instance.Source.Equals(value.Instance))
 					{
-						this.Instance.Source = (IDiagramElement) value.Instance;
+						this.Instance.Source = value.Instance;
 					}
 				}
 			}
@@ -268,9 +268,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 }
                 else
                 {
-					if (this.Instance.Target == null || !((object) this.Instance.Target).Equals(value.Instance))
+					if (this.Instance.Target == null || !Instance.Target.Equals(value.Instance))
 					{
-						this.Instance.Target = (IDiagramElement) value.Instance;
+						this.Instance.Target = value.Instance;
 					}
 				}
 			}

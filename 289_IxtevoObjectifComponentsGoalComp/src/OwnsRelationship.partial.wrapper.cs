@@ -176,13 +176,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			  		// Update hooks and Touch run only when something was stored or changed.
 			  		// Writing the same text again raises nothing.
 			  		EntityUpdated("Content");
-					((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+					Instance.Touch();
 		  		}
 		  		else if (p.ValueAsRtf != value) 
 		  		{
 			  		p.ValueAsRtf = value;
 			  		EntityUpdated("Content");
-					((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+					Instance.Touch();
 		  		}
 			}
 		}
@@ -219,13 +219,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			  		p.DomainDependency = Instance;
 			  		p.ValueAsLong = value;
 			  		EntityUpdated("Weight");
-					((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+					Instance.Touch();
 		  		}
 		  		else if (p.ValueAsLong != value) 
 		  		{
 			  		p.ValueAsLong = value;
 			  		EntityUpdated("Weight");
-					((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+					Instance.Touch();
 		  		}
 			}
 		}
@@ -262,13 +262,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			  		p.DomainDependency = Instance;
 			  		p.ValueAsRtf = value;
 			  		EntityUpdated("EffectOnStakeholders");
-					((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+					Instance.Touch();
 		  		}
 		  		else if (p.ValueAsRtf != value) 
 		  		{
 			  		p.ValueAsRtf = value;
 			  		EntityUpdated("EffectOnStakeholders");
-					((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)Instance).Touch();
+					Instance.Touch();
 		  		}
 			}
 		}

@@ -18,23 +18,23 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		{
 			// The cast reaches the IElement members of the instance. With no instance this throws,
 			// unlike the null-guarded relation getters.
-			get {return ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).Name;}
-			set {((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).Name = value;}
+			get {return Instance.Name;}
+			set { Instance.Name = value;}
 		}
 
 		/// <summary>StereoType element</summary>
 		[global::Ixtevo.RiaFramework.RiaEntityAttributes.Subsets(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "StereoType")]
 		public global::Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType StereoType
 		{
-			get {return ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).StereoType;}
-			set {((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).StereoType = value;}
+			get {return Instance.StereoType;}
+			set { Instance.StereoType = value;}
 		}
 
 		/// <summary>AllProperties element</summary>
 		[global::Ixtevo.RiaFramework.RiaEntityAttributes.Subsets(typeof(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "AllProperties")]
 		public System.Collections.ObjectModel.ReadOnlyCollection<global::Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty> AllProperties
 		{
-			get {return ((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).AllProperties;}
+			get {return Instance.AllProperties;}
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		/// <param name="item">IProperty instance to add to the AllProperties element</param>
 		public void AddItemToAllProperties(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
 		{
-			((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).AddItemToAllProperties(item);
+			Instance.AddItemToAllProperties(item);
 		}
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 		/// <param name="item">IProperty instance to remove from the AllProperties element</param>
 		public void RemoveItemFromAllProperties(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
 		{
-			((global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).RemoveItemFromAllProperties(item);
+			Instance.RemoveItemFromAllProperties(item);
 		}
 
 		/// <summary>Hook for adding methods that should be invoked when validating</summary>

@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 // The as cast changes nothing because Instance is already typed IDomainElement. A
                 // null Instance throws here, unlike Id and Version, which fall back to 0.
-                return (Instance as IDomainElement).IsEntityTransient;
+                return Instance.IsEntityTransient;
             }
         }
 
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         {
             get
             {
-                return (Instance as IDomainElement).IsEntityPersistent;
+                return Instance.IsEntityPersistent;
             }
         }
 
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
         {
             get
             {
-                return (Instance as IDomainElement).IsEntityDeleted;
+                return Instance.IsEntityDeleted;
             }
         }
 
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 // Returns 0 when Instance is null. Both constructors set Instance, so this
                 // fallback applies only if UnproxyEntity returns null.
-                return (Instance as IDomainElement) != null ? (Instance as IDomainElement).Id : 0;
+                return Instance != null ? Instance.Id : 0;
             }
         }
 
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             get
             {
                 // Returns 0 when Instance is null, on the same terms as Id.
-                return (Instance as IDomainElement) != null ? (Instance as IDomainElement).Version : 0;
+                return Instance != null ? Instance.Version : 0;
             }
         }
 
@@ -1530,7 +1530,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 // Returns null only when Instance is null. The RTF-to-plain conversion is done by
                 // the element, and this property allows sorting and search in queries.
-                return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Content");
+                return Instance?.GetDomainPropertyValueAsPlainText("Content");
             }
         }
         /// <summary>
@@ -1542,7 +1542,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             get
             {
                 // The name literal must stay identical to the one used by the Reasons property.
-                return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Reasons");
+                return Instance?.GetDomainPropertyValueAsPlainText("Reasons");
             }
         }
         /// <summary>
@@ -1555,7 +1555,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 // The name literal must stay identical to the one used by the FieldOfKnowledge
                 // property.
-                return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("FieldOfKnowledge");
+                return Instance?.GetDomainPropertyValueAsPlainText("FieldOfKnowledge");
             }
         }
         /// <summary>
@@ -1568,7 +1568,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
             {
                 // The name literal must stay identical to the one used by the Involvement
                 // property.
-                return (Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Involvement");
+                return Instance?.GetDomainPropertyValueAsPlainText("Involvement");
             }
         }
         #endregion

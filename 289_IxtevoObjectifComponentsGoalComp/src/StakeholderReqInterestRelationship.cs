@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			{
 				if (Instance == null) return;
 				if (value == null) { Instance.ClientElement = null; return; }
-				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = (IElement)value.Instance;
+				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = value.Instance;
 			}
 		}
 
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
 			get
 			{
 				IDomainElement e = Instance == null ? null : Instance.GetServerElementAs<IDomainElement>();
-				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? (IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", e) : null;
+				return e != null && e.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement" ? EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", e) : null;
 			}
 			set
 			{
@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
                 {
                     if (baseproperty.ValueAsRtf != null)
                     {
-                        result = (string)baseproperty.ValueAsRtf;
+                        result = baseproperty.ValueAsRtf;
                     }
                 }
 

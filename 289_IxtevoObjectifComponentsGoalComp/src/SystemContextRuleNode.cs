@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper
       }
       this.RiaSession = session;
 
-      this.Instance = (IAbstractDiagramNode)new IAbstractDiagramNode();
+      this.Instance = new IAbstractDiagramNode();
       // This subtype string must match the literal that other wrappers filter on. If it differs,
       // the node is not found as a SystemContextRuleNode through Owner, SemanticElement or edge
       // lookups.
