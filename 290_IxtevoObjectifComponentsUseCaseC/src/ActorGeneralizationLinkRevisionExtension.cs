@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // The exact, case-sensitive full name ActorGeneralizationLink separates this kind from
             // UseCaseGeneralizationLink, which has the same shape. Renaming or moving the type
             // breaks the match. The cast throws if IDiagramElementRevision is missing.
-            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorGeneralizationLink")
+            if (abstractRevision != null && abstractRevision.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorGeneralizationLink")
             {
                 return new ActorGeneralizationLinkRevision(session, abstractRevision);
             }
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Source order is kept. Use-case generalization edges and other link kinds are dropped
             // by the exact subtype name. A non-IDiagramElementRevision element makes the
             // enumeration throw.
-            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorGeneralizationLink"))
+            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorGeneralizationLink"))
             {
                 // Each wrapper shares the caller's session.
                 revisions.Add(new ActorGeneralizationLinkRevision(session, abstractDiagramEdgeRev));

@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 					}
 					// A parent of any other diagram kind yields null here rather than a wrapper of
 					// the wrong type.
-					if (diagram != null && (diagram as IAbstractDiagramRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
+					if (diagram != null && diagram.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
 					{
 						return new UseCaseDiagramRevision(this.RiaSession, diagram);
 					}

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // The subtype name must equal the full ActorNode type name exactly, with
             // case-sensitive ordinal equality. Renaming or moving ActorNode breaks this match. The
             // cast throws if the revision lacks IDiagramElementRevision.
-            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode")
+            if (abstractRevision != null && abstractRevision.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode")
             {
                 return new ActorNodeRevision(session, abstractRevision);
             }
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             
             // Source order is kept. Only revisions whose subtype is exactly ActorNode pass. Any
             // element lacking IDiagramElementRevision makes the enumeration throw.
-            foreach (IAbstractDiagramNodeRevision abstractDiagramNodeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode"))
+            foreach (IAbstractDiagramNodeRevision abstractDiagramNodeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode"))
             {
                 // Each wrapper is built with the caller's session.
                 revisions.Add(new ActorNodeRevision(session, abstractDiagramNodeRev));

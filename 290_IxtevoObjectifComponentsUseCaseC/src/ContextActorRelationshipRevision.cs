@@ -137,7 +137,7 @@ public virtual IList<ContextActorLinkRevision>  ContextActorLinks
             // elements of this dependency are skipped, and none found gives an empty list.
             foreach (var instancesIterator in Instance.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ContextActorLink"))
             {
-                instancesResult.Add(new ContextActorLinkRevision(RiaSession, instancesIterator as IAbstractDiagramEdgeRevision));
+                instancesResult.Add(new ContextActorLinkRevision(RiaSession, instancesIterator));
             }
             return instancesResult;
         }

@@ -186,7 +186,7 @@ public virtual IDomainEntityWrapper TargetNode
         // Target is already typed as a diagram element, so this test only fails for null, and null
         // was handled above; the query branch is reached only if that typing changes.
         if (entity is IDiagramElementRevision) {
-            entityInstance = (IDiagramElementRevision)entity;
+            entityInstance = entity;
         } else {
             entityInstance = EntityService.QueryEntity<IDiagramElementRevision>(RiaSession, entity.Id, entity.ContextRevisionPointId);
         }

@@ -340,7 +340,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 			{
 				// A source that is not a diagram element revision yields null before any query is
 				// made.
-				var entity = this.Instance?.Source as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision;
+				var entity = this.Instance?.Source;
 				if (entity == null)
 					return null;
 
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 			get
 			{
 				// The target end is resolved the same way as the source end.
-				var entity = this.Instance?.Target as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision;
+				var entity = this.Instance?.Target;
 				if (entity == null)
 					return null;
 

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Diagram-node revisions are shared across node kinds. The cast exposes SubtypeName,
             // and only the PersonaNode subtype is wrapped, with null returned otherwise.
             IAbstractDiagramNodeRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
-            if (revisionByRevisionPointId != null && ((IDiagramElementRevision) revisionByRevisionPointId).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaNode")
+            if (revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaNode")
             {
                 return new PersonaNodeRevision(session, revisionByRevisionPointId);
             }
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             }
             // Drops revisions of other node kinds, so the count can be below the query's count.
             // Order is kept.
-            foreach (IAbstractDiagramNodeRevision item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((IAbstractDiagramNodeRevision el) => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaNode"))
+            foreach (IAbstractDiagramNodeRevision item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((IAbstractDiagramNodeRevision el) => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaNode"))
             {
                 list.Add(new PersonaNodeRevision(session, item));
             }

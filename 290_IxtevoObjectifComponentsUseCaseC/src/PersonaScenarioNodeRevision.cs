@@ -32,7 +32,7 @@ public IAbstractDiagramNodeRevision Instance { get; private set; }
 	{
 		get
 		{
-			return this.Instance == null ? (System.Int64)0 : Instance.Id;
+			return this.Instance == null ? 0 : Instance.Id;
 		}
 	}
 
@@ -41,7 +41,7 @@ public IAbstractDiagramNodeRevision Instance { get; private set; }
 	{
 		get
 		{
-			return this.Instance == null ? (System.Int64)0 : Instance.Version;
+			return this.Instance == null ? 0 : Instance.Version;
 		}
 	}
 
@@ -166,7 +166,7 @@ public IAbstractDiagramNodeRevision Instance { get; private set; }
 			IAbstractDiagramRevision result = element as IAbstractDiagramRevision ?? EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, element.Id, element.ContextRevisionPointId); // Parent is an IAbstractDiagramRevision subclass
 			// Only a parent whose SubtypeName is the full UseCaseDiagram type name is wrapped; a
 			// node placed on any other diagram kind returns null.
-			if (result != null && ((IDiagramElementRevision)result).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
+			if (result != null && result.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
 			{
 				return new UseCaseDiagramRevision(this.RiaSession, result);
 			}

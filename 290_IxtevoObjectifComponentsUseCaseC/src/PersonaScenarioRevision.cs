@@ -32,7 +32,7 @@ public IDomainElementRevision Instance { get; private set; }
 	{
 		get
 		{
-			return this.Instance == null ? (System.Int64)0 : Instance.Id;
+			return this.Instance == null ? 0 : Instance.Id;
 		}
 	}
 
@@ -41,7 +41,7 @@ public IDomainElementRevision Instance { get; private set; }
 	{
 		get
 		{
-			return this.Instance == null ? (System.Int64)0 : Instance.Version;
+			return this.Instance == null ? 0 : Instance.Version;
 		}
 	}
 

@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // gives access to SubtypeName, and only RepresentsLink is wrapped, with null returned
             // otherwise.
             IAbstractDiagramEdgeRevision revisionByRevisionPointId = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
-            if (revisionByRevisionPointId != null && ((IDiagramElementRevision) revisionByRevisionPointId).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsLink")
+            if (revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsLink")
             {
                 return new RepresentsLinkRevision(session, revisionByRevisionPointId);
             }
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             }
             // Only RepresentsLink edge revisions are kept, in query order, each wrapped with the
             // given session.
-            foreach (IAbstractDiagramEdgeRevision item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((IAbstractDiagramEdgeRevision el) => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsLink"))
+            foreach (IAbstractDiagramEdgeRevision item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((IAbstractDiagramEdgeRevision el) => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsLink"))
             {
                 list.Add(new RepresentsLinkRevision(session, item));
             }

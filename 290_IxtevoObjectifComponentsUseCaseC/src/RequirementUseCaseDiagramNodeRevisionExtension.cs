@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // other node kinds. Only a revision whose SubtypeName is this exact full type name is
             // wrapped; any other kind gives null, just like a missing revision. The cast is needed
             // because SubtypeName is read through IDiagramElementRevision.
-            if (revisionByRevisionPointId != null && ((IDiagramElementRevision) revisionByRevisionPointId).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RequirementUseCaseDiagramNode")
+            if (revisionByRevisionPointId != null && revisionByRevisionPointId.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RequirementUseCaseDiagramNode")
             {
                 // The revision is bound to the given session, not to the wrapper's own session.
                 return new RequirementUseCaseDiagramNodeRevision(session, revisionByRevisionPointId);
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Revisions of other node kinds in the range are dropped by the SubtypeName filter, so
             // the list can be shorter than what the query returned. The order of the underlying
             // result is kept.
-            foreach (IAbstractDiagramNodeRevision item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((IAbstractDiagramNodeRevision el) => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RequirementUseCaseDiagramNode"))
+            foreach (IAbstractDiagramNodeRevision item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where((IAbstractDiagramNodeRevision el) => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RequirementUseCaseDiagramNode"))
             {
                 list.Add(new RequirementUseCaseDiagramNodeRevision(session, item));
             }

@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 					{
 						diagram = EntityService.QueryEntity<IAbstractDiagramRevision>(this.RiaSession, parent.Id, parent.ContextRevisionPointId);
 					}
-					if (diagram != null && (diagram as IAbstractDiagramRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
+					if (diagram != null && diagram.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
 					{
 						return new UseCaseDiagramRevision(this.RiaSession, diagram);
 					}
@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 					// A source that is not already a node revision is re-fetched by id at its
 					// revision point before its subtype is checked.
 					if (element == null) { element = EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, property.Id, property.ContextRevisionPointId); }
-					if (element != null && (element as IAbstractDiagramNodeRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode")
+					if (element != null && element.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode")
 					{
 						return new ActorNodeRevision(this.RiaSession, element);
 					}
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				{
 					IAbstractDiagramNodeRevision element = property as IAbstractDiagramNodeRevision;
 					if (element == null) { element = EntityService.QueryEntity<IAbstractDiagramNodeRevision>(this.RiaSession, property.Id, property.ContextRevisionPointId); }
-					if (element != null && (element as IAbstractDiagramNodeRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode")
+					if (element != null && element.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode")
 					{
 						return new UseCaseNodeRevision(this.RiaSession, element);
 					}

@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Because the edge revision type is shared, only an exact, case-sensitive match on the
             // full UseCaseCommunicatesLink type name selects this kind. Renaming or moving that
             // type breaks the match. The cast throws if IDiagramElementRevision is missing.
-            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseCommunicatesLink")
+            if (abstractRevision != null && abstractRevision.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseCommunicatesLink")
             {
                 return new UseCaseCommunicatesLinkRevision(session, abstractRevision);
             }
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Source order is kept. Edges of other link kinds are filtered out by the exact
             // subtype name. An element without IDiagramElementRevision makes the enumeration
             // throw.
-            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseCommunicatesLink"))
+            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseCommunicatesLink"))
             {
                 // Each wrapper shares the caller's session.
                 revisions.Add(new UseCaseCommunicatesLinkRevision(session, abstractDiagramEdgeRev));

@@ -263,7 +263,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				foreach (IAbstractDiagramEdgeRevision item in relationships.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink")) {
 						// The type-name string passed here must name the revision type. The filter
 						// string names the live type. Both have to change together.
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.ExplainsLinkRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -277,7 +277,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.NoteNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevisions.NoteNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -371,7 +371,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramEdgeRevision item in relationships.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.UseCaseSatisfiesReqLink")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.UseCaseSatisfiesReqLinkRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.UseCaseSatisfiesReqLinkRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -384,7 +384,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramEdgeRevision item in relationships.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.UseCaseDerivedReqLink")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.UseCaseDerivedReqLinkRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.UseCaseDerivedReqLinkRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.Servers; if(relationships==null) return ret;
 				foreach (IDomainDependencyRevision item in relationships.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RefinesReqRship")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RefinesReqRshipRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RefinesReqRshipRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.Clients; if(relationships==null) return ret;
 				foreach (IDomainDependencyRevision item in relationships.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions.ViewGroupReferenceItemRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersRevisions.ViewGroupReferenceItemRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -425,7 +425,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -438,7 +438,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramEdgeRevision item in relationships.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyUseCaseLink")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseVerifyUseCaseLinkRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseVerifyUseCaseLinkRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -451,7 +451,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramEdgeRevision item in relationships.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseVerifyReqLink")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseVerifyReqLinkRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseVerifyReqLinkRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -476,7 +476,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramEdgeRevision item in relationships.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapper.TestCaseControlLink")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseControlLinkRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.TestCaseComponent.TestCaseEntityWrapperRevisions.TestCaseControlLinkRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -499,7 +499,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -512,7 +512,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.RequirementBlockDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.RequirementBlockDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.RequirementBlockDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -525,7 +525,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.RequirementPackageDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.RequirementPackageDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.RequirementPackageDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -538,7 +538,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.RequirementClassDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.RequirementClassDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.RequirementClassDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -566,7 +566,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.RequirementInternalBlockDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.RequirementInternalBlockDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.RequirementInternalBlockDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -580,7 +580,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.GoalDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.GoalDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -593,7 +593,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions.ActivityDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions.ActivityDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}
@@ -607,7 +607,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
 				IList<IDomainEntityWrapper> ret = new List<IDomainEntityWrapper>(); // Create collection to return
 			var relationships = Instance?.ChildDiagramElements; if(relationships==null) return ret;
 				foreach (IAbstractDiagramNodeRevision item in relationships.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagramNode")) {
-						ret.Add((IDomainEntityWrapper) EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.SystemContextDiagramNodeRevision", item));
+						ret.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions.SystemContextDiagramNodeRevision", item));
 					} // Add relationships to the collection
 				return ret; // Return the collection to the caller
 			}

@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // case-sensitive string equality. Renaming or moving the UseCaseDiagram type makes
             // every revision fail this test. The cast throws if the revision does not implement
             // IDiagramElementRevision.
-            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
+            if (abstractRevision != null && abstractRevision.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
             {
                 return new UseCaseDiagramRevision(session, abstractRevision);
             }
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Revisions keep the order the instance returns them in. Only those whose subtype name
             // matches UseCaseDiagram exactly are kept. Every element must cast to
             // IDiagramElementRevision, or enumeration throws.
-            foreach (IAbstractDiagramRevision abstractDiagramRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram"))
+            foreach (IAbstractDiagramRevision abstractDiagramRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram"))
             {
                 // Each wrapper shares the caller's session.
                 revisions.Add(new UseCaseDiagramRevision(session, abstractDiagramRev));

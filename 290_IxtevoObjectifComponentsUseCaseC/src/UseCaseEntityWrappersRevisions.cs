@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
                 // also implement IDiagramElementRevision.
                 foreach (var link in Instance.DiagramElements
                     .OfType<IAbstractDiagramEdgeRevision>()
-                    .Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.NeedsLink"))
+                    .Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.NeedsLink"))
                 {
                     result.Add(new NeedsLinkRevision(RiaSession, link));
                 }
@@ -172,7 +172,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
         {
             // This holds RTF text, as LargeTextFormat declares. It is read through the dependency
             // interface, so the same cast rule as the related-element getters applies.
-            get { return (Instance != null) ? ((IDependsRelationshipRevision)Instance).Note : null; }
+            get { return (Instance != null) ? Instance.Note : null; }
         }
     }
 
@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
                 // on each read.
                 foreach (var link in Instance.DiagramElements
                     .OfType<IAbstractDiagramEdgeRevision>()
-                    .Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsLink"))
+                    .Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsLink"))
                 {
                     result.Add(new RepresentsLinkRevision(RiaSession, link));
                 }
@@ -306,7 +306,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
         [LargeTextFormat("RTF")]
         public string Note
         {
-            get { return (Instance != null) ? ((IDependsRelationshipRevision)Instance).Note : null; }
+            get { return (Instance != null) ? Instance.Note : null; }
         }
     }
 }

@@ -25,7 +25,7 @@ public static class UseCaseEntityWrappersRevisionsActorExt
 		IList<RepresentsRshipRevision> containedElements = new List<RepresentsRshipRevision>();
 		// Non-domain dependencies are dropped by OfType before the name test, so only
 		// RepresentsRship entries reached through Dependencies are wrapped.
-		foreach (var element in ((IElementRevision)iActorRevision).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsRship")) { containedElements.Add(new RepresentsRshipRevision(session, element)); }
+		foreach (var element in iActorRevision.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsRship")) { containedElements.Add(new RepresentsRshipRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -39,7 +39,7 @@ public static class UseCaseEntityWrappersRevisionsActorExt
 		IList<ActorNodeRevision> containedElements = new List<ActorNodeRevision>();
 		// The result is a list even though a single actor node might be expected; every matching
 		// node in DiagramElements is wrapped, and none gives an empty list.
-		foreach (var element in ((IElementRevision)iActorRevision).DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode")) { containedElements.Add(new ActorNodeRevision(session, element)); }
+		foreach (var element in iActorRevision.DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ActorNode")) { containedElements.Add(new ActorNodeRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -53,7 +53,7 @@ public static class UseCaseEntityWrappersRevisionsActorExt
 		IList<RepresentsRshipRevision> containedElements = new List<RepresentsRshipRevision>();
 		// Servers is filtered for RepresentsRship here and for ContextActorRelationship below;
 		// each call walks the whole collection on its own.
-		foreach (var element in ((IElementRevision)iActorRevision).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsRship")) { containedElements.Add(new RepresentsRshipRevision(session, element)); }
+		foreach (var element in iActorRevision.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.RepresentsRship")) { containedElements.Add(new RepresentsRshipRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -67,7 +67,7 @@ public static class UseCaseEntityWrappersRevisionsActorExt
 		IList<ContextActorRelationshipRevision> containedElements = new List<ContextActorRelationshipRevision>();
 		// The subtype name must match the full type name exactly; entries of other kinds in
 		// Servers are ignored.
-		foreach (var element in ((IElementRevision)iActorRevision).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ContextActorRelationship")) { containedElements.Add(new ContextActorRelationshipRevision(session, element)); }
+		foreach (var element in iActorRevision.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.ContextActorRelationship")) { containedElements.Add(new ContextActorRelationshipRevision(session, element)); }
 		return containedElements;
 	}
 	

@@ -26,7 +26,7 @@ public static class UseCaseEntityWrappersRevisionsCommunicatesRelationshipExt
 		// Only edges are considered, and the cast to IDiagramElementRevision exposes the subtype
 		// name; nodes carrying this name are not returned. Each match gets a new wrapper in the
 		// given session.
-		foreach (var element in ((IElementRevision)iCommunicatesRelationshipRevision).DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseCommunicatesLink")) { containedElements.Add(new UseCaseCommunicatesLinkRevision(session, element)); }
+		foreach (var element in iCommunicatesRelationshipRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseCommunicatesLink")) { containedElements.Add(new UseCaseCommunicatesLinkRevision(session, element)); }
 		return containedElements;
 	}
 	

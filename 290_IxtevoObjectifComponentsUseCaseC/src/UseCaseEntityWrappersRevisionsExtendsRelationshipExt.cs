@@ -25,7 +25,7 @@ public static class UseCaseEntityWrappersRevisionsExtendsRelationshipExt
 		IList<UseCaseExtensionPointRelationshipRevision> containedElements = new List<UseCaseExtensionPointRelationshipRevision>();
 		// Only domain dependencies whose subtype name equals the UseCaseExtensionPointRelationship
 		// type name are kept; other dependencies of the relationship are skipped.
-		foreach (var element in ((IElementRevision)iExtendsRelationshipRevision).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPointRelationship")) { containedElements.Add(new UseCaseExtensionPointRelationshipRevision(session, element)); }
+		foreach (var element in iExtendsRelationshipRevision.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPointRelationship")) { containedElements.Add(new UseCaseExtensionPointRelationshipRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -39,7 +39,7 @@ public static class UseCaseEntityWrappersRevisionsExtendsRelationshipExt
 		IList<UseCaseExtendsLinkRevision> containedElements = new List<UseCaseExtendsLinkRevision>();
 		// Diagram elements are narrowed to edges, not nodes, since an extends relationship is
 		// drawn as a link; a node with this subtype name would be dropped.
-		foreach (var element in ((IElementRevision)iExtendsRelationshipRevision).DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtendsLink")) { containedElements.Add(new UseCaseExtendsLinkRevision(session, element)); }
+		foreach (var element in iExtendsRelationshipRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtendsLink")) { containedElements.Add(new UseCaseExtendsLinkRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -55,7 +55,7 @@ public static class UseCaseEntityWrappersRevisionsExtendsRelationshipExt
 		IList<UseCaseExtensionPointRelationshipRevision> containedElements = new List<UseCaseExtensionPointRelationshipRevision>();
 		// This reads Servers with the same subtype as GetUseCaseExtensionPointRelationship reads
 		// from Dependencies, so the two calls return the relationship from opposite directions.
-		foreach (var element in ((IElementRevision)iExtendsRelationshipRevision).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPointRelationship")) { containedElements.Add(new UseCaseExtensionPointRelationshipRevision(session, element)); }
+		foreach (var element in iExtendsRelationshipRevision.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPointRelationship")) { containedElements.Add(new UseCaseExtensionPointRelationshipRevision(session, element)); }
 		return containedElements;
 	}
 	

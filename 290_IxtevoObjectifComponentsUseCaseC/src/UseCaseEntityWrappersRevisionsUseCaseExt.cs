@@ -28,7 +28,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		// The match is an exact, case-sensitive comparison against the full type name, so renaming
 		// or moving the UseCaseExtensionPoint type silently yields an empty list rather than an
 		// error.
-		foreach (var element in ((IElementRevision)iUseCaseRevision).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPoint")) { containedElements.Add(new UseCaseExtensionPointRevision(session, element)); }
+		foreach (var element in iUseCaseRevision.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtensionPoint")) { containedElements.Add(new UseCaseExtensionPointRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -43,7 +43,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		// OfType drops any dependency that is not a domain dependency, including null entries,
 		// before the subtype test; the same relationship type is also read from Servers by
 		// GetGoalDerivedUseCaseRshps, so the two lists come from opposite ends.
-		foreach (var element in ((IElementRevision)iUseCaseRevision).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.GoalDerivedUseCaseRshp")) { containedElements.Add(new GoalDerivedUseCaseRshpRevision(session, element)); }
+		foreach (var element in iUseCaseRevision.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.GoalDerivedUseCaseRshp")) { containedElements.Add(new GoalDerivedUseCaseRshpRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -58,7 +58,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		// DiagramElements are narrowed to nodes first, and the cast back to
 		// IDiagramElementRevision is needed because the subtype name is read through that
 		// interface.
-		foreach (var element in ((IElementRevision)iUseCaseRevision).DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode")) { containedElements.Add(new UseCaseNodeRevision(session, element)); }
+		foreach (var element in iUseCaseRevision.DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode")) { containedElements.Add(new UseCaseNodeRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -72,7 +72,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		IList<GoalDerivedUseCaseRshpRevision> containedElements = new List<GoalDerivedUseCaseRshpRevision>();
 		// Servers and Dependencies are filtered by the same subtype name, so one relationship may
 		// appear in either list depending on which side this use case holds.
-		foreach (var element in ((IElementRevision)iUseCaseRevision).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.GoalDerivedUseCaseRshp")) { containedElements.Add(new GoalDerivedUseCaseRshpRevision(session, element)); }
+		foreach (var element in iUseCaseRevision.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.GoalDerivedUseCaseRshp")) { containedElements.Add(new GoalDerivedUseCaseRshpRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -86,7 +86,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		IList<PersonaScenSpecializeUseCaseRshpRevision> containedElements = new List<PersonaScenSpecializeUseCaseRshpRevision>();
 		// Clients is read twice in this class with different subtype names; each call enumerates
 		// the whole collection again, so one pass is made per relationship kind requested.
-		foreach (var element in ((IElementRevision)iUseCaseRevision).Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaScenSpecializeUseCaseRshp")) { containedElements.Add(new PersonaScenSpecializeUseCaseRshpRevision(session, element)); }
+		foreach (var element in iUseCaseRevision.Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.PersonaScenSpecializeUseCaseRshp")) { containedElements.Add(new PersonaScenSpecializeUseCaseRshpRevision(session, element)); }
 		return containedElements;
 	}
 	
@@ -100,7 +100,7 @@ public static class UseCaseEntityWrappersRevisionsUseCaseExt
 		IList<UseCaseReferenceRevision> containedElements = new List<UseCaseReferenceRevision>();
 		// Order follows the order of Clients, and each matching element gets its own new wrapper
 		// bound to the given session.
-		foreach (var element in ((IElementRevision)iUseCaseRevision).Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference")) { containedElements.Add(new UseCaseReferenceRevision(session, element)); }
+		foreach (var element in iUseCaseRevision.Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference")) { containedElements.Add(new UseCaseReferenceRevision(session, element)); }
 		return containedElements;
 	}
 	

@@ -25,7 +25,7 @@ public static class UseCaseEntityWrappersRevisionsUsesRelationshipExt
 		IList<UseCaseIncludesLinkRevision> containedElements = new List<UseCaseIncludesLinkRevision>();
 		// The uses relationship is shown through links of the UseCaseIncludesLink subtype; only
 		// edges with that exact subtype name are wrapped, in the order of DiagramElements.
-		foreach (var element in ((IElementRevision)iUsesRelationshipRevision).DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => ((IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink")) { containedElements.Add(new UseCaseIncludesLinkRevision(session, element)); }
+		foreach (var element in iUsesRelationshipRevision.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink")) { containedElements.Add(new UseCaseIncludesLinkRevision(session, element)); }
 		return containedElements;
 	}
 	

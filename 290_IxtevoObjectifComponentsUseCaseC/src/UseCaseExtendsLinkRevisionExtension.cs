@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Only an exact, case-sensitive match on the full UseCaseExtendsLink type name accepts
             // the revision. Renaming or moving that type rejects every revision. The cast throws
             // if IDiagramElementRevision is not implemented.
-            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtendsLink")
+            if (abstractRevision != null && abstractRevision.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtendsLink")
             {
                 return new UseCaseExtendsLinkRevision(session, abstractRevision);
             }
@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             
             // Source order is kept. Edges whose subtype name is not exactly UseCaseExtendsLink are
             // dropped. A non-IDiagramElementRevision element makes the enumeration throw.
-            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtendsLink"))
+            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseExtendsLink"))
             {
                 // Each wrapper shares the caller's session.
                 revisions.Add(new UseCaseExtendsLinkRevision(session, abstractDiagramEdgeRev));

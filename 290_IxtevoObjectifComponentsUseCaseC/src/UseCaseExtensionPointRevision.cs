@@ -43,13 +43,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
         }
         
         [ DomainElementInstanceProperty ]
-        public String Name { get { return ((IElementRevision)Instance).Name; } }
+        public String Name { get { return Instance.Name; } }
         
         [Subsets( typeof(IElementRevision), "StereoType" )]
-        public IStereoTypeRevision StereoType { get { return ((IElementRevision)Instance).StereoType; } }
+        public IStereoTypeRevision StereoType { get { return Instance.StereoType; } }
         
         [Subsets( typeof(IElementRevision), "AllProperties" )]
-        public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties { get { return ((IElementRevision)Instance).AllProperties; } }
+        public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties { get { return Instance.AllProperties; } }
         
         public UseCaseExtensionPointRevision( RiaSession session, IDomainElementRevision instance )
         {

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Only an exact, case-sensitive match on the full UseCaseIncludesLink type name
             // accepts the revision. Renaming or moving the type breaks this match. The cast throws
             // if IDiagramElementRevision is missing.
-            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink")
+            if (abstractRevision != null && abstractRevision.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink")
             {
                 return new UseCaseIncludesLinkRevision(session, abstractRevision);
             }
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             
             // Source order is kept. Only edges whose subtype name is exactly UseCaseIncludesLink
             // remain. A non-IDiagramElementRevision element makes the enumeration throw.
-            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink"))
+            foreach (IAbstractDiagramEdgeRevision abstractDiagramEdgeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseIncludesLink"))
             {
                 // Each wrapper shares the caller's session.
                 revisions.Add(new UseCaseIncludesLinkRevision(session, abstractDiagramEdgeRev));

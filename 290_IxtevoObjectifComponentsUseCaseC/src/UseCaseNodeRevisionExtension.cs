@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // The subtype name must equal the full UseCaseNode type name, using ordinal,
             // case-sensitive equality. Renaming or moving that type makes every revision fail this
             // test. The cast throws if the revision lacks IDiagramElementRevision.
-            if (abstractRevision != null && ((IDiagramElementRevision)abstractRevision).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode")
+            if (abstractRevision != null && abstractRevision.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode")
             {
                 return new UseCaseNodeRevision(session, abstractRevision);
             }
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevis
             // Source order is kept. Node revisions of other kinds are dropped by the exact
             // subtype-name match. A revision without IDiagramElementRevision makes the enumeration
             // throw.
-            foreach (IAbstractDiagramNodeRevision abstractDiagramNodeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode"))
+            foreach (IAbstractDiagramNodeRevision abstractDiagramNodeRev in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseNode"))
             {
                 // Each wrapper shares the caller's session.
                 revisions.Add(new UseCaseNodeRevision(session, abstractDiagramNodeRev));
