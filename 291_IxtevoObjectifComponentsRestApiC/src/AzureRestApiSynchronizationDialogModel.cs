@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 			if (_availableConfigurations == null ||
 				_availableConfigurations.All(ac => !ac.IsSelectedForSync))
 			{
-				error = (string)LocalizationService.Localize("RestApiSynchronizationDialog_Validation_NoConfigurationsSelected");
+				error = LocalizationService.Localize("RestApiSynchronizationDialog_Validation_NoConfigurationsSelected");
 			}
 			SetValidationError("AvailableConfigurations", error);
 		}

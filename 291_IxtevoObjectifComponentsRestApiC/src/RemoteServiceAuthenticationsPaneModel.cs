@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
         {
             get
             {
-				string localizedText = (string)LocalizationService.Localize("RemoteServiceAuthenticationsPaneModel_Header_Name");
+				string localizedText = LocalizationService.Localize("RemoteServiceAuthenticationsPaneModel_Header_Name");
                 // A result starting with "@" is treated as a missing localization key, so the
                 // header shows empty instead of the raw key.
                 return localizedText.StartsWith("@") ? String.Empty : localizedText;

@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 			// Null and empty string both count as missing; a whitespace-only value passes.
 			if (string.IsNullOrEmpty(_serviceEndpointUrl))
 			{
-				error = (string)LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoEndpoint");
+				error = LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoEndpoint");
 			}
 			SetValidationError("ServiceEndpointUrl", error);
 		}
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 			string error = null;
 			if (string.IsNullOrEmpty(_name))
 			{
-				error = (string)LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoName");
+				error = LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoName");
 			}
 			SetValidationError("Name", error);
 		}
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 			string error = null;
 			if (string.IsNullOrEmpty(_serviceUrl))
 			{
-				error = (string)LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoServiceUrl");
+				error = LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoServiceUrl");
 			}
 			SetValidationError("ServiceUrl", error);
 		}
@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 			string error = null;
 			if (string.IsNullOrEmpty(_clientId))
 			{
-				error = (string)LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoClientId");
+				error = LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoClientId");
 			}
 			SetValidationError("ClientId", error);
 		}
@@ -209,7 +209,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels
 			string error = null;
 			if (string.IsNullOrEmpty(_clientSecret))
 			{
-				error = (string)LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoSecret");
+				error = LocalizationService.Localize("RemoteServiceEndpointAuthenticationDialog_Validation_NoSecret");
 			}
 			SetValidationError("ClientSecret", error);
 		}

@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 
         public override void Execute(AzureRestApiSynchronizationDialogModel contextViewModel, object contextView)
         {
-            this.Execute((IRestApiSynchronizationDialogModel)contextViewModel);
+            this.Execute(contextViewModel);
         }
 
         public void Execute(IRestApiSynchronizationDialogModel contextViewModel)
@@ -497,7 +497,7 @@ namespace Ixtevo.Objectif.Components.RestApiComponent.RestApiViewModels.Commands
 
         public override void Execute(AzureRestApiSynchronizationDialogModel contextViewModel, object contextView)
         {
-            this.Execute((IRestApiSynchronizationDialogModel)contextViewModel);
+            this.Execute(contextViewModel);
         }
 
         public void Execute(IRestApiSynchronizationDialogModel contextViewModel)
