@@ -92,11 +92,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             // Null and empty text get their own message and are never tested against the patterns.
             if (String.IsNullOrEmpty(_name))
             {
-                validationResult = (String)LocalizationService.Localize("GenericDialog_Validation_LinkIsEmpty");
+                validationResult = LocalizationService.Localize("GenericDialog_Validation_LinkIsEmpty");
             }
             else if (!localUriRegex.IsMatch(_name) && !internetUriRegex.IsMatch(_name))
             {
-                validationResult = (String)LocalizationService.Localize("GenericDialog_Validation_LinkIsInvalid");
+                validationResult = LocalizationService.Localize("GenericDialog_Validation_LinkIsInvalid");
             }
 
             // A null result clears the Name error; otherwise the localized message becomes the

@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             string validationResult = null;
             if ((this._selectedPackageId == null))
             {
-                validationResult = (LocalizationService.Localize("ImportRequirementsFromWord_Imports_NoPackageSelected") as string) ?? "<SelectedPackageId> must not be null.";
+                validationResult = LocalizationService.Localize("ImportRequirementsFromWord_Imports_NoPackageSelected") ?? "<SelectedPackageId> must not be null.";
             }
             this.SetValidationError("SelectedPackageId", validationResult);
         }
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             // Only null fails; an empty name passes.
             if ((this._selectedPackageName == null))
             {
-                validationResult = (LocalizationService.Localize("ImportRequirementsFromWord_Imports_NoPackageSelected") as string) ?? "<SelectedPackageName> must not be null.";
+                validationResult = LocalizationService.Localize("ImportRequirementsFromWord_Imports_NoPackageSelected") ?? "<SelectedPackageName> must not be null.";
             }
             this.SetValidationError("SelectedPackageName", validationResult);
         }

@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			}
 			else
 			{
-				result = ViewModelService.InitViewModel<OrganizationPerformanceChartDataPointViewModel>(this, 0, (ConversationData)null);
+				result = ViewModelService.InitViewModel<OrganizationPerformanceChartDataPointViewModel>(this, 0, null);
 			}
 
 			_chartDataPoints.Add(this, result);

@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
       else
       {
         // Remote initialization passes no conversation data.
-        viewModel = ViewModelService.InitViewModel<EntityContextViewModel>(this, 0, (ConversationData)null);
+        viewModel = ViewModelService.InitViewModel<EntityContextViewModel>(this, 0, null);
       }
       // Every created item is appended to the selection; nothing here removes duplicates.
       _selectedRequirements.Add(this, viewModel);
@@ -323,7 +323,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
       var selectedRequirements = ContainedRequirements.Where(rshp => rshp.IsSelected);
       foreach (var item in selectedRequirements)
       {
-        CreateItemInSelectedRequirements(false).Init(item.TargetRequirement.EntityId, (EntityId)null, this, (DataServiceKind?)null, (EntityId)null, true);
+        CreateItemInSelectedRequirements(false).Init(item.TargetRequirement.EntityId, null, this, null, null, true);
       }
 
       data.SelectedRequirements = _selectedRequirements.GetViewDataCollection<EntityContextViewData>();
@@ -364,7 +364,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
     /// </summary>
     public ViewModel LastOpenedDiagram
     {
-      get { return ParentViewModel == null ? (ViewModel)null : ((RequirementNodeDialogModel)ParentViewModel).LastOpenedDiagram; }
+      get { return ParentViewModel == null ? null : ((RequirementNodeDialogModel)ParentViewModel).LastOpenedDiagram; }
       set { if (ParentViewModel != null) ((RequirementNodeDialogModel)ParentViewModel).LastOpenedDiagram = value; }
     }
 

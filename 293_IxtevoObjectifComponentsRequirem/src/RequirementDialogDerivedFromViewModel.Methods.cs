@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 
     protected override void CopyToViewData(ViewData viewData)
     {
-      ((RequirementDialogDerivedFromViewData)viewData).TargetRequirement = (TargetRequirement != null) ? ((ViewModel)TargetRequirement).GetViewData<ReqDialogRequirementViewData>() : null;
+      ((RequirementDialogDerivedFromViewData)viewData).TargetRequirement = (TargetRequirement != null) ? TargetRequirement.GetViewData<ReqDialogRequirementViewData>() : null;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()

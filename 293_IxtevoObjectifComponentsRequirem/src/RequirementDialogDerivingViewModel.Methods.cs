@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 
     protected override void CopyToViewData(ViewData viewData)
     {
-      ((RequirementDialogDerivingViewData)viewData).SourceRequirement = (SourceRequirement != null) ? ((ViewModel)SourceRequirement).GetViewData<ReqDialogRequirementViewData>() : null;
+      ((RequirementDialogDerivingViewData)viewData).SourceRequirement = (SourceRequirement != null) ? SourceRequirement.GetViewData<ReqDialogRequirementViewData>() : null;
     }
 
     protected override IEnumerable<EntityId> GetObservedEntityIds()

@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			// A missing element and an element without a stereotype id give the same error.
 			if (_element == null || _element.StereoTypeId == null)
 			{
-				errorMessage = (string)LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
+				errorMessage = LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
 			}
 			SetValidationError(nameof(Element), errorMessage);
 		}
@@ -596,7 +596,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			// Both null and "" count as an empty name. A name of only spaces passes.
 			if (string.IsNullOrEmpty(_name))
 			{
-				errorMessage = (string)LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+				errorMessage = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
 			}
 			SetValidationError(nameof(Name), errorMessage);
 		}

@@ -653,7 +653,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             }
             else
             {
-                item = (RequirementsBacklogRequirementViewModel)ViewModelService.InitViewModel<RequirementsBacklogRequirementViewModel>(this, 0);
+                item = ViewModelService.InitViewModel<RequirementsBacklogRequirementViewModel>(this, 0);
             }
             
             this._requirements.Add(this, item);
@@ -915,7 +915,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             }
             else
             {
-                item = (RequirementsBacklogUseCaseViewModel)ViewModelService.InitViewModel<RequirementsBacklogUseCaseViewModel>(this, 0);
+                item = ViewModelService.InitViewModel<RequirementsBacklogUseCaseViewModel>(this, 0);
             }
             
             this._useCases.Add(this, item);
@@ -1074,7 +1074,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             }
             else
             {
-                item = (RequirementsBacklogRequirementReferenceViewModel)ViewModelService.InitViewModel<RequirementsBacklogRequirementReferenceViewModel>(this, 0);
+                item = ViewModelService.InitViewModel<RequirementsBacklogRequirementReferenceViewModel>(this, 0);
             }
             
             this._requirementReferences.Add(this, item);
@@ -1117,7 +1117,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             }
             else
             {
-                item = (RequirementsBacklogUseCaseReferenceViewModel)ViewModelService.InitViewModel<RequirementsBacklogUseCaseReferenceViewModel>(this, 0);
+                item = ViewModelService.InitViewModel<RequirementsBacklogUseCaseReferenceViewModel>(this, 0);
             }
             
             this._useCaseReferences.Add(this, item);
@@ -1160,7 +1160,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             }
             else
             {
-                item = (RequirementsBacklogActivityViewModel)ViewModelService.InitViewModel<RequirementsBacklogActivityViewModel>(this, 0);
+                item = ViewModelService.InitViewModel<RequirementsBacklogActivityViewModel>(this, 0);
             }
             
             this._activities.Add(this, item);
@@ -1587,7 +1587,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             }
             else
             {
-                item = (RequirementsBacklogAvailableFormViewModel)ViewModelService.InitViewModel<RequirementsBacklogAvailableFormViewModel>(this, 0);
+                item = ViewModelService.InitViewModel<RequirementsBacklogAvailableFormViewModel>(this, 0);
             }
             
             this._availableFormsForCreate.Add(this, item);

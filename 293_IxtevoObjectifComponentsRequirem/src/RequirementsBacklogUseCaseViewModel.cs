@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             // EntityId. The handler runs on any IsSelected change, including deselection, in
             // which case a null id is passed so the markers are cleared when no other row is
             // selected.
-            var selectedId = this.IsSelected ? this.EntityId : (EntityId)null;
+            var selectedId = this.IsSelected ? this.EntityId : null;
             ViewModelService.ViewService.Dispatch(new Action(() => requirements.ForEach(requirement => requirement.SetRequirementRelationProperties(selectedId))));
             ViewModelService.ViewService.Dispatch(new Action(() => requirementReferences.ForEach(requirement => requirement.SetRequirementRelationProperties(selectedId))));
             ViewModelService.ViewService.Dispatch(new Action(() => useCases.ForEach(requirement => requirement.SetUseCaseRelationProperties(selectedId))));
@@ -422,22 +422,22 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         {
             // Only non-null ids are yielded, so entities that are not set are not observed. A
             // change to any of these four entities triggers a refresh of this row.
-            if (this.EntityId != ((EntityId)null))
+            if (this.EntityId != null)
             {
                 yield return this.EntityId;
             }
 
-            if (this.StereoTypeId != ((EntityId)null))
+            if (this.StereoTypeId != null)
             {
                 yield return this.StereoTypeId;
             }
 
-            if (this.CurrentStateId != ((EntityId)null))
+            if (this.CurrentStateId != null)
             {
                 yield return this.CurrentStateId;
             }
 
-            if (this.ElementRankId != ((EntityId)null))
+            if (this.ElementRankId != null)
             {
                 yield return this.ElementRankId;
             }
@@ -510,7 +510,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
         {
             // A null selected id means nothing is selected, so the marker is cleared instead of
             // being searched for.
-            if (selectedItemId == ((EntityId)null))
+            if (selectedItemId == null)
             {
                 this.IsBaseFromSelectedRequirement = false;
                 return;

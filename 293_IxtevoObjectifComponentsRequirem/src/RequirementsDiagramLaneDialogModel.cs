@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			// Null, empty and whitespace-only names such as "  " all fail.
 			if (string.IsNullOrWhiteSpace(this._name))
 			{
-				errorMessage = (string)CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+				errorMessage = CoreComponent.CoreViewServices.LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
 			}
 			SetValidationError("Name", errorMessage);
 		}

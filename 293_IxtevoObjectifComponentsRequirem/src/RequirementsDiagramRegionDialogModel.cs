@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		/// </summary>      
 		public void RemoveItemFromRequirementsDiagramLanes(RequirementsDiagramLaneDialogModel item)
 		{
-			((Collection<RequirementsDiagramLaneDialogModel>)_requirementsDiagramLanes).Remove(item);
+			_requirementsDiagramLanes.Remove(item);
 		}
 		/// <summary>
 		/// Creates an instance of the <see cref="RequirementsDiagramRegionDialogModel"/> class.
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		internal void AddRequirementsDiagramLane(RequirementsDiagramLaneDialogModel laneDialogModel)
 		{
 			laneDialogModel.InitOwner(this);
-			((Collection<RequirementsDiagramLaneDialogModel>)_requirementsDiagramLanes).Add(laneDialogModel);
+			_requirementsDiagramLanes.Add(laneDialogModel);
 		}
 	}
 }

@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 		/// </summary>      
 		public void RemoveItemFromRequirementsDiagramLanes(RequirementsDiagramLaneViewModel item)
 		{
-			((Collection<RequirementsDiagramLaneViewModel>)_requirementsDiagramLanes).Remove(item);
+			_requirementsDiagramLanes.Remove(item);
 		}
 		/// <summary>
 		/// Creates an instance of the <see cref="RequirementsDiagramRegionViewModel"/> class.

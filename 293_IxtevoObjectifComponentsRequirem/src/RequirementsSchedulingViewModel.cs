@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			{
 				// Without local initialization the activity is built by the service with id 0 and
 				// no conversation data.
-				result = ViewModelService.InitViewModel<RequirementsSchedulingActivityViewModel>(this, 0, (ConversationData)null);
+				result = ViewModelService.InitViewModel<RequirementsSchedulingActivityViewModel>(this, 0, null);
 			}
 			// The activity is added with this view model as owner.
 			_activities.Add(this, result);

@@ -1180,7 +1180,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
             }
             else
             {
-                newItem = ViewModelService.InitViewModel<VersionControlCommitFileViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<VersionControlCommitFileViewModel>(this, 0, null);
             }
             _versionControlCommitFiles.Add(this, newItem);
             return newItem;

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
       /// </summary>
       protected override string GetConfirmCaption(BlockDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmCaption");
+         var localizedString = LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmCaption");
 
          if (localizedString.StartsWith("@"))
             localizedString = "Delete element";
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
       protected override string GetConfirmQuestion(BlockDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmQuestion");
+         var localizedString = LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmQuestion");
 
          // The fallback question has one placeholder, which receives the relationship's name.
          if (localizedString.StartsWith("@"))

@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
       }
       protected override string GetConfirmCaption(BlockDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmCaption");
+         var localizedString = LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmCaption");
 
          // A localized value starting with "@" is treated as a missing key, and the English
          // caption is used in its place.
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
       protected override string GetConfirmQuestion(BlockDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmQuestion");
+         var localizedString = LocalizationService.Localize("BlockDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmQuestion");
 
          if (localizedString.StartsWith("@"))
             localizedString = "Are you sure you want to delete {0}?";

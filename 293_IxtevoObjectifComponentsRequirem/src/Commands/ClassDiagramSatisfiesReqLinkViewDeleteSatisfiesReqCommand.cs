@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		protected override string GetConfirmCaption(ClassDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = (string)LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSatisfiesReqCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSatisfiesReqCommand_ConfirmCaption");
             if (caption.StartsWith("@"))
             {
                 caption = "Delete element";
@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		protected override string GetConfirmQuestion(ClassDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
 		{
 			// The {0} placeholder receives the satisfies relationship name.
-			string question = (string)LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSatisfiesReqCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSatisfiesReqCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete {0}?";

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		protected override string GetConfirmCaption(ClassDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = (string)LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSymbolCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSymbolCommand_ConfirmCaption");
             // A result starting with "@" means no translation was found, so the English caption is
             // used.
             if (caption.StartsWith("@"))
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		protected override string GetConfirmQuestion(ClassDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
 		{
 			// The {0} placeholder receives the satisfies relationship name.
-			string question = (string)LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSymbolCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("ClassDiagramSatisfiesReqLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete {0}?";

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// </summary>
         protected override string GetConfirmCaption(RequirementDependsLinkViewModel contextViewModel, object contextView)
         {
-            var confirmCaption = (string)LocalizationService.Localize("RequirementDependsLinkViewDeleteCommand_ConfirmCaption");
+            var confirmCaption = LocalizationService.Localize("RequirementDependsLinkViewDeleteCommand_ConfirmCaption");
 
             if (confirmCaption.StartsWith("@"))
             {
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         protected override string GetConfirmQuestion(RequirementDependsLinkViewModel contextViewModel, object contextView)
         {
             var confirmQuestion =
-                (string)LocalizationService.Localize("RequirementDependsLinkViewDeleteCommand_ConfirmQuestion");
+                LocalizationService.Localize("RequirementDependsLinkViewDeleteCommand_ConfirmQuestion");
 
             if (confirmQuestion.StartsWith("@"))
             {
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         protected override string GetConfirmCaption(RequirementDependsLinkViewModel contextViewModel, object contextView)
         {
             var confirmCaption =
-                (string)LocalizationService.Localize("RequirementDependsLinkViewDeleteSymbolCommand_ConfirmCaption");
+                LocalizationService.Localize("RequirementDependsLinkViewDeleteSymbolCommand_ConfirmCaption");
 
             if (confirmCaption.StartsWith("@"))
             {
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         protected override string GetConfirmQuestion(RequirementDependsLinkViewModel contextViewModel, object contextView)
         {
             var confirmQuestion =
-                (string)LocalizationService.Localize("RequirementDependsLinkViewDeleteSymbolCommand_ConfirmQuestion");
+                LocalizationService.Localize("RequirementDependsLinkViewDeleteSymbolCommand_ConfirmQuestion");
 
             if (confirmQuestion.StartsWith("@"))
             {

@@ -21,8 +21,8 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             // The prompt reuses the export confirmation texts, so changing those resource strings
             // also changes this dialog.
             if (ViewModelService.ViewService.Confirm(
-                    LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as string,
-                    LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as string,
+                    LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion"),
+                    LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption"),
                     contextViewModel
                 ))
             {

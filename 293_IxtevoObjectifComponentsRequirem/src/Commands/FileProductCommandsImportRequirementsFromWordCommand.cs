@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
             // replaced by the localized section word.
             foreach (var sectionViewModel in dialogModel.SettingsView.Sections.Where(s => !string.IsNullOrEmpty(s.Name)))
             {
-                sectionViewModel.Name = sectionViewModel.Name.Replace("{{Section}}", (string)section);
+                sectionViewModel.Name = sectionViewModel.Name.Replace("{{Section}}", section);
             }
 
             dialogModel.ShowSettingsView();

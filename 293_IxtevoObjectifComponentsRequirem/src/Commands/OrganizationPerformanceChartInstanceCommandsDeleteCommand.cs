@@ -28,7 +28,7 @@ public class OrganizationPerformanceChartInstanceCommandsDeleteCommand : Generic
 	/// <inheritdoc/>
 	protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
 	{
-		return (string)LocalizationService.Localize("OrganizationPerformanceChartInstanceDeleteCommand_ConfirmCaption");
+		return LocalizationService.Localize("OrganizationPerformanceChartInstanceDeleteCommand_ConfirmCaption");
 	}
 
 	/// <inheritdoc/>
@@ -39,11 +39,11 @@ public class OrganizationPerformanceChartInstanceCommandsDeleteCommand : Generic
 		if (contextViewModel.TryGetElementName(this.DevianceContextEntityId, out var elementName))
 		{
 			return string.Format(
-				(string)LocalizationService.Localize("OrganizationPerformanceChartInstanceDeleteCommand_ConfirmQuestion"),
+				LocalizationService.Localize("OrganizationPerformanceChartInstanceDeleteCommand_ConfirmQuestion"),
 				elementName);
 		}
 		return string.Format(
-		   (string)LocalizationService.Localize("OrganizationPerformanceChartInstanceDeleteCommand_ConfirmQuestion"),
+		   LocalizationService.Localize("OrganizationPerformanceChartInstanceDeleteCommand_ConfirmQuestion"),
 		   contextViewModel.TryGetName());
 	}
 	/// <summary>

@@ -12,14 +12,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         /// </summary>
         protected override string GetConfirmCaption(PackageNodeRequirementsDiagramViewModel contextViewModel, object contextView)
         {
-            string result = (string) LocalizationService.Localize(@"PackageNodeRequirementsDiagramViewDeleteCommand_ConfirmCaption");
+            string result = LocalizationService.Localize(@"PackageNodeRequirementsDiagramViewDeleteCommand_ConfirmCaption");
             if (result.StartsWith(@"@")) result = @"Delete element";
             return result;
         }
 
         protected override string GetConfirmQuestion(PackageNodeRequirementsDiagramViewModel contextViewModel, object contextView)
         {
-            string result = (string) LocalizationService.Localize(@"PackageNodeRequirementsDiagramViewDeleteCommand_ConfirmQuestion");
+            string result = LocalizationService.Localize(@"PackageNodeRequirementsDiagramViewDeleteCommand_ConfirmQuestion");
             // The fallback text keeps the {0} placeholder, which receives the view's name.
             if (result.StartsWith(@"@")) result = @"Are you sure you want to delete {0}?";
             return string.Format(result, contextViewModel.Name);

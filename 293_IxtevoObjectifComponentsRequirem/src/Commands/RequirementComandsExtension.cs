@@ -40,8 +40,8 @@ public class RequirementDialogContainedInViewOpenCommand : ProceedToNextViewCmd<
 			{
 				// This message key is shared by every open command in this file, so rewording it
 				// changes all of their warnings.
-				var warningMessage = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-				var warningCaption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+				var warningMessage = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+				var warningCaption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
 				ViewModelService.ViewService.ShowMessageBox(warningMessage, warningCaption, contextViewModel);
 			}
 			else
@@ -127,8 +127,8 @@ public class RequirementAttachRshipViewOpenCommand : ViewModelCommand<Requiremen
 			var dialogModel = this.Init(contextViewModel, contextView);
 			if (ViewModelService.ViewService.IsWindowOpen(dialogModel))
 			{
-				var warningMessage = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-				var warningCaption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+				var warningMessage = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+				var warningCaption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
 				ViewModelService.ViewService.ShowMessageBox(warningMessage, warningCaption, contextViewModel);
 			}
 			else
@@ -202,8 +202,8 @@ public class AttachedByRequirementViewOpenCommand : ProceedToNextViewCmd<Attache
 
 			if (WpfViewService.PaneService.IsPaneOpened(dialogModel))
 			{
-				var warningMessage = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-				var warningCaption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+				var warningMessage = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+				var warningCaption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
 				ViewModelService.ViewService.ShowMessageBox(warningMessage, warningCaption, contextViewModel);
 			}
 			else
@@ -283,8 +283,8 @@ public class RequirementDialogDependsOnViewOpenCommand : ProceedToNextViewCmd<Re
 
 			if (WpfViewService.PaneService.IsPaneOpened(dialogModel))
 			{
-				var warningMessage = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-				var warningCaption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+				var warningMessage = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+				var warningCaption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
 				ViewModelService.ViewService.ShowMessageBox(warningMessage, warningCaption, contextViewModel);
 			}
 			else
@@ -372,8 +372,8 @@ public class RequirementDialogDependingViewOpenCommand : ProceedToNextViewCmd<Re
 
 			if (WpfViewService.PaneService.IsPaneOpened(dialogModel))
 			{
-				var warningMessage = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-				var warningCaption = (string)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+				var warningMessage = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+				var warningCaption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
 				ViewModelService.ViewService.ShowMessageBox(warningMessage, warningCaption, contextViewModel);
 			}
 			else

@@ -30,14 +30,14 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
         {
             // A result starting with "@" is treated as a missing localization key, and the English
             // fallback text is used instead.
-            var confirmCaption = (string)LocalizationService.Localize("RequirementCommandsDeleteRequirementCommand_ConfirmCaption");
+            var confirmCaption = LocalizationService.Localize("RequirementCommandsDeleteRequirementCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@")) confirmCaption = "Delete Requirement";
             return confirmCaption;
         }
 
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var confirmQuestion = (string)LocalizationService.Localize("RequirementCommandsDeleteRequirementCommand_ConfirmQuestion");
+            var confirmQuestion = LocalizationService.Localize("RequirementCommandsDeleteRequirementCommand_ConfirmQuestion");
             if (confirmQuestion.StartsWith("@")) confirmQuestion = "Are you sure you want to delete the requirement?";
             return confirmQuestion;
         }

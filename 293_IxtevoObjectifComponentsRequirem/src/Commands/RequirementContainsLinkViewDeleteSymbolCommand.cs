@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		protected override string GetConfirmCaption(RequirementContainsLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = (string)LocalizationService.Localize("RequirementContainsLinkViewDeleteSymbolCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("RequirementContainsLinkViewDeleteSymbolCommand_ConfirmCaption");
             // A result starting with "@" means no translation was found, so the English caption is
             // used.
             if (caption.StartsWith("@"))
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		{
 			// The localized text is a format string whose {0} receives the contains relationship
 			// name.
-			string question = (string)LocalizationService.Localize("RequirementContainsLinkViewDeleteSymbolCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("RequirementContainsLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete {0}?";

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		protected override string GetConfirmCaption(RequirementDerivedLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = (string)LocalizationService.Localize("RequirementDerivedLinkViewDeleteRelationCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("RequirementDerivedLinkViewDeleteRelationCommand_ConfirmCaption");
             // A result starting with "@" means no translation was found, so the English caption is
             // used.
             if (caption.StartsWith("@"))
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		protected override string GetConfirmQuestion(RequirementDerivedLinkViewModel contextViewModel, object contextView)
 		{
 			// The {0} placeholder receives the derived relationship name.
-			string question = (string)LocalizationService.Localize("RequirementDerivedLinkViewDeleteRelationCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("RequirementDerivedLinkViewDeleteRelationCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete {0}?";

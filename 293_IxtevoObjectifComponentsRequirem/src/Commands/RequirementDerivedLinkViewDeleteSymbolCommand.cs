@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 /// </summary>
 protected override string GetConfirmCaption(RequirementDerivedLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = (string)LocalizationService.Localize("RequirementDerivedLinkViewDeleteSymbolCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("RequirementDerivedLinkViewDeleteSymbolCommand_ConfirmCaption");
             // A result starting with "@" is read as a missing translation, so the English caption
             // is used instead of showing the raw key.
             if (caption.StartsWith("@"))
@@ -34,7 +34,7 @@ protected override string GetConfirmCaption(RequirementDerivedLinkViewModel cont
 		protected override string GetConfirmQuestion(RequirementDerivedLinkViewModel contextViewModel, object contextView)
 		{
 			// The localized text is a format string whose {0} receives the relationship name.
-			string question = (string)LocalizationService.Localize("RequirementDerivedLinkViewDeleteSymbolCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("RequirementDerivedLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 // Fallback used when the key has no translation, marked by a leading "@".

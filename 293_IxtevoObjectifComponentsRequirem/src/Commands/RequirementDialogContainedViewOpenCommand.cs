@@ -37,11 +37,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 {
                     // The message keys are shared with the other open commands.
                     string messageBoxText =
-                        (string)
+                        
                             LocalizationService.Localize(
                                 "_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
                     string caption =
-                        (string)
+                        
                             LocalizationService.Localize(
                                 "_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewModelService.ViewService.ShowMessageBox(messageBoxText, caption, contextViewModel);

@@ -41,11 +41,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                     // The warning text keys are shared with the other open commands, so every
                     // trace view shows the same message.
                     string messageBoxText =
-                        (string)
+                        
                             LocalizationService.Localize(
                                 "_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
                     string caption =
-                        (string)
+                        
                             LocalizationService.Localize(
                                 "_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewModelService.ViewService.ShowMessageBox(messageBoxText, caption, contextViewModel);

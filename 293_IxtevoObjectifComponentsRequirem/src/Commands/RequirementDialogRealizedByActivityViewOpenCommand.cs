@@ -38,11 +38,11 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 else
                 {
                     string messageBoxText =
-                        (string)
+                        
                             LocalizationService.Localize(
                                 "_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
                     string caption =
-                        (string)
+                        
                             LocalizationService.Localize(
                                 "_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewModelService.ViewService.ShowMessageBox(messageBoxText, caption, contextViewModel);

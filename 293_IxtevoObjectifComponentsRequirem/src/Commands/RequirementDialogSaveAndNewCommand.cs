@@ -168,7 +168,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
             if (diagram != null)
             {
-                var tmpNode = (RequirementNodeViewModel)dialogModel.InitNewTempNode<RequirementNodeViewModel>(diagram.EntityId, diagram);                
+                var tmpNode = dialogModel.InitNewTempNode<RequirementNodeViewModel>(diagram.EntityId, diagram);                
                 // The first requirements lane containing the temporary node; null if it lies in no
                 // such lane.
                 var nodeRegionId = diagram.GetNodeContainingRegionOrLane(tmpNode).OfType<RequirementsDiagramLaneViewModel>().FirstOrDefault();

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		/// </summary>
 		protected override string GetConfirmCaption(RequirementNodeViewModel contextViewModel, object contextView)
 		{
-			string caption = (string)LocalizationService.Localize("RequirementNodeViewDeleteSymbolCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("RequirementNodeViewDeleteSymbolCommand_ConfirmCaption");
             // A result starting with "@" means no translation was found, so the English caption is
             // used.
             if (caption.StartsWith("@"))
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		protected override string GetConfirmQuestion(RequirementNodeViewModel contextViewModel, object contextView)
 		{
 			// The localized text is a format string whose {0} receives the requirement's name.
-			string question = (string)LocalizationService.Localize("RequirementNodeViewDeleteSymbolCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("RequirementNodeViewDeleteSymbolCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete {0}?";

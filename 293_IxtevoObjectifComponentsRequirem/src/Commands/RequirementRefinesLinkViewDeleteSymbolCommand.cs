@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 /// </summary>
 protected override string GetConfirmCaption(RequirementRefinesLinkViewModel contextViewModel, object contextView)
 		{
-			string caption = (string)LocalizationService.Localize("RequirementRefinesLinkViewDeleteSymbolCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("RequirementRefinesLinkViewDeleteSymbolCommand_ConfirmCaption");
             // A result starting with "@" means no translation was found, so the English caption is
             // used.
             if (caption.StartsWith("@"))
@@ -35,7 +35,7 @@ protected override string GetConfirmCaption(RequirementRefinesLinkViewModel cont
 		{
 			// The localized text is a format string whose {0} receives the refines relationship
 			// name.
-			string question = (string)LocalizationService.Localize("RequirementRefinesLinkViewDeleteSymbolCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("RequirementRefinesLinkViewDeleteSymbolCommand_ConfirmQuestion");
             if (question.StartsWith("@"))
             {
                 question = "Are you sure you want to delete {0}?";

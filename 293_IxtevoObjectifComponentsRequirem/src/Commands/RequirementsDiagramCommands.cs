@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 		{
 			// A localized text starting with "@" is treated as an unresolved key, and the English
 			// fallback is used instead.
-			string confirmCaption = (string)LocalizationService.Localize("RequirementsDiagramCommandsDeleteCommand_ConfirmCaption");
+			string confirmCaption = LocalizationService.Localize("RequirementsDiagramCommandsDeleteCommand_ConfirmCaption");
 
 			if (confirmCaption.StartsWith("@"))
 				confirmCaption = "Delete Requirement Diagram";
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
 		protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
 		{
-			string confirmQuestion = (string)LocalizationService.Localize("RequirementsDiagramCommandsDeleteCommand_ConfirmQuestion");
+			string confirmQuestion = LocalizationService.Localize("RequirementsDiagramCommandsDeleteCommand_ConfirmQuestion");
 
 			if (confirmQuestion.StartsWith("@"))
 				confirmQuestion = "Are you sure you want to delete the requirement diagram?";

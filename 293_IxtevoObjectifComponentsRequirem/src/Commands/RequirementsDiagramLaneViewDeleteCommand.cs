@@ -23,12 +23,12 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
         protected override string GetConfirmCaption(RequirementsDiagramLaneViewModel contextViewModel, object contextView)
         {
-            return (string)LocalizationService.Localize("RequirementsDiagramLaneViewDeleteCommand_ConfirmCaption");
+            return LocalizationService.Localize("RequirementsDiagramLaneViewDeleteCommand_ConfirmCaption");
         }
 
         protected override string GetConfirmQuestion(RequirementsDiagramLaneViewModel contextViewModel, object contextView)
         {
-            return (string)LocalizationService.Localize("RequirementsDiagramLaneViewDeleteCommand_ConfirmQuestion");
+            return LocalizationService.Localize("RequirementsDiagramLaneViewDeleteCommand_ConfirmQuestion");
         }
 
         public override void Execute(RequirementsDiagramLaneViewModel contextViewModel, object contextView)

@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
       }
       protected override string GetConfirmCaption(UseCaseDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmCaption");
+         var localizedString = LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmCaption");
 
          // A localized value starting with "@" is treated as a missing key, and the English
          // caption is used in its place.
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
       protected override string GetConfirmQuestion(UseCaseDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmQuestion");
+         var localizedString = LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewDeleteCommand_ConfirmQuestion");
 
          if (localizedString.StartsWith("@"))
             localizedString = "Are you sure you want to delete {0}?";

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
       }
       protected override string GetConfirmCaption(UseCaseDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmCaption");
+         var localizedString = LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmCaption");
 
          // A localized value starting with "@" is treated as a missing key, and the English
          // caption is used in its place.
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
 
       protected override string GetConfirmQuestion(UseCaseDiagramSatisfiesReqLinkViewModel contextViewModel, object contextView)
       {
-         var localizedString = (string)LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmQuestion");
+         var localizedString = LocalizationService.Localize("UseCaseDiagramSatisfiesReqLinkViewRemoveSymbolCommand_ConfirmQuestion");
 
          if (localizedString.StartsWith("@"))
             localizedString = "Are you sure you want to delete {0}?";

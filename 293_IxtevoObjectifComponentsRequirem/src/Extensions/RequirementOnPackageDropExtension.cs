@@ -808,7 +808,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
                 dialog =
                     ViewModelService.ExecuteOperation(modelServiceId, operationId, dragUseCaseViewModel,
                         dragUseCaseViewModel.EntityId,
-                        new List<ViewModel> { targetViewModel, selectTargetDialog }) as ViewModel;
+                        new List<ViewModel> { targetViewModel, selectTargetDialog });
                 dialog?.GetType()?.GetProperty("IsReadOnly")?.SetValue(dialog, false, null);
             }
             finally
