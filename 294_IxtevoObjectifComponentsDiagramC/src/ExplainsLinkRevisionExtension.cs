@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevis
             // The cast to IDiagramElementRevision is unchecked. A revision of another type makes
             // it throw InvalidCastException rather than return null. A revision of another diagram
             // subtype returns null.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink")
             {
                 return new ExplainsLinkRevision(session, revision);
             }
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappersRevis
             // Each returned revision is cast unchecked, and only those of the explains link
             // subtype are kept. The order of the results follows the order returned by the
             // underlying call.
-            foreach (var item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink"))
+            foreach (var item in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers.ExplainsLink"))
             {
                 revision.Add(new ExplainsLinkRevision(session, item));
             }
