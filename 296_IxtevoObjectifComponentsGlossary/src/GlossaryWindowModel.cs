@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewModels
 		/// </summary>
 		public DialogResult ConfirmCancelEditing()
 		{
-			return(DialogResult)ViewModelService.ViewService.ConfirmOrCancel
+			return ViewModelService.ViewService.ConfirmOrCancel
 			       (
 				       question: LocalizationService.Localize("GlossaryWindowModel_MsgBoxQuestion_ConfirmCancelEditing"),
 				       caption: LocalizationService.Localize("GlossaryWindowModel_MsgBoxCaption_ConfirmCancelEditing")
