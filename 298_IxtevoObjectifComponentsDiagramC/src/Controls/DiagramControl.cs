@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
         /// </summary>
         public object ReadOnlyStateMachineCollection
         {
-            get { return (object)this.GetValue(ReadOnlyStateMachineCollectionProperty); }
+            get { return this.GetValue(ReadOnlyStateMachineCollectionProperty); }
             set { this.SetValue(ReadOnlyStateMachineCollectionProperty, value); }
         }
 

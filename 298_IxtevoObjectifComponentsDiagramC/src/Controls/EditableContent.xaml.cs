@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramXaml.Controls
                                 {
                                     // Throwing sends the invalid name to the same error reporting
                                     // and refresh as a failed save.
-                                    throw new Exception((string)LocalizationService.Localize("RenameElement_Exception_EnterValidName"));
+                                    throw new Exception(LocalizationService.Localize("RenameElement_Exception_EnterValidName"));
                                 }
 
                                 ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.CoreComponent.CoreServices.RenameElementService",
