@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
             {
                 // Compares references only; a different instance describing the same language
                 // still counts as a new value, while LanguagesEqual compares by identifier.
-                if (((object)_selectedLanguageInitialValue == (object)value))
+                if ((_selectedLanguageInitialValue == value))
                 {
                     return;
                 }
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             set
             {
-                if (((object)_selectedTrackingModeInitialValue == (object)value))
+                if ((_selectedTrackingModeInitialValue == value))
                 {
                     return;
                 }
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             set
             {
-                if (((object)_selectedStoplistInitialValue == (object)value))
+                if ((_selectedStoplistInitialValue == value))
                 {
                     return;
                 }
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
 
             set
             {
-                if (((object)_selectedLanguage == (object)value))
+                if ((_selectedLanguage == value))
                 {
                     return;
                 }

@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.FullTextSearchComponent.FullTextSearchManag
                                                               IndexColumnId = sqlDataReader.GetInt32(9),
                                                               IndexColumnName = sqlDataReader.GetString(10),
                                                               IndexTypeColumnId = sqlDataReader.IsDBNull(11)
-                                                                                      ? (long?)null
+                                                                                      ? null
                                                                                       : sqlDataReader.GetInt32(11),
                                                               IndexTypeColumnName = sqlDataReader.IsDBNull(12) ? string.Empty: sqlDataReader.GetString(12),
                                                               IndexStoplistId = sqlDataReader.IsDBNull(13) ? -1 : sqlDataReader.GetInt32(13),
