@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
       if (session == null) throw new ArgumentNullException("session");
       // The cast to IElement makes this a null check through IElement's equality, not through the
       // concrete type.
-      if ((IElement) instance == null) throw new ArgumentNullException("instance");
+      if (instance == null) throw new ArgumentNullException("instance");
 
       RiaSession = session;
       // The entity is unproxied so that Instance holds the real object rather than an NHibernate
@@ -450,7 +450,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
         if (this.Instance == null) return;
         // The IElement cast again routes the null test through the interface's equality. A null
         // user detaches the settings from their parent.
-        if ((IElement) value == null)
+        if (value == null)
         {
           this.Instance.Parent = null;
           return;

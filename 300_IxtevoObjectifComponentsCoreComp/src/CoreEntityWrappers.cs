@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
             {
                 // Id is 0 only while Instance is null. Both constructors always set Instance, so
                 // this is 0 only if that step is skipped.
-                return Instance != null ? Instance.Id : (long)0;
+                return Instance != null ? Instance.Id : 0;
             }
         }
         #endregion
@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
             {
                 // This follows the same rule as Id. Members without this guard access Instance
                 // directly.
-                return Instance != null ? Instance.Version : (long)0;
+                return Instance != null ? Instance.Version : 0;
             }
         }
         #endregion

@@ -286,11 +286,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
             {
                 // The cast reaches the shared IElement members. StereoType is read from and
                 // written to the element itself.
-                return ((IElement)(Instance)).StereoType;
+                return Instance.StereoType;
             }
             set
             {
-                 ((IElement)(Instance)).StereoType = value;
+                 Instance.StereoType = value;
             }
         }
 
@@ -301,7 +301,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
             {
                 // This returns the element's own read-only collection. Changes go through the add
                 // and remove methods below.
-                return ((IElement)(Instance)).AllProperties;
+                return Instance.AllProperties;
             }
         }
 
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
         /// <param name="item">The item to add</param>
         public void AddItemToAllProperties(IProperty item)
         {
-            ((IElement)(Instance)).AddItemToAllProperties(item );
+            Instance.AddItemToAllProperties(item );
         }
 
         /// <summary>
@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
         /// <param name="item">The item to remove</param>
         public void RemoveItemFromAllProperties(IProperty item)
         {
-            ((IElement)(Instance)).RemoveItemFromAllProperties(item );
+            Instance.RemoveItemFromAllProperties(item );
         }
 
         /// <summary>
@@ -397,13 +397,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                     prop.DomainElement = Instance;
                     prop.ValueAsString = value;
                         EntityUpdated("StateGroups");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (prop.ValueAsString != value)
                 {
                     prop.ValueAsString = value;
                     EntityUpdated("StateGroups");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -438,13 +438,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                     prop.DomainElement = Instance;
                     prop.ValueAsString = value;
                         EntityUpdated("ElementStereoTypeId");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (prop.ValueAsString != value)
                 {
                     prop.ValueAsString = value;
                     EntityUpdated("ElementStereoTypeId");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -478,13 +478,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                     prop.DomainElement = Instance;
                     prop.ValueAsString = value;
                         EntityUpdated("TileShortInfoPropertyName");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (prop.ValueAsString != value)
                 {
                     prop.ValueAsString = value;
                     EntityUpdated("TileShortInfoPropertyName");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -518,13 +518,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                     prop.DomainElement = Instance;
                     prop.ValueAsString = value;
                         EntityUpdated("TileToolTipPropertyName");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (prop.ValueAsString != value)
                 {
                     prop.ValueAsString = value;
                     EntityUpdated("TileToolTipPropertyName");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -558,13 +558,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                     prop.DomainElement = Instance;
                     prop.ValueAsString = value;
                         EntityUpdated("TileUsersPropertyName");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (prop.ValueAsString != value)
                 {
                     prop.ValueAsString = value;
                     EntityUpdated("TileUsersPropertyName");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -581,7 +581,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 {
                     return null;
                 }
-                return ((IElement)Instance).GetReferencedElementAs<IElement>();
+                return Instance.GetReferencedElementAs<IElement>();
             }
             set
             {
@@ -593,11 +593,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 // Equals, which avoids rewriting the same reference.
                 if (value == null)
                 {
-                    ((IElement)Instance).ReferencedElement = null;
+                    Instance.ReferencedElement = null;
                 }
-                else if (((IElement)Instance).ReferencedElement == null || !((IElement)Instance).ReferencedElement.Equals(value))
+                else if (Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value))
                 {
-                    ((IElement)Instance).ReferencedElement = (IElement)value;
+                    Instance.ReferencedElement = value;
                 }
             }
         }
@@ -612,7 +612,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 {
                     return null;
                 }
-                return ((IDomainElement)Instance).GetParentAs<IPackage>();
+                return Instance.GetParentAs<IPackage>();
             }
             set
             {
@@ -624,11 +624,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 // replaced only when it differs by Equals.
                 if (value == null)
                 {
-                    ((IDomainElement)Instance).Parent = null;
+                    Instance.Parent = null;
                 }
-                else if (((IDomainElement)Instance).Parent == null || !((IDomainElement)Instance).Parent.Equals(value))
+                else if (Instance.Parent == null || !Instance.Parent.Equals(value))
                 {
-                    ((IDomainElement)Instance).Parent = (IElement)value;
+                    Instance.Parent = value;
                 }
             }
         }
@@ -653,7 +653,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                 {
                     // The wrapper is resolved by type name string, so the string here must match
                     // the one in the filter and in the attribute.
-                    result.Add((IDomainEntityWrapper)EntityService.GetWrapperInstance(RiaSession,"Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem",element));
+                    result.Add(EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupReferenceItem", element));
                 }
                 return result;
             }  
@@ -690,13 +690,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
                         prop.DomainElement = Instance;
                         prop.ValueAsBool = value;
                         EntityUpdated("IsHierarchical");
-                        ((IElement)Instance).Touch();
+                        Instance.Touch();
                     }
                 else if (prop.ValueAsBool != value)
                 {
                     prop.ValueAsBool = value;
                     EntityUpdated("IsHierarchical");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }

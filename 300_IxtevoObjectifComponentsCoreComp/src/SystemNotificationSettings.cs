@@ -34,17 +34,17 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 		/// </summary>
 		public override bool IsEntityTransient
 		{
-			get { return (Instance as IElement).IsEntityTransient; }
+			get { return Instance.IsEntityTransient; }
 		}
 
 		public override bool IsEntityPersistent
 		{
-			get { return (Instance as IElement).IsEntityPersistent; }
+			get { return Instance.IsEntityPersistent; }
 		}
 
 		public override bool IsEntityDeleted
 		{
-			get { return (Instance as IElement).IsEntityDeleted; }
+			get { return Instance.IsEntityDeleted; }
 		}
 
 		/// <summary>
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 		public long Id
 		{
 			// Id and Version read 0 when no element is wrapped.
-			get { return (Instance != null) ? (Instance as IElement).Id : 0; }
+			get { return (Instance != null) ? Instance.Id : 0; }
 		}
 
 		/// <summary>
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
 		[DomainElementInstanceProperty]
 		public long Version
 		{
-			get { return (Instance != null) ? (Instance as IElement).Version : 0; }
+			get { return (Instance != null) ? Instance.Version : 0; }
 		}
 
 		/// <summary>

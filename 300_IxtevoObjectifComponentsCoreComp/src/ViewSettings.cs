@@ -211,32 +211,32 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappers
     {
       // The element is cast to IElement, so this throws InvalidCastException if the stored element
       // does not implement it.
-      get { return ((IElement)this.Instance).Name; }
-      set { ((IElement)this.Instance).Name = value; }
+      get { return Instance.Name; }
+      set { Instance.Name = value; }
     }
 
     [Subsets(typeof(IElement), "StereoType")]
     public IStereoType StereoType
     {
-      get { return ((IElement)this.Instance).StereoType; }
-      set { ((IElement)this.Instance).StereoType = value; }
+      get { return Instance.StereoType; }
+      set { Instance.StereoType = value; }
     }
 
     [Subsets(typeof(IElement), "AllProperties")]
     public ReadOnlyCollection<IProperty> AllProperties
     {
-      get { return ((IElement)this.Instance).AllProperties; }
+      get { return Instance.AllProperties; }
     }
     /// <summary>
     /// Delegates to the element; this wrapper does not raise EntityUpdated for collection changes.
     /// </summary>
     public void AddItemToAllProperties(IProperty item)
     {
-      ((IElement)this.Instance).AddItemToAllProperties(item);
+      Instance.AddItemToAllProperties(item);
     }
     public void RemoveItemFromAllProperties(IProperty item)
     {
-      ((IElement)this.Instance).RemoveItemFromAllProperties(item);
+      Instance.RemoveItemFromAllProperties(item);
     }
     #endregion
 
