@@ -16,7 +16,7 @@ namespace Ixtevo.RiaFramework.RiaServicesNHibernate
             // fields changed.
             if (@event.LockMode.Equals(LockMode.Force))
             {
-                var interceptor = ((ISession)@event.Session).GetSessionImplementation().Interceptor;
+                var interceptor = @event.Session.GetSessionImplementation().Interceptor;
                 if (interceptor != null && interceptor is EntityListenerInterceptor)
                 {
                     ((EntityListenerInterceptor)interceptor).AddModifiedEntity(@event.Entity);
