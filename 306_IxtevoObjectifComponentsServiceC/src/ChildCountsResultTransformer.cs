@@ -57,13 +57,13 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.EntityViewDataServiceExten
 					{
 						// Each count cell must be boxed as int; any other type makes the cast
 						// throw.
-						childCounts.AddChildCountForRoleName((string)_allGrandChildResults[index - 1], (long)(int)row[index]);
+						childCounts.AddChildCountForRoleName((string)_allGrandChildResults[index - 1], (int)row[index]);
 					}
 					else
 					{
 						string[] childResultValue = (string[]) childResult;
 						childCounts.AddChildCountForExtensionPointName(childResultValue[0], childResultValue[1],
-							(long)(int) row[index]);
+							(int)row[index]);
 					}
 				}
 
