@@ -115,10 +115,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         /// </summary>
         private static void TriggerStateChange(RiaSession session, IElement element, bool throwException, Func<ITransitionType, bool> predicate)
         {
-            var transitions = ((IStateElement)element.CurrentState).OutgoingTransitions.ToList();
+            var transitions = element.CurrentState.OutgoingTransitions.ToList();
             // Transitions leaving an AnyState apply from every state, so they are added to the
             // current state's own outgoing transitions.
-            transitions.AddRange(((IStateElement)element.CurrentState).StateMachine.Transitions.Where(
+            transitions.AddRange(element.CurrentState.StateMachine.Transitions.Where(
                     t => t.SourceState.IsAnyState()).ToList());
 
             var possibleTransitions = transitions.Where(predicate).ToList();
@@ -317,7 +317,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             IList<ITransitionType> outGoingTransitions = new List<ITransitionType>();
 
             //does not work with older composite states
-            foreach (var transition in ((IStateElement)currentState).StateMachine.States.OfType<PseudoState>().Where(se => se.IsAnyState()).SelectMany(s => s.OutgoingTransitions))
+            foreach (var transition in currentState.StateMachine.States.OfType<PseudoState>().Where(se => se.IsAnyState()).SelectMany(s => s.OutgoingTransitions))
             {
                 // Only transitions with an event type are searched, so transitions without one
                 // never take part in a chain.
@@ -342,7 +342,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 
                 // Transitions with this stereotype are never used when searching for a path; they
                 // can still fire through a named or identified event.
-                if (((IElement)transition).StereoType.Name == "ProgrammableTransitionType")
+                if (transition.StereoType.Name == "ProgrammableTransitionType")
                     continue;
 
                 // A state already reached at a lower level is skipped, so each state is first
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             // When the guard fails, any other outgoing transition of the current state that
             // reaches the same target is tried. The first guard failure message is kept so it can
             // be thrown if none pass.
-            foreach (var trans in ((IStateElement)element.CurrentState).OutgoingTransitions.Where(t => t != transition && t.TargetState == transition.TargetState).ToList())
+            foreach (var trans in element.CurrentState.OutgoingTransitions.Where(t => t != transition && t.TargetState == transition.TargetState).ToList())
             {
                 if (GuardHandler.Evaluate(session, element, trans))
                 {
