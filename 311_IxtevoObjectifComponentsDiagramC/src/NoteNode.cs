@@ -185,7 +185,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramEntityWrappers
             // so Instance may be a different object from the caller's instance. Anything that
             // compares Instance by reference with the original argument depends on what
             // UnproxyEntity returns.
-            this.Instance = (Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode)EntityService.UnproxyEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode>(session, instance);
+            this.Instance = EntityService.UnproxyEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramNode>(session, instance);
         }
 
         /// <summary>
