@@ -366,7 +366,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Identifier");
                 
                 if (property != null && property.ValueAsString != null)
-                    result = (string)property.ValueAsString;
+                    result = property.ValueAsString;
 
                 return result;
             }
@@ -459,7 +459,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "RepositoryId");
                 
                 if (property != null && property.ValueAsString != null)
-                    result = (string)property.ValueAsString;
+                    result = property.ValueAsString;
 
                 return result;
             }
@@ -500,7 +500,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "ReqIfToolId");
                 
                 if (property != null && property.ValueAsString != null)
-                    result = (string)property.ValueAsString;
+                    result = property.ValueAsString;
 
                 return result;
             }
@@ -541,7 +541,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "SourceToolId");
                 
                 if (property != null && property.ValueAsString != null)
-                    result = (string)property.ValueAsString;
+                    result = property.ValueAsString;
 
                 return result;
             }
@@ -775,7 +775,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 
                 // Description is held as RTF text; a missing value reads as an empty string.
                 if (property != null && property.ValueAsRtf != null)
-                    result = (string)property.ValueAsRtf;
+                    result = property.ValueAsRtf;
 
                 return result;
             }

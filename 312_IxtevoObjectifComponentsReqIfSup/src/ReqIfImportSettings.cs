@@ -595,7 +595,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 }
                 // The parent is only assigned when it is empty or a different object, so setting
                 // the same user again leaves Parent untouched.
-                if (Instance.Parent == null || ((object)Instance.Parent).Equals(value) == false)
+                if (Instance.Parent == null || Instance.Parent.Equals(value) == false)
                 {
                     Instance.Parent = value;
                 }

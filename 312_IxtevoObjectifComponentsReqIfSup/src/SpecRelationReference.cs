@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWra
                 {
                     // The cast assumes the dependency is also an IElement; otherwise it throws
                     // InvalidCastException.
-                    Instance.ServerElement = (IElement) value;
+                    Instance.ServerElement = value;
                 }
 			}
 		}
