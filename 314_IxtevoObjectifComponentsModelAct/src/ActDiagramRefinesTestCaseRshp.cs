@@ -201,7 +201,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 
       // The stored instance is whatever EntityService.UnproxyEntity returns for this session, not
       // necessarily the object that was passed in.
-      Instance = (Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency) Ixtevo.RiaFramework.RiaServices.EntityService.UnproxyEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency>(session, instance);
+      Instance = Ixtevo.RiaFramework.RiaServices.EntityService.UnproxyEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency>(session, instance);
     }
 
     public ActDiagramRefinesTestCaseRshp(RiaSession session) 

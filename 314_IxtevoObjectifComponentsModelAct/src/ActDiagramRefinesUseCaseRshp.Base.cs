@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		public override bool IsEntityTransient {
 			get {
 				// Delegation
-				return ((IElement)Instance).IsEntityTransient;
+				return Instance.IsEntityTransient;
 			}
 		}
 		/// <summary>
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		public override bool IsEntityPersistent {
 			get {
 				// Delegation
-				return ((IElement)Instance).IsEntityPersistent;
+				return Instance.IsEntityPersistent;
 			}
 		}
 		/// <summary>
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		public override bool IsEntityDeleted {
 			get {
 				// Delegation
-				return ((IElement)Instance).IsEntityDeleted;
+				return Instance.IsEntityDeleted;
 			}
 		}
 
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				IAbstractDiagram parent = Instance.GetParentAs<IAbstractDiagram>();
 				// A parent is returned only if it is a diagram whose subtype is ActivityDiagram.
 				// Any other owner gives null, even though a parent exists.
-				if ( ( parent != null ) && ( ( ( IDiagramElement )( parent ) ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ) ) {
+				if ( ( parent != null ) && (parent.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ) ) {
 					return new ModelActivityEntityWrappers.ActivityDiagram(RiaSession, parent);
 				}
 				return null;
@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				IAbstractDiagram parent = Instance.GetClientElementAs<IAbstractDiagram>();
 				// As with the parent, the client element is wrapped only when it is an
 				// ActivityDiagram subtype; otherwise this returns null.
-				if ( ( parent != null ) && ( ( ( IDiagramElement )( parent ) ).SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ) ) {
+				if ( ( parent != null ) && (parent.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram" ) ) {
 					return new ModelActivityEntityWrappers.ActivityDiagram(RiaSession, parent);
 				}
 				return null;

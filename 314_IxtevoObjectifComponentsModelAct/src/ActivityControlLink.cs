@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             // The stored entity is the unproxied form from EntityService, not the object the
             // caller passed in. Comparisons in the setters below are made against this stored
             // instance.
-            this.Instance = (Ixtevo.Objectif.Components.EntityComponent.Entities.IAbstractDiagramEdge)Ixtevo.RiaFramework.RiaServices.EntityService.UnproxyEntity<IAbstractDiagramEdge>(session, instance);
+            this.Instance = Ixtevo.RiaFramework.RiaServices.EntityService.UnproxyEntity<IAbstractDiagramEdge>(session, instance);
         }
 
         public ActivityControlLink(RiaSession session)
@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                         // The flow is stored through its base element type, so any
                         // ModelActivityFlow passed in must also be an IElement, otherwise the cast
                         // throws.
-                        this.Instance.SemanticElement = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)value;
+                        this.Instance.SemanticElement = value;
                     }
                 }
             }
@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                     // the wrapper, because the stored edge holds entities only.
                     if (this.Instance.Parent == null || this.Instance.Parent.Equals(value.Instance) == false)
                     {
-                        this.Instance.Parent = (IElement)value.Instance;
+                        this.Instance.Parent = value.Instance;
                     }
                 }
             }

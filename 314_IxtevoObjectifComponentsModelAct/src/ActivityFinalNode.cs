@@ -36,11 +36,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             return this.Instance;
         }
 
-        public override bool IsEntityTransient => (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).IsEntityTransient;
+        public override bool IsEntityTransient => Instance.IsEntityTransient;
 
-        public override bool IsEntityPersistent => (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).IsEntityPersistent;
+        public override bool IsEntityPersistent => Instance.IsEntityPersistent;
 
-        public override bool IsEntityDeleted => (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).IsEntityDeleted;
+        public override bool IsEntityDeleted => Instance.IsEntityDeleted;
 
         [DomainElementInstanceProperty]
 		    public long Id => (this.Instance as global::Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)?.Id ?? 0;
@@ -53,11 +53,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		    {
 	       		get
 	       		{
-	       			return (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).Name;
+	       			return Instance.Name;
 	       		}
                  set
 	       		{
-                    (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).Name = value;
+                    Instance.Name = value;
                  }
 		    }
 
@@ -66,11 +66,11 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		    {
 	       		get
 	       		{
-	       			return (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).StereoType;
+	       			return Instance.StereoType;
 	       		}
                  set
 	       		{
-                    (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).StereoType = value;
+                    Instance.StereoType = value;
                  }
 		    }
 
@@ -79,18 +79,18 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		    {
 	       		get
 	       		{
-	       			return (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).AllProperties;
+	       			return Instance.AllProperties;
 	       		}
 		    }
 
 		    public void AddItemToAllProperties(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
 		    {
-                (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).AddItemToAllProperties(item);
+                Instance.AddItemToAllProperties(item);
 		    }
 
 		    public void RemoveItemFromAllProperties(global::Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
 		    {
-                (this.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement).RemoveItemFromAllProperties(item);
+                Instance.RemoveItemFromAllProperties(item);
 		    }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
         /// <summary>
         /// Provides access to the domain entity instance
         /// </summary>
-        public override Object GetInstance() { return (Object)Instance; }
+        public override Object GetInstance() { return Instance; }
 
         /// <summary>
         /// Checks whether the entity wrapped is transient or not
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // literals hides every lane already stored.
                 foreach (var item in Instance.ChildDiagramElements.OfType<IAbstractDiagramLane>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityLane"))
                 {
-                    list.Add(new ActivityLane(RiaSession, (IAbstractDiagramLane)item));
+                    list.Add(new ActivityLane(RiaSession, item));
                 }
 
                 return list;
@@ -138,10 +138,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if (this.Instance == null) { return null; } 
                 // Yields null when the parent is not an IAbstractDiagramLane, for example when the
                 // lane sits directly in a region.
-                var ret = (IAbstractDiagramLane)Instance.GetParentAs<IAbstractDiagramLane>();
+                var ret = Instance.GetParentAs<IAbstractDiagramLane>();
                 if (ret != null && ret.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityLane")
                 {
-                    return new ActivityLane(RiaSession, (IAbstractDiagramLane)ret);
+                    return new ActivityLane(RiaSession, ret);
                 }
 
                 return null;
@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 {
                     // Null clears the parent whatever kind it was, so it also detaches the lane
                     // from a region.
-                    Instance.Parent = (IElement)null;
+                    Instance.Parent = null;
                     return;
                 }
 
@@ -165,7 +165,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // leaves the entity untouched.
                 if (this.Instance.Parent == null || !this.Instance.Parent.Equals((value.Instance)))
                 {
-                    Instance.Parent = (IElement)value.Instance;
+                    Instance.Parent = value.Instance;
                 }
               }
             }
@@ -177,10 +177,10 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             { 
                 if (this.Instance == null) { return null; } 
                 // Yields null when the parent is a lane rather than a region.
-                var ret = (IAbstractDiagramRegion)Instance.GetParentAs<IAbstractDiagramRegion>();
+                var ret = Instance.GetParentAs<IAbstractDiagramRegion>();
                 if (ret != null && ret.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityRegion")
                 {
-                    return new ActivityRegion(RiaSession, (IAbstractDiagramRegion)ret);
+                    return new ActivityRegion(RiaSession, ret);
                 }
 
                 return null;
@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 
                 if (value == null) 
                 {
-                    Instance.Parent = (IElement)null;
+                    Instance.Parent = null;
                     return;
                 }
 
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // are created on every read.
                 if (this.Instance.Parent == null || !this.Instance.Parent.Equals((value.Instance)))
                 {
-                    Instance.Parent = (IElement)value.Instance;
+                    Instance.Parent = value.Instance;
                 }
               }
             }
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // NodeReferences are left out.
                 foreach (var item in Instance.NodeReferences.OfType<IAbstractDiagramLaneNodeReference>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityLaneNodeReference"))
                 {
-                    list.Add(new ActivityLaneNodeReference(RiaSession, (IAbstractDiagramLaneNodeReference)item));
+                    list.Add(new ActivityLaneNodeReference(RiaSession, item));
                 }
 
                 return list;
@@ -258,7 +258,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
             { 
                 if (this.Instance == null) { return null; } 
                 // Returns null when the semantic element is not a ModelActivityPartition.
-                return (ModelActivityPartition)Instance.GetSemanticElementAs<ModelActivityPartition>();
+                return Instance.GetSemanticElementAs<ModelActivityPartition>();
             }
 
            set
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 
                 if (value == null) 
                 {
-                    Instance.SemanticElement = (IElement)null;
+                    Instance.SemanticElement = null;
                     return;
                 }
 
@@ -276,7 +276,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 // is already set.
                 if (this.Instance.SemanticElement == null || !this.Instance.SemanticElement.Equals((value)))
                 {
-                    Instance.SemanticElement = (IElement)value;
+                    Instance.SemanticElement = value;
                 }
               }
             }

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityActionNode> result = new List<ActivityActionNode>();
 			// Items with the right interface but another SubtypeName are skipped, so fork/join,
 			// decision and other node kinds never leak into this list.
-			foreach (IAbstractDiagramNode enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityActionNode).FullName))
+			foreach (IAbstractDiagramNode enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityActionNode).FullName))
 			{
 				// A new wrapper is built on every call; wrappers from two calls are separate
 				// objects over the same item.
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityForkJoinNode> result = new List<ActivityForkJoinNode>();
 			// Matching is an exact ordinal string comparison against the full name, including the
 			// namespace.
-			foreach (IAbstractDiagramNode enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityForkJoinNode).FullName))
+			foreach (IAbstractDiagramNode enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityForkJoinNode).FullName))
 			{
 				result.Add(new ActivityForkJoinNode(session, enumerator));
 			}
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		public static IList<ActivityDecisionNode> GetActivityDecisionNodes(this ModelActivityElement modelActivityElement, RiaSession session)
 		{
 			IList<ActivityDecisionNode> result = new List<ActivityDecisionNode>();
-			foreach (IAbstractDiagramNode enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityDecisionNode).FullName))
+			foreach (IAbstractDiagramNode enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityDecisionNode).FullName))
 			{
 				result.Add(new ActivityDecisionNode(session, enumerator));
 			}
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityInitialNode> result = new List<ActivityInitialNode>();
 			// Initial and final nodes are separate lists; nothing here limits how many of each an
 			// activity holds.
-			foreach (IAbstractDiagramNode enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityInitialNode).FullName))
+			foreach (IAbstractDiagramNode enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityInitialNode).FullName))
 			{
 				result.Add(new ActivityInitialNode(session, enumerator));
 			}
@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		public static IList<ActivityFinalNode> GetActivityFinalNodes(this ModelActivityElement modelActivityElement, RiaSession session)
 		{
 			IList<ActivityFinalNode> result = new List<ActivityFinalNode>();
-			foreach (IAbstractDiagramNode enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityFinalNode).FullName))
+			foreach (IAbstractDiagramNode enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityFinalNode).FullName))
 			{
 				result.Add(new ActivityFinalNode(session, enumerator));
 			}
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityFlowFinalNode> result = new List<ActivityFlowFinalNode>();
 			// ActivityFlowFinalNode and ActivityFinalNode are told apart only by SubtypeName, not
 			// by interface.
-			foreach (IAbstractDiagramNode enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityFlowFinalNode).FullName))
+			foreach (IAbstractDiagramNode enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityFlowFinalNode).FullName))
 			{
 				result.Add(new ActivityFlowFinalNode(session, enumerator));
 			}
@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		public static IList<ActivityObjectNode> GetActivityObjectNodes(this ModelActivityElement modelActivityElement, RiaSession session)
 		{
 			IList<ActivityObjectNode> result = new List<ActivityObjectNode>();
-			foreach (IAbstractDiagramNode enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityObjectNode).FullName))
+			foreach (IAbstractDiagramNode enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == typeof(ActivityObjectNode).FullName))
 			{
 				result.Add(new ActivityObjectNode(session, enumerator));
 			}
@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityDiagram> result = new List<ActivityDiagram>();
 			// Filters on IAbstractDiagram rather than a node interface; the result is a list even
 			// though the name is singular, and may hold zero or several diagrams.
-			foreach (IAbstractDiagram enumerator in ((IElement)modelActivityElement).DiagramElements.OfType<IAbstractDiagram>().Where(p => p.SubtypeName == typeof(ActivityDiagram).FullName))
+			foreach (IAbstractDiagram enumerator in modelActivityElement.DiagramElements.OfType<IAbstractDiagram>().Where(p => p.SubtypeName == typeof(ActivityDiagram).FullName))
 			{
 				result.Add(new ActivityDiagram(session, enumerator));
 			}

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityControlLink> result = new List<ActivityControlLink>();
 			// An edge whose SubtypeName matches neither ActivityControlLink nor ActivityObjectLink
 			// appears in neither list.
-			foreach (IAbstractDiagramEdge enumerator in ((IElement)modelActivityFlow).DiagramElements.OfType<IAbstractDiagramEdge>().Where(p => p.SubtypeName == typeof(ActivityControlLink).FullName))
+			foreach (IAbstractDiagramEdge enumerator in modelActivityFlow.DiagramElements.OfType<IAbstractDiagramEdge>().Where(p => p.SubtypeName == typeof(ActivityControlLink).FullName))
 			{
 				result.Add(new ActivityControlLink(session, enumerator));
 			}
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 		public static IList<ActivityObjectLink> GetActivityObjectLinks(this ModelActivityFlow modelActivityFlow, RiaSession session)
 		{
 			IList<ActivityObjectLink> result = new List<ActivityObjectLink>();
-			foreach (IAbstractDiagramEdge enumerator in ((IElement)modelActivityFlow).DiagramElements.OfType<IAbstractDiagramEdge>().Where(p => p.SubtypeName == typeof(ActivityObjectLink).FullName))
+			foreach (IAbstractDiagramEdge enumerator in modelActivityFlow.DiagramElements.OfType<IAbstractDiagramEdge>().Where(p => p.SubtypeName == typeof(ActivityObjectLink).FullName))
 			{
 				result.Add(new ActivityObjectLink(session, enumerator));
 			}

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityLaneNodeReference> result = new List<ActivityLaneNodeReference>();
 			// Items must implement IAbstractDiagramLaneNodeReference and carry
 			// ActivityLaneNodeReference's full name as SubtypeName to be wrapped.
-			foreach (IAbstractDiagramLaneNodeReference enumerator in ((IElement)modelActivityGroupElementReference).DiagramElements.OfType<IAbstractDiagramLaneNodeReference>().Where(p => p.SubtypeName == typeof(ActivityLaneNodeReference).FullName))
+			foreach (IAbstractDiagramLaneNodeReference enumerator in modelActivityGroupElementReference.DiagramElements.OfType<IAbstractDiagramLaneNodeReference>().Where(p => p.SubtypeName == typeof(ActivityLaneNodeReference).FullName))
 			{
 				result.Add(new ActivityLaneNodeReference(session, enumerator));
 			}

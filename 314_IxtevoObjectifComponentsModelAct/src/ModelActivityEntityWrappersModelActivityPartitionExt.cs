@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 			IList<ActivityLane> result = new List<ActivityLane>();
 			// A lane stored under another subtype name is left out even though it implements the
 			// lane interface.
-			foreach (IAbstractDiagramLane enumerator in ((IElement)modelActivityPartition).DiagramElements.OfType<IAbstractDiagramLane>().Where(p => p.SubtypeName == typeof(ActivityLane).FullName))
+			foreach (IAbstractDiagramLane enumerator in modelActivityPartition.DiagramElements.OfType<IAbstractDiagramLane>().Where(p => p.SubtypeName == typeof(ActivityLane).FullName))
 			{
 				result.Add(new ActivityLane(session, enumerator));
 			}
