@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 		    }
 		    else
 		    {
-		        childModel = (ActorHistoryEntryModel)ViewModelService.InitViewModel<ActorHistoryEntryModel>(this, 0, null);
+		        childModel = ViewModelService.InitViewModel<ActorHistoryEntryModel>(this, 0, null);
 		    }
 		    // The entry is added only after initialization, so the collection never holds an
 		    // uninitialized entry.

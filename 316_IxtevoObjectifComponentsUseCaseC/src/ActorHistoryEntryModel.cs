@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 			var viewDataCasted = (ActorHistoryEntryData)viewData;
 			// Null view data leaves the wrapped view null. Otherwise the factory returns an
 			// existing view model or creates one.
-			ElementHistoryEntryView = viewDataCasted.ElementHistoryEntryView != null ? (Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel)Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel>(this, viewDataCasted.ElementHistoryEntryView) : default(Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel);
+			ElementHistoryEntryView = viewDataCasted.ElementHistoryEntryView != null ? Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel>(this, viewDataCasted.ElementHistoryEntryView) : default(Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel);
 		}
 		protected override System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
 		{

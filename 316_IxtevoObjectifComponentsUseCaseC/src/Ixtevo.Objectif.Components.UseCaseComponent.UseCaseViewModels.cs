@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
         }
         else
         {
-          item = ViewModelService.InitViewModel<PersonaHistoryEntryModel>(this, 0, (ConversationData)null);
+          item = ViewModelService.InitViewModel<PersonaHistoryEntryModel>(this, 0, null);
         }
         _historyEntries.Add(this, item);
         return item;

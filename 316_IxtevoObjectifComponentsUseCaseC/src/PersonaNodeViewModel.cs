@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 				}
 			};
 
-			((ViewModel)dialogModel.SemanticElement.Element).PropertyChanged += (sender, e) =>
+			dialogModel.SemanticElement.Element.PropertyChanged += (sender, e) =>
 			{
 				// Mirrors stereotype changes from the dialog's element onto the node's persona.
 				if (e.PropertyName == nameof(Persona.StereoTypeId))

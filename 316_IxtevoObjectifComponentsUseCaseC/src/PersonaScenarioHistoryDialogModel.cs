@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 		    }
 		    else
 		    {
-		        childModel = (PersonaScenarioHistoryEntryModel)ViewModelService.InitViewModel<PersonaScenarioHistoryEntryModel>(this, 0, null);
+		        childModel = ViewModelService.InitViewModel<PersonaScenarioHistoryEntryModel>(this, 0, null);
 		    }
 		    // The entry is added only after it is initialized.
 		    _historyEntries.Add(this, childModel);

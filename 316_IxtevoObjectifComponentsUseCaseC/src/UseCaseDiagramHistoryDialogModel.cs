@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 		    }
 		    else
 		    {
-		        childModel = (UseCaseDiagramHistoryEntryModel)ViewModelService.InitViewModel<UseCaseDiagramHistoryEntryModel>(this, 0, null);
+		        childModel = ViewModelService.InitViewModel<UseCaseDiagramHistoryEntryModel>(this, 0, null);
 		    }
 		    // The entry is added only after it is initialized.
 		    _historyEntries.Add(this, childModel);

@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 			var viewDataCasted = (UseCaseDiagramHistoryEntryData)viewData;
 			// Null view data gives a null wrapped view. Otherwise the factory either reuses an
 			// existing view model or creates a new one.
-			ElementHistoryEntryView = viewDataCasted.ElementHistoryEntryView != null ? (Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel)Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel>(this, viewDataCasted.ElementHistoryEntryView) : default(Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel);
+			ElementHistoryEntryView = viewDataCasted.ElementHistoryEntryView != null ? Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.GetOrCreate<Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel>(this, viewDataCasted.ElementHistoryEntryView) : default(Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.ElementHistoryEntryViewModel);
 		}
 		protected override System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaViewData.EntityId> GetObservedEntityIds()
 		{

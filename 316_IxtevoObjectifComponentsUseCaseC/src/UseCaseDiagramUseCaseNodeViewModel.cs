@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 			StereoTypeCustomColor = data.StereoTypeCustomColor;
 			// GetOrCreate takes this node, so the use case view model is created or fetched under
 			// this node as its parent. A null UseCase in the view data clears the link.
-			UseCase = data.UseCase == null ? (UseCaseNodeUseCaseViewModel)null : ViewModelFactory.GetOrCreate<UseCaseNodeUseCaseViewModel>(this, data.UseCase);
+			UseCase = data.UseCase == null ? null : ViewModelFactory.GetOrCreate<UseCaseNodeUseCaseViewModel>(this, data.UseCase);
 			
 						
 			// Runs after ExtensionPointsVisible and Height are copied, because the default size

@@ -349,7 +349,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 
         public UseCaseDiagramViewModel()
         {
-            AdditionalChildren = new ReadOnlyObservableCollection<ViewModel>((ObservableCollection<ViewModel>)_additionalChildren);
+            AdditionalChildren = new ReadOnlyObservableCollection<ViewModel>(_additionalChildren);
             InitSubElements();
         }
 

@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 		    }
 		    else
 		    {
-		        childModel = (UseCaseHistoryEntryViewModel)ViewModelService.InitViewModel<UseCaseHistoryEntryViewModel>(this, 0, null);
+		        childModel = ViewModelService.InitViewModel<UseCaseHistoryEntryViewModel>(this, 0, null);
 		    }
 		    // The new item is added only after it is fully initialized.
 		    _historyEntries.Add(this, childModel);

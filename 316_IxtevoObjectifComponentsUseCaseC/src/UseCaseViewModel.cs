@@ -354,7 +354,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
 
         public UseCaseViewModel()
         {
-            AdditionalChildren = new ReadOnlyObservableCollection<ViewModel>((ObservableCollection<ViewModel>)_additionalChildren);
+            AdditionalChildren = new ReadOnlyObservableCollection<ViewModel>(_additionalChildren);
             InitSubElements();
         }
 

@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels
             StereoTypeHierarchy = data.StereoTypeHierarchy;
             // Reuses or creates the presenter through the factory, with this view model as its
             // parent; no presenter data clears it to null.
-            CurrentElementStateView = data.CurrentElementStateView != null ? global::Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.GetOrCreate<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CurrentElementStateViewModel>(this, (global::Ixtevo.RiaFramework.RiaViewData.ViewData)data.CurrentElementStateView) : null;
+            CurrentElementStateView = data.CurrentElementStateView != null ? global::Ixtevo.RiaFramework.RiaViewModel.ViewModelFactory.GetOrCreate<global::Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.CurrentElementStateViewModel>(this, data.CurrentElementStateView) : null;
         }
 
         /// <summary>

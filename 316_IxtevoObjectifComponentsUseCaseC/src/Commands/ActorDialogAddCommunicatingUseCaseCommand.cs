@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 
          foreach (var selectedViewModel in selectedViewModels)
          {
-            var model = (UseCaseViewModel) selectedViewModel;
+            var model = selectedViewModel;
             // Each pick becomes a new link on the actor that copies the use case's id, stereotype,
             // name and hierarchy.
             var newInputViewModel = contextViewModel.CreateItemInCommunicatingUseCases(true);

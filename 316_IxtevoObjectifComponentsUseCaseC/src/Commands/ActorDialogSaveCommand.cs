@@ -74,11 +74,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 		{
 			this.IsWorking = true;
 			// Runs the save off the calling thread; failures surface through the continuation.
-			Task beginExecute = Task.Factory.StartNew((Action)delegate
+			Task beginExecute = Task.Factory.StartNew(delegate
 			{
 				Execute((ActorDialogModel)(object)contextViewModel, contextView);
 			});
-			beginExecute.ContinueWith((Action<Task>)delegate(Task _)
+			beginExecute.ContinueWith(delegate (Task _)
 			{
 				// Every inner exception goes to the error provider, and IsWorking is always reset
 				// afterwards.

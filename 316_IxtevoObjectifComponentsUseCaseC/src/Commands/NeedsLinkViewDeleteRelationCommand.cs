@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             // A result starting with "@" is treated as an unresolved localization key, so the
             // caption falls back to built-in English text.
-            string confirmCaption = (string)LocalizationService.Localize("NeedsLinkViewDeleteRelationCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("NeedsLinkViewDeleteRelationCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@"))
             {
                 confirmCaption = "Delete element";
@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         /// <returns>The <see cref="string"/>.</returns>
         protected override string GetConfirmQuestion(NeedsLinkViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("NeedsLinkViewDeleteRelationCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("NeedsLinkViewDeleteRelationCommand_ConfirmQuestion");
             // An unresolved key falls back to an English question with one {0} placeholder for the
             // relationship name.
             if (confirmQuestion.StartsWith("@"))

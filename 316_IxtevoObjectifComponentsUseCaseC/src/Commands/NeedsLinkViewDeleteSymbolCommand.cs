@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             // A result starting with "@" is treated as an unresolved localization key; this
             // command's fallback caption ends in a question mark, unlike its siblings.
-            string confirmCaption = (string)LocalizationService.Localize("NeedsLinkViewDeleteSymbolCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("NeedsLinkViewDeleteSymbolCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@"))
             {
                 confirmCaption = "Delete element?";
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         /// <returns>The <see cref="string"/>.</returns>
         protected override string GetConfirmQuestion(NeedsLinkViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("NeedsLinkViewDeleteSymbolCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("NeedsLinkViewDeleteSymbolCommand_ConfirmQuestion");
             // The fallback wording here is "Do you really want to delete {0}?", which differs from
             // the sibling commands; it still has one {0} slot.
             if (confirmQuestion.StartsWith("@"))

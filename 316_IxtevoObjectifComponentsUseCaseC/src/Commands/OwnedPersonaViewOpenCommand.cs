@@ -29,13 +29,13 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 //check open windows
                 if (ViewModelService.ViewService.IsWindowOpen(dialogModel))
                 {
-                    String message = (String)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-                    String caption = (String)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+                    String message = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+                    String caption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewModelService.ViewService.ShowMessageBox(message, caption, contextViewModel);
                     return;
                 }
 
-                ViewModelService.ViewService.ShowDialog(dialogModel, null, null, (DialogCallback)delegate(DialogResult result)
+                ViewModelService.ViewService.ShowDialog(dialogModel, null, null, delegate (DialogResult result)
                 {
                     // Every dialog result removes the instance from the factory.
                     ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true);

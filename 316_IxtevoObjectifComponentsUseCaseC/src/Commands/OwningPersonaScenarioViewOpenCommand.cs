@@ -31,15 +31,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 //check open windows
                 if (ViewModelService.ViewService.IsWindowOpen(dialogModel))
                 {
-                    String message = (String)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-                    String caption = (String)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+                    String message = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+                    String caption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewModelService.ViewService.ShowMessageBox(message, caption, contextViewModel);
                     return;
                 }
 
                 // The model is dropped from the factory once the dialog closes, so the next open
                 // reloads current data rather than reusing a stale instance.
-                ViewModelService.ViewService.ShowDialog(dialogModel, null, null, (DialogCallback)delegate(DialogResult result)
+                ViewModelService.ViewService.ShowDialog(dialogModel, null, null, delegate (DialogResult result)
                 {
                     ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true);
                 });

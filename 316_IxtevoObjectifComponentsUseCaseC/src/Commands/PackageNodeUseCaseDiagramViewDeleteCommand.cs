@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             var resourceName = "PackageNodeUseCaseDiagramViewDeleteCommand_ConfirmCaption";
 
-            var name = (string)LocalizationService.Localize(resourceName);
+            var name = LocalizationService.Localize(resourceName);
             if (name.StartsWith("@")) name = "Delete element";
 
             return name;
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             var resourceName = "PackageNodeUseCaseDiagramViewDeleteCommand_ConfirmQuestion";
 
-            var name = (string)LocalizationService.Localize(resourceName);
+            var name = LocalizationService.Localize(resourceName);
             if (name.StartsWith("@")) name = "Are you sure you want to delete {0}?";
 
             return string.Format(name, contextViewModel.Name);

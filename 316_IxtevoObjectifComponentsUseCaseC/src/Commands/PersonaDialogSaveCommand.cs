@@ -49,11 +49,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         /// </summary>
         private void InsertNodeViewModel(PersonaNodeDialogModel nodeDialogModel)
         {
-            ViewModel parentViewModel = ((ViewModel)nodeDialogModel).ParentViewModel;
+            ViewModel parentViewModel = nodeDialogModel.ParentViewModel;
             // A node placed in a lane on a requirements diagram needs both the node and its lane
             // sent together, so the requirements diagram service is used instead of a plain
             // insert.
-            if (nodeDialogModel.ContainerDiagramLane != null && string.Equals(((object)parentViewModel).GetType().FullName, "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementsDiagramWindowModel"))
+            if (nodeDialogModel.ContainerDiagramLane != null && string.Equals(parentViewModel.GetType().FullName, "Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.RequirementsDiagramWindowModel"))
             {
                 ViewModelService.ExecuteOperation("Ixtevo.Objectif.Components.RequirementComponent.RequirementServices.RequirementsDiagramService", "InsertNodeWithNodeReferences", parentViewModel, new List<ViewModel>
                 {
@@ -98,11 +98,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             this.IsWorking = true;
             // The save runs on a background task so the caller is not blocked.
-            Task beginExecute = Task.Factory.StartNew((System.Action)delegate
+            Task beginExecute = Task.Factory.StartNew(delegate
             {
                 Execute((PersonaDialogModel)(object)contextViewModel, contextView);
             });
-            beginExecute.ContinueWith((System.Action<Task>)delegate
+            beginExecute.ContinueWith(delegate
             {
                 // Each inner exception is reported, and IsWorking is reset whether or not the save
                 // succeeded.

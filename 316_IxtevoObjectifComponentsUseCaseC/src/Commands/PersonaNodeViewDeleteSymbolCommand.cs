@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             // A result starting with "@" is treated as an unresolved localization key, so the
             // caption falls back to built-in English text.
-            string confirmCaption = (string)LocalizationService.Localize("PersonaNodeViewDeleteSymbolCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("PersonaNodeViewDeleteSymbolCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@"))
             {
                 confirmCaption = "Delete element";
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         /// <returns>The <see cref="string"/>.</returns>
         protected override string GetConfirmQuestion(PersonaNodeViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("PersonaNodeViewDeleteSymbolCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("PersonaNodeViewDeleteSymbolCommand_ConfirmQuestion");
             // Same "@" rule as the caption: an unresolved key falls back to an English question
             // that still has a {0} placeholder.
             if (confirmQuestion.StartsWith("@"))

@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             // A result starting with "@" is treated as an unresolved localization key, so the
             // caption falls back to built-in English text.
-            string confirmCaption = (string)LocalizationService.Localize("RepresentsLinkViewDeleteRelationCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("RepresentsLinkViewDeleteRelationCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@"))
             {
                 confirmCaption = "Delete element";
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         /// <returns>The <see cref="string"/>.</returns>
         protected override string GetConfirmQuestion(RepresentsLinkViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("RepresentsLinkViewDeleteRelationCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("RepresentsLinkViewDeleteRelationCommand_ConfirmQuestion");
             // An unresolved key falls back to an English question with one {0} placeholder for the
             // relationship name.
             if (confirmQuestion.StartsWith("@"))

@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             // A result starting with "@" is treated as an unresolved localization key, so the
             // caption falls back to built-in English text.
-            string confirmCaption = (string)LocalizationService.Localize("RepresentsLinkViewDeleteSymbolCommand_ConfirmCaption");
+            string confirmCaption = LocalizationService.Localize("RepresentsLinkViewDeleteSymbolCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@"))
             {
                 confirmCaption = "Delete element";
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         /// <returns>The <see cref="string"/>.</returns>
         protected override string GetConfirmQuestion(RepresentsLinkViewModel contextViewModel, object contextView)
         {
-            string confirmQuestion = (string)LocalizationService.Localize("RepresentsLinkViewDeleteSymbolCommand_ConfirmQuestion");
+            string confirmQuestion = LocalizationService.Localize("RepresentsLinkViewDeleteSymbolCommand_ConfirmQuestion");
             // An unresolved key falls back to an English question with one {0} placeholder for the
             // relationship name.
             if (confirmQuestion.StartsWith("@"))

@@ -34,15 +34,15 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                 {
                     // The warning texts are shared with the verifying test case command, so
                     // changing those resource keys changes the message here too.
-                    string message = (String)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
-                    string caption = (String)LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
+                    string message = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningMessage");
+                    string caption = LocalizationService.Localize("_MESSAGE_|VerifyingTestCaseViewOpenCommand_DialogAlreadyOpen_WarningCaption");
                     ViewModelService.ViewService.ShowMessageBox(message, caption, contextViewModel);
                     return;
                 }
 
                 // The dialog model is removed from the factory when the dialog closes, whatever
                 // the result, so a later open queries a fresh instance.
-                ViewModelService.ViewService.ShowDialog(dialogModel, null, null, (DialogCallback)delegate(DialogResult result)
+                ViewModelService.ViewService.ShowDialog(dialogModel, null, null, delegate (DialogResult result)
                 {
 			        ViewModelFactory.RemoveViewModelInstanceFromFactory(dialogModel, true);
                 });

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             var resourceName = "UseCaseCommunicatesLinkViewDeleteCommand_ConfirmCaption";
 
-            var name = (string)LocalizationService.Localize(resourceName);
+            var name = LocalizationService.Localize(resourceName);
             if (name.StartsWith("@")) name = "Delete element";
 
             return name;
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             var resourceName = "UseCaseCommunicatesLinkViewDeleteCommand_ConfirmQuestion";
 
-            var name = (string)LocalizationService.Localize(resourceName);
+            var name = LocalizationService.Localize(resourceName);
             if (name.StartsWith("@")) name = "Are you sure you want to delete {0}?";
 
             return string.Format(name, contextViewModel.CommunicatesRelationship.Name);

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             var resourceName = "UseCaseDiagramActorNodeViewDeleteSymbolCommand_ConfirmCaption";
 
-            var name = (string)LocalizationService.Localize(resourceName);
+            var name = LocalizationService.Localize(resourceName);
             if (name.StartsWith("@")) name = "Delete element";
 
             return name;
@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         {
             var resourceName = "UseCaseDiagramActorNodeViewDeleteSymbolCommand_ConfirmQuestion";
 
-            var name = (string)LocalizationService.Localize(resourceName);
+            var name = LocalizationService.Localize(resourceName);
             if (name.StartsWith("@")) name = "Are you sure you want to delete {0}?";
 
             return string.Format(name, contextViewModel.Actor.ActorName);

@@ -21,8 +21,8 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
       // Restoring replaces the current diagram content, so it runs only after the user confirms;
       // declining leaves the diagram unchanged.
       if (ViewModelService.ViewService.Confirm(
-        LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion") as string,
-        LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption") as string,
+        LocalizationService.Localize("ExportDiagramRevision_ConfirmQuestion"),
+        LocalizationService.Localize("ExportDiagramRevision_ConfirmCaption"),
         contextViewModel))
       {
         RevisionService.RestoreLastDiagramRevision(contextViewModel);

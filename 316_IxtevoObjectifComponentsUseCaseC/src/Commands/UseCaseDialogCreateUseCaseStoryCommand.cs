@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
                     && contextViewModel.SelectedUseCaseStory.Name == contextViewModel.SelectedUseCaseStoryItemText)
                 || string.IsNullOrEmpty(contextViewModel.SelectedUseCaseStoryItemText))
             {
-                name = (string)LocalizationService.Localize("UseCaseDialogCreateUseCaseStoryCommand_NewUseCaseStory");
+                name = LocalizationService.Localize("UseCaseDialogCreateUseCaseStoryCommand_NewUseCaseStory");
             }
             else
             {

@@ -155,7 +155,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
 		{
 			// The owner property is chosen by the exact runtime type name, so subclasses fall back
 			// to the empty default.
-			string text = ((object)contextViewModel).GetType().FullName;
+			string text = contextViewModel.GetType().FullName;
 			if (text == null)
 			{
 				text = string.Empty;

@@ -63,11 +63,11 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
             this.IsWorking = true;
             // Execute runs on a background task; its exceptions are caught by the continuation
             // below.
-            Task beginExecute = Task.Factory.StartNew((System.Action)delegate
+            Task beginExecute = Task.Factory.StartNew(delegate
             {
                 Execute((UseCaseDialogModel)(object)contextViewModel, contextView);
             });
-            beginExecute.ContinueWith((System.Action<Task>)delegate
+            beginExecute.ContinueWith(delegate
             {
                 // Each inner exception is reported separately, and IsWorking is reset even when
                 // the save failed.

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            var confirmCaption = (string)LocalizationService.Localize("UseCaseReferenceCommandsDeleteUseCaseReferenceCommand_ConfirmCaption");
+            var confirmCaption = LocalizationService.Localize("UseCaseReferenceCommandsDeleteUseCaseReferenceCommand_ConfirmCaption");
             if (confirmCaption.StartsWith("@"))
             {
                 confirmCaption = "Delete Use Case Reference";
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Commands
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
             // Same "@" fallback as the caption, here applied to the confirmation question.
-            var confirmQuestion = (string)LocalizationService.Localize("UseCaseReferenceCommandsDeleteUseCaseReferenceCommand_ConfirmQuestion");
+            var confirmQuestion = LocalizationService.Localize("UseCaseReferenceCommandsDeleteUseCaseReferenceCommand_ConfirmQuestion");
             if (confirmQuestion.StartsWith("@"))
             {
                 confirmQuestion = "Are you sure you want to delete the use case reference?";

@@ -119,10 +119,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 			// relation or actor still counts as existing.
 			return ((UseCaseDiagramWindowModel)diagram).ActorGeneralizationLinks.Any(
 				link =>
-					((ViewModel)link.ActorGeneralization).EntityId.EqualsIgnoreVersion(
+					link.ActorGeneralization.EntityId.EqualsIgnoreVersion(
 						relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(
-						((ViewModel)sourceNode).EntityId) &&
-					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
+						sourceNode.EntityId) &&
+					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
 		}
 	}
 }

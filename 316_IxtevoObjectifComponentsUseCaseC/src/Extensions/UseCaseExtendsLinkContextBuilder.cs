@@ -120,10 +120,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 			// relation or node still counts as existing.
 			return ((UseCaseDiagramWindowModel)diagram).UseCaseExtendsLinks.Any(
 				link =>
-					((ViewModel)link.ExtendsRelationship).EntityId.EqualsIgnoreVersion(
+					link.ExtendsRelationship.EntityId.EqualsIgnoreVersion(
 						relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(
-						((ViewModel)sourceNode).EntityId) &&
-					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
+						sourceNode.EntityId) &&
+					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
 		}
 	}
 }

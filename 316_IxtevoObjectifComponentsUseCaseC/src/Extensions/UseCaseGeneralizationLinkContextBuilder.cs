@@ -121,10 +121,10 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Extensio
 			// relation or node still counts as existing.
 			return ((UseCaseDiagramWindowModel)diagram).UseCaseGeneralizationLinks.Any(
 				link =>
-					((ViewModel)link.UseCaseGeneralization).EntityId.EqualsIgnoreVersion(
+					link.UseCaseGeneralization.EntityId.EqualsIgnoreVersion(
 						relationshipEntityId) && link.SourceNodeId != null && link.SourceNodeId.EqualsIgnoreVersion(
-						((ViewModel)sourceNode).EntityId) &&
-					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(((ViewModel)targetNode).EntityId));
+						sourceNode.EntityId) &&
+					link.TargetNodeId != null && link.TargetNodeId.EqualsIgnoreVersion(targetNode.EntityId));
 		}
 	}
 }

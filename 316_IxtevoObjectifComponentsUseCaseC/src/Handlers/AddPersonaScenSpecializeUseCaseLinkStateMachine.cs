@@ -99,7 +99,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.Handlers
             if (ContextEdges.ExistsSimpleEdgeBetweenNodes<PersonaScenSpecializeUseCaseLinkViewModel>(sourceNode, targetNode)) return false;
             //Avoid join of same relationship type from source to target
             //Avoid join
-            if (ContextEdges.ContainsEdgeWithSemanticRelationshipBetweenNodes<PersonaScenSpecializeUseCaseLinkViewModel>(sourceNode, targetNode, DiagramNodes, (System.Collections.Generic.IDictionary<object, GraphNodeViewModel>)PotentialTargetNodeCache)) return false;
+            if (ContextEdges.ContainsEdgeWithSemanticRelationshipBetweenNodes<PersonaScenSpecializeUseCaseLinkViewModel>(sourceNode, targetNode, DiagramNodes, PotentialTargetNodeCache)) return false;
 
             return allow;
         }
