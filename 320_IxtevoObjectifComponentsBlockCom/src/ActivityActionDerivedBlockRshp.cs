@@ -435,19 +435,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// Gets or sets the target Block wrapper instance referenced by this ActivityActionDerivedBlockRshp instance.
         /// </summary>
         [Subsets(typeof(IElement), "Owner", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
-        public virtual Block ParentBlock { get { if(Instance == null) return null; IDomainElement temp = (IDomainElement)(((IDependsRelationship)Instance).GetParentAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>()); if(temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block") return new Block(RiaSession, temp); return null; } set { if(Instance == null) return; if(value == null) ((IDependsRelationship)Instance).Parent = null; else if(((IDependsRelationship)Instance).Parent == null || !((IDependsRelationship)Instance).Parent.Equals((IDomainElement)value.Instance)) ((IDependsRelationship)Instance).Parent = value.Instance; } }
+        public virtual Block ParentBlock { get { if(Instance == null) return null; IDomainElement temp = Instance.GetParentAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>(); if(temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block") return new Block(RiaSession, temp); return null; } set { if(Instance == null) return; if(value == null) Instance.Parent = null; else if(Instance.Parent == null || !Instance.Parent.Equals(value.Instance)) Instance.Parent = value.Instance; } }
 
         /// <summary>
         /// Gets or sets the target Block on the ClientElement property on the Instance property.
         /// </summary>
         [Subsets(typeof(IDependsRelationship), "ClientElement", "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")]
-        public virtual Block Block { get { if(Instance == null) return null; IDomainElement temp = (IDomainElement)(((IDependsRelationship)Instance).GetClientElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>()); if(temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block") return new Block(RiaSession, temp); return null; } set { if(Instance == null) return; if(value == null) ((IDependsRelationship)Instance).ClientElement = null; else if(((IDependsRelationship)Instance).ClientElement == null || !((IDependsRelationship)Instance).ClientElement.Equals((IElement)value.Instance)) ((IDependsRelationship)Instance).ClientElement = value.Instance; } }
+        public virtual Block Block { get { if(Instance == null) return null; IDomainElement temp = Instance.GetClientElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>(); if(temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block") return new Block(RiaSession, temp); return null; } set { if(Instance == null) return; if(value == null) Instance.ClientElement = null; else if(Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance)) Instance.ClientElement = value.Instance; } }
 
         /// <summary>
         /// Gets or sets the target ModelActivityElement on the ServerElement property on the Instance property.
         /// </summary>
         [Subsets(typeof(IDependsRelationship), "ServerElement")]
-        public virtual ModelActivityElement ModelActivityAction { get { if(Instance == null) return null; return (ModelActivityElement)(((IDependsRelationship)Instance).GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivityElement>()); } set { if(Instance == null) return; if(value == null) ((IDependsRelationship)Instance).ServerElement = null; else if(((IDependsRelationship)Instance).ServerElement == null || !((IDependsRelationship)Instance).ServerElement.Equals((IElement)value)) ((IDependsRelationship)Instance).ServerElement = value; } }
+        public virtual ModelActivityElement ModelActivityAction { get { if(Instance == null) return null; return Instance.GetServerElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.ModelActivityElement>(); } set { if(Instance == null) return; if(value == null) Instance.ServerElement = null; else if(Instance.ServerElement == null || !Instance.ServerElement.Equals(value)) Instance.ServerElement = value; } }
         /// <summary>
         /// This calls the same Updated handlers as EntityUpdated, using the null-conditional form,
         /// which reads the delegate only once.

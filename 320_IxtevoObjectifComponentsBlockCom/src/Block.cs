@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         }
         // Only diagram nodes whose SubtypeName is exactly the BlockNode wrapper name are included;
         // other diagram elements are skipped.
-        foreach (IAbstractDiagramNode element in Instance.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => ((IDiagramElement)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockNode"))
+        foreach (IAbstractDiagramNode element in Instance.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockNode"))
         {
           list.Add(new BlockNode(RiaSession, element));
         }
@@ -283,7 +283,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
           return list;
         }
-        foreach (IAbstractDiagram element in Instance.ChildDiagramElements.OfType<IAbstractDiagram>().Where(p => ((IDiagramElement)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram"))
+        foreach (IAbstractDiagram element in Instance.ChildDiagramElements.OfType<IAbstractDiagram>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram"))
         {
           list.Add(new InternalBlockDiagram(RiaSession, element));
         }
@@ -721,7 +721,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // Unlike the subset lists, this one is found by a reverse lookup through the
                 // session: the ReferenceProperty elements elsewhere that refer to this block,
                 // rather than the ones it owns, which ChildReferenceProperties lists.
-                foreach (IDomainElement element in ((IElement)Instance).GetReferencingDomainElements("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty", RiaSession))
+                foreach (IDomainElement element in Instance.GetReferencingDomainElements("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ReferenceProperty", RiaSession))
                 {
                     list.Add(new ReferenceProperty(RiaSession, element));
                 }

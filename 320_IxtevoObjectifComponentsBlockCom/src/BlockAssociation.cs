@@ -50,7 +50,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
         get
         {
             // Reads as 0 when no instance is wrapped.
-            return this.Instance == null ? (System.Int64) 0 : this.Instance.Id;
+            return this.Instance == null ? 0 : this.Instance.Id;
         }
     }
 
@@ -59,7 +59,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
     {
         get
         {
-            return this.Instance == null ? (System.Int64) 0 : this.Instance.Version;
+            return this.Instance == null ? 0 : this.Instance.Version;
         }
     }
 
@@ -423,7 +423,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
             {
                 return null;
             }
-            IDomainElement element = ((IDependsRelationship)Instance).GetParentAs<IDomainElement>();
+            IDomainElement element = Instance.GetParentAs<IDomainElement>();
             global::Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block result = null;
            // A parent that exists but has another subtype also yields null, so a null result does
            // not prove the association has no owner.
@@ -443,10 +443,10 @@ public class BlockAssociation : AbstractDomainEntityWrapper
             // EntityUpdated or Touch.
             if (value == null)
             {
-                ((IDependsRelationship)Instance).Parent = null;
+                Instance.Parent = null;
             }
-            else if (((IDependsRelationship)Instance).Parent == null || ((IDependsRelationship)Instance).Parent.Equals(value.Instance) == false)            {
-                ((IDependsRelationship)Instance).Parent = value.Instance;
+            else if (Instance.Parent == null || Instance.Parent.Equals(value.Instance) == false)            {
+                Instance.Parent = value.Instance;
             }
         }
     }
@@ -460,7 +460,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
             {
                 return null;
             }
-            IDomainElement element = ((IDependsRelationship)Instance).GetServerElementAs<IDomainElement>();
+            IDomainElement element = Instance.GetServerElementAs<IDomainElement>();
             global::Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block result = null;
            // The server element is exposed as SecondBlock, and elements of any other subtype read
            // as null.
@@ -479,10 +479,10 @@ public class BlockAssociation : AbstractDomainEntityWrapper
             // current server element.
             if (value == null)
             {
-                ((IDependsRelationship)Instance).ServerElement = null;
+                Instance.ServerElement = null;
             }
-            else if (((IDependsRelationship)Instance).ServerElement == null || ((IDependsRelationship)Instance).ServerElement.Equals(value.Instance) == false)            {
-                ((IDependsRelationship)Instance).ServerElement = value.Instance;
+            else if (Instance.ServerElement == null || Instance.ServerElement.Equals(value.Instance) == false)            {
+                Instance.ServerElement = value.Instance;
             }
         }
     }
@@ -498,7 +498,7 @@ public class BlockAssociation : AbstractDomainEntityWrapper
             }
             // The client element is exposed as FirstBlock, so the client/server order fixes which
             // end is first.
-            IDomainElement element = ((IDependsRelationship)Instance).GetClientElementAs<IDomainElement>();
+            IDomainElement element = Instance.GetClientElementAs<IDomainElement>();
             global::Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block result = null;
            if (element != null && element.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")
               {
@@ -515,10 +515,10 @@ public class BlockAssociation : AbstractDomainEntityWrapper
             // current client element.
             if (value == null)
             {
-                ((IDependsRelationship)Instance).ClientElement = null;
+                Instance.ClientElement = null;
             }
-            else if (((IDependsRelationship)Instance).ClientElement == null || ((IDependsRelationship)Instance).ClientElement.Equals(value.Instance) == false)            {
-                ((IDependsRelationship)Instance).ClientElement = value.Instance;
+            else if (Instance.ClientElement == null || Instance.ClientElement.Equals(value.Instance) == false)            {
+                Instance.ClientElement = value.Instance;
             }
         }
     }

@@ -346,12 +346,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // Setting null detaches the region from its parent.
                 if (value == null)
                 {
-                    ((IDiagramElement)Instance).Parent = null;
+                    Instance.Parent = null;
                     return;
                 }
-                else if (((IDiagramElement)Instance).Parent == null || !((IDiagramElement)Instance).Parent.Equals(value.Instance))
+                else if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
                 {
-                    ((IDiagramElement)Instance).Parent = value.Instance;
+                    Instance.Parent = value.Instance;
                 }
             }
         }

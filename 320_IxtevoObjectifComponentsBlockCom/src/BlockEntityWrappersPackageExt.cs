@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 			// of failing. OfType drops child diagrams that are not IAbstractDiagram, so the cast
 			// to IDiagramElement in the predicate applies only to those. It throws if one of them
 			// lacks IDiagramElement.
-			foreach (IAbstractDiagram iAbstractDiagram in ((IElement) iPackage).ChildDiagramElements.OfType<IAbstractDiagram>().Where(p => ((IDiagramElement) p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")) {
+			foreach (IAbstractDiagram iAbstractDiagram in iPackage.ChildDiagramElements.OfType<IAbstractDiagram>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")) {
 				// The session is handed through unchecked, so every wrapper in one result shares
 				// the caller's session.
 				list.Add(new BlockDiagram(session, iAbstractDiagram));
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 			// DomainElements is filtered by subtype only, so each element type lookup below
 			// differs only in its string and wrapper. The string must track the wrapper's
 			// namespace and class name, or matches silently drop to zero.
-			foreach (IDomainElement iDomainElement in ((IElement) iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")) {
+			foreach (IDomainElement iDomainElement in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")) {
 				list.Add(new Block(session, iDomainElement));
 			}
 			return list;
@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 		[Subsets(typeof(IElement), "DomainElements")]
 		public static IList<BlockInterface> GetBlockInterfaces(this IPackage iPackage, RiaSession session) {
 			IList<BlockInterface> list = new List<BlockInterface>();
-			foreach (IDomainElement iDomainElement in ((IElement) iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface")) {
+			foreach (IDomainElement iDomainElement in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface")) {
 				list.Add(new BlockInterface(session, iDomainElement));
 			}
 			return list;
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 		[Subsets(typeof(IElement), "DomainElements")]
 		public static IList<Unit> GetUnits(this IPackage iPackage, RiaSession session) {
 			IList<Unit> list = new List<Unit>();
-			foreach (IDomainElement iDomainElement in ((IElement) iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Unit")) {
+			foreach (IDomainElement iDomainElement in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Unit")) {
 				list.Add(new Unit(session, iDomainElement));
 			}
 			return list;
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 		[Subsets(typeof(IElement), "DomainElements")]
 		public static IList<QuantityKind> GetQuantityKinds(this IPackage iPackage, RiaSession session) {
 			IList<QuantityKind> list = new List<QuantityKind>();
-			foreach (IDomainElement iDomainElement in ((IElement) iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind")) {
+			foreach (IDomainElement iDomainElement in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind")) {
 				list.Add(new QuantityKind(session, iDomainElement));
 			}
 			return list;
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 			IList<BlockValueType> list = new List<BlockValueType>();
 			// The subtype string names BlockValueType while the method is GetValueTypes. Matching
 			// uses the class name, not the method name.
-			foreach (IDomainElement iDomainElement in ((IElement) iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType")) {
+			foreach (IDomainElement iDomainElement in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType")) {
 				list.Add(new BlockValueType(session, iDomainElement));
 			}
 			return list;
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 		[Subsets(typeof(IElement), "DomainElements")]
 		public static IList<FlowSpecification> GetFlowSpecifications(this IPackage iPackage, RiaSession session) {
 			IList<FlowSpecification> list = new List<FlowSpecification>();
-			foreach (IDomainElement iDomainElement in ((IElement) iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")) {
+			foreach (IDomainElement iDomainElement in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")) {
 				list.Add(new FlowSpecification(session, iDomainElement));
 			}
 			return list;
@@ -105,7 +105,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 		[Subsets(typeof(IElement), "DomainElements")]
 		public static IList<Signal> GetSignals(this IPackage iPackage, RiaSession session) {
 			IList<Signal> list = new List<Signal>();
-			foreach (IDomainElement iDomainElement in ((IElement) iPackage).DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal")) {
+			foreach (IDomainElement iDomainElement in iPackage.DomainElements.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal")) {
 				list.Add(new Signal(session, iDomainElement));
 			}
 			return list;
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 			// This reads Dependencies, while GetBlockDiagramReferences reads Servers. The two
 			// methods share a subtype name but filter different relations of the same package, and
 			// the Subsets attribute names the relation each one reads.
-			foreach (IDomainDependency iDomainDependency in ((IElement) iPackage).Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramReference")) {
+			foreach (IDomainDependency iDomainDependency in iPackage.Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramReference")) {
 				list.Add(new BlockDiagramReference(session, iDomainDependency));
 			}
 			return list;
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 			IList<BlockDiagramReference> list = new List<BlockDiagramReference>();
 			// This matches the same subtype name as GetChildBlockDiagramReferences but reads
 			// Servers instead. OfType skips server entries that are not IDomainDependency.
-			foreach (IDomainDependency iDomainDependency in ((IElement) iPackage).Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramReference")) {
+			foreach (IDomainDependency iDomainDependency in iPackage.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramReference")) {
 				list.Add(new BlockDiagramReference(session, iDomainDependency));
 			}
 			return list;
@@ -140,7 +140,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 		[Subsets(typeof(IElement), "Dependencies")]
 		public static IList<InternalBlockDiagramReference> GetChildInternalBlockDiagramReferences(this IPackage iPackage, RiaSession session) {
 			IList<InternalBlockDiagramReference> list = new List<InternalBlockDiagramReference>();
-			foreach (IDomainDependency iDomainDependency in ((IElement) iPackage).Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagramReference")) {
+			foreach (IDomainDependency iDomainDependency in iPackage.Dependencies.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagramReference")) {
 				list.Add(new InternalBlockDiagramReference(session, iDomainDependency));
 			}
 			return list;
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 			IList<InternalBlockDiagramReference> list = new List<InternalBlockDiagramReference>();
 			// This is the Servers counterpart of GetChildInternalBlockDiagramReferences. Both
 			// methods must keep identical subtype strings.
-			foreach (IDomainDependency iDomainDependency in ((IElement) iPackage).Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagramReference")) {
+			foreach (IDomainDependency iDomainDependency in iPackage.Servers.OfType<IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagramReference")) {
 				list.Add(new InternalBlockDiagramReference(session, iDomainDependency));
 			}
 			return list;
@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
 			IList<BlockDiagramLane> list = new List<BlockDiagramLane>();
 			// This reads DiagramElements, not the ChildDiagramElements used for diagrams. Only
 			// IAbstractDiagramLane entries reach the IDiagramElement cast.
-			foreach (IAbstractDiagramLane iAbstractDiagramLane in ((IElement) iPackage).DiagramElements.OfType<IAbstractDiagramLane>().Where(p => ((IDiagramElement) p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramLane")) {
+			foreach (IAbstractDiagramLane iAbstractDiagramLane in iPackage.DiagramElements.OfType<IAbstractDiagramLane>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramLane")) {
 				list.Add(new BlockDiagramLane(session, iAbstractDiagramLane));
 			}
 			return list;

@@ -145,8 +145,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
                 }
                 // Parent is assigned only when it actually changes, so an identical value does not
                 // cause a needless write.
-                if ((Instance.Parent == null) || (!((object)(Instance.Parent)).Equals(value.Instance)))	{
-                    Instance.Parent = (IElement) value.Instance;
+                if ((Instance.Parent == null) || (!Instance.Parent.Equals(value.Instance)))	{
+                    Instance.Parent = value.Instance;
                 }
             }
         }
@@ -175,8 +175,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers {
                 }
                 // The same skip-if-equal rule as for the parent applies, here to the referenced
                 // type.
-                if ((Instance.ReferencedElement == null) || (!((object)(Instance.ReferencedElement)).Equals(value.Instance)))	{
-                    Instance.ReferencedElement = (IElement) value.Instance;
+                if ((Instance.ReferencedElement == null) || (!Instance.ReferencedElement.Equals(value.Instance)))	{
+                    Instance.ReferencedElement = value.Instance;
                 }
             }
         }

@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");
                 if (property != null && property.ValueAsRtf != null)
                 {
-                    value = property.ValueAsRtf as string;
+                    value = property.ValueAsRtf;
                 }
                 return value;
             }
@@ -335,7 +335,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 var property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "TagName");
                 if (property != null && property.ValueAsString != null)
                 {
-                    value = property.ValueAsString as string;
+                    value = property.ValueAsString;
                 }
                 return value;
             }

@@ -603,7 +603,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // subtype tag are included.
                 foreach (var cDiagramElementItem in Instance.DiagramElements.OfType<IAbstractDiagramNode>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortNode"))
                 {
-                    retVal.Add(new PortNode(RiaSession, cDiagramElementItem as IAbstractDiagramNode));
+                    retVal.Add(new PortNode(RiaSession, cDiagramElementItem));
                 }
                 return retVal;
             }
@@ -669,7 +669,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // subtype from Servers, so the two lists cover different ends of the relationship.
                 foreach (var cDependenciesItem in Instance.Dependencies.OfType<IDomainDependency>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship"))
                 {
-                    retVal.Add(new PortFlowPropertyRship(RiaSession, cDependenciesItem as IDomainDependency));
+                    retVal.Add(new PortFlowPropertyRship(RiaSession, cDependenciesItem));
                 }
                 return retVal;
             }
@@ -687,7 +687,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // outgoing and incoming lists below.
                 foreach (var cDependenciesItem in Instance.Dependencies.OfType<IDomainDependency>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship"))
                 {
-                    retVal.Add(new ItemFlowRelationship(RiaSession, cDependenciesItem as IDomainDependency));
+                    retVal.Add(new ItemFlowRelationship(RiaSession, cDependenciesItem));
                 }
                 return retVal;
             }
@@ -706,7 +706,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // An owner is reported only when its subtype tag names Block. A parent of any
                 // other kind makes this property return null, even though Parent is set.
                 if (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")
-                    return new Block(RiaSession, parent as IDomainElement);
+                    return new Block(RiaSession, parent);
                 return null;
             }
             set
@@ -741,7 +741,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // This list is drawn from Servers and filtered to the PortFlowPropertyRship tag.
                 foreach (var cServersItem in Instance.Servers.OfType<IDomainDependency>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship"))
                 {
-                    retVal.Add(new PortFlowPropertyRship(RiaSession, cServersItem as IDomainDependency));
+                    retVal.Add(new PortFlowPropertyRship(RiaSession, cServersItem));
                 }
                 return retVal;
             }
@@ -758,7 +758,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // Outgoing item flows come from Servers, and incoming ones come from Clients.
                 foreach (var cServersItem in Instance.Servers.OfType<IDomainDependency>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship"))
                 {
-                    retVal.Add(new ItemFlowRelationship(RiaSession, cServersItem as IDomainDependency));
+                    retVal.Add(new ItemFlowRelationship(RiaSession, cServersItem));
                 }
                 return retVal;
             }
@@ -776,7 +776,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // ItemFlowRelationship tag.
                 foreach (var cClientsItem in Instance.Clients.OfType<IDomainDependency>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ItemFlowRelationship"))
                 {
-                    retVal.Add(new ItemFlowRelationship(RiaSession, cClientsItem as IDomainDependency));
+                    retVal.Add(new ItemFlowRelationship(RiaSession, cClientsItem));
                 }
                 return retVal;
             }
@@ -794,7 +794,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // PortBlockOperationRships.
                 foreach (var cDependenciesItem in Instance.Dependencies.OfType<IDomainDependency>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortBlockOperationRship"))
                 {
-                    retVal.Add(new PortBlockOperationRship(RiaSession, cDependenciesItem as IDomainDependency));
+                    retVal.Add(new PortBlockOperationRship(RiaSession, cDependenciesItem));
                 }
                 return retVal;
             }
@@ -811,7 +811,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // This list holds only Servers entries that carry the PortBlockOperationRship tag.
                 foreach (var cServersItem in Instance.Servers.OfType<IDomainDependency>().Where(p=>p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortBlockOperationRship"))
                 {
-                    retVal.Add(new PortBlockOperationRship(RiaSession, cServersItem as IDomainDependency));
+                    retVal.Add(new PortBlockOperationRship(RiaSession, cServersItem));
                 }
                 return retVal;
             }
@@ -831,7 +831,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             {
                 // Returns null when Instance is null. Otherwise the RTF description is converted
                 // to plain text.
-                return (this.Instance as IDomainElement)?.GetDomainPropertyValueAsPlainText("Description");
+                return Instance?.GetDomainPropertyValueAsPlainText("Description");
             }
         }
     }

@@ -163,16 +163,16 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
                 if (value == null)
                 {
-                    (Instance as IDiagramElement).SemanticElement = null;
+                    Instance.SemanticElement = null;
                     return;
                 }
 
                 // The element is assigned only when it differs from the current one. Re-setting an
                 // equal value leaves the entity untouched.
-                if ((Instance as IDiagramElement).SemanticElement == null ||
-                   !(Instance as IDiagramElement).SemanticElement.Equals(value.Instance as IElement))
+                if (Instance.SemanticElement == null ||
+                   !Instance.SemanticElement.Equals(value.Instance))
                 {
-                    (Instance as IDiagramElement).SemanticElement = value.Instance as IElement;                    
+                    Instance.SemanticElement = value.Instance;                    
                 }
             }            
         }
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                
                // BlockNode and InternalBlockDiagram both read and write the same Parent. Setting
                // one replaces the other, and at most one of them returns non-null at a time.
-               IAbstractDiagramNode instance = (Instance as IDiagramElement).GetParentAs<IAbstractDiagramNode>(); 
+               IAbstractDiagramNode instance = Instance.GetParentAs<IAbstractDiagramNode>(); 
                if (instance != null && instance.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockNode")
                {
                        return new BlockNode(RiaSession, instance);
@@ -206,14 +206,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                // InternalBlockDiagram owner.
                if(value == null)
                {
-                   (Instance as IDiagramElement).Parent = null;
+                   Instance.Parent = null;
                    return;
                }
                
-               if ((Instance as IDiagramElement).Parent == null ||
-                  !((Instance as IDiagramElement).Parent.Equals(value.Instance as IElement)))
+               if (Instance.Parent == null ||
+                  !(Instance.Parent.Equals(value.Instance)))
                {
-                   (Instance as IDiagramElement).Parent = value.Instance as IElement;
+                   Instance.Parent = value.Instance;
               }
           }
         }
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                
                // The parent is read as a diagram here, not as a node. A BlockNode parent therefore
                // yields null from this getter.
-               IAbstractDiagram instance = (Instance as IDiagramElement).GetParentAs<IAbstractDiagram>(); 
+               IAbstractDiagram instance = Instance.GetParentAs<IAbstractDiagram>(); 
                if (instance != null && instance.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
                {
                        return new InternalBlockDiagram(RiaSession, instance);
@@ -245,14 +245,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                
                if(value == null)
                {
-                   (Instance as IDiagramElement).Parent = null;
+                   Instance.Parent = null;
                    return;
                }
                
-               if ((Instance as IDiagramElement).Parent == null ||
-                  !((Instance as IDiagramElement).Parent.Equals(value.Instance as IElement)))
+               if (Instance.Parent == null ||
+                  !(Instance.Parent.Equals(value.Instance)))
                {
-                   (Instance as IDiagramElement).Parent = value.Instance as IElement;
+                   Instance.Parent = value.Instance;
               }
           }
         }        
@@ -271,10 +271,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     // Only edges tagged with the ConnectorRelationshipLink subtype are wrapped,
                     // and others are skipped. The result is a fresh list, empty when there are no
                     // matches, so adding to it does not change the model.
-                    var relatedInstances = Instance.OutgoingSimpleEdges.Where(p => (p as IDiagramElement).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink");
+                    var relatedInstances = Instance.OutgoingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink");
                     foreach (var relatedInstance in relatedInstances)
                     {
-                        repeatedWrapperValues.Add(new ConnectorRelationshipLink(RiaSession, relatedInstance as IAbstractDiagramEdge));
+                        repeatedWrapperValues.Add(new ConnectorRelationshipLink(RiaSession, relatedInstance));
                     }
 
                     return repeatedWrapperValues;
@@ -293,10 +293,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     }
                     
                     // This filters incoming edges with the same subtype rule as the outgoing list.
-                    var relatedInstances = Instance.IncomingSimpleEdges.Where(p => (p as IDiagramElement).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink");
+                    var relatedInstances = Instance.IncomingSimpleEdges.Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationshipLink");
                     foreach (var relatedInstance in relatedInstances)
                     {
-                        repeatedWrapperValues.Add(new ConnectorRelationshipLink(RiaSession, relatedInstance as IAbstractDiagramEdge));
+                        repeatedWrapperValues.Add(new ConnectorRelationshipLink(RiaSession, relatedInstance));
                     }
 
                     return repeatedWrapperValues;

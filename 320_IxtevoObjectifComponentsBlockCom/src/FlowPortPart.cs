@@ -303,9 +303,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     this.Instance.ReferencedElement = null;
                 }
-                else if (this.Instance.ReferencedElement == null || !this.Instance.ReferencedElement.Equals((object)value.Instance))
+                else if (this.Instance.ReferencedElement == null || !this.Instance.ReferencedElement.Equals(value.Instance))
                 {
-                    this.Instance.ReferencedElement = (IElement)value.Instance;
+                    this.Instance.ReferencedElement = value.Instance;
                 }
             }
         }
@@ -341,9 +341,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     this.Instance.Parent = null;
                 }
-                else if (this.Instance.Parent == null || !this.Instance.Parent.Equals((object)value.Instance))
+                else if (this.Instance.Parent == null || !this.Instance.Parent.Equals(value.Instance))
                 {
-                    this.Instance.Parent = (IElement)value.Instance;
+                    this.Instance.Parent = value.Instance;
                 }
             }
         }
@@ -495,9 +495,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     // both properties write the same Parent.
                     this.Instance.Parent = null;
                 }
-                else if (this.Instance.Parent == null || !this.Instance.Parent.Equals((object)value.Instance))
+                else if (this.Instance.Parent == null || !this.Instance.Parent.Equals(value.Instance))
                 {
-                    this.Instance.Parent = (IElement)value.Instance;
+                    this.Instance.Parent = value.Instance;
                 }
             }
         }

@@ -38,19 +38,19 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         public override bool IsEntityTransient
         {
             get
-            {                return ((IElement)Instance).IsEntityTransient;
+            {                return Instance.IsEntityTransient;
             }
         }
         public override bool IsEntityPersistent
         {
             get
-            {                return ((IElement)Instance).IsEntityPersistent;
+            {                return Instance.IsEntityPersistent;
             }
         }
         public override bool IsEntityDeleted
         {
             get
-            {                return ((IElement)Instance).IsEntityDeleted;
+            {                return Instance.IsEntityDeleted;
             }
         }
         
@@ -59,9 +59,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
 			get
             {
-				if( ((IElement)Instance) != null )
+				if(Instance != null )
 				{
-					return ((IElement)Instance).Id;
+					return Instance.Id;
                 }
 				return 0;
             }
@@ -71,9 +71,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
 			get
             {
-				if( ((IElement)Instance) != null )
+				if(Instance != null )
 				{
-					return ((IElement)Instance).Version;
+					return Instance.Version;
                 }
 				return 0;
             }
@@ -83,11 +83,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
 			get
 			{
-                return ((IElement)Instance).Name;
+                return Instance.Name;
 			}
 			set
 			{
-                    ((IElement)Instance).Name = value;
+                    Instance.Name = value;
 			}
         }
         /// <summary>
@@ -98,11 +98,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)Instance).StereoType;
+                return Instance.StereoType;
             }
             set
             {
-                ((IElement)Instance).StereoType = value;
+                Instance.StereoType = value;
             }
         }
         /// <summary>
@@ -113,16 +113,16 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)Instance).AllProperties;
+                return Instance.AllProperties;
             }
         }        
         public void AddItemToAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((IElement)Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
         public void RemoveItemFromAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((IElement)Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
         public FlowProperty(RiaSession session, IDomainElement instance)
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                   property.DomainElement = Instance;
                   property.ValueAsBool=value;
                   EntityUpdated("In");
-                  ((IElement)Instance).Touch();
+                  Instance.Touch();
 		            }
 		            else
 		            {
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			            {
                         property.ValueAsBool=value;
                         EntityUpdated("In");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                     }
                 }
 			}
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                   property.DomainElement = Instance;
                   property.ValueAsBool=value;
                   EntityUpdated("Out");
-                  ((IElement)Instance).Touch();
+                  Instance.Touch();
 		            }
 		            else
 		            {
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			            {
                         property.ValueAsBool=value;
                         EntityUpdated("Out");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                     }
                 }
 			}
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
           get
           {
-            if( ((IElement)Instance) == null) 
+            if(Instance == null) 
             {            
               return null;
             }
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             if(parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification") 
             {            
               return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification(RiaSession, parent);            }            
-            return null;          }          set          {            if( ((IElement)Instance) == null) 
+            return null;          }          set          {            if(Instance == null) 
             {
               return;            }
             // Assigning null detaches the element from any parent at all, which also clears Block.
@@ -314,11 +314,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                if( ((IElement)Instance) == null) 
+                if(Instance == null) 
                 {
                     return null;
                 }
-                return ((IElement)Instance).GetReferencedElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IElement>();            }            set            {                if( ((IElement)Instance) == null) 
+                return Instance.GetReferencedElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IElement>();            }            set            {                if(Instance == null) 
                 {
                     return;                }
                 // Assigning null clears the referenced element. A non-null value is written only
@@ -326,10 +326,10 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // either case.
                 if(value == null) 
                 {
-                    ((IElement)Instance).ReferencedElement = null;
-                }                else if (((IElement)Instance).ReferencedElement == null || !((IElement)Instance).ReferencedElement.Equals(value))
+                    Instance.ReferencedElement = null;
+                }                else if (Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value))
                 {
-                    ((IElement)Instance).ReferencedElement = value;
+                    Instance.ReferencedElement = value;
                 }            }
         }
         [DomainElementProperty]
@@ -357,7 +357,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                   property.DomainElement = Instance;
                   property.ValueAsRtf=value;
                   EntityUpdated("Description");
-                  ((IElement)Instance).Touch();
+                  Instance.Touch();
 		            }
 		            else
 		            {
@@ -367,7 +367,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			            {
                         property.ValueAsRtf=value;
                         EntityUpdated("Description");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                     }
                 }
 			}
@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
           get
           {
-            if( ((IElement)Instance) == null) 
+            if(Instance == null) 
             {            
               return null;
             }
@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             if(parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block") 
             {            
               return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block(RiaSession, parent);            }            
-            return null;          }          set          {            if( ((IElement)Instance) == null) 
+            return null;          }          set          {            if(Instance == null) 
             {
               return;            }
             // Assigning null clears the parent even when that parent is a FlowSpecification.
@@ -502,12 +502,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             get
             {
                 global::System.Collections.Generic.IList<Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship> result = new global::System.Collections.Generic.List<Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship>();
-                if( ((IElement)Instance) != null) 
+                if(Instance != null) 
                 {
                     // Only IDomainDependency clients carrying the PortFlowPropertyRship subtype
                     // name are included. A new list is built on each read, so adding to it or
                     // removing from it does not change the model.
-                    foreach(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency p in ((IElement)Instance).Clients.OfType<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship"))
+                    foreach(Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency p in Instance.Clients.OfType<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainDependency>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship"))
                     {
                         result.Add(new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.PortFlowPropertyRship(RiaSession, p));
                     }

@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		public string Description
 		{
 			get
-			{ string ds = ""; var p = Instance.DomainElementProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return (string) ds; }
+			{ string ds = ""; var p = Instance.DomainElementProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return ds; }
 			set
 			{
 				IDomainElementProperty property = Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Description");

@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             {
                 // Transient, persistent and deleted states are read straight from the wrapped
                 // element, and nothing is cached here.
-                return ((IElement)Instance).IsEntityTransient;
+                return Instance.IsEntityTransient;
             }
         }
 
@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)Instance).IsEntityPersistent;
+                return Instance.IsEntityPersistent;
             }
         }
 
@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)Instance).IsEntityDeleted;
+                return Instance.IsEntityDeleted;
             }
         }
 
@@ -67,9 +67,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             // element lives, so it is not a stable key.
             get
             {
-                if (((IElement)this.Instance) != null)
+                if (Instance != null)
                 {
-                    return ((IElement)this.Instance).Id;
+                    return Instance.Id;
                 }
                 return 0;
             }
@@ -86,9 +86,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             // compared to detect concurrent changes.
             get
             {
-                if (((IElement)this.Instance) != null)
+                if (Instance != null)
                 {
-                    return ((IElement)this.Instance).Version;
+                    return Instance.Version;
                 }
                 return 0;
             }
@@ -140,11 +140,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             {
                 // Name is passed straight through to the element. It does not have to be unique
                 // within the model.
-                return ((IElement)this.Instance).Name;
+                return Instance.Name;
             }
             set
             {
-                ((IElement)this.Instance).Name = value;
+                Instance.Name = value;
 
             }
         }
@@ -159,11 +159,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)this.Instance).StereoType;
+                return Instance.StereoType;
             }
             set
             {
-                ((IElement)this.Instance).StereoType = value;
+                Instance.StereoType = value;
             }
         }
 
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             {
                 // This is the element's own read-only collection. Change it only through
                 // AddItemToAllProperties and RemoveItemFromAllProperties.
-                return ((IElement)this.Instance).AllProperties;
+                return Instance.AllProperties;
             }
         }
 
@@ -187,7 +187,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// <param name="item"> item to add.</param>
         public void AddItemToAllProperties(IProperty item)
         {
-            ((IElement)this.Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
 
         /// <summary>
@@ -196,7 +196,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// <param name="item"> item to remove.</param>
         public void RemoveItemFromAllProperties(IProperty item)
         {
-            ((IElement)this.Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
 
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             }
             // Goes through the IElement cast only for the null test. A null instance is rejected
             // here, so constructed wrappers always hold an entity.
-            if (((IElement)instance) == null)
+            if (instance == null)
             {
                 throw new ArgumentNullException("instance");
             }
@@ -254,7 +254,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 // Only diagram edges whose SubtypeName is exactly the link type are wrapped. Other
                 // diagram elements attached to this relationship are skipped.
-                foreach (IAbstractDiagramEdge childAsDependency in ((IElement)this.Instance).DiagramElements.OfType<IAbstractDiagramEdge>().Where(p => ((IDiagramElement)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationshipLink"))
+                foreach (IAbstractDiagramEdge childAsDependency in Instance.DiagramElements.OfType<IAbstractDiagramEdge>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationRelationshipLink"))
                 {
                      // Each wrapper is created on demand, so two reads give different wrapper
                      // objects for the same edge.
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 // All Parent* properties read and write the same underlying Parent. They differ
                 // only in which SubtypeName they accept.
-                IDomainElement parent = ((IDependsRelationship)this.Instance).GetParentAs<IDomainElement>();
+                IDomainElement parent = Instance.GetParentAs<IDomainElement>();
                 // A parent of another subtype gives null here even though a parent exists. Use the
                 // property that matches the parent's subtype.
                 if (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")
@@ -298,15 +298,15 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // current subtype.
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).Parent = null;
+                    Instance.Parent = null;
                 }
                 else
                 {
                     // Assigns only when the parent actually changes, so an unchanged value does
                     // not trigger a redundant write on the entity.
-                    if (((IDependsRelationship)this.Instance).Parent == null || !((IDependsRelationship)this.Instance).Parent.Equals(value.Instance))
+                    if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).Parent = value.Instance;
+                        Instance.Parent = value.Instance;
                     }
                 }
             }
@@ -325,7 +325,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement parent = ((IDependsRelationship)this.Instance).GetParentAs<IDomainElement>();
+                IDomainElement parent = Instance.GetParentAs<IDomainElement>();
                 if (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType(this.RiaSession, parent);
@@ -340,13 +340,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).Parent = null;
+                    Instance.Parent = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).Parent == null || !((IDependsRelationship)this.Instance).Parent.Equals(value.Instance))
+                    if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).Parent = value.Instance;
+                        Instance.Parent = value.Instance;
                     }
                 }
             }
@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement parent = ((IDependsRelationship)this.Instance).GetParentAs<IDomainElement>();
+                IDomainElement parent = Instance.GetParentAs<IDomainElement>();
                 if (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface(this.RiaSession, parent);
@@ -380,13 +380,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).Parent = null;
+                    Instance.Parent = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).Parent == null || !((IDependsRelationship)this.Instance).Parent.Equals(value.Instance))
+                    if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).Parent = value.Instance;
+                        Instance.Parent = value.Instance;
                     }
                 }
             }
@@ -405,7 +405,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement parent = ((IDependsRelationship)this.Instance).GetParentAs<IDomainElement>();
+                IDomainElement parent = Instance.GetParentAs<IDomainElement>();
                 if (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification(this.RiaSession, parent);
@@ -420,13 +420,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).Parent = null;
+                    Instance.Parent = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).Parent == null || !((IDependsRelationship)this.Instance).Parent.Equals(value.Instance))
+                    if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).Parent = value.Instance;
+                        Instance.Parent = value.Instance;
                     }
                 }
             }
@@ -445,7 +445,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement parent = ((IDependsRelationship)this.Instance).GetParentAs<IDomainElement>();
+                IDomainElement parent = Instance.GetParentAs<IDomainElement>();
                 if (parent != null && parent.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal(this.RiaSession, parent);
@@ -460,13 +460,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).Parent = null;
+                    Instance.Parent = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).Parent == null || !((IDependsRelationship)this.Instance).Parent.Equals(value.Instance))
+                    if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).Parent = value.Instance;
+                        Instance.Parent = value.Instance;
                     }
                 }
             }
@@ -488,7 +488,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // SuperBlock, SuperBlockValueType, SuperBlockInterface, SuperFlowSpecification,
                 // SuperSignal and SuperGeneralisationSet all map to the single ServerElement end.
                 // Setting one replaces whatever another had set.
-                IDomainElement serverElement = ((IDependsRelationship)this.Instance).GetServerElementAs<IDomainElement>();
+                IDomainElement serverElement = Instance.GetServerElementAs<IDomainElement>();
                 // Returns null when the server element has a different subtype. At most one Super*
                 // property is non-null at a time.
                 if (serverElement != null && serverElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")
@@ -506,14 +506,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // Null clears the ServerElement end for all Super* views together.
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                 }
                 else
                 {
                     // Skips the write when the same entity is already the server element.
-                    if (((IDependsRelationship)this.Instance).ServerElement == null || !((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance))
+                    if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+                        Instance.ServerElement = value.Instance;
                     }
                 }
             }
@@ -532,7 +532,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement serverElement = ((IDependsRelationship)this.Instance).GetServerElementAs<IDomainElement>();
+                IDomainElement serverElement = Instance.GetServerElementAs<IDomainElement>();
                 if (serverElement != null && serverElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType(this.RiaSession, serverElement);
@@ -547,13 +547,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ServerElement == null || !((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance))
+                    if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+                        Instance.ServerElement = value.Instance;
                     }
                 }
             }
@@ -572,7 +572,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement serverElement = ((IDependsRelationship)this.Instance).GetServerElementAs<IDomainElement>();
+                IDomainElement serverElement = Instance.GetServerElementAs<IDomainElement>();
                 if (serverElement != null && serverElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface(this.RiaSession, serverElement);
@@ -587,13 +587,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ServerElement == null || !((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance))
+                    if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+                        Instance.ServerElement = value.Instance;
                     }
                 }
             }
@@ -612,7 +612,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement serverElement = ((IDependsRelationship)this.Instance).GetServerElementAs<IDomainElement>();
+                IDomainElement serverElement = Instance.GetServerElementAs<IDomainElement>();
                 if (serverElement != null && serverElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification(this.RiaSession, serverElement);
@@ -627,13 +627,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ServerElement == null || !((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance))
+                    if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+                        Instance.ServerElement = value.Instance;
                     }
                 }
             }
@@ -652,7 +652,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement serverElement = ((IDependsRelationship)this.Instance).GetServerElementAs<IDomainElement>();
+                IDomainElement serverElement = Instance.GetServerElementAs<IDomainElement>();
                 if (serverElement != null && serverElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal(this.RiaSession, serverElement);
@@ -667,13 +667,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ServerElement == null || !((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance))
+                    if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+                        Instance.ServerElement = value.Instance;
                     }
                 }
             }
@@ -694,7 +694,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 // All Sub* properties share the single ClientElement end. Only the one matching
                 // the client's SubtypeName returns a value.
-                IDomainElement clientElement = ((IDependsRelationship)this.Instance).GetClientElementAs<IDomainElement>();
+                IDomainElement clientElement = Instance.GetClientElementAs<IDomainElement>();
                 if (clientElement != null && clientElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Block(this.RiaSession, clientElement);
@@ -710,14 +710,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // Null clears the ClientElement end for every Sub* view.
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ClientElement = null;
+                    Instance.ClientElement = null;
                 }
                 else
                 {
                     // Writes only on a real change of the client element.
-                    if (((IDependsRelationship)this.Instance).ClientElement == null || !((IDependsRelationship)this.Instance).ClientElement.Equals(value.Instance))
+                    if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ClientElement = value.Instance;
+                        Instance.ClientElement = value.Instance;
                     }
                 }
             }
@@ -736,7 +736,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement clientElement = ((IDependsRelationship)this.Instance).GetClientElementAs<IDomainElement>();
+                IDomainElement clientElement = Instance.GetClientElementAs<IDomainElement>();
                 if (clientElement != null && clientElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockValueType(this.RiaSession, clientElement);
@@ -751,13 +751,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ClientElement = null;
+                    Instance.ClientElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ClientElement == null || !((IDependsRelationship)this.Instance).ClientElement.Equals(value.Instance))
+                    if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ClientElement = value.Instance;
+                        Instance.ClientElement = value.Instance;
                     }
                 }
             }
@@ -776,7 +776,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement clientElement = ((IDependsRelationship)this.Instance).GetClientElementAs<IDomainElement>();
+                IDomainElement clientElement = Instance.GetClientElementAs<IDomainElement>();
                 if (clientElement != null && clientElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockInterface(this.RiaSession, clientElement);
@@ -791,13 +791,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ClientElement = null;
+                    Instance.ClientElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ClientElement == null || !((IDependsRelationship)this.Instance).ClientElement.Equals(value.Instance))
+                    if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ClientElement = value.Instance;
+                        Instance.ClientElement = value.Instance;
                     }
                 }
             }
@@ -816,7 +816,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement clientElement = ((IDependsRelationship)this.Instance).GetClientElementAs<IDomainElement>();
+                IDomainElement clientElement = Instance.GetClientElementAs<IDomainElement>();
                 if (clientElement != null && clientElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.FlowSpecification(this.RiaSession, clientElement);
@@ -831,13 +831,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ClientElement = null;
+                    Instance.ClientElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ClientElement == null || !((IDependsRelationship)this.Instance).ClientElement.Equals(value.Instance))
+                    if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ClientElement = value.Instance;
+                        Instance.ClientElement = value.Instance;
                     }
                 }
             }
@@ -856,7 +856,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
                     return null;
                 }
-                IDomainElement clientElement = ((IDependsRelationship)this.Instance).GetClientElementAs<IDomainElement>();
+                IDomainElement clientElement = Instance.GetClientElementAs<IDomainElement>();
                 if (clientElement != null && clientElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Signal(this.RiaSession, clientElement);
@@ -871,13 +871,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ClientElement = null;
+                    Instance.ClientElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ClientElement == null || !((IDependsRelationship)this.Instance).ClientElement.Equals(value.Instance))
+                    if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ClientElement = value.Instance;
+                        Instance.ClientElement = value.Instance;
                     }
                 }
             }
@@ -898,7 +898,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 // Shares ServerElement with the other Super* properties. Pointing this at a
                 // GeneralisationSet removes any Block or other general end.
-                IDomainElement serverElement = ((IDependsRelationship)this.Instance).GetServerElementAs<IDomainElement>();
+                IDomainElement serverElement = Instance.GetServerElementAs<IDomainElement>();
                 if (serverElement != null && serverElement.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationSet")
                 {
                     return new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.GeneralisationSet(this.RiaSession, serverElement);
@@ -913,13 +913,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 }
                 if (value == null)
                 {
-                    ((IDependsRelationship)this.Instance).ServerElement = null;
+                    Instance.ServerElement = null;
                 }
                 else
                 {
-                    if (((IDependsRelationship)this.Instance).ServerElement == null || !((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance))
+                    if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance))
                     {
-                        ((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+                        Instance.ServerElement = value.Instance;
                     }
                 }
             }
@@ -960,7 +960,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     // Listeners are called before Touch, so an update handler runs before the
                     // element's touch is applied.
                     this.EntityUpdated("IsInvalid");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else
                 {
@@ -970,7 +970,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     {
                         foundProperty.ValueAsBool = value;
                         this.EntityUpdated("IsInvalid");
-                        ((IElement)Instance).Touch();
+                        Instance.Touch();
                     }
                 }
                 
@@ -1010,7 +1010,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     foundProperty.ValueAsRtf = value;
                     // Notify then Touch, in the same order as IsInvalid.
                     this.EntityUpdated("Description");
-                    ((IElement)Instance).Touch();
+                    Instance.Touch();
                 }
                 else
                 {
@@ -1020,7 +1020,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     {
                         foundProperty.ValueAsRtf = value;
                         this.EntityUpdated("Description");
-                        ((IElement)Instance).Touch();
+                        Instance.Touch();
                     }
                 }
                 

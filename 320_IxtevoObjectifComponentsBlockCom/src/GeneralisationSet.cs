@@ -558,7 +558,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				var domainElement = Instance;
 				// The text is taken from the stored Description property rather than from the
 				// Description getter. It yields null only when there is no Instance.
-				return domainElement == null ? (string)null : domainElement.GetDomainPropertyValueAsPlainText("Description"); }
+				return domainElement == null ? null : domainElement.GetDomainPropertyValueAsPlainText("Description"); }
 		}
 
 		#endregion Query methods

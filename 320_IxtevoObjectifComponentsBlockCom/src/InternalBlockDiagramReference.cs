@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				// The entity state comes straight from the wrapped dependency, read through its
 				// IElement view. The wrapper keeps no state of its own.
-				return ((IElement)this.Instance).IsEntityTransient;
+				return Instance.IsEntityTransient;
 			}
 		}
 
@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		{
 			get
 			{
-				return ((IElement)this.Instance).IsEntityPersistent;
+				return Instance.IsEntityPersistent;
 			}
 		}
 
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		{
 			get
 			{
-				return ((IElement)this.Instance).IsEntityDeleted;
+				return Instance.IsEntityDeleted;
 			}
 		}
 
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				// With no instance the wrapper reports 0. Both constructors always set Instance,
 				// so this is only reached if unproxying yields nothing.
-				return (Instance != null ? ((IElement)this.Instance).Id : 0);
+				return (Instance != null ? Instance.Id : 0);
 			}
 		}
 
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
 			get
 			{
-				return (Instance != null ? ((IElement)this.Instance).Version : 0);
+				return (Instance != null ? Instance.Version : 0);
 			}
 		}
 
@@ -134,12 +134,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		{
 			get
 			{
-				return 
-					((IElement)this.Instance).Name;
+				return
+					Instance.Name;
 			}
 			set
 			{
-				((IElement)this.Instance).Name = value ;
+				Instance.Name = value ;
 			}
 		}
 
@@ -154,12 +154,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		{
 			get
 			{
-				return 
-					((IElement)this.Instance).StereoType;
+				return
+					Instance.StereoType;
 			}
 			set
 			{
-				((IElement)this.Instance).StereoType = value ;
+				Instance.StereoType = value ;
 			}
 		}
 
@@ -176,8 +176,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		{
 			get
 			{
-				return 
-					((IElement)this.Instance).AllProperties;
+				return
+					Instance.AllProperties;
 			}
 		}
 
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		// </RIA_Property>
 		public void AddItemToAllProperties(IProperty item)
 		{
-			((IElement)this.Instance).AddItemToAllProperties((item));
+			Instance.AddItemToAllProperties((item));
 		}
 
 		// Appended by Ixtevo.EntityExtensionGenerator.FactoryExtension
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		// </RIA_Property>
 		public void RemoveItemFromAllProperties(IProperty item)
 		{
-			((IElement)this.Instance).RemoveItemFromAllProperties((item));
+			Instance.RemoveItemFromAllProperties((item));
 		}
 
 		public InternalBlockDiagramReference(RiaSession session, IDomainDependency instance)
@@ -256,7 +256,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				// The parent is read as a package. A parent of another kind is handled by
 				// GetParentAs, not here.
-				return (Instance != null ? ((IDependsRelationship)this.Instance).GetParentAs<IPackage>() : null);
+				return (Instance != null ? Instance.GetParentAs<IPackage>() : null);
 			}
 			// A null value clears the parent. A different value replaces it. An equal value leaves
 			// the stored reference untouched.
@@ -266,11 +266,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				{
 					if (value == null)
 					{
-						((IDependsRelationship)this.Instance).Parent = null;
+						Instance.Parent = null;
 					}
-					else if ((((IDependsRelationship)this.Instance).Parent == null) || (!((IDependsRelationship)this.Instance).Parent.Equals(value)))
+					else if ((Instance.Parent == null) || (!Instance.Parent.Equals(value)))
 					{
-						((IDependsRelationship)this.Instance).Parent = value;
+						Instance.Parent = value;
 					}
 				}
 			}
@@ -288,7 +288,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		{
 			get
 			{
-				return (Instance != null ? ((IDependsRelationship)this.Instance).GetClientElementAs<IPackage>() : null);
+				return (Instance != null ? Instance.GetClientElementAs<IPackage>() : null);
 			}
 			// The client uses the same clear, replace or keep rule as the parent.
 			set
@@ -297,11 +297,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				{
 					if (value == null)
 					{
-						((IDependsRelationship)this.Instance).ClientElement = null;
+						Instance.ClientElement = null;
 					}
-					else if ((((IDependsRelationship)this.Instance).ClientElement == null) || (!((IDependsRelationship)this.Instance).ClientElement.Equals(value)))
+					else if ((Instance.ClientElement == null) || (!Instance.ClientElement.Equals(value)))
 					{
-						((IDependsRelationship)this.Instance).ClientElement = value;
+						Instance.ClientElement = value;
 					}
 				}
 			}
@@ -322,13 +322,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				if (Instance != null)
 				{
-					IAbstractDiagram instance = ((IDependsRelationship)this.Instance).GetServerElementAs<IAbstractDiagram>();
+					IAbstractDiagram instance = Instance.GetServerElementAs<IAbstractDiagram>();
 					if (instance != null)
 					{
 						// The server element is only wrapped when its SubtypeName names this
 						// diagram type. Any other diagram, or no diagram at all, gives null, so
 						// callers must handle null even though the cardinality says exactly one.
-						if (((IDiagramElement)instance).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
+						if (instance.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
 						{
 							// Each read builds a new wrapper around the stored diagram, so two
 							// reads give different wrapper objects over the same instance.
@@ -347,11 +347,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				{
 					if (value == null)
 					{
-						((IDependsRelationship)this.Instance).ServerElement = null;
+						Instance.ServerElement = null;
 					}
-					else if (((IDependsRelationship)this.Instance).ServerElement == null || !((IDependsRelationship)this.Instance).ServerElement.Equals(value.Instance))
+					else if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.Instance))
 					{
-						((IDependsRelationship)this.Instance).ServerElement = value.Instance;
+						Instance.ServerElement = value.Instance;
 					}
 				}
 			}

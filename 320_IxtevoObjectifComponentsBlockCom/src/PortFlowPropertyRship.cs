@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				if (Instance == null) return;
 				if (value == null) { Instance.ClientElement = null; return; }
-				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = (IElement)value.Instance;
+				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = value.Instance;
 			}
 		}
 
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				if (Instance == null) return;
 				if (value == null) { Instance.ServerElement = null; return; }
-				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = (IElement)value.Instance;
+				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = value.Instance;
 			}
 		}
 

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				{
 					return 0;
 				}
-				return (long)this.Instance.Id;
+				return Instance.Id;
 			}
 		}
 		
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				{
 					return 0;
 				}
-				return (long)this.Instance.Version;
+				return Instance.Version;
 			}
 		}
 		

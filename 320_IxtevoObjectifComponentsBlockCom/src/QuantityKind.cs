@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		/// </summary>
 		public void AddItemToAllProperties(IProperty item)
 		{
-			Instance.AddItemToAllProperties((IProperty)item);
+			Instance.AddItemToAllProperties(item);
 		}
 
 		/// <summary>
@@ -137,7 +137,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		/// </summary>
 		public void RemoveItemFromAllProperties(IProperty item)
 		{
-			Instance.RemoveItemFromAllProperties((IProperty)item);
+			Instance.RemoveItemFromAllProperties(item);
 		}
 
 		/// <summary>
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				// Only diagram nodes whose SubtypeName equals the QuantityKindNode type name are
 				// included. A fresh wrapper is built for each match on every read, so the returned
 				// list is a snapshot.
-				foreach (IAbstractDiagramNode subset in Instance.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => ((IDiagramElement)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKindNode"))
+				foreach (IAbstractDiagramNode subset in Instance.DiagramElements.OfType<IAbstractDiagramNode>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKindNode"))
 				{
 					result.Add(new QuantityKindNode(RiaSession, subset));
 				}

@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				}
 				// Only a semantic element whose SubtypeName marks it as a QuantityKind is wrapped.
 				// Any other element yields null, the same as having none.
-				var m_value = (IDomainElement)this.Instance.GetSemanticElementAs<IDomainElement>();
+				var m_value = this.Instance.GetSemanticElementAs<IDomainElement>();
 				if (m_value != null && m_value.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.QuantityKind")
 				{
 					// Each read returns a new wrapper, so two reads give distinct objects over the
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				}
                 else if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value.Instance))
 				{
-					Instance.SemanticElement = (IElement)value.Instance;
+					Instance.SemanticElement = value.Instance;
 				}
 			}
 		}
@@ -195,7 +195,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				}
 				// The owner is returned only when it is a BlockDiagram. A parent of any other
 				// subtype reads as null.
-				var m_value = (IAbstractDiagram)this.Instance.GetParentAs<IAbstractDiagram>();
+				var m_value = this.Instance.GetParentAs<IAbstractDiagram>();
 				if (m_value != null && m_value.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
 				{
 					return new BlockDiagram(this.RiaSession, m_value);
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 				}
                 else if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
 				{
-					Instance.Parent = (IElement)value.Instance;
+					Instance.Parent = value.Instance;
 				}
 			}
 		}

@@ -112,9 +112,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 					// writing an equal value, which would otherwise mark the entity as changed.
 					// The cast fails with InvalidCastException if value is not of type
 					// ReferenceProperty.
-					if (Instance.SemanticElement == null  || !Instance.SemanticElement.Equals(((ReferenceProperty)value).Instance))
+					if (Instance.SemanticElement == null  || !Instance.SemanticElement.Equals(value.Instance))
 					{
-						Instance.SemanticElement = ((ReferenceProperty)value).Instance;
+						Instance.SemanticElement = value.Instance;
 					}
 				}
 			}
@@ -155,9 +155,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 					// Parent is written only when it differs from the target diagram's instance,
 					// for the same reason as the semantic element setter above. Assigning null
 					// always detaches the node.
-					if (Instance.Parent == null  || !Instance.Parent.Equals(((InternalBlockDiagram)value).Instance))
+					if (Instance.Parent == null  || !Instance.Parent.Equals(value.Instance))
 					{
-						Instance.Parent = ((InternalBlockDiagram)value).Instance;
+						Instance.Parent = value.Instance;
 					}
 				}
 			}

@@ -77,7 +77,7 @@ using System.Threading;
         public long Version {
             get {
                 // The (int)0 widens to long, so this also reads 0 when there is no instance.
-                return this.Instance!=null? (this.Instance.Version): (int)0;
+                return this.Instance!=null? (this.Instance.Version): 0;
             }
         }
 

@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 if (Instance == null)
                     return;
                 if (value == null)
-                    Instance.SemanticElement = (IElement)null;
+                    Instance.SemanticElement = null;
                 else
                 {
                     // The assignment is skipped when the same element is already set, so setting
@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 if (Instance == null)
                     return;
                 if (value == null)
-                    Instance.Parent = (IElement)null;
+                    Instance.Parent = null;
                 else
                 {
                     // The assignment is skipped when the parent is unchanged, so setting an
@@ -562,7 +562,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             var colOfIDataMember = new System.Collections.Generic.List< SignalProperty >();
             // Only referencing elements with the SignalProperty subtype name are returned. The
             // lookup runs in the given session, and each one is wrapped in that session.
-            foreach (var item in ((IElement)iDomainElement).GetReferencingDomainElements("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalProperty", session))
+            foreach (var item in iDomainElement.GetReferencingDomainElements("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.SignalProperty", session))
                 colOfIDataMember.Add(new SignalProperty(session, item));
             return colOfIDataMember;
         }
@@ -575,7 +575,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
             var colOfIDataMember = new System.Collections.Generic.List< Port >();
             // Only referencing elements with the Port subtype name are returned. The lookup runs
             // in the given session, and each one is wrapped in that session.
-            foreach (var item in ((IElement)iDomainElement).GetReferencingDomainElements("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Port", session))
+            foreach (var item in iDomainElement.GetReferencingDomainElements("Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Port", session))
                 colOfIDataMember.Add(new Port(session, item));
             return colOfIDataMember;
         }

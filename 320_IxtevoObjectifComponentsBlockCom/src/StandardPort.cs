@@ -507,24 +507,24 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             // Delegate.Combine with a null current value yields just the new handler. Adding the
             // same handler twice makes it run twice.
-            StandardPort.ValidationMethod = (Func<RiaSession, StandardPort, string>)System.Delegate.Combine((System.Delegate)StandardPort.ValidationMethod, (System.Delegate)validationMethod);
+            StandardPort.ValidationMethod = (Func<RiaSession, StandardPort, string>)System.Delegate.Combine(ValidationMethod, validationMethod);
         }
 
         public static void RemoveValidationMethod(Func<RiaSession, StandardPort, string> validationMethod)
         {
             // Delegate.Remove drops the last matching entry and yields null once nothing is left,
             // which is why callers test for null before invoking.
-            StandardPort.ValidationMethod = (Func<RiaSession, StandardPort, string>)System.Delegate.Remove((System.Delegate)StandardPort.ValidationMethod, (System.Delegate)validationMethod);
+            StandardPort.ValidationMethod = (Func<RiaSession, StandardPort, string>)System.Delegate.Remove(ValidationMethod, validationMethod);
         }
 
         public static void AddUpdatedMethod(Action<RiaSession, StandardPort, string> updatedMethod)
         {
-            StandardPort.UpdatedMethod = (Action<RiaSession, StandardPort, string>)System.Delegate.Combine((System.Delegate)StandardPort.UpdatedMethod, (System.Delegate)updatedMethod);
+            StandardPort.UpdatedMethod = (Action<RiaSession, StandardPort, string>)System.Delegate.Combine(UpdatedMethod, updatedMethod);
         }
 
         public static void RemoveUpdatedMethod(Action<RiaSession, StandardPort, string> updatedMethod)
         {
-            StandardPort.UpdatedMethod = (Action<RiaSession, StandardPort, string>)System.Delegate.Remove((System.Delegate)StandardPort.UpdatedMethod, (System.Delegate)updatedMethod);
+            StandardPort.UpdatedMethod = (Action<RiaSession, StandardPort, string>)System.Delegate.Remove(UpdatedMethod, updatedMethod);
         }
 
         #endregion // EntityDeleted
@@ -548,21 +548,21 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
         public static void AddSavedMethod(Action<RiaSession, StandardPort> savedMethod)
         {
-            StandardPort.SavedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Combine((System.Delegate)StandardPort.SavedMethod, (System.Delegate)savedMethod);
+            StandardPort.SavedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Combine(SavedMethod, savedMethod);
         }
 
         public static void RemoveSavedMethod(Action<RiaSession, StandardPort> savedMethod)
         {
-            StandardPort.SavedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Remove((System.Delegate)StandardPort.SavedMethod, (System.Delegate)savedMethod);
+            StandardPort.SavedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Remove(SavedMethod, savedMethod);
         }
         public static void AddDeletedMethod(Action<RiaSession, StandardPort> deletedMethod)
         {
-            StandardPort.DeletedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Combine((System.Delegate)StandardPort.DeletedMethod, (System.Delegate)deletedMethod);
+            StandardPort.DeletedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Combine(DeletedMethod, deletedMethod);
         }
 
         public static void RemoveDeletedMethod(Action<RiaSession, StandardPort> deletedMethod)
         {
-            StandardPort.DeletedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Remove((System.Delegate)StandardPort.DeletedMethod, (System.Delegate)deletedMethod);
+            StandardPort.DeletedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Remove(DeletedMethod, deletedMethod);
         }
         private static Action<RiaSession, StandardPort> _entityLifecycleUpdatedMethod;
 
@@ -574,12 +574,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
         public static void AddEntityLifecycleUpdatedMethod(Action<RiaSession, StandardPort> entityLifecycleUpdatedMethod)
         {
-            StandardPort.EntityLifecycleUpdatedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Combine((System.Delegate)StandardPort.EntityLifecycleUpdatedMethod, (System.Delegate)entityLifecycleUpdatedMethod);
+            StandardPort.EntityLifecycleUpdatedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
         }
 
         public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, StandardPort> entityLifecycleUpdatedMethod)
         {
-            StandardPort.EntityLifecycleUpdatedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Remove((System.Delegate)StandardPort.EntityLifecycleUpdatedMethod, (System.Delegate)entityLifecycleUpdatedMethod);
+            StandardPort.EntityLifecycleUpdatedMethod = (Action<RiaSession, StandardPort>)System.Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
         }
 
 

@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)this.Instance).IsEntityTransient;
+                return Instance.IsEntityTransient;
             }
         }
 
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)this.Instance).IsEntityPersistent;
+                return Instance.IsEntityPersistent;
             }
         }
 
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                return ((IElement)this.Instance).IsEntityDeleted;
+                return Instance.IsEntityDeleted;
             }
         }
 
@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             // Id and Version read 0 when there is no instance, so a zero value alone cannot tell a
             // missing instance apart from an element that has not yet been assigned an id.
-            get { return ((IElement)this.Instance != null) ? ((IElement)this.Instance).Id : 0; }
+            get { return (Instance != null) ? Instance.Id : 0; }
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [DomainElementInstancePropertyAttribute]
         public long Version
         {
-            get { return ((IElement)this.Instance != null) ? ((IElement)this.Instance).Version : 0; }
+            get { return (Instance != null) ? Instance.Version : 0; }
         }
 
         #endregion Properties
@@ -181,8 +181,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [DomainElementInstancePropertyAttribute]
         public string Name
         {
-            get { return ((IElement)this.Instance).Name; }
-            set { ((IElement)this.Instance).Name = value; }
+            get { return Instance.Name; }
+            set { Instance.Name = value; }
         }
 
         /// <summary>
@@ -194,8 +194,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [SubsetsAttribute(typeof(IElement), "StereoType")]
         public IStereoType StereoType
         {
-            get { return ((IElement)this.Instance).StereoType; }
-            set { ((IElement)this.Instance).StereoType = value; }
+            get { return Instance.StereoType; }
+            set { Instance.StereoType = value; }
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [SubsetsAttribute(typeof(IElement), "AllProperties")]
         public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty> AllProperties
         {
-            get { return ((IElement)this.Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// <param name="item">The item that should be added to the AllProperties collection.</param>
         public void AddItemToAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((IElement)this.Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// <param name="item">The item that should be removed to the AllProperties collection.</param>
         public void RemoveItemFromAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((IElement)this.Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
         #endregion DomainProperties
@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
             // The cast to IElement is only a reference conversion, so a null instance is still
             // detected here before the session tries to unproxy it.
-            if (((IElement)instance) == null)
+            if (instance == null)
             {
                 throw new System.ArgumentNullException("instance");
             }
@@ -294,7 +294,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
 
                 };
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return list;
                 }
@@ -303,8 +303,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // nodes created as StandardPortPartNode are wrapped. Every call builds fresh
                 // wrapper objects, so adding to or removing from the returned list has no effect
                 // on the model.
-                foreach (IAbstractDiagramNode member in from p in ((IElement)this.Instance).DiagramElements.OfType<IAbstractDiagramNode>()
-                    where ((IDiagramElement)p).SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode"
+                foreach (IAbstractDiagramNode member in from p in Instance.DiagramElements.OfType<IAbstractDiagramNode>()
+                    where p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode"
                     select p)
                 {
                     list.Add(new Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.StandardPortPartNode(this.RiaSession, member));
@@ -321,12 +321,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return null;
                 }
 
-                IDomainElement referencedElementAs = ((IElement)this.Instance).GetReferencedElementAs<IDomainElement>();
+                IDomainElement referencedElementAs = Instance.GetReferencedElementAs<IDomainElement>();
                 // A referenced element with any other subtype is reported as null, the same as
                 // having no reference at all. A reference that the getter returns as null may
                 // therefore still be set on the element.
@@ -339,18 +339,18 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
             set
             {
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return;
                 }
 
                 if (value == null)
                 {
-                    ((IElement)this.Instance).ReferencedElement = null;
+                    Instance.ReferencedElement = null;
                 }
-                else if (((IElement)this.Instance).ReferencedElement == null || !((IElement)this.Instance).ReferencedElement.Equals(value.Instance))
+                else if (Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value.Instance))
                 {
-                    ((IElement)this.Instance).ReferencedElement = value.Instance;
+                    Instance.ReferencedElement = value.Instance;
                 }
             }
         }
@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return null;
                 }
@@ -381,7 +381,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
             set
             {
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return;
                 }
@@ -411,7 +411,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
 
                 };
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return list;
                 }
@@ -419,7 +419,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 // Servers are reported as outgoing and Clients as incoming connector
                 // relationships. Only dependencies whose subtype name is ConnectorRelationship are
                 // wrapped; any other dependencies are skipped silently.
-                foreach (IDomainDependency member in from p in ((IElement)this.Instance).Servers.OfType<IDomainDependency>()
+                foreach (IDomainDependency member in from p in Instance.Servers.OfType<IDomainDependency>()
                     where p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship"
                     select p)
                 {
@@ -441,12 +441,12 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
 
                 };
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return list;
                 }
 
-                foreach (IDomainDependency member in from p in ((IElement)this.Instance).Clients.OfType<IDomainDependency>()
+                foreach (IDomainDependency member in from p in Instance.Clients.OfType<IDomainDependency>()
                     where p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship"
                     select p)
                 {
@@ -468,14 +468,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 {
 
                 };
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return list;
                 }
 
                 // Dependencies owned by this element are returned as a separate set from the
                 // Servers and Clients links above.
-                foreach (IDomainDependency member in from p in ((IElement)this.Instance).Dependencies.OfType<IDomainDependency>()
+                foreach (IDomainDependency member in from p in Instance.Dependencies.OfType<IDomainDependency>()
                     where p.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.ConnectorRelationship"
                     select p)
                 {
@@ -524,13 +524,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                     // callback the value has already changed but the element has not yet been
                     // touched.
                     EntityUpdated("Description");
-                    ((IElement)this.Instance).Touch();
+                    Instance.Touch();
                 }
                 else if (domainElementProperty.ValueAsRtf != value)
                 {
                     domainElementProperty.ValueAsRtf = value;
                     EntityUpdated("Description");
-                    ((IElement)this.Instance).Touch();
+                    Instance.Touch();
                 }
             }
         }
@@ -543,7 +543,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             get
             {
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return null;
                 }
@@ -558,7 +558,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 
             set
             {
-                if (((IElement)this.Instance) == null)
+                if (Instance == null)
                 {
                     return;
                 }
@@ -807,7 +807,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             // The null-conditional operator makes this return null when there is no instance,
             // unlike Description, which would throw in that case.
-            get { return ((IDomainElement)this.Instance)?.GetDomainPropertyValueAsPlainText("Description"); }
+            get { return Instance?.GetDomainPropertyValueAsPlainText("Description"); }
         }
 
         #endregion

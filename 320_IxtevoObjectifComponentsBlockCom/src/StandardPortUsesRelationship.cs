@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				if (Instance == null) return;
 				if (value == null) { Instance.ClientElement = null; return; }
-				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = (IElement)value.Instance;
+				if (Instance.ClientElement == null || !Instance.ClientElement.Equals(value.GetInstance())) Instance.ClientElement = value.Instance;
 			}
 		}
 
@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 			{
 				if (Instance == null) return;
 				if (value == null) { Instance.ServerElement = null; return; }
-				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = (IElement)value.Instance;
+				if (Instance.ServerElement == null || !Instance.ServerElement.Equals(value.GetInstance())) Instance.ServerElement = value.Instance;
 			}
 		}
 
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
 		public string Description
 		{
 			get
-			{ string ds = ""; var p = Instance.DomainDependencyProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return (string) ds; }
+			{ string ds = ""; var p = Instance.DomainDependencyProperties.FirstOrDefault( dp => dp.PropertyName == "Description"); if ( p != null && p.ValueAsRtf != null ) { ds = p.ValueAsRtf; }; return ds; }
 			set
 			{
 				IDomainDependencyProperty property = Instance.DomainDependencyProperties.FirstOrDefault(p => p.PropertyName == "Description");

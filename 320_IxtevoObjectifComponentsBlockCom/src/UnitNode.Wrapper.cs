@@ -459,7 +459,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
                 
                 // Filters lane references by exact SubtypeName, so references created under
                 // another wrapper type are left out of this list.
-                foreach (IAbstractDiagramLaneNodeReference child in this.Instance.LaneReferences.OfType<IAbstractDiagramLaneNodeReference>().Where(p => ((IDiagramElement)p).SubtypeName == typeof(Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramLaneNodeReference).FullName))
+                foreach (IAbstractDiagramLaneNodeReference child in this.Instance.LaneReferences.OfType<IAbstractDiagramLaneNodeReference>().Where(p => p.SubtypeName == typeof(Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagramLaneNodeReference).FullName))
                 {
                     coll.Add(new BlockDiagramLaneNodeReference(this.RiaSession, child));
                 }

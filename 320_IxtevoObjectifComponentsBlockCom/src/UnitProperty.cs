@@ -77,7 +77,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             // These state flags assume the domain element also implements IElement; the cast
             // throws otherwise.
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).IsEntityTransient; }
+            get { return Instance.IsEntityTransient; }
         }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// </summary>
         public override bool IsEntityPersistent
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).IsEntityPersistent; }
+            get { return Instance.IsEntityPersistent; }
         }
 
         /// <summary>
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// </summary>
         public override bool IsEntityDeleted
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).IsEntityDeleted; }
+            get { return Instance.IsEntityDeleted; }
         }
 
         /// <summary>
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         {
             // A null instance yields 0 here. Name, StereoType and the other members below cast
             // without a check and need a non-null instance.
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance != null) ? ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).Id : default(long); }
+            get { return (Instance != null) ? Instance.Id : default(long); }
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [DomainElementInstanceProperty()]
         public long Version
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance != null) ? ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).Version : default(long); }
+            get { return (Instance != null) ? Instance.Version : default(long); }
         }
 
         /// <summary>
@@ -124,8 +124,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [DomainElementInstanceProperty()]
         public string Name
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).Name; }
-            set { ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).Name = value; }
+            get { return Instance.Name; }
+            set { Instance.Name = value; }
         }
 
         /// <summary>
@@ -134,8 +134,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "StereoType")]
         public Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType StereoType
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).StereoType; }
-            set { ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).StereoType = value; }
+            get { return Instance.StereoType; }
+            set { Instance.StereoType = value; }
         }
 
         /// <summary>
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.IElement), "AllProperties")]
         public System.Collections.ObjectModel.ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty> AllProperties
         {
-            get { return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// </summary>
         public void AddItemToAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).AddItemToAllProperties(item);
+            Instance.AddItemToAllProperties(item);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         /// </summary>
         public void RemoveItemFromAllProperties(Ixtevo.Objectif.Components.EntityComponent.Entities.IProperty item)
         {
-            ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).RemoveItemFromAllProperties(item);
+            Instance.RemoveItemFromAllProperties(item);
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         }
         // The reference is only reported as a Unit when the target's subtype name matches exactly.
         // A referenced element of any other subtype yields null rather than an exception.
-        IDomainElement instance = ((IElement)this.Instance).GetReferencedElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>();
+        IDomainElement instance = Instance.GetReferencedElementAs<Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainElement>();
         // Determine whether the instance exists and the instance type, and return an instance of it.
         if (instance != null && instance.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.Unit")
         {
@@ -234,11 +234,11 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
         }
         if (value == null)
         {
-          ((IElement)this.Instance).ReferencedElement = null;
+          Instance.ReferencedElement = null;
         }
-        else if(((IElement)this.Instance).ReferencedElement == null || !((IElement)this.Instance).ReferencedElement.Equals(value.Instance))
+        else if(Instance.ReferencedElement == null || !Instance.ReferencedElement.Equals(value.Instance))
         {
-          ((IElement)this.Instance).ReferencedElement = value.Instance;
+          Instance.ReferencedElement = value.Instance;
         }
       }
     }
@@ -363,13 +363,13 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers
            // Hooks run after the new value is stored, so handlers reading Description see the
            // updated text.
            this.EntityUpdated("Description");
-           ((IElement)this.Instance).Touch();
+           Instance.Touch();
        }              
        else if(element.ValueAsString != value)
        {
           element.ValueAsString = value;
           this.EntityUpdated("Description");
-          ((IElement)this.Instance).Touch();
+          Instance.Touch();
        }
       }
     }
