@@ -399,9 +399,9 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
                 RevisionPointId = record.GetInt64(2),
                 RevisionKind = record.GetInt32(3),
                 HourlyRateValue = record.GetDouble(4),
-                ProjectId = record.IsDBNull(5) ? null : (long?)record.GetInt64(5),
-                ProjectUserId = record.IsDBNull(6) ? null : (long?)record.GetInt64(6),
-                UserId = record.IsDBNull(7) ? null : (long?)record.GetInt64(7)
+                ProjectId = record.IsDBNull(5) ? null : record.GetInt64(5),
+                ProjectUserId = record.IsDBNull(6) ? null : record.GetInt64(6),
+                UserId = record.IsDBNull(7) ? null : record.GetInt64(7)
             };
         }
     }

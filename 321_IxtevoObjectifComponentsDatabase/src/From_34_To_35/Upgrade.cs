@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
 				ID = reader.GetInt64(0),
 				IsOrgUnit = (reader.GetInt64(1) == -1),
 				Name = reader.IsDBNull(2) ? string.Empty : reader.GetString(2),
-				OwnerID = reader.IsDBNull(3) ? (long?)null : reader.GetInt64(3)
+				OwnerID = reader.IsDBNull(3) ? null : reader.GetInt64(3)
 			};
 		}
 		#endregion

@@ -198,20 +198,20 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.UpgradeP
                 cmd.Parameters.Add(new SqlParameter("@Login", userInfo.Login));
                 // Empty strings read earlier are written back as NULL. A NULL source value
                 // therefore stays NULL, and so does an empty one.
-                cmd.Parameters.Add(new SqlParameter("@FullName", (userInfo.FullName == String.Empty) ? DBNull.Value : (object)userInfo.FullName));
-                cmd.Parameters.Add(new SqlParameter("@EMail", (userInfo.EMail == String.Empty) ? DBNull.Value : (object)userInfo.EMail));
+                cmd.Parameters.Add(new SqlParameter("@FullName", (userInfo.FullName == String.Empty) ? DBNull.Value : userInfo.FullName));
+                cmd.Parameters.Add(new SqlParameter("@EMail", (userInfo.EMail == String.Empty) ? DBNull.Value : userInfo.EMail));
                     
                 // Size -1 makes the parameter varbinary(max), so hashes and salts of any length
                 // are passed through.
                 cmd.Parameters.Add(new SqlParameter("@PasswordHash", SqlDbType.VarBinary, -1));
-                cmd.Parameters["@PasswordHash"].Value = (userInfo.PasswordHash != null) ? userInfo.PasswordHash : (object) DBNull.Value;
+                cmd.Parameters["@PasswordHash"].Value = (userInfo.PasswordHash != null) ? userInfo.PasswordHash : DBNull.Value;
 
                 cmd.Parameters.Add(new SqlParameter("@PasswordSalt", SqlDbType.VarBinary, -1));
-                cmd.Parameters["@PasswordSalt"].Value = (userInfo.PasswordSalt != null) ? userInfo.PasswordSalt : (object) DBNull.Value;
+                cmd.Parameters["@PasswordSalt"].Value = (userInfo.PasswordSalt != null) ? userInfo.PasswordSalt : DBNull.Value;
                 
                 cmd.Parameters.Add(new SqlParameter("@IsDisabled", userInfo.IsDisabled));
                 cmd.Parameters.Add(new SqlParameter("@IsAdministrator", userInfo.IsAdministrator));
-                cmd.Parameters.Add(new SqlParameter("@DefaultRootPath", (userInfo.DefaultRootPath == String.Empty) ? DBNull.Value : (object)userInfo.DefaultRootPath));
+                cmd.Parameters.Add(new SqlParameter("@DefaultRootPath", (userInfo.DefaultRootPath == String.Empty) ? DBNull.Value : userInfo.DefaultRootPath));
                 cmd.ExecuteNonQuery();
             }
 

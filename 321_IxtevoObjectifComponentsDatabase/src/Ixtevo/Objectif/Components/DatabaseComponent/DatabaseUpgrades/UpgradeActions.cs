@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades
                                     // target; overshooting was already rejected above.
                                     upgradeFinished = databaseInfo.SchemaNumber == upgradeToSchemaNumber;
 
-                                    ((SessionBase)sqlSession).Commit();
+                                    sqlSession.Commit();
 
                                     _logger.Info(
                                         $"Database {databaseName} on {connectionInfo.FullInstanceName} has been successful upgraded to version {databaseInfo.SchemaNumber}.");
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades
                                         // Rollback is attempted for every failure, even when the
                                         // failure happened before any change was made.
                                         _logger.Error("Try rollback.");
-                                        ((SessionBase)sqlSession).Rollback();
+                                        sqlSession.Rollback();
                                     }
                                     catch (Exception exInner)
                                     {

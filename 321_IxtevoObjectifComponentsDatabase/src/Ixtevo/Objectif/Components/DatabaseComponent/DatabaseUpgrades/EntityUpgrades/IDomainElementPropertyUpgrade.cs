@@ -102,8 +102,8 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUp
         // untyped parameter.
         command.Parameters.Add(new SqlParameter("@valueAsByteArray", SqlDbType.VarBinary) { Value = value as byte[] ?? (object)DBNull.Value });
         command.Parameters.Add(new SqlParameter("@valueAsDateTime", value as DateTime? ?? (object)DBNull.Value));
-        command.Parameters.Add(new SqlParameter("@valueAsRtf", (object)DBNull.Value));
-        command.Parameters.Add(new SqlParameter("@valueAsRtfAsPlainText", (object)DBNull.Value));
+        command.Parameters.Add(new SqlParameter("@valueAsRtf", DBNull.Value));
+        command.Parameters.Add(new SqlParameter("@valueAsRtfAsPlainText", DBNull.Value));
         command.ExecuteNonQuery();
       }
     }
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUp
       {
         // Revision kind 0 is Update; updates are skipped, so only Create (1) and Delete (-1)
         // revisions get a property revision.
-        if ((int)domainElement.RevisionKind == 0)
+        if (domainElement.RevisionKind == 0)
         {
           continue;
         }
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseUpgrades.EntityUp
         command.Parameters.Add(new SqlParameter("@valueAsDouble", value as double? ?? (object)DBNull.Value));
         command.Parameters.Add(new SqlParameter("@valueAsByteArray", SqlDbType.VarBinary) { Value = value as byte[] ?? (object)DBNull.Value });
         command.Parameters.Add(new SqlParameter("@valueAsDateTime", value as DateTime? ?? (object)DBNull.Value));
-        command.Parameters.Add(new SqlParameter("@valueAsRtf", (object)DBNull.Value));
+        command.Parameters.Add(new SqlParameter("@valueAsRtf", DBNull.Value));
         command.ExecuteNonQuery();
       }
     }
