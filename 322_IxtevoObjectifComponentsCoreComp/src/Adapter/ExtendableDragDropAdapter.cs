@@ -80,8 +80,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
             Point position = new Point();
             // If the container is not a UIElement the position stays at the origin (0, 0) rather
             // than failing.
-            if (((ViewPreviewLeftButtonDownEventParams)parameter).ContainerElement is UIElement)
-                position = ((MouseEventArgs)e).GetPosition(((ViewPreviewLeftButtonDownEventParams)parameter).ContainerElement as UIElement);
+            if (parameter.ContainerElement is UIElement)
+                position = ((MouseEventArgs)e).GetPosition(parameter.ContainerElement as UIElement);
 
             // Set specific parameter members
             parameter.SemanticPoint = new SemanticPoint(position.X, position.Y);

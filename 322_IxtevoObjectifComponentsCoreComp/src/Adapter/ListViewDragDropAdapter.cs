@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
         param.OriginalSourceIsComboBox = true;
 
       Point semanticLocation = new Point();
-      var cellsPanel = (UIElement)(param.ContainerElement as UIElement);
+      var cellsPanel = param.ContainerElement as UIElement;
       if (cellsPanel != null)
       {
         semanticLocation = (e as System.Windows.Input.MouseEventArgs).GetPosition(cellsPanel);
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
       param.SemanticModifierKeys = GetModifierKeys();
 
       Point semanticLocation = new Point();
-      var cellsPanel = (UIElement)(param.ContainerElement as UIElement);
+      var cellsPanel = param.ContainerElement as UIElement;
       if (cellsPanel != null)
       {
         semanticLocation = (e as System.Windows.Input.MouseEventArgs).GetPosition(cellsPanel);

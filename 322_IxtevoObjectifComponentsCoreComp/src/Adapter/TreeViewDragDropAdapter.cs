@@ -57,7 +57,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
       Point semanticLocation = new Point();
       // Positions are taken relative to the container element; with no container the point stays
       // at 0,0.
-      var cellsPanel = (UIElement)(param.ContainerElement as UIElement);
+      var cellsPanel = param.ContainerElement as UIElement;
       if (cellsPanel != null)
       {
         semanticLocation = (e as System.Windows.Input.MouseEventArgs).GetPosition(cellsPanel);
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
       param.SemanticModifierKeys = GetModifierKeys();
 
       Point semanticLocation = new Point();
-      var cellsPanel = (UIElement)(param.ContainerElement as UIElement);
+      var cellsPanel = param.ContainerElement as UIElement;
       if (cellsPanel != null)
       {
         semanticLocation = (e as System.Windows.Input.MouseEventArgs).GetPosition(cellsPanel);

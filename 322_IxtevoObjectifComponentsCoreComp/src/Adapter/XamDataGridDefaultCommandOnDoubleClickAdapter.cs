@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Adapter
                 (cellValuePresenter is  null ? null : cellValuePresenter.DataContext as DataRecord);
 
             // Exit method, if no data record exists
-            if (dataRecord == null || (sender is ElementTreeGrid && (cellValuePresenter is null ? false : (bool)cellValuePresenter.IsInEditMode)))
+            if (dataRecord == null || (sender is ElementTreeGrid && (cellValuePresenter is null ? false : cellValuePresenter.IsInEditMode)))
                 return result;
 
             // Set specific parameter members

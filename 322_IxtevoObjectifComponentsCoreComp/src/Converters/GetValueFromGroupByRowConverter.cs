@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       {
         PropertyInfo info = item.GetType().GetProperty(PropertyName);
 
-        if (info != (PropertyInfo)null)
+        if (info != null)
         {
           object resultValue = info.GetValue(item, null);
           if (resultValue != null)
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
       if (AdditionalValueName != null)
       {
         PropertyInfo info = item.GetType().GetProperty("AdditionalValues");
-        if (info == (PropertyInfo)null)
+        if (info == null)
         {
           throw new ArgumentException(
             string.Format(

@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
 
             // The cast assumes Localize always yields a string; a null result would make
             // StartsWith throw.
-            string res = (string)LocalizationService.Localize(key);
+            string res = LocalizationService.Localize(key);
 
             // A result starting with "@" is taken as a missing translation, so the hard-coded
             // default text is shown instead.

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
             if (TryGetName(item1, out name1)
                 && TryGetName(item2, out name2))
             {
-                return new NaturalSortComparer().Compare((object)name1, (object)name2);
+                return new NaturalSortComparer().Compare(name1, name2);
             }
             // Hash-code order is stable only within a run and may rank distinct items equal.
             return item1.GetHashCode().CompareTo(item2.GetHashCode());
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Converters
                 return HashCodeComparer.Instance.Compare(item1, item2);
             }
 
-            int typeSortResult = EntityTypePriorityComparer.Instance.Compare((object)entityId1, (object)entityId2);
+            int typeSortResult = EntityTypePriorityComparer.Instance.Compare(entityId1, entityId2);
 
             if (typeSortResult != 0)
             {

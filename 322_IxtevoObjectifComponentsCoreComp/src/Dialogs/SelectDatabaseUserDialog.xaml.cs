@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
             {
                 // A result starting with "@" marks a missing translation, so the English fallback
                 // is used.
-                string message = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+                string message = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
                 if (message.StartsWith("@"))
                     message = "Please select an element.";
                 MessageBox.Show(message);

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
             else
             {
                 // "@" at the start means no translation exists, so the English fallback is shown.
-                string message = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+                string message = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
                 if (message.StartsWith("@"))
                     message = "Please select an element.";
                 MessageBox.Show(message);

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
             {
                 // A localized text starting with "@" means no translation was found, so a built-in
                 // English message is shown instead.
-                string message = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+                string message = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
                 if (message.StartsWith("@"))
                     message = "Please select an elements.";
                 MessageBox.Show(message);

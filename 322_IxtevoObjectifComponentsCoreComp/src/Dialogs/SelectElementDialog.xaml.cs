@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
                 this.DialogResult = true;
                 return;
             }
-            var message = (string)CoreViewServices.LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+            var message = CoreViewServices.LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
             // A result starting with "@" is treated as a missing translation and replaced by the
             // English text.
             if (message.StartsWith("@"))

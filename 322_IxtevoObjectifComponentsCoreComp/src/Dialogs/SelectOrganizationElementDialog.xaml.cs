@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
             else
             {
                 string LocalizationString =
-                    (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+                    LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
                 // A result starting with "@" is taken to mean the key was not localized, so a
                 // fixed English text is shown instead.
                 if (LocalizationString.StartsWith("@"))

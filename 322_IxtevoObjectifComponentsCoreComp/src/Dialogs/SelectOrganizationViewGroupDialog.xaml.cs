@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
             }
             // Stays open without a selection; the user must pick an element or use the back
             // button.
-            var message = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+            var message = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
             // A result starting with "@" is treated as an unresolved key, so an English fallback
             // is shown instead.
             if (message.StartsWith("@"))

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Dialogs
             // with no selection at all.
             if (DialogModel.SelectedElement == null)
             {
-                var errorMessage = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+                var errorMessage = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
                 // A result starting with "@" is treated as a missing translation, and a fixed
                 // English text is used instead.
                 if (errorMessage.StartsWith("@"))

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Validation
             var collection = value as IEnumerable<object>;
             if ((collection == null) || !collection.Any())
             {
-                return new ValidationResult(false, (string)LocalizationService.Localize(ErrorMessageLocalizationKey));
+                return new ValidationResult(false, LocalizationService.Localize(ErrorMessageLocalizationKey));
             }
 
             return ValidationResult.ValidResult;

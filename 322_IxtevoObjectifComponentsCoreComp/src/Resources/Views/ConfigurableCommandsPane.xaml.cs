@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreXaml.Resources.Views
 
         private static string Localize(string key)
         {
-	        var result = (string)LocalizationService.Localize(key);
+	        var result = LocalizationService.Localize(key);
 			return result;
         }
     }
