@@ -23,8 +23,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
             var asRelationship = sourceEntity as ArtifactRelationship;
             if (asRelationship != null)
             {
-                resultViewData.ClientElementName = ((IDependsRelationship)asRelationship).ClientElement.Name;
-                resultViewData.ServerElementName = ((IDependsRelationship)asRelationship).ServerElement.Name;
+                resultViewData.ClientElementName = asRelationship.ClientElement.Name;
+                resultViewData.ServerElementName = asRelationship.ServerElement.Name;
             }
             
             // The stereotype is optional here, so the hierarchy, id and name are left unset when

@@ -17,35 +17,35 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
     {
         protected override void CopyFromEntity(RiaSession session, PatternCompositionViewData resultViewData, object parentEntity, PatternComposition sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
         {
-            if (sourceEntity != null && ((IElement)sourceEntity).StereoType != null)
+            if (sourceEntity != null && sourceEntity.StereoType != null)
             {
-                resultViewData.StereoTypeHierarchy = ((IElement)sourceEntity).StereoType.GetStereoTypeHierarchy(session);
+                resultViewData.StereoTypeHierarchy = sourceEntity.StereoType.GetStereoTypeHierarchy(session);
             }
 
             if (sourceEntity != null)
             {
-                if (((IDependsRelationship)sourceEntity).ClientElement != null)
+                if (sourceEntity.ClientElement != null)
                 {
-                    resultViewData.ClientElementId = EntityService.GetEntityId(session, ((IDependsRelationship)sourceEntity).ClientElement);
+                    resultViewData.ClientElementId = EntityService.GetEntityId(session, sourceEntity.ClientElement);
                 }
 
-                if (((IElement)sourceEntity).StereoType != null)
+                if (sourceEntity.StereoType != null)
                 {
-                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((IElement)sourceEntity).StereoType);
-                    resultViewData.StereoTypeName = ((IElement)sourceEntity).StereoType.Name;
+                    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.StereoType);
+                    resultViewData.StereoTypeName = sourceEntity.StereoType.Name;
                 }
 
                 // The displayed name comes from the server element, not from the composition's own
                 // name, which creation sets empty.
-                if (((IDependsRelationship)sourceEntity).ServerElement != null)
+                if (sourceEntity.ServerElement != null)
                 {
-                    resultViewData.Name = ((IDependsRelationship)sourceEntity).ServerElement.Name;
-                    resultViewData.ServerElementId = EntityService.GetEntityId(session, ((IDependsRelationship)sourceEntity).ServerElement);
+                    resultViewData.Name = sourceEntity.ServerElement.Name;
+                    resultViewData.ServerElementId = EntityService.GetEntityId(session, sourceEntity.ServerElement);
                 }
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)
@@ -56,8 +56,8 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
 
         protected override void CopyToEntity(RiaSession session, PatternComposition targetEntity, PatternCompositionViewData sourceViewData)
         {
-            ((IDependsRelationship)targetEntity).ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
-            ((IDependsRelationship)targetEntity).ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
+            targetEntity.ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
+            targetEntity.ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
             // Only the client and server elements are written back; ids that resolve to nothing
             // set these links to whatever QueryEntity returns.
             session.SaveOrUpdate(targetEntity);
@@ -70,10 +70,10 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
         protected override PatternComposition CreateEntity(RiaSession session, object parentEntity, PatternCompositionViewData sourceViewData)
         {
             var entity = this.CreateEntity(session, parentEntity);
-            ((IElement)entity).Name = string.Empty;
-            ((IDependsRelationship)entity).ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
-            ((IDependsRelationship)entity).ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
-            ((IElement)entity).StereoType = session.GetProject().GetStereoTypeByName(session, "PatternComposition");
+            entity.Name = string.Empty;
+            entity.ClientElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ClientElementId);
+            entity.ServerElement = EntityService.QueryEntity<IElement>(session, sourceViewData.ServerElementId);
+            entity.StereoType = session.GetProject().GetStereoTypeByName(session, "PatternComposition");
             session.SaveOrUpdate(entity);
 
             return entity;
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
             else if (parentEntity is IElement element)
             {
                 entity = new PatternComposition();
-                ((IDependsRelationship)entity).Parent = element;
+                entity.Parent = element;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
 
             // This cast runs before the null check below, so a null sourceEntity fails here and
             // the later null branches never see it.
-            var context = ((IElement) sourceEntity).GetElementContext(session) as Project;
+            var context = sourceEntity.GetElementContext(session) as Project;
 
             if (sourceEntity != null)
             {
@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
                     childCounts = GetGrandChildCounts(session, parentEntityId);
                 }
 
-                resultViewData.PatternName = ((IElement)sourceEntity).Name;
+                resultViewData.PatternName = sourceEntity.Name;
                 resultViewData.Rationale = sourceEntity.Rationale;
                 resultViewData.PatternKind = sourceEntity.PatternKind;
                 resultViewData.ApplyWithoutDialog = sourceEntity.ApplyWithoutDialog;
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
                         resultViewData.FormToEditAfterApplyPatternContextStereoTypeId = EntityService.GetEntityId(session, sourceEntity.FormToEditAfterApplyPattern.ContextStereoType);
                         resultViewData.FormToEditAfterApplyPatternContextStereoTypeName = sourceEntity.FormToEditAfterApplyPattern.ContextStereoType.Name;
                     }
-                    resultViewData.FormToEditAfterApplyPatternName = ((IElement)sourceEntity.FormToEditAfterApplyPattern).Name;
+                    resultViewData.FormToEditAfterApplyPatternName = sourceEntity.FormToEditAfterApplyPattern.Name;
                 }
 
                 if (sourceEntity.ElementToEditAfterApplyPattern != null)
@@ -95,9 +95,9 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
                 var children = GetItems(session, sourceEntity.ChildrenPatternCompositions, "ChildrenPatternCompositions", filter);
                 resultViewData.SubPatterns = ViewDataServiceFactory.QueryViewDataCollection<SubPatternCompositionViewData>(session, children, depth, filter, childCounts);
 
-                if (((IElement)sourceEntity).Owner != null)
+                if (sourceEntity.Owner != null)
                 {
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
                 }
             }
             else if (parentEntity != null)
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
                 return false;
             }
 
-            if (!IStereoTypeExtension.TryGetContextOrGlobalStereoType(session, patternContextElementStereoType, (IElement)context, out var stereoType))
+            if (!IStereoTypeExtension.TryGetContextOrGlobalStereoType(session, patternContextElementStereoType, context, out var stereoType))
             {
                 return false;
             }
@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
             // The trailing "_%" limits the match to names of elements whose hierarchical owner id
             // begins with the pattern's id followed by at least one character. For an id "12",
             // owners "12.3" match and "12" itself does not.
-            query.SetString("hierarchyPattern", string.Format("{0}_%", ((IElement)sourceEntity).HierarchicalOwnerId));
+            query.SetString("hierarchyPattern", string.Format("{0}_%", sourceEntity.HierarchicalOwnerId));
             var patternNames = query.List<string>();
 
             foreach (var name in patternNames)
@@ -212,7 +212,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
 
             foreach (var composition in compositions)
             {
-                var children = ((IElement)composition).ChildDiagramElements.Where(e => IsPatternElement(project, e)).ToList();
+                var children = composition.ChildDiagramElements.Where(e => IsPatternElement(project, e)).ToList();
                 // Recurses into each child pattern with the same shared list; a composition cycle
                 // would recurse without end.
                 InitPatternPlaceholderNames(session, project, composition.ChildPattern, children, patterns);

@@ -33,10 +33,10 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
                     GetGrandChildCounts(session, eId);
                 }
 
-                resultViewData.Name = ((IElement)sourceEntity).Name;
+                resultViewData.Name = sourceEntity.Name;
                 resultViewData.ApplyCommandIsTopLevelCommandInContextMenu = sourceEntity.ApplyCommandIsTopLevelCommandInContextMenu;
-                if (((IElement)sourceEntity).Owner != null)
-                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, ((IElement)sourceEntity).Owner);
+                if (sourceEntity.Owner != null)
+                    resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.Owner);
             }
             else
             {
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
 
         protected override void CopyToEntity(RiaSession session, Pattern targetEntity, SelectPatternContextElementDialogData sourceViewData)
         {
-            ((IElement)targetEntity).Name = sourceViewData.Name;
+            targetEntity.Name = sourceViewData.Name;
 
             session.SaveOrUpdate(targetEntity);
         }
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
                 IElement owner = (IElement)parentEntity;
                 
                 createdEntity = new Pattern();
-                owner.AddItemToOwnedElements((IElement)createdEntity);
+                owner.AddItemToOwnedElements(createdEntity);
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

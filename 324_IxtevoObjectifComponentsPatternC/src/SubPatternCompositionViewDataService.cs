@@ -30,9 +30,9 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewDataServices
         patterns = sourceEntity.ChildPattern.ChildPatternCompositions.ToList();
         // Nested compositions and variation assets are left out, since compositions are listed
         // separately under SubPatterns.
-        stats = ((IElement)sourceEntity.ChildPattern).OwnedElements.Where(el => !(el is PatternComposition) && !(el is VariationAsset));
+        stats = sourceEntity.ChildPattern.OwnedElements.Where(el => !(el is PatternComposition) && !(el is VariationAsset));
 
-        resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(((IElement)sourceEntity.ChildPattern).StereoType, session);
+        resultViewData.StereoTypeHierarchy = IStereoTypeExtension.GetStereoTypeHierarchy(sourceEntity.ChildPattern.StereoType, session);
         resultViewData.Name = sourceEntity.ChildPattern.Name;
         if (sourceEntity.ChildPattern.ContextStereoType != null)
         {
