@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         {
             // The constructor rejects a null instance, so the 0 result only appears if Instance is
             // later cleared.
-            get { return this.Instance != null ? ((IElementRevision)this.Instance).Id : 0L; }
+            get { return this.Instance != null ? Instance.Id : 0L; }
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         [DomainElementInstancePropertyAttribute]
         public long Version
         {
-            get { return this.Instance != null ? ((IElementRevision)this.Instance).Version : 0L; }
+            get { return this.Instance != null ? Instance.Version : 0L; }
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         public string Name
         {
             // There is no null guard here; a null Instance throws instead of returning a default.
-            get { return ((IElementRevision)this.Instance).Name; }
+            get { return Instance.Name; }
         }
 
         /// <summary>
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         [SubsetsAttribute(typeof(IElementRevision), "StereoType")]
         public IStereoTypeRevision StereoType
         {
-            get { return ((IElementRevision)this.Instance).StereoType; }
+            get { return Instance.StereoType; }
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         [SubsetsAttribute(typeof(IElementRevision), "AllProperties")]
         public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties
         {
-            get { return ((IElementRevision)this.Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
     
         /// <summary>

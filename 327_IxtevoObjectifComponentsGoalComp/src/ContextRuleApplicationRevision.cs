@@ -20,10 +20,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         public IDomainDependencyRevision Instance { get; private set; }
 
         [DomainElementInstanceProperty]
-        public Int64 Id { get{ return (Instance != null ? Instance.Id : (Int64)0); } }
+        public Int64 Id { get{ return (Instance != null ? Instance.Id : 0); } }
 
         [DomainElementInstanceProperty]
-        public Int64 Version { get{ return (Instance != null ? Instance.Version : (Int64)0); } }
+        public Int64 Version { get{ return (Instance != null ? Instance.Version : 0); } }
 
         public override object GetInstance()
         {

@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             var result = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The subtype check stops a revision of another element type from being wrapped as a
             // goal link.
-            if (result != null && ((IDiagramElementRevision)result).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndLink")
+            if (result != null && result.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndLink")
             {
                 return new GoalAndLinkRevision(session, result);
             } 
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             }
             // Revisions of other subtypes are skipped, and the order of the underlying query is
             // kept.
-            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndLink"))
+            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndLink"))
             {
                 result.Add(new GoalAndLinkRevision(session, el));
             }

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 
             // Unlike the dependency and link kinds, this type is read as an element revision; the
             // "as" cast gives null for any other revision kind.
-            var revision = wrapper.Instance?.GetRevisionByRevisionPointId(session, revisionPointId) as IDomainElementRevision;
+            var revision = wrapper.Instance?.GetRevisionByRevisionPointId(session, revisionPointId);
 
             // The exact subtype name check keeps revisions of other element kinds from being
             // wrapped; in that case null is returned.

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 
             // The "as" cast makes a non-dependency revision null, so it is treated like a revision
             // that was not found.
-            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId) as IDomainDependencyRevision;
+            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
 
             // The exact full type name must match, so a revision of a different element kind is
             // never wrapped as this type.

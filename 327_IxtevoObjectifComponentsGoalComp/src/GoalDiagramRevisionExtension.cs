@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             var result = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             // The subtype check stops a revision stored under another element type from being
             // wrapped as a goal diagram.
-            if (result != null && ((IDiagramElementRevision)result).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")
+            if (result != null && result.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")
             {
                 return new GoalDiagramRevision(session, result);
             } 
@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             }
             // Revisions of other subtypes are skipped, and the order of the underlying query is
             // kept.
-            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram"))
+            foreach (var el in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram"))
             {
                 result.Add(new GoalDiagramRevision(session, el));
             }

@@ -33,12 +33,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         public long Version { get { return Instance == null ? 0 : Instance.Version; } }
 
         [DomainElementInstanceProperty]
-        public string Name { get { return ((IElementRevision)Instance).Name; } }
+        public string Name { get { return Instance.Name; } }
 
         [Subsets(typeof(IElementRevision), "StereoType")]
-        public IStereoTypeRevision StereoType { get { return ((IElementRevision)Instance).StereoType; } }
+        public IStereoTypeRevision StereoType { get { return Instance.StereoType; } }
         [Subsets(typeof(IElementRevision), "AllProperties")]
-        public ReadOnlyCollection<IPropertyRevision> AllProperties { get { return ((IElementRevision)Instance).AllProperties; } }
+        public ReadOnlyCollection<IPropertyRevision> AllProperties { get { return Instance.AllProperties; } }
 
         #endregion
 

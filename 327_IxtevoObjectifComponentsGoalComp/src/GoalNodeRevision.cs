@@ -21,21 +21,21 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         protected RiaSession RiaSession { get; private set; }
         public IAbstractDiagramNodeRevision Instance { get; private set; }
         [DomainElementInstanceProperty]
-        public long Id => Instance == null ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Id;
+        public long Id => Instance == null ? 0 : Instance.Id;
 
         [DomainElementInstanceProperty]
-        public long Version => Instance == null ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Version;
+        public long Version => Instance == null ? 0 : Instance.Version;
 
         public override object GetInstance()
         {
             return Instance;
         }
         [DomainElementInstanceProperty]
-        public string Name => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Name;
+        public string Name => Instance.Name;
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "StereoType")]
-        public Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStereoTypeRevision StereoType => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).StereoType;
+        public Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStereoTypeRevision StereoType => Instance.StereoType;
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "AllProperties")]
-        public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPropertyRevision> AllProperties => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).AllProperties;
+        public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPropertyRevision> AllProperties => Instance.AllProperties;
         /// <summary>
         /// Both arguments are required. After construction, Instance is never null, so the null
         /// checks in Id and Version never take the zero branch.

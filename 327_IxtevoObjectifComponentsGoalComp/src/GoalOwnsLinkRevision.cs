@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
       {
          get
          {
-            IElementRevision tempRevision = Instance?.SemanticElement as IElementRevision;
+            IElementRevision tempRevision = Instance?.SemanticElement;
             if (tempRevision == null) { return null; }
 
             IDomainDependencyRevision temp = tempRevision as IDomainDependencyRevision;
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
       {
          get
          {
-            IElementRevision tempRevision = Instance?.Parent as IElementRevision;
+            IElementRevision tempRevision = Instance?.Parent;
             if (tempRevision == null) { return null; }
 
             IAbstractDiagramRevision temp = tempRevision as IAbstractDiagramRevision;

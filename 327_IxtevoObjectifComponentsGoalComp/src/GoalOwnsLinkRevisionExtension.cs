@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 
 			// The subtype name is read through IDiagramElementRevision, so the edge revision is
 			// cast to it first.
-			if (elementRevision != null && ((IDiagramElementRevision)elementRevision).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink")
+			if (elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink")
 			{
 				return new GoalOwnsLinkRevision(session, elementRevision);
 			}
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 			}
 
 			// Each edge revision is cast to IDiagramElementRevision to read its subtype name.
-			foreach (IAbstractDiagramEdgeRevision revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink"))
+			foreach (IAbstractDiagramEdgeRevision revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink"))
 			{
 				revisions.Add(new GoalOwnsLinkRevision(session, revision));
 			}

@@ -22,21 +22,21 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         protected RiaSession RiaSession { get; private set; }
         public IDomainDependencyRevision Instance { get; private set; }
         [DomainElementInstanceProperty]
-        public long Id => Instance == null ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Id;
+        public long Id => Instance == null ? 0 : Instance.Id;
 
         [DomainElementInstanceProperty]
-        public long Version => Instance == null ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Version;
+        public long Version => Instance == null ? 0 : Instance.Version;
 
         public override object GetInstance()
         {
             return Instance;
         }
         [DomainElementInstanceProperty]
-        public string Name => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Name;
+        public string Name => Instance.Name;
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "StereoType")]
-        public Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStereoTypeRevision StereoType => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).StereoType;
+        public Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStereoTypeRevision StereoType => Instance.StereoType;
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "AllProperties")]
-        public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPropertyRevision> AllProperties => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).AllProperties;
+        public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPropertyRevision> AllProperties => Instance.AllProperties;
         /// <summary>
         /// Both arguments are required, so Instance is never null once the object exists.
         /// </summary>
@@ -110,13 +110,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         {
             get {
                 IList<GoalOwnsLinkRevision> result = new List<GoalOwnsLinkRevision>();
-                if ((Instance as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision) == null)
+                if (Instance == null)
                 {
                     return result;
                 }
                 // These are the diagram edges that draw this relationship. Only edges of the
                 // GoalOwnsLink subtype are wrapped, and a new list is built on each read.
-                foreach (IAbstractDiagramEdgeRevision element in ((IElementRevision)Instance).DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where((IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink"))
+                foreach (IAbstractDiagramEdgeRevision element in Instance.DiagramElements.OfType<IAbstractDiagramEdgeRevision>().Where((IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink"))
                 {
                     result.Add(new GoalOwnsLinkRevision(RiaSession, element));
                 }

@@ -22,21 +22,21 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         protected RiaSession RiaSession { get; private set; }
         public IAbstractDiagramNodeRevision Instance { get; private set; }
         [DomainElementInstanceProperty]
-        public long Id => Instance == null ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Id;
+        public long Id => Instance == null ? 0 : Instance.Id;
 
         [DomainElementInstanceProperty]
-        public long Version => Instance == null ? 0 : ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Version;
+        public long Version => Instance == null ? 0 : Instance.Version;
 
         public override object GetInstance()
         {
             return Instance;
         }
         [DomainElementInstanceProperty]
-        public string Name => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).Name;
+        public string Name => Instance.Name;
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "StereoType")]
-        public Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStereoTypeRevision StereoType => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).StereoType;
+        public Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IStereoTypeRevision StereoType => Instance.StereoType;
         [Subsets(typeof(Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision), "AllProperties")]
-        public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPropertyRevision> AllProperties => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision)Instance).AllProperties;
+        public ReadOnlyCollection<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IPropertyRevision> AllProperties => Instance.AllProperties;
         /// <summary>
         /// Both arguments are required. After construction, Instance is never null, so the null
         /// checks in Id and Version never take the zero branch.
@@ -118,13 +118,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             get
             {
                 IList<GoalOwnsLinkRevision> result = new List<GoalOwnsLinkRevision>();
-                if ((Instance as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision) == null)
+                if (Instance == null)
                 {
                     return result;
                 }
                 // The name says incoming, but this filters the node's outgoing edges. Only edges
                 // whose subtype is GoalOwnsLink are wrapped; the rest are skipped.
-                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)Instance).OutgoingSimpleEdges.Where((Func<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision, bool>)((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink")))
+                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in Instance.OutgoingSimpleEdges.Where((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOwnsLink"))
                 {
                     result.Add(new GoalOwnsLinkRevision(RiaSession, element));
                 }
@@ -137,13 +137,13 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             get
             {
                 IList<StakeholderReqInterestLinkRevision> result = new List<StakeholderReqInterestLinkRevision>();
-                if ((Instance as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision) == null)
+                if (Instance == null)
                 {
                     return result;
                 }
                 // Only outgoing edges with the StakeholderReqInterestLink subtype are kept, in the
                 // order the edge collection gives them.
-                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)Instance).OutgoingSimpleEdges.Where((Func<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision, bool>)((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink")))
+                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in Instance.OutgoingSimpleEdges.Where((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink"))
                 {
                     result.Add(new StakeholderReqInterestLinkRevision(RiaSession, element));
                 }
@@ -195,11 +195,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 // below reads IncomingSimpleEdges. Swapping either source changes which direction
                 // each property reports.
                 IList<StakeholderCorrelationLinkRevision> result = new List<StakeholderCorrelationLinkRevision>();
-                if ((Instance as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision) == null)
+                if (Instance == null)
                 {
                     return result;
                 }
-                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)Instance).OutgoingSimpleEdges.Where((Func<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision, bool>)((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationLink")))
+                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in Instance.OutgoingSimpleEdges.Where((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationLink"))
                 {
                     result.Add(new StakeholderCorrelationLinkRevision(RiaSession, element));
                 }
@@ -212,11 +212,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             get
             {
                 IList<StakeholderCorrelationLinkRevision> result = new List<StakeholderCorrelationLinkRevision>();
-                if ((Instance as Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision) == null)
+                if (Instance == null)
                 {
                     return result;
                 }
-                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)Instance).IncomingSimpleEdges.Where((Func<Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision, bool>)((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => ((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IDiagramElementRevision)p).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationLink")))
+                foreach (Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision element in Instance.IncomingSimpleEdges.Where((Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IAbstractDiagramEdgeRevision p) => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationLink"))
                 {
                     result.Add(new StakeholderCorrelationLinkRevision(RiaSession, element));
                 }

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 
 			// The subtype name is read through IDiagramElementRevision, so the node revision is
 			// cast to it before comparing.
-			if (elementRevision != null && ((IDiagramElementRevision)elementRevision).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderNode")
+			if (elementRevision != null && elementRevision.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderNode")
 			{
 				return new StakeholderNodeRevision(session, elementRevision);
 			}
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 			}
 
 			// Each revision is cast to IDiagramElementRevision to read its subtype name.
-			foreach (IAbstractDiagramNodeRevision revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderNode"))
+			foreach (IAbstractDiagramNodeRevision revision in wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderNode"))
 			{
 				revisions.Add(new StakeholderNodeRevision(session, revision));
 			}

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
             // This is a direct cast, not "as", so a non-null revision that is not a diagram
             // element revision throws InvalidCastException. A matching cast still needs the exact
             // subtype name to return a wrapper.
-            if (revision != null && ((IDiagramElementRevision)revision).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink")
+            if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink")
             {
                 return new StakeholderReqInterestLinkRevision(session, revision);
             }
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 
             // The direct cast in the filter throws for any returned revision that is not a diagram
             // element revision; other kinds are dropped by the exact name match.
-            var revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => ((IDiagramElementRevision)el).SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink").ToList();
+            var revisionList = wrapper.Instance.GetRevisionsByRevisionTime(session, startRevisionTime, endRevisionTime).Where(el => el.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestLink").ToList();
 
             foreach (var revision in revisionList)
             {

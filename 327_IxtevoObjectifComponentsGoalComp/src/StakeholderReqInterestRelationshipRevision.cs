@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 {
                     if (baseproperty.ValueAsRtf != null)
                     {
-                        result = (string)baseproperty.ValueAsRtf;
+                        result = baseproperty.ValueAsRtf;
                     }
                 }
 

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 
             // The "as" cast yields null for a revision that is not a dependency revision, and that
             // null is handled by the check below.
-            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId) as IDomainDependencyRevision;
+            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
 
             // The subtype name must match this wrapper's full type name exactly, so a revision
             // stored under another element kind at the same revision point gives null rather than

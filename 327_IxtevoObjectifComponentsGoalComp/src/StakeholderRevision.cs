@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 // Only diagram nodes whose SubtypeName is exactly the full StakeholderNode type
                 // name are kept. Any other node type on the element is skipped, and a renamed type
                 // would silently yield an empty list.
-                foreach (IAbstractDiagramNodeRevision item in ((IElementRevision)this.Instance).DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderNode"))
+                foreach (IAbstractDiagramNodeRevision item in Instance.DiagramElements.OfType<IAbstractDiagramNodeRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderNode"))
                 {
                     stakeholderNodes.Add(new StakeholderNodeRevision(RiaSession, item));
                 }
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 // Dependencies here and Servers in OutgoingOwnsRelationships both keep
                 // OwnsRelationship entries, so the same subtype is read from two different
                 // relations. Keep the two collections distinct when changing either one.
-                foreach (IDomainDependencyRevision item in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.OwnsRelationship"))
+                foreach (IDomainDependencyRevision item in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.OwnsRelationship"))
                 {
                     ownsRelationships.Add(new OwnsRelationshipRevision(RiaSession, item));
                 }
@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 }
                 // Filters on the live wrapper's type name, not the revision wrapper's, because
                 // SubtypeName stores the non-revision subtype.
-                foreach (IDomainDependencyRevision item in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestRelationship"))
+                foreach (IDomainDependencyRevision item in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestRelationship"))
                 {
                     stakeholderReqInterestRelationships.Add(new StakeholderReqInterestRelationshipRevision(RiaSession, item));
                 }
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 }
                 // Servers holds the dependencies in which this stakeholder is the client, which is
                 // why these are called outgoing.
-                foreach (IDomainDependencyRevision item in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.OwnsRelationship"))
+                foreach (IDomainDependencyRevision item in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.OwnsRelationship"))
                 {
                     ownsRelationships.Add(new OwnsRelationshipRevision(RiaSession, item));
                 }
@@ -367,7 +367,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 }
                 // Same subtype as ChildStakeholderReqInterestRelationships, but read from Servers
                 // instead of Dependencies. The two lists can differ.
-                foreach (IDomainDependencyRevision item in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestRelationship"))
+                foreach (IDomainDependencyRevision item in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderReqInterestRelationship"))
                 {
                     stakeholderReqInterestRelationships.Add(new StakeholderReqInterestRelationshipRevision(RiaSession, item));
                 }
@@ -524,7 +524,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 }
                 // The element's own Dependencies, filtered to correlation relationships. Servers
                 // and Clients give the other two views below.
-                foreach (IDomainDependencyRevision item in ((IElementRevision)this.Instance).Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationRship"))
+                foreach (IDomainDependencyRevision item in Instance.Dependencies.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationRship"))
                 {
                     correlationToStakeholderRelationships.Add(new StakeholderCorrelationRshipRevision(RiaSession, item));
                 }
@@ -547,7 +547,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                     return correlationToStakeholderRelationships;
                 }
                 // Outgoing correlations, where this stakeholder is the client of the dependency.
-                foreach (IDomainDependencyRevision item in ((IElementRevision)this.Instance).Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationRship"))
+                foreach (IDomainDependencyRevision item in Instance.Servers.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationRship"))
                 {
                     correlationToStakeholderRelationships.Add(new StakeholderCorrelationRshipRevision(RiaSession, item));
                 }
@@ -572,7 +572,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
                 // Clients holds dependencies that point at this stakeholder, so these are the
                 // incoming correlations. The local variable name is reused from the outgoing case
                 // and does not reflect the direction.
-                foreach (IDomainDependencyRevision item in ((IElementRevision)this.Instance).Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationRship"))
+                foreach (IDomainDependencyRevision item in Instance.Clients.OfType<IDomainDependencyRevision>().Where(p => p.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.StakeholderCorrelationRship"))
                 {
                     correlationToStakeholderRelationships.Add(new StakeholderCorrelationRshipRevision(RiaSession, item));
                 }

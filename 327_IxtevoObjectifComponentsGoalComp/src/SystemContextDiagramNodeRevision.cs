@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.SemanticElement as IAbstractDiagramRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IAbstractDiagramRevision>(Instance.SemanticElement.Id, ((IElementRevision)Instance.SemanticElement).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IAbstractDiagramRevision>(Instance.SemanticElement.Id, Instance.SemanticElement.ContextRevisionPointId);
                 if (element != null && element.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram")
                     return new SystemContextDiagramRevision(RiaSession, element);
                 return null; 
@@ -141,7 +141,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IAbstractDiagramRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IAbstractDiagramRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IAbstractDiagramRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element != null && element.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextDiagram")
                     return new SystemContextDiagramRevision(RiaSession, element);
                 return null; 
@@ -160,9 +160,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IDiagramElementRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element?.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDiagram")
-                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions.ActivityDiagramRevision", element) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappersRevisions.ActivityDiagramRevision", element);
                 return null; 
              }
         }
@@ -179,9 +179,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IDiagramElementRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.BlockDiagram")
-                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockDiagramRevision", element) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.BlockDiagramRevision", element);
                 return null; 
              }
         }
@@ -198,9 +198,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IDiagramElementRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element?.SubtypeName == "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassDiagram")
-                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision", element) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions.ClassDiagramRevision", element);
                 return null; 
              }
         }
@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IAbstractDiagramRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IAbstractDiagramRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IAbstractDiagramRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element != null && element.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram")
                     return new GoalDiagramRevision(RiaSession, element);
                 return null; 
@@ -236,9 +236,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IDiagramElementRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element?.SubtypeName == "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers.InternalBlockDiagram")
-                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.InternalBlockDiagramRevision", element) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions.InternalBlockDiagramRevision", element);
                 return null; 
              }
         }
@@ -255,9 +255,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IDiagramElementRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element?.SubtypeName == "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappers.PackageDiagram")
-                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.PackageDiagramRevision", element) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.PackageComponent.PackageEntityWrappersRevisions.PackageDiagramRevision", element);
                 return null; 
              }
         }
@@ -274,9 +274,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IDiagramElementRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element?.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementsDiagram")
-                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementsDiagramRevision", element) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapperRevisions.RequirementsDiagramRevision", element);
                 return null; 
              }
         }
@@ -293,9 +293,9 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions {
                     return null;
                 var element = Instance.Parent as IDiagramElementRevision;
                 if (element == null)
-                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, ((IElementRevision)Instance.Parent).ContextRevisionPointId);
+                    element = RiaSession.QueryEntity<IDiagramElementRevision>(Instance.Parent.Id, Instance.Parent.ContextRevisionPointId);
                 if (element?.SubtypeName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseDiagram")
-                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.UseCaseDiagramRevision", element) as IDomainEntityWrapper;
+                    return EntityService.GetWrapperInstance(RiaSession, "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappersRevisions.UseCaseDiagramRevision", element);
                 return null; 
              }
         }

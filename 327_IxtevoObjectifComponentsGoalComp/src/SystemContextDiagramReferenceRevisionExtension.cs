@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 
             // The "as" cast turns a revision of another revision kind into null, which the check
             // below then handles.
-            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId) as IDomainDependencyRevision;
+            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
 
             // Only a revision whose subtype name equals this type's full name is wrapped; anything
             // else returns null, just as if nothing were found.

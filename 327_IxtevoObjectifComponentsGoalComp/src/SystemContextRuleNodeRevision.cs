@@ -38,7 +38,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         {
             // The constructor rejects a null instance, so the 0 fallback is reached only if a
             // subclass or reflection clears Instance.
-            get { return this.Instance != null ? ((IElementRevision)this.Instance).Id : 0L; }
+            get { return this.Instance != null ? Instance.Id : 0L; }
         }
 
         /// <summary>
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         [DomainElementInstancePropertyAttribute]
         public long Version
         {
-            get { return this.Instance != null ? ((IElementRevision)this.Instance).Version : 0L; }
+            get { return this.Instance != null ? Instance.Version : 0L; }
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         public string Name
         {
             // Unlike Id and Version, this has no null guard and throws if Instance is null.
-            get { return ((IElementRevision)this.Instance).Name; }
+            get { return Instance.Name; }
         }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         [SubsetsAttribute(typeof(IElementRevision), "StereoType")]
         public IStereoTypeRevision StereoType
         {
-            get { return ((IElementRevision)this.Instance).StereoType; }
+            get { return Instance.StereoType; }
         }
 
         /// <summary>
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
         [SubsetsAttribute(typeof(IElementRevision), "AllProperties")]
         public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties
         {
-            get { return ((IElementRevision)this.Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
     
         /// <summary>
