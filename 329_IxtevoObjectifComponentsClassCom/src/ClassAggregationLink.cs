@@ -49,10 +49,10 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 
         // Id of the entity wrapped by this class.
         [DomainElementInstancePropertyAttribute]
-        public Int64 Id { get { return this.Instance == null ? (Int64)0 : this.Instance.Id; } }
+        public Int64 Id { get { return this.Instance == null ? 0 : this.Instance.Id; } }
         // Version of the entity wrapped by this class.
         [DomainElementInstancePropertyAttribute]
-        public Int64 Version { get { return this.Instance == null ? (Int64)0 : this.Instance.Version; } }
+        public Int64 Version { get { return this.Instance == null ? 0 : this.Instance.Version; } }
 
         // Name of the entity wrapped by this class.
         [DomainElementInstancePropertyAttribute]
@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                     return null;
                 // As with the node properties, a reference of the wrong runtime type is reloaded
                 // by Id, and only the aggregation shared part subtype is wrapped.
-                IAbstractSharedEdgePart entity = wrappee as IAbstractSharedEdgePart;
+                IAbstractSharedEdgePart entity = wrappee;
                 if (entity == null)
                     entity = EntityService.QueryEntity<IAbstractSharedEdgePart>(RiaSession, wrappee.Id);
 

@@ -164,7 +164,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
             // like those below compare that exact string to decide which wrapper to build, so
             // renaming or moving this class breaks the match.
             this.Instance = new IAbstractUniqueEdgePart();
-            ((IDiagramElement)this.Instance).SubtypeName = "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationUniquePart";
+            Instance.SubtypeName = "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationUniquePart";
         }
 
         [Subsets(typeof(IDiagramElement), "SemanticElement")]
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 
                 // The aggregation is stored as the diagram element's semantic element and is read
                 // back typed as IAggregation.
-                return ((IDiagramElement)this.Instance).GetSemanticElementAs<IAggregation>();
+                return Instance.GetSemanticElementAs<IAggregation>();
             }
 
             set
@@ -192,15 +192,15 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                 // Null clears the link to the aggregation.
                 if (value == null)
                 {
-                    ((IDiagramElement)this.Instance).SemanticElement = null;
+                    Instance.SemanticElement = null;
                     return;
                 }
 
                 // Assign only when the aggregation actually changes, so setting the same value
                 // again leaves the element untouched.
-                if (((IDiagramElement)this.Instance).SemanticElement == null || !((IDiagramElement)this.Instance).SemanticElement.Equals(value))
+                if (Instance.SemanticElement == null || !Instance.SemanticElement.Equals(value))
                 {
-                    ((IDiagramElement)this.Instance).SemanticElement = value;
+                    Instance.SemanticElement = value;
                 }
             }
         }
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                 {
                     // Only shared parts tagged as ClassAggregationSharedPart are wrapped. A
                     // previous shared part of any other subtype reads as null, not as an error.
-                    if (((IDiagramElement)query).SubtypeName ==
+                    if (query.SubtypeName ==
                         "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassAggregationSharedPart")
                     {
                         return new ClassAggregationSharedPart(this.RiaSession, query);
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                 {
                     // The touched element is exposed only when it is a class box tagged ClassNode.
                     // Any other node kind, or an Id the session cannot resolve, yields null.
-                    if (((IDiagramElement)query).SubtypeName ==
+                    if (query.SubtypeName ==
                         "Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers.ClassNode")
                     {
                         return new ClassNode(this.RiaSession, query);

@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 				// The assignment happens only when the value differs, which avoids a redundant
 				// write, and any change notification, when the same association is set again.
 				if ((this.Instance.SemanticElement == null) || (this.Instance.SemanticElement.Equals(value) == false)) {
-					this.Instance.SemanticElement = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement) value;
+					this.Instance.SemanticElement = value;
 				}
 			}
 		}
@@ -261,7 +261,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 			get {
 				// The lifecycle flags come from the IElement view of the edge; all three rely on
 				// Instance being set, which the constructors enforce.
-				return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).IsEntityTransient;
+				return Instance.IsEntityTransient;
 			}
 		}
 		/// <summary>
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 		/// </summary>
 		public override bool IsEntityPersistent {
 			get {
-				return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).IsEntityPersistent;
+				return Instance.IsEntityPersistent;
 			}
 		}
 		/// <summary>
@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
 		/// </summary>
 		public override bool IsEntityDeleted {
 			get {
-				return ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)this.Instance).IsEntityDeleted;
+				return Instance.IsEntityDeleted;
 			}
 		}
 		#endregion

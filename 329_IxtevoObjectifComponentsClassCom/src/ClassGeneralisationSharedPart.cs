@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
             this.RiaSession = session;
             // The entity is unproxied before being stored, so Instance refers to what
             // EntityService.UnproxyEntity returns rather than the value passed in.
-            this.Instance = (IAbstractSharedEdgePart)EntityService.UnproxyEntity<IAbstractSharedEdgePart>(
+            this.Instance = EntityService.UnproxyEntity<IAbstractSharedEdgePart>(
             session, instance);
         }
 
