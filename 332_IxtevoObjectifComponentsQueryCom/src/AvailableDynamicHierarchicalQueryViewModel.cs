@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             internal set
             {
                 var oldValue = this._contextHierarchicalQueryId;
-                this._contextHierarchicalQueryId = (EntityId)value;
+                this._contextHierarchicalQueryId = value;
                 // Change is judged ignoring the version, so a new version of the same id stores
                 // the new object but raises no notification; going from non-null to null raises
                 // one, and null to null raises none.
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
                 // Same rule as the query id: a version-only change replaces the stored id
                 // silently.
                 var oldValue = this._contextStereoTypeId;
-                this._contextStereoTypeId = (EntityId)value;
+                this._contextStereoTypeId = value;
                 if ((oldValue == null && this._contextStereoTypeId != null) || 
                     (oldValue != null && !oldValue.EqualsIgnoreVersion(this._contextStereoTypeId)))
                 {

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             set
             {
                 var oldValue = this._contextHierarchicalQueryId;
-                this._contextHierarchicalQueryId = (EntityId)value;
+                this._contextHierarchicalQueryId = value;
                 // Validation runs before the change notification, so handlers see validation state
                 // for the new value; it runs even when no notification follows.
                 Validate();

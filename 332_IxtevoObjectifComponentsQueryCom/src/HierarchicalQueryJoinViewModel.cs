@@ -179,43 +179,43 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidateNavigationProperty()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("NavigationProperty", validationMessage);
         }
 
         private void ValidateEntityOrWrapperTypeFullName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("EntityOrWrapperTypeFullName", validationMessage);
         }
 
         private void ValidateSourceArtifactPropertyName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("SourceArtifactPropertyName", validationMessage);
         }
 
         private void ValidateContextStereoTypeName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("ContextStereoTypeName", validationMessage);
         }
 
         private void ValidateContextStereoTypeId()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("ContextStereoTypeId", validationMessage);
         }
 
         private void ValidateQueryJoinIdentifier()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("QueryJoinIdentifier", validationMessage);
         }
 
         private void ValidateQueryJoins()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("QueryJoins", validationMessage);
         }
 
@@ -344,19 +344,19 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidateDerivedEntityOrWrapperTypeFullName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("DerivedEntityOrWrapperTypeFullName", validationMessage);
         }
 
         private void ValidateDerivedContextStereoTypeName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("DerivedContextStereoTypeName", validationMessage);
         }
 
         private void ValidateDerivedContextStereoTypeId()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("DerivedContextStereoTypeId", validationMessage);
         }
     }

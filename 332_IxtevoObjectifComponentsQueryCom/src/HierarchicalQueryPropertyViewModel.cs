@@ -263,67 +263,67 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidateDisplayName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("DisplayName", validationMessage);
         }
 
         private void ValidatePropertyName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("PropertyName", validationMessage);
         }
 
         private void ValidatePropertyKind()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("PropertyKind", validationMessage);
         }
 
         private void ValidateSortIndex()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("SortIndex", validationMessage);
         }
 
         private void ValidateSortOrder()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("SortOrder", validationMessage);
         }
 
         private void ValidateDateTimeFormat()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("DateTimeFormat", validationMessage);
         }
 
         private void ValidatePosition()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("Position", validationMessage);
         }
 
         private void ValidateCalculatedPropertyFullTypeName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("CalculatedPropertyFullTypeName", validationMessage);
         }
 
         private void ValidateNavigationLocalizationKeys()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("NavigationLocalizationKeys", validationMessage);
         }
 
         private void ValidateQueryJoinIdentifier()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("QueryJoinIdentifier", validationMessage);
         }
 
         private void ValidatePropertyLocalizationKey()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("PropertyLocalizationKey", validationMessage);
         }
 
@@ -517,7 +517,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidateDeclaringTypeFullName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("DeclaringTypeFullName", validationMessage);
         }
 
@@ -563,25 +563,25 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
         
         private void ValidateLocalizedNavigationPath()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("LocalizedNavigationPath", validationMessage);
         }
 
         private void ValidateLocalizedPropertyName()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("LocalizedPropertyName", validationMessage);
         }
         
         private void ValidateCanSetDateTimeFormat()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("CanSetDateTimeFormat", validationMessage);
         }
 
         private void ValidateIsDateTimeFormatDefault()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("IsDateTimeFormatDefault", validationMessage);
         }
 
@@ -602,7 +602,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidatePropertyTypeKind()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("PropertyTypeKind", validationMessage);
         }
 
@@ -626,7 +626,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidateLayoutSettings()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("LayoutSettings", validationMessage);
         }
 
@@ -674,13 +674,13 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidateCanHaveIcon()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("CanHaveIcon", validationMessage);
         }
 
         private void ValidateShowIcon()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("ShowIcon", validationMessage);
         }
 
@@ -706,7 +706,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
 
         private void ValidateIsReadOnly()
         {
-            string validationMessage = (string)null;
+            string validationMessage = null;
             SetValidationError("IsReadOnly", validationMessage);
         }
     }

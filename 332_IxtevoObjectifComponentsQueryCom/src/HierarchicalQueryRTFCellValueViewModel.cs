@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             set
             {
                 var oldValue = this._rowEntityId;
-                this._rowEntityId = (EntityId)value;
+                this._rowEntityId = value;
                 // Validate checks all four fields on every set, so one assignment clears errors
                 // for all of them.
                 Validate();
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             set
             {
                 var oldValue = this._columnEntityId;
-                this._columnEntityId = (EntityId)value;
+                this._columnEntityId = value;
                 Validate();
 
                 if ((oldValue == null && this._columnEntityId != null) || 
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             set
             {
                 var oldValue = this._sourceEntityId;
-                this._sourceEntityId = (EntityId)value;
+                this._sourceEntityId = value;
                 // Same rule as the row id: validate first, then notify only if the id really
                 // changed.
                 Validate();

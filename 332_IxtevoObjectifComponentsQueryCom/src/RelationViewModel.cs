@@ -441,7 +441,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             // text.
             try
             {
-                var localizedString = (string)LocalizationService.Localize(key, true);
+                var localizedString = LocalizationService.Localize(key, true);
                 // A result starting with "@" counts as no translation. Returning null here lets
                 // DisplayName fall back to the raw navigation property or semantic name.
                 return localizedString.StartsWith("@") ? null : localizedString;

@@ -195,7 +195,7 @@ DerivedEntityTypeViewModel result;
                 result = new DerivedEntityTypeViewModel();
                 result.InitNew(EntityId, this);
             } else {
-                result = ViewModelService.InitViewModel<DerivedEntityTypeViewModel>(this, 0, (ConversationData)null);
+                result = ViewModelService.InitViewModel<DerivedEntityTypeViewModel>(this, 0, null);
             }
             _derivedEntityTypes.Add(this, result);
             return result;

@@ -578,7 +578,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             else if (IsChecked.Value)
             {
                 // change from checked to intermediate or unchecked
-                newCheckedState = HasDirectChildrenChecked() ? (bool?)null : false;
+                newCheckedState = HasDirectChildrenChecked() ? null : false;
             }
             else if (IsChecked == false)
             {
@@ -648,7 +648,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             {
                 // Here the node's own check carries no value of its own. Its state only mirrors
                 // whether any child is checked.
-                IsChecked = HasDirectChildrenChecked() ? (bool?) null : false;
+                IsChecked = HasDirectChildrenChecked() ? null : false;
                 return;
             }
 
@@ -658,7 +658,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
                 // a root entity becomes checked instead
                 if (IsChecked == false)
                 {
-                    IsChecked = ParentViewModel is SelectQueryHierarchyEntityViewModel ? (bool?) null : true;
+                    IsChecked = ParentViewModel is SelectQueryHierarchyEntityViewModel ? null : true;
                 }
             }
             else

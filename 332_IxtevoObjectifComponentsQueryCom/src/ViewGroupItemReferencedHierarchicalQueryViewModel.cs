@@ -66,7 +66,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             internal set
             {
                 var oldValue = this._stereoTypeId;
-                this._stereoTypeId = (EntityId)value;
+                this._stereoTypeId = value;
                 // A version-only change of the stereotype id replaces the stored id with no
                 // notification.
                 if ((oldValue == null && this._stereoTypeId != null) || 

@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels
             internal set
             {
                 var oldValue = this._stereoTypeId;
-                this._stereoTypeId = (EntityId)value;
+                this._stereoTypeId = value;
                 // Same id in another version: stored, but not announced.
                 if ((oldValue == null && this._stereoTypeId != null) || 
                     (oldValue != null && !oldValue.EqualsIgnoreVersion(this._stereoTypeId)))

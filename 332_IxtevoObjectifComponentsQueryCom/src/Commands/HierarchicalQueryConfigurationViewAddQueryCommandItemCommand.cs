@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 return;
             }
             QueryCommandItemViewModel newQueryCommandItem = new QueryCommandItemViewModel();
-            newQueryCommandItem.InitNew((Ixtevo.RiaFramework.RiaViewData.EntityId)null, contextViewModel);
+            newQueryCommandItem.InitNew(null, contextViewModel);
             // The dialog starts with an empty set of available commands.
             newQueryCommandItem.AvailableQueryCommands = new System.Collections.Generic.Dictionary<string, Objectif.Components.CoreComponent.CoreViewServices.Commands.ConfigurableCommandInfo>();
 

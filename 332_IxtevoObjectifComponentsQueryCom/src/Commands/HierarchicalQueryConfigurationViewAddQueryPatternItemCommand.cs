@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 return;
             }
             QueryPatternItemViewModel newQueryPatternItem = new QueryPatternItemViewModel();
-            newQueryPatternItem.InitNew((Ixtevo.RiaFramework.RiaViewData.EntityId)null, contextViewModel);
+            newQueryPatternItem.InitNew(null, contextViewModel);
             // The dialog starts with an empty set of available patterns.
             newQueryPatternItem.AvailbleQueryPatterns = new SimpleElementsViewModel();            
 

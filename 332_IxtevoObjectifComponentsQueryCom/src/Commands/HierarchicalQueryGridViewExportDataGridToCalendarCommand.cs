@@ -111,7 +111,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                                 var result = ViewModelService.ExecuteOperation(
                          ActivityModelServiceId,
                          ActivityServiceOperationId,
-                                      row as ViewModel
+                                      row
                         ) as ResultViewModel;
                                 OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize(result.StringResult));
 
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                                 var result = ViewModelService.ExecuteOperation(
                           RequirementModelServiceId,
                           RequirementServiceOperationId,
-                                       row as ViewModel
+                                       row
                          ) as ResultViewModel;
                                 OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize(result.StringResult));
                             }

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
         {
             // No input or refresh view models are passed. A result that is null or of another type
             // aborts with an exception before any dialog is shown.
-            if (!(ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, DevianceContextEntityId, new ViewModel[0], new ViewModel[0], false, (ConversationData)null) is HierarchicalQueryDialogModel hierarchicalQuery))
+            if (!(ViewModelService.ExecuteOperation(ModelServiceId, OperationId, contextViewModel, DevianceContextEntityId, new ViewModel[0], new ViewModel[0], false, null) is HierarchicalQueryDialogModel hierarchicalQuery))
             {
                 throw new Exception(@"Get HierarchicalQueryDialogModel failed.");
             }

@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 GetFilters(),
                 refreshViewModels,
                 false,
-                (ConversationData)null);
+                null);
         }
 
         public override void InsertDialogModel(ViewModel contextViewModel, SelectElementsOrActivitiesFromProjectsDialogModel dialogModel, bool executeAsync)
@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 queryReference.ContextPackageId = DevianceContextEntityId;
                 queryReference.QueryInstanceId = systemQueryViewModel.EntityId;
                 // The reference is inserted at index 0 of the query result.
-                ViewModelService.InsertViewModelAndQueryResult<SystemQueryReferenceViewModel>(queryReference, 0, (ConversationData)null);
+                ViewModelService.InsertViewModelAndQueryResult<SystemQueryReferenceViewModel>(queryReference, 0, null);
             }
         }
 

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             var openFormCommand = extension.GetDynamicQueryCommand(elementContextViewModel,
                                                                    elementContextViewModel.EntityId,
                                                                    contextViewModel.DynamicHierarchicalQueryId,
-                                                                   contextViewModel.StereotypeOfDynamicHierarchicalQuery) as DynamicProceedToNextViewCmd;
+                                                                   contextViewModel.StereotypeOfDynamicHierarchicalQuery);
 
             if (openFormCommand == null)
             {

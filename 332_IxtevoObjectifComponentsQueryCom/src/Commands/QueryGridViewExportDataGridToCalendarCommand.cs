@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                                 var result = ViewModelService.ExecuteOperation(
                          ActivityModelServiceId,
                          ActivityServiceOperationId,
-                                      row as ViewModel
+                                      row
                         ) as ResultViewModel;
 
                                 // The service's StringResult is a localisation key for the per-row
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                                 var result = ViewModelService.ExecuteOperation(
                           RequirementModelServiceId,
                           RequirementServiceOperationId,
-                                       row as ViewModel
+                                       row
                          ) as ResultViewModel;
                                 OutputProvider.Instance.AddMessage(MessageType.Info, LocalizationService.Localize(result.StringResult));
                             }

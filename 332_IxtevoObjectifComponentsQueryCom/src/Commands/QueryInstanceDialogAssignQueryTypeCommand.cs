@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 contextViewModel,
                 contextViewModel,
                 new[] { typeFilter, stereoTypeFilter },
-                parameters) as ViewModel;
+                parameters);
 
             // Expand the already selected element
             if (contextViewModel.QueryTypeId != null)

@@ -40,7 +40,7 @@ public abstract class OpenDynamicHierarchicalQueryDynamicCommandExtensionBase
     public    bool                                          SupportSharedContextMenuGroup   => false;
     public    CommandExtensionKind                          CommandExtensionKind       => CommandExtensionKind.CommandInterface;
     public    string                                        Name                       => GetType().FullName;
-    public    string                                        SubMenuName                => (string)LocalizationService.Localize("DynamicMenuHeader_OpenDynamicHierarchicalQuery_SubmenuName");
+    public    string                                        SubMenuName                => LocalizationService.Localize("DynamicMenuHeader_OpenDynamicHierarchicalQuery_SubmenuName");
     public    DynamicViewModelCommandExecutionContext       ExecutionContext           => DynamicViewModelCommandExecutionContext.None;
 
     public abstract string EntityType { get; }
@@ -108,7 +108,7 @@ public abstract class OpenDynamicHierarchicalQueryDynamicCommandExtensionBase
 
         // The false argument is passed so a missing key can come back empty and fall through to
         // the fixed fallback.
-        var localizedString = LocalizationService.Localize(localizationKey, false) as string;
+        var localizedString = LocalizationService.Localize(localizationKey, false);
 
         if (!string.IsNullOrWhiteSpace(localizedString))
         {
