@@ -382,7 +382,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductQueryServices
             viewData.TimeStamp = (System.DateTime)rowData[queryResult.BuiltInPropertyQueryResultAliases["TimeStamp"]];
             // A missing or null checkout user timestamp becomes default(DateTime) rather than
             // throwing on the cast, so rows with no checkout user still load.
-            viewData.CheckOutUserTimeStamp = (System.DateTime)(rowData[queryResult.BuiltInPropertyQueryResultAliases["CheckOutUserTimeStamp"]] as System.Nullable<System.DateTime>).GetValueOrDefault();
+            viewData.CheckOutUserTimeStamp = (rowData[queryResult.BuiltInPropertyQueryResultAliases["CheckOutUserTimeStamp"]] as System.Nullable<System.DateTime>).GetValueOrDefault();
             viewData.StereoTypeName = (System.String)rowData[queryResult.BuiltInPropertyQueryResultAliases["StereoTypeName"]];
             viewData.CurrentStateIcon = (System.Byte[])rowData[queryResult.BuiltInPropertyQueryResultAliases["CurrentStateIcon"]];
             viewData.CurrentStateName = (System.String)rowData[queryResult.BuiltInPropertyQueryResultAliases["CurrentStateName"]];
