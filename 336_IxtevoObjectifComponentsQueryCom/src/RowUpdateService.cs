@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices
             foreach (var property in relatedQueryProperties)
             {
                 object newValue;
-                if (!rowViewData.Values.TryGetValue(((IElement)property).Uuid.ToString(), out newValue))
+                if (!rowViewData.Values.TryGetValue(property.Uuid.ToString(), out newValue))
                 {
                     //object is not in the row
                     continue;

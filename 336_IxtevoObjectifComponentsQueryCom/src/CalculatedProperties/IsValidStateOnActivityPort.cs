@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.CalculatedProp
 			additionalObservedEntityIds = new Hashtable();
 			// Every port starts as false and the query can only flip it to true, so ports with no
 			// matching row stay false.
-			propertyValuesByKey = new Hashtable(activityPortIds.ToDictionary(id => id, id => (Boolean)false));
+			propertyValuesByKey = new Hashtable(activityPortIds.ToDictionary(id => id, id => false));
 			propertyIdsByKey = new Hashtable(activityPortIds.ToDictionary(id => id, id => id));
 
 			// Ids are consumed in batches of up to three slices of 1000, which empties

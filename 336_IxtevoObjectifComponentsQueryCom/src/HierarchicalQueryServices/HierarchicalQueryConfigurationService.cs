@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 			else if (hierarchicalQuery != null)
 			{
 				// A query that is not a row is shown as indeterminate rather than unchecked.
-				entityViewData.IsChecked = hierarchicalQuery.IsRow ? (bool?) true : null;
+				entityViewData.IsChecked = hierarchicalQuery.IsRow ? true : null;
 
 				if (entitiesByQueryIdentfier != null)
 				{
@@ -516,7 +516,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
 				dialogData.StereoTypeId = inputViewData.QueryConfiguration.ContextStereoTypeId;
 				dialogData.TopMostEntity = new SelectQueryHierarchyEntityViewData();
 				InitTopMostEntityView(elementContext, dialogData.TopMostEntity, dialogData.EntityOrWrapperTypeFullName, dialogData.StereoTypeName);
-				dialogData.TopMostEntity.IsChecked = inputViewData.QueryConfiguration.IsRow ? (bool?) true : null;
+				dialogData.TopMostEntity.IsChecked = inputViewData.QueryConfiguration.IsRow ? true : null;
 
 				var entitiesByQueryIdentfier = new Dictionary<string, SelectQueryHierarchyEntityViewData>();
 

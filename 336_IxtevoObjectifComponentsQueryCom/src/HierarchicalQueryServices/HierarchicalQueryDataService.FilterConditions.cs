@@ -394,7 +394,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
         {
             // Only the date part is compared and the time of day is ignored. A value that is not a
             // DateTime, including a TimeSpan, counts as no date.
-            DateTime? propertyDate = propertyValue is DateTime ? ((DateTime)propertyValue).Date : (DateTime?)null;
+            DateTime? propertyDate = propertyValue is DateTime ? ((DateTime)propertyValue).Date : null;
             DateTime? filterDate = GetFilterDateTimeValue(ref queryCondition);
 
             if (filterDate != null)

@@ -417,7 +417,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.HierarchicalQu
             var sqlQuery = Session.GetNHibernateSession().CreateSQLQuery(patternQuery);
             for (var index = 0; index < rootElementContextHierarchicalOwnerIdList.Count; index++)
                 sqlQuery.SetString("hid" + index, rootElementContextHierarchicalOwnerIdList[index] + "_%");
-            return ((IEnumerable) sqlQuery.SetResultTransformer(new AliasToEntityMapResultTransformer()).List())
+            return sqlQuery.SetResultTransformer(new AliasToEntityMapResultTransformer()).List()
                        .Cast<Hashtable>().Select(result => (string)result["HierarchicalOwnerId"]).ToList();
         }
 

@@ -52,8 +52,8 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             {
                 switch (dateTimeObject.ShiftKind)
                 {
-                    case DateTimeShiftKind.Day:     dateTimeForQuery = dateTimeObject.DateTime.AddDays((double)dateTimeObject.Shift);               break;
-                    case DateTimeShiftKind.Hour:    dateTimeForQuery = dateTimeObject.DateTime.AddHours((double)dateTimeObject.Shift);              break;
+                    case DateTimeShiftKind.Day:     dateTimeForQuery = dateTimeObject.DateTime.AddDays(dateTimeObject.Shift);               break;
+                    case DateTimeShiftKind.Hour:    dateTimeForQuery = dateTimeObject.DateTime.AddHours(dateTimeObject.Shift);              break;
                     case DateTimeShiftKind.Month:   dateTimeForQuery = dateTimeObject.DateTime.AddMonths((int)dateTimeObject.Shift);                 break;
                     case DateTimeShiftKind.Year:    dateTimeForQuery = dateTimeObject.DateTime.AddYears((int)dateTimeObject.Shift);                break;
                 }

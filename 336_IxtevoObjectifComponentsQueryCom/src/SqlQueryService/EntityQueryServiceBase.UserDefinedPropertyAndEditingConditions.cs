@@ -363,7 +363,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
             AssertSqlOperator(sqlOperator);
             // The parameter is quoted as a SQL string literal with single quotes doubled. A null
             // parameter becomes ''.
-            string sqlCompatibleParam = string.Format("'{0}'", (((SimpleCondition)editingUserQueryCondition).Param ?? string.Empty).Replace("'", "''"));
+            string sqlCompatibleParam = string.Format("'{0}'", (editingUserQueryCondition.Param ?? string.Empty).Replace("'", "''"));
             // Only FullName or Login is ever placed into the SQL as a column name. Any other value
             // falls back to Login.
             string propertyName = (editingUserQueryCondition.EditingUserProperty == "FullName" ? "FullName" : "Login");

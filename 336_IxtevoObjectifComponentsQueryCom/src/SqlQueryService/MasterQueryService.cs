@@ -1321,7 +1321,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.SqlQueryServic
 		{
 			object value = null;
 
-			((Dictionary<string, object>)row.Values).TryGetValue(column.Key, out value);
+			row.Values.TryGetValue(column.Key, out value);
 
 			if (value == null)
 			{

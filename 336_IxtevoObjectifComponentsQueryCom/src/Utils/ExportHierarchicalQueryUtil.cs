@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryServices.Utils
         {
             // ToDictionary throws on duplicate column keys, so each cell in a row must have a
             // distinct ColumnKey.
-            return ExportQueryCommon.GetNormalizedData(cellData.Items.ToDictionary(cell => cell.ColumnKey, cell => (object)cell.CellValue), columns, columnsByKey, exportSettings);
+            return ExportQueryCommon.GetNormalizedData(cellData.Items.ToDictionary(cell => cell.ColumnKey, cell => cell.CellValue), columns, columnsByKey, exportSettings);
         }
     }
 }
