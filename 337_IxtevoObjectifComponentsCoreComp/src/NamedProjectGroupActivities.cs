@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreFilters
             if (info == null)
                 return null;
 
-            var groupName = $"{((SimpleCondition) condition).Param}".Replace("'", "''");
+            var groupName = $"{condition.Param}".Replace("'", "''");
 
             return $@"{ContextTableWithIdentifier} IN (SELECT activityElement.OwnerID FROM ActivityResource
   INNER JOIN IElement as activityElement ON ActivityResource.ID = activityElement.IElementID
