@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // Only null or "" fails; a name made of spaces passes.
             if (string.IsNullOrEmpty(_name))
             {
-                error = (string)LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
+                error = LocalizationService.Localize("GenericDialog_Validation_NameIsEmpty");
             }
 
             SetValidationError(nameof(Name), error);
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // A missing element and an element without StereoTypeId give the same message.
             if (_element == null || _element.StereoTypeId == null)
             {
-                error = (string)LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
+                error = LocalizationService.Localize("GenericDialog_Validation_StereotypeIsMissing");
             }
 
             SetValidationError(nameof(Element), error);

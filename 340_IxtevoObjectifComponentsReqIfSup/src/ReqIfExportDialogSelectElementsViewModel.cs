@@ -142,7 +142,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // message. The same condition sets a validation error in ValidateLockedElementIds, and
             // both checks must be kept in step.
             if (((this.LockedElementIds != null) 
-                        && this.LockedElementIds.Any((System.Func<EntityId, bool>)((cur) => (cur.HasReadAccessKind()==false))))) {
+                        && this.LockedElementIds.Any((cur) => (cur.HasReadAccessKind() == false)))) {
                 this.OperationFailed = true;
                 this.OperationStatus = Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("ReqIfSupportComponent_Exceptions_NotEnoughAccesRights").ToString();
             }
@@ -206,11 +206,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             if (((parent != null) 
                         && (parent is Objectif.Components.ReplicationComponent.ReplicationViewModels.ExportPackagesDialogModel) == false)) {
                 System.Collections.Generic.IEnumerable<ViewModel> allChildren = parent.GetAllChildren().Where((c) => (c != null)).ToList();
-                if (allChildren.All((System.Func<ViewModel, bool>)((c) => (c.IsMarkedThreeState == false)))) {
+                if (allChildren.All((c) => (c.IsMarkedThreeState == false))) {
                     parent.IsMarkedThreeState = false;
                 }
                 else {
-                    if (allChildren.All((System.Func<ViewModel, bool>)((c) => (c.IsMarkedThreeState == true)))) {
+                    if (allChildren.All((c) => (c.IsMarkedThreeState == true))) {
                         parent.IsMarkedThreeState = true;
                     }
                     else {
@@ -244,7 +244,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         private void ValidateLockedElementIds() {
             string validationError = null;
             if (((this.LockedElementIds != null) 
-                        && this.LockedElementIds.Any((System.Func<EntityId, bool>)((cur) => (cur.HasReadAccessKind()==false))))) {
+                        && this.LockedElementIds.Any((cur) => (cur.HasReadAccessKind() == false)))) {
                 validationError = "Some elements have not enough rights to be exported";
             }
             this.SetValidationError("LockedElementIds", validationError);

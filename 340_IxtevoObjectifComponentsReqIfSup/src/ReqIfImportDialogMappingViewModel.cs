@@ -343,7 +343,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             IsReqIfArchive = asViewData.IsReqIfArchive;
             // Reuses an existing child view model for this view data when the factory has one. A
             // null file view clears the property instead of creating an empty child.
-            ReqIfFileView = asViewData.ReqIfFileView != null ? ViewModelFactory.GetOrCreate<ReqIfFileViewModel>((ViewModel)this, asViewData.ReqIfFileView) : null;
+            ReqIfFileView = asViewData.ReqIfFileView != null ? ViewModelFactory.GetOrCreate<ReqIfFileViewModel>(this, asViewData.ReqIfFileView) : null;
             // Collections are filled through the backing fields, not the read-only wrappers. Their
             // changes still reach bindings because the wrappers built in the constructor observe
             // these same fields.
@@ -465,7 +465,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         protected override List<ViewModel> GetChildren()
         {            
             var children = base.GetChildren();
-            children.Add((ViewModel)_reqIfFileView);
+            children.Add(_reqIfFileView);
             children.AddRange(_specTypeMappings);
             children.AddRange(_specificationStereoTypeViews);
             children.AddRange(_relationshipStereoTypeViews);

@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             }
             else
             {
-                item = ViewModelService.InitViewModel<ReqIfStereoTypeViewModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<ReqIfStereoTypeViewModel>(this, 0, null);
             }
 
             _subStereotypes.Add(this, item);
@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             }
             else
             {
-                item = ViewModelService.InitViewModel<ReqIfPropertyTypeViewModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<ReqIfPropertyTypeViewModel>(this, 0, null);
             }
 
             initNewPropertyTypeAction?.Invoke(item);
@@ -194,7 +194,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             }
             else
             {
-                item = ViewModelService.InitViewModel<ReqIfPropertyTypeViewModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<ReqIfPropertyTypeViewModel>(this, 0, null);
             }
 
             _propertyTypes.Add(this, item);
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             }
             else
             {
-                item = ViewModelService.InitViewModel<ReqIfEnumValueViewModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<ReqIfEnumValueViewModel>(this, 0, null);
             }
 
             _enumValues.Add(this, item);
@@ -549,7 +549,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             }
             else
             {
-                item = ViewModelService.InitViewModel<AttributeDefinitionMappingRowModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<AttributeDefinitionMappingRowModel>(this, 0, null);
             }
 
             _attributeDefinitionMappingRows.Add(this, item);

@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             if (viewModelToProceed.ReqIfFileExportDataView == null)
             {
                 viewModelToProceed.ReqIfFileExportDataView = new ReqIfFileExportDataViewModel();
-                ((ViewModel)viewModelToProceed.ReqIfFileExportDataView).InitNew(null);
+                viewModelToProceed.ReqIfFileExportDataView.InitNew(null);
             }
 
             return viewModelToProceed;

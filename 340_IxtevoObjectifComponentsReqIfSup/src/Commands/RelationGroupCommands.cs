@@ -174,7 +174,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         {
             // A null dialog model is skipped, so nothing is shown.
             if (viewModelToShow == null) return;
-            ViewModelService.ViewService.ShowDialog(viewModelToShow, null, (ViewModel)null, 
+            ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, 
                 result =>
                 {
                     // The dialog instance is removed from the factory once it closes, whatever

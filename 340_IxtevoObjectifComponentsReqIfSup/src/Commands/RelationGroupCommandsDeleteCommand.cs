@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         {
             // Localize is assumed to return a string here; a non-string result would make the cast
             // throw.
-            var result = (string)LocalizationService.Localize("RelationGroupCommandsDeleteCommand_ConfirmCaption");
+            var result = LocalizationService.Localize("RelationGroupCommandsDeleteCommand_ConfirmCaption");
             // A result starting with "@" is treated as a missing translation, and the English
             // caption is used instead.
             if (result.StartsWith("@"))
@@ -62,7 +62,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         /// <returns>The question.</returns>
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            var result = (string)LocalizationService.Localize("RelationGroupCommandsDeleteCommand_ConfirmQuestion");
+            var result = LocalizationService.Localize("RelationGroupCommandsDeleteCommand_ConfirmQuestion");
             // Same rule as the caption: an "@" prefix falls back to the built-in English question.
             if (result.StartsWith("@"))
             {

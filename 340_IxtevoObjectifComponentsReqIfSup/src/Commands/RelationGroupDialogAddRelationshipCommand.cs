@@ -59,11 +59,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     protected override IEnumerable<ViewModel> GetInputViewModels(RelationGroupDialogModel contextViewModel)
     {
       QueryBrowserInfoModel browserInfoModel = new QueryBrowserInfoModel();
-      ((ViewModel) browserInfoModel).InitNew((Ixtevo.RiaFramework.RiaViewData.EntityId) null);
-      browserInfoModel.PreLoadedEntityId = ((ViewModel) contextViewModel).OwnerEntityId;
+      browserInfoModel.InitNew(null);
+      browserInfoModel.PreLoadedEntityId = contextViewModel.OwnerEntityId;
       browserInfoModel.EntityToPreloadSettingKey = "RelationGroupDialogAddRelationshipSetting";
       browserInfoModel.LoadPreloadedEntityChildren = true;
-      yield return (ViewModel) browserInfoModel;
+      yield return browserInfoModel;
     }
 
     /// <summary>
@@ -78,13 +78,13 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         while (enumerator.MoveNext())
         {
           SelectRelationshipDialogDependsRelationshipViewModel cur = enumerator.Current;
-          if (!contextViewModel.SpecRelationReferences.Any<SpecRelationReferenceViewModel>((System.Func<SpecRelationReferenceViewModel, bool>) (curRel => curRel.TargetDomainDependencyId.EqualsIgnoreVersion(((ViewModel) cur).EntityId))))
+          if (!contextViewModel.SpecRelationReferences.Any<SpecRelationReferenceViewModel>(curRel => curRel.TargetDomainDependencyId.EqualsIgnoreVersion(cur.EntityId)))
           {
             SpecRelationReferenceViewModel specRelationReferenceViewModel = contextViewModel.CreateItemInSpecRelationReferences(true);
             // An empty relationship name is replaced by a localized placeholder so that the list
             // row is never blank.
-            specRelationReferenceViewModel.TargetDomainDependencyName = !string.IsNullOrEmpty(cur.DependsRelationshipName) ? cur.DependsRelationshipName : (string) LocalizationService.Localize("RelationGroup_Text_EmptyName");
-            specRelationReferenceViewModel.TargetDomainDependencyId = ((ViewModel) cur).EntityId;
+            specRelationReferenceViewModel.TargetDomainDependencyName = !string.IsNullOrEmpty(cur.DependsRelationshipName) ? cur.DependsRelationshipName : LocalizationService.Localize("RelationGroup_Text_EmptyName");
+            specRelationReferenceViewModel.TargetDomainDependencyId = cur.EntityId;
             specRelationReferenceViewModel.StereoTypeName = cur.StereoTypeName;
             specRelationReferenceViewModel.StereoTypeId = cur.StereoTypeId;
             specRelationReferenceViewModel.ClientElementName = cur.ClientElementName;
@@ -112,12 +112,12 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     public override SelectRelationshipsDialogModel QueryDialog(RelationGroupDialogModel contextViewModel)
     {
-      if (contextViewModel.SourceSpecificationId == (Ixtevo.RiaFramework.RiaViewData.EntityId) null || contextViewModel.TargetSpecificationId == (Ixtevo.RiaFramework.RiaViewData.EntityId) null)
+      if (contextViewModel.SourceSpecificationId == null || contextViewModel.TargetSpecificationId == null)
       {
-        string caption = (string) LocalizationService.Localize("GeneralSettings_Exception_ErrorCaption");
-        string text1 = (string) LocalizationService.Localize("RelationGroupDialogAddRelationshipCommand_Message_SourceAndTargetSpecificationMustBeSelected");
-        ViewModelService.ViewService.ShowErrorMessageBox(caption, text1, (object) contextViewModel);
-        return (SelectRelationshipsDialogModel) null;
+        string caption = LocalizationService.Localize("GeneralSettings_Exception_ErrorCaption");
+        string text1 = LocalizationService.Localize("RelationGroupDialogAddRelationshipCommand_Message_SourceAndTargetSpecificationMustBeSelected");
+        ViewModelService.ViewService.ShowErrorMessageBox(caption, text1, contextViewModel);
+        return null;
       }
       return base.QueryDialog(contextViewModel);
     }
@@ -128,10 +128,10 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     public override void Execute(RelationGroupDialogModel contextViewModel, object contextView)
     {
-      if (contextViewModel.SourceSpecificationId == (Ixtevo.RiaFramework.RiaViewData.EntityId) null || contextViewModel.TargetSpecificationId == (Ixtevo.RiaFramework.RiaViewData.EntityId) null)
+      if (contextViewModel.SourceSpecificationId == null || contextViewModel.TargetSpecificationId == null)
       {
-        string text1 = (string) LocalizationService.Localize("RelationGroupDialogAddRelationshipCommand_Message_SourceAndTargetSpecificationMustBeSelected");
-        string caption = (string) LocalizationService.Localize("GeneralSettings_Exception_ErrorCaption");
+        string text1 = LocalizationService.Localize("RelationGroupDialogAddRelationshipCommand_Message_SourceAndTargetSpecificationMustBeSelected");
+        string caption = LocalizationService.Localize("GeneralSettings_Exception_ErrorCaption");
         ViewModelService.ViewService.ShowErrorMessageBox(text1, caption, contextView);
       }
       else
@@ -142,8 +142,8 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     {
       // When a preloaded location exists, the browser is expanded down to it so the user starts
       // there.
-      if (dialogModel.PreloadedEntityId != (Ixtevo.RiaFramework.RiaViewData.EntityId) null)
-        BrowserService.ExpandSelectElementBrowserWithChildren((ViewModel) dialogModel, dialogModel.PreloadedEntityId);
+      if (dialogModel.PreloadedEntityId != null)
+        BrowserService.ExpandSelectElementBrowserWithChildren(dialogModel, dialogModel.PreloadedEntityId);
       dialogModel.AddValidViewModelType(typeof (SelectRelationshipDialogDependsRelationshipViewModel));
     }
 
@@ -153,26 +153,26 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       string[] source = new string[3]{ "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ContainsReqRship", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DependsReqRship", "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DerivedReqRship" };
       // Ids of relationships already in the group, joined with "|" so the browser can exclude
       // them; with no references the joined string is empty.
-      List<string> viewModelIdList = contextViewModel.SpecRelationReferences.Select<SpecRelationReferenceViewModel, string>((System.Func<SpecRelationReferenceViewModel, string>) (view => view.TargetDomainDependencyId.Id)).ToList<string>();
-      string joinedViewModeIds = string.Join("|", (IEnumerable<string>) viewModelIdList);
+      List<string> viewModelIdList = contextViewModel.SpecRelationReferences.Select<SpecRelationReferenceViewModel, string>(view => view.TargetDomainDependencyId.Id).ToList<string>();
+      string joinedViewModeIds = string.Join("|", viewModelIdList);
       string full_SpecPair = string.Empty;
       string spec_SpecPair = string.Empty;
       // The pair parameters stay empty unless both ids are set. Format is
       // "source|target?excluded", for example "S1|T1?R1|R2", and "S1|T1" for the plain pair.
       if (contextViewModel.TargetSpecificationId.Id != null && contextViewModel.SourceSpecificationId.Id != null)
       {
-        full_SpecPair = string.Format("{0}|{1}?{2}", (object) contextViewModel.SourceSpecificationId.Id, (object) contextViewModel.TargetSpecificationId.Id, (object) joinedViewModeIds);
-        spec_SpecPair = string.Format("{0}|{1}", (object) contextViewModel.SourceSpecificationId.Id, (object) contextViewModel.TargetSpecificationId.Id);
+        full_SpecPair = string.Format("{0}|{1}?{2}", contextViewModel.SourceSpecificationId.Id, contextViewModel.TargetSpecificationId.Id, joinedViewModeIds);
+        spec_SpecPair = string.Format("{0}|{1}", contextViewModel.SourceSpecificationId.Id, contextViewModel.TargetSpecificationId.Id);
       }
       // A package is shown only if it contains requirements and has a relationship between the two
       // specifications that is not already in the group.
       CombinedCondition reqIfPackageCondition = new CombinedCondition();
-      reqIfPackageCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      reqIfPackageCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "AnyElementInHierarchyHasStereotype",
         Param = "Requirement"
       });
-      reqIfPackageCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      reqIfPackageCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "AnyRelationshipHasRequirementsInSpecificationsWithoutIdsIn",
         Param = full_SpecPair,
@@ -182,26 +182,26 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
         CollectionName = "Packages",
-        Condition = (ConditionBase) reqIfPackageCondition
+        Condition = reqIfPackageCondition
       };
       // A requirement is shown only if it has such a relationship that is not yet in the group.
       Filter requirementFilter = new Filter()
       {
         ContextType = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
         CollectionName = "*",
-        Condition = (ConditionBase) new PredicateCondition()
+        Condition = new PredicateCondition()
         {
           PredicateType = "AnyRelationshipHasRequirementsInSpecificationsWithoutIdsIn",
           Param = full_SpecPair
         }
       };
       CombinedCondition elementCondition = new CombinedCondition();
-      elementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      elementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"
       });
-      elementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      elementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement",
@@ -215,23 +215,23 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       };
       foreach (string elementType in source)
       {
-        subtypeCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+        subtypeCondition.AddSubCondition(new PredicateCondition()
         {
           PredicateType = "HasSubtypeName",
           Param = elementType,
           CombinationOperatorToPreviousCondition = Operator.OR
         });
       }
-      elementCondition.AddSubCondition((ConditionBase) subtypeCondition);
+      elementCondition.AddSubCondition(subtypeCondition);
       // And clauses: the relationship's requirements must lie in the chosen specifications and its
       // id must not already be in the group.
-      elementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      elementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "AreRequirementsInSpecifications",
         Param = spec_SpecPair,
         CombinationOperatorToPreviousCondition = Operator.AND
       });
-      elementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      elementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "ElementHasIdIn",
         Param = joinedViewModeIds,
@@ -242,9 +242,9 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement",
         CollectionName = "*",
-        Condition = (ConditionBase) elementCondition
+        Condition = elementCondition
       };
-      return (IEnumerable<Filter>) new Filter[3]
+      return new Filter[3]
       {
         reqIfPackageFilter,
         requirementFilter,

@@ -41,16 +41,16 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       if (dialogModel.SelectedElement == null)
       {
         contextViewModel.SourceSpecificationName = string.Empty;
-        contextViewModel.SourceSpecificationId = (Ixtevo.RiaFramework.RiaViewData.EntityId) null;
+        contextViewModel.SourceSpecificationId = null;
       }
       else if (dialogModel.SelectedElement is SystemSpecificationViewModel selectedElement)
       {
         // The id is stored before the name; the add-relationship command checks only the ids, so
         // both must be set together.
-        contextViewModel.SourceSpecificationId = ((ViewModel) selectedElement).EntityId;
+        contextViewModel.SourceSpecificationId = selectedElement.EntityId;
         contextViewModel.SourceSpecificationName = selectedElement.Name;
       }
-      return (IEnumerable<ViewModel>) null;
+      return null;
     }
 
     /// <summary>
@@ -73,19 +73,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
         CollectionName = "Packages",
-        Condition = (ConditionBase)new PredicateCondition()
+        Condition = new PredicateCondition()
         {
           PredicateType = "AnyElementInHierarchyHasStereotype",
           Param = "Specification"
         }
       };
       CombinedCondition modelElementCondition = new CombinedCondition();
-      modelElementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      modelElementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"
       });
-      modelElementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      modelElementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Specification",
@@ -95,11 +95,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement",
         CollectionName = "*",
-        Condition = (ConditionBase) modelElementCondition
+        Condition = modelElementCondition
       };
       // The element filter is listed before the package filter; keep the order if the browser
       // service depends on it.
-      return (IEnumerable<Filter>) new Filter[2]
+      return new Filter[2]
       {
         modelElementFilter,
         browserFilter

@@ -41,14 +41,14 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       if (dialogModel.SelectedElement == null)
       {
         contextViewModel.TargetSpecificationName = string.Empty;
-        contextViewModel.TargetSpecificationId = (Ixtevo.RiaFramework.RiaViewData.EntityId) null;
+        contextViewModel.TargetSpecificationId = null;
       }
       else if (dialogModel.SelectedElement is SystemSpecificationViewModel selectedElement)
       {
-        contextViewModel.TargetSpecificationId = ((ViewModel) selectedElement).EntityId;
+        contextViewModel.TargetSpecificationId = selectedElement.EntityId;
         contextViewModel.TargetSpecificationName = selectedElement.Name;
       }
-      return (IEnumerable<ViewModel>) null;
+      return null;
     }
 
     /// <summary>
@@ -70,19 +70,19 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage",
         CollectionName = "Packages",
-        Condition = (ConditionBase)new PredicateCondition()
+        Condition = new PredicateCondition()
         {
           PredicateType = "AnyElementInHierarchyHasStereotype",
           Param = "Specification"
         }
       };
       CombinedCondition modelElementCondition = new CombinedCondition();
-      modelElementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      modelElementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage"
       });
-      modelElementCondition.AddSubCondition((ConditionBase) new PredicateCondition()
+      modelElementCondition.AddSubCondition(new PredicateCondition()
       {
         PredicateType = "IsOfType",
         Param = "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportEntityWrappers.Specification",
@@ -92,9 +92,9 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
         ContextType = "Ixtevo.Objectif.Components.EntityComponent.Entities.IElement",
         CollectionName = "*",
-        Condition = (ConditionBase) modelElementCondition
+        Condition = modelElementCondition
       };
-      return (IEnumerable<Filter>) new Filter[2]
+      return new Filter[2]
       {
         modelElementFilter,
         browserFilter

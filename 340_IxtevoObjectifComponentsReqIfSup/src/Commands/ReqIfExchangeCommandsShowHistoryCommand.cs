@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
   {
     public override void Execute(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel, object contextView)
     {
-      base.Execute((ViewModel) contextViewModel, contextView);
+      base.Execute(contextViewModel, contextView);
     }
 
     public override ReqIfExchangeHistoryDialogModel QueryViewModelToProceed(
@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         return modelToProceed;
       // Highlights the newest history entry that precedes the revision the command was invoked on,
       // so the user sees where that revision sits in the history.
-      HistoryDialogService.HighlightNewestEntryBeforeRevision(modelToProceed.HistoryEntryView.Select<ReqIfExchangeHistoryEntryViewModel, ElementHistoryEntryViewModel>((System.Func<ReqIfExchangeHistoryEntryViewModel, ElementHistoryEntryViewModel>) (he => he.ElementHistoryEntryView)), revisionEntityId);
+      HistoryDialogService.HighlightNewestEntryBeforeRevision(modelToProceed.HistoryEntryView.Select<ReqIfExchangeHistoryEntryViewModel, ElementHistoryEntryViewModel>(he => he.ElementHistoryEntryView), revisionEntityId);
       return modelToProceed;
     }
 
@@ -44,17 +44,17 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         return;
       // The dialog's view model is removed from the factory once the dialog closes, whatever the
       // result, so a later invocation builds a fresh one.
-      ViewModelService.ViewService.ShowDialog((ViewModel) viewModelToShow, (object) null, (ViewModel) null, (Ixtevo.RiaFramework.RiaViewModel.IViewServiceDelegates.DialogCallback) (result =>
+      ViewModelService.ViewService.ShowDialog(viewModelToShow, null, null, result =>
       {
-        ViewModelFactory.RemoveViewModelInstanceFromFactory((ViewModel) viewModelToShow, true);
-      }));
+        ViewModelFactory.RemoveViewModelInstanceFromFactory(viewModelToShow, true);
+      });
     }
 
     public override bool CanExecute(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel)
     {
       // The command is offered only when the session creates revisions, since otherwise there is
       // no history to show.
-      return base.CanExecute((ViewModel) contextViewModel) && ((ObjectifSessionInfo) (ViewModelService.SessionInfo)).CreateRevisions;
+      return base.CanExecute(contextViewModel) && ((ObjectifSessionInfo) (ViewModelService.SessionInfo)).CreateRevisions;
     }
   }
 }

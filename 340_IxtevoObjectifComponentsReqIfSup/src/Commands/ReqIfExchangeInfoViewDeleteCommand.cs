@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     {
       // A result starting with "@" means the key has no translation, so the English text is used
       // instead.
-      string text = ( string ) LocalizationService.Localize( "ReqIfExchangeInfoViewDeleteCommand_ConfirmCaption" );
+      string text = LocalizationService.Localize("ReqIfExchangeInfoViewDeleteCommand_ConfirmCaption");
       if( text.StartsWith( "@" ) )
       {
         text = "Delete element";
@@ -37,7 +37,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 
     protected override string GetConfirmQuestion( ReqIfExchangeInfoViewModel contextViewModel, object contextView )
     {
-      string text = ( string ) LocalizationService.Localize( "ReqIfExchangeInfoViewDeleteCommand_ConfirmQuestion" );
+      string text = LocalizationService.Localize("ReqIfExchangeInfoViewDeleteCommand_ConfirmQuestion");
       if( text.StartsWith( "@" ) )
       {
         // {0} is filled with the record's name; a translated text must keep this placeholder.

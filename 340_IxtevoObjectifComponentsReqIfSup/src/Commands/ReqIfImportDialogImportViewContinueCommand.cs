@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
 
             return (ReqIfImportDialogMappingViewModel) ViewModelService.ExecuteOperation(
                 "Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.ReqIfService",
-                "QueryImportMappingView", (ViewModel) importViewModel, (ViewModel) importViewModel, viewModelsToRefresh,
+                "QueryImportMappingView", importViewModel, importViewModel, viewModelsToRefresh,
                 getValuesRawAcrossNetwork);
         }
 

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       /// </summary>
       private string GetUniqueMappingName(IEnumerable<string> existingNames)
       {
-         var defaultName = (string)LocalizationService.Localize("ReqIfDialog_NewMappingName");
+         var defaultName = LocalizationService.Localize("ReqIfDialog_NewMappingName");
          if (!existingNames.Contains(defaultName))
          {
             return defaultName;

@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                 // excutes the operation and receives the requested viewmodel
                 var brows2DialogModel = (CoreComponent.CoreViewModels.SelectElementDialogModel)
                     ViewModelService.ExecuteOperation(ModelServiceId, OperationId,
-                        (ViewModel) contextViewModel, (ViewModel) contextViewModel, new[]
+                        contextViewModel, contextViewModel, new[]
                         {
                             filter
                         }, viewModelsToRefresh, executeAsync);

@@ -157,9 +157,9 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                var subConflictDeselectedCount = current.SubConflictEntities.Count(i => !i.IsMarkedForImport.HasValue);
 
                current.IsMarkedForImport = subConflictSelectedCount == subConflictCount
-                  ? (bool?)true
+                  ? true
                   : subConflictSelectedCount + subConflictDeselectedCount > 0
-                     ? (bool?)null
+                     ? null
                      : false;
             }
             else
@@ -214,12 +214,12 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
                      // On cancel the conversation is rolled back here.
                      ViewModelService.RollbackConversation(conversation);
                      dialogModel.OperationCanceled = true;
-                     dialogModel.OperationStatus = (string)LocalizationService.Localize("ReqIfImportDialog_OperationCanceled");
+                     dialogModel.OperationStatus = LocalizationService.Localize("ReqIfImportDialog_OperationCanceled");
                   }
                }
                else
                {
-                  var message = (string)LocalizationService.Localize("ReqIfImportDialog_NoChangesFound");
+                  var message = LocalizationService.Localize("ReqIfImportDialog_NoChangesFound");
                   HandleSucceeded(dialogModel, conversation, message);
                }
             }
@@ -279,7 +279,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
          // conversation has been committed.
          ViewModelService.CommitConversation(conversation);
          dialogModel.OperationSucceeded = true;
-         dialogModel.OperationStatus = (string)LocalizationService.Localize("ReqIfImportDialog_OperationSucceeded");
+         dialogModel.OperationStatus = LocalizationService.Localize("ReqIfImportDialog_OperationSucceeded");
          if (!string.IsNullOrEmpty(message))
          {
             dialogModel.OperationStatus += Environment.NewLine;
@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       {
          ViewModelService.RollbackConversation(conversation);
          dialogModel.OperationFailed = true;
-         dialogModel.OperationStatus = (string)LocalizationService.Localize("ReqIfImportDialog_OperationFailed");
+         dialogModel.OperationStatus = LocalizationService.Localize("ReqIfImportDialog_OperationFailed");
          if (exception != null)
          {
             dialogModel.OperationStatus += Environment.NewLine;

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
       /// </summary>
       protected override string GetConfirmCaption(ReqIfMappingViewModel contextViewModel, object contextView)
       {
-         string retVal = (string)LocalizationService.Localize("ReqIfMappingViewDeleteCommand_ConfirmCaption");
+         string retVal = LocalizationService.Localize("ReqIfMappingViewDeleteCommand_ConfirmCaption");
          if (retVal.StartsWith("@"))
          {
             retVal = "Delete element";
@@ -44,11 +44,11 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
          string retVal = string.Empty;
          if(contextViewModel.IsInUse)
          {
-            retVal = (string)LocalizationService.Localize("ReqIfMappingViewDeleteCommand_ConfirmQuestion_InUse");
+            retVal = LocalizationService.Localize("ReqIfMappingViewDeleteCommand_ConfirmQuestion_InUse");
          }
          else
          {
-            retVal = (string)LocalizationService.Localize("ReqIfMappingViewDeleteCommand_ConfirmQuestion");
+            retVal = LocalizationService.Localize("ReqIfMappingViewDeleteCommand_ConfirmQuestion");
          }
 
          if (retVal.StartsWith("@"))

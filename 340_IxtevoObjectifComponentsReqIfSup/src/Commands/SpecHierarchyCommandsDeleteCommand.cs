@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         {
             // A result starting with "@" is taken as a missing localization, and a fixed English
             // text is used instead.
-            var result = LocalizationService.Localize("SpecHierarchyViewDeleteCommand_ConfirmCaption") as string;
+            var result = LocalizationService.Localize("SpecHierarchyViewDeleteCommand_ConfirmCaption");
             // The "as string" cast gives null for a non-string result, and StartsWith would then
             // throw.
             if (result.StartsWith("@"))
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
             // The same "@" rule applies: an unresolved key falls back to fixed English text.
-            var result = LocalizationService.Localize("SpecHierarchyViewDeleteCommand_ConfirmQuestion") as string;
+            var result = LocalizationService.Localize("SpecHierarchyViewDeleteCommand_ConfirmQuestion");
             if (result.StartsWith("@"))
                 result = "Are you sure you want to delete the spec hierarchy?";
             return result;

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     protected override bool GetExecuteAsync(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel, RelationGroupDialogModel inputViewModel)
     {
-      return base.GetExecuteAsync((ViewModel) contextViewModel, (RelationGroupDialogModel) inputViewModel);
+      return base.GetExecuteAsync(contextViewModel, inputViewModel);
     }
   }
 }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
     /// </summary>
     protected override bool GetExecuteAsync(Ixtevo.RiaFramework.RiaViewModel.ViewModel contextViewModel, SpecificationDialogModel inputViewModel)
     {
-      return base.GetExecuteAsync((ViewModel) contextViewModel, (SpecificationDialogModel) inputViewModel);
+      return base.GetExecuteAsync(contextViewModel, inputViewModel);
     }
   }
 }

@@ -62,15 +62,15 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             // dragged with it.
             if (dropType == DragDropType.Move && remainingDragViewModels.Any(vm => vm.IsEntity(SpecHierarchyEntityName)))
             {
-                return (string)LocalizationService.Localize("Move_SpecHierarchies_ConfirmCaption");
+                return LocalizationService.Localize("Move_SpecHierarchies_ConfirmCaption");
             }
 
             if (remainingDragViewModels.Count > 1)
             {
-                return (string)LocalizationService.Localize("Requirements_To_SpecHierarchy_ConfirmCaption");
+                return LocalizationService.Localize("Requirements_To_SpecHierarchy_ConfirmCaption");
             }
 
-            return (string)LocalizationService.Localize("Requirement_To_SpecHierarchy_ConfirmCaption");
+            return LocalizationService.Localize("Requirement_To_SpecHierarchy_ConfirmCaption");
         }
 
         /// <inheritdoc/>
@@ -79,16 +79,16 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             if (dropType == DragDropType.Move && remainingDragViewModels.Any(vm => vm.IsEntity(SpecHierarchyEntityName)))
             {
                 return remainingDragViewModels.Count > 1
-                    ? (string)LocalizationService.Localize("Move_SpecHierarchies_ConfirmQuestion")
-                    : (string)LocalizationService.Localize("Move_SpecHierarchy_ConfirmQuestion");
+                    ? LocalizationService.Localize("Move_SpecHierarchies_ConfirmQuestion")
+                    : LocalizationService.Localize("Move_SpecHierarchy_ConfirmQuestion");
             }
 
             if (remainingDragViewModels.Count > 1)
             {
-                return (string)LocalizationService.Localize("Requirements_To_SpecHierarchy_ConfirmQuestion");
+                return LocalizationService.Localize("Requirements_To_SpecHierarchy_ConfirmQuestion");
             }
 
-            return (string)LocalizationService.Localize("Requirement_To_SpecHierarchy_ConfirmQuestion");
+            return LocalizationService.Localize("Requirement_To_SpecHierarchy_ConfirmQuestion");
         }
 
         /// <inheritdoc/>

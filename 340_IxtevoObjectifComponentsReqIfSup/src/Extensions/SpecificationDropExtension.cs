@@ -44,15 +44,15 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
         {
             if (dropType == DragDropType.Move && remainingDragViewModels.Any(vm => vm.IsEntity(SpecHierarchyEntityName)))
             {
-                return (string)LocalizationService.Localize("Move_SpecHierarchies_ConfirmCaption");
+                return LocalizationService.Localize("Move_SpecHierarchies_ConfirmCaption");
             }
 
             if (remainingDragViewModels.Count > 1)
             {
-                return (string)LocalizationService.Localize("Requirements_To_Specification_ConfirmCaption");
+                return LocalizationService.Localize("Requirements_To_Specification_ConfirmCaption");
             }
 
-            return (string)LocalizationService.Localize("Requirement_To_Specification_ConfirmCaption");
+            return LocalizationService.Localize("Requirement_To_Specification_ConfirmCaption");
         }
 
         /// <inheritdoc/>
@@ -61,16 +61,16 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewModel
             if (dropType == DragDropType.Move && remainingDragViewModels.Any(vm => vm.IsEntity(SpecHierarchyEntityName)))
             {
                 return remainingDragViewModels.Count > 1
-                    ? (string)LocalizationService.Localize("Move_SpecHierarchies_ConfirmQuestion")
-                    : (string)LocalizationService.Localize("Move_SpecHierarchy_ConfirmQuestion");
+                    ? LocalizationService.Localize("Move_SpecHierarchies_ConfirmQuestion")
+                    : LocalizationService.Localize("Move_SpecHierarchy_ConfirmQuestion");
             }
 
             if (remainingDragViewModels.Count > 1)
             {
-                return (string)LocalizationService.Localize("Requirements_To_Specification_ConfirmQuestion");
+                return LocalizationService.Localize("Requirements_To_Specification_ConfirmQuestion");
             }
 
-            return (string)LocalizationService.Localize("Requirement_To_Specification_ConfirmQuestion");
+            return LocalizationService.Localize("Requirement_To_Specification_ConfirmQuestion");
         }
 
         /// <inheritdoc/>
