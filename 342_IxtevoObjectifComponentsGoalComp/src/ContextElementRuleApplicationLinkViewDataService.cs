@@ -28,15 +28,15 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       // A view for a new link still gets the global "ContextElementRuleApplicationLink" stereotype
       // id, so the client has a stereotype before anything is saved.
       if (sourceEntity == null)
-        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) session.GetGlobalStereoTypeByName("ContextElementRuleApplicationLink"));
+        resultViewData.StereoTypeId = EntityService.GetEntityId(session, session.GetGlobalStereoTypeByName("ContextElementRuleApplicationLink"));
       if (sourceEntity != null)
       {
-        GrandChildCounts grandChildCounts = (GrandChildCounts) null;
+        GrandChildCounts grandChildCounts = null;
         // Grand-child counts are gathered only at depth 1 and handed to the nested relationship
         // query. At any other depth null is passed.
         if (depth == 1)
         {
-          EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+          EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
           grandChildCounts = this.GetGrandChildCounts(session, entityId);
         }
         resultViewData.IsEdgeLabelVisible = sourceEntity.Instance.IsEdgeLabelVisible;
@@ -54,24 +54,24 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         resultViewData.EdgeLabelAnchor = sourceEntity.Instance.EdgeLabelAnchor;
         resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
         if (sourceEntity.SystemContextRuleNode != null)
-          resultViewData.SourceNodeId = EntityService.GetEntityId(session, (object) sourceEntity.SystemContextRuleNode);
+          resultViewData.SourceNodeId = EntityService.GetEntityId(session, sourceEntity.SystemContextRuleNode);
         if (sourceEntity.SystemContextElementNode != null)
-          resultViewData.TargetNodeId = EntityService.GetEntityId(session, (object) sourceEntity.SystemContextElementNode);
-        if (((IElement) sourceEntity.Instance).StereoType != null)
+          resultViewData.TargetNodeId = EntityService.GetEntityId(session, sourceEntity.SystemContextElementNode);
+        if (sourceEntity.Instance.StereoType != null)
         {
-          resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) ((IElement) sourceEntity.Instance).StereoType);
-          resultViewData.StereoTypeName = ((IElement) sourceEntity.Instance).StereoType.Name;
+          resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+          resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
         }
         if (sourceEntity.ContextElementRuleApplication != null)
-          resultViewData.ContextElementRuleApplication = ViewDataServiceFactory.QueryViewData<ContextElementRuleApplicationRelationshipViewData>(session, (object) sourceEntity.ContextElementRuleApplication, num, filter, grandChildCounts);
+          resultViewData.ContextElementRuleApplication = ViewDataServiceFactory.QueryViewData<ContextElementRuleApplicationRelationshipViewData>(session, sourceEntity.ContextElementRuleApplication, num, filter, grandChildCounts);
         // The edge label view is built at the full depth from the same instance, not at the
         // reduced depth.
-        resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<DiagramComponent.DiagramViewDatas.LinkEdgeLabelViewData>(session, (object) sourceEntity.Instance, entityType, depth, filter);
+        resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<DiagramComponent.DiagramViewDatas.LinkEdgeLabelViewData>(session, sourceEntity.Instance, entityType, depth, filter);
         // Owner is set only when the link sits on a system context diagram. Otherwise
         // OwnerEntityId keeps whatever value it already had.
         if (sourceEntity.SystemContextDiagram != null)
         {
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.SystemContextDiagram);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.SystemContextDiagram);
           return;
         }
       }
@@ -90,8 +90,8 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
     {
       // A view that arrives without a stereotype gets the global default before the stereotype
       // entity is looked up below.
-      if (sourceViewData.StereoTypeId == (EntityId) null)
-        sourceViewData.StereoTypeId = EntityService.GetEntityId(session, (object) session.GetGlobalStereoTypeByName("ContextElementRuleApplicationLink"));
+      if (sourceViewData.StereoTypeId == null)
+        sourceViewData.StereoTypeId = EntityService.GetEntityId(session, session.GetGlobalStereoTypeByName("ContextElementRuleApplicationLink"));
       // Links carry no name of their own, so any stored name is always cleared.
       targetEntity.Name = string.Empty;
       targetEntity.Instance.IsEdgeLabelVisible = sourceViewData.IsEdgeLabelVisible;
@@ -112,10 +112,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       // the link.
       targetEntity.SystemContextRuleNode = EntityService.QueryEntity<SystemContextRuleNode>(session, sourceViewData.SourceNodeId);
       targetEntity.SystemContextElementNode = EntityService.QueryEntity<SystemContextElementNode>(session, sourceViewData.TargetNodeId);
-      ((IElement) targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+      targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
       if (sourceViewData.ContextElementRuleApplication == null)
       {
-        targetEntity.ContextElementRuleApplication = (ContextElementRuleApplication) null;
+        targetEntity.ContextElementRuleApplication = null;
       }
       else
       {
@@ -123,21 +123,21 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         // point at the stored entity.
         if (sourceViewData.ContextElementRuleApplication.IsTransient)
         {
-          EntityId entityId = ViewDataServiceFactory.InsertViewData(session, (ViewData) sourceViewData.ContextElementRuleApplication);
+          EntityId entityId = ViewDataServiceFactory.InsertViewData(session, sourceViewData.ContextElementRuleApplication);
           targetEntity.ContextElementRuleApplication = EntityService.QueryEntity<ContextElementRuleApplication>(session, entityId);
         }
         else
         {
           // The entity is fetched again only when the id has changed. The nested view is updated
           // in either case.
-          if (targetEntity.ContextElementRuleApplication == null || sourceViewData.ContextElementRuleApplication.EntityId != EntityService.GetEntityId(session, (object) targetEntity.ContextElementRuleApplication))
+          if (targetEntity.ContextElementRuleApplication == null || sourceViewData.ContextElementRuleApplication.EntityId != EntityService.GetEntityId(session, targetEntity.ContextElementRuleApplication))
             targetEntity.ContextElementRuleApplication = EntityService.QueryEntity<ContextElementRuleApplication>(session, sourceViewData.ContextElementRuleApplication.EntityId);
-          ViewDataServiceFactory.UpdateViewData(session, (ViewData) sourceViewData.ContextElementRuleApplication);
+          ViewDataServiceFactory.UpdateViewData(session, sourceViewData.ContextElementRuleApplication);
         }
       }
       // Saved last, after the nested relationship has been inserted or updated and all references
       // have been set.
-      session.SaveOrUpdate((object) targetEntity);
+      session.SaveOrUpdate(targetEntity);
     }
 
     /// <summary>
@@ -147,7 +147,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
     /// </summary>
     protected override ContextElementRuleApplicationLink CreateEntity(RiaSession session, object parentEntity)
     {
-      ContextElementRuleApplicationLink entity = (ContextElementRuleApplicationLink) null;
+      ContextElementRuleApplicationLink entity = null;
       if (parentEntity is SystemContextDiagram)
       {
         SystemContextDiagram systemContextDiagram = (SystemContextDiagram) parentEntity;
@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       {
         IElement instance = (IElement) parentEntity;
         entity = new ContextElementRuleApplicationLink(session);
-        ((IDiagramElement) entity.Instance).Parent = instance;
+        entity.Instance.Parent = instance;
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         entity = this.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
@@ -174,11 +174,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       int num = Math.Max(0, depth - 1);
       if (sourceEntity == null)
         return;
-      GrandChildCounts grandChildCounts = (GrandChildCounts) null;
+      GrandChildCounts grandChildCounts = null;
       // Same rule as for the live entity: grand-child counts are gathered only at depth 1.
       if (depth == 1)
       {
-        EntityId entityId = EntityService.GetEntityId(session, (object) sourceEntity);
+        EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
         grandChildCounts = this.GetGrandChildCounts(session, entityId);
       }
       resultViewData.IsEdgeLabelVisible = sourceEntity.Instance.IsEdgeLabelVisible;
@@ -196,17 +196,17 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       resultViewData.EdgeLabelAnchor = sourceEntity.Instance.EdgeLabelAnchor;
       resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
       if (sourceEntity.SystemContextRuleNode != null)
-        resultViewData.SourceNodeId = EntityService.GetEntityId(session, (object) sourceEntity.SystemContextRuleNode);
+        resultViewData.SourceNodeId = EntityService.GetEntityId(session, sourceEntity.SystemContextRuleNode);
       if (sourceEntity.SystemContextElementNode != null)
-        resultViewData.TargetNodeId = EntityService.GetEntityId(session, (object) sourceEntity.SystemContextElementNode);
-      if (((IElementRevision) sourceEntity.Instance).StereoType != null)
+        resultViewData.TargetNodeId = EntityService.GetEntityId(session, sourceEntity.SystemContextElementNode);
+      if (sourceEntity.Instance.StereoType != null)
       {
-        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) ((IElementRevision) sourceEntity.Instance).StereoType);
-        resultViewData.StereoTypeName = ((IElementRevision) sourceEntity.Instance).StereoType.Name;
+        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+        resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
       }
       if (sourceEntity.ContextElementRuleApplication != null)
-        resultViewData.ContextElementRuleApplication = ViewDataServiceFactory.QueryViewData<ContextElementRuleApplicationRelationshipViewData>(session, (object) sourceEntity.ContextElementRuleApplication, num, filter, grandChildCounts);
-      resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<DiagramComponent.DiagramViewDatas.LinkEdgeLabelViewData>(session, (object) sourceEntity.Instance, depth, filter);
+        resultViewData.ContextElementRuleApplication = ViewDataServiceFactory.QueryViewData<ContextElementRuleApplicationRelationshipViewData>(session, sourceEntity.ContextElementRuleApplication, num, filter, grandChildCounts);
+      resultViewData.LinkEdgeLabelView = ViewDataServiceFactory.QueryViewData<DiagramComponent.DiagramViewDatas.LinkEdgeLabelViewData>(session, sourceEntity.Instance, depth, filter);
     }
   }
 }

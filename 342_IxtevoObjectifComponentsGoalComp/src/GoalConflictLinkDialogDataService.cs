@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			{
 				IElement elementParent = (IElement)parentEntity;
 				 entity = new GoalConflictLink(session);
-				((IDiagramElement)entity.Instance).Parent = elementParent;
+				entity.Instance.Parent = elementParent;
 
 			}
 

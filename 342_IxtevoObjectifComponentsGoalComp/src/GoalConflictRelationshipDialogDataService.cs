@@ -106,7 +106,7 @@ SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings,
 			{
 				IElement elementParent = (IElement)parentEntity;
 				 entity = new GoalConflictRelationship(session);
-				((IDependsRelationship)entity.Instance).Parent = elementParent;
+				entity.Instance.Parent = elementParent;
 
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))

@@ -71,10 +71,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			resultViewData.TargetLabelAnchor = sourceEntity.Instance.TargetLabelAnchor;
 			resultViewData.EdgeLabelAnchor = sourceEntity.Instance.EdgeLabelAnchor;
 			resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
-			if ((sourceEntity.Instance as IElement).StereoType != null)
+			if (sourceEntity.Instance.StereoType != null)
 			{
-				resultViewData.StereoTypeId = EntityService.GetEntityId(session, (sourceEntity.Instance as IElement).StereoType);
-				resultViewData.StereoTypeName = (sourceEntity.Instance as IElement).StereoType.Name;
+				resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+				resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 			}
 
 			if (sourceEntity.TargetNode != null)
@@ -152,12 +152,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			// the ids sent by the client.
 			targetEntity.TargetNode = EntityService.QueryEntity<GoalNode>(session, sourceViewData.TargetNodeId);	
 			targetEntity.SourceNode = EntityService.QueryEntity<GoalNode>(session, sourceViewData.SourceNodeId);	
-			(targetEntity.Instance as IElement).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);	
+			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);	
 
 			// A null nested relationship in the view data detaches the relationship from the link.
 			if (sourceViewData.GoalDemandRelationship == null)
 			{
-				targetEntity.GoalDemandRelationship = (GoalDemandRelationship)null;
+				targetEntity.GoalDemandRelationship = null;
 			}
 			else if (sourceViewData.GoalDemandRelationship.IsTransient)
             {
@@ -263,10 +263,10 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			resultViewData.TargetLabelAnchor = sourceEntity.Instance.TargetLabelAnchor;
 			resultViewData.EdgeLabelAnchor = sourceEntity.Instance.EdgeLabelAnchor;
 			resultViewData.CurrentEdgeJoinKind = sourceEntity.Instance.CurrentEdgeJoinKind;
-			if ((sourceEntity.Instance as IElementRevision).StereoType != null)
+			if (sourceEntity.Instance.StereoType != null)
 			{
-				resultViewData.StereoTypeId = EntityService.GetEntityId(session, (sourceEntity.Instance as IElementRevision).StereoType);
-				resultViewData.StereoTypeName = (sourceEntity.Instance as IElementRevision).StereoType.Name;
+				resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+				resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 			}
 
 			if (sourceEntity.TargetNode != null)

@@ -36,16 +36,16 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
                 		// stereotype leaves that view data field at its default value and does not
                 		// fail.
                 		if (sourceEntity != null)
-		{resultViewData.Name = (sourceEntity.Instance as IElement).Name;
+		{resultViewData.Name = sourceEntity.Instance.Name;
 			if (sourceEntity.TargetGoal != null)
 			{
 				resultViewData.TargetGoalId = EntityService.GetEntityId(session, sourceEntity.TargetGoal);
 			}
 
-			if ((sourceEntity.Instance as IElement).StereoType != null)
+			if (sourceEntity.Instance.StereoType != null)
 			{
-				resultViewData.StereoTypeId = EntityService.GetEntityId(session, (sourceEntity.Instance as IElement).StereoType);
-				resultViewData.StereoTypeName = (sourceEntity.Instance as IElement).StereoType.Name;
+				resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+				resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 			}
 
 			if (sourceEntity.SourceGoal != null)
@@ -90,12 +90,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 		// The wrapper name is cleared and the name supplied by the client is stored on the wrapped
 		// element instead, which is where CopyFromEntity reads it from.
 		targetEntity.Name = string.Empty;
-			(targetEntity.Instance as IElement).Name = sourceViewData.Name;
+			targetEntity.Instance.Name = sourceViewData.Name;
 			// Both goal references are replaced on every call, so an id the client leaves empty
 			// overwrites the stored goal with whatever the lookup returns for it.
 			targetEntity.SourceGoal = EntityService.QueryEntity<Goal>(session, sourceViewData.SourceGoalId);	
 			targetEntity.TargetGoal = EntityService.QueryEntity<Goal>(session, sourceViewData.TargetGoalId);	
-			(targetEntity.Instance as IElement).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);	
+			targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);	
 			// The entity is saved only after every field and reference has been assigned.
 			session.SaveOrUpdate(targetEntity);
 		}
@@ -156,16 +156,16 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         		// The revision mapping fills the same fields as CopyFromEntity, with one
         		// exception: it never sets the owner id and ignores the parent entity.
         		if (sourceEntity != null)
-		{resultViewData.Name = (sourceEntity.Instance as IElementRevision).Name;
+		{resultViewData.Name = sourceEntity.Instance.Name;
 			if (sourceEntity.TargetGoal != null)
 			{
 				resultViewData.TargetGoalId = EntityService.GetEntityId(session, sourceEntity.TargetGoal);
 			}
 
-			if ((sourceEntity.Instance as IElementRevision).StereoType != null)
+			if (sourceEntity.Instance.StereoType != null)
 			{
-				resultViewData.StereoTypeId = EntityService.GetEntityId(session, (sourceEntity.Instance as IElementRevision).StereoType);
-				resultViewData.StereoTypeName = (sourceEntity.Instance as IElementRevision).StereoType.Name;
+				resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+				resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 			}
 
 			if (sourceEntity.SourceGoal != null)

@@ -264,7 +264,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             {
                 IElement parentElement = (IElement) parentEntity;
                 result = new GoalDiagramNode(session);
-                ((IDiagramElement) result.Instance).Parent = parentElement;
+                result.Instance.Parent = parentElement;
             }
             else if(parentEntity != null && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

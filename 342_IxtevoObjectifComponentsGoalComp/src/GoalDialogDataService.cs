@@ -217,7 +217,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         private static string GenerateIdentifier(Ixtevo.RiaFramework.RiaServices.RiaSession session, Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal targetEntity, Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas.GoalDialogData sourceViewData)
         {
             Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType parentStereoType = Ixtevo.RiaFramework.RiaServices.EntityService.QueryEntity<Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType>(session, sourceViewData.Element.StereoTypeId);
-            return Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration.IdentifierGeneration.GenerateIdentifier(session, parentStereoType, targetEntity.Instance as Ixtevo.Objectif.Components.EntityComponent.Entities.IElement, true);
+            return Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierGeneration.IdentifierGeneration.GenerateIdentifier(session, parentStereoType, targetEntity.Instance, true);
         }
         
     }

@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			{
 				IElement elementParent = (IElement)parentEntity;
 				 entity = new GoalOrLink(session);
-				((IDiagramElement)entity.Instance).Parent = elementParent;
+				entity.Instance.Parent = elementParent;
 
 			}
 

@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			{
 				if ((parentEntity != null))
 				{
-					((ViewData)(resultViewData)).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
 				}
 				
 				// Both nested view datas are initialised from the same parent entity, because a
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 		protected override void CopyToEntity(RiaSession session, GoalOrLink targetEntity, GoalOrLinkViewData sourceViewData)
 		{
 			// Ensure entity is still unchanged
-			if ((EntityService.GetEntityVersion(targetEntity) != ((ViewData)(sourceViewData)).Version))
+			if ((EntityService.GetEntityVersion(targetEntity) != sourceViewData.Version))
 			{
 				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}

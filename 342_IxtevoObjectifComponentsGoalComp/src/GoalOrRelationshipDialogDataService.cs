@@ -108,7 +108,7 @@ SettingsServices.UpdateViewSettings(session, sourceViewData.TabPositionSettings,
 			{
 				IElement elementParent = (IElement)parentEntity;
 				 entity = new GoalOrRelationship(session);
-				((IDependsRelationship)entity.Instance).Parent = elementParent;
+				entity.Instance.Parent = elementParent;
 
 			}
 			else if (parentEntity is IDomainEntityWrapper)

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				// parent; a null parent leaves the owner unset.
 				if ((parentEntity != null))
 				{
-					((ViewData)(resultViewData)).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
 				}
 				
 			}

@@ -46,12 +46,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				}
 				if (sourceEntity.ParentStakeholder != null)
 				{
-					((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentStakeholder);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentStakeholder);
 				}
 			}
 			else if (parentEntity != null)
 			{
-				((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+				resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
 			}
 		}
 

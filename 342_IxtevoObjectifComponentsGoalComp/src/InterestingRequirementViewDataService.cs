@@ -47,12 +47,12 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				}
 				if (sourceEntity.ParentStakeholder != null)
 				{
-					((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentStakeholder);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentStakeholder);
 				}
 			}
 			else if (parentEntity != null)
 			{
-				((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+				resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
 			}
 		}
 
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 		{
 			// With no stakeholder and no client chosen on the form, the owning stakeholder becomes
 			// the client, so the link is never saved without a client.
-			if (targetEntity.Stakeholder == null && sourceViewData.ClientElementId == (EntityId)null)
+			if (targetEntity.Stakeholder == null && sourceViewData.ClientElementId == null)
 			{
 				sourceViewData.ClientElementId = EntityService.GetEntityId(session, targetEntity.ParentStakeholder);
 			}
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			EntityId actualTargetElementId = (targetEntity.TargetElement == null) ? null : EntityService.GetEntityId(session, targetEntity.TargetElement);
 			// Three cases: target cleared, target switched to another element, or the same element
 			// kept so its name is edited in place.
-			if (sourceViewData.TargetElementId == (EntityId)null)
+			if (sourceViewData.TargetElementId == null)
 			{
 				targetEntity.TargetElement = null;
 			}

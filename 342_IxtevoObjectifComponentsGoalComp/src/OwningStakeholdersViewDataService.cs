@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             // Null when the relation has no source stakeholder yet, so the comparison below treats
             // it as a change of stakeholder.
             var sourceId = (targetEntity.SourceStakeholder == null)
-               ? (EntityId)null
+               ? null
                : EntityService.GetEntityId(session, targetEntity.SourceStakeholder);
 
             // Three outcomes. A null id clears the link. A different entity (version ignored)

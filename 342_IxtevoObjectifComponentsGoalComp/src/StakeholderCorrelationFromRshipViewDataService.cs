@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			{
 				var ownerEntity = (TE.IElement)parentEntity;
 				result = new StakeholderCorrelationRship(session);
-				((TE.IDependsRelationship)result.Instance).Parent = ownerEntity;
+				result.Instance.Parent = ownerEntity;
 			}
 			else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
 			{

@@ -31,25 +31,25 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 		/// <param name="filter">Property filter for attributes (Properties) that should be retreaved from the database (e.g. huge objects like fileReferences).</param>
 		protected override void CopyFromEntity(RiaSession session, StakeholderDialogStakeholderViewData resultViewData, object parentEntity, Stakeholder sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			if (sourceEntity != null && ((TE.IElement)sourceEntity.Instance).StereoType != null)
+			if (sourceEntity != null && sourceEntity.Instance.StereoType != null)
 			{
 				// GetStereoTypeHierarchy is only called when the element has a stereotype,
 				// matching the null check used further down.
-				resultViewData.StereoTypeHierarchy = ((TE.IElement)sourceEntity.Instance).StereoType.GetStereoTypeHierarchy(session);
+				resultViewData.StereoTypeHierarchy = sourceEntity.Instance.StereoType.GetStereoTypeHierarchy(session);
 			}
 			if (sourceEntity != null)
 			{
-				resultViewData.Name = ((TE.IElement)sourceEntity.Instance).Name;
-				if(((TE.IElement)sourceEntity.Instance).StereoType != null)
+				resultViewData.Name = sourceEntity.Instance.Name;
+				if(sourceEntity.Instance.StereoType != null)
 				{
-				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((TE.IElement)sourceEntity.Instance).StereoType);
-				    resultViewData.StereoTypeName = ((TE.IElement)sourceEntity.Instance).StereoType.Name;
+				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+				    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
-				if(((TE.IElement)sourceEntity.Instance).CurrentState != null)
+				if(sourceEntity.Instance.CurrentState != null)
 				{
-				    resultViewData.CurrentStateIcon = ((TE.IElement)sourceEntity.Instance).CurrentState.Icon;
-				    resultViewData.CurrentStateId = EntityService.GetEntityId(session, ((TE.IElement)sourceEntity.Instance).CurrentState);
-				    resultViewData.CurrentStateName = ((TE.IElement)sourceEntity.Instance).CurrentState.Name;
+				    resultViewData.CurrentStateIcon = sourceEntity.Instance.CurrentState.Icon;
+				    resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.Instance.CurrentState);
+				    resultViewData.CurrentStateName = sourceEntity.Instance.CurrentState.Name;
 				}
 				// Package takes precedence over ParentAsPattern for the owner id; a stakeholder
 				// with neither gets no owner id.
@@ -90,17 +90,17 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 			// state are copied.
 			if (sourceEntity != null)
 			{
-				resultViewData.Name = ((TR.IElementRevision)sourceEntity.Instance).Name;
-				if(((TR.IElementRevision)sourceEntity.Instance).StereoType != null)
+				resultViewData.Name = sourceEntity.Instance.Name;
+				if(sourceEntity.Instance.StereoType != null)
 				{
-				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, ((TR.IElementRevision)sourceEntity.Instance).StereoType);
-				    resultViewData.StereoTypeName = ((TR.IElementRevision)sourceEntity.Instance).StereoType.Name;
+				    resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+				    resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
 				}
-				if(((TR.IElementRevision)sourceEntity.Instance).CurrentState != null)
+				if(sourceEntity.Instance.CurrentState != null)
 				{
-				    resultViewData.CurrentStateIcon = ((TR.IElementRevision)sourceEntity.Instance).CurrentState.Icon;
-				    resultViewData.CurrentStateId = EntityService.GetEntityId(session, ((TR.IElementRevision)sourceEntity.Instance).CurrentState);
-				    resultViewData.CurrentStateName = ((TR.IElementRevision)sourceEntity.Instance).CurrentState.Name;
+				    resultViewData.CurrentStateIcon = sourceEntity.Instance.CurrentState.Icon;
+				    resultViewData.CurrentStateId = EntityService.GetEntityId(session, sourceEntity.Instance.CurrentState);
+				    resultViewData.CurrentStateName = sourceEntity.Instance.CurrentState.Name;
 				}
 			}
 		}

@@ -22,22 +22,22 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
     {
       if (sourceEntity != null)
       {
-        resultViewData.Name = ((IElement) sourceEntity.Instance).Name;
+        resultViewData.Name = sourceEntity.Instance.Name;
         resultViewData.Weight = sourceEntity.Weight;
-        if (((IElement) sourceEntity.Instance).StereoType != null)
+        if (sourceEntity.Instance.StereoType != null)
         {
-          resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) ((IElement) sourceEntity.Instance).StereoType);
-          resultViewData.StereoTypeName = ((IElement) sourceEntity.Instance).StereoType.Name;
+          resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+          resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
         }
         if (sourceEntity.TargetElement != null)
-          resultViewData.TargetElementId = EntityService.GetEntityId(session, (object) sourceEntity.TargetElement);
+          resultViewData.TargetElementId = EntityService.GetEntityId(session, sourceEntity.TargetElement);
         if (sourceEntity.Stakeholder != null)
-          resultViewData.StakeholderId = EntityService.GetEntityId(session, (object) sourceEntity.Stakeholder);
+          resultViewData.StakeholderId = EntityService.GetEntityId(session, sourceEntity.Stakeholder);
         // Owner is set only from the parent stakeholder. Without one, OwnerEntityId keeps whatever
         // value it already had.
         if (sourceEntity.ParentStakeholder != null)
         {
-          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, (object) sourceEntity.ParentStakeholder);
+          resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentStakeholder);
           return;
         }
       }
@@ -58,15 +58,15 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
         return;
       // A missing stereotype falls back to the global "StakeholderReqInterestRelationship"
       // stereotype.
-      if (sourceViewData.StereoTypeId == (EntityId) null)
-        sourceViewData.StereoTypeId = EntityService.GetEntityId(session, (object) session.GetGlobalStereoTypeByName("StakeholderReqInterestRelationship"));
-      ((IElement) targetEntity.Instance).Name = sourceViewData.Name;
+      if (sourceViewData.StereoTypeId == null)
+        sourceViewData.StereoTypeId = EntityService.GetEntityId(session, session.GetGlobalStereoTypeByName("StakeholderReqInterestRelationship"));
+      targetEntity.Instance.Name = sourceViewData.Name;
       targetEntity.Stakeholder = EntityService.QueryEntity<Stakeholder>(session, sourceViewData.StakeholderId);
-      ((IElement) targetEntity.Instance).StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
+      targetEntity.Instance.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
       targetEntity.Weight = sourceViewData.Weight;
       // The target is resolved as any IElement, so the target is not limited to one element type.
       targetEntity.TargetElement = EntityService.QueryEntity<IElement>(session, sourceViewData.TargetElementId);
-      session.SaveOrUpdate((object) targetEntity);
+      session.SaveOrUpdate(targetEntity);
     }
 
     /// <summary>
@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
     /// </summary>
     protected override StakeholderReqInterestRelationship CreateEntity(RiaSession session, object parentEntity)
     {
-      StakeholderReqInterestRelationship entity = (StakeholderReqInterestRelationship) null;
+      StakeholderReqInterestRelationship entity = null;
       if (parentEntity is Stakeholder)
       {
         Stakeholder stakeholder = (Stakeholder) parentEntity;
@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
       {
         IElement instance = (IElement) parentEntity;
         entity = new StakeholderReqInterestRelationship(session);
-        ((IDependsRelationship) entity.Instance).Parent = instance;
+        entity.Instance.Parent = instance;
       }
       else if (typeof (IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         entity = this.CreateEntity(session, ((IDomainEntityWrapper) parentEntity).GetInstance());
@@ -102,18 +102,18 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
     {
       if (sourceEntity == null)
         return;
-      resultViewData.Name = ((IElementRevision) sourceEntity.Instance).Name;
+      resultViewData.Name = sourceEntity.Instance.Name;
       resultViewData.Weight = sourceEntity.Weight;
-      if (((IElementRevision) sourceEntity.Instance).StereoType != null)
+      if (sourceEntity.Instance.StereoType != null)
       {
-        resultViewData.StereoTypeId = EntityService.GetEntityId(session, (object) ((IElementRevision) sourceEntity.Instance).StereoType);
-        resultViewData.StereoTypeName = ((IElementRevision) sourceEntity.Instance).StereoType.Name;
+        resultViewData.StereoTypeId = EntityService.GetEntityId(session, sourceEntity.Instance.StereoType);
+        resultViewData.StereoTypeName = sourceEntity.Instance.StereoType.Name;
       }
       if (sourceEntity.TargetElement != null)
-        resultViewData.TargetElementId = EntityService.GetEntityId(session, (object) sourceEntity.TargetElement);
+        resultViewData.TargetElementId = EntityService.GetEntityId(session, sourceEntity.TargetElement);
       if (sourceEntity.Stakeholder == null)
         return;
-      resultViewData.StakeholderId = EntityService.GetEntityId(session, (object) sourceEntity.Stakeholder);
+      resultViewData.StakeholderId = EntityService.GetEntityId(session, sourceEntity.Stakeholder);
     }
   }
 }

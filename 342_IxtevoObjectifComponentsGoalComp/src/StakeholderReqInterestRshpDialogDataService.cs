@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				// owner id stays unset.
 				if (sourceEntity.ParentStakeholder != null)
 				{
-					((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentStakeholder);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, sourceEntity.ParentStakeholder);
 				}
 			}
 			else
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
 				// will be created under.
 				if (parentEntity != null)
 				{
-					((ViewData)resultViewData).OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
+					resultViewData.OwnerEntityId = EntityService.GetEntityId(session, parentEntity);
 				}
 				resultViewData.Element = ViewDataServiceFactory.InitViewData<ElementViewData>(session, parentEntity, entityType, depth, filter);
 			}

@@ -136,7 +136,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             {
                 EntityEntities.IElement parentElement = (EntityEntities.IElement)(parentEntity);
                 result = new GoalEntityWrapper.SystemContextDiagram(session);
-                ((EntityEntities.IDiagramElement)result.Instance).Parent = parentElement;
+                result.Instance.Parent = parentElement;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {

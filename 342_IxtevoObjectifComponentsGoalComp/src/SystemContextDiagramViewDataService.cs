@@ -126,7 +126,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewDataServices
             {
                 IElement parentElement = (IElement)(parentEntity);
                 result = new GoalEntityWrapper.SystemContextDiagram(session);
-                ((IDiagramElement)result.Instance).Parent = parentElement;
+                result.Instance.Parent = parentElement;
             }
             else if (typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
             {
