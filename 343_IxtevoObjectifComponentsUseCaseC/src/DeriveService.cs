@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
                 UseCase = clientUseCase,
             };
 
-            ((IDependsRelationship)goalDerivedRshp.Instance).ServerElement = GetSemanticElement(serverGoal);
+            goalDerivedRshp.Instance.ServerElement = GetSemanticElement(serverGoal);
             goalDerivedRshp.StereoType = session.GetGlobalStereoTypeByType(typeof(GoalDerivedUseCaseRshp));
 
             session.SaveOrUpdate(goalDerivedRshp);

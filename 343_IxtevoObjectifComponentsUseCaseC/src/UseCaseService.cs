@@ -16,21 +16,21 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
     {
         public ViewData SaveUseCaseDialog(RiaSession session, object contextEntity, UseCaseDialogData inputViewData, IEnumerable<Filter> filter)
         {
-            InitSessionContext(session, ((ViewData)inputViewData).EntityId, ((ViewData)inputViewData).OwnerEntityId);
-            EntityId entityId = ((ViewData)inputViewData).EntityId;
+            InitSessionContext(session, inputViewData.EntityId, inputViewData.OwnerEntityId);
+            EntityId entityId = inputViewData.EntityId;
             if (entityId == null)
             {
                 ViewDataExtensions.AssertHasCreateAccessKind(inputViewData, session);
-                entityId = ViewDataServiceFactory.InsertViewData(session, (ViewData)inputViewData);
+                entityId = ViewDataServiceFactory.InsertViewData(session, inputViewData);
                 IUseCase useCase = EntityService.QueryEntity<IUseCase>(session, entityId);
-                if ((IElement)useCase == (IElement)null)
+                if (useCase == null)
                 {
                     return null;
                 }
-                return ViewDataServiceFactory.QueryViewData<ElementWithCurrentStateIdViewData>(session, (object)useCase, 0);
+                return ViewDataServiceFactory.QueryViewData<ElementWithCurrentStateIdViewData>(session, useCase, 0);
             }
             ViewDataExtensions.AssertHasWriteAccessKind(inputViewData, session);
-            ViewDataServiceFactory.UpdateViewData(session, (ViewData)inputViewData);
+            ViewDataServiceFactory.UpdateViewData(session, inputViewData);
             return null;
         }
         void InitSessionContext(RiaSession session, EntityId elementId, EntityId ownerId)
@@ -89,16 +89,16 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices
             if (entityId == null)
             {
                 ViewDataExtensions.AssertHasCreateAccessKind(inputViewData, session);
-                entityId = ViewDataServiceFactory.InsertViewData(session, (ViewData)inputViewData);
+                entityId = ViewDataServiceFactory.InsertViewData(session, inputViewData);
                 UseCaseNode useCaseNode = EntityService.QueryEntity<UseCaseNode>(session, entityId);
-                if ((object)useCaseNode == null || useCaseNode.UseCase == (IElement)null)
+                if (useCaseNode == null || useCaseNode.UseCase == null)
                 {
                     return null;
                 }
-                return ViewDataServiceFactory.QueryViewData<SimpleElementViewData>(session, (object)useCaseNode.UseCase, 0);
+                return ViewDataServiceFactory.QueryViewData<SimpleElementViewData>(session, useCaseNode.UseCase, 0);
             }
             ViewDataExtensions.AssertHasWriteAccessKind(inputViewData, session);
-            ViewDataServiceFactory.UpdateViewData(session, (ViewData)inputViewData);
+            ViewDataServiceFactory.UpdateViewData(session, inputViewData);
             return null;
         }
 

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.Extensions
             {
                 // The object cast selects the overload that takes only the session and the entity,
                 // without the two flags the actor and use-case hooks pass.
-                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (object)entity.ParentPersona);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.ParentPersona);
             }
         }
 
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.Extensions
             // A persona that is itself being deleted gets no revision.
             if (entity.ParentPersona != null && !entity.ParentPersona.IsEntityDeleted)
             {
-                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (object)entity.ParentPersona);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.ParentPersona);
             }
         }
     }

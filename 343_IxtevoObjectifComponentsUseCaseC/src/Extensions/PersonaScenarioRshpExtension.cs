@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.Extensions
             if (entity.ParentPersona != null)
             {
                 // The object cast selects the same two-argument overload as NeedsRshipExtension.
-                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (object)entity.ParentPersona);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.ParentPersona);
             }
         }
 
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.UseCaseComponent.UseCaseServices.Extensions
             // A persona that is itself being deleted gets no revision.
             if (entity.ParentPersona != null && !entity.ParentPersona.IsEntityDeleted)
             {
-                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, (object)entity.ParentPersona);
+                CreateRevisionService.CreateAutoRevisionOnTransactionCommit(session, entity.ParentPersona);
             }
         }
     }
