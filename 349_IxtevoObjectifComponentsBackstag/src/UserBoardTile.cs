@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         /// <returns>The entity instance</returns>
         public override object GetInstance()
         {
-            return (object) this.Instance;
+            return Instance;
         }
 
         /// <summary>
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             {
                 // The instance is converted with "as" and then dereferenced directly, so these
                 // lifecycle flags require Instance to be set.
-                return (this.Instance as IElement).IsEntityTransient;
+                return Instance.IsEntityTransient;
             }
         }
 
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             get
             {
-                return (this.Instance as IElement).IsEntityPersistent;
+                return Instance.IsEntityPersistent;
             }
         }
 
@@ -94,7 +94,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             get
             {
-                return (this.Instance as IElement).IsEntityDeleted;
+                return Instance.IsEntityDeleted;
             }
         }
 
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             {
                 // A null instance reads as 0, the same value the Version property uses for that
                 // case.
-                if (this.Instance == (IElement) null)
+                if (this.Instance == null)
                     return 0;
                 return this.Instance.Id;
             }
@@ -122,7 +122,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             get
             {
-                if (this.Instance == (IElement) null)
+                if (this.Instance == null)
                     return 0;
                 return this.Instance.Version;
             }
@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 // handler.
                 foreach (Func<RiaSession, UserBoardTile, string> invocation in UserBoardTile.ValidationMethod.GetInvocationList().Cast<Func<RiaSession, UserBoardTile, string>>())
                 {
-                    string str2 = invocation((RiaSession) this.RiaSession, this);
+                    string str2 = invocation(RiaSession, this);
                     // The combined text is empty only if every handler returned an empty or null
                     // message, and Validate treats an empty result as valid.
                     str1 = str1 + (string.IsNullOrEmpty(str1) ? "" : Environment.NewLine) + str2;
@@ -243,10 +243,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             if (session == null)
                 throw new ArgumentNullException("session");
-            if (instance == (IElement) null)
+            if (instance == null)
                 throw new ArgumentNullException("instance");
             this.RiaSession = session;
-            this.Instance = EntityService.UnproxyEntity<IDomainElement>(session, (object) instance);
+            this.Instance = EntityService.UnproxyEntity<IDomainElement>(session, instance);
         }
 
         /// <summary>
@@ -285,8 +285,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 long result = 0;
                 // A missing property and a property with no stored value both read as 0. Zero
                 // therefore cannot tell an unset index from an explicit index of zero.
-                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "TileIndex"));
-                if (prop != (IDomainElementProperty) null)
+                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "TileIndex");
+                if (prop != null)
                 {
                     long? valueAsLong = prop.ValueAsLong;
                     if (valueAsLong.HasValue)
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             set
             {
                 IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "TileIndex");
-                if (prop == (IDomainElementProperty) null)
+                if (prop == null)
                 {
                     // The first write creates the named property and attaches it to this element
                     // by setting its DomainElement. The new value is stored before listeners are
@@ -335,8 +335,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             {
                 bool result = false;
                 // A missing property or a null stored value reads as false.
-                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "IsFlowBreak"));
-                if (prop != (IDomainElementProperty) null)
+                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "IsFlowBreak");
+                if (prop != null)
                 {
                     bool? valueAsBool = prop.ValueAsBool;
                     if (valueAsBool.HasValue)
@@ -347,7 +347,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             set
             {
                 IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "IsFlowBreak");
-                if (prop == (IDomainElementProperty) null)
+                if (prop == null)
                 {
                     prop = new IDomainElementProperty();
                     prop.PropertyName = "IsFlowBreak";
@@ -379,8 +379,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             {
                 long result = 0;
                 // A missing Size property or a null stored value reads as 0.
-                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "Size"));
-                if (prop != (IDomainElementProperty) null)
+                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "Size");
+                if (prop != null)
                 {
                     long? valueAsLong = prop.ValueAsLong;
                     if (valueAsLong.HasValue)
@@ -391,7 +391,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             set
             {
                 IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "Size");
-                if (prop == (IDomainElementProperty) null)
+                if (prop == null)
                 {
                     prop = new IDomainElementProperty();
                     prop.PropertyName = "Size";
@@ -423,8 +423,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             {
                 bool result = false;
                 // A missing IsMaximized property or a null stored value reads as false.
-                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "IsMaximized"));
-                if (prop != (IDomainElementProperty) null)
+                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "IsMaximized");
+                if (prop != null)
                 {
                     bool? valueAsBool = prop.ValueAsBool;
                     if (valueAsBool.HasValue)
@@ -435,7 +435,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             set
             {
                 IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "IsMaximized");
-                if (prop == (IDomainElementProperty) null)
+                if (prop == null)
                 {
                     prop = new IDomainElementProperty();
                     prop.PropertyName = "IsMaximized";
@@ -466,23 +466,23 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             get
             {
-                if (this.Instance == (IElement) null)
-                    return (IElement) null;
+                if (this.Instance == null)
+                    return null;
                 return this.Instance.GetReferencedElementAs<IElement>();
             }
             set
             {
-                if (this.Instance == (IElement) null)
+                if (this.Instance == null)
                     return;
-                if (value == (IElement) null)
+                if (value == null)
                 {
-                    this.Instance.ReferencedElement = (IElement) null;
+                    this.Instance.ReferencedElement = null;
                 }
                 else
                 {
                     // Reassigning the element that is already referenced is skipped. Clearing with
                     // null is always assigned, even when nothing is referenced.
-                    if (this.Instance.ReferencedElement != (IElement) null && ((object) this.Instance.ReferencedElement).Equals((object) value))
+                    if (this.Instance.ReferencedElement != null && Instance.ReferencedElement.Equals(value))
                         return;
                     this.Instance.ReferencedElement = value;
                 }
@@ -498,32 +498,32 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             get
             {
-                if (this.Instance == (IElement) null)
-                    return (UserBoardTileGroup) null;
+                if (this.Instance == null)
+                    return null;
                 // Only a parent whose SubtypeName marks it as a tile group counts as the owner; a
                 // parent of any other subtype reads as null.
                 IDomainElement parentAs = this.Instance.GetParentAs<IDomainElement>();
-                if (parentAs != (IElement) null && parentAs.SubtypeName == "Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers.UserBoardTileGroup")
+                if (parentAs != null && parentAs.SubtypeName == "Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers.UserBoardTileGroup")
                     return new UserBoardTileGroup(this.RiaSession, parentAs);
-                return (UserBoardTileGroup) null;
+                return null;
             }
             set
             {
-                if (this.Instance == (IElement) null)
+                if (this.Instance == null)
                     return;
-                if ((object) value == null)
+                if (value == null)
                 {
                     // Assigning null detaches the tile from any parent.
-                    this.Instance.Parent = (IElement) null;
+                    this.Instance.Parent = null;
                 }
                 else
                 {
                     // The comparison is made against the group's wrapped instance, not its
                     // wrapper, because Parent holds model elements. Reassigning the current owner
                     // is skipped.
-                    if (this.Instance.Parent != (IElement) null && ((object) this.Instance.Parent).Equals((object) value.Instance))
+                    if (this.Instance.Parent != null && Instance.Parent.Equals(value.Instance))
                         return;
-                    this.Instance.Parent = (IElement) value.Instance;
+                    this.Instance.Parent = value.Instance;
                 }
             }
         }
@@ -540,10 +540,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 // The getter returns a new list on each call. Adding to it or removing from it
                 // does not change the owned elements; an instance that is null yields an empty
                 // list.
-                IList<UserBoardTileContentCache> list = (IList<UserBoardTileContentCache>) new List<UserBoardTileContentCache>();
-                if (this.Instance == (IElement) null)
+                IList<UserBoardTileContentCache> list = new List<UserBoardTileContentCache>();
+                if (this.Instance == null)
                     return list;
-                foreach (IDomainElement domainElement in ((IEnumerable<IDomainElement>) this.Instance.DomainElements).Where<IDomainElement>((Func<IDomainElement, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers.UserBoardTileContentCache")))
+                foreach (IDomainElement domainElement in Instance.DomainElements.Where<IDomainElement>(p => p.SubtypeName == "Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers.UserBoardTileContentCache"))
                     list.Add(new UserBoardTileContentCache(this.RiaSession, domainElement));
                 return list;
             }
@@ -560,7 +560,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             // after it are not run.
             if (UserBoardTile.UpdatedMethod == null)
                 return;
-            UserBoardTile.UpdatedMethod((RiaSession) this.RiaSession, this, propertyName);
+            UserBoardTile.UpdatedMethod(RiaSession, this, propertyName);
         }
 
         /// <summary>
@@ -586,7 +586,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             if (UserBoardTile.DeletedMethod == null)
                 return;
-            UserBoardTile.DeletedMethod((RiaSession) this.RiaSession, this);
+            UserBoardTile.DeletedMethod(RiaSession, this);
         }
 
         /// <summary>
@@ -612,7 +612,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             // Delegate.Combine treats a null current value as empty, so the first registration
             // simply becomes the handler. Registering the same method twice makes it run twice.
-            UserBoardTile.ValidationMethod = (Func<RiaSession, UserBoardTile, string>) System.Delegate.Combine((System.Delegate) UserBoardTile.ValidationMethod, (System.Delegate) validationMethod);
+            UserBoardTile.ValidationMethod = (Func<RiaSession, UserBoardTile, string>) System.Delegate.Combine(ValidationMethod, validationMethod);
         }
 
         /// <summary>Removes a validation-method.</summary>
@@ -621,7 +621,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             // Delegate.Remove drops the last matching registration and leaves the chain unchanged
             // if the method was never added. Removing the final handler yields null, which makes
             // Validate return an empty string.
-            UserBoardTile.ValidationMethod = (Func<RiaSession, UserBoardTile, string>) System.Delegate.Remove((System.Delegate) UserBoardTile.ValidationMethod, (System.Delegate) validationMethod);
+            UserBoardTile.ValidationMethod = (Func<RiaSession, UserBoardTile, string>) System.Delegate.Remove(ValidationMethod, validationMethod);
         }
 
 
@@ -633,7 +633,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             // Updated handlers are chained here. Every typed setter and InvokeUpdatedMethods fire
             // this chain with the name of the changed property.
-            UserBoardTile.UpdatedMethod = (Action<RiaSession, UserBoardTile, string>) System.Delegate.Combine((System.Delegate) UserBoardTile.UpdatedMethod, (System.Delegate) updatedMethod);
+            UserBoardTile.UpdatedMethod = (Action<RiaSession, UserBoardTile, string>) System.Delegate.Combine(UpdatedMethod, updatedMethod);
         }
 
         /// <summary>
@@ -643,7 +643,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             // Once the last handler is removed, the value becomes null and property changes no
             // longer notify anyone.
-            UserBoardTile.UpdatedMethod = (Action<RiaSession, UserBoardTile, string>) System.Delegate.Remove((System.Delegate) UserBoardTile.UpdatedMethod, (System.Delegate) updatedMethod);
+            UserBoardTile.UpdatedMethod = (Action<RiaSession, UserBoardTile, string>) System.Delegate.Remove(UpdatedMethod, updatedMethod);
         }
 
 
@@ -655,7 +655,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             if (UserBoardTile.SavedMethod == null)
                 return;
-            UserBoardTile.SavedMethod((RiaSession) this.RiaSession, this);
+            UserBoardTile.SavedMethod(RiaSession, this);
         }
 
         /// <summary>
@@ -681,13 +681,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             // Saved handlers are chained the same way as the others; a null chain makes
             // EntitySaved a no-op.
-            UserBoardTile.SavedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Combine((System.Delegate) UserBoardTile.SavedMethod, (System.Delegate) savedMethod);
+            UserBoardTile.SavedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Combine(SavedMethod, savedMethod);
         }
 
         /// <summary>Removes a saved-method.</summary>
         public static void RemoveSavedMethod(Action<RiaSession, UserBoardTile> savedMethod)
         {
-            UserBoardTile.SavedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Remove((System.Delegate) UserBoardTile.SavedMethod, (System.Delegate) savedMethod);
+            UserBoardTile.SavedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Remove(SavedMethod, savedMethod);
         }
 
 
@@ -698,13 +698,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         public static void AddDeletedMethod(Action<RiaSession, UserBoardTile> deletedMethod)
         {
             // Deleted handlers are chained the same way; a null chain makes EntityDeleted a no-op.
-            UserBoardTile.DeletedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Combine((System.Delegate) UserBoardTile.DeletedMethod, (System.Delegate) deletedMethod);
+            UserBoardTile.DeletedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Combine(DeletedMethod, deletedMethod);
         }
 
         /// <summary>Removes a deleted-method.</summary>
         public static void RemoveDeletedMethod(Action<RiaSession, UserBoardTile> deletedMethod)
         {
-            UserBoardTile.DeletedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Remove((System.Delegate) UserBoardTile.DeletedMethod, (System.Delegate) deletedMethod);
+            UserBoardTile.DeletedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Remove(DeletedMethod, deletedMethod);
         }
 
 
@@ -717,7 +717,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             get
             {
-                IList<IDomainEntityWrapper> list = (IList<IDomainEntityWrapper>) new List<IDomainEntityWrapper>();
+                IList<IDomainEntityWrapper> list = new List<IDomainEntityWrapper>();
                 // With no instance, the null-conditional yields null and an empty list is returned
                 // instead of throwing.
                 ReadOnlyCollection<IDomainElement> readOnlyCollection = ((IElement) this.Instance)?.DomainElements;
@@ -726,8 +726,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 // These contents are wrapped by type name through EntityService and returned as
                 // IDomainEntityWrapper, so this class needs no compile-time reference to the
                 // wrapper type in the activity component.
-                foreach (IDomainElement instance in ((IEnumerable<IDomainElement>) readOnlyCollection).Where<IDomainElement>((Func<IDomainElement, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent")))
-                    list.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent", (object) instance));
+                foreach (IDomainElement instance in readOnlyCollection.Where<IDomainElement>(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent"))
+                    list.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardOrganizationResourcePlanningTileContent", instance));
                 return list;
             }
         }
@@ -741,14 +741,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             get
             {
-                IList<IDomainEntityWrapper> list = (IList<IDomainEntityWrapper>) new List<IDomainEntityWrapper>();
+                IList<IDomainEntityWrapper> list = new List<IDomainEntityWrapper>();
                 ReadOnlyCollection<IDomainElement> readOnlyCollection = ((IElement) this.Instance)?.DomainElements;
                 if (readOnlyCollection == null)
                     return list;
                 // The content is looked up by type name in the same way as the resource planning
                 // contents; the returned list is a fresh copy on each call.
-                foreach (IDomainElement instance in ((IEnumerable<IDomainElement>) readOnlyCollection).Where<IDomainElement>((Func<IDomainElement, bool>) (p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardEarnedValueTileContent")))
-                    list.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardEarnedValueTileContent", (object) instance));
+                foreach (IDomainElement instance in readOnlyCollection.Where<IDomainElement>(p => p.SubtypeName == "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardEarnedValueTileContent"))
+                    list.Add(EntityService.GetWrapperInstance(this.RiaSession, "Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappers.UserBoardEarnedValueTileContent", instance));
                 return list;
             }
         }
@@ -776,7 +776,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         {
             // Lifecycle handlers are chained the same way; a null chain makes
             // EntityLifecycleUpdated a no-op.
-            UserBoardTile.EntityLifecycleUpdatedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Combine((System.Delegate) UserBoardTile.EntityLifecycleUpdatedMethod, (System.Delegate) entityLifecycleUpdatedMethod);
+            UserBoardTile.EntityLifecycleUpdatedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Combine(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
         }
 
         /// <summary>
@@ -784,7 +784,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         /// </summary>
         public static void RemoveEntityLifecycleUpdatedMethod(Action<RiaSession, UserBoardTile> entityLifecycleUpdatedMethod)
         {
-            UserBoardTile.EntityLifecycleUpdatedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Remove((System.Delegate) UserBoardTile.EntityLifecycleUpdatedMethod, (System.Delegate) entityLifecycleUpdatedMethod);
+            UserBoardTile.EntityLifecycleUpdatedMethod = (Action<RiaSession, UserBoardTile>) System.Delegate.Remove(EntityLifecycleUpdatedMethod, entityLifecycleUpdatedMethod);
         }
 
 
@@ -797,7 +797,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
         public override void EntityLifecycleUpdated()
         {
             if (UserBoardTile.EntityLifecycleUpdatedMethod != null)
-                UserBoardTile.EntityLifecycleUpdatedMethod((RiaSession) RiaSession, this);
+                UserBoardTile.EntityLifecycleUpdatedMethod(RiaSession, this);
         }
 
         /// <summary>
@@ -814,7 +814,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             // change would.
             if (UserBoardTile.UpdatedMethod == null)
                 return;
-            UserBoardTile.UpdatedMethod((RiaSession) RiaSession, this, propertyName);
+            UserBoardTile.UpdatedMethod(RiaSession, this, propertyName);
         }
 
         /// <summary>
@@ -829,8 +829,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
                 long result = 0;
                 // A missing CustomColor property or a null stored value reads as 0, so 0 is
                 // indistinguishable from no colour having been chosen.
-                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>((Func<IDomainElementProperty, bool>) (p => p.PropertyName == "CustomColor"));
-                if (prop != (IDomainElementProperty) null)
+                IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault<IDomainElementProperty>(p => p.PropertyName == "CustomColor");
+                if (prop != null)
                 {
                     long? valueAsLong = prop.ValueAsLong;
                     if (valueAsLong.HasValue)
@@ -841,7 +841,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             set
             {
                 IDomainElementProperty prop = this.Instance.DomainElementProperties.FirstOrDefault(p => p.PropertyName == "CustomColor");
-                if (prop == (IDomainElementProperty) null)
+                if (prop == null)
                 {
                     prop = new IDomainElementProperty();
                     prop.PropertyName = "CustomColor";

@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
 				{
 					// Parent is assigned only when it actually changes, so setting the same board
 					// again does not touch the stored entity.
-					if (Instance.Parent == null || !((Object)Instance.Parent).Equals(value.Instance))
+					if (Instance.Parent == null || !Instance.Parent.Equals(value.Instance))
 					{
 						Instance.Parent = value.Instance;
 					}

@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
             {
                 // AllProperties and the add/remove methods pass straight through to the element,
                 // and this wrapper does not fire its update hook for them.
-                return ((IElement)(this.Instance)).AllProperties;
+                return this.Instance.AllProperties;
             }
         }
 		
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
 		/// <param name="item">Element to add.</param>
         public void AddItemToAllProperties(IProperty item)
         {
-            ((IElement)(this.Instance)).AddItemToAllProperties(item);
+            this.Instance.AddItemToAllProperties(item);
         }
 		
 		
@@ -170,7 +170,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappers
 		/// <param name="item">Element to remove.</param>
         public void RemoveItemFromAllProperties(IProperty item)
         {
-            ((IElement)(this.Instance)).RemoveItemFromAllProperties(item);
+            this.Instance.RemoveItemFromAllProperties(item);
         }
 
 	// constructor
