@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.ControlHo
 
             // If FocusSite is not an IInputElement, this becomes null and no handlers are
             // attached.
-            this._focusSite = this.FocusSite as IInputElement;
+            this._focusSite = FocusSite;
 
             if (null != this._focusSite)
             {

@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Converter
                 currentColor = (Color)value;
             }
             
-            decimal luminance = (decimal)ColorTools.GetColorBrightness(currentColor);
+            decimal luminance = ColorTools.GetColorBrightness(currentColor);
 
             // The comparison is inclusive: a brightness equal to the threshold already selects the
             // threshold brush, whose default is transparent. Below it, the input colour is

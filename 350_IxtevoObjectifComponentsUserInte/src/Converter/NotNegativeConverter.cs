@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Converter
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return value == null ? null : (object)Math.Max(0d, System.Convert.ToDouble(value, culture));
+            return value == null ? null : Math.Max(0d, System.Convert.ToDouble(value, culture));
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)

@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.Converter
             // Brightness below the threshold counts as a dark background, and equal or above
             // counts as light. Only the exact, case-sensitive parameter "Light" picks the light
             // variant; anything else picks dark.
-            if ((decimal)ColorTools.GetColorBrightness(backgroundColor) < BrightnessThreshold)
+            if (ColorTools.GetColorBrightness(backgroundColor) < BrightnessThreshold)
             {
                 selectedColorKey = parameterString == "Light" ? LightOnDarkColorKey : DarkOnDarkColorKey;
             }

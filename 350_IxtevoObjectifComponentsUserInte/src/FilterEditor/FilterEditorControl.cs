@@ -129,7 +129,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.FilterEdi
 
 		public object AdditionalConditions
 		{
-			get { return (object) GetValue(AdditionalConditionsProperty); }
+			get { return GetValue(AdditionalConditionsProperty); }
 			set { SetValue(AdditionalConditionsProperty, value); }
 		}
 		public static readonly DependencyProperty AdditionalConditionsProperty =

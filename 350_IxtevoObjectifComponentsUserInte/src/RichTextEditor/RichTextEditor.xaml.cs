@@ -945,9 +945,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
                 // instead of closing it.
                 if (_showPastePopUp)
                 {
-                    ((Popup)rtbContentPasteCommandsPopup).IsOpen = false;
+                    rtbContentPasteCommandsPopup.IsOpen = false;
                     SetPastePopupPosition();
-                    ((Popup)rtbContentPasteCommandsPopup).IsOpen = true;
+                    rtbContentPasteCommandsPopup.IsOpen = true;
                     _updatePastePopUpPositionAfterScroll = true;
                     _showPastePopUp = false;
                 }
@@ -2614,7 +2614,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
         {
             // The first scroll after a paste comes from bringing the pasted text into view. The
             // popup follows it, and any later scroll closes it.
-            if (_updatePastePopUpPositionAfterScroll && ((Popup)rtbContentPasteCommandsPopup).IsOpen)
+            if (_updatePastePopUpPositionAfterScroll && rtbContentPasteCommandsPopup.IsOpen)
             {
                 _updatePastePopUpPositionAfterScroll = false;
                 SetPastePopupPosition();
@@ -2676,11 +2676,11 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.RichTextE
         /// </summary>
         private void HidePastePopup()
         {
-            if (!((Popup)rtbContentPasteCommandsPopup).IsOpen)
+            if (!rtbContentPasteCommandsPopup.IsOpen)
             {
                 return;
             }
-            ((Popup)rtbContentPasteCommandsPopup).IsOpen = false;
+            rtbContentPasteCommandsPopup.IsOpen = false;
             _showPastePopUp = false;
             _updatePastePopUpPositionAfterScroll = false;
         }

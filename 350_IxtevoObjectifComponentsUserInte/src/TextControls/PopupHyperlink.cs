@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.TextContr
         /// </summary>
         public static object GetHyperlinkPopupContent(DependencyObject obj)
         {
-            return (object)obj.GetValue(HyperlinkPopupContentProperty);
+            return obj.GetValue(HyperlinkPopupContentProperty);
         }
 
         public static void SetHyperlinkPopupContent(DependencyObject obj, object value)
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiControls.TextContr
             new FrameworkPropertyMetadata((double)100));
 
             HyperlinkPopupContentProperty = DependencyProperty.RegisterAttached("HyperlinkPopupContent", typeof(object), typeof(PopupHyperlink),
-            new FrameworkPropertyMetadata((PropertyChangedCallback)null));
+            new FrameworkPropertyMetadata(null));
 
             InlineTextProperty = DependencyProperty.Register("InlineText", typeof(string), typeof(PopupHyperlink),
             new FrameworkPropertyMetadata("…", new PropertyChangedCallback(OnInlineTextChanged), new CoerceValueCallback(CoerceDefaultInlineText)));
