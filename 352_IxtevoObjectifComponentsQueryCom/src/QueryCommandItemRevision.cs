@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappersRevisions
                     return null;
                 // The value is a reference property; a missing property or a null reference gives
                 // null, and a reference not already wrapped is loaded through EntityService.
-                IElementRevision referencedElementRevision=Instance.GetDomainProperty("DynamicHierarchicalQuery")?.ValueAsReference as IElementRevision;
+                IElementRevision referencedElementRevision=Instance.GetDomainProperty("DynamicHierarchicalQuery")?.ValueAsReference;
                 if(referencedElementRevision==null)
                     return null;
                 HierarchicalQueryRevision val=referencedElementRevision as HierarchicalQueryRevision;
