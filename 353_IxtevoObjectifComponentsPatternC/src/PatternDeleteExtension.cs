@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
     {
       var riaSession = session.GetRiaSession();
       // Without a resolvable project context, nothing is removed.
-      if (((IElement)entity).TryGetElementContext(riaSession, null, out var projectContext))
+      if (entity.TryGetElementContext(riaSession, null, out var projectContext))
       {
         // The subtype names must match the wrapper classes' full names exactly. A rename there
         // silently stops the cleanup.

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
     /// <param name="patternExecutionScope">The execution scope of the recently set pattern, as defined in the <see cref="PatternKind"/> enum.</param>
     /// <param name="persistExtensionSettings">Indicates the source of the recently set file.</param>
     internal PatternSettingsWriter(RiaSession session, Project project, ProjectUser projectUser, PatternKind patternExecutionScope, bool persistExtensionSettings)
-    : this(session, (IElement)project, (IElement)projectUser, patternExecutionScope, persistExtensionSettings)
+    : this(session, project, (IElement)projectUser, patternExecutionScope, persistExtensionSettings)
     {
       if (project == null)
       {
@@ -50,7 +50,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices
     /// <param name="patternExecutionScope">The execution scope of the recently set pattern, as defined in the <see cref="PatternKind"/> enum.</param>
     /// <param name="persistExtensionSettings">Indicates the source of the recently set file.</param>
     internal PatternSettingsWriter(RiaSession session, Organization organization, User organizationUser, PatternKind patternExecutionScope, bool persistExtensionSettings)
-    : this(session, (IElement)organization, (IElement)organizationUser, patternExecutionScope, persistExtensionSettings)
+    : this(session, organization, (IElement)organizationUser, patternExecutionScope, persistExtensionSettings)
     {
       if (organization == null)
       {

@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
         {
             // The cast forces the reference comparison through the interface; a missing context
             // relationship accepts every element.
-            if ((IElementRevision)contextElementAsArtifactRelationship == null)
+            if (contextElementAsArtifactRelationship == null)
             {
                 return true;
             }
@@ -157,7 +157,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternServices.Extensions
             var contextElementAsArtifactRelationship = contextElement as ArtifactRelationshipRevision;
             // Non-relationship elements give null, whereas a relationship with no client or server
             // end gives an empty string.
-            if ((IElementRevision)contextElementAsArtifactRelationship == null)
+            if (contextElementAsArtifactRelationship == null)
             {
                 return null;
             }
