@@ -54,7 +54,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             // be created with the multi-edge's own owner.
             inputViewData_MultiEdge.OwnerEntityId = inputViewData_PreviousPart.EntityId;
             EntityId keepedPartEntityId = ViewDataServiceFactory.InsertViewData(session, inputViewData_MultiEdge);
-            IAbstractSharedEdgePart newSharedPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, keepedPartEntityId);
+            IAbstractSharedEdgePart newSharedPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, keepedPartEntityId);
             // The new segment is linked as predecessor only after the insert and query, because
             // the link needs the entity that the insert creates.
             abstractSharedEdgePart.PreviousSharedPart = newSharedPart;
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
         /// </summary>
         private static object GetPropertyValue(ViewData updatedSharedPartViewData, string propertyName)
         {
-            return new List<PropertyInfo>(((object)updatedSharedPartViewData).GetType().GetProperties()).First(pi => pi.Name.Equals(propertyName)).GetValue(updatedSharedPartViewData, null);
+            return new List<PropertyInfo>(updatedSharedPartViewData.GetType().GetProperties()).First(pi => pi.Name.Equals(propertyName)).GetValue(updatedSharedPartViewData, null);
         }
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             abstractSharedEdgePart.WaypointsAsString = (string)GetPropertyValue(inputViewData_Pivot, "WaypointsAsString");
 
             EntityId newPreviousPartEntityId = ViewDataServiceFactory.InsertViewData(session, inputViewData_PreviousPart);
-            IAbstractSharedEdgePart newPreviousSharedPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, newPreviousPartEntityId);
+            IAbstractSharedEdgePart newPreviousSharedPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, newPreviousPartEntityId);
             abstractSharedEdgePart.PreviousSharedPart = newPreviousSharedPart;
 
             newPreviousSharedPart.PreviousSharedPart = grandPreviousSharedPart;
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             uniqueEdgePart.WaypointsAsString = (string)GetPropertyValue(inputViewData_Pivot, "WaypointsAsString");
 
             EntityId newPreviousPartEntityId = ViewDataServiceFactory.InsertViewData(session, inputViewData_PreviousPart);
-            IAbstractSharedEdgePart newPreviousSharedPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, newPreviousPartEntityId);
+            IAbstractSharedEdgePart newPreviousSharedPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, newPreviousPartEntityId);
             uniqueEdgePart.PreviousSharedPart = newPreviousSharedPart;
 
             newPreviousSharedPart.PreviousSharedPart = grandPreviousSharedPart;
@@ -231,9 +231,9 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             var inputViewData_Pivot = inputViewDatas.First();
             var inputViewData_MultiEdge = inputViewDatas.ElementAt(1);
 
-            IAbstractSharedEdgePart pivotPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_Pivot.EntityId);
+            IAbstractSharedEdgePart pivotPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_Pivot.EntityId);
 
-            IAbstractSharedEdgePart multiEdgePart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_MultiEdge.EntityId);
+            IAbstractSharedEdgePart multiEdgePart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_MultiEdge.EntityId);
 
             multiEdgePart.WaypointsAsString = (string)GetPropertyValue(inputViewData_MultiEdge, "WaypointsAsString");
             // The surviving part becomes the head of the chain. It takes over the multi-edge from
@@ -265,8 +265,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             var inputViewData_Pivot = inputViewDatas.First();
             var inputViewData_PreviousPart = inputViewDatas.ElementAt(1);
 
-            var pivotPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_Pivot.EntityId);
-            var previousPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_PreviousPart.EntityId);
+            var pivotPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_Pivot.EntityId);
+            var previousPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_PreviousPart.EntityId);
 
             previousPart.WaypointsAsString = (string)GetPropertyValue(inputViewData_PreviousPart, "WaypointsAsString");
 
@@ -296,10 +296,10 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             var endPointViewData = inputViewDatas.ElementAt(1);
             var multiEdgeViewData = inputViewDatas.ElementAt(2);
 
-            var pivotPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, pivotViewData.EntityId);
-            var endPointPart = (IAbstractUniqueEdgePart)EntityService.QueryEntity<IAbstractUniqueEdgePart>(session, endPointViewData.EntityId);
+            var pivotPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, pivotViewData.EntityId);
+            var endPointPart = EntityService.QueryEntity<IAbstractUniqueEdgePart>(session, endPointViewData.EntityId);
 
-            var multiEdge = (IAbstractDiagramEdge)EntityService.QueryEntity<IAbstractDiagramEdge>(session, multiEdgeViewData.EntityId);
+            var multiEdge = EntityService.QueryEntity<IAbstractDiagramEdge>(session, multiEdgeViewData.EntityId);
 
             // The end part's label becomes the label at the joined end. The common element fills
             // the opposite end. Any join kind other than Target is handled as Source.
@@ -355,8 +355,8 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramServices
             var inputViewData_Pivot = inputViewDatas.First();
             var inputViewData_PreviousPart = inputViewDatas.ElementAt(1);
 
-            var pivotPart = (IAbstractSharedEdgePart)EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_Pivot.EntityId);
-            var previousPart = (IAbstractUniqueEdgePart)EntityService.QueryEntity<IAbstractUniqueEdgePart>(session, inputViewData_PreviousPart.EntityId);
+            var pivotPart = EntityService.QueryEntity<IAbstractSharedEdgePart>(session, inputViewData_Pivot.EntityId);
+            var previousPart = EntityService.QueryEntity<IAbstractUniqueEdgePart>(session, inputViewData_PreviousPart.EntityId);
 
             previousPart.WaypointsAsString = (string)GetPropertyValue(inputViewData_PreviousPart, "WaypointsAsString");
 
