@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     contextEntity = element;
                     // The preload id is overwritten with the resolved element. Later steps then
                     // preload that element instead of the relationship the user clicked.
-                    inputToPreload.PreLoadedEntityId = session.GetEntityId((object)contextEntity);
+                    inputToPreload.PreLoadedEntityId = session.GetEntityId(contextEntity);
                 }
             }
 

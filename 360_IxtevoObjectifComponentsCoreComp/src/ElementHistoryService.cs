@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // instance.
             if (contextEntity is IDomainEntityWrapper canvasModelWrapper)
             {
-                entity = (object)canvasModelWrapper.GetInstance();
+                entity = canvasModelWrapper.GetInstance();
             }
 
             return ViewDataServiceFactory.QueryViewData<ElementDialogHistoryDataViewData>(session, entity);

@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 // Every state of the current state's machine is listed in Position order, whether
                 // or not it is being watched.
-                foreach (var state in ((IStateElement)contextElement.CurrentState).StateMachine.States.OfType<IState>().OrderBy(state => state.Position))
+                foreach (var state in contextElement.CurrentState.StateMachine.States.OfType<IState>().OrderBy(state => state.Position))
                 {
                     var stateNotificationViewData = session.QueryViewData<StateNotificationViewData>(state);
 

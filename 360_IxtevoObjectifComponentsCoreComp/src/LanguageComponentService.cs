@@ -83,9 +83,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 if (sf == null) 
                 { throw new Exception(string.Format("'{0}' is not contained in any source file.",((IClass)contextEntity).Name)); }
 
-                string extension = ((IElement) sf).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string extension = sf.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 if (string.IsNullOrEmpty(extension))
-                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", sf.Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                 DateTime repositoryTimeStamp;
                 result = new CodeFileInfoData()
@@ -95,8 +95,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     Content = LCServer.ConstructCode(session, LanguageElementType.COMPILATION_UNIT, sf, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
                     CodePage = sf.CodePage,
                     RepositoryTimeStamp = repositoryTimeStamp,
-                    AbsolutePath = ((IElement)sf).GetEnclosingPackage().GetPath(),
-                    Name = ((IElement)sf).Name,
+                    AbsolutePath = sf.GetEnclosingPackage().GetPath(),
+                    Name = sf.Name,
                     Extension = extension
                 };
                 ((CodeFileInfoData)result).SyntaxTreeView.SourceFileInfoView = new SourceFileInfoViewData()
@@ -109,11 +109,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 SourceFile sf = contextEntity as SourceFile;
 
-                if (((IElement)sf).StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE))
+                if (sf.StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE))
                 {
-                    string extension = ((IElement)sf).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                    string extension = sf.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                     if (string.IsNullOrEmpty(extension))
-                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", sf.Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                     DateTime repositoryTimeStamp;
                     result = new CodeFileInfoData()
@@ -123,16 +123,16 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         Content = LCServer.ConstructCode(session, LanguageElementType.COMPILATION_UNIT, contextEntity, language, TreeWalkerConstructOptions.PrepareSynchronize, true, out repositoryTimeStamp),
                         CodePage = sf.CodePage,
                         RepositoryTimeStamp = repositoryTimeStamp,
-                        AbsolutePath = ((IElement)sf).GetEnclosingPackage().GetPath(),
-                        Name = ((IElement)sf).Name,
+                        AbsolutePath = sf.GetEnclosingPackage().GetPath(),
+                        Name = sf.Name,
                         Extension = extension
                     };
                 }
                 else
                 {
-                    string extension = ((IElement)sf).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                    string extension = sf.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                     if (string.IsNullOrEmpty(extension))
-                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.",((IElement) sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                    { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", sf.Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                     result = new TextFileInfoData()
                     {
@@ -145,14 +145,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     ((TextFileInfoData)result).CodePage = sf.CodePage;
                     // The repository timestamp is the latest of the file element, its code and its
                     // body. A client can then detect an edit to any one of them.
-                    DateTime timeStamp = ((IElement) sf).TimeStamp;
-                    if (((IElement)sf).Code != null && timeStamp < ((IElement)sf).Code.TimeStamp) 
-                    { timeStamp = ((IElement)sf).Code.TimeStamp; }
+                    DateTime timeStamp = sf.TimeStamp;
+                    if (sf.Code != null && timeStamp < sf.Code.TimeStamp) 
+                    { timeStamp = sf.Code.TimeStamp; }
                     if (namedCode != null && timeStamp < namedCode.TimeStamp)
                     { timeStamp = namedCode.TimeStamp; }
                     ((TextFileInfoData)result).RepositoryTimeStamp = timeStamp;
-                    ((TextFileInfoData)result).AbsolutePath = ((IElement)sf).GetEnclosingPackage().GetPath();
-                    ((TextFileInfoData)result).Name = ((IElement)sf).Name;
+                    ((TextFileInfoData)result).AbsolutePath = sf.GetEnclosingPackage().GetPath();
+                    ((TextFileInfoData)result).Name = sf.Name;
                     ((TextFileInfoData)result).Extension = extension;
                 }    
             }
@@ -184,11 +184,11 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             if (sf == null) 
             { throw new Exception(string.Format("ContextEntity must be of type IClass or SourceFile")); }
 
-            if (((IElement)sf).StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE))
+            if (sf.StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE))
             {
                 string extension = sf.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 if (string.IsNullOrEmpty(extension))
-                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", ((IElement)sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", sf.Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                 DateTime repositoryTimeStamp;
                 return new CodeFileInfoData()
@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     CodePage = sf.CodePage,
                     RepositoryTimeStamp = repositoryTimeStamp,
                     AbsolutePath = sf.GetEnclosingPackage().GetPath(),
-                    Name = ((IElement)sf).Name,
+                    Name = sf.Name,
                     Extension = extension
                 };
             }
@@ -205,20 +205,20 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             {
                 string extension = sf.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
                 if (string.IsNullOrEmpty(extension))
-                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", ((IElement)sf).Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
+                { throw new Exception(string.Format("sourcefile {0} has not set property {1}.", sf.Name, UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION)); }
 
                 ViewData result = new TextFileInfoData();
                 INamedCode namedCode = (contextEntity as IElement).GetNamedCode("Body");
                 ((TextFileInfoData)result).Content = namedCode != null ? namedCode.String : string.Empty;
                 ((TextFileInfoData)result).CodePage = sf.CodePage;
-                DateTime timeStamp = ((IElement) sf).TimeStamp;
-                if (((IElement)sf).Code != null && timeStamp < ((IElement)sf).Code.TimeStamp) 
-                { timeStamp = ((IElement)sf).Code.TimeStamp; }
+                DateTime timeStamp = sf.TimeStamp;
+                if (sf.Code != null && timeStamp < sf.Code.TimeStamp) 
+                { timeStamp = sf.Code.TimeStamp; }
                 if (namedCode != null && timeStamp < namedCode.TimeStamp)
                 { timeStamp = namedCode.TimeStamp; }
                 ((TextFileInfoData)result).RepositoryTimeStamp = timeStamp;
-                ((TextFileInfoData)result).AbsolutePath = ((IElement)sf).GetEnclosingPackage().GetPath();
-                ((TextFileInfoData)result).Name = ((IElement)sf).Name;
+                ((TextFileInfoData)result).AbsolutePath = sf.GetEnclosingPackage().GetPath();
+                ((TextFileInfoData)result).Name = sf.Name;
                 ((TextFileInfoData)result).Extension = extension;
 
                 return result;
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 if (sf == null) 
                 { throw new Exception(string.Format("'{0}' is not contained in any source file.",((IClass)contextEntity).Name)); }
 
-                LCServer.ReverseEngineering(session, LanguageElementType.COMPILATION_UNIT, sf, language, (List<object>)(inputViewData as CodeFileInfoData).SyntaxTreeView.SyntaxTree);
+                LCServer.ReverseEngineering(session, LanguageElementType.COMPILATION_UNIT, sf, language, (inputViewData as CodeFileInfoData).SyntaxTreeView.SyntaxTree);
 
                 Int64 codePage = (inputViewData as CodeFileInfoData).CodePage;
                 // The code page is only written when it has changed, so that the entity is not
@@ -261,12 +261,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 if (sf.CodePage != codePage)
                 { sf.CodePage = codePage; }
 
-                ((IElement)sf).SetTimeStamp();
+                sf.SetTimeStamp();
 
                 outputCodeFileInfoData.Add(new CodeFileInfoData()
                 {
                     AbsolutePath = (inputViewData as CodeFileInfoData).AbsolutePath,
-                    RepositoryTimeStamp = ((IElement)sf).TimeStamp
+                    RepositoryTimeStamp = sf.TimeStamp
                 });
             }
             else if (inputViewData is TextFileInfoData && contextEntity is SourceFile) 
@@ -281,10 +281,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     if (codePage != sf.CodePage)
                     { sf.CodePage = codePage; }
 
-                    INamedCode namedCode = ((IElement)sf).GetNamedCode("Body");
+                    INamedCode namedCode = sf.GetNamedCode("Body");
                     if(namedCode == null)
                     {
-                        namedCode = ((IElement)sf).CreateNamedCode("Body");
+                        namedCode = sf.CreateNamedCode("Body");
                         // A body created here gets index 0, the same as in ReverseFiles.
                         namedCode.Index = 0;
                     }
@@ -292,12 +292,12 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     if(content != namedCode.String)
                     { namedCode.String = content; }
                     
-                    ((IElement)sf).SetTimeStamp();
+                    sf.SetTimeStamp();
                     
                     outputTextFileInfoData.Add(new TextFileInfoData()
                     {
                         AbsolutePath = (inputViewData as TextFileInfoData).AbsolutePath,
-                        RepositoryTimeStamp = ((IElement)sf).TimeStamp
+                        RepositoryTimeStamp = sf.TimeStamp
                     });
                 }
             } 
@@ -337,7 +337,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         LanguageElementType.COMPILATION_UNIT,
                         sf,
                         language,
-                        (List<object>)((CodeFileInfoData)inputViewData).SyntaxTreeView.SyntaxTree);
+                        ((CodeFileInfoData)inputViewData).SyntaxTreeView.SyntaxTree);
 
                 session.Flush();
 
@@ -346,7 +346,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         LanguageElementType.COMPILATION_UNIT,
                         sf,
                         language,
-                        (List<object>)outputCodeFileInfoData.SyntaxTreeView.SyntaxTree);
+                        outputCodeFileInfoData.SyntaxTreeView.SyntaxTree);
 
                 outputCodeFileInfoData.CodePage = sf.CodePage;
             }
@@ -357,8 +357,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         session, 
                         LanguageElementType.COMPILATION_UNIT, 
                         contextEntity, 
-                        language, 
-                        (List<object>)((CodeFileInfoData)inputViewData).SyntaxTreeView.SyntaxTree);
+                        language,
+                        ((CodeFileInfoData)inputViewData).SyntaxTreeView.SyntaxTree);
 
                 session.Flush();
 
@@ -367,7 +367,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         LanguageElementType.COMPILATION_UNIT,
                         contextEntity,
                         language,
-                        (List<object>)outputCodeFileInfoData.SyntaxTreeView.SyntaxTree);
+                        outputCodeFileInfoData.SyntaxTreeView.SyntaxTree);
 
                 outputCodeFileInfoData.CodePage = (contextEntity as SourceFile).CodePage;
             }
@@ -399,7 +399,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         LanguageElementType.COMPILATION_UNIT,
                         sf,
                         language,
-                        (List<object>)((SyntaxTreeViewData)inputViewDatas.FirstOrDefault()).SyntaxTree);
+                        ((SyntaxTreeViewData)inputViewDatas.FirstOrDefault()).SyntaxTree);
             }
             else if (contextEntity is SourceFile) 
             {
@@ -408,7 +408,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         LanguageElementType.COMPILATION_UNIT,
                         contextEntity,
                         language,
-                        (List<object>)((SyntaxTreeViewData)inputViewDatas.FirstOrDefault()).SyntaxTree);
+                        ((SyntaxTreeViewData)inputViewDatas.FirstOrDefault()).SyntaxTree);
             }
 
             return outputSyntaxTreeViewData;
@@ -424,23 +424,23 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         {
             foreach (var binaryFile in packageToClear.BinaryFiles) 
             {
-                string extension = ((IElement) binaryFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
-                string path = Path.Combine(packageModelPath, ((IElement) binaryFile).Name + extension);
+                string extension = binaryFile.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string path = Path.Combine(packageModelPath, binaryFile.Name + extension);
                 if (!binaryFilePaths.Contains(path))
-                {   ((IElement) binaryFile).Remove(); }
+                { binaryFile.Remove(); }
             }
 
             foreach (var sourceFile in packageToClear.SourceFiles) 
             {
-                string extension = ((IElement) sourceFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
-                string path = Path.Combine(packageModelPath, ((IElement) sourceFile).Name + extension);
+                string extension = sourceFile.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION);
+                string path = Path.Combine(packageModelPath, sourceFile.Name + extension);
                 if (!sourceFilePaths.Contains(path))
-                {   ((IElement) sourceFile).Remove(); }
+                { sourceFile.Remove(); }
             }
 
             foreach (var subPackage in packageToClear.Packages) 
             {
-                ClearFolderRecursive(subPackage, Path.Combine(packageModelPath, ((IElement) subPackage).Name), binaryFilePaths, sourceFilePaths);
+                ClearFolderRecursive(subPackage, Path.Combine(packageModelPath, subPackage.Name), binaryFilePaths, sourceFilePaths);
             }
         }
 
@@ -612,7 +612,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 // the output.
                 if (ReverseAllowed(session, project, stereotype, destinationPackage))
                 {
-                    IStereoType stereoType = ((IElement)destinationPackage).GetProject().GetStereoTypeByName(session, stereotype);
+                    IStereoType stereoType = destinationPackage.GetProject().GetStereoTypeByName(session, stereotype);
                     if (stereoType == null)
                     { throw new Exception(string.Format("Stereotype '{0}' not found.", stereotype)); }
 
@@ -631,27 +631,27 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         if(language == null)
                         { throw new Exception("Codefile found but no language is specified!"); }
                         SourceFile sf = GetOrCreateSourceFile(session, destinationPackage, stereotype, filenameWithoutExtension, project);
-                        IList<object> syntaxTree = (List<object>)syntaxTreeView.SyntaxTree;
+                        IList<object> syntaxTree = syntaxTreeView.SyntaxTree;
                         LCServer.ReverseEngineering(session, LanguageElementType.COMPILATION_UNIT, sf, language, syntaxTree);
                         if (sf.CodePage != codePage)
                         { sf.CodePage = codePage; }
-                        ((IElement)sf).SetTimeStamp();
+                        sf.SetTimeStamp();
                         outputData.CodeFileInfos.Add(new CodeFileInfoData()
                             {
                                 RelativePath = sf.GetModelPath(),
                                 AbsolutePath = absolutePath,
                                 Name = name,
                                 Extension = extension,
-                                RepositoryTimeStamp = ((IElement)sf).TimeStamp
+                                RepositoryTimeStamp = sf.TimeStamp
                             });
                     }
                     else if(content != null)
                     {
                         SourceFile sf = GetOrCreateSourceFile(session, destinationPackage, stereotype, filenameWithoutExtension, project);
-                        INamedCode namedCode = ((IElement)sf).GetNamedCode("Body");
+                        INamedCode namedCode = sf.GetNamedCode("Body");
                         if (namedCode == null) 
                         {
-                            namedCode = ((IElement)sf).CreateNamedCode("Body");
+                            namedCode = sf.CreateNamedCode("Body");
                             namedCode.Index = 0;
                         }
                         // The text body is overwritten even when it has not changed, and the
@@ -659,14 +659,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                         namedCode.String = content;
                         if(sf.CodePage != codePage)
                         {   sf.CodePage = codePage; }
-                        ((IElement)sf).SetTimeStamp();
+                        sf.SetTimeStamp();
                         outputData.TextFileInfos.Add(new TextFileInfoData()
                             {
                                 RelativePath = sf.GetModelPath(),
                                 AbsolutePath = absolutePath,
                                 Name = name,
                                 Extension = extension,
-                                RepositoryTimeStamp = ((IElement)sf).TimeStamp
+                                RepositoryTimeStamp = sf.TimeStamp
                             });
                     }
                     else if(contentAsBinary != null) 
@@ -699,7 +699,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             if (project.GetStereoTypeByName(session, fileStereoTypeName).IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.MSBuild.STEREOTYPE.BUILD_FILE))
             {
                 IPackage projectPackage = currentPackage.GetProjectPackage();
-                return projectPackage != null && ((IElement)projectPackage).GetPropertyValueAsBool(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.USE_EXISTING_PROJECTFILE);
+                return projectPackage != null && projectPackage.GetPropertyValueAsBool(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.USE_EXISTING_PROJECTFILE);
             }
             return true;
         }
@@ -711,14 +711,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// </summary>
         private static SourceFile GetOrCreateSourceFile(RiaSession session, IPackage parentPackage, string fileStereoTypeName, string fileNameWithoutExtension, Project project)
         {
-            SourceFile foundSourceFile = parentPackage.SourceFiles.FirstOrDefault(sf => ((IElement)sf).Name.Equals(fileNameWithoutExtension) && ((IElement)sf).StereoType.Name.Equals(fileStereoTypeName));
+            SourceFile foundSourceFile = parentPackage.SourceFiles.FirstOrDefault(sf => sf.Name.Equals(fileNameWithoutExtension) && sf.StereoType.Name.Equals(fileStereoTypeName));
             if (foundSourceFile == null)
             {
                 IStereoType fileStereoType = project.GetStereoTypeByName(session, fileStereoTypeName);
                 SourceFile sourceFile = new SourceFile();
-                ((IElement)sourceFile).Owner = parentPackage;
-                ((IElement)sourceFile).Name = fileNameWithoutExtension;
-                ((IElement)sourceFile).StereoType = fileStereoType;
+                sourceFile.Owner = parentPackage;
+                sourceFile.Name = fileNameWithoutExtension;
+                sourceFile.StereoType = fileStereoType;
                 foundSourceFile = sourceFile;
                 session.SaveOrUpdate(foundSourceFile);
             }
@@ -727,7 +727,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
         private static SourceFile GetSourceFile(IPackage parentPackage, string fileStereoTypeName, string fileNameWithoutExtension, Project system)
         {
-            SourceFile foundSourceFile = parentPackage.SourceFiles.FirstOrDefault(sf => ((IElement)sf).Name.Equals(fileNameWithoutExtension) && ((IElement)sf).StereoType.Name.Equals(fileStereoTypeName));
+            SourceFile foundSourceFile = parentPackage.SourceFiles.FirstOrDefault(sf => sf.Name.Equals(fileNameWithoutExtension) && sf.StereoType.Name.Equals(fileStereoTypeName));
             return foundSourceFile;
         }
 
@@ -737,14 +737,14 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
         /// </summary>
         private static BinaryFile CreateOrUpdateBinaryFile(RiaSession session, IPackage parentPackage, string fileStereoTypeName, string fileNameWithoutExtension, Project project, byte[] contentAsBinary) 
         {
-            BinaryFile foundBinaryFile = parentPackage.BinaryFiles.FirstOrDefault(bf => ((IElement)bf).Name.Equals(fileNameWithoutExtension) && ((IElement)bf).StereoType.Name.Equals(fileStereoTypeName));
+            BinaryFile foundBinaryFile = parentPackage.BinaryFiles.FirstOrDefault(bf => bf.Name.Equals(fileNameWithoutExtension) && bf.StereoType.Name.Equals(fileStereoTypeName));
             if(foundBinaryFile == null) 
             {
                 IStereoType fileStereoType = project.GetStereoTypeByName(session, fileStereoTypeName);
                 BinaryFile binaryFile = new BinaryFile();
-                ((IElement)binaryFile).Owner = parentPackage;
-                ((IElement)binaryFile).Name = fileNameWithoutExtension;
-                ((IElement)binaryFile).StereoType = fileStereoType;
+                binaryFile.Owner = parentPackage;
+                binaryFile.Name = fileNameWithoutExtension;
+                binaryFile.StereoType = fileStereoType;
                 binaryFile.Content = contentAsBinary;
                 foundBinaryFile = binaryFile;
                 session.SaveOrUpdate(foundBinaryFile);
@@ -839,8 +839,8 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 return new SourceFileInfoViewData()
                 {
                     Path = sourceFile.GetPath(),
-                    Extension = ((IElement)sourceFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
-                    Parse = ((IElement)sourceFile).StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE),
+                    Extension = sourceFile.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
+                    Parse = sourceFile.StereoType.IsStereotypeOrSubStereotypeOf(UtilsComponent.Constants.STEREOTYPE.CODE_FILE),
                 };
             }
             return null;
@@ -1005,7 +1005,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
                     if (subPackage != null)
                     {
-                        if (((IElement)subPackage).GetProject().GetStereoTypeByName(session, stereotypeName) == null)
+                        if (subPackage.GetProject().GetStereoTypeByName(session, stereotypeName) == null)
                         {   throw new Exception(string.Format("Stereotype '{0}' not found.", stereotypeName));  }
                         SourceFile sourceFile = GetSourceFile(subPackage, stereotypeName, name, project);
                         if (sourceFile != null) 
@@ -1044,13 +1044,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             // The value starts at the smallest DateTime, marked as UTC, so the first real
             // timestamp always replaces it.
             DateTime result = new DateTime(DateTime.MinValue.Ticks, DateTimeKind.Utc);
-            if (result.CompareTo(((IElement)sourceFile).TimeStamp) < 0) 
-            { result = ((IElement)sourceFile).TimeStamp; }
-            if (((IElement)sourceFile).Code != null && result.CompareTo(((IElement)sourceFile).Code.TimeStamp) < 0) 
-            { result = ((IElement)sourceFile).Code.TimeStamp; }
-            if (((IElement)sourceFile).Code != null)
+            if (result.CompareTo(sourceFile.TimeStamp) < 0) 
+            { result = sourceFile.TimeStamp; }
+            if (sourceFile.Code != null && result.CompareTo(sourceFile.Code.TimeStamp) < 0) 
+            { result = sourceFile.Code.TimeStamp; }
+            if (sourceFile.Code != null)
             {
-                foreach (INamedCode nc in ((IElement)sourceFile).Code.NamedCodes)
+                foreach (INamedCode nc in sourceFile.Code.NamedCodes)
                 {
                     if (result.CompareTo(nc.TimeStamp) < 0) 
                     { result = nc.TimeStamp; }
@@ -1093,7 +1093,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     if (result.CompareTo(timeStampClass) < 0)
                     { result = timeStampClass; }
                 }
-                else { throw new Exception(string.Format("File item is of unsupported type '{0}'. File name is '{1}'.", sourceFileItem.Element.GetType().Name, ((IElement)sourceFile).Name)); }                
+                else { throw new Exception(string.Format("File item is of unsupported type '{0}'. File name is '{1}'.", sourceFileItem.Element.GetType().Name, sourceFile.Name)); }                
             }
             return result;
         }
@@ -1215,7 +1215,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             sb.AppendLine("left outer join elementposition ep on (e.ielementid = ep.elementid)");
 
             NHibernate.ISQLQuery query = ((NHibernateSession)session.PlatformSpecificSession).NHibernateISession.CreateSQLQuery(sb.ToString());
-            query.SetParameter<long>("ElementID", ((IElement)cls).Id);
+            query.SetParameter<long>("ElementID", cls.Id);
 
             System.Collections.IList result = EntityService.ExecuteSQLQuery(session, query);
 
@@ -1331,7 +1331,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             sb.AppendLine("left outer join elementposition ep on (e.ielementid = ep.elementid)");
 
             NHibernate.ISQLQuery query = ((NHibernateSession)session.PlatformSpecificSession).NHibernateISession.CreateSQLQuery(sb.ToString());
-            query.SetParameter<long>("ElementID", ((IElement)enumeration).Id);
+            query.SetParameter<long>("ElementID", enumeration.Id);
 
             System.Collections.IList result = EntityService.ExecuteSQLQuery(session, query);
 
@@ -1377,7 +1377,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             sb.AppendLine("where e.ielementid = :ElementID");
 
             NHibernate.ISQLQuery query = ((NHibernateSession)session.PlatformSpecificSession).NHibernateISession.CreateSQLQuery(sb.ToString());
-            query.SetParameter<long>("ElementID", ((IElement)utf).Id);
+            query.SetParameter<long>("ElementID", utf.Id);
 
             System.Collections.IList result = EntityService.ExecuteSQLQuery(session, query);
 
@@ -1403,10 +1403,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 EntityId = EntityService.GetEntityId(session, binaryFile),
                 AbsolutePath = package.GetPath(),
                 Content = binaryFile.Content,
-                Extension = ((IElement)binaryFile).GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
-                Name = ((IElement)binaryFile).Name,
+                Extension = binaryFile.GetPropertyValueAsString(UtilsComponent.Constants.MSBuild.PROPERTY_TYPE.EXTENSION),
+                Name = binaryFile.Name,
                 RelativePath = "",
-                StereotypeName = ((IElement)binaryFile).Name
+                StereotypeName = binaryFile.Name
             };
         }
         /// <summary>

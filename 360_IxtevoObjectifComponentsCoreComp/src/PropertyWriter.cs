@@ -865,7 +865,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 return enumerable.OfType<bool>().Any(b => b);
             }
 
-            return bool.TryParse(value?.ToString(), out var result) ? result : (bool?)null;
+            return bool.TryParse(value?.ToString(), out var result) ? result : null;
         }
 
         /// <summary>

@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
 
             // The cast throws if the matching child comment is some other type; FirstOrDefault
             // returning null passes through the cast as null.
-            MultiReviewComment multiReviewComment = (MultiReviewComment)targetEntity.ChildMultiReviewComments
+            MultiReviewComment multiReviewComment = targetEntity.ChildMultiReviewComments
                 .FirstOrDefault(c => c.Reviewer.Id == reviewerId);
             if (multiReviewComment != null) {
                 session.Delete(multiReviewComment);
@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
             }
             // The as-cast yields null for a matching child comment of another type, which callers
             // treat as "no comment for this user".
-            return multiReview.ChildMultiReviewComments.FirstOrDefault(c => c.Reviewer == currentProjectUser) as MultiReviewComment;
+            return multiReview.ChildMultiReviewComments.FirstOrDefault(c => c.Reviewer == currentProjectUser);
         }
 
         public static ReviewCommentRship GetCurrentProjectUserReviewComment(RiaSession session, Review review)

@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                 var entity = GetEntityInstanceToRevision(element);
 
                 var nHibernateSession = session.GetNHibernateSession();
-                var nhibernateDialect = ((IMapping)nHibernateSession.GetSessionImplementation().Factory).Dialect;
+                var nhibernateDialect = nHibernateSession.GetSessionImplementation().Factory.Dialect;
 
                 string sql;
                 // The same stored procedure is called with dialect-specific syntax: named
@@ -148,7 +148,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices
                     .SetParameter("RevisionPointID", createRevisionExtendedSessionData.RevisionPointId)
                     .SetParameter("RevisionPointTime", createRevisionExtendedSessionData.RevisionPointTime)
                     .SetParameter("RevisionPointDescription", revisionPointDescription)
-                    .SetParameter("RevisionPointUserId", createRevisionExtendedSessionData.DatabaseUserId ?? (long?)null)
+                    .SetParameter("RevisionPointUserId", createRevisionExtendedSessionData.DatabaseUserId ?? null)
                     .SetParameter("EntityId", entityId)
                     .SetParameter("EntityTypeName", entityTypeName)
                     .SetParameter("BaseTypeName", baseType)

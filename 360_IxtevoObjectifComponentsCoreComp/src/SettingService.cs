@@ -373,7 +373,7 @@ public class SettingService : IModelService
 		{
 			text = session.QueryEntity<IStereoType>(selectTargetAndStereoTypeDialogData.SelectedStereoTypeId).GetStereoTypeHierarchy(session);
 		}
-		EntityId entityId = ((!selectTargetAndStereoTypeDialogData.IsStereoTypeSelectable || selectTargetAndStereoTypeDialogData.SelectedTargetId == null) ? ((ViewData)selectTargetAndStereoTypeDialogData).EntityId : selectTargetAndStereoTypeDialogData.SelectedTargetId);
+		EntityId entityId = ((!selectTargetAndStereoTypeDialogData.IsStereoTypeSelectable || selectTargetAndStereoTypeDialogData.SelectedTargetId == null) ? selectTargetAndStereoTypeDialogData.EntityId : selectTargetAndStereoTypeDialogData.SelectedTargetId);
 		IElement iElement;
 		if (entityId != null)
 		{

@@ -377,7 +377,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             var functionalScopeQuery = GetFunctionScopeQuery(project);
 
             //1. Get assigned Functional Scopes
-            var functionalScopeIdResult = ((IQuery)nhSession.CreateSQLQuery(functionalScopeQuery))
+            var functionalScopeIdResult = nhSession.CreateSQLQuery(functionalScopeQuery)
                 .SetString("hierarchicalOwnerId", project.HierarchicalOwnerId + "%")
                 .List();
             var functionalScopeIdResultFiltered = functionalScopeIdResult.OfType<long>().ToList();
@@ -574,7 +574,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             //1 = StereoTypeID
             //2 = FunctionalScopeAccessKind
             //3 = IsParentAccessKindOverridden
-            var functionalScopeStereoTypeRights = ((IQuery)nhSession.CreateSQLQuery(functionalScopeStereoTypeRightQuery)).List();
+            var functionalScopeStereoTypeRights = nhSession.CreateSQLQuery(functionalScopeStereoTypeRightQuery).List();
 
             var result = functionalScopeStereoTypeRights.OfType<object[]>().ToArray();
 
@@ -622,7 +622,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
             //1 SuperStereotypeID
             //2 HierarchicalSuperStereotypeId
             //3 Name
-            var stereoTypeIdsResult = ((IQuery)nhSession.CreateSQLQuery(GetAllProjectStereoTypesQuery(project))).List();
+            var stereoTypeIdsResult = nhSession.CreateSQLQuery(GetAllProjectStereoTypesQuery(project)).List();
 
             var result = stereoTypeIdsResult.OfType<object[]>();
 
@@ -653,7 +653,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 
             //0 IncludingFunctionalScopeID 
             //1 IncludedFunctionalScopeID
-            var functionalScopeCompositions = ((IQuery)nhSession.CreateSQLQuery(functionalScopeCompositionQuery)).List();
+            var functionalScopeCompositions = nhSession.CreateSQLQuery(functionalScopeCompositionQuery).List();
 
             var result = functionalScopeCompositions.OfType<object[]>();
 
@@ -684,7 +684,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
 
             //0 ParentProjectGroupID 
             //1 FunctionalScopeID
-            var projectGroupFunctionalScopeAssignments = ((IQuery)nhSession.CreateSQLQuery(projectGroupFunctionalScopeAssignmentQuery)).List();
+            var projectGroupFunctionalScopeAssignments = nhSession.CreateSQLQuery(projectGroupFunctionalScopeAssignmentQuery).List();
 
             var result = projectGroupFunctionalScopeAssignments.OfType<object[]>();
 

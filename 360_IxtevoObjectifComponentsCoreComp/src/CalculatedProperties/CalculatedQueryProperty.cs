@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProper
                 // The base statement must end where a parenthesised condition can follow, such as
                 // after WHERE.
                 string statement = String.Format(sqlStatementBase + " ({0})", string.Join(" OR ", subConditions));
-                var query = (IQuery)nhSession.CreateSQLQuery(statement).SetResultTransformer(new AliasToEntityMapResultTransformer());
+                var query = nhSession.CreateSQLQuery(statement).SetResultTransformer(new AliasToEntityMapResultTransformer());
                 resultList.AddRange(query.List().Cast<Hashtable>());
             }
             return resultList;

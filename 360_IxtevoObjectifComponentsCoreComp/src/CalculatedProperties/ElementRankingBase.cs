@@ -78,7 +78,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProper
 
                 string statement = string.Format("{0} ({1})", "SELECT ElementRankID, Version, RelativeRank, ElementID FROM ElementRank WHERE ", string.Join(" OR ", subConditions));
 
-                var query = (IQuery)nhSession.CreateSQLQuery(statement).SetResultTransformer(new AliasToEntityMapResultTransformer());
+                var query = nhSession.CreateSQLQuery(statement).SetResultTransformer(new AliasToEntityMapResultTransformer());
 
                 foreach (Hashtable queryResultRow in query.List())
                 {
@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.CalculatedProper
 
                 var sqlStatement = string.Format(RevisionQueryString, ids, revisionPointId);
 
-                var query = (IQuery)nhSession.CreateSQLQuery(sqlStatement).SetResultTransformer(new AliasToEntityMapResultTransformer());
+                var query = nhSession.CreateSQLQuery(sqlStatement).SetResultTransformer(new AliasToEntityMapResultTransformer());
 
                 foreach (Hashtable queryResultRow in query.List())
                 {

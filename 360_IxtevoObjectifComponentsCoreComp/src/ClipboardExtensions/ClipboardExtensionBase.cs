@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.ClipboardExtensi
                                      ConfirmCaptionKey = GetConfirmCaptionKey(validElements.Count > 1, isMove),
                                      ConfirmQuestionKey = GetConfirmQuestionKey(target, validElements, isMove)
                                  }
-                           : (ViewData)
+                           :
                              new ErrorResultViewData() { ErrorMessage = messageBuilder.ToString() };
         }
 

@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormulaPropertyS
 				session.SaveOrUpdate(property);
 			}
 			// Only long results are stored; any other result, or null, clears the value.
-			property.ValueAsLong = calculatedValue is long formulaValue ? formulaValue : (long?)null;
+			property.ValueAsLong = calculatedValue is long formulaValue ? formulaValue : null;
 		}
 
 		private static IFormulaPropertyType GetFormulaPropertyType(IPropertyType propertyType, Dictionary<IPropertyType, IFormulaPropertyType> cachedFormulaPropertyTypes)

@@ -161,7 +161,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
                     {
                         // Root colour strings are parsed by ColorConverter, so named colours and
                         // "#AARRGGBB" forms are both accepted.
-                        customColor = (long)((System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(rootStereoTypeNames[stereoType.Name])).ToArgb();
+                        customColor = ((System.Drawing.Color)new System.Drawing.ColorConverter().ConvertFromString(rootStereoTypeNames[stereoType.Name])).ToArgb();
 
                     }
                 }

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
         {
             // Only property types that the activity's stereotype defines in the current project
             // are considered; hidden ones are skipped below.
-            IEnumerable<IPropertyType> propertyTypes = ((IElement)contextActivity).StereoType.GetPropertyTypes((IElement)session.GetProject());
+            IEnumerable<IPropertyType> propertyTypes = contextActivity.StereoType.GetPropertyTypes(session.GetProject());
             var remoteUserProperties = remoteElement.AllProperties.Items;
             var remotePropertyTypes = remoteElement.PropertyTypes.Items;
             foreach (var propertyType in propertyTypes.Where(cur => !cur.IsHidden))
@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.Helper
         {
             // Ambiguous remote values are ignored unless the local property type belongs directly
             // to the activity's stereotype.
-            if (updatableRemoteProperties.Count() > 1 && propertyType.Parent.Id != ((IElement)contextActivity).StereoType.Id)
+            if (updatableRemoteProperties.Count() > 1 && propertyType.Parent.Id != contextActivity.StereoType.Id)
             {
                 return; 
             }

@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
 
                     if (artifactRelationship != null)
                     {
-                        return GetEntityWrapperIfNecessary(((IDependsRelationship)artifactRelationship).Parent);
+                        return GetEntityWrapperIfNecessary(artifactRelationship.Parent);
                     }
 
                     // An owner that is neither an artifact nor a relationship falls through to the
@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolver
                     }
                     else if (artifactRelationship != null)
                     {
-                        ((IDependsRelationship)artifactRelationship).Parent = value;
+                        artifactRelationship.Parent = value;
                     }
 
                     break;
