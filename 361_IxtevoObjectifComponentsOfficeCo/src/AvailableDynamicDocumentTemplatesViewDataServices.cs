@@ -19,11 +19,11 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 	public class AvailableDynamicDocumentTemplateViewDataService : EntityViewDataServiceBase<AvailableDynamicDocumentTemplateViewData, AvailableDocumentTemplateForStereotype> {
 		protected override void CopyFromEntity(RiaSession session, AvailableDynamicDocumentTemplateViewData resultViewData, object parentEntity, AvailableDocumentTemplateForStereotype sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter) {
 			if (sourceEntity != null) {
-				if ((IElement)sourceEntity.TargetDirectoryProduct != null) {
+				if (sourceEntity.TargetDirectoryProduct != null) {
 					resultViewData.TargetDirectoryProductId = EntityService.GetEntityId(session, sourceEntity.TargetDirectoryProduct);
 					resultViewData.TargetDirectoryProductName = sourceEntity.TargetDirectoryProduct.Name;
 				}
-				if ((IElement)sourceEntity.DocumentTemplate != null) {
+				if (sourceEntity.DocumentTemplate != null) {
 					resultViewData.DocumentTemplateId = EntityService.GetEntityId(session, sourceEntity.DocumentTemplate);
 					resultViewData.DocumentTemplateName = sourceEntity.DocumentTemplate.Name;
 				}
@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 			// For each reference the client's id is compared with the stored one. A null id clears
 			// the reference, a different id switches to another entity, and an identical id,
 			// version included, saves the renamed entity.
-			EntityId targetDirectoryProductId = (IElement)targetEntity.TargetDirectoryProduct == null ? null : EntityService.GetEntityId(session, targetEntity.TargetDirectoryProduct);
+			EntityId targetDirectoryProductId = targetEntity.TargetDirectoryProduct == null ? null : EntityService.GetEntityId(session, targetEntity.TargetDirectoryProduct);
 			if (sourceViewData.TargetDirectoryProductId == null) {
 				targetEntity.TargetDirectoryProduct = null;
 			} else if (!sourceViewData.TargetDirectoryProductId.EqualsIgnoreVersion(targetDirectoryProductId)) {
@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 				throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 			}
 
-			EntityId documentTemplateId = (IElement)targetEntity.DocumentTemplate == null ? null : EntityService.GetEntityId(session, targetEntity.DocumentTemplate);
+			EntityId documentTemplateId = targetEntity.DocumentTemplate == null ? null : EntityService.GetEntityId(session, targetEntity.DocumentTemplate);
 			if (sourceViewData.DocumentTemplateId == null) {
 				targetEntity.DocumentTemplate = null;
 			} else if (!sourceViewData.DocumentTemplateId.EqualsIgnoreVersion(documentTemplateId)) {
@@ -98,13 +98,13 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 		protected override void CopyFromEntity(RiaSession session, ElementWithDynamicDocumentTemplatesViewData resultViewData, object parentEntity, IElement sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter) {
 			int childDepth = Math.Max(0, depth - 1);
 			IEnumerable<AvailableDocumentTemplateForStereotype> availableDocumentTemplatesForStereotype = new List<AvailableDocumentTemplateForStereotype>();
-			if ((IElement)sourceEntity != null) {
+			if (sourceEntity != null) {
 				IElement context = session.GetContext(sourceEntity);
 				// Templates come from the element's stereotype within its session context, so the
 				// element needs a stereotype here.
 				availableDocumentTemplatesForStereotype = sourceEntity.StereoType.GetAllAvailableDocumentTemplatesForStereotype(session, context, null);
 			}
-			if ((IElement)sourceEntity != null) {
+			if (sourceEntity != null) {
 				if (depth == 1) {
 					EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
 					GetGrandChildCounts(session, entityId);

@@ -25,12 +25,12 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 		protected override void CopyFromEntity(RiaSession session, DocumentTemplateHistoryDialogData resultViewData, object parentEntity, DocumentTemplate sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter) {
 			int childDepth = Math.Max(0, depth - 1);
 			IEnumerable<DocumentTemplateRevision> sortedRevisionsForOwner = new List<DocumentTemplateRevision>();
-			if ((IElement)sourceEntity != null) {
+			if (sourceEntity != null) {
 				// The fixed span from 1800 to 2100 acts as an unbounded range, so every revision
 				// of the template is returned, ordered by revision time.
 				sortedRevisionsForOwner = DocumentTemplateRevisionExtension.GetRevisionsByRevisionTime(sourceEntity, session, new DateTime(1800, 1, 1), new DateTime(2100, 1, 1));
 			}
-			if ((IElement)sourceEntity != null) {
+			if (sourceEntity != null) {
 				// Grandchild counts are fetched only for the top-level request, where depth is
 				// exactly one.
 				if (depth == 1) {
@@ -57,12 +57,12 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 		protected override void CopyFromEntityRevision(RiaSession session, DocumentTemplateHistoryDialogData resultViewData, object parentEntity, DocumentTemplateRevision sourceEntity, int depth, IEnumerable<Filter> filter) {
 			int childDepth = Math.Max(0, depth - 1);
 			IEnumerable<DocumentTemplateRevision> sortedRevisionsForOwner = new List<DocumentTemplateRevision>();
-			if ((IElementRevision)sourceEntity != null) {
+			if (sourceEntity != null) {
 				// Starting from a revision returns the whole history list around it, so the dialog
 				// looks the same whether it opens on the live template or on a revision.
 				sortedRevisionsForOwner = DocumentTemplateRevisionExtension.GetRevisionsByRevisionTime(sourceEntity, session, new DateTime(1800, 1, 1), new DateTime(2100, 1, 1));
 			}
-			if ((IElementRevision)sourceEntity != null) {
+			if (sourceEntity != null) {
 				if (depth == 1) {
 					EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
 					GetGrandChildCounts(session, entityId);
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 		/// </summary>
 		protected override void CopyFromEntityRevision(RiaSession session, DocumentTemplateHistoryEntryViewData resultViewData, object parentEntity, DocumentTemplateRevision sourceEntity, int depth, IEnumerable<Filter> filter) {
 			int childDepth = Math.Max(0, depth - 1);
-			if ((IElementRevision)sourceEntity != null) {
+			if (sourceEntity != null) {
 				if (depth == 1) {
 					EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
 					GetGrandChildCounts(session, entityId);

@@ -25,17 +25,17 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeCoreViewDataServi
 			// The lock owner and the admin check read sourceEntity before the null check below, so
 			// they expect a document to be present.
 			DatabaseUser lockedByDatabaseUser = sourceEntity.GetElementLockUser(session);
-			if ((IElement)lockedByDatabaseUser != null) {
+			if (lockedByDatabaseUser != null) {
 				resultViewData.LockedByUser = EntityService.GetEntityId(session, lockedByDatabaseUser);
 			}
 			DatabaseUser currentUserAsDatabaseUser = session.GetDatabaseUser();
 			// The flag is false when the session has no database user.
-			resultViewData.CurrentUserIsAdminForDocument = (IElement)currentUserAsDatabaseUser != null && currentUserAsDatabaseUser.IsAdminInContextOfElement(session, sourceEntity);
+			resultViewData.CurrentUserIsAdminForDocument = currentUserAsDatabaseUser != null && currentUserAsDatabaseUser.IsAdminInContextOfElement(session, sourceEntity);
 			IStereoType stereoType = sourceEntity != null ? sourceEntity.StereoType : null;
 			if (stereoType != null) {
 				resultViewData.StereoTypeHierarchy = stereoType.GetStereoTypeHierarchy(session);
 			}
-			if ((IElement)sourceEntity != null) {
+			if (sourceEntity != null) {
 				if (depth == 1) {
 					EntityId entityId = EntityService.GetEntityId(session, sourceEntity);
 					GetGrandChildCounts(session, entityId);
