@@ -361,9 +361,9 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
       var subtype = _mappedSubtypeNames.FirstOrDefault(stn => stn.Key.IndexOf(combinedTypeSlots, StringComparison.OrdinalIgnoreCase) >= 0);
       // The casts assume every element is a diagram. A non-diagram element makes the cast yield
       // null, and SubtypeName then throws.
-      if (subtype.Key != null && !filteredElements.Any(fe => ((IDiagramElement)(fe as IAbstractDiagram)).SubtypeName.Contains(subtype.Value)))
+      if (subtype.Key != null && !filteredElements.Any(fe => (fe as IAbstractDiagram).SubtypeName.Contains(subtype.Value)))
       {
-        return elements.Where(e => ((IDiagramElement)(e as IAbstractDiagram)).SubtypeName.Contains(subtype.Value)).ToList();
+        return elements.Where(e => (e as IAbstractDiagram).SubtypeName.Contains(subtype.Value)).ToList();
       }
 
       return new List<IElement>();

@@ -1395,49 +1395,49 @@ namespace Ixtevo.Objectif.Components.CognitiveServicesComponent.CognitiveService
                         return Enumerable.Empty<IElement>();
                     }
 
-                    return el.Servers.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ContainsReqRship").Select(rship => ((IDependsRelationship)rship).ServerElement);
+                    return el.Servers.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.ContainsReqRship").Select(rship => rship.ServerElement);
                 case Type domainDependency when domainDependency.FullName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DerivedReqRship":
                     if (contextEntityQueried.GetType().FullName != "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
                     {
                         return Enumerable.Empty<IElement>();
                     }
 
-                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DerivedReqRship").Select(rship => ((IDependsRelationship)rship).ClientElement);
+                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DerivedReqRship").Select(rship => rship.ClientElement);
                 case Type dependsReq when dependsReq.FullName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DependsReqRship":
                     if (contextEntityQueried.GetType().FullName != "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement")
                     {
                         return Enumerable.Empty<IElement>();
                     }
 
-                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DependsReqRship").Select(rship => ((IDependsRelationship)rship).ClientElement);
+                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.DependsReqRship").Select(rship => rship.ClientElement);
                 case Type goalAnd when goalAnd.FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndRelationship":
                     if (contextEntityQueried.GetType().FullName != "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")
                     {
                         return Enumerable.Empty<IElement>();
                     }
 
-                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndRelationship").Select(rship => ((IDependsRelationship)rship).ClientElement);
+                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalAndRelationship").Select(rship => rship.ClientElement);
                 case Type goalOr when goalOr.FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrRelationship":
                     if (contextEntityQueried.GetType().FullName != "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")
                     {
                         return Enumerable.Empty<IElement>();
                     }
 
-                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrRelationship").Select(rship => ((IDependsRelationship)rship).ClientElement);
+                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalOrRelationship").Select(rship => rship.ClientElement);
                 case Type goalConflict when goalConflict.FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalConflictRelationship":
                     if (contextEntityQueried.GetType().FullName != "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")
                     {
                         return Enumerable.Empty<IElement>();
                     }
 
-                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalConflictRelationship").Select(rship => ((IDependsRelationship)rship).ClientElement);
+                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalConflictRelationship").Select(rship => rship.ClientElement);
                 case Type goalDemand when goalDemand.FullName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDemandRelationship":
                     if (contextEntityQueried.GetType().FullName != "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")
                     {
                         return Enumerable.Empty<IElement>();
                     }
 
-                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDemandRelationship").Select(rship => ((IDependsRelationship)rship).ClientElement);
+                    return el.Clients.OfType<IDomainDependency>().Where(rship => rship.SubtypeName == "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDemandRelationship").Select(rship => rship.ClientElement);
                 case Type artifactRelationship when artifactRelationship == typeof(ArtifactRelationship):
                     var isClientInRelationship = ContextElementStereoType.IsStereotypeOrSubStereotypeOf(targetRshipStereoType.RshipSourceStereoType);
                     var isServerInRelationship = ContextElementStereoType.IsStereotypeOrSubStereotypeOf(targetRshipStereoType.RshipTargetStereotype);
