@@ -398,7 +398,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices
       if (PropertyChanged != null)
       {
         // ReSharper disable once UseNullPropagation
-        PropertyChanged((object)this, new PropertyChangedEventArgs(changedPropertyName));
+        PropertyChanged(this, new PropertyChangedEventArgs(changedPropertyName));
       }
     }
 

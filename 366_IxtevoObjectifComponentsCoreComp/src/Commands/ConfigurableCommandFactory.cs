@@ -56,13 +56,13 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands
             // The key uses the command's ToString(), not its type full name as
             // GetAvailableConfigurableCommands does; both match only when ToString returns the
             // full name, which is the default object behaviour.
-            string commandLocalization = LocalizationService.Localize($"IConfigurableCommand_{configurableCommand}", false) as string;
+            string commandLocalization = LocalizationService.Localize($"IConfigurableCommand_{configurableCommand}", false);
             if (string.IsNullOrEmpty(commandLocalization))
             {
                 // The fallback localizes the type full name with the second flag set to true,
                 // unlike the first attempt, so the result may still be null or empty and is stored
                 // as is.
-                commandLocalization = LocalizationService.Localize(configurableCommand.GetType().FullName, true) as string;
+                commandLocalization = LocalizationService.Localize(configurableCommand.GetType().FullName, true);
             }
 
             configurableCommandInfo = new ConfigurableCommandInfo
@@ -129,10 +129,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands
             Dictionary<string, ConfigurableCommandInfo> localizedCommandNamesByName = new Dictionary<string, ConfigurableCommandInfo>();
             foreach (KeyValuePair<string, IConfigurableCommand> commandPair in _configurableCommandsByFullName)
             {
-                string commandLocalization = LocalizationService.Localize("IConfigurableCommand_" + commandPair.Key, false) as string;
+                string commandLocalization = LocalizationService.Localize("IConfigurableCommand_" + commandPair.Key, false);
                 if (string.IsNullOrEmpty(commandLocalization))
                 {
-                    commandLocalization = LocalizationService.Localize(commandPair.Key, true) as string;
+                    commandLocalization = LocalizationService.Localize(commandPair.Key, true);
                 }
 
                 if (!string.IsNullOrEmpty(commandLocalization))
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands
                 {
                     // Localizes a composite message key that ends with the extension's display
                     // name, so the label follows whatever Name the extension reports.
-                    return (string)LocalizationService.Localize("_MESSAGE_|RunExtensionConfigurableCommandExtension_CommandLocalization|" + extensionName);
+                    return LocalizationService.Localize("_MESSAGE_|RunExtensionConfigurableCommandExtension_CommandLocalization|" + extensionName);
                 }
             }
 
@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Commands
 
                 string GetLocalizedConfigurableAiAssistantName(string configurableAiAssistantName)
                 {
-                    return (string)LocalizationService.Localize("_MESSAGE_|ConfigurableAiAssistantConfigurableCommand_CommandLocalization|" + configurableAiAssistantName);
+                    return LocalizationService.Localize("_MESSAGE_|ConfigurableAiAssistantConfigurableCommand_CommandLocalization|" + configurableAiAssistantName);
                 }
             }
 
