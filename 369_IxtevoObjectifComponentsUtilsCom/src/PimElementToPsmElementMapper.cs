@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
                 // The element must be the client side of the dependency, that is, the generated
                 // end.
                 bool isClient = (element == rel.ClientElement);
-                bool hasProperStereotype = (((IElement) rel).StereoType.Name == "Transformed");
+                bool hasProperStereotype = (rel.StereoType.Name == "Transformed");
                 bool isSourceType = (relSource.StereoType.Name == sourceStereoTypeName);
                 if (isClient && hasProperStereotype && isSourceType) {
                     p = relSource;
@@ -48,7 +48,7 @@ namespace Ixtevo.Objectif.Components.UtilsComponent.ModelTransformationUtils
                 // The element must be the server side, that is, the model element that was
                 // generated from.
                 bool isSource = (element == rel.ServerElement);
-                bool hasProperStereotype = (((IElement) rel).StereoType.Name == "Transformed");
+                bool hasProperStereotype = (rel.StereoType.Name == "Transformed");
                 bool isTargetType = (relTarget.StereoType.Name == targetStereoTypeName);
                 if (isSource && hasProperStereotype && isTargetType) {
                     p = relTarget;
