@@ -166,7 +166,7 @@ public class EditNoteContentDialogDataService : EntityViewDataServiceBase<EditNo
         {
             IElement parentIElement = (IElement) parentEntity;
             result = new NoteNode (session);
-            ((IDiagramElement) result.Instance).Parent  = parentIElement;
+            result.Instance.Parent  = parentIElement;
         }
         else if ((parentEntity != null) && typeof(IDomainEntityWrapper).IsAssignableFrom(parentEntity.GetType()))
         {

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDataServices
             {
                 var ownerElement = (IElement)parentEntity;
                 entity = new NoteNode(session);
-                ((IDiagramElement)entity.Instance).Parent = ownerElement;
+                entity.Instance.Parent = ownerElement;
                 return entity;
             }
             
