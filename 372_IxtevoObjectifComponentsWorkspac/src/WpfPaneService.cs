@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
             }
 
             // 8.x Layout::: Don't load layout if no EntityId was serialized
-            if (!PaneName.CheckContextPartOfPaneName(((FrameworkElement) e.NewPane).Name))
+            if (!PaneName.CheckContextPartOfPaneName(e.NewPane.Name))
             {
                 ClosePanes(new[] {e.NewPane}, PaneCloseAction.RemovePane, false);
                 return;
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
 
                 // A pane listed by GetPaneNamesToLoadInBackground is an unselected tab, so its
                 // view is set at Background priority and the visible tabs are served first.
-                DispatcherPriority priority = _contentPaneNamesToLoadInBackground?.Contains(((FrameworkElement) pane).Name) == true ? DispatcherPriority.Background : DispatcherPriority.Loaded;
+                DispatcherPriority priority = _contentPaneNamesToLoadInBackground?.Contains(pane.Name) == true ? DispatcherPriority.Background : DispatcherPriority.Loaded;
 
                 Action action = () =>
                 {
@@ -1648,7 +1648,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
             {
                 UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged,
                 Source = viewModel,
-                Converter = (IValueConverter)DynamicDiagramTypeToTabNameConverter.Instance,
+                Converter = DynamicDiagramTypeToTabNameConverter.Instance,
                 ConverterParameter = viewModel.GetType().FullName
             };
             contentPane.SetBinding(HeaderedContentControl.HeaderProperty, nameBinding);
@@ -1677,7 +1677,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml
             multiBinding.Bindings.Add(nameBinding);
             multiBinding.Bindings.Add(currentCultureBinding);
             multiBinding.ConverterParameter = valuesForConverter;
-            multiBinding.Converter = (IMultiValueConverter)RevisionDiagramToTabNameMultiValueConverter.Instance;
+            multiBinding.Converter = RevisionDiagramToTabNameMultiValueConverter.Instance;
 
             contentPane.SetBinding(HeaderedContentControl.HeaderProperty, multiBinding);
         }

@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceXaml.Dialogs
             }
             else
             {
-                string strError = (string)LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
+                string strError = LocalizationService.Localize("SelectElementDialog_NoSelectedElement");
                 // A result starting with "@" is treated as a missing translation and replaced by
                 // the English text.
                 if (strError.StartsWith("@"))
