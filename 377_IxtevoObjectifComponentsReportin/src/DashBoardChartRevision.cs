@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
         {
             get
             {
-                if ((Instance as IElementRevision) != null) return (Instance as IElementRevision).Id;
+                if (Instance != null) return Instance.Id;
                 return 0;
             }
         }
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
         {
             get
             {
-                if ((Instance as IElementRevision) != null) return (Instance as IElementRevision).Version;
+                if (Instance != null) return Instance.Version;
                 return 0;
             }
         }
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
                 throw new ArgumentNullException("session");
 
             // Only a null instance is rejected; the cast does not check the runtime type.
-            if ((IElementRevision)instance == null)
+            if (instance == null)
                 throw new ArgumentNullException("instance");
             RiaSession = session;
             Instance = instance;
@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
                 // otherwise it is loaded by id at its recorded revision point.
                 var lOwner = Instance?.ReferencedElement;
                 if (lOwner == null) return null;
-                var lOwnerAsElement = lOwner as IElementRevision;
+                var lOwnerAsElement = lOwner;
                 if (lOwnerAsElement != null) {
                     return lOwnerAsElement;
                 } 

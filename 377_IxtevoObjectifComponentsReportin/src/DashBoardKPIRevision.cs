@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
             get {
                 // Unlike Id and Version, this dereferences Instance with no null check; the
                 // constructor's guard is what keeps it from throwing.
-                return (string)this.Instance.Name;
+                return Instance.Name;
             }
         }
 
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
         /// Get subset of 'StereoType' property for &lt;see cref="DashBoardKPI"/&gt;.
         /// </generated>
         [Subsets(typeof(IElementRevision), nameof(IElementRevision.StereoType))]
-        public IStereoTypeRevision StereoType { get { return ((IElementRevision)this.Instance).StereoType; } }
+        public IStereoTypeRevision StereoType { get { return Instance.StereoType; } }
 
         #endregion StereoType
 
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
         /// Get subset of 'AllProperties' property for &lt;see cref="DashBoardKPI"/&gt;.
         /// </generated>
         [Subsets(typeof(IElementRevision), nameof(IElementRevision.AllProperties))]
-        public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties { get { return ((IElementRevision)this.Instance).AllProperties; } }
+        public System.Collections.ObjectModel.ReadOnlyCollection<IPropertyRevision> AllProperties { get { return Instance.AllProperties; } }
 
         #endregion AllProperties
 

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
             {
                 // Returns 0 when the instance is not an IElementRevision, so 0 cannot be taken as
                 // a real identifier.
-                if ((Instance as IElementRevision) != null) return (Instance as IElementRevision).Id;
+                if (Instance != null) return Instance.Id;
                 return 0;
             }
         }
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
         {
             get
             {
-                if ((Instance as IElementRevision) != null) return (Instance as IElementRevision).Version;
+                if (Instance != null) return Instance.Version;
                 return 0;
             }
         }
@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
 
             // The cast only changes the static type for the null test; a non-null instance that is
             // not an IElementRevision is accepted here, and Id and Version then report 0.
-            if ((IElementRevision)instance == null)
+            if (instance == null)
                 throw new ArgumentNullException("instance");
             RiaSession = session;
             Instance = instance;

@@ -87,7 +87,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
 	    {
 	        // Unlike Id and Version, this cast has no null guard, so it needs Instance to also
 	        // implement IElementRevision; otherwise the cast throws InvalidCastException.
-	        get { return (( Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision) Instance).Name; }
+	        get { return Instance.Name; }
 	    }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
         {
             // Relies on the same cast to IElementRevision as Name and fails the same way if
             // Instance does not implement it.
-            get { return (( Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision) Instance).StereoType; }
+            get { return Instance.StereoType; }
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
         {
             // Relies on the same cast to IElementRevision; the collection comes straight from the
             // instance and is read-only.
-            get { return (( Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision) Instance).AllProperties; }
+            get { return Instance.AllProperties; }
         }
 
 		#endregion

@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
                 if (referencedElement == null)
                     return null;
 
-                return (referencedElement as IElementRevision) ?? 
+                return referencedElement ?? 
                     EntityService.QueryEntity<IElementRevision>(RiaSession, referencedElement.Id, referencedElement.ContextRevisionPointId);
             }
         }
