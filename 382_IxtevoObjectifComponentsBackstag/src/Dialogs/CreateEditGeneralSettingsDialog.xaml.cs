@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 		private void CreateAndTransmitButtonClick(object sender, RoutedEventArgs e)
 		{
 			ViewModel viewModel = this.DataContext as ViewModel;
-			OutputProvider.Instance.AddMessage((string) LocalizationService.Localize("SimilarityService_CreateDatabase_Started"));
+			OutputProvider.Instance.AddMessage(LocalizationService.Localize("SimilarityService_CreateDatabase_Started"));
 
 			// The combined operation runs off the UI thread with the flag set to false, unlike the
 			// other service buttons, which call it directly with true.

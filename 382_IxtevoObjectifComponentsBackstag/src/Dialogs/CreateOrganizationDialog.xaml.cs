@@ -50,8 +50,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 
         private void SelectInputFile(object sender, RoutedEventArgs e)
         {
-            string importFileType = (string)LocalizationService.Localize("FileFormat_SXMI");
-            string allFilesType = (string)LocalizationService.Localize("FileFormat_AllFiles");
+            string importFileType = LocalizationService.Localize("FileFormat_SXMI");
+            string allFilesType = LocalizationService.Localize("FileFormat_AllFiles");
 
             OpenFileDialog openFileDialog = new OpenFileDialog();
             openFileDialog.RestoreDirectory = true;

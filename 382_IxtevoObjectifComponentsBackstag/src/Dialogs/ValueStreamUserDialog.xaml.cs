@@ -64,7 +64,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Dialogs
 					return;
 				}
 
-				string questionMessage = (string)LocalizationService.Localize("ValueStreamUserDialog_Msg_UserNotAvailableAssignAnyway");
+				string questionMessage = LocalizationService.Localize("ValueStreamUserDialog_Msg_UserNotAvailableAssignAnyway");
 
 				// Declining sets IsSelected back to false; through the binding this unchecks the
 				// box and raises this handler again, which then returns without doing anything.

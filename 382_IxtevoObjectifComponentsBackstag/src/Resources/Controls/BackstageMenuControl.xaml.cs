@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                     // The hard cast throws an InvalidCastException if BackstageMenu is not a
                     // BackstageMenuViewModel; a null from "as" casts to a null ViewModel and then
                     // fails on the event access.
-                    ViewModel backstageMenu = (ViewModel)(applicationViewModel.BackstageMenu as BackstageMenuViewModel);
+                    ViewModel backstageMenu = applicationViewModel.BackstageMenu as BackstageMenuViewModel;
                     // Removing before adding keeps a single subscription when the same view model
                     // is assigned again, so CheckActiveMenu does not run twice per change.
                     backstageMenu.PropertyChanged -= BackstageMenu_PropertyChanged;

@@ -180,8 +180,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
         private void SelectInputFile(object sender, RoutedEventArgs e)
         {
-            string sxmiFile = (string)LocalizationService.Localize("FileFormat_SXMI");
-            string allFiles = (string)LocalizationService.Localize("FileFormat_AllFiles");
+            string sxmiFile = LocalizationService.Localize("FileFormat_SXMI");
+            string allFiles = LocalizationService.Localize("FileFormat_AllFiles");
             OpenFileDialog fileDialog = new OpenFileDialog();
             fileDialog.RestoreDirectory = true;
             // Filter pairs are "label|pattern"; with labels "Model" and "All" this gives "Model

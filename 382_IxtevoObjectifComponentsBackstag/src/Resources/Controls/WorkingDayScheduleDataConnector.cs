@@ -761,7 +761,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                 workingDay.PropertyChanged += this.WorkingDayViewModelPropertyChanged;
 
                 activity.DataItem = workingDay;
-                ((ActivityBase)activity).Id = this.GetAppointmentID(workingDay);
+                activity.Id = this.GetAppointmentID(workingDay);
                 this._allActivities.Add(activity);
                 // A pending copy is applied to the first new day only. It is then cleared, so the
                 // next new day starts empty.

@@ -143,13 +143,13 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
                     // instead.
                     if (projectUsers.Count() > 1)
                     {
-                        caption = (string)LocalizationService.Localize("ProjectUserViewModel_MsgBoxCaption_DeleteUsers");
-                        message = string.Format((string)LocalizationService.Localize("ProjectUserViewModel_MsgBoxQuestion_DeleteUsers"), projectUsers.Count());
+                        caption = LocalizationService.Localize("ProjectUserViewModel_MsgBoxCaption_DeleteUsers");
+                        message = string.Format(LocalizationService.Localize("ProjectUserViewModel_MsgBoxQuestion_DeleteUsers"), projectUsers.Count());
                     }
                     else
                     {
-                        caption = (string)LocalizationService.Localize("ProjectUserViewModel_MsgBoxCaption_DeleteUser");
-                        message = string.Format((string)LocalizationService.Localize("ProjectUserViewModel_MsgBoxQuestion_DeleteUser"), projectUsers.First().DatabaseUserFullName);
+                        caption = LocalizationService.Localize("ProjectUserViewModel_MsgBoxCaption_DeleteUser");
+                        message = string.Format(LocalizationService.Localize("ProjectUserViewModel_MsgBoxQuestion_DeleteUser"), projectUsers.First().DatabaseUserFullName);
                     }
 
                     // Cancel is passed as the default answer, so only an explicit Ok deletes.

@@ -175,7 +175,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
             // The first cost center in the selection becomes SelectedItem; an empty selection sets
             // it to null.
-            viewModel.SelectedItem = (ViewModel)dataGrid.SelectedItems.Records.OfType<DataRecord>().Select(cur => cur.DataItem).OfType<CostCenterViewModel>().FirstOrDefault();
+            viewModel.SelectedItem = dataGrid.SelectedItems.Records.OfType<DataRecord>().Select(cur => cur.DataItem).OfType<CostCenterViewModel>().FirstOrDefault();
         }
 
         static CostCentersView()
