@@ -607,7 +607,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             // The connection string is built without a database. If the connection cannot be
             // opened, that is only logged; the version query below then fails and reports "Cannot
             // connect".
-            using (var sqlConnection = new SqlConnection(connectionInfo.GetConnectionString((string) null)))
+            using (var sqlConnection = new SqlConnection(connectionInfo.GetConnectionString(null)))
             {
                 try
                 {
@@ -661,7 +661,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
         public static List<string> SearchDatabases(ConnectionInfo connectionInfo, out bool? isSqlAgentRunning)
         {
             isSqlAgentRunning = null;
-            var connectionString = connectionInfo.GetConnectionString((string) null);
+            var connectionString = connectionInfo.GetConnectionString(null);
 
             var excludedDatabaseNames = new HashSet<String>()
             {"master", "model", "tempdb", "msdb", "ReportServer", "ReportServerTempDB"};

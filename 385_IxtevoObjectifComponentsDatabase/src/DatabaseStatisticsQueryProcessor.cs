@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.DatabaseComponent.DatabaseManagement
             ProjectHid = sqlDataReader.GetString(0),
             Id = GetKey(sqlDataReader, 1),
             Name = sqlDataReader.GetString(2),
-            SuperStereoTypeId = sqlDataReader.IsDBNull(3) ? (long?)null : GetKey(sqlDataReader, 3)
+            SuperStereoTypeId = sqlDataReader.IsDBNull(3) ? null : GetKey(sqlDataReader, 3)
          };
       }
 
