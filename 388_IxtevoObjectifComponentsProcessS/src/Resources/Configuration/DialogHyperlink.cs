@@ -271,7 +271,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
             {
                 foreach (string placeholder in emailPlaceholderList.StaticParameterListValues.Select(p => p.Value))
                 {
-                    var localizedPlaceholder = CoreViewServices.LocalizationService.Localize(placeholder) as string;
+                    var localizedPlaceholder = CoreViewServices.LocalizationService.Localize(placeholder);
                     childContext.Placeholders.Add(localizedPlaceholder, placeholder);
 
                     if(!string.IsNullOrEmpty(childContext.EmailSubject))
@@ -289,7 +289,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
                 {
                     foreach (string placeholder in placeholderListForProperties.StaticParameterListValues.Select(p => p.Value))
                     {
-                        var localizedPlaceholder = CoreViewServices.LocalizationService.Localize(placeholder) as string;
+                        var localizedPlaceholder = CoreViewServices.LocalizationService.Localize(placeholder);
                         childContext.AddToPlaceholdersForProperties(localizedPlaceholder, placeholder);
 
                         if (!string.IsNullOrEmpty(childContext.EmailSubject))

@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
         return null;
       }
       // The parameter must be set in the binding, because a null parameter throws here.
-      return (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(parameter.ToString());
+      return Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize(parameter.ToString());
     }
 
     public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
