@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersR
 
             // The as cast yields null for revisions that are not dependency revisions, which then
             // fall through to the null result.
-            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId) as IDomainDependencyRevision;
+            var revision = wrapper.Instance.GetRevisionByRevisionPointId(session, revisionPointId);
             if (revision != null && revision.SubtypeName == "Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappers.ViewGroupCommandItem")
             {
                 return new ViewGroupCommandItemRevision(session, revision);

@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersR
                 // target is already typed IElementRevision, so this test passes for any non-null
                 // target and the query below is reached only when target is null, which returned
                 // earlier.
-                if (target is IElementRevision) { return (IElementRevision) target; }
+                if (target is IElementRevision) { return target; }
 
                 return EntityService.QueryEntity<ENT.IElementRevision>(RiaSession, target.Id, target.ContextRevisionPointId);
             }
