@@ -220,7 +220,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram
 
         var topmostSharedPart = TopmostSharedPart;
         // The topmost part of the chain (a shared part, or else this part) is owned directly by the edge.
-        return (topmostSharedPart ?? (GraphEdgePartViewModel)this).ParentViewModel as GraphEdgeViewModel;
+        return (topmostSharedPart ?? this).ParentViewModel as GraphEdgeViewModel;
       }
     }
     #endregion Properties

@@ -174,7 +174,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Commands
 
             // Both setters use reflection and skip silently when the dialog lacks the property. A
             // null dialog is returned before this point, for Execute's null test.
-            this.SetContextNodePropertyOnDialog((GraphNodeViewModel) contextViewModel, nodeContextDialogViewModel);
+            this.SetContextNodePropertyOnDialog(contextViewModel, nodeContextDialogViewModel);
 
             return nodeContextDialogViewModel;
         }

@@ -352,7 +352,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					{
 						graphEdgePartViewModel = _edgePartToMove.Edge;
 					}
-					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, ((object)_edgePartToMove.Edge).GetType());
+					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, _edgePartToMove.Edge.GetType());
 					ViewModelService.UpdateViewModelAndQueryResult(graphEdgePartViewModel, graphEdgePartViewModel);
 				}
 				catch (MultiUserException)
@@ -452,7 +452,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 			{
 				if (Math.Abs(delta) > virtualDelta)
 				{
-					delta -= virtualDelta * (double)Math.Sign(delta);
+					delta -= virtualDelta * Math.Sign(delta);
 					virtualDelta = 0.0;
 				}
 				else

@@ -145,7 +145,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
 					// A topmost shared part is saved through its owning edge, which stores these
 					// labels.
 					GraphEdgePartViewModel item = (_edgePart.IsTopmostSharedPart ? _edgePart.Edge : _edgePart);
-					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, ((object)item).GetType());
+					ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, item.GetType());
 					ViewModelService.UpdateViewModelAndQueryResult(item, item);
 				}
 				catch (Exception)

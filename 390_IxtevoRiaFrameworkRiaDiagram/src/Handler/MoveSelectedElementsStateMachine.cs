@@ -522,7 +522,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
             catch (Exception)
             {
                 Cancel();
-                ErrorProvider.Instance.AddError(new ArgumentException("_MESSAGE_|CoreComponent_Exceptions_UnknownDiagramError") as Exception);
+                ErrorProvider.Instance.AddError(new ArgumentException("_MESSAGE_|CoreComponent_Exceptions_UnknownDiagramError"));
 
                 if (diagram is not null)
                 {

@@ -90,7 +90,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       LaneViewModel viewModel = eventParams.ViewModel as LaneViewModel;
       // Refuse to start on stale (Old) view models, read-only lanes, or lanes whose children or
       // node references are stale, because Save would write these back.
-      if (viewModel.ParentViewModel == null || viewModel.ParentViewModel.ViewModelState == ViewModelState.OutOfSync || (viewModel.ViewModelState == ViewModelState.OutOfSync || !this.CanInvokeForContextViewModel((ViewModel) viewModel)) || (viewModel.IsLaneReadOnly || viewModel.ChildLanes.Any<LaneViewModel>((Func<LaneViewModel, bool>) (l => l.ViewModelState == ViewModelState.OutOfSync)) || viewModel.NodeReferences.Any<NodeReferenceViewModel>((Func<NodeReferenceViewModel, bool>) (n => n.ViewModelState == ViewModelState.OutOfSync))))
+      if (viewModel.ParentViewModel == null || viewModel.ParentViewModel.ViewModelState == ViewModelState.OutOfSync || (viewModel.ViewModelState == ViewModelState.OutOfSync || !this.CanInvokeForContextViewModel(viewModel)) || (viewModel.IsLaneReadOnly || viewModel.ChildLanes.Any<LaneViewModel>(l => l.ViewModelState == ViewModelState.OutOfSync) || viewModel.NodeReferences.Any<NodeReferenceViewModel>(n => n.ViewModelState == ViewModelState.OutOfSync)))
         return HandlerResponse.Unhandled;
       this._isReady = true;
       this.ResetTruncationResidues();
@@ -100,8 +100,8 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       this._diagram = this._laneRegion.ParentDiagram;
       // Snapshots are taken so the limit calculations work on a fixed set even if the diagram
       // collections change during the drag.
-      this._diagramNodes = (IList<GraphNodeViewModel>) this._diagram.Nodes.ToList<GraphNodeViewModel>();
-      this._diagramRegions = (IList<RegionViewModel>) this._diagram.Regions.ToList<RegionViewModel>();
+      this._diagramNodes = this._diagram.Nodes.ToList<GraphNodeViewModel>();
+      this._diagramRegions = this._diagram.Regions.ToList<RegionViewModel>();
       // A vertical lane is resized along its height. Elsewhere, the "width" names and deltaX then
       // carry the height and the Y movement.
       this._handlesHeight = this._laneToResize.Orientation == OrientationKind.Vertical;
@@ -114,11 +114,11 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         this._laneResizeMode = ResizeLaneStateMachine.LaneResizeMode.PushTopLeft;
         // Push-top-left moves the nodes of all preceding sibling lanes, walking up the parent
         // chain. If routing parameters for them can't be obtained, the press is ignored.
-        this._nodesToMove = (IList<GraphNodeViewModel>) LaneViewModel.NodesFromLanesRecursive((IEnumerable<GraphNodeViewModel>) this._diagram.Nodes, viewModel.PreviousSiblingLanesRecursiveUpStairs).ToList<GraphNodeViewModel>();
-        if (!this._diagram.TryGetRoutingParameters((IEnumerable<GraphNodeViewModel>) this._nodesToMove, ResizeMode.SimpleMove, out this._routingParam))
+        this._nodesToMove = LaneViewModel.NodesFromLanesRecursive(_diagram.Nodes, viewModel.PreviousSiblingLanesRecursiveUpStairs).ToList<GraphNodeViewModel>();
+        if (!this._diagram.TryGetRoutingParameters(_nodesToMove, ResizeMode.SimpleMove, out this._routingParam))
           return HandlerResponse.Unhandled;
-        this._minLaneWidth = this._laneToResize.GetCalculatedMinWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, this._resizeMode, this._offsetToDiagramOrigin);
-        this._maxRegionWidth = this._handlesHeight ? this._laneRegion.GetCalculatedMaxHeight((IEnumerable<GraphNodeViewModel>) this._diagramNodes, (IEnumerable<RegionViewModel>) this._diagramRegions, this._resizeMode) : this._laneRegion.GetCalculatedMaxWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, (IEnumerable<RegionViewModel>) this._diagramRegions, this._resizeMode);
+        this._minLaneWidth = this._laneToResize.GetCalculatedMinWidth(_diagramNodes, this._resizeMode, this._offsetToDiagramOrigin);
+        this._maxRegionWidth = this._handlesHeight ? this._laneRegion.GetCalculatedMaxHeight(_diagramNodes, _diagramRegions, this._resizeMode) : this._laneRegion.GetCalculatedMaxWidth(_diagramNodes, _diagramRegions, this._resizeMode);
       }
       else if ((192 & (int) eventParams.SemanticModifierKeys) != 0)
       {
@@ -127,22 +127,22 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         // itself, because that lane shifts as a whole.
         List<LaneViewModel> laneViewModelList = this._laneToResize.FollowingSiblingLanesRecursiveUpStairs.ToList<LaneViewModel>();
         laneViewModelList.Add(this._laneToResize);
-        this._nodesToMove = (IList<GraphNodeViewModel>) LaneViewModel.NodesFromLanesRecursive((IEnumerable<GraphNodeViewModel>) this._diagram.Nodes, (IList<LaneViewModel>) laneViewModelList).ToList<GraphNodeViewModel>();
-        if (!this._diagram.TryGetRoutingParameters((IEnumerable<GraphNodeViewModel>) this._nodesToMove, ResizeMode.SimpleMove, out this._routingParam))
+        this._nodesToMove = LaneViewModel.NodesFromLanesRecursive(_diagram.Nodes, laneViewModelList).ToList<GraphNodeViewModel>();
+        if (!this._diagram.TryGetRoutingParameters(_nodesToMove, ResizeMode.SimpleMove, out this._routingParam))
           return HandlerResponse.Unhandled;
         // In this mode the previous lane is the one that shrinks. Its minimum is taken for the
         // opposite edge, as that edge is the one moving.
-        this._minLaneWidth = this._affectedPreviousLane.GetCalculatedMinWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, this._inverseResizeMode, this._offsetToDiagramOrigin);
-        this._maxRegionWidth = this._handlesHeight ? this._laneRegion.GetCalculatedMaxHeight((IEnumerable<GraphNodeViewModel>) this._diagramNodes, (IEnumerable<RegionViewModel>) this._diagramRegions, this._inverseResizeMode) : this._laneRegion.GetCalculatedMaxWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, (IEnumerable<RegionViewModel>) this._diagramRegions, this._inverseResizeMode);
+        this._minLaneWidth = this._affectedPreviousLane.GetCalculatedMinWidth(_diagramNodes, this._inverseResizeMode, this._offsetToDiagramOrigin);
+        this._maxRegionWidth = this._handlesHeight ? this._laneRegion.GetCalculatedMaxHeight(_diagramNodes, _diagramRegions, this._inverseResizeMode) : this._laneRegion.GetCalculatedMaxWidth(_diagramNodes, _diagramRegions, this._inverseResizeMode);
       }
       else
       {
         // Plain drag with no modifiers: only the divider moves. No nodes are moved, and the region
         // keeps its size, so the limit is the lane's own maximum width instead of the region's.
         this._laneResizeMode = ResizeLaneStateMachine.LaneResizeMode.ShiftSplitter;
-        this._nodesToMove = (IList<GraphNodeViewModel>) new Collection<GraphNodeViewModel>();
-        this._minLaneWidth = this._laneToResize.GetCalculatedMinWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, this._resizeMode, this._offsetToDiagramOrigin);
-        this._maxLaneWidth = this._laneToResize.GetCalculatedMaxWidth((IEnumerable<GraphNodeViewModel>) this._diagramNodes, this._affectedPreviousLane, this._inverseResizeMode, this._offsetToDiagramOrigin);
+        this._nodesToMove = new Collection<GraphNodeViewModel>();
+        this._minLaneWidth = this._laneToResize.GetCalculatedMinWidth(_diagramNodes, this._resizeMode, this._offsetToDiagramOrigin);
+        this._maxLaneWidth = this._laneToResize.GetCalculatedMaxWidth(_diagramNodes, this._affectedPreviousLane, this._inverseResizeMode, this._offsetToDiagramOrigin);
       }
       this._resizeLevel = this._laneToResize.ChildLevel;
       this._originalWidth = this._laneToResize.Width;
@@ -182,7 +182,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       this.GetTruncatedDeltas(rawDelta, 0.0, out deltaX, out deltaY);
       if (deltaX != 0.0)
       {
-        RegionViewModel regionViewModel = (RegionViewModel) null;
+        RegionViewModel regionViewModel = null;
         List<LaneResizeParam> laneResizeParamList = new List<LaneResizeParam>();
         ResizeMode resizeMode;
         double checkForMin;
@@ -239,7 +239,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
               resizeMode = this._resizeMode;
               minLength = this._laneToResize.Width;
               maxLength = this._laneToResize.Width;
-              checkForMin = deltaX * (this._handlesHeight ? (double) this._resizeMode.SignDHeight : (double) this._resizeMode.SignDWidth);
+              checkForMin = deltaX * (this._handlesHeight ? _resizeMode.SignDHeight : _resizeMode.SignDWidth);
               break;
             }
           case ResizeLaneStateMachine.LaneResizeMode.PushBottomRight:
@@ -261,7 +261,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 Mode = this._inverseResizeMode
               });
             }
-            foreach (LaneViewModel fromLane in (IEnumerable<LaneViewModel>) this._affectedPreviousLane.FollowingSiblingLanesRecursiveUpStairs)
+            foreach (LaneViewModel fromLane in _affectedPreviousLane.FollowingSiblingLanesRecursiveUpStairs)
             {
               laneResizeParamList.Add(new LaneResizeParam()
               {
@@ -288,7 +288,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
               // The region extent is used as the reference length for the maximum check, because
               // in push modes the region itself is resized.
               maxLength = this._handlesHeight ? this._laneRegion.DY : this._laneRegion.DX;
-              checkForMin = deltaX * (this._handlesHeight ? (double) this._inverseResizeMode.SignDHeight : (double) this._inverseResizeMode.SignDWidth);
+              checkForMin = deltaX * (this._handlesHeight ? _inverseResizeMode.SignDHeight : _inverseResizeMode.SignDWidth);
               break;
             }
           case ResizeLaneStateMachine.LaneResizeMode.PushTopLeft:
@@ -308,7 +308,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 Mode = this._resizeMode
               });
             }
-            foreach (LaneViewModel fromLane in (IEnumerable<LaneViewModel>) this._laneToResize.FollowingSiblingLanesRecursiveUpStairs)
+            foreach (LaneViewModel fromLane in _laneToResize.FollowingSiblingLanesRecursiveUpStairs)
             {
               laneResizeParamList.Add(new LaneResizeParam()
               {
@@ -334,7 +334,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
               resizeMode = this._resizeMode;
               minLength = this._laneToResize.Width;
               maxLength = this._handlesHeight ? this._laneRegion.DY : this._laneRegion.DX;
-              checkForMin = deltaX * (this._handlesHeight ? (double) this._resizeMode.SignDHeight : (double) this._resizeMode.SignDWidth);
+              checkForMin = deltaX * (this._handlesHeight ? _resizeMode.SignDHeight : _resizeMode.SignDWidth);
               break;
             }
           default:
@@ -361,7 +361,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
               else
                 this._diagram.RoutingStrategy.MoveResizeRegion(regionViewModel, num1, 0.0, resizeMode);
             }
-            this._diagram.RoutingStrategy.MoveResizeLanes((IEnumerable<LaneResizeParam>) laneResizeParamList);
+            this._diagram.RoutingStrategy.MoveResizeLanes(laneResizeParamList);
             if (this._nodesToMove.Any<GraphNodeViewModel>())
             {
               this._routingParam.DX = this._handlesHeight ? 0.0 : num1;
@@ -404,27 +404,27 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         this._isProcessing = true;
         List<ViewModel> viewModelList1 = new List<ViewModel>()
         {
-          (ViewModel) this._laneToResize.Region
+          _laneToResize.Region
         };
-        List<ViewModel> viewModelList2 = new List<ViewModel>((IEnumerable<ViewModel>) this._nodesToMove)
+        List<ViewModel> viewModelList2 = new List<ViewModel>(_nodesToMove)
         {
-          (ViewModel) this._laneToResize.Region
+          _laneToResize.Region
         };
-        viewModelList1.AddRange((IEnumerable<ViewModel>) viewModelList2);
+        viewModelList1.AddRange(viewModelList2);
         if (this._routingParam != null)
         {
-          viewModelList1.AddRange((IEnumerable<ViewModel>) this._routingParam.EdgePartsToMove);
-          viewModelList1.AddRange((IEnumerable<ViewModel>) this._routingParam.EdgePartsToRoute);
+          viewModelList1.AddRange(_routingParam.EdgePartsToMove);
+          viewModelList1.AddRange(_routingParam.EdgePartsToRoute);
         }
         // The region appears twice and may also appear among the edge parts. Distinct makes sure
         // each view model is sent only once.
         List<ViewModel> viewModels = viewModelList1.Distinct<ViewModel>().ToList<ViewModel>();
         try
         {
-          RiaViewModel.ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, ((object) this._laneToResize).GetType());
+          RiaViewModel.ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, _laneToResize.GetType());
           // The same list is passed as both the views to update and the views to re-query, so the
           // client sees the stored state afterwards.
-          RiaViewModel.ViewModelService.UpdateAndQueryViewModels((IEnumerable<ViewModel>) viewModels, (IEnumerable<ViewModel>) viewModels, false, (RiaViewData.RiaConversation.ConversationData) null);
+          RiaViewModel.ViewModelService.UpdateAndQueryViewModels(viewModels, viewModels, false, null);
         }
         catch (Exception)
         {
@@ -444,7 +444,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
       {
         // Rolls back by re-querying the whole diagram, discarding every unsaved move made during
         // the drag.
-        RiaViewModel.ViewModelService.QueryViewModel((ViewModel) this._diagram, 0, (RiaViewData.RiaConversation.ConversationData) null);
+        RiaViewModel.ViewModelService.QueryViewModel(_diagram, 0, null);
       }
       this.Reset();
     }
@@ -452,10 +452,10 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     private void Reset()
     {
       this._laneResizeMode = ResizeLaneStateMachine.LaneResizeMode.None;
-      this._nodesToMove = (IList<GraphNodeViewModel>) null;
-      this._routingParam = (RoutingParam) null;
-      this._laneToResize = (LaneViewModel) null;
-      this._diagram = (DiagramViewModel) null;
+      this._nodesToMove = null;
+      this._routingParam = null;
+      this._laneToResize = null;
+      this._diagram = null;
       this._maxRegionWidth = this._maxLaneWidth = this._minLaneWidth = 0.0;
       this._virtualDeltaX = this._virtualDeltaY = 0.0;
       this.ResetTruncationResidues();
@@ -473,7 +473,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     {
       double num1;
       double num2 = 0.0;
-      if (this._laneToResize.Orientation.Equals((object) OrientationKind.Horizontal))
+      if (this._laneToResize.Orientation.Equals(OrientationKind.Horizontal))
       {
         num1 = position.X;
         if (this._laneResizeMode != ResizeLaneStateMachine.LaneResizeMode.ShiftSplitter)
@@ -505,7 +505,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
     {
       // The sign turns a growth amount back into a coordinate delta. For top and left edges,
       // growth means the edge moves toward negative coordinates.
-      int num = handleHeight ? (int) resizeMode.SignDHeight : (int) resizeMode.SignDWidth;
+      int num = handleHeight ? resizeMode.SignDHeight : resizeMode.SignDWidth;
       double virtualDeltaY = handleHeight ? this._virtualDeltaY : this._virtualDeltaX;
       double num1 = oldLengthForMax + virtualDeltaY + nodeLengthDelta;
       double num2 = oldLengthForMin + virtualDeltaY + nodeLengthDelta;
@@ -521,7 +521,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
         newDelta = 0.0;
       // The previous residue is added back before subtracting the new one, so that over a drag the
       // applied total equals pointer movement minus the current overshoot.
-      double num4 = (nodeLengthDelta + num3 - newDelta) * (double) num;
+      double num4 = (nodeLengthDelta + num3 - newDelta) * num;
       if (handleHeight)
       {
         this._virtualDeltaY = newDelta;

@@ -294,7 +294,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                     ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, _regionToResize.GetType());
                     // On failure the region is restored and queried again through Cancel, so the
                     // view shows the stored state.
-                    ViewModelService.UpdateViewModelAndQueryResult(_regionToResize, _regionToResize, false, (ConversationData) null);
+                    ViewModelService.UpdateViewModelAndQueryResult(_regionToResize, _regionToResize, false, null);
                 }
                 catch (Exception)
                 {
@@ -318,7 +318,7 @@ namespace Ixtevo.RiaFramework.RiaDiagram.Handler
                 _regionToResize.DY = _originalSize.Y;
                 // Requeried so geometry the routing strategy changed on lanes and nodes during the
                 // drag is reloaded from the model.
-                ViewModelService.QueryViewModel(_regionToResize, 0, (ConversationData)null);
+                ViewModelService.QueryViewModel(_regionToResize, 0, null);
             }
             Reset();
         }
