@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappersRevisions
 			{
 				// Throws InvalidCastException if the revision does not also implement
 				// IElementRevision; no fallback is provided.
-				return ((IElementRevision) Instance).Name;
+				return Instance.Name;
 			}
 		}
 
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappersRevisions
 		{
 			get
 			{
-				return ((IElementRevision) Instance).StereoType;
+				return Instance.StereoType;
 			}
 		}
 
@@ -93,7 +93,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreEntityWrappersRevisions
 		{
 			get
 			{
-				return ((IElementRevision) Instance).AllProperties;
+				return Instance.AllProperties;
 			}
 		}
 
