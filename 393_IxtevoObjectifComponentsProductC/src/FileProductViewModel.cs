@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         /// </summary>
         private void UpdateItemBoldFont()
         {
-            ItemBoldFont = IsLockedByCurrentUser ? true : IsLocked ? true : (bool?)null;
+            ItemBoldFont = IsLockedByCurrentUser ? true : IsLocked ? true : null;
         }
 
 
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         /// </summary>
         private void UpdateItemCustomColor()
         {
-            ItemCustomColor = IsLockedByCurrentUser ? 0xFF0000C0 : IsLocked ? 0xFFB10000 : (long?)null;
+            ItemCustomColor = IsLockedByCurrentUser ? 0xFF0000C0 : IsLocked ? 0xFFB10000 : null;
         }
 
         public bool? ItemBoldFont

@@ -141,9 +141,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
         /// </summary>
         protected override IEnumerable<EntityId> GetObservedEntityIds()
         {
-            if (((ViewModel)this).EntityId != (EntityId)null)
+            if (this.EntityId != null)
             {
-                yield return ((ViewModel)this).EntityId;
+                yield return this.EntityId;
             }
         }
 
@@ -296,13 +296,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             if (localInitialization)
             {
                 recentlyUsedPathSettingViewModel = new RecentlyUsedPathSettingViewModel();
-                ((ViewModel)recentlyUsedPathSettingViewModel).InitNew(EntityId, (ViewModel)(object)this);
+                recentlyUsedPathSettingViewModel.InitNew(EntityId, (ViewModel)(object)this);
             }
             else
             {
-                recentlyUsedPathSettingViewModel = ViewModelService.InitViewModel<RecentlyUsedPathSettingViewModel>((ViewModel)this, 0, (ConversationData)null);
+                recentlyUsedPathSettingViewModel = ViewModelService.InitViewModel<RecentlyUsedPathSettingViewModel>(this, 0, null);
             }
-            _recentlyUsedPathSettings.Add((ViewModel)this, recentlyUsedPathSettingViewModel);
+            _recentlyUsedPathSettings.Add(this, recentlyUsedPathSettingViewModel);
             return recentlyUsedPathSettingViewModel;
         }
 

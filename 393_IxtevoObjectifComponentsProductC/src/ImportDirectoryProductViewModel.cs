@@ -80,13 +80,13 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             if (localInitialization)
             {
                 importFileProductViewModel = new ImportFileProductViewModel();
-                ((ViewModel)importFileProductViewModel).InitNew(EntityId, (ViewModel)(object)this);
+                importFileProductViewModel.InitNew(EntityId, (ViewModel)(object)this);
             }
             else
             {
-                importFileProductViewModel = ViewModelService.InitViewModel<ImportFileProductViewModel>((ViewModel)this, 0, (ConversationData)null);
+                importFileProductViewModel = ViewModelService.InitViewModel<ImportFileProductViewModel>(this, 0, null);
             }
-            _fileProducts.Add((ViewModel)this, importFileProductViewModel);
+            _fileProducts.Add(this, importFileProductViewModel);
             return importFileProductViewModel;
         }
 
@@ -111,9 +111,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             }
             else
             {
-                importDirectoryProductViewModel = ViewModelService.InitViewModel<ImportDirectoryProductViewModel>((ViewModel)this, 0, (ConversationData)null);
+                importDirectoryProductViewModel = ViewModelService.InitViewModel<ImportDirectoryProductViewModel>(this, 0, null);
             }
-            _subDirectoryProducts.Add((ViewModel)this, importDirectoryProductViewModel);
+            _subDirectoryProducts.Add(this, importDirectoryProductViewModel);
             return importDirectoryProductViewModel;
         }
 
@@ -218,9 +218,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
         protected override IEnumerable<EntityId> GetObservedEntityIds()
         {
-            if (((ViewModel)this).EntityId != (EntityId)null)
+            if (this.EntityId != null)
             {
-                yield return ((ViewModel)this).EntityId;
+                yield return this.EntityId;
             }
         }
     }

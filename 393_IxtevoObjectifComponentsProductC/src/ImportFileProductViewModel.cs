@@ -243,9 +243,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
 
         protected override IEnumerable<EntityId> GetObservedEntityIds()
         {
-            if (((ViewModel)this).EntityId != (EntityId)null)
+            if (this.EntityId != null)
             {
-                yield return ((ViewModel)this).EntityId;
+                yield return this.EntityId;
             }
         }
 

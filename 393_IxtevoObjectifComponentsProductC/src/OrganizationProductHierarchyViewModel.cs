@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             }
             else
             {
-                item = ViewModelService.InitViewModel<DirectoryProductTreeViewModel>(this, 0, (ConversationData)null);
+                item = ViewModelService.InitViewModel<DirectoryProductTreeViewModel>(this, 0, null);
             }
             // This Add overload receives the parent, while AddChild below uses the single-argument
             // form and then sets the parent itself.

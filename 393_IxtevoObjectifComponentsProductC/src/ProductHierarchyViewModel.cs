@@ -246,7 +246,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels
             // runs Validate and raises its own change notification.
             StereoTypeHierarchy = productHierarchyViewData.StereoTypeHierarchy;
             _directoryProducts.CopyFromViewDataCollection(this, productHierarchyViewData.DirectoryProducts);
-            Settings = productHierarchyViewData.Settings == null ? null : (CustomizedViewTypeSettingsViewModel)ViewModelFactory.GetOrCreate<CustomizedViewTypeSettingsViewModel>(this, productHierarchyViewData.Settings);
+            Settings = productHierarchyViewData.Settings == null ? null : ViewModelFactory.GetOrCreate<CustomizedViewTypeSettingsViewModel>(this, productHierarchyViewData.Settings);
             _gridColumns.CopyFromViewDataCollection(this, productHierarchyViewData.GridColumns);
             Name = productHierarchyViewData.Name;
             AdditionalValues = productHierarchyViewData.AdditionalValues;

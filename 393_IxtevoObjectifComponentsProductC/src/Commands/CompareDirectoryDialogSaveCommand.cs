@@ -53,17 +53,17 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             // uses the single-target wording with a file or directory hint.
             if (productsToDelete.Count() > 1)
             {
-                caption = (string)LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_MultiTarget");
+                caption = LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_MultiTarget");
                 content = productsToDelete.GetMultiElementDeleteMessageContent("DeleteElementService_ConfirmQuestion_Content_MultiTarget", "DeleteElementService_ConfirmQuestion_Content_MultiTarget_RefHint");
-                content += System.Environment.NewLine + System.Environment.NewLine + (string)LocalizationService.Localize("CompareDirectoryDialog_DeleteHint_MultiTarget");
+                content += System.Environment.NewLine + System.Environment.NewLine + LocalizationService.Localize("CompareDirectoryDialog_DeleteHint_MultiTarget");
             }
             else
             {
                 var deletedProduct = productsToDelete.FirstOrDefault();
-                caption = (string)LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_SingleTarget");
+                caption = LocalizationService.Localize("DeleteElementService_ConfirmQuestion_Caption_SingleTarget");
                 content = deletedProduct.GetSingleElementDeleteMessageContent("DeleteElementService_ConfirmQuestion_Content_SingleTarget");
                 var hintKey = deletedProduct is CompareFileViewModel ? "CompareDirectoryDialog_DeleteHint_File" : "CompareDirectoryDialog_DeleteHint_Directory";
-                content += System.Environment.NewLine + System.Environment.NewLine + (string)LocalizationService.Localize(hintKey);
+                content += System.Environment.NewLine + System.Environment.NewLine + LocalizationService.Localize(hintKey);
             }
 
             // Only OK counts as confirmation; any other dialog result keeps the dialog open.
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
                 return null;
             }
 
-            var typeName = LocalizationService.Localize(item.EntityId.EntityTypeId) as string;
+            var typeName = LocalizationService.Localize(item.EntityId.EntityTypeId);
             if (!string.IsNullOrEmpty(typeName) && !typeName.StartsWith("@"))
             {
                 return typeName;

@@ -67,9 +67,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             }
             catch (Exception)
             {
-                string caption = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string caption = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // The "Connot" spelling must match the resource key exactly.
-                string message = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string message = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(message, caption,contextViewModel);
             }
         }

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("DirectoryProductCommandsDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("DirectoryProductCommandsDeleteCommand_ConfirmCaption");
             // A leading "@" means the key was not resolved, so the English caption is used.
             if (caption.StartsWith("@"))
             {
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         /// </summary>
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("DirectoryProductCommandsDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("DirectoryProductCommandsDeleteCommand_ConfirmQuestion");
             // An "@" prefix marks a missing translation, so the English question is used.
             if (question.StartsWith("@"))
             {

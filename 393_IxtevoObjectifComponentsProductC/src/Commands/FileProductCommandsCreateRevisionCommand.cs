@@ -68,10 +68,10 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             }
             catch (Exception)
             {
-                string caption = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
+                string caption = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_CannotCreateRevision_ErrorCaption");
                 // This key is spelled "Connot", unlike the caption key, and it must match the
                 // resource entry exactly.
-                string message = (string)Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
+                string message = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.LocalizationService.Localize("CoreComponent_Exceptions_ConnotCreateRevision_ErrorMessage");
                 ViewModelService.ViewService.ShowErrorMessageBox(message,caption,contextViewModel);
             }
         }

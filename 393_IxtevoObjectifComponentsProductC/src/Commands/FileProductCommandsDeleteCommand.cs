@@ -44,7 +44,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         /// </summary>
         protected override string GetConfirmCaption(ViewModel contextViewModel, object contextView)
         {
-            string caption = (string)LocalizationService.Localize("FileProductCommandsDeleteCommand_ConfirmCaption");
+            string caption = LocalizationService.Localize("FileProductCommandsDeleteCommand_ConfirmCaption");
             // A result starting with "@" is treated as an unresolved key, so the built-in English
             // caption is used instead.
             if (caption.StartsWith("@"))
@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
         /// </summary>
         protected override string GetConfirmQuestion(ViewModel contextViewModel, object contextView)
         {
-            string question = (string)LocalizationService.Localize("FileProductCommandsDeleteCommand_ConfirmQuestion");
+            string question = LocalizationService.Localize("FileProductCommandsDeleteCommand_ConfirmQuestion");
             // An "@" prefix marks a missing translation, so the English fallback question is used.
             if (question.StartsWith("@"))
             {

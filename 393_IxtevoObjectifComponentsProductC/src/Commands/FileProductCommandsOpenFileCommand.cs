@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Commands
             // A lightweight view model is built only to carry the entity id into the access
             // history.
             var vm = new SimpleElementViewModel();
-            ((ViewModel)vm).Init(DevianceContextEntityId);
+            vm.Init(DevianceContextEntityId);
             ViewModelService.AddViewModelsToElementAccessHistory(TypeOfElementAccess.Opened, vm);
         }
 

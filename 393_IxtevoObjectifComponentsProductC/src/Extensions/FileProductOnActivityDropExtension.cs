@@ -103,7 +103,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Extensio
         if (activityKind is ActivityKind)
         {
           // Any kind other than zero counts as a reference activity.
-          return (int)(ActivityKind)activityKind != 0;
+          return (ActivityKind)activityKind != 0;
         }
       }
 

@@ -184,8 +184,8 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             var onlyUserFiles = true;
             if (WorkspaceService.CurrentUserIsAdminInContext())
             {
-                var confirm = LocalizationService.Localize("DirectoryProductCommandsUndoCheckOutCommand_ConfirmQuestion") as string;
-                var question = LocalizationService.Localize("DirectoryProductCommandsUndoCheckOutCommand_ConfirmCaption") as string;
+                var confirm = LocalizationService.Localize("DirectoryProductCommandsUndoCheckOutCommand_ConfirmQuestion");
+                var question = LocalizationService.Localize("DirectoryProductCommandsUndoCheckOutCommand_ConfirmCaption");
                 var dialogResult = ViewModelService.ViewService.ConfirmOrCancel(confirm, question, DialogResult.Yes);
                 if (dialogResult == DialogResult.Yes)
                 {
@@ -255,7 +255,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
                 }
                 else if (fileProductViewModel.CurrentUserIsAdminForFile)
                 {
-                    var dialog = ViewModelService.ViewService.Confirm(string.Format(LocalizationService.Localize("CheckOutService_UndoCheckOut_ConfirmQuestion") as string, fileProductViewModel.Name), LocalizationService.Localize("CheckOutService_UndoCheckOut_ConfirmCaption") as string, fileProductViewModel);
+                    var dialog = ViewModelService.ViewService.Confirm(string.Format(LocalizationService.Localize("CheckOutService_UndoCheckOut_ConfirmQuestion"), fileProductViewModel.Name), LocalizationService.Localize("CheckOutService_UndoCheckOut_ConfirmCaption"), fileProductViewModel);
                     if (dialog)
                     {
                         OutputProvider.Instance.AddMessage(LocalizationService.BuildMessage("CheckOutService_UndoCheckOut", fileProductViewModel.Name));

@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 			string baseName     = "Revision";
 			string locKey       = source? "ConflictBrowserDialog_ColumnHeader_Source": "ConflictBrowserDialog_ColumnHeader_Target";
 			string extension	= Path.GetExtension(name);
-			string localized	= LocalizationService.Localize(locKey + baseName) as string;
+			string localized	= LocalizationService.Localize(locKey + baseName);
 			string fileName		= Path.GetFileNameWithoutExtension(name);
 			return Path.GetFileNameWithoutExtension(fileName) + " (" + localized + ")" + extension;
 		}
@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 								return null;
 
 							case HandleDoubleFileProductKind.Rename:
-								throw new NotImplementedException(LocalizationService.Localize("DownloadService_Exceptions_RenameNotAllowed") as string);
+								throw new NotImplementedException(LocalizationService.Localize("DownloadService_Exceptions_RenameNotAllowed"));
 						}
 					}
 				}
@@ -614,9 +614,9 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 
 				if (productsViewModel != null && productsViewModel.NotCheckedOutFiles.Count > 0)
 				{
-					OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationService.Localize("CheckOutDirectory_NotCheckoutFilesInfo") as string);
+					OutputProvider.Instance.AddMessage(MessageType.Warning, LocalizationService.Localize("CheckOutDirectory_NotCheckoutFilesInfo"));
 
-					string text = LocalizationService.Localize("CheckOutDirectory_NotCheckoutFiles_FileInfo") as string;
+					string text = LocalizationService.Localize("CheckOutDirectory_NotCheckoutFiles_FileInfo");
 
 					foreach (CheckOutFileInfoViewModel checkOutFile in productsViewModel.NotCheckedOutFiles)
 					{
@@ -862,7 +862,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 					return true;
 
 				case HandleDoubleFileProductKind.Rename:
-					throw new NotImplementedException(LocalizationService.Localize("DownloadService_Exceptions_RenameNotAllowed") as string);
+					throw new NotImplementedException(LocalizationService.Localize("DownloadService_Exceptions_RenameNotAllowed"));
 
 				case HandleDoubleFileProductKind.Cancel:
 					return true;

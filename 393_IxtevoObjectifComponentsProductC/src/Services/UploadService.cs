@@ -2196,7 +2196,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
             // The dialog must run on the UI thread. This call assumes Dispatch blocks until the
             // lambda has finished, because the decision is read afterwards.
             ViewModelService.ViewService.Dispatch(
-                (Action)(() =>
+                () =>
                 {
                     // Setup conflict detection dialog for passing filename of conflictive file.
                     conflictDialogModel.DirectoryPath = filePath;
@@ -2207,7 +2207,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 
                     // GUI will interrupt while showing dialog, afterwards inform this function about action with setting up "UserDecision" field.
                     action = conflictDialogModel.UserDecision;
-                }));
+                });
 
             // Return action that GUI dispatched to view model layer.
             return action;
@@ -2234,7 +2234,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 
             var action = HandleDoubleFileProductKind.Cancel;
             ViewModelService.ViewService.Dispatch(
-                (Action)(() =>
+                () =>
                 {
                     // Setup conflict detection dialog for passing filename of conflictive file.
                     conflictDialogModel.FilePath = filePath;
@@ -2245,7 +2245,7 @@ namespace Ixtevo.Objectif.Components.ProductComponent.ProductViewModels.Services
 
                     // GUI will interrupt while showing dialog, afterwards inform this function about action with setting up "UserDecision" field.
                     action = conflictDialogModel.UserDecision;
-                }));
+                });
 
             // Return action that GUI dispatched to view model layer.
             return action;
