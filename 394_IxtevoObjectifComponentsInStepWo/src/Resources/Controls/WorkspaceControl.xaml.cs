@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceXam
 		private void MainDockingManagerToolWindowLoaded(object sender, PaneToolWindowEventArgs e)
 		{
 			// Tool windows draw their own frame instead of the operating system's non-client area
-			((Infragistics.Windows.Controls.ToolWindow)e.Window).UseOSNonClientArea = false;
+			e.Window.UseOSNonClientArea = false;
 			// A floating pane's window is a root of its own, as the dialogs 283's ViewService opens: the
 			// state machines its views list reach the event manager attached to it.
 			Ixtevo.RiaFramework.RiaXamlView.Adapter.EventManager.AttachEventManagerIfNone(e.Window);
