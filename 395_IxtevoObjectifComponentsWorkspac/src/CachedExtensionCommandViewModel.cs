@@ -577,7 +577,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         /// <summary>
         /// Null when no extension is set. Otherwise this is the extension id's context id.
         /// </summary>
-        public long? CommandContextId => ExtensionId == null ? (long?)null : ExtensionId.ContextId;
+        public long? CommandContextId => ExtensionId == null ? null : ExtensionId.ContextId;
 
         #endregion
     }

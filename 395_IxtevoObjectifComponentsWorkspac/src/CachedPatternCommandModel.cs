@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         /// <summary>
         /// Null when there is no EntityId, so callers must handle a missing context.
         /// </summary>
-        public long? CommandContextId => EntityId != null ? (long?) EntityId.ContextId : null;
+        public long? CommandContextId => EntityId != null ? EntityId.ContextId : null;
 
         #endregion Implementation of properties of 'ICachedUserDefinedCommandInfo'
 

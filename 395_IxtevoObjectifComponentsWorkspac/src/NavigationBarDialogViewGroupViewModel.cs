@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
             else
             {
-                newItem = ViewModelService.InitViewModel<ViewGroupReferenceItemViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ViewGroupReferenceItemViewModel>(this, 0, null);
             }
         
 
@@ -338,7 +338,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
             else
             {
-                newItem = ViewModelService.InitViewModel<ViewGroupProjectGroupViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ViewGroupProjectGroupViewModel>(this, 0, null);
             }
         
 
@@ -465,7 +465,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
             else
             {
-                newItem = ViewModelService.InitViewModel<ViewGroupCommandItemViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ViewGroupCommandItemViewModel>(this, 0, null);
             }
         
 
@@ -510,7 +510,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
             else
             {
-                newItem = ViewModelService.InitViewModel<ViewGroupPatternItemViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ViewGroupPatternItemViewModel>(this, 0, null);
             }
         
 
@@ -546,7 +546,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
             else
             {
-                newItem = ViewModelService.InitViewModel<ViewGroupLinkItemViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ViewGroupLinkItemViewModel>(this, 0, null);
             }
         
 
@@ -632,7 +632,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
             else
             {
-                newItem = ViewModelService.InitViewModel<ViewGroupSeparatorItemViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<ViewGroupSeparatorItemViewModel>(this, 0, null);
             }
         
 
@@ -674,7 +674,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
             else
             {
-                newItem = ViewModelService.InitViewModel<NavigationBarDialogViewGroupViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<NavigationBarDialogViewGroupViewModel>(this, 0, null);
             }
         
 

@@ -60,7 +60,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
         public string Name { get {
                 // The localization key is the full type name; a result starting with "@" is
                 // treated as having no translation, and an empty name is shown instead.
-                var name = (string)LocalizationService.Localize(this.GetType().FullName);
+                var name = LocalizationService.Localize(this.GetType().FullName);
                 return name.StartsWith("@") ? string.Empty : name;
             } }
 

@@ -47,7 +47,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
         /// </summary>
         public System.Collections.Generic.IEnumerable<Ixtevo.RiaFramework.RiaViewModel.ViewModel> GetSettings(Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ViewModelDefinition.IProfile activeProfile, string workspaceLayout) {
             var workspaceMenu = Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.ApplicationService.WorkspaceMenu;
-            if ((object)(workspaceMenu != null ? Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Extensions.ApplicationDefinitionExtension.ToWorkspaceMenuViewModel(workspaceMenu)?.ActiveProject : null) != this) {
+            if ((workspaceMenu != null ? Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Extensions.ApplicationDefinitionExtension.ToWorkspaceMenuViewModel(workspaceMenu)?.ActiveProject : null) != this) {
                 return System.Linq.Enumerable.Empty<Ixtevo.RiaFramework.RiaViewModel.ViewModel>();
             }
 
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels {
             this.InitProjectSettings(sessionInfo);
 
             if (activeProfile != null) {
-                var currentProfileId = ((Ixtevo.RiaFramework.RiaViewModel.ViewModel)((Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions.ApplicationDefinitionExtension.ToProfileViewModel(activeProfile)))).EntityId;
+                var currentProfileId = (Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Extensions.ApplicationDefinitionExtension.ToProfileViewModel(activeProfile)).EntityId;
                 this.ProjectSettings.LastProfileId = currentProfileId;
                 // Profile ids are compared ignoring version, so a profile entity that has been
                 // re-saved still finds its existing layout entry instead of gaining a duplicate.

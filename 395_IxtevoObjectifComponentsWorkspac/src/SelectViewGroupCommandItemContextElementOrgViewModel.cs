@@ -227,7 +227,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
 			else
 			{
-				itemViewModel = ViewModelService.InitViewModel<SelectViewGroupCommandItemContextElementProjectViewModel>(this, 0, (ConversationData)null);
+				itemViewModel = ViewModelService.InitViewModel<SelectViewGroupCommandItemContextElementProjectViewModel>(this, 0, null);
 			}
 			// The project is added to Projects whichever way it was created; SubElements sees it
 			// because it wraps the same read-only collection.

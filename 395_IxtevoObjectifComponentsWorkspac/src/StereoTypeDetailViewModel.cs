@@ -1118,11 +1118,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 				string errorCaptionRaw;
 				if (!Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierValidation.IdentifierValidation.IsIdentifierPatternValid(_identifierPattern, out errorCaptionRaw))
 				{
-					error = (string)LocalizationService.Localize(errorCaptionRaw);
+					error = LocalizationService.Localize(errorCaptionRaw);
 				}
 				else if (!Ixtevo.Objectif.Components.CoreComponent.CoreIdentifierValidation.IdentifierValidation.IsExplicitIdentifierPattern(_identifierPattern, out errorCaptionRaw))
 				{
-					error = (string)LocalizationService.Localize(errorCaptionRaw);
+					error = LocalizationService.Localize(errorCaptionRaw);
 				}
 			}
 
@@ -1417,7 +1417,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			// field shows its own error.
 			if (IsArtifactRelationship && !Abstract && string.IsNullOrWhiteSpace(_rshipSourceStereoTypeName))
 			{
-				error = (string)LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
+				error = LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
 			}
 
 			SetValidationError("RshipSourceStereoTypeName", error);
@@ -1467,7 +1467,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 
 			if (IsArtifactRelationship && !Abstract && _rshipSourceStereoTypeId == null)
 			{
-				error = (string)LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
+				error = LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
 			}
 
 			SetValidationError("RshipSourceStereoTypeId", error);
@@ -1479,7 +1479,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 
 			if (IsArtifactRelationship && !Abstract && _rshipTargetStereoTypeId == null)
 			{
-				error = (string)LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
+				error = LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
 			}
 
 			SetValidationError("RshipTargetStereoTypeId", error);
@@ -1490,7 +1490,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			string error = null;
 			if (IsArtifactRelationship && !Abstract && string.IsNullOrWhiteSpace(_rshipTargetStereoTypeName))
 			{
-				error = (string)LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
+				error = LocalizationService.Localize("_MESSAGE_|GenericDialog_Validation_StereotypeIsMissing");
 			}
 
 			SetValidationError("RshipTargetStereoTypeName", error);
@@ -2936,7 +2936,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 		private static bool TryLocalizeContextMenuGroup(string contextMenuGroupKey, out string localizedContextMenuGroupNameAsObject)
 		{
 			// Context menu group names are localized with a special prefix
-			localizedContextMenuGroupNameAsObject = LocalizationService.Localize("ContextMenuGroup_Definition_" + contextMenuGroupKey, false) as string;
+			localizedContextMenuGroupNameAsObject = LocalizationService.Localize("ContextMenuGroup_Definition_" + contextMenuGroupKey, false);
 			// The definition prefix is tried first, and the custom command prefix is the fallback.
 			if (localizedContextMenuGroupNameAsObject != null)
 			{
@@ -2944,7 +2944,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
 
 			// However now context menu groups are also custom commands, so these resource commands key have a different prefix, if they are localized.
-			localizedContextMenuGroupNameAsObject = LocalizationService.Localize("ContextMenuGroup_" + contextMenuGroupKey, false) as string;
+			localizedContextMenuGroupNameAsObject = LocalizationService.Localize("ContextMenuGroup_" + contextMenuGroupKey, false);
 			if (localizedContextMenuGroupNameAsObject != null)
 			{
 				return true;

@@ -117,7 +117,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             {
                 if(string.IsNullOrEmpty(_valueAsString))
                 {
-                    validationError = (string)LocalizationService.Localize("StaticPropertyValidation_ValueIsEmpty");
+                    validationError = LocalizationService.Localize("StaticPropertyValidation_ValueIsEmpty");
                 }
                 else
                 {
@@ -126,11 +126,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
                     // own error message.
                     if (!IdentifierValidation.IsIdentifierPatternValid(_valueAsString, out explicitValidity))
                     {
-                        validationError = (string)LocalizationService.Localize(explicitValidity);
+                        validationError = LocalizationService.Localize(explicitValidity);
                     }
                     else if(!IdentifierValidation.IsExplicitIdentifierPattern(_valueAsString, out explicitValidity))
                     {
-                        validationError = (string)LocalizationService.Localize(explicitValidity);
+                        validationError = LocalizationService.Localize(explicitValidity);
                     }
                 }
             }
@@ -138,22 +138,22 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             {
                 if (string.IsNullOrEmpty(_valueAsString))
                 {
-                    validationError = (string)LocalizationService.Localize("StaticPropertyValidation_ValueIsEmpty");
+                    validationError = LocalizationService.Localize("StaticPropertyValidation_ValueIsEmpty");
                 }
                 else if (!int.TryParse(_valueAsString, out parsedValue) || parsedValue < 0)
                 {
-                    validationError = (string)LocalizationService.Localize("IdentifierValidationGeneration_ValueIsNoValidNumber");
+                    validationError = LocalizationService.Localize("IdentifierValidationGeneration_ValueIsNoValidNumber");
                 }
             }
             else if (_name == "IdentityIncrement")
             {
                 if (string.IsNullOrEmpty(_valueAsString))
                 {
-                    validationError = (string)LocalizationService.Localize("StaticPropertyValidation_ValueIsEmpty");
+                    validationError = LocalizationService.Localize("StaticPropertyValidation_ValueIsEmpty");
                 }
                 else if (!int.TryParse(_valueAsString, out parsedValue) || parsedValue < 1)
                 {
-                    validationError = (string)LocalizationService.Localize("IdentifierValidationGeneration_ValueIsNoValidNumber");
+                    validationError = LocalizationService.Localize("IdentifierValidationGeneration_ValueIsNoValidNumber");
                 }
             }
 

@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 
 			// This uses the public setter, so when the value does not change, the climb to the
 			// ancestors stops here.
-			StereoTypeIsSelected = existsSomethingSelected ? (bool?)null : false;
+			StereoTypeIsSelected = existsSomethingSelected ? null : false;
 		}
 
 
@@ -211,7 +211,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
 			else
 			{
-				newCollectionItem = (SystemStereoTypeViewModel)ViewModelService.InitViewModel<SystemStereoTypeViewModel>(this);
+				newCollectionItem = ViewModelService.InitViewModel<SystemStereoTypeViewModel>(this);
 			}
 			_subStereoTypes.Add(this, newCollectionItem);
 			return newCollectionItem;

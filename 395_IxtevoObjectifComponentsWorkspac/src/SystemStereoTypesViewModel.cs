@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
 			}
 			else
 			{
-				newCollectionItem = (SystemStereoTypeViewModel)ViewModelService.InitViewModel<SystemStereoTypeViewModel>(this);
+				newCollectionItem = ViewModelService.InitViewModel<SystemStereoTypeViewModel>(this);
 			}
 			_stereoTypes.Add(this, newCollectionItem);
 			return newCollectionItem;

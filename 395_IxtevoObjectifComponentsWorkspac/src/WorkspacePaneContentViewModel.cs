@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
             {
             }
             //we want to operate lazily inside workspaces, therefore calling localize after attempting to retrieve Name property before
-            string content = (string)LocalizationService.Localize(Content.GetType().FullName);
+            string content = LocalizationService.Localize(Content.GetType().FullName);
             // A result that starts with "@" is treated as not localized and becomes an empty
             // string.
             if (!content.StartsWith("@"))

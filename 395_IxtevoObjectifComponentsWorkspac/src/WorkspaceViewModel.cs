@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels
                 // Without local initialization, the pane is built by the view model service with
                 // index 0 and no conversation data instead of being initialized with this
                 // workspace's EntityId.
-                newItem = ViewModelService.InitViewModel<WorkspacePaneViewModel>(this, 0, (ConversationData)null);
+                newItem = ViewModelService.InitViewModel<WorkspacePaneViewModel>(this, 0, null);
             }
 
             // The pane is added through the owner-taking overload. AddChild instead sets the

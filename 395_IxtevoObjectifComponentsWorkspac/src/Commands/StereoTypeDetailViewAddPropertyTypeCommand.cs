@@ -31,7 +31,7 @@ using System.Linq;
 	        // The enum and default-value sub-view-models are created now, so switching the type
 	        // later finds them in place.
 	        propertyType.EnumPropertyTypeView = new EnumPropertyTypeViewModel();
-	        propertyType.EnumPropertyTypeView.InitNew(((ViewModel)contextViewModel).EntityId, propertyType);
+	        propertyType.EnumPropertyTypeView.InitNew(contextViewModel.EntityId, propertyType);
             propertyType.EnumPropertyTypeView.ExtendEnumValueCollection();
 
 	        propertyType.DefaultValue = new PropertyTypeDefaultPropertyViewModel();

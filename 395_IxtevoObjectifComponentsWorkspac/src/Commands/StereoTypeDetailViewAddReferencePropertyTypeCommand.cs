@@ -31,11 +31,11 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
             // The sub-view-models are initialised the same way as in the plain add command. The
             // default value is bound to the new property type's entity id.
             propertyType.EnumPropertyTypeView = new EnumPropertyTypeViewModel();
-		    propertyType.EnumPropertyTypeView.InitNew(((ViewModel)contextViewModel).EntityId, propertyType);
+		    propertyType.EnumPropertyTypeView.InitNew(contextViewModel.EntityId, propertyType);
 		    propertyType.EnumPropertyTypeView.ExtendEnumValueCollection();
 
 		    propertyType.DefaultValue = new PropertyTypeDefaultPropertyViewModel();
-		    propertyType.DefaultValue.InitNew(((ViewModel)propertyType).EntityId, propertyType);
+		    propertyType.DefaultValue.InitNew(propertyType.EntityId, propertyType);
 		}
 
 		#endregion

@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 						if (stereoTypeDetailViewModel.DialogResult != true)
 						{
 							DialogResult result = ViewModelService.ViewService.ConfirmOrCancel(
-								(string)LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose"),
-								(string)LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose"));
+								LocalizationService.Localize("Dialog_ConfirmQuestion_ConfirmClose"),
+								LocalizationService.Localize("Dialog_ConfirmCaption_ConfirmClose"));
 							// Yes saves first, No discards, any other answer cancels the close.
 							if (result == DialogResult.Yes)
 							{

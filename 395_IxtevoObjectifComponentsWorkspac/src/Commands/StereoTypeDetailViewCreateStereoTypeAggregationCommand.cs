@@ -40,14 +40,14 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 			// Versions are ignored so the same parent at a different revision still counts as a
 			// duplicate. Links with a null parent id never match.
 			if (contextViewModel.ParentStereoTypeAggregations.Any(sa =>
-				sa.ParentStereoTypeId != null && sa.ParentStereoTypeId.EqualsIgnoreVersion(((ViewModel) selectedStereoType).EntityId)))
+				sa.ParentStereoTypeId != null && sa.ParentStereoTypeId.EqualsIgnoreVersion(selectedStereoType.EntityId)))
                 return returnValues;
 
 			// Abstract stereotypes cannot be parents; the user is warned and nothing is linked.
 			if (selectedStereoType.Abstract)
 			{
-				var messageBoxText = LocalizationService.Localize($"_MESSAGE_|AbstractStereotypeSelected_Error|{selectedStereoType.Name}") as string;
-				var caption = LocalizationService.Localize("SelectStereoTypeDialog_Caption") as string;
+				var messageBoxText = LocalizationService.Localize($"_MESSAGE_|AbstractStereotypeSelected_Error|{selectedStereoType.Name}");
+				var caption = LocalizationService.Localize("SelectStereoTypeDialog_Caption");
 				
 				MessageBox.Show(messageBoxText, caption, MessageBoxButton.OK, MessageBoxImage.Warning);
 
@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
 			StereoTypeAggregationViewModel newParent = contextViewModel.CreateItemInParentStereoTypeAggregations(true);
 			newParent.ParentStereoTypeName = selectedStereoType.Name;
-			newParent.ParentStereoTypeId = ((ViewModel) selectedStereoType).EntityId;
+			newParent.ParentStereoTypeId = selectedStereoType.EntityId;
 			// The icon is left null here and is not filled in by this command.
 			newParent.ParentStereoTypeIcon = null;
 

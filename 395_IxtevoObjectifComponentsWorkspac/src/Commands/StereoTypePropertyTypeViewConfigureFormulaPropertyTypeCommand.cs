@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
         {
             // The dialog is queried in the context of the active project, or the active
             // organization when no project is open.
-            var activeContextViewModel = CoreViewServices.WorkspaceService.GetActiveProject() ?? (ViewModel) CoreViewServices.WorkspaceService.GetActiveOrganization();
+            var activeContextViewModel = CoreViewServices.WorkspaceService.GetActiveProject() ?? CoreViewServices.WorkspaceService.GetActiveOrganization();
             return (ConfigureFormulaPropertyTypeDialogModel) ViewModelService.ExecuteOperation(this.ModelServiceId, OperationId, activeContextViewModel,
                 contextViewModel, Enumerable.Empty<ViewModel>());
         }

@@ -31,8 +31,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
         public override void Execute(SystemStereoTypeViewModel contextViewModel, object contextView)
         {
-            var caption = (string)LocalizationService.Localize("CalculateFormulaProperties_ConfirmCaption");
-            var question = (string)LocalizationService.Localize("CalculateFormulaProperties_ConfirmQuestion");
+            var caption = LocalizationService.Localize("CalculateFormulaProperties_ConfirmCaption");
+            var question = LocalizationService.Localize("CalculateFormulaProperties_ConfirmQuestion");
             // Declining the confirmation skips the service call entirely.
             if (!ViewModelService.ViewService.Confirm(question, caption, contextView))
             {

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 		// localize caption
 		protected override string GetConfirmCaption(SystemStereoTypeViewModel contextViewModel, Object contextView)
 		{
-			string caption = (string) LocalizationService.Localize("SystemStereoTypeViewDeleteStereoTypeCommand_ConfirmCaption");
+			string caption = LocalizationService.Localize("SystemStereoTypeViewDeleteStereoTypeCommand_ConfirmCaption");
 			// A result starting with "@" means the key was not resolved, so a fixed caption is
 			// used instead.
 			if (caption.StartsWith("@"))
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 		// localize question
 		protected override string GetConfirmQuestion(SystemStereoTypeViewModel contextViewModel, Object contextView)
 		{
-			string question = (string) LocalizationService.Localize("SystemStereoTypeViewDeleteStereoTypeCommand_ConfirmQuestion");
+			string question = LocalizationService.Localize("SystemStereoTypeViewDeleteStereoTypeCommand_ConfirmQuestion");
 			if (question.StartsWith("@"))
 			{
 				question = "Are you sure you want to delete {0}?";

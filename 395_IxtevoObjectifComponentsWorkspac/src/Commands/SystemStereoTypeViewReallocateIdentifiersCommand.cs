@@ -39,8 +39,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
 		public override void Execute(SystemStereoTypeViewModel contextViewModel, object contextView)
 		{
-			var caption = (string)LocalizationService.Localize("ReallocateIdentifiers_ConfirmCaption");
-			var question = (string)LocalizationService.Localize("ReallocateIdentifiers_ConfirmQuestion");
+			var caption = LocalizationService.Localize("ReallocateIdentifiers_ConfirmCaption");
+			var question = LocalizationService.Localize("ReallocateIdentifiers_ConfirmQuestion");
 
 			// Declining the confirmation returns before the wait cursor is set.
 			if (!ViewModelService.ViewService.Confirm(question, caption, contextView)) return;
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 				{
 					throw;
 				}
-				throw new System.Exception((string)LocalizationService.Localize("ReallocateIdentifiers_ExceptionMessage"));
+				throw new System.Exception(LocalizationService.Localize("ReallocateIdentifiers_ExceptionMessage"));
 			}
 			finally
 			{

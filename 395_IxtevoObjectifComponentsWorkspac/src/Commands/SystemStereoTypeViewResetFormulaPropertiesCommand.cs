@@ -33,8 +33,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
         public override void Execute(SystemStereoTypeViewModel contextViewModel, object contextView)
         {
-            var caption = (string)LocalizationService.Localize("ResetFormulaProperties_ConfirmCaption");
-            var question = (string)LocalizationService.Localize("ResetFormulaProperties_ConfirmQuestion");
+            var caption = LocalizationService.Localize("ResetFormulaProperties_ConfirmCaption");
+            var question = LocalizationService.Localize("ResetFormulaProperties_ConfirmQuestion");
             // Declining the confirmation skips the service call entirely.
             if (!ViewModelService.ViewService.Confirm(question, caption, contextView))
             {

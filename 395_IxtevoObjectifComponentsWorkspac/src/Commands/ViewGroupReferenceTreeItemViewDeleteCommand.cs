@@ -24,12 +24,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 		protected override string GetConfirmCaption(ViewGroupReferenceTreeItemViewModel contextViewModel, object contextView)
 		{
 			// The localized text takes the item name as placeholder {0}.
-			return string.Format((string)LocalizationService.Localize("ViewGroupReferenceTreeItemViewDeleteCommand_ConfirmCaption"), (contextViewModel.Name));
+			return string.Format(LocalizationService.Localize("ViewGroupReferenceTreeItemViewDeleteCommand_ConfirmCaption"), (contextViewModel.Name));
 		}
 
 		protected override string GetConfirmQuestion(ViewGroupReferenceTreeItemViewModel contextViewModel, object contextView)
 		{
-			return string.Format((string) LocalizationService.Localize("ViewGroupReferenceTreeItemViewDeleteCommand_ConfirmQuestion"), (contextViewModel.Name));
+			return string.Format(LocalizationService.Localize("ViewGroupReferenceTreeItemViewDeleteCommand_ConfirmQuestion"), (contextViewModel.Name));
 		}
 
 		public override void Execute(ViewGroupReferenceTreeItemViewModel contextViewModel, object contextView)

@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Comm
 
 	    private static bool TryGetPaneViewModelFromLocalDictionary(long instanceId, out ViewModel viewModel)
 	    {
-	        viewModel = (ViewModel) PaneViewModelService.GetPaneViewModelForActiveContext(instanceId);
+	        viewModel = PaneViewModelService.GetPaneViewModelForActiveContext(instanceId);
             return viewModel != null;
 	    }
 	}

@@ -120,8 +120,8 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
             if (stereoType.Abstract)
             {
                 var text = LocalizationService.Localize(string.Format(
-                    "_MESSAGE_|AbstractStereotypeSelected_Error|{0}", stereoType.Name)) as string;
-                var title = LocalizationService.Localize("SelectStereoTypeDialog_Caption") as string;
+                    "_MESSAGE_|AbstractStereotypeSelected_Error|{0}", stereoType.Name));
+                var title = LocalizationService.Localize("SelectStereoTypeDialog_Caption");
                 System.Windows.MessageBox.Show(text, title, MessageBoxButton.OK, MessageBoxImage.Exclamation);
                 return;
             }

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
                 if (toLocalized)
                 {
                     //convert from known English placeholder to current language placeholder name
-                    result = result.Replace(placeKeyValuePair.Key, (string)placeKeyValuePair.Value);
+                    result = result.Replace(placeKeyValuePair.Key, placeKeyValuePair.Value);
                 }
                 else
                 {

@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Help
             }
 
             // Last but not least check visibility of command, since viewgroup command configuration visibility rules does not checked in CanExecute of configurable commands
-            if (((IViewModelCommand)viewGroupCommand).IsVisible(contextViewModel) == false)
+            if (viewGroupCommand.IsVisible(contextViewModel) == false)
             {
                 return false;
             }

@@ -1164,16 +1164,16 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 			{
 				if (!string.IsNullOrWhiteSpace(executeCheckCurrentUserCanOpenProjectOrOrganization.StringResult))
 				{
-					message = string.Format((LocalizationService.Localize(executeCheckCurrentUserCanOpenProjectOrOrganization.StringResult)) as string);
+					message = string.Format(LocalizationService.Localize(executeCheckCurrentUserCanOpenProjectOrOrganization.StringResult));
 				}
 				else
 				{
-					message = string.Format((LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenProjectNoName")) as string);
+					message = string.Format(LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenProjectNoName"));
 				}
 			}
 			else
 			{
-				message = string.Format((LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenOrganizationNoName")) as string);
+				message = string.Format(LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenOrganizationNoName"));
 			}
 
 			// Every refusal is reported to the user through the error provider before returning
@@ -1207,12 +1207,12 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 			if (projectViewModel != null)
 			{
 				message = string.IsNullOrWhiteSpace(executeCheckCurrentUserCanOpenProjectOrOrganization.StringResult)
-					? string.Format((LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenProject")) as string, projectViewModel.Name)
-					: string.Format((LocalizationService.Localize(executeCheckCurrentUserCanOpenProjectOrOrganization.StringResult)) as string);
+					? string.Format(LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenProject"), projectViewModel.Name)
+					: string.Format(LocalizationService.Localize(executeCheckCurrentUserCanOpenProjectOrOrganization.StringResult));
 			}
 			else
 			{
-				message = string.Format((LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenOrganization")) as string, organizationViewModel.Name);
+				message = string.Format(LocalizationService.Localize("Workspace_Exceptions_UserNotAllowedToOpenOrganization"), organizationViewModel.Name);
 			}
 
 			ErrorProvider.Instance.AddError(new GeneralError(message, string.Empty));
@@ -1393,7 +1393,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.Serv
 				}
 				catch
 				{
-					throw new Exception((LocalizationService.Localize(string.Format("_MESSAGE_|WorkspaceService_SetProfile_LoadException|{0}", profileViewModel.Name))) as string);
+					throw new Exception(LocalizationService.Localize(string.Format("_MESSAGE_|WorkspaceService_SetProfile_LoadException|{0}", profileViewModel.Name)));
 				}
 			}
 
