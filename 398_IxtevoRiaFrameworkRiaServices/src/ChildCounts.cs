@@ -22,7 +22,7 @@ namespace Ixtevo.RiaFramework.RiaServices
         public long? GetChildCount(string roleName)
         {
             long count;
-            return roleName != null && _countByRoleName.TryGetValue(roleName, out count) ? count : (long?)null;
+            return roleName != null && _countByRoleName.TryGetValue(roleName, out count) ? count : null;
         }
 
         /// <summary>

@@ -715,7 +715,7 @@ namespace Ixtevo.RiaFramework.RiaServices
                 _qualityAssessmentInfos.Add(new QualityAssessmentInfo
                 {
                     EntityId = entityId,
-                    ContextId = entityId != null ? entityId.ContextId : (long?)null,
+                    ContextId = entityId != null ? entityId.ContextId : null,
                     QualityAssessmentInfoReason = reason,
                     QualityAssessmentInfoKind = kind,
                     ShowQualityAssessmentOutput = showOutput,

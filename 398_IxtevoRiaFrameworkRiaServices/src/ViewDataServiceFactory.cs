@@ -589,7 +589,7 @@ namespace Ixtevo.RiaFramework.RiaServices
             var kept = new HashSet<EntityId>(EntityId.VersionIndependentComparer);
             foreach (var viewData in viewDatas.Items.Where(v => v != null))
             {
-                var existing = viewData.EntityId == null ? (KeyValuePair<EntityId, TEntity>?)null
+                var existing = viewData.EntityId == null ? null
                     : owned.Where(o => o.Key.EqualsIgnoreVersion(viewData.EntityId)).Select(o => (KeyValuePair<EntityId, TEntity>?)o).FirstOrDefault();
                 var service = GetService(viewData.GetType());
                 if (existing.HasValue)
