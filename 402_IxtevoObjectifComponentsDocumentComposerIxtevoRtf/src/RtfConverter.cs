@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoRtf
                 int paramStart = i;
                 if (i < rtf.Length && rtf[i] == '-') i++;
                 while (i < rtf.Length && char.IsDigit(rtf[i])) i++;
-                int? param = i > paramStart && int.TryParse(rtf.Substring(paramStart, i - paramStart), out int p) ? p : (int?)null;
+                int? param = i > paramStart && int.TryParse(rtf.Substring(paramStart, i - paramStart), out int p) ? p : null;
                 if (i < rtf.Length && rtf[i] == ' ') i++;
 
                 if (Array.IndexOf(SkippedDestinations, word) >= 0) { skip = true; continue; }
