@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.DocumentComposer.
                 {
                     double width = widths[i] * scale;
                     var box = new XRect(x, y, width, lineHeight);
-                    Color? fill = line.IsHeader ? _headerRowColor : line.Background.HasValue ? Color.FromArgb((int)(line.Background.Value | 0xFF000000)) : (Color?)null;
+                    Color? fill = line.IsHeader ? _headerRowColor : line.Background.HasValue ? Color.FromArgb((int)(line.Background.Value | 0xFF000000)) : null;
                     if (fill.HasValue)
                         graphics.DrawRectangle(new XSolidBrush(XColor.FromArgb(fill.Value.ToArgb())), box);
                     if (_borderColor.HasValue)
