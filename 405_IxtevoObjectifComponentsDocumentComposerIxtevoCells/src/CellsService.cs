@@ -18,7 +18,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells
         {
             return string.Equals((fileExtension ?? string.Empty).Trim().TrimStart('.'), "csv", StringComparison.OrdinalIgnoreCase)
                 ? new CsvCellsService(string.IsNullOrEmpty(csvSeparator) ? "," : csvSeparator)
-                : (CellsService)new ExcelCellsService();
+                : new ExcelCellsService();
         }
 
         /// <summary>The culture in which the values of the file are written.</summary>

@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoCells.Excel
             if (widths.Count > 0)
             {
                 worksheetPart.Worksheet.RemoveAllChildren<Columns>();
-                var columns = new Columns(widths.OrderBy(w => w.Key).Select(w => new Column { Min = (uint)w.Key + 1, Max = (uint)w.Key + 1, Width = Math.Round(w.Value / PixelsPerCharacter, 2), CustomWidth = true, Hidden = hidden[w.Key] ? true : (BooleanValue)null }));
+                var columns = new Columns(widths.OrderBy(w => w.Key).Select(w => new Column { Min = (uint)w.Key + 1, Max = (uint)w.Key + 1, Width = Math.Round(w.Value / PixelsPerCharacter, 2), CustomWidth = true, Hidden = hidden[w.Key] ? true : null }));
                 worksheetPart.Worksheet.InsertBefore(columns, sheetData);
             }
             worksheetPart.Worksheet.Save();
