@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.DocumentComposerComponent.IxtevoPdf
                 if (text == null)
                     return element.Element(element.Name.Namespace + (element.Name.LocalName + "." + name))?.Elements().FirstOrDefault();
                 Match reference = Regex.Match(text, @"^\{StaticResource\s+([^}\s]+)\s*\}$");
-                return reference.Success ? (object)_resources[reference.Groups[1].Value] : text;
+                return reference.Success ? _resources[reference.Groups[1].Value] : text;
             }
 
             private void ApplyTransformAndClip(XElement element)
