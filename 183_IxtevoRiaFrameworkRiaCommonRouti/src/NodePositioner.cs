@@ -131,7 +131,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
         node.X = movingDownTestPos.X;
         node.Y = movingDownTestPos.Y;
         if (!NodeOverlapsOtherNode(node)) { return; }
-        movingUpTestPos.Offset(0, -20);
+        movingUpTestPos.Offset(0, -RASTER_DISTANCE);
         movingDownTestPos.Offset(0, RASTER_DISTANCE);
       }
     }
@@ -158,7 +158,7 @@ namespace Ixtevo.RiaFramework.RiaCommonRouting
         node.X = movingDownTestPos.X;
         node.Y = movingDownTestPos.Y;
         if (!NodeOverlapsOtherNode(node)) { return; }
-        movingUpTestPos.Offset(0, -20);
+        movingUpTestPos.Offset(0, -RASTER_DISTANCE);
         movingDownTestPos.Offset(0, RASTER_DISTANCE);
       }
     }
