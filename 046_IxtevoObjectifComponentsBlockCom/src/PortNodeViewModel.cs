@@ -375,7 +375,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels
 				LabelOffsetX = Width - smartLabelOffset;
 				LabelOffsetY = -(Height + labelHeight + smartLabelOffset);
 			} else if (direction == Direction.Bottom) {
-				LabelOffsetY = 3;
+				LabelOffsetY = smartLabelOffset;
 				LabelOffsetX = Width - smartLabelOffset;
 			} else {
 				LabelOffsetY = smartLabelOffset;
