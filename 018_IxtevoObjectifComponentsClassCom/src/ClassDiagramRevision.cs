@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappersRevisions
                 var element = Instance?.SemanticElement;
                 if (element == null)
                     return null;
-                var elementRevision = element;
+                var elementRevision = element as IElementRevision;
                 // Reloaded at the element's own revision point when the semantic element is not
                 // already an IElementRevision, so the context stays consistent with the historical
                 // snapshot.

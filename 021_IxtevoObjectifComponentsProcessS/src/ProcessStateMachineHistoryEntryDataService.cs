@@ -26,7 +26,7 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
 		{
 			// Only revisions that also implement IElementRevision are expanded; any other revision
 			// leaves the entry without ElementHistoryEntryView.
-			IElementRevision elementEntity = sourceEntity;
+			IElementRevision elementEntity = sourceEntity as IElementRevision;
 			if (elementEntity != null)
 			{
                 // Grand-child counts are fetched only at the top level of expansion (depth 1), so

@@ -236,7 +236,7 @@ public class PackageImportLink : AbstractDomainEntityWrapper{
         {
             IAbstractSharedEdgePart diagramElement = Instance == null ? null : Instance.TopmostSharedPart;
             if (diagramElement == null) return null;
-            IAbstractSharedEdgePart t = diagramElement;
+            IAbstractSharedEdgePart t = diagramElement as IAbstractSharedEdgePart;
             if (t == null)
             {
                 t = EntityService.QueryEntity<IAbstractSharedEdgePart>(RiaSession, diagramElement.Id);

@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramNodeRevision;
                 // The node is loaded again at the same revision point when the reference does not
                 // already carry a node revision, which keeps the linked node consistent with the
                 // revision being viewed.
@@ -173,7 +173,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramLaneRevision;
                 // The lane is loaded again by id and revision point when needed, so it comes from
                 // the same revision as this reference.
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramLaneRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramNodeRevision;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityForkJoinNode" ) {
                     return new ActivityForkJoinNodeRevision ( this.RiaSession, temp );
@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramNodeRevision;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityDecisionNode" ) {
                     return new ActivityDecisionNodeRevision ( this.RiaSession, temp );
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramNodeRevision;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityInitialNode" ) {
                     return new ActivityInitialNodeRevision ( this.RiaSession, temp );
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramNodeRevision;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFinalNode" ) {
                     return new ActivityFinalNodeRevision ( this.RiaSession, temp );
@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramNodeRevision;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityFlowFinalNode" ) {
                     return new ActivityFlowFinalNodeRevision ( this.RiaSession, temp );
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
                 if ( otherEnd == null ) {
                     return null;
                 }
-                var temp = otherEnd;
+                var temp = otherEnd as IAbstractDiagramNodeRevision;
                 if ( temp == null ) temp = EntityService.QueryEntity<IAbstractDiagramNodeRevision> ( this.RiaSession, otherEnd.Id, otherEnd.ContextRevisionPointId );
                 if ( temp != null && temp.SubtypeName == "Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityWrappers.ActivityObjectNode" ) {
                     return new ActivityObjectNodeRevision ( this.RiaSession, temp );

@@ -904,12 +904,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels
         {
             get
             {
-                var queryPropertiesViewModel = Data;
+                var queryPropertiesViewModel = Data as QueryPropertiesViewModel;
                 return queryPropertiesViewModel?.ParentIdForCreateReference;
             }
             set
             {
-                var queryPropertiesViewModel = Data;
+                var queryPropertiesViewModel = Data as QueryPropertiesViewModel;
                 if (queryPropertiesViewModel == null)
                 {
                     return;

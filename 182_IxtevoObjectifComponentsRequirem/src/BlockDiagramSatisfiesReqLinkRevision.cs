@@ -179,7 +179,7 @@ public class BlockDiagramSatisfiesReqLinkRevision : AbstractDomainEntityWrapperR
 					return null;
 				}
 				IDiagramElementRevision diagramElementRevision = null;
-				var asIDiagramElementRevision = source;
+				var asIDiagramElementRevision = source as IDiagramElementRevision;
 				if (asIDiagramElementRevision != null)
 				{
 					diagramElementRevision = asIDiagramElementRevision;

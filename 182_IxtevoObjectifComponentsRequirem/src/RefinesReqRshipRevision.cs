@@ -159,7 +159,7 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
             // The owner may already be an element revision. If it is not, it is fetched again by
             // Id at its own ContextRevisionPointId, so the result stays in the same revision
             // context rather than the latest state.
-            var ownerRevision = owner;
+            var ownerRevision = owner as IElementRevision;
             if (ownerRevision != null)
             {
                 return ownerRevision;
@@ -184,7 +184,7 @@ public class RefinesReqRshipRevision : AbstractDomainEntityWrapperRevision
             }
             // Unlike the Source*Diagram properties, there is no subtype filter here, so any
             // element on the client end is returned.
-            var sourceRevision = source;
+            var sourceRevision = source as IElementRevision;
             if (sourceRevision != null)
             {
                 return sourceRevision;

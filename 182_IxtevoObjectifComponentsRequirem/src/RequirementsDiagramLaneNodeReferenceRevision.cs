@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 					return null;
 				}
 				
-				IAbstractDiagramLaneRevision instance = container;
+				IAbstractDiagramLaneRevision instance = container as IAbstractDiagramLaneRevision;
 				// The fallback reloads the lane by id at the container's own revision point, so it
 				// stays in the same historical context.
 				if (instance == null)
@@ -109,7 +109,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrapp
 					return null;
 				}
 				
-				IAbstractDiagramNodeRevision instance = container;
+				IAbstractDiagramNodeRevision instance = container as IAbstractDiagramNodeRevision;
 				if (instance == null)
 					instance = EntityService.QueryEntity<IAbstractDiagramNodeRevision>(RiaSession, container.Id, container.ContextRevisionPointId);
 				

@@ -151,7 +151,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityEntityWrappersRev
 
             // Any owner type is accepted here, unlike the diagram's ParentPackage, because a data
             // point may be owned by a non-package element.
-            var parent = parentRef;
+            var parent = parentRef as global::Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.IElementRevision;
             if(parent != null)
             {
               return parent;

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _costCategories.CopyTo(copy, 0);
 		    List<Entities.CostCategory> initializedCopy = new List<Entities.CostCategory>(copy.Length);
         foreach (Entities.CostCategory costCategory in copy) {
-          Entities.CostCategory senderToCast = costCategory;
+          Entities.CostCategory senderToCast = costCategory as Entities.CostCategory;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -594,7 +594,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _calendars.CopyTo(copy, 0);
 		    List<Entities.Calendar> initializedCopy = new List<Entities.Calendar>(copy.Length);
         foreach (Entities.Calendar calendar in copy) {
-          Entities.Calendar senderToCast = calendar;
+          Entities.Calendar senderToCast = calendar as Entities.Calendar;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -627,7 +627,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _workingDays.CopyTo(copy, 0);
 		    List<Entities.WorkingDay> initializedCopy = new List<Entities.WorkingDay>(copy.Length);
         foreach (Entities.WorkingDay workingDay in copy) {
-          Entities.WorkingDay senderToCast = workingDay;
+          Entities.WorkingDay senderToCast = workingDay as Entities.WorkingDay;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -904,7 +904,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _settingGroups.CopyTo(copy, 0);
 		    List<Entities.SettingGroup> initializedCopy = new List<Entities.SettingGroup>(copy.Length);
         foreach (Entities.SettingGroup settingGroup in copy) {
-          Entities.SettingGroup senderToCast = settingGroup;
+          Entities.SettingGroup senderToCast = settingGroup as Entities.SettingGroup;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -1264,7 +1264,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _profiles.CopyTo(copy, 0);
         List<Entities.Profile> initializedCopy = new List<Entities.Profile>(copy.Length);
         foreach (Entities.Profile profile in copy) {
-          Entities.Profile senderToCast = profile;
+          Entities.Profile senderToCast = profile as Entities.Profile;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -1298,7 +1298,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _contextStereoTypes.CopyTo(copy, 0);
         List<Entities.IStereoType> initializedCopy = new List<Entities.IStereoType>(copy.Length);
         foreach (Entities.IStereoType contextStereoType in copy) {
-          Entities.IStereoType senderToCast = contextStereoType;
+          Entities.IStereoType senderToCast = contextStereoType as Entities.IStereoType;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -1439,7 +1439,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _uniqueIdSettings.CopyTo(copy, 0);
         List<Entities.UniqueIdSettings> initializedCopy = new List<Entities.UniqueIdSettings>(copy.Length);
         foreach (Entities.UniqueIdSettings uniqueIdSettings in copy) {
-          Entities.UniqueIdSettings senderToCast = uniqueIdSettings;
+          Entities.UniqueIdSettings senderToCast = uniqueIdSettings as Entities.UniqueIdSettings;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -1472,7 +1472,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _uniqueIds.CopyTo(copy, 0);
         List<Entities.UniqueId> initializedCopy = new List<Entities.UniqueId>(copy.Length);
         foreach (Entities.UniqueId uniqueId in copy) {
-          Entities.UniqueId senderToCast = uniqueId;
+          Entities.UniqueId senderToCast = uniqueId as Entities.UniqueId;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -1699,7 +1699,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _objectifTaskConfigurations.CopyTo(copy, 0);
         List<Entities.ObjectifTaskConfiguration> initializedCopy = new List<Entities.ObjectifTaskConfiguration>(copy.Length);
         foreach (Entities.ObjectifTaskConfiguration objectifTaskConfigurations in copy) {
-          Entities.ObjectifTaskConfiguration senderToCast = objectifTaskConfigurations;
+          Entities.ObjectifTaskConfiguration senderToCast = objectifTaskConfigurations as Entities.ObjectifTaskConfiguration;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -2029,7 +2029,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _remoteProjectReferences.CopyTo(copy, 0);
         List<Entities.RemoteProject> initializedCopy = new List<Entities.RemoteProject>(copy.Length);
         foreach (Entities.RemoteProject remoteProjectReferences in copy) {
-          Entities.RemoteProject senderToCast = remoteProjectReferences;
+          Entities.RemoteProject senderToCast = remoteProjectReferences as Entities.RemoteProject;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -2112,7 +2112,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _remoteServiceAuthentications.CopyTo(copy, 0);
         List<Entities.RemoteServiceAuthentication> initializedCopy = new List<Entities.RemoteServiceAuthentication>(copy.Length);
         foreach (Entities.RemoteServiceAuthentication remoteServiceAuthentications in copy) {
-          Entities.RemoteServiceAuthentication senderToCast = remoteServiceAuthentications;
+          Entities.RemoteServiceAuthentication senderToCast = remoteServiceAuthentications as Entities.RemoteServiceAuthentication;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -2199,7 +2199,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _stereotypeSettings.CopyTo(copy, 0);
         List<Entities.StereotypeSettings> initializedCopy = new List<Entities.StereotypeSettings>(copy.Length);
         foreach (Entities.StereotypeSettings stereotypeSettings in copy) {
-          Entities.StereotypeSettings senderToCast = stereotypeSettings;
+          Entities.StereotypeSettings senderToCast = stereotypeSettings as Entities.StereotypeSettings;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -2287,7 +2287,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _extensionCommands.CopyTo(copy, 0);
         List<Entities.ExtensionCommand> initializedCopy = new List<Entities.ExtensionCommand>(copy.Length);
         foreach (Entities.ExtensionCommand extensionCommands in copy) {
-          Entities.ExtensionCommand senderToCast = extensionCommands;
+          Entities.ExtensionCommand senderToCast = extensionCommands as Entities.ExtensionCommand;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -2376,7 +2376,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _hourlyRates.CopyTo(copy, 0);
         List<Entities.HourlyRate> initializedCopy = new List<Entities.HourlyRate>(copy.Length);
         foreach (Entities.HourlyRate hourlyRates in copy) {
-          Entities.HourlyRate senderToCast = hourlyRates;
+          Entities.HourlyRate senderToCast = hourlyRates as Entities.HourlyRate;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -2571,7 +2571,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _budgets.CopyTo(copy, 0);
         List<Entities.ProjectBudget> initializedCopy = new List<Entities.ProjectBudget>(copy.Length);
         foreach (Entities.ProjectBudget budgets in copy) {
-          Entities.ProjectBudget senderToCast = budgets;
+          Entities.ProjectBudget senderToCast = budgets as Entities.ProjectBudget;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -2773,7 +2773,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _assignedResourcePools.CopyTo(copy, 0);
         List<Entities.AssignedResourcePool> initializedCopy = new List<Entities.AssignedResourcePool>(copy.Length);
         foreach (Entities.AssignedResourcePool assignedResourcePools in copy) {
-          Entities.AssignedResourcePool senderToCast = assignedResourcePools;
+          Entities.AssignedResourcePool senderToCast = assignedResourcePools as Entities.AssignedResourcePool;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -3026,7 +3026,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _entityDuplicationSettings.CopyTo(copy, 0);
         List<Entities.EntityDuplicationSettings> initializedCopy = new List<Entities.EntityDuplicationSettings>(copy.Length);
         foreach (Entities.EntityDuplicationSettings entityDuplicationSettings in copy) {
-          Entities.EntityDuplicationSettings senderToCast = entityDuplicationSettings;
+          Entities.EntityDuplicationSettings senderToCast = entityDuplicationSettings as Entities.EntityDuplicationSettings;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;
@@ -3271,7 +3271,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         _configurableAiAssistantCommands.CopyTo(copy, 0);
         List<Entities.ConfigurableAiAssistantCommand> initializedCopy = new List<Entities.ConfigurableAiAssistantCommand>(copy.Length);
         foreach (Entities.ConfigurableAiAssistantCommand configurableAiAssistantCommands in copy) {
-          Entities.ConfigurableAiAssistantCommand senderToCast = configurableAiAssistantCommands;
+          Entities.ConfigurableAiAssistantCommand senderToCast = configurableAiAssistantCommands as Entities.ConfigurableAiAssistantCommand;
           INHibernateProxy dynProxy = senderToCast as INHibernateProxy;
           if (dynProxy != null) {
             ILazyInitializer lazyInitializer = dynProxy.HibernateLazyInitializer;

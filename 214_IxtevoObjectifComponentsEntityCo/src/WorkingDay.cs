@@ -162,7 +162,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		#region ==, != operators
 		public static bool operator ==(WorkingDay item1, WorkingDay item2)
 		{
-			var obj = item1;
+			var obj = item1 as WorkingDay;
 			if ((object)obj != null)
 				return obj.Equals(item2);
 			else

@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 		#region ==, != operators
 		public static bool operator ==(WorkingWeekday item1, WorkingWeekday item2)
 		{
-			var obj = item1;
+			var obj = item1 as WorkingWeekday;
 			// The casts to object keep the null checks from calling this operator again.
 			if ((object)obj != null)
 				return obj.Equals(item2);

@@ -219,7 +219,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageEntityWrappersR
 
 				// Uses the reference directly when it already is an element revision, avoiding a
 				// query.
-				var ielement = referencedElement;
+				var ielement = referencedElement as IElementRevision;
 				if (ielement != null)
 					return ielement;
 

@@ -37,11 +37,11 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationViewDat
 
 				if (sourceEntity.Chat != null)
 				{
-					var chatMessageViewData = resultViewData;
+					var chatMessageViewData = resultViewData as ChatMessageViewData;
 					chatMessageViewData.IsSystemNotificationMessage = sourceEntity.Chat.IsSystemChat;
 				}
 
-				var chatMessageViewData1 = resultViewData;
+				var chatMessageViewData1 = resultViewData as ChatMessageViewData;
 				// A system message has neither a sender user nor a sender name and is not from a
 				// system chat; this must follow the line above, which sets
 				// IsSystemNotificationMessage.

@@ -188,7 +188,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Source;
         if (i == null) return null;
         // The node is queried from the repository only when the end object does not already expose
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Source;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -229,7 +229,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Source;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Source;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Source;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Target;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -305,7 +305,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Target;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Target;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -343,7 +343,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Target;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -362,7 +362,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Target;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;
@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappersRevisions
     {
       get
       {
-        var v = Instance;
+        var v = Instance as IAbstractDiagramEdgeRevision;
         var i = v == null ? null : v.Target;
         if (i == null) return null;
         var d = i as IAbstractDiagramNodeRevision;

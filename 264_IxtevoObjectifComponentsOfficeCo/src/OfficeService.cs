@@ -56,7 +56,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
                     document = ViewModelService.QueryViewModel<DocumentTemplateViewModel>(documentEntityId);
                 }
 
-                var window = System.Windows.Application.Current.MainWindow;
+                var window = System.Windows.Application.Current.MainWindow as System.Windows.Window;
 
                 if (document != null && window != null)
                 {
@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
             var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
-                var window = System.Windows.Application.Current.MainWindow;
+                var window = System.Windows.Application.Current.MainWindow as System.Windows.Window;
 
                 // Without a main window no dialog can be shown, so an empty result is returned.
                 // The started conversation is neither committed nor rolled back on this path.
@@ -312,7 +312,7 @@ namespace Ixtevo.Objectif.Components.OfficeCoreComponent.OfficeServices
             var conversation = ViewModelService.StartConversation(ConversationMode.ReadWrite);
             try
             {
-                var window = System.Windows.Application.Current.MainWindow;
+                var window = System.Windows.Application.Current.MainWindow as System.Windows.Window;
 
                 // No owner window means no dialog, so an empty result is returned with the
                 // conversation left open.

@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 
 				// The stored reference may not be a full IAbstractDiagramLane, so it is loaded by
 				// Id when the cast fails. Only lanes created as ActivityLane are returned.
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramLane;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramLane>(RiaSession, instanceRef.Id);
@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 
 				// The stored reference may not be a full IAbstractDiagramNode, so it is loaded by
 				// Id through the session before its SubtypeName is checked.
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramNode;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, instanceRef.Id);
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				var instanceRef = (this.Instance != null) ? this.Instance.AbstractDiagramNode : null;
 				if (instanceRef == null) return null;
 
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramNode;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, instanceRef.Id);
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				var instanceRef = (this.Instance != null) ? this.Instance.AbstractDiagramNode : null;
 				if (instanceRef == null) return null;
 
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramNode;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, instanceRef.Id);
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				var instanceRef = (this.Instance != null) ? this.Instance.AbstractDiagramNode : null;
 				if (instanceRef == null) return null;
 
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramNode;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, instanceRef.Id);
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				var instanceRef = (this.Instance != null) ? this.Instance.AbstractDiagramNode : null;
 				if (instanceRef == null) return null;
 
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramNode;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, instanceRef.Id);
@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				var instanceRef = (this.Instance != null) ? this.Instance.AbstractDiagramNode : null;
 				if (instanceRef == null) return null;
 
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramNode;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, instanceRef.Id);
@@ -387,7 +387,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityEntityW
 				var instanceRef = (this.Instance != null) ? this.Instance.AbstractDiagramNode : null;
 				if (instanceRef == null) return null;
 
-				var instance = instanceRef;
+				var instance = instanceRef as IAbstractDiagramNode;
 				if (instance == null)
 				{
 					instance = EntityService.QueryEntity<IAbstractDiagramNode>(RiaSession, instanceRef.Id);

@@ -112,7 +112,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 				{
 					return null;
 				}
-				IAbstractDiagramEdgeRevision referencedEntity = referencedInstance;
+				IAbstractDiagramEdgeRevision referencedEntity = referencedInstance as IAbstractDiagramEdgeRevision;
 				// The reference is fetched again at its own ContextRevisionPointId, so the linked
 				// connection is seen at the same point in time as this part.
 				if (referencedEntity == null)
@@ -139,7 +139,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 				{
 					return null;
 				}
-				IAbstractSharedEdgePartRevision referencedEntity = referencedInstance;
+				IAbstractSharedEdgePartRevision referencedEntity = referencedInstance as IAbstractSharedEdgePartRevision;
 				if (referencedEntity == null)
 				{
 					// Load referenced Element using given point in time

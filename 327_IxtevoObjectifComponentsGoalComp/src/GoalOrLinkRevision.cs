@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 	            var result = this.Instance?.TopmostSharedPart;
 	            if (result == null) return null;
                 
-                var conremote = result;
+                var conremote = result as IAbstractSharedEdgePartRevision;
                 
                 if (conremote == null)
                 {

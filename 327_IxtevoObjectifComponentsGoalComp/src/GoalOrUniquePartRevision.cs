@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapperRevisions
 				{
 					return null;
 				}
-				IAbstractSharedEdgePartRevision referencedEntity = referencedInstance;
+				IAbstractSharedEdgePartRevision referencedEntity = referencedInstance as IAbstractSharedEdgePartRevision;
 				if (referencedEntity == null)
 				{
 					// Load referenced Element using given point in time

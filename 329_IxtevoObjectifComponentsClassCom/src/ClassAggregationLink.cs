@@ -275,7 +275,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassEntityWrappers
                     return null;
                 // As with the node properties, a reference of the wrong runtime type is reloaded
                 // by Id, and only the aggregation shared part subtype is wrapped.
-                IAbstractSharedEdgePart entity = wrappee;
+                IAbstractSharedEdgePart entity = wrappee as IAbstractSharedEdgePart;
                 if (entity == null)
                     entity = EntityService.QueryEntity<IAbstractSharedEdgePart>(RiaSession, wrappee.Id);
 

@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryEntityWrappersRevisions
                     return null;
                 }
 
-                var navigationToTarget = referencedElement;
+                var navigationToTarget = referencedElement as IElementRevision;
                 if (navigationToTarget != null)
                 {
                     return navigationToTarget;

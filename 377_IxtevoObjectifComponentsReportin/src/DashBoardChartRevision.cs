@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.ReportingComponent.ReportingEntityWrapperRe
                 // otherwise it is loaded by id at its recorded revision point.
                 var lOwner = Instance?.ReferencedElement;
                 if (lOwner == null) return null;
-                var lOwnerAsElement = lOwner;
+                var lOwnerAsElement = lOwner as IElementRevision;
                 if (lOwnerAsElement != null) {
                     return lOwnerAsElement;
                 } 

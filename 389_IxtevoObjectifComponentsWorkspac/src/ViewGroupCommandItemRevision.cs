@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceEntityWrappersR
                 var element = (this.Instance as IDependsRelationshipRevision)?.ServerElement;
                 if (element == null)
                     return null;
-                var fromRevObj = element;
+                var fromRevObj = element as IElementRevision;
                 if (fromRevObj != null)
                     return fromRevObj;
                 return this.RiaSession.QueryEntity<IElementRevision>(element.Id, element.ContextRevisionPointId);

@@ -197,7 +197,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(LinkTargetLabelViewModel contextViewModel, object contextView)
     {
-      var linkTargetLabelModel = contextViewModel;
+      var linkTargetLabelModel = contextViewModel as LinkTargetLabelViewModel;
       // The label is hidden only if it is currently visible, so a second run sends no update to
       // the server. The same guard appears in the source, caption and unique label commands.
       if (linkTargetLabelModel.ParentAsGraphEdgeViewModel != null && linkTargetLabelModel.ParentAsGraphEdgeViewModel.IsTargetLabelVisible)
@@ -216,7 +216,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(LinkSourceLabelViewModel contextViewModel, object contextView)
     {
-      var linkSourceLabelModel = contextViewModel;
+      var linkSourceLabelModel = contextViewModel as LinkSourceLabelViewModel;
       if (linkSourceLabelModel.ParentAsGraphEdgeViewModel != null && linkSourceLabelModel.ParentAsGraphEdgeViewModel.IsSourceLabelVisible)
       {
         linkSourceLabelModel.ParentAsGraphEdgeViewModel.IsSourceLabelVisible = false;
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(LinkEdgeLabelViewModel contextViewModel, object contextView)
     {
-      var linkEdgeLabelModel = contextViewModel;
+      var linkEdgeLabelModel = contextViewModel as LinkEdgeLabelViewModel;
       if (linkEdgeLabelModel.ParentAsGraphEdgeViewModel != null && linkEdgeLabelModel.ParentAsGraphEdgeViewModel.IsEdgeLabelVisible)
       {
         linkEdgeLabelModel.ParentAsGraphEdgeViewModel.IsEdgeLabelVisible = false;
@@ -274,7 +274,7 @@ namespace Ixtevo.Objectif.Components.DiagramComponent.DiagramViewModels.Commands
   {
     public override void Execute(UniqueEdgeLabelViewModel contextViewModel, object contextView)
     {
-      var linkUniqueLabelModel = contextViewModel;
+      var linkUniqueLabelModel = contextViewModel as UniqueEdgeLabelViewModel;
       // A unique label belongs to the shared part of a multi-edge, not to a single edge, so its
       // visibility flag is stored on that part.
       MultiEdgeUniquePartViewModel parent = linkUniqueLabelModel.ParentViewModel as MultiEdgeUniquePartViewModel;

@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
                 return null;
             }
 
-            var contextDialogModel = contextViewModel.DialogModel;
+            var contextDialogModel = contextViewModel.DialogModel as ViewModel;
             var contextEntityId = GetContextEntityId(contextDialogModel);
             // The server receives the hierarchy node, the chosen derived type and the dialog
             // context, and builds the new node from them.
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.QueryComponent.QueryViewModels.Commands
             var filters = GetFilters(contextViewModel);
             var viewModelsToRefresh = GetViewModelsToRefresh(contextViewModel);
 
-            var contextDialogModel = contextViewModel.DialogModel;
+            var contextDialogModel = contextViewModel.DialogModel as ViewModel;
             var contextEntityId = GetContextEntityId(contextDialogModel);
             var selectDerivedEntityTypeViewModel = (SelectDerivedEntityTypeDialogModel) ViewModelService.ExecuteOperation(
                 ModelServiceId,
