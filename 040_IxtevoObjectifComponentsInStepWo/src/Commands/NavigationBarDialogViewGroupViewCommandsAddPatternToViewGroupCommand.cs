@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.InStepWorkspaceComponent.InStepWorkspaceVie
 {
     [CommandContext("Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewModels.NavigationBarDialogViewGroupViewModel")]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Create)]
     public class NavigationBarDialogViewGroupViewCommandsAddPatternToViewGroupCommand : ViewModelCommand<ViewModel>
     {
         /// <inheritdoc />
