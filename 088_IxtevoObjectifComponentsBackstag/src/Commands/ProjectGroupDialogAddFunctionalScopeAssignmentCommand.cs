@@ -8,7 +8,7 @@ using System.Linq;
 namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands
 {
     [CommandPosition(1700)]
-    [CommandRequiredAccessRight(AccessKind.Read)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     public class ProjectGroupDialogAddFunctionalScopeAssignmentCommand :
         SelectFromDialogAndProcessCmd<ProjectGroupDialogModel, AssignableFunctionalScopesDialogModel>
     {
