@@ -9,7 +9,7 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels.
     /// Removes the selected "depends on" link from the requirement dialog.
     /// </summary>
     [CommandPosition(7400)]
-    [CommandRequiredAccessRight(AccessKind.Create)]
+    [CommandRequiredAccessRight(AccessKind.Write)]
     [IsSessionContextIndependent]
     public class RequirementDialogRemoveDependsOnRequirementCommand : ViewModelCommand<RequirementDialogModel>
     {
