@@ -9,6 +9,8 @@ using Ixtevo.RiaFramework.RiaViewData;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 
 namespace ComponentViewModels.Tests
 {
@@ -69,6 +71,14 @@ namespace ComponentViewModels.Tests
             new PatternViewGroupViewAddViewGroupReferenceItemCommand().Execute(group, null);
 
             Assert.StartsWith("Ixtevo.Objectif.Components.CoreComponent.CoreServices.BrowserService/Query", Assert.Single(Component.Server.Operations));
+        }
+
+        [Fact]
+        public void NavigationBarDialogViewGroup_AddingAPatternNeedsCreateRights()
+        {
+            var readOnlyGroup = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroup", "5", 1) { ElementAccessKind = AccessKind.Read | AccessKind.List };
+
+            Assert.False(readOnlyGroup.HasContextRequiredAccessKindToExecuteCommand(new NavigationBarDialogViewGroupViewCommandsAddPatternToViewGroupCommand()));
         }
     }
 }
