@@ -10,6 +10,8 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
 using Xunit;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 
 namespace BackstageViewModels.Tests
 {
@@ -77,6 +79,14 @@ namespace BackstageViewModels.Tests
             Assert.Equal(new[] { UserService + "QueryProjectGroupMemberAvailabilitiesDialog", UserService + "AddProjectUsersToGroup" },
                 Component.Server.Operations);
             Assert.Empty(dragged);
+        }
+
+        [Fact]
+        public void AddingFunctionalScopesToAProjectGroupNeedsWriteRights()
+        {
+            var readOnlyGroup = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectGroup", "3", 1) { ElementAccessKind = AccessKind.Read | AccessKind.List };
+
+            Assert.False(readOnlyGroup.HasContextRequiredAccessKindToExecuteCommand(new ProjectGroupDialogAddFunctionalScopeAssignmentCommand()));
         }
     }
 }
