@@ -9,6 +9,8 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using RiaFramework.Client.Tests;
 using Xunit;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
+using Ixtevo.RiaFramework.RiaAccessScopes;
 
 namespace ComponentViewModels.Tests
 {
@@ -59,6 +61,14 @@ namespace ComponentViewModels.Tests
             });
 
             Assert.Null(row.TargetRequirement);
+        }
+
+        [Fact]
+        public void RequirementDialog_RemovingADependsOnLinkNeedsWriteRights()
+        {
+            var requirementWithAddRights = new EntityId("Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.Requirement", "9", 1) { ElementAccessKind = AccessKind.Read | AccessKind.Create };
+
+            Assert.False(requirementWithAddRights.HasContextRequiredAccessKindToExecuteCommand(new RequirementDialogRemoveDependsOnRequirementCommand()));
         }
     }
 }
