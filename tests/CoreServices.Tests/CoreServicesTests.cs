@@ -8,6 +8,7 @@ namespace CoreServices.Tests
     using System.Text;
 
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.PropertyResolvers;
     using Ixtevo.Objectif.Components.CoreComponent.CoreServices.Utils;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
@@ -15,6 +16,7 @@ namespace CoreServices.Tests
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
+    using Ixtevo.RiaFramework.RiaAccessScopes;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -207,6 +209,15 @@ namespace CoreServices.Tests
 
             // The general setting applies to such a user.
             Assert.Equal(BackstageContentKind.NotDefined, kind);
+        }
+
+        // A context that is neither a project nor an organization is not in the stereotype cache
+        // even after the rebuild that the lookup starts, so it gives no rights, as in the state
+        // scope.
+        [DatabaseFact]
+        public void AContextMissingFromTheRebuiltStereotypeCacheGivesNoRights()
+        {
+            Assert.Equal(AccessKind.None, new StereoTypeAccessScope().GetAccessKind(987654321, 1, "1"));
         }
 
         // The access history, which the client's element views add to as an element is opened,

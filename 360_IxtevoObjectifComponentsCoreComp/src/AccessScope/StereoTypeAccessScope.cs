@@ -126,9 +126,9 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreServices.AccessScope
                         accessKind = AccessKind.None;
                     }
                 }
-                else //fall back if still not initialized
+                else //the context is not in the cache even after the rebuild, so no rights
                 {
-                    accessKind = AccessKind.Write;
+                    accessKind = AccessKind.None;
                 }
             }
             else
