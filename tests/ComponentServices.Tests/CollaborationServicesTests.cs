@@ -3,6 +3,7 @@ namespace ComponentServices.Tests
     using System;
     using System.Collections.Generic;
     using System.Linq;
+    using System.Reflection;
     using System.Runtime.Remoting.Messaging;
     using System.Runtime.Remoting.Proxies;
 
@@ -14,6 +15,7 @@ namespace ComponentServices.Tests
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
     using Microsoft.AspNet.SignalR;
+    using Microsoft.Owin.Cors;
 
     using Xunit;
 
@@ -100,6 +102,27 @@ namespace ComponentServices.Tests
             endpoint.AreCollaborationFeaturesDisabled = true;
             extension.OnServiceStartUp(endpoint);
             Assert.Null(SignalRService.SignalR);
+        }
+
+        // The hubs' clients are .NET SignalR clients, so the server takes no calls from other
+        // origins' pages, nor JSONP ones.
+        [Fact]
+        public void TheSignalRServerAllowsNoOtherOriginAndNoJsonp()
+        {
+            var extension = new SignalRServiceStarterExtension();
+            var endpoint = new EndpointInformation { SignalRAddress = "http://localhost:8089/", IsSignalRServerEnabled = true };
+
+            extension.OnServiceStartUp(endpoint);
+            try
+            {
+                var middleware = (IEnumerable<object>)SignalRService.SignalR.GetType().GetField("_middleware", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(SignalRService.SignalR);
+                Assert.DoesNotContain(middleware.OfType<CorsOptions>(), options => options.AllowAnyOrigin);
+                Assert.False(middleware.OfType<HubConfiguration>().Single().EnableJSONP);
+            }
+            finally
+            {
+                extension.OnServiceStop(endpoint);
+            }
         }
 
         private static ChatHub Hub(RecordingClients clients, string connectionId)

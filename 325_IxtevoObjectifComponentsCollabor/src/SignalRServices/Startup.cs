@@ -10,11 +10,13 @@ namespace Ixtevo.Objectif.Components.CollaborationComponent.CollaborationService
         public void Configuration(IAppBuilder app)
         {
             Trace.Listeners.Remove("HostingTraceListener");
-            app.UseCors(CorsOptions.AllowAll);
+            // The hubs' clients are the .NET SignalR clients of the client and the server, not
+            // browser pages, so no other origin is allowed and JSONP stays off.
+            app.UseCors(new CorsOptions());
             app.MapSignalR(new HubConfiguration()
             {
                 Resolver = new DefaultDependencyResolver(),
-                EnableJSONP = true
+                EnableJSONP = false
             });
         }
     }
