@@ -280,7 +280,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
         {
 
             Variable variable = WordDocumentHelper.GetVariable(APPLICATION_BASE_DIRECTORY);
-            if (variable != null && !string.IsNullOrEmpty(variable.Value))
+            if (variable != null && !string.IsNullOrEmpty(variable.Value) && HoldsAddIn(variable.Value))
             {
                 return variable.Value;
             }
@@ -315,6 +315,17 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
                 throw new Exception("Directory doesn't exist");
             }
             return assemblyLocation.Directory.FullName;
+        }
+
+        /// <summary>
+        /// True when the folder holds the add-in's own assembly, as the client's folder does
+        /// (Objectif\Components\WordComponent\Bin below it). Assemblies are loaded from the base
+        /// directory, so a folder that a document names anywhere else is not taken.
+        /// </summary>
+        internal static bool HoldsAddIn(string folder)
+        {
+            return new Uri(typeof(ThisDocument).Assembly.CodeBase).LocalPath
+                .StartsWith(System.IO.Path.GetFullPath(folder).TrimEnd('\\') + @"\", StringComparison.OrdinalIgnoreCase);
         }
 
         private void ThisDocument_Shutdown(object sender, EventArgs e)
