@@ -150,8 +150,9 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
         }
 
         /// <summary>
-        /// Returns null as soon as any required variable is missing. Only the revised file path,
-        /// the bookmark-editor flag and the dashboard items are optional.
+        /// Returns null as soon as any required variable is missing, or names a client program
+        /// outside the client's folder. Only the revised file path, the bookmark-editor flag and
+        /// the dashboard items are optional.
         /// </summary>
         private static OfficeDocumentInfo ReadOfficeDocumentInfo(bool isTemplate, string documentKindValue, string startupKindValue)
         {
@@ -182,8 +183,9 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordDocumentAddIn
             var contextNameVariable = WordDocumentHelper.GetVariable(OFFICEDOCUMENT.CONTEXT_NAME);
             if (contextNameVariable == null) { return null; }
 
+            // RestartClient starts this program, so only one in the client's folder is taken.
             var appFullNameVariable = WordDocumentHelper.GetVariable(OFFICEDOCUMENT.APPLICATION_FULL_NAME);
-            if (appFullNameVariable == null) { return null; }
+            if (appFullNameVariable == null || !ThisDocument.HoldsAddIn(System.IO.Path.GetDirectoryName(appFullNameVariable.Value))) { return null; }
 
             var appFriendlyNameVariable = WordDocumentHelper.GetVariable(OFFICEDOCUMENT.APPLICATION_FRIENDLY_NAME);
             if (appFriendlyNameVariable == null) { return null; }
