@@ -26,12 +26,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
           int depth,
           IEnumerable<Filter> filter)
         {
-            // The name is read before the null check, so a null source throws here and the owner
-            // branch below it never runs.
-            resultViewData.Name = GuardFactory.GetName(sourceEntity.FullTypeName);
             // set owner
             if (sourceEntity != null)
             {
+                resultViewData.Name = GuardFactory.GetName(sourceEntity.FullTypeName);
                 // A guard without a transition leaves OwnerEntityId unchanged.
                 if (sourceEntity.TransitionType != null)
                 {

@@ -2,6 +2,7 @@ namespace RiaServices.Tests
 {
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
+    using Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMachineViewDatas;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
 
@@ -40,6 +41,28 @@ namespace RiaServices.Tests
                 var viewData = ViewDataServiceFactory.InitViewData<SystemStereoTypeSimpleViewData>(session, organization, 0, null);
 
                 Assert.Equal(organization.Id.ToString(), viewData.OwnerEntityId.Id);
+            }
+        }
+
+        // 021's guard of a transition, as a new one starts: no entity yet, only its transition.
+        [DatabaseFact]
+        public void ANewGuardOfATransitionIsInitialisedUnderTheTransition()
+        {
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var machine = new IStateMachine { Name = "Review process" };
+                var draft = new IState { Name = "Draft", StateMachine = machine };
+                var reviewed = new IState { Name = "Reviewed", StateMachine = machine };
+                var transition = new ITransitionType { Name = "Submit", StateMachine = machine, SourceState = draft, TargetState = reviewed };
+                session.Save(machine);
+                session.Save(draft);
+                session.Save(reviewed);
+                session.Save(transition);
+
+                var guard = ViewDataServiceFactory.InitViewData<TransitionGuardViewData>(session, transition, 0, null);
+
+                Assert.Equal(transition.Id.ToString(), guard.OwnerEntityId.Id);
             }
         }
     }
