@@ -26,12 +26,10 @@ namespace Ixtevo.Objectif.Components.ProcessStateMachineComponent.ProcessStateMa
       int depth,
       IEnumerable<Filter> filter)
     {
-      // The name is looked up before the null check, so a null source throws here and the parent
-      // branch cannot be reached.
-      resultViewData.Name = ActionFactory.GetName(sourceEntity.FullTypeName);
       // set owner
       if (sourceEntity != null)
       {
+        resultViewData.Name = ActionFactory.GetName(sourceEntity.FullTypeName);
         // A transition parent is taken before a state parent; with neither set, OwnerEntityId
         // stays unset.
         if (sourceEntity.ParentAsTransition != null)

@@ -44,9 +44,9 @@ namespace RiaServices.Tests
             }
         }
 
-        // 021's guard of a transition, as a new one starts: no entity yet, only its transition.
+        // 021's guard and action of a transition, as a new one starts: no entity yet, only its transition.
         [DatabaseFact]
-        public void ANewGuardOfATransitionIsInitialisedUnderTheTransition()
+        public void ANewGuardAndActionOfATransitionAreInitialisedUnderTheTransition()
         {
             using (var session = new RiaSession(new SessionInfo()))
             {
@@ -61,8 +61,10 @@ namespace RiaServices.Tests
                 session.Save(transition);
 
                 var guard = ViewDataServiceFactory.InitViewData<TransitionGuardViewData>(session, transition, 0, null);
+                var action = ViewDataServiceFactory.InitViewData<TransitionActionViewData>(session, transition, 0, null);
 
                 Assert.Equal(transition.Id.ToString(), guard.OwnerEntityId.Id);
+                Assert.Equal(transition.Id.ToString(), action.OwnerEntityId.Id);
             }
         }
     }
