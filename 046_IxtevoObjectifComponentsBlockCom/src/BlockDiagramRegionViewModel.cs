@@ -219,8 +219,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
       X = _castViewData.X;
       Y = _castViewData.Y;
       DX = _castViewData.DX;
-      // StereoTypeName and IntermediaryId are read here but CopyToViewData does not write them, so
-      // they only flow from the server data into the view model.
+      // StereoTypeName is read here but CopyToViewData does not write it, so it only flows from
+      // the server data into the view model.
       StereoTypeName = _castViewData.StereoTypeName;
       StereoTypeId = _castViewData.StereoTypeId;
       DY = _castViewData.DY;
@@ -237,6 +237,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockViewModels {
       _castViewData.DX = DX;
       _castViewData.StereoTypeId = StereoTypeId;
       _castViewData.DY = DY;
+      _castViewData.IntermediaryId = IntermediaryId;
       _castViewData.BlockDiagramLanes = _blockDiagramLanes.GetViewDataCollection<BlockDiagramLaneViewData>();
       
       
