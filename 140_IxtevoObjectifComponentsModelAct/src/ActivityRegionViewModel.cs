@@ -176,8 +176,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             this.DX = activityRegionViewData.DX;
             this.DY = activityRegionViewData.DY;
             this.StereoTypeId = activityRegionViewData.StereoTypeId;
-            // Like the action node, stereotype and IntermediaryId are only read here;
-            // CopyToViewData does not write them back.
+            // The stereotype name is only read here; CopyToViewData does not write it back.
             this.StereoTypeName = activityRegionViewData.StereoTypeName;
             this.IntermediaryId = activityRegionViewData.IntermediaryId;
             // Runs last, so lanes are rebuilt against this region after its own fields are set.
@@ -191,6 +190,7 @@ namespace Ixtevo.Objectif.Components.ModelActivityComponent.ModelActivityViewMod
             activityRegionViewData.Y = this.Y;
             activityRegionViewData.DX = this.DX;
             activityRegionViewData.DY = this.DY;
+            activityRegionViewData.IntermediaryId = this.IntermediaryId;
             activityRegionViewData.ActivityLanes = this._activityLanes.GetViewDataCollection<ActivityLaneViewData>();
         }
 

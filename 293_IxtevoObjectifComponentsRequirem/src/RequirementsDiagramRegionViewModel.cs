@@ -280,9 +280,10 @@ namespace Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels
 			viewDataToCopyTo.Y = this.Y;
 			viewDataToCopyTo.DX = this.DX;
 			viewDataToCopyTo.DY = this.DY;
-			// StereoTypeName and IntermediaryId are loaded but not written back, so only
-			// StereoTypeId reaches the outgoing data.
+			// StereoTypeName is loaded but not written back, so only StereoTypeId of the
+			// stereotype reaches the outgoing data.
 			viewDataToCopyTo.StereoTypeId = this.StereoTypeId;
+			viewDataToCopyTo.IntermediaryId = this.IntermediaryId;
 			viewDataToCopyTo.RequirementsDiagramLanes = _requirementsDiagramLanes.GetViewDataCollection<RequirementsDiagramLaneViewData>();
 		}
 		/// <summary>

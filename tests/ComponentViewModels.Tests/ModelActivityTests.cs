@@ -43,5 +43,15 @@ namespace ComponentViewModels.Tests
             Assert.Equal(150, diagram.CalculateViewPortX());
             Assert.Equal(70, diagram.CalculateViewPortY());
         }
+
+        [Fact]
+        public void ActivityRegion_ChangedIntermediaryIdIsWrittenToTheViewData()
+        {
+            var region = new ActivityRegionViewModel();
+            region.InitNew();
+            region.IntermediaryId = "region-1";
+
+            Assert.Equal("region-1", region.GetViewData<ActivityRegionViewData>().IntermediaryId);
+        }
     }
 }

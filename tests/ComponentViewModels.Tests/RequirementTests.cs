@@ -70,5 +70,15 @@ namespace ComponentViewModels.Tests
 
             Assert.False(requirementWithAddRights.HasContextRequiredAccessKindToExecuteCommand(new RequirementDialogRemoveDependsOnRequirementCommand()));
         }
+
+        [Fact]
+        public void RequirementsDiagramRegion_ChangedIntermediaryIdIsWrittenToTheViewData()
+        {
+            var region = new RequirementsDiagramRegionViewModel();
+            region.InitNew();
+            region.IntermediaryId = "region-1";
+
+            Assert.Equal("region-1", region.GetViewData<RequirementsDiagramRegionViewData>().IntermediaryId);
+        }
     }
 }
