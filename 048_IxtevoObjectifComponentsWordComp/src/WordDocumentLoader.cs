@@ -273,7 +273,7 @@ namespace Ixtevo.Objectif.Components.WordComponent.WordXaml
 			}
 
 			var fileName = string.IsNullOrEmpty(fileNameWithoutExtension) ? documentTemplate.Name : fileNameWithoutExtension;
-			OpenDocumentTemplate(query, StartupKind.ReadWrite, fileName, conversation, showBookmarkEditor);
+			OpenDocumentTemplate(query, startupKind, fileName, conversation, showBookmarkEditor);
 		}
 
 		public void OpenDocumentTemplate(DocumentTemplateHistoryEntryViewModel documentHistoryEntry, ConversationData conversation, bool showBookmarkEditor = true, string fileNameWithoutExtension = null)
