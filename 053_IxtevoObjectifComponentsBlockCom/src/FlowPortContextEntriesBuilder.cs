@@ -132,8 +132,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
     }
 
     /// <summary>
-    /// Only this setter fills the owner fields; the other setters leave OtherElementOwnerName and
-    /// OtherElementOwnerId as the view data defaults.
+    /// This setter and the flow port one fill the owner fields; the other setters leave
+    /// OtherElementOwnerName and OtherElementOwnerId as the view data defaults.
     /// </summary>
     private void SetFlowPortPartEntryData(RiaSession session, FlowPortPart otherElement, ShowNodeContextEntryViewData entryViewData, ViewDataTypeInformation viewDataTypeInformation)
     {
@@ -158,6 +158,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
       entryViewData.OtherElementName = otherElement.Name;
       entryViewData.OtherElementId = EntityService.GetEntityId(session, otherElement);
       entryViewData.OtherElementViewDataFullName = viewDataTypeInformation[otherElement.GetType()];
+      entryViewData.OtherElementOwnerName = ownerName;
+      entryViewData.OtherElementOwnerId = ownerId;
     }
 
     /// <summary>

@@ -4,6 +4,7 @@ namespace ComponentServices.Tests
     using System.Linq;
 
     using Ixtevo.Objectif.Components.BlockComponent.BlockEntityWrappers;
+    using Ixtevo.Objectif.Components.BlockComponent.BlockServices;
     using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
     using Ixtevo.Objectif.Components.DiagramComponent.DiagramServices;
     using Ixtevo.Objectif.Components.DiagramComponent.DiagramViewDatas;
@@ -97,6 +98,53 @@ namespace ComponentServices.Tests
                 new PackageContextEntriesBuilder().BuildPackageEntries(session, session.QueryEntity<IPackage>(packageId), entries, viewDataTypes);
 
                 Assert.Equal("DiagramViewData", entries.Single(e => e.DirectionName == "Servers").OtherElementViewDataFullName);
+            }
+        }
+
+        [DatabaseFact]
+        public void AFlowPortConnectedToAnotherBlocksFlowPortListsThatBlockAsTheOwner()
+        {
+            ProductDataGenerator.GenerateStereotypeDefinitions();
+
+            EntityId outletId, pumpId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Apollo", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Project)) };
+                var package = new IPackage { Name = "Design", Owner = project, StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(IPackage)) };
+                var engine = new Block(session) { Name = "Engine", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Block)) };
+                engine.Instance.Owner = package;
+                var pump = new Block(session) { Name = "Pump", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(Block)) };
+                pump.Instance.Owner = package;
+                var outlet = new FlowPort(session) { Instance = { Owner = engine.Instance }, Name = "Outlet", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(FlowPort)) };
+                var inlet = new FlowPort(session) { Instance = { Owner = pump.Instance }, Name = "Inlet", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(FlowPort)) };
+                var connector = new ConnectorRelationship(session) { Name = "Fuel", StereoType = IStereoTypeExtension.GetGlobalStereoTypeByType(session, typeof(ConnectorRelationship)), SourceFlowPort = outlet, TargetFlowPort = inlet };
+                connector.Instance.Owner = package;
+                session.Save(project);
+                session.Save(package);
+                session.Save(engine);
+                session.Save(pump);
+                session.Save(outlet);
+                session.Save(inlet);
+                session.Save(connector);
+                session.Commit();
+                outletId = EntityService.GetEntityId(session, outlet);
+                pumpId = EntityService.GetEntityId(session, pump);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var viewDataTypes = new ViewDataTypeInformation();
+                viewDataTypes.Add(typeof(ConnectorRelationship), "ConnectorViewData");
+                viewDataTypes.Add(typeof(FlowPort), "FlowPortViewData");
+                var entries = new List<ShowNodeContextEntryViewData>();
+
+                new FlowPortContextEntriesBuilder().BuildEntries(session, session.QueryEntity<FlowPort>(outletId), entries, viewDataTypes);
+
+                var entry = entries.Single(e => e.DirectionName == "Servers");
+                Assert.Equal("Inlet", entry.OtherElementName);
+                Assert.Equal("Pump", entry.OtherElementOwnerName);
+                Assert.Equal(pumpId, entry.OtherElementOwnerId);
             }
         }
     }
