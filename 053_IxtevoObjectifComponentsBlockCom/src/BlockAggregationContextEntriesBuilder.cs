@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
         }
 
         /// <summary>
-        /// Like the block-aggregation case, this sets no owner fields on the entry.
+        /// A flow port is owned by its block, and the owner fields name and identify that block.
         /// </summary>
         private void SetFlowPortEntryData(
             RiaSession session,
@@ -238,12 +238,14 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
             ShowNodeContextEntryViewData entryViewData,
             ViewDataTypeInformation viewDataTypeInformation)
         {
-            GetOwnerName(otherElement);
-            GetOwnerId(session, otherElement);
+            string ownerName = GetOwnerName(otherElement);
+            EntityId ownerId = GetOwnerId(session, otherElement);
             entryViewData.OtherElementStereotypeName = otherElement.StereoType.Name;
             entryViewData.OtherElementName = otherElement.Name;
             entryViewData.OtherElementId = EntityService.GetEntityId(session, otherElement);
             entryViewData.OtherElementViewDataFullName = viewDataTypeInformation[otherElement.GetType()];
+            entryViewData.OtherElementOwnerName = ownerName;
+            entryViewData.OtherElementOwnerId = ownerId;
         }
 
         /// <summary>

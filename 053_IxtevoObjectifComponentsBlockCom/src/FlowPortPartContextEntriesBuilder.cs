@@ -131,8 +131,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
     }
 
     /// <summary>
-    /// This is the only setter that sets the owner fields. For a part owned through an aggregation,
-    /// the owner name is that aggregation's part role name.
+    /// This setter and the flow port one set the owner fields. For a part owned through an
+    /// aggregation, the owner name is that aggregation's part role name.
     /// </summary>
     private void SetFlowPortPartEntryData(RiaSession session, FlowPortPart otherElement, ShowNodeContextEntryViewData entryViewData, ViewDataTypeInformation viewDataTypeInformation)
     {
@@ -156,6 +156,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
       entryViewData.OtherElementName = otherElement.Name;
       entryViewData.OtherElementId = EntityService.GetEntityId(session, otherElement);
       entryViewData.OtherElementViewDataFullName = viewDataTypeInformation[otherElement.GetType()];
+      entryViewData.OtherElementOwnerName = ownerName;
+      entryViewData.OtherElementOwnerId = ownerId;
     }
 
     /// <summary>

@@ -131,8 +131,8 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
       ShowNodeContextEntryViewData entryViewData, ViewDataTypeInformation viewDataTypeInformation)
     {
       // Owner name and id are only written into the entry by the port, port part, standard port
-      // part and flow port part setters. Here they are copied; in the block aggregation, reference
-      // property, standard port and flow port setters they are computed but left unset.
+      // part, flow port part and flow port setters. Here they are copied; in the block aggregation,
+      // reference property and standard port setters they are computed but left unset.
       var ownerName = GetOwnerName(otherElement);
       var ownerId = GetOwnerId(session, otherElement);
 
@@ -208,6 +208,9 @@ namespace Ixtevo.Objectif.Components.BlockComponent.BlockServices
       entryViewData.OtherElementName = otherElement.Name;
       entryViewData.OtherElementId = EntityService.GetEntityId(session, otherElement);
       entryViewData.OtherElementViewDataFullName = viewDataTypeInformation[otherElement.GetType()];
+
+      entryViewData.OtherElementOwnerName = ownerName;
+      entryViewData.OtherElementOwnerId = ownerId;
     }
 
     /// <summary>
