@@ -68,13 +68,6 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
       ViewGroupReferenceItem targetEntity,
       ViewGroupReferenceTreeItemViewData sourceViewData)
     {
-      // Setting the stereotype to the id sent by the client, which may be null, replaces or clears
-      // it.
-      if ((targetEntity.Instance is not null) && (targetEntity.Instance.ServerElement is not null))
-      {
-        targetEntity.Instance.ServerElement.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
-      }
-
       // A missing position gives a default id, so any non-null id from the client differs from it
       // and counts as a change of position.
       var currentElementPositionId = targetEntity.Instance.ElementPosition is null ? default
@@ -116,6 +109,13 @@ namespace Ixtevo.Objectif.Components.WorkspaceComponent.WorkspaceViewDataService
       else
       {
         throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
+      }
+
+      // Setting the stereotype to the id sent by the client, which may be null, replaces or clears
+      // it on the element referenced once the element changes above are made.
+      if ((targetEntity.Instance is not null) && (targetEntity.Instance.ServerElement is not null))
+      {
+        targetEntity.Instance.ServerElement.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
       }
 
       // Saved last so the item is stored after its position and element changes.

@@ -244,6 +244,56 @@ namespace BackstageServices.Tests
         }
 
         /// <summary>
+        /// A navigation bar reference saved pointing at another element with another stereotype:
+        /// 082's ViewGroupReferenceTreeItemViewDataService gives the stereotype to the element now
+        /// referenced and leaves the one no longer referenced as it was.
+        /// </summary>
+        [DatabaseFact]
+        public void AReferenceSavedWithAnotherElementAndStereotype_GivesItToTheNewElement()
+        {
+            EntityId itemId, oldId, newId, otherId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var board = new IStereoType { Name = "Board" };
+                var chart = new IStereoType { Name = "Chart" };
+                session.Save(board);
+                session.Save(chart);
+                var oldElement = new Organization { Name = "Old", StereoType = board };
+                var newElement = new Organization { Name = "New", StereoType = board };
+                var group = new ViewGroup { Name = "Favourites" };
+                session.SaveOrUpdate(oldElement);
+                session.SaveOrUpdate(newElement);
+                session.SaveOrUpdate(group);
+                var item = new ViewGroupReferenceItem(session) { Name = string.Empty, ParentViewGroup = group };
+                item.Instance.ClientElement = group;
+                item.Instance.ServerElement = oldElement;
+                session.SaveOrUpdate(item);
+                session.Commit();
+                itemId = EntityService.GetEntityId(session, item);
+                oldId = EntityService.GetEntityId(session, oldElement);
+                newId = EntityService.GetEntityId(session, newElement);
+                otherId = EntityService.GetEntityId(session, chart);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var viewData = Assert.IsType<ViewGroupReferenceTreeItemViewData>(ViewDataServiceFactory.QueryViewData(session, new ViewDataId(typeof(ViewGroupReferenceTreeItemViewData).FullName, itemId)));
+                viewData.ServerElementId = newId;
+                viewData.StereoTypeId = otherId;
+                ViewDataServiceFactory.UpdateViewData(session, viewData);
+                session.Commit();
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal("Chart", EntityService.QueryEntity<Organization>(session, newId).StereoType.Name);
+                Assert.Equal("Board", EntityService.QueryEntity<Organization>(session, oldId).StereoType.Name);
+            }
+        }
+
+        /// <summary>
         /// A group to be assigned, prepared new under its project (no group yet): 167's
         /// AssignableGroupViewDataService takes the owner from the project.
         /// </summary>
