@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                //Type unchanged, nothing to update
                return;
             }
-            technicalNamePart = typeEntity.TechnicalName;
+            technicalNamePart = typeEntity?.TechnicalName;
          }
          else
          {

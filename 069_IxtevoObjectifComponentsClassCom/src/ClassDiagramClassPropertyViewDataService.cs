@@ -138,7 +138,7 @@ namespace Ixtevo.Objectif.Components.ClassComponent.ClassViewDataServices
                //Type unchanged, nothing to update
                return;
             }
-            technicalNamePart = typeEntity.TechnicalName;
+            technicalNamePart = typeEntity?.TechnicalName;
          }
          else
          {
