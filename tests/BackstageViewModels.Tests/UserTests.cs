@@ -18,6 +18,7 @@ namespace BackstageViewModels.Tests
     public class UserTests
     {
         private const string UserService = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.UserService/";
+        private const string DatabaseUserService = "Ixtevo.Objectif.Components.BackstageComponent.BackstageServices.DatabaseUserService/";
 
         public UserTests()
         {
@@ -52,6 +53,20 @@ namespace BackstageViewModels.Tests
 
             dialog.EMail = "jane.doe@example.com";
             Assert.DoesNotContain("@UserDialogModel_Validation_EmailMustBeValid@", dialog.GetValidationErrors());
+        }
+
+        [Fact]
+        public void SaveAndNewOnASavedDatabaseUserUpdatesIt()
+        {
+            var dialog = Component.Loaded<DatabaseUserDialogModel>(new DatabaseUserDialogData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser", "5", 1),
+            });
+            Component.Server.OperationAnswer = operationId => operationId == "InitializeDatabaseUserDialog" ? new DatabaseUserDialogData() : null;
+
+            new DatabaseUserDialogSaveAndNewCommand().SaveDialogAndInitNew(dialog);
+
+            Assert.Equal(DatabaseUserService + "UpdateDatabaseUser", Component.Server.Operations.First());
         }
 
         [Fact]

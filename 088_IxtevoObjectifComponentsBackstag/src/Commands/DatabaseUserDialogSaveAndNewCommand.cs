@@ -54,14 +54,15 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
     /// <returns>The new user dialog.</returns>
     public DatabaseUserDialogModel SaveDialogAndInitNew(DatabaseUserDialogModel contextViewModel)
     {
-      // The parent view model is passed to the create operation only when it exists.
+      // The parent view model is passed to the save operation only when it exists. A user with an
+      // EntityId is already saved, so it is updated rather than created.
       List<ViewModel> inputViewModels = [];
       if (contextViewModel.ParentViewModel is not null)
       {
         inputViewModels.Add(contextViewModel.ParentViewModel);
       }
 
-      ViewModelService.ExecuteOperation(ModelServiceId, "CreateDatabaseUser", contextViewModel, contextViewModel, inputViewModels);
+      ViewModelService.ExecuteOperation(ModelServiceId, contextViewModel.EntityId == null ? "CreateDatabaseUser" : "UpdateDatabaseUser", contextViewModel, contextViewModel, inputViewModels);
       RefreshUsers(contextViewModel.DatabaseUsersView);
 
       // A new dialog is built only after the create and refresh have finished; if the create

@@ -64,8 +64,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		public UserDialogModel SaveDialogAndInitNew(UserDialogModel contextViewModel)
 		{
 			// An empty list of related view models is passed, unlike the save-only command, which
-			// passes null.
-			ResultViewModel resultViewModel = ViewModelService.ExecuteOperation(ModelServiceId, "CreateUser", contextViewModel, contextViewModel, Enumerable.Empty<ViewModel>()) as ResultViewModel;
+			// passes null. A user with an EntityId is already saved, so it is updated rather than
+			// created.
+			ResultViewModel resultViewModel = ViewModelService.ExecuteOperation(ModelServiceId, contextViewModel.EntityId == null ? "CreateUser" : "UpdateUser", contextViewModel, contextViewModel, Enumerable.Empty<ViewModel>()) as ResultViewModel;
 			WorkspaceService.RefreshActiveUser();
 			// A null result still opens a fresh dialog; only the duplicate-login warning is
 			// skipped.
