@@ -9,6 +9,7 @@ using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using Ixtevo.RiaFramework.RiaViewModel.Handler;
+using RiaFramework.Client.Tests;
 using Xunit;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.RiaFramework.RiaAccessScopes;
@@ -40,6 +41,18 @@ namespace BackstageViewModels.Tests
 
             Assert.Equal(new[] { "@CreateProject_Error_NoRights@" }, Backstage.View.Messages);
             Assert.Null(Backstage.Application.Backstage.BackstageContent);
+        }
+
+        [Fact]
+        public void TheWaitCursorIsResetWhenNoCreateProjectModelComesBack()
+        {
+            var cursor = new Recorder<ICursorService>();
+            ViewModelService.SetCursorService(cursor.Object);
+
+            new CreateMenuViewCreateProjectCommand().Execute(Component.Loaded<CreateMenuViewModel>(new CreateMenuViewData()), null);
+
+            Assert.Single(cursor.CallsOf("ResetOverrideCursor"));
+            Assert.Empty(Backstage.View.ShownDialogs);
         }
 
         [Fact]

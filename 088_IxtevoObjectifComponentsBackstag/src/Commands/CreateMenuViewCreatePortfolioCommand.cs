@@ -44,19 +44,20 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
         #region METHODS
 
         /// <summary>
-        /// The wait cursor covers the service call and is reset right before the dialog is shown.
+        /// The wait cursor covers the service call and is reset once it returns, also when no dialog
+        /// is shown.
         /// </summary>
         internal void ShowCreatePortfolioDialog(CreateMenuViewModel contextViewModel, object contextView)
         {
             ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(CreateProjectViewModel));
 
             var generalCreateProjectDialogModel = QueryViewModelToProceed(contextViewModel);
+            ViewModelService.CursorService.ResetOverrideCursor();
             if (generalCreateProjectDialogModel == null)
             {
                 return;
             }
 
-            ViewModelService.CursorService.ResetOverrideCursor();
             ViewModelService.ViewService.ShowDialog(generalCreateProjectDialogModel, contextView);
         }
 

@@ -33,9 +33,9 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 		{
 			ViewModelService.CursorService.StronglyOverrideCursor(CursorState.Wait, typeof(CreateProjectViewModel));
 			GeneralCreateProjectDialogModel generalCreateProjectDialogModel = QueryViewModelToProceed(contextViewModel);
+			ViewModelService.CursorService.ResetOverrideCursor();
 			if (generalCreateProjectDialogModel != null)
 			{
-				ViewModelService.CursorService.ResetOverrideCursor();
 				ViewModelService.ViewService.ShowDialog(generalCreateProjectDialogModel, contextView);
 			}
 		}
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 				GetProjectFilter()
 			}, Enumerable.Empty<ViewModel>()) as CreateProjectViewModel;
 			// Returns null when the model is missing or creation is not allowed. Execute then
-			// skips the dialog and leaves the wait cursor set.
+			// resets the wait cursor and skips the dialog.
 			if (createProjectViewModel == null || !CreateProjectOrOrganizationDialogExtension.AssertCanCreateProject(createProjectViewModel, associatedOperationsShown: true))
 			{
 				return null;
