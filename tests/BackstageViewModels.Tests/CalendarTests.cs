@@ -42,6 +42,29 @@ namespace BackstageViewModels.Tests
             Assert.Equal(new[] { 13, 17 }, new[] { hours.StartTime.Hour, hours.EndTime.Hour });
         }
 
+        private static WorkingDayDialogViewData AppointmentDialog() => new WorkingDayDialogViewData
+        {
+            EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.WorkingDay", "0", 1),
+            AllAvailableWorkingTypes = new ViewDataCollection<WorkingTypeViewData>(),
+        };
+
+        [Fact]
+        public void ConfirmingANewProjectWorkingDayAddsOnlyThatDay()
+        {
+            Backstage.Start();
+            var workingDays = Component.Loaded<ProjectWorkingDaysViewModel>(new ProjectWorkingDaysViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Project", "7", 1) { ElementAccessKind = AccessKind.All },
+                WorkingDays = new ViewDataCollection<WorkingDayViewData>(),
+            });
+            Component.Server.OperationAnswer = operationId => AppointmentDialog();
+            Backstage.View.DialogAnswer = true;
+
+            new ProjectWorkingDaysViewAddAppointmentCommand().Execute(workingDays, null);
+
+            Assert.Single(workingDays.WorkingDays);
+        }
+
         private static string ICal(params string[] events) => "BEGIN:VCALENDAR\r\n" + string.Concat(events.Select(e => e.Split('|')).Select(e =>
             "BEGIN:VEVENT\r\nSUMMARY:" + e[0] + "\r\nDTSTART;VALUE=DATE:" + e[1] + "\r\nDTEND;VALUE=DATE:" + e[2] + "\r\nEND:VEVENT\r\n")) + "END:VCALENDAR\r\n";
 

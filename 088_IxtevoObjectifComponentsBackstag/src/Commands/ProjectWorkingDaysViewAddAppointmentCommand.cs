@@ -28,9 +28,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
             dialog.IsInCreatingMode = true;
             if (ViewModelService.ViewService.ShowDialog(dialog, contextView))
             {
-                // On confirm, a further item is created in WorkingDays before the dialog's working
-                // day is inserted through the service.
-                contextViewModel.CreateItemInWorkingDays(true);
+                // On confirm, the dialog's working day, already in WorkingDays, is inserted
+                // through the service.
                 ViewModelService.InsertViewModel(dialog.WorkingDayView);
             }
             else
