@@ -65,6 +65,23 @@ namespace BackstageViewModels.Tests
             Assert.Single(workingDays.WorkingDays);
         }
 
+        [Fact]
+        public void ConfirmingANewUserWorkingDayAddsOnlyThatDay()
+        {
+            Backstage.Start();
+            var workingDays = Component.Loaded<UserWorkingDaysViewModel>(new UserWorkingDaysViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.Calendar", "5", 1) { ElementAccessKind = AccessKind.All },
+                WorkingDays = new ViewDataCollection<WorkingDayViewData>(),
+            });
+            Component.Server.OperationAnswer = operationId => AppointmentDialog();
+            Backstage.View.DialogAnswer = true;
+
+            new UserWorkingDaysViewAddAppointmentCommand().Execute(workingDays, null);
+
+            Assert.Single(workingDays.WorkingDays);
+        }
+
         private static string ICal(params string[] events) => "BEGIN:VCALENDAR\r\n" + string.Concat(events.Select(e => e.Split('|')).Select(e =>
             "BEGIN:VEVENT\r\nSUMMARY:" + e[0] + "\r\nDTSTART;VALUE=DATE:" + e[1] + "\r\nDTEND;VALUE=DATE:" + e[2] + "\r\nEND:VEVENT\r\n")) + "END:VCALENDAR\r\n";
 

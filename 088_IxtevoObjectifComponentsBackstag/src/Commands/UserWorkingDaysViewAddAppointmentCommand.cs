@@ -30,9 +30,8 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Comm
 
                 if (ViewModelService.ViewService.ShowDialog(inputViewModel, contextView))
                 {
-                    // A second working day is created here after the dialog is confirmed, in
-                    // addition to the one built by CreateWorkingDay before the dialog.
-                    contextViewModel.CreateItemInWorkingDays(true);
+                    // The working day built by CreateWorkingDay before the dialog is the one
+                    // inserted.
                     ViewModelService.InsertViewModel(inputViewModel.WorkingDayView, false, null);
 
                 }
