@@ -1,7 +1,10 @@
+using System;
 using System.Collections.Generic;
 using ComponentViewModels.Tests;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels;
+using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Commands;
+using Ixtevo.Objectif.Components.UserInterfaceComponent.UiConfiguration;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 using Ixtevo.RiaFramework.RiaViewData;
 using Xunit;
@@ -68,6 +71,16 @@ namespace BackstageViewModels.Tests
 
             Assert.Equal(AccessKind.Read | AccessKind.List | AccessKind.ChangeState | AccessKind.Write | AccessKind.Create,
                 window.StereotypeConfigurations[0].FunctionScopeAccessKind);
+        }
+
+        [Fact]
+        public void ACommandMissingFromTheContextMenuConfigurationKeepsItsRequiredAccess()
+        {
+            var adapterType = typeof(FunctionalScopeConfigurationWindowModel).Assembly.GetType("Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.ContextMenu.ViewModelCommandItemAdapter");
+            var adapter = Activator.CreateInstance(adapterType, new ProjectCalendarsViewAddWorkingDayCommand(),
+                new Dictionary<string, ContextMenuConfigurationCommandNode>(), new Dictionary<string, ContextMenuConfigurationGroupNode>(), false);
+
+            Assert.Equal(AccessKind.Write, adapterType.GetProperty("RequiredAccessKind").GetValue(adapter));
         }
     }
 }

@@ -31,6 +31,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Cont
             DisplayName = adaptee.Name;
             // A command without a ContextMenuWeight sorts as weight 0.
             ContextMenuWeight = adaptee.ContextMenuWeight ?? 0;
+            RequiredAccessKind = CommandRequiredAccessRightAttribute.GetRequiredAccessKind(adaptee);
             CreatingTypes = new List<CommandCreatingType>();
 
             foreach (CommandCreatingTypesAttribute attrib in
@@ -56,9 +57,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Cont
                 {
                     ContextMenuGroup = (!string.IsNullOrEmpty(groupNode.ParentGroup) && groupNode.CreateSubMenuGroup == false) ? groupNode.ParentGroup : commandNode.GroupName;
                     ContextMenuGroupWeight = ContextMenuConfigurationHelper.CalculateGroupWeight(groupNode, groupNodes);
-                    // The access kind is set only when a command node and its group are found.
-                    // Otherwise it stays at the enum default.
-                    RequiredAccessKind = CommandRequiredAccessRightAttribute.GetRequiredAccessKind(adaptee);
                     IsTopLevelCommand = groupNode.AllowSubMenu == false && string.IsNullOrEmpty(groupNode.ParentGroup);
                 }
             }
