@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Linq;
 using ComponentViewModels.Tests;
 using Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDatas;
@@ -80,6 +81,17 @@ namespace BackstageViewModels.Tests
             new UserWorkingDaysViewAddAppointmentCommand().Execute(workingDays, null);
 
             Assert.Single(workingDays.WorkingDays);
+        }
+
+        [Fact]
+        public void AnEndOnTheLastRowNeedsAStartWhenAnEarlierRowSharesItsDate()
+        {
+            Backstage.Start();
+            var day = new DateTime(2024, 3, 4);
+            var morning = new EmployeePresenceEntryViewModel { Date = day, TimeFrom = day.AddHours(8), TimeTo = day.AddHours(12) };
+            var afternoon = new EmployeePresenceEntryViewModel { Date = day, TimeFrom = day, TimeTo = day };
+
+            Assert.False(EmployeePresenceHelper.ValidateTimeTo(new ObservableCollection<EmployeePresenceEntryViewModel> { morning, afternoon }, afternoon, day.AddHours(10), 1, false));
         }
 
         private static string ICal(params string[] events) => "BEGIN:VCALENDAR\r\n" + string.Concat(events.Select(e => e.Split('|')).Select(e =>

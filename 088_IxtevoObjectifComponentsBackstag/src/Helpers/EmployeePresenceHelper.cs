@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewModels.Help
             var noRowToCompare = previousRow == null;
 
             var nextRow = employeePresences.ElementAtOrDefault(rowIndex + 1);
-            if (nextRow == null)
+            if (nextRow == null && noRowToCompare)
             {
                 return true;
             }

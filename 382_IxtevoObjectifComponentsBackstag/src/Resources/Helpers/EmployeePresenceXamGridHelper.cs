@@ -155,15 +155,14 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageXaml.Resources.
 
             bool isEmployeePresenecePrevDateNull = prevEmployeePresenceRow == null;
 
-            // The last row has no successor, so it passes before the check against the previous
-            // row is reached.
+            // A row with neither a successor nor a predecessor has nothing to be checked against.
             var employeePresenceNextRow = xamGrid.Rows.ElementAtOrDefault(rowIndex + 1);
-            if (employeePresenceNextRow == null)
+            if (employeePresenceNextRow == null && isEmployeePresenecePrevDateNull)
             {
                 return true;
             }
 
-            var nextEmployeePresenceRowEntryVM = employeePresenceNextRow.Data as EmployeePresenceEntryViewModel;
+            var nextEmployeePresenceRowEntryVM = employeePresenceNextRow?.Data as EmployeePresenceEntryViewModel;
             if (nextEmployeePresenceRowEntryVM != null)
             {
                 // next date exists for same person
