@@ -29,9 +29,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Converters
                         return HorizontalAlignment.Right;
                     return HorizontalAlignment.Left;
                 case Orientation.Vertical:
-                    // Default, NorthWest and NorthEast put a vertical grip at the top; every other
-                    // position puts it at the bottom.
-                    if (gripPosition == ResizeGripPosition.Default || gripPosition == ResizeGripPosition.NorthWest || gripPosition == ResizeGripPosition.NorthEast)
+                    // NorthWest and NorthEast put a vertical grip at the top; every other position,
+                    // Default (a south-east grip) included, puts it at the bottom.
+                    if (gripPosition == ResizeGripPosition.NorthWest || gripPosition == ResizeGripPosition.NorthEast)
                         return VerticalAlignment.Top;
                     return VerticalAlignment.Bottom;
                 default:
