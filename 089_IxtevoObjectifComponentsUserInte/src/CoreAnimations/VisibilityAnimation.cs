@@ -135,9 +135,13 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CoreAnimation
                 return baseValue;
 
             var targetVisibility = (Visibility)baseValue;
+            // While a fade-out runs, the element's Visible is only the coerced stand-in, so a
+            // Visible set then is a change that reverses the fade.
+            var reversesFadeOut = targetVisibility == frameworkElement.Visibility
+                && DependencyPropertyHelper.GetValueSource(frameworkElement, UIElement.VisibilityProperty).IsCoerced;
             // Returning early on an unchanged value stops reapplication of the current state from
             // starting a new fade.
-            if (targetVisibility == frameworkElement.Visibility)
+            if (targetVisibility == frameworkElement.Visibility && !reversesFadeOut)
                 return baseValue;
 
             var isHookedElement = IsHookedElement(frameworkElement);
@@ -153,8 +157,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CoreAnimation
             }
 
             // Flips the running flag: true means this call is the reapplication from a finished
-            // fade, so the value is accepted and the flag goes back to false.
-            if (UpdateAnimationStartedFlag(frameworkElement))
+            // fade, so the value is accepted and the flag goes back to false. A reversed fade-out
+            // keeps the flag set for the fade-in that replaces it.
+            if (!reversesFadeOut && UpdateAnimationStartedFlag(frameworkElement))
                 return baseValue;
 
             var Animation = new DoubleAnimation
@@ -184,7 +189,9 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.CoreAnimation
                 }
                 else
                 {
-                    frameworkElement.Visibility = targetVisibility;
+                    // Coerces the current value again rather than setting the hidden one, so a
+                    // Visible set since then is kept.
+                    frameworkElement.CoerceValue(UIElement.VisibilityProperty);
                 }
             };
             if (targetVisibility == Visibility.Collapsed
