@@ -81,6 +81,29 @@ namespace ComponentViewModels.Tests
             Assert.True(link.ShowGenericEntityRevisionCommands);
         }
 
+        /// <summary>Reaches the cleanup ShowNodeContextCommand runs once the context is inserted.</summary>
+        private sealed class ShowContextCleanup : GoalNodeViewShowContextCommand
+        {
+            public void Clear(GoalDiagramWindowModel diagram) => ClearTempLinksAndParts(diagram);
+        }
+
+        [Fact]
+        public void ShowContextCleanup_RemovesTheTemporaryAndLinksAndKeepsTheOthers()
+        {
+            var node = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.GoalNode", "9", 1);
+            GoalAndLinkViewData AndLink(string id) => new GoalAndLinkViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.GoalAndLink", id, 1), SourceNodeId = node, TargetNodeId = node };
+            var diagram = Component.Loaded<GoalDiagramWindowModel>(new GoalDiagramWindowData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.GoalDiagram", "3", 1),
+                GoalAndLinks = new ViewDataCollection<GoalAndLinkViewData>(new List<GoalAndLinkViewData> { AndLink("4"), AndLink("5") })
+            });
+            diagram.GoalAndLinks[0].IsTemporary = true;
+
+            new ShowContextCleanup().Clear(diagram);
+
+            Assert.Equal("5", diagram.GoalAndLinks.Single().EntityId.Id);
+        }
+
         [Fact]
         public void CorrelationTo_WithoutATargetStakeholder_GivesNoDevianceContextId()
         {

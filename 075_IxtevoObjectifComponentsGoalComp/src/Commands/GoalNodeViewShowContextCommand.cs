@@ -130,11 +130,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                             goalAndLink.TopmostGoalAndSharedPart.RemoveItemFromUniqueGoalAndParts(goalAndUnique);
                         }
                     }
+                }
 
-                    foreach (GoalAndLinkViewModel link in goalAndLinkToRemove)
-                    {
-                        goalDiagram.RemoveItemFromGoalAndLinks(link);
-                    }
+                foreach (GoalAndLinkViewModel link in goalAndLinkToRemove)
+                {
+                    goalDiagram.RemoveItemFromGoalAndLinks(link);
                 }
             }
         }

@@ -98,11 +98,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                         goalAndLink.TopmostGoalAndSharedPart.RemoveItemFromUniqueGoalAndParts(goalAndUnique);
                     }
                 }
+            }
 
-                foreach (GoalAndLinkViewModel link in goalAndLinkToRemove)
-                {
-                    goalDiagram.RemoveItemFromGoalAndLinks(link);
-                }
+            foreach (GoalAndLinkViewModel link in goalAndLinkToRemove)
+            {
+                goalDiagram.RemoveItemFromGoalAndLinks(link);
             }
         }
 
@@ -140,11 +140,11 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
                         goalOrLink.TopmostGoalOrSharedPart.RemoveItemFromUniqueGoalOrParts(goalOrUnique);
                     }
                 }
+            }
 
-                foreach (GoalOrLinkViewModel link in goalOrLinkToRemove)
-                {
-                    goalDiagram.RemoveItemFromGoalOrLinks(link);
-                }
+            foreach (GoalOrLinkViewModel link in goalOrLinkToRemove)
+            {
+                goalDiagram.RemoveItemFromGoalOrLinks(link);
             }
         }
         /// <summary>
