@@ -3,10 +3,12 @@ using System.Linq;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.DragAndDrop;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices.Attributes;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewDatas;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels;
 using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands;
+using Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewDatas;
 using Ixtevo.Objectif.Components.RequirementComponent.RequirementViewModels;
 using Ixtevo.RiaFramework.RiaAccessScopes;
@@ -14,6 +16,7 @@ using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using RiaFramework.Client.Tests;
 using Xunit;
+using UseCases = Ixtevo.Objectif.Components.UseCaseComponent;
 
 namespace ComponentViewModels.Tests
 {
@@ -79,6 +82,22 @@ namespace ComponentViewModels.Tests
             Assert.False(link.ShowDynamicCommands);
             Assert.False(link.ShowGenericEntityCommands);
             Assert.True(link.ShowGenericEntityRevisionCommands);
+        }
+
+        [Fact]
+        public void GoalDraggedOntoAUseCaseNodeOfADiagram_MayBeDroppedThere()
+        {
+            var goal = Component.Loaded<GoalViewModel>(new GoalViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", "2", 1) { ElementAccessKind = AccessKind.All }
+            });
+            var useCaseNode = Component.Loaded<UseCases.UseCaseViewModels.UseCaseDiagramUseCaseNodeViewModel>(new UseCases.UseCaseViewDatas.UseCaseDiagramUseCaseNodeViewData
+            {
+                EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.UseCaseDiagramUseCaseNode", "4", 1),
+                UseCase = new UseCases.UseCaseViewDatas.UseCaseNodeUseCaseViewData { EntityId = new EntityId("Ixtevo.Objectif.Components.EntityComponent.Entities.UseCase", "40", 1) { ElementAccessKind = AccessKind.All } }
+            });
+
+            Assert.True(new GoalRelationshipDroppable().IsDroppableOn(goal, useCaseNode, DragDropType.OnItem));
         }
 
         /// <summary>Reaches the cleanup ShowNodeContextCommand runs once the context is inserted.</summary>

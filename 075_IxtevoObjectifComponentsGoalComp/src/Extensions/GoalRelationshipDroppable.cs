@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Extensions
         private const string StakeholderEntityTypeName = "Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Stakeholder";
         private const string UseCaseEntityTypeName = "Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase";
         private const string UseCaseReferenceEntityTypeName = "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference";
-        private const string UseCaseNodeViewTypeName = "Ixtevo.Objectif.Components.EntityComponent.Entities.IUseCase";
+        private const string UseCaseNodeViewTypeName = "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewModels.UseCaseDiagramUseCaseNodeViewModel";
         private const string StakeholderNodeViewTypeName = "Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.StakeholderNodeViewModel";
         
         public override bool IsDroppableOn(ViewModel dragViewModel, ViewModel targetViewModel, DragDropType dropType)
