@@ -85,6 +85,14 @@ namespace ComponentViewModels.Tests
         }
 
         [Fact]
+        public void GoalWithReadAccessOnly_MayOpenTheDiagramsThatShowIt()
+        {
+            var readOnlyGoal = new EntityId("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal", "2", 1) { ElementAccessKind = AccessKind.Read | AccessKind.List };
+
+            Assert.True(readOnlyGoal.HasContextRequiredAccessKindToExecuteCommand(new GoalCommandsGotoDiagramsCommand()));
+        }
+
+        [Fact]
         public void GoalDraggedOntoAUseCaseNodeOfADiagram_MayBeDroppedThere()
         {
             var goal = Component.Loaded<GoalViewModel>(new GoalViewData

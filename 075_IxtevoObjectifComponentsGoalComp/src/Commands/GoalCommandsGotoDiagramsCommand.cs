@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.Goal")]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Write)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class GoalCommandsGotoDiagramsCommand : GenericViewModelCommand
     {
         /// <summary>

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.GoalComponent.GoalViewModels.Commands
     /// </summary>
     [GenericeCommandForEntityType("Ixtevo.Objectif.Components.GoalComponent.GoalEntityWrapper.SystemContextElement")]
     [CommandPosition(400)]
-    [CommandRequiredAccessRight(AccessKind.Write)]
+    [CommandRequiredAccessRight(AccessKind.Read)]
     public class SystemContextElementCommandsGotoDiagramsCommand : GenericViewModelCommand
     {
         /// <summary>
