@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.PatternComponent.PatternViewModels.Commands
             combinedCondition.AddSubCondition(new PredicateCondition
             {
                 PredicateType = "IsInChildHierarchyOf",
-                Param = contextViewModel.EntityId.Id,
+                Param = contextViewModel.EntityId?.Id,
                 CombinationOperatorToPreviousCondition = Operator.OR,
             });
             filter1.Condition = combinedCondition;
