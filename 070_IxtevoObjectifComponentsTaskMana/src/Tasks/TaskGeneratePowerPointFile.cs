@@ -74,13 +74,13 @@ namespace Ixtevo.Objectif.Components.TaskManagerComponent.TaskManager.Tasks
             {
                 PredicateType = "IsOfType",
                 Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.DirectoryProduct",
-                CombinationOperatorToPreviousCondition = Operator.AND,
+                CombinationOperatorToPreviousCondition = Operator.OR,
             });
 
-            // Joined with And to the preceding conditions, so the file part narrows the selection.
+            // Joined with Or to the preceding conditions, so files are shown beside them.
             var fileCondition = new CombinedCondition
             {
-                CombinationOperatorToPreviousCondition = Operator.AND
+                CombinationOperatorToPreviousCondition = Operator.OR
             };
             // The file type test and the .pptx name test are joined with Or, so either one
             // qualifies an element.
