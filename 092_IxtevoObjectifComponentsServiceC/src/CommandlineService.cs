@@ -315,7 +315,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager
                     var startInfo = new ProcessStartInfo(System.Reflection.Assembly.GetExecutingAssembly().Location)
                     {
                         Verb = "runas",
-                        Arguments = String.Join(" ", args)
+                        Arguments = String.Join(" ", args.Select(arg => $"\"{Commands.ChangeServiceCredentialsCommand.EscapeArgument(arg)}\""))
                     };
 
                     var process = Process.Start(startInfo);

@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ServiceComponent.ServiceManager.Commands
 		/// before a quote and at the end, and quotes are backslash-escaped. Example: a\"b gives
 		/// a\\\"b.
 		/// </summary>
-		private static string EscapeArgument(string value)
+		internal static string EscapeArgument(string value)
 		{
 			if (string.IsNullOrEmpty(value))
 				return string.Empty;
