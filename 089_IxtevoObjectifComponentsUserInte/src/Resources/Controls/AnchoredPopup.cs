@@ -11,8 +11,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         /// <see cref="Popup"/>
         public AnchoredPopup()
         {
-            // OnUnloaded removes both of these handlers, so only the first load subscribes to the
-            // window.
+            // OnUnloaded detaches the window's handlers, and each later load attaches them again.
             Loaded += OnLoaded;
             Unloaded += OnUnloaded;
         }
@@ -65,8 +64,6 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
                 // Stop handling new events after unloading
                 _window!.LocationChanged -= UpdatePopupLocation;
                 _window.SizeChanged -= UpdatePopupLocation;
-                Loaded -= OnLoaded;
-                Unloaded -= OnUnloaded;
             }
             catch (System.Exception ex)
             {
