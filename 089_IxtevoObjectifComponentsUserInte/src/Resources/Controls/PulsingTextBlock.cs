@@ -70,8 +70,8 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
         }
 
         /// <summary>
-        /// Builds both storyboards once per load. A second Loaded event adds further children and
-        /// another Completed handler to new storyboards and registers Updated again.
+        /// Builds both storyboards once per load. A second Loaded event builds new storyboards, and
+        /// Updated stays registered once.
         /// </summary>
         private void PulsingTextBlockLoaded(object sender, RoutedEventArgs e)
         {
@@ -188,6 +188,7 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
 
             // Hooks into TargetUpdated, so the binding on Text must set NotifyOnTargetUpdated for
             // any animation to play.
+            Binding.RemoveTargetUpdatedHandler(pulsingTextBlock, Updated);
             Binding.AddTargetUpdatedHandler(pulsingTextBlock, Updated);
         }
 
@@ -216,10 +217,6 @@ namespace Ixtevo.Objectif.Components.UserInterfaceComponent.UiCore.Resources.Con
             pulsingTextBlock.SetCurrentValue(TextBlock.TextProperty, pulsingTextBlock._oldValue);
 
             pulsingTextBlock.BeginStoryboard(_animationOut);
-
-            // Sets the new text straight after starting the out animation, so the new text, not
-            // the old, is what fades out. The Completed handler sets it again.
-            pulsingTextBlock.SetCurrentValue(TextBlock.TextProperty, pulsingTextBlock._newValue);
         }
 
         #region animatePosition
