@@ -110,8 +110,8 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Fetchers
 		}
 
 		/// <summary>
-		/// Filters on the calendar's ProjectUser but sorts by the calendar's User, so results are
-		/// grouped per user, not per project user. Returns null on query failure.
+		/// Returns weekday templates whose calendar belongs to one of the project users, ordered by
+		/// the calendar's project user. Returns null on query failure.
 		/// </summary>
 		internal IList<WorkingWeekday> FetchAvailabilitySortedByProjectUser(IEnumerable<ProjectUser> projectUsers)
 		{
@@ -127,7 +127,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Fetchers
 				criteria.SetFetchMode("Calendar", FetchMode.Join);
 				criteria.CreateAlias("Calendar", "WorkingWeekdayCalendar", JoinType.LeftOuterJoin);
 				criteria.Add(Restrictions.In("WorkingWeekdayCalendar.ProjectUser", new List<ProjectUser>(projectUsers)));
-				criteria.AddOrder(new Order("WorkingWeekdayCalendar.User", true));
+				criteria.AddOrder(new Order("WorkingWeekdayCalendar.ProjectUser", true));
 				IList<WorkingWeekday> workingDayTemplates = criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).List<WorkingWeekday>();
 				Logger.Debug("... End Fetch(Calendar.ProjectUser)");
 				return workingDayTemplates;
