@@ -71,8 +71,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
         }
          
         /// <summary>
-        /// Maps the property type to a numeric code. Several types share a code: Date and
-        /// HTML long text both give 5. Types not listed fall through
+        /// Maps the property type to a numeric code. Types not listed fall through
         /// to 0, the same code as Text.
         /// </summary>
         private Int64 GetPropertyType(IPropertyType propertyType)
@@ -99,7 +98,7 @@ namespace Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDataS
                 case PropertyTypeType.PTT_DOUBLEPROPERTY:
                     return 9L;
                 case PropertyTypeType.PTT_DATEPROPERTY:
-                    return 5L;
+                    return 4L;
                 case PropertyTypeType.PTT_ELEMENTREFERENCEPROPERTY:
                     return 10L;
             }

@@ -7,15 +7,20 @@ namespace ComponentServices.Tests
     using System.Text;
     using System.Xml;
 
+    using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
     using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.PostImportServices;
     using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.ReqIfModel;
     using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportServices.XmlExportImport;
+    using Ixtevo.Objectif.Components.ReqIfSupportComponent.ReqIfSupportViewDatas;
     using Ixtevo.RiaFramework.RiaFilter;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaViewData;
+
+    using Persistence.Tests;
 
     using Xunit;
 
@@ -165,6 +170,24 @@ namespace ComponentServices.Tests
             Assert.True(service.CanExecutePostSystemMergeOperation(null, context));
             configuration.MergeContext = VariantMergeContext.Project;
             Assert.False(service.CanExecutePostSystemMergeOperation(null, context));
+        }
+    }
+
+    /// <summary>115's property type rows of the ReqIF mapping, read through the view-data factory.</summary>
+    public class ReqIfPropertyTypeViewDataTests : IClassFixture<PostgreSqlDatabase>
+    {
+        [DatabaseFact]
+        public void ADatePropertyTypeIsNotGivenTheCodeOfHtmlText()
+        {
+            var date = new IPropertyType { Name = "Due", Type = PropertyTypeType.PTT_DATEPROPERTY };
+            var html = new IPropertyType { Name = "Text", Type = PropertyTypeType.PTT_LARGESTRINGPROPERTY, LargeTextFormat = LargeTextFormat.Html };
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.NotEqual(
+                    ViewDataServiceFactory.QueryViewData<ReqIfPropertyTypeViewData>(session, html, 0).PropertyType,
+                    ViewDataServiceFactory.QueryViewData<ReqIfPropertyTypeViewData>(session, date, 0).PropertyType);
+            }
         }
     }
 }
