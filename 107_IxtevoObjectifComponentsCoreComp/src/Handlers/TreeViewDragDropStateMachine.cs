@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Handlers {
             if (!(semanticEventParams is TreeViewDropEventParams eventParams)) {
                 return HandlerResponse.Cancel;
             }
-            if (eventParams.DragViewModels == null) {
+            if (eventParams.DragViewModels == null || eventParams.TargetViewModel == null) {
                 return HandlerResponse.Cancel;
             }
 
