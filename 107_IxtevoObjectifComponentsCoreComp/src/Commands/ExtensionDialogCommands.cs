@@ -353,7 +353,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Commands
 
       conditionBuffer.AddSubCondition(new PredicateCondition
       {
-        PredicateType = "AnyElementInHierarchyHasStereotype",
+        PredicateType = "HasStereoType",
         Param = "FileProduct",
         CombinationOperatorToPreviousCondition = Operator.AND, Negate = true,
       });
