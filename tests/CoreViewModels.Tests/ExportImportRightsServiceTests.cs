@@ -39,5 +39,12 @@ namespace CoreViewModels.Tests
             var rights = ExportImportRightsService.CalculateExportImportRights(ExportImportRights.JiraImport, ExportImportRights.XmiExport, true);
             Assert.Equal(ExportImportRights.None, rights);
         }
+
+        [Fact]
+        public void TurningOffARightWithoutACaseKeepsTheRights()
+        {
+            var rights = ExportImportRightsService.CalculateExportImportRights(ExportImportRights.JiraImport, ExportImportRights.None, false);
+            Assert.Equal(ExportImportRights.JiraImport, rights);
+        }
     }
 }

@@ -61,7 +61,7 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
                 case ExportImportRights.All:
                     return isExportImportFlagChecked == false ? ExportImportRights.None : ExportImportRights.All;
                 default:
-                    return isExportImportFlagChecked == false ? ExportImportRights.ExportToStrada : ExportImportRights.None;
+                    return isExportImportFlagChecked == false ? contextRights : ExportImportRights.None;
             }
         }
 
