@@ -54,10 +54,10 @@ namespace Ixtevo.Objectif.Components.CoreComponent.CoreViewModels.Services
             {
                 newHourlyRate.ValidFromDate = null;
                 newHourlyRate.ValidToDate = null;
+                newHourlyRate.InternalHourlyRate = 0;
+                newHourlyRate.ExternalHourlyRate = 0;
             }
 
-            newHourlyRate.InternalHourlyRate = 0;
-            newHourlyRate.ExternalHourlyRate = 0;
             newHourlyRate.Note = "";
         }
         #endregion
