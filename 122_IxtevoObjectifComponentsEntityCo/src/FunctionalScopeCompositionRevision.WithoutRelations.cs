@@ -274,9 +274,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         NHibernate.Classic.LifecycleVeto ILifecycle.OnSave(NHibernate.ISession s)
         {
             RiaSession riaSession;
-            // Writes pass when no RiaSession is attached. With a RiaSession, the
-            // RevisionStorageFix mode flag is required.
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
+            // Writes are vetoed when no RiaSession is attached. With a RiaSession, the
+            // AllowRevisionAdd mode flag is required.
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         NHibernate.Classic.LifecycleVeto ILifecycle.OnUpdate(NHibernate.ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         NHibernate.Classic.LifecycleVeto ILifecycle.OnDelete(NHibernate.ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.Veto;
             }

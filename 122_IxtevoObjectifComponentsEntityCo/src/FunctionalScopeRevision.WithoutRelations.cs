@@ -269,9 +269,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         NHibernate.Classic.LifecycleVeto ILifecycle.OnSave(NHibernate.ISession s)
         {
             RiaSession riaSession;
-            // Unlike the stereotype configuration, a session with no RiaSession is allowed to
-            // write. Only a RiaSession whose mode lacks RevisionStorageFix is vetoed.
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
+            // As in the stereotype configuration, a session with no RiaSession is vetoed, and so
+            // is a RiaSession whose mode lacks AllowRevisionAdd.
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         NHibernate.Classic.LifecycleVeto ILifecycle.OnUpdate(NHibernate.ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         NHibernate.Classic.LifecycleVeto ILifecycle.OnDelete(NHibernate.ISession s)
         {
             RiaSession riaSession;
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.Veto;
             }

@@ -373,8 +373,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Writes are refused unless a RiaSession is attached and its mode carries
-            // AllowRevisionSave. A plain NHibernate session with no RiaSession is always vetoed,
-            // which is the opposite of the RevisionStorageFix classes.
+            // AllowRevisionSave. A plain NHibernate session with no RiaSession is always vetoed.
             if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.Veto;

@@ -273,9 +273,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         NHibernate.Classic.LifecycleVeto ILifecycle.OnSave(NHibernate.ISession s)
         {
             RiaSession riaSession;
-            // A session without a RiaSession may write. A RiaSession must carry the
-            // RevisionStorageFix flag, otherwise save is vetoed.
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
+            // A session without a RiaSession is vetoed. A RiaSession must carry the
+            // AllowRevisionAdd flag, otherwise save is vetoed.
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionAdd) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -286,7 +286,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Update follows the same rule as save.
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionUpdate) == 0)
             {
                 return LifecycleVeto.Veto;
             }
@@ -297,7 +297,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
         {
             RiaSession riaSession;
             // Delete follows the same rule as save.
-            if (s.TryGetRiaSession(out riaSession) && (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
+            if (!s.TryGetRiaSession(out riaSession) || (riaSession.Mode & RiaSessionMode.AllowRevisionDelete) == 0)
             {
                 return LifecycleVeto.Veto;
             }
