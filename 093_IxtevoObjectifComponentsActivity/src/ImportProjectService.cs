@@ -236,8 +236,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             long totalWork = taskInfo.AssignedStaff.Values.Sum(work => work);
             if (totalWork > 0)
             {
-                // delete old staff assignments
-                child.ActivityResources.ForEach(session.Delete);
+                // delete old staff assignments, except the first one of each project user that the
+                // file names again, which is updated below
+                child.ActivityResources.Where(ar => ar.ProjectUser == null || toDelete.FirstOrDefault(old => old.ProjectUser == ar.ProjectUser) != ar
+                    || !taskInfo.AssignedStaff.Keys.Any(resName => project.ProjectUsers.FirstOrDefault(pu => pu.User.DatabaseUser.FullName.ToLowerInvariant() == resName.ToLowerInvariant()) == ar.ProjectUser)).ForEach(session.Delete);
                 // add new staff assignments
                 foreach (var pair in taskInfo.AssignedStaff)
                 {
