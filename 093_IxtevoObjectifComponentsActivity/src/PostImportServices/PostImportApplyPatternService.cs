@@ -210,7 +210,9 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.PostImpo
                         ar.StereoType = session.GetGlobalStereoTypeByType(typeof(ActivityResource));
                         ar.Project = activeProject;
                         ar.PlannedWorkingTimeUnit = EntityEnums.TimeUnit.Day;
+                        ar.PlannedWorkingTime = activeProject.DefaultWorkingTimePerDay;
                         ar.Activity = activity;
+                        session.SaveOrUpdate(ar);
                     }
                 }
 
