@@ -118,6 +118,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
                 {
                     ActivityDateCalculator.RecalculateActivityResourcesTotalPlannedWorkingTime();
                 }
+                ScheduleBaseActivity.Duration = ActivityDateCalculator.CalculateDurationInTicks(ScheduleBaseActivity.StartDate, ScheduleBaseActivity.EndDate);
             }
         }
     }
