@@ -403,7 +403,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices.Schedule
 				criteria.Add(Restrictions.Not(Restrictions.In("Id", block)));
 				criteria.Add(Restrictions.Eq("Restriction", ActivityRestrictionKind.AsSoonAsPossible));
 
-				unrelatedActivities.AddRange(criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).List<Activity>());
+				// Each query leaves out only its own block, so start vertices of the other blocks and
+				// activities already found by an earlier block are skipped here.
+				unrelatedActivities.AddRange(criteria.SetResultTransformer(new DistinctRootEntityResultTransformer()).List<Activity>()
+					.Where(a => !this.NetworkPlan.StartVertices.Contains(a) && !unrelatedActivities.Contains(a)));
 			}
 
 			unrelatedActivities.ForEach(a =>
