@@ -238,8 +238,10 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityServices
             {
                 // delete old staff assignments, except the first one of each project user that the
                 // file names again, which is updated below
-                child.ActivityResources.Where(ar => ar.ProjectUser == null || toDelete.FirstOrDefault(old => old.ProjectUser == ar.ProjectUser) != ar
-                    || !taskInfo.AssignedStaff.Keys.Any(resName => project.ProjectUsers.FirstOrDefault(pu => pu.User.DatabaseUser.FullName.ToLowerInvariant() == resName.ToLowerInvariant()) == ar.ProjectUser)).ForEach(session.Delete);
+                var kept = taskInfo.AssignedStaff.Keys
+                    .Select(resName => project.ProjectUsers.FirstOrDefault(pu => pu.User.DatabaseUser.FullName.ToLowerInvariant() == resName.ToLowerInvariant()))
+                    .Where(pu => pu != null).Select(pu => toDelete.FirstOrDefault(ar => ar.ProjectUser == pu)).ToList();
+                child.ActivityResources.Where(ar => !kept.Contains(ar)).ForEach(session.Delete);
                 // add new staff assignments
                 foreach (var pair in taskInfo.AssignedStaff)
                 {
