@@ -20,7 +20,8 @@ namespace ActivityServices.Tests
     {
         private static readonly long Hour = TimeSpan.FromHours(1).Ticks;
 
-        private static object Create(string typeName, params object[] arguments)
+        /// <summary>Builds one of 093's internal schedulers or their handler, as the services do.</summary>
+        internal static object Create(string typeName, params object[] arguments)
         {
             return Activator.CreateInstance(typeof(ImportProjectService).Assembly.GetType(typeof(ImportProjectService).Namespace + ".Schedulers." + typeName),
                 BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, arguments, null);

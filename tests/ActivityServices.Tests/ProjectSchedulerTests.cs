@@ -21,12 +21,6 @@ namespace ActivityServices.Tests
     /// </summary>
     public class ProjectSchedulerTests : IClassFixture<PostgreSqlDatabase>
     {
-        private static object Create(string typeName, params object[] arguments)
-        {
-            return Activator.CreateInstance(typeof(ImportProjectService).Assembly.GetType(typeof(ImportProjectService).Namespace + ".Schedulers." + typeName),
-                BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, arguments, null);
-        }
-
         [DatabaseFact]
         public void AnUnlinkedActivityBesideMoreThanFiveHundredStartActivitiesIsFoundOnceAndAlone()
         {
@@ -44,11 +38,11 @@ namespace ActivityServices.Tests
                 session.Save(unlinked);
                 session.Flush();
 
-                var handler = Create("SchedulingCoreObjectsHandler", session, project, root);
+                var handler = ActivityDateSchedulerTests.Create("SchedulingCoreObjectsHandler", session, project, root);
                 handler.GetType().GetMethod("FetchBranch").Invoke(handler, new object[] { root, true });
                 var networkPlan = (IncidenceListsGraph<Activity, ControlFlow>)handler.GetType().GetProperty("NetworkPlan").GetValue(handler);
                 starts.ForEach(networkPlan.AddStartVertex);
-                var scheduler = Create("ProjectScheduler", handler);
+                var scheduler = ActivityDateSchedulerTests.Create("ProjectScheduler", handler);
                 var found = (List<Activity>)scheduler.GetType().GetMethod("GetStartASAPActivities", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(scheduler, null);
 
                 Assert.Equal(new[] { "Review" }, found.Select(a => a.Name));
