@@ -19,9 +19,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 			// them on the same XML element.
 			context.IElementRevisionExportInstance.WriteXmiValueAttributes(entity, writer, context);
 
-			// Written on every call, with no ExportProperty check. With a null description,
-			// XmlWriter writes an empty attribute value.
-			writer.WriteAttributeString("GlossaryEntryDescription", entity.GlossaryEntryDescription);
+			// A null description writes no attribute, which keeps it distinct from an empty one.
+			if (ExportProperty("GlossaryEntryDescription", context) && entity.GlossaryEntryDescription != null)
+			{
+				writer.WriteAttributeString("GlossaryEntryDescription", entity.GlossaryEntryDescription);
+			}
 		}
 
 		public override void WriteXmiReferenceAttributes(GlossaryEntryRevision entity, XmlWriter writer, RevisionExportContext context)
