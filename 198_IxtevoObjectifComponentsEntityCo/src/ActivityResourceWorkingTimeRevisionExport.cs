@@ -28,9 +28,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             context.IElementRevisionExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
 
-            // Unlike the activity resource exporter, there is no null check here: the activity is
-            // always expected to resolve, and the reference is written unconditionally.
-            writer.WriteAttributeString("Activity", context.ActivityRevisionExportInstance.GetXmiId(entity.GetActivity(context.RevisionExportCache), context));
+            // Like the activity resource exporter, the reference is written only when the activity
+            // resolves at the exported point.
+            var activity = entity.GetActivity(context.RevisionExportCache);
+            if (activity != null)
+            {
+                writer.WriteAttributeString("Activity", context.ActivityRevisionExportInstance.GetXmiId(activity, context));
+            }
         }
 
         public override void WriteFileStreamReferences(ActivityResourceWorkingTimeRevision entity, EntityIdentifier entityIdentifier, XmlWriter writer, RevisionExportContext context)
@@ -52,11 +56,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
         {
             context.IElementRevisionExportInstance.MarkDependencies(entity, entityIdentifier, context);
 
-            // The activity identifier is used without a null check, so an unresolved activity
-            // fails here instead of being skipped; it must be queued so the Activity reference has
-            // a target.
+            // A resolved activity is queued so the Activity reference has a target; an unresolved
+            // one is skipped, as its reference is not written.
             var activityIdentifier = GetAssociatedActivityIdentifier(entity, context);
-            context.GetExporterInstance(activityIdentifier.Type).MarkForExport(activityIdentifier, context);
+            if (activityIdentifier != null)
+            {
+                context.GetExporterInstance(activityIdentifier.Type).MarkForExport(activityIdentifier, context);
+            }
         }
 
         public override void MarkChildren(ActivityResourceWorkingTimeRevision entity, EntityIdentifier entityIdentifier, RevisionExportContext context)
