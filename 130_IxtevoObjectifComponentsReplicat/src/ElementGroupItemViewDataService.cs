@@ -154,13 +154,6 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 		/// <param name="sourceViewData">The view data containing the information to be copied into the given <paramref name="targetEntity"/>.</param>
 		protected override void CopyToEntity(RiaSession session, ElementGroupItem targetEntity, ElementGroupItemViewData sourceViewData)
 		{
-			// The stereotype is written to the current target before any target change below, and
-			// a null stereotype id is passed through unchecked.
-			if (targetEntity.GroupItemTarget != null)
-			{
-				targetEntity.GroupItemTarget.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
-			}
-
 			// The current target id is taken before any replacement, so the comparison below uses
 			// the stored target.
 			var currentTargetEntityId = targetEntity.GroupItemTarget == null ? null : EntityService.GetEntityId(session, targetEntity.GroupItemTarget);
@@ -190,6 +183,13 @@ namespace Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDataSer
 					// data was read.
 					throw new MultiUserException(MultiUserExceptionKind.EntityVersionConflict);
 				}
+			}
+
+			// The stereotype is written to the target the item holds after any target change above,
+			// and a null stereotype id is passed through unchecked.
+			if (targetEntity.GroupItemTarget != null)
+			{
+				targetEntity.GroupItemTarget.StereoType = EntityService.QueryEntity<IStereoType>(session, sourceViewData.StereoTypeId);
 			}
 
 			session.SaveOrUpdate(targetEntity);

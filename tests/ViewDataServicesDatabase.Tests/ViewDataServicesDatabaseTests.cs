@@ -6,6 +6,7 @@ namespace ViewDataServicesDatabase.Tests
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.GlossaryComponent.GlossaryViewDatas;
     using Ixtevo.Objectif.Components.LinkConnectorComponent.LinkConnectorViewDatas;
+    using Ixtevo.Objectif.Components.ReplicationComponent.ReplicationViewDatas;
     using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers;
     using Ixtevo.Objectif.Components.UseCaseComponent.UseCaseViewDatas;
     using Ixtevo.RiaFramework.RiaServices;
@@ -143,6 +144,42 @@ namespace ViewDataServicesDatabase.Tests
                 var attached = Assert.Single(session.Get<IUseCase>(useCase.Id).ChildUseCaseAttachRships);
                 Assert.Equal("Landing.docx", attached.FileProduct.Name);
                 Assert.Equal(useCase.Id, attached.UseCase.Id);
+            }
+        }
+
+        /// <summary>
+        /// A group item pointed at another element in the group's dialog and saved: 130's
+        /// ElementGroupItemViewDataService writes the row's stereotype onto the element it now
+        /// targets and leaves the one it targeted before as it was.
+        /// </summary>
+        [DatabaseFact]
+        public void AGroupItemPointedAtAnotherElementLeavesTheStereotypeOfTheElementItTargetedBefore()
+        {
+            var project = new Project { Name = "Apollo" };
+            var specification = new IStereoType { Name = "Specification" };
+            var plan = new IStereoType { Name = "Plan" };
+            var landing = new FileProduct { Name = "Landing.docx", Owner = project, StereoType = specification };
+            var launch = new FileProduct { Name = "Launch.docx", Owner = project, StereoType = plan };
+            var group = new ElementGroup { Name = "Review", Owner = project };
+            var item = new ElementGroupItem { GroupItemTarget = landing, Group = group };
+            Save(project, specification, plan, landing, launch, group, item);
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var row = Assert.IsType<ElementGroupItemViewData>(ViewDataServiceFactory.QueryViewData(session,
+                    new ViewDataId(typeof(ElementGroupItemViewData).FullName, EntityService.GetEntityId(session, session.Get<ElementGroupItem>(item.Id)))));
+                var newTarget = session.Get<FileProduct>(launch.Id);
+                row.GroupItemTargetId = EntityService.GetEntityId(session, newTarget);
+                row.StereoTypeId = EntityService.GetEntityId(session, newTarget.StereoType);
+                ViewDataServiceFactory.UpdateViewData(session, row);
+                session.Commit();
+            }
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                Assert.Equal(launch.Id, session.Get<ElementGroupItem>(item.Id).GroupItemTarget.Id);
+                Assert.Equal("Specification", session.Get<FileProduct>(landing.Id).StereoType.Name);
+                Assert.Equal("Plan", session.Get<FileProduct>(launch.Id).StereoType.Name);
             }
         }
     }
