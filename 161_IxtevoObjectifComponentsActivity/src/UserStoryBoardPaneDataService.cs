@@ -170,6 +170,7 @@ namespace Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDataServices
                 settings.GridHeadersExpanded = sourceViewData.ViewSettings.GridHeadersExpanded;
                 settings.OnlyShowAssociatedRequirements = sourceViewData.ViewSettings.OnlyShowAssociatedRequirements;
                 settings.UserStoryBoardColumnSettings = sourceViewData.ViewSettings.UserStoryBoardColumnSettings;
+                settings.PinnedStateSettings = sourceViewData.ViewSettings.PinnedStateSettings;
             }
             session.SaveOrUpdate(settings);
 
