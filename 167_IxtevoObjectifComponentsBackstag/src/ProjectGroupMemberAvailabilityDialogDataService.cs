@@ -22,11 +22,12 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 			RiaSession session, ProjectGroupMemberAvailabilitiesDialogData resultViewData, object parentEntity,
 			Project sourceEntity, Type entityType, int depth, IEnumerable<Filter> filter)
 		{
-			// Stays empty, so the group list passed on below is always empty.
+			// Stays empty for a new project, which has no groups yet.
 			IEnumerable<ProjectGroup> projectGroups = new List<ProjectGroup>();
 
 			if(sourceEntity != null)
 			{
+				projectGroups = sourceEntity.ProjectGroups;
 				GrandChildCounts grandChildCounts = null;
 				// Counts are computed only at depth 1.
 				if(depth == 1)

@@ -318,6 +318,32 @@ namespace BackstageServices.Tests
         }
 
         /// <summary>
+        /// The availability dialog of a project with a group: 167's
+        /// ProjectGroupMemberAvailabilitiesDialogDataService lists the project's groups.
+        /// </summary>
+        [DatabaseFact]
+        public void TheAvailabilityDialogOfAProject_ListsItsGroups()
+        {
+            EntityId projectId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var project = new Project { Name = "Gemini" };
+                session.Save(project);
+                session.Flush();
+                session.Save(new ProjectGroup { Name = "Crew", Owner = project });
+                session.Commit();
+                projectId = EntityService.GetEntityId(session, project);
+            }
+
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                var viewData = ViewDataServiceFactory.QueryViewData<ProjectGroupMemberAvailabilitiesDialogData>(session, EntityService.QueryEntity<Project>(session, projectId), 1);
+                Assert.Equal(new[] { "Crew" }, viewData.ProjectGroups.Items.Select(g => g.Name));
+            }
+        }
+
+        /// <summary>
         /// A new organization saved under its parent without a stereotype chosen: 167's
         /// OrganizationViewDataService gives it the global Organization stereotype.
         /// </summary>
