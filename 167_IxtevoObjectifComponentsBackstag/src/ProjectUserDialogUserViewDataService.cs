@@ -29,15 +29,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 			IEnumerable<Filter> filter)
 		{
 			int nextDepth = System.Math.Max(0, depth - 1);
-			// Starts empty so a new user without a source entity gets an empty region list.
-			IEnumerable<GeographicalRegion> geographicalRegions = new List<GeographicalRegion>();
+			// Loads every GeographicalRegion with no filter, for a new user as for an existing
+			// one, so each user read costs one full table query.
+			IEnumerable<GeographicalRegion> geographicalRegions = session.GetNHibernateSession().CreateCriteria(typeof(GeographicalRegion)).List<GeographicalRegion>();
 			var inherit = parentEntity;
-			if (sourceEntity != null)
-			{
-				// Loads every GeographicalRegion with no filter, so each existing user read costs
-				// one full table query.
-				geographicalRegions = session.GetNHibernateSession().CreateCriteria(typeof(GeographicalRegion)).List<GeographicalRegion>();
-			}
 			if (sourceEntity != null)
 			{
 				GrandChildCounts grandChildCounts = null;

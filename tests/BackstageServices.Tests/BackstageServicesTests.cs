@@ -344,6 +344,34 @@ namespace BackstageServices.Tests
         }
 
         /// <summary>
+        /// A new user prepared for the project user dialog (no user yet): 167's
+        /// ProjectUserDialogUserViewDataService offers every region to choose from.
+        /// </summary>
+        [DatabaseFact]
+        public void ANewProjectUser_IsOfferedEveryRegion()
+        {
+            EntityId userId, projectId;
+            using (var session = new RiaSession(new SessionInfo()))
+            {
+                session.BeginTransaction();
+                var user = new DatabaseUser { Name = "Margaret", Login = "margaret" };
+                var project = new Project { Name = "Mercury" };
+                session.Save(user);
+                session.Save(project);
+                session.Save(new GeographicalRegion { Name = "Bavaria", Culture = "de-DE" });
+                session.Commit();
+                userId = EntityService.GetEntityId(session, user);
+                projectId = EntityService.GetEntityId(session, project);
+            }
+
+            using (var session = new RiaSession(new ObjectifSessionInfo { DatabaseUserEntityId = userId }))
+            {
+                var viewData = ViewDataServiceFactory.InitViewData<ProjectUserDialogUserViewData>(session, EntityService.QueryEntity<Project>(session, projectId));
+                Assert.Contains("Bavaria", viewData.AllAvailableGeographicalRegions.Items.Select(r => r.Name));
+            }
+        }
+
+        /// <summary>
         /// A new organization saved under its parent without a stereotype chosen: 167's
         /// OrganizationViewDataService gives it the global Organization stereotype.
         /// </summary>
