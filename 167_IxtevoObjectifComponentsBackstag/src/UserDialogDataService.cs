@@ -34,7 +34,10 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 
 			IEnumerable<Project> sourceProjects = new List<Project>();
 
-			IEnumerable<GeographicalRegion> sourceAllAvailableGeographicalRegions = new List<GeographicalRegion>();
+			IEnumerable<GeographicalRegion> sourceAllAvailableGeographicalRegions = session
+				.GetNHibernateSession()
+				.CreateCriteria(typeof(GeographicalRegion))
+				.List<GeographicalRegion>();
 
 			IEnumerable<PasswordHistory> sourcePasswordHistories = new List<PasswordHistory>();
 
@@ -55,11 +58,6 @@ namespace Ixtevo.Objectif.Components.BackstageComponent.BackstageViewDataService
 				resultViewData.IsCurrentUserEdit = databaseUser == sourceEntity.DatabaseUser;
 				resultViewData.Password = string.Empty;
 				resultViewData.IsWindowsAuthenticationMode = (sourceEntity.DatabaseUser.PasswordHash == null);
-
-				sourceAllAvailableGeographicalRegions = session
-					.GetNHibernateSession()
-					.CreateCriteria(typeof(GeographicalRegion))
-					.List<GeographicalRegion>();
 
 				foreach (ProjectUser projectUser in sourceEntity.ProjectUsers)
 				{
