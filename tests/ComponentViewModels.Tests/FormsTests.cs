@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaViewData;
 using Xunit;
 
 namespace ComponentViewModels.Tests
@@ -64,6 +68,33 @@ namespace ComponentViewModels.Tests
             enumProperty.SelectedValue = value;
 
             Assert.Contains("SelectedValue", changed);
+        }
+
+        // Two chosen values of a list filter match a row holding either of them (equal, joined by
+        // Or) or neither of them (not equal, joined by And).
+        [Fact]
+        public void QueryFilter_SeveralChosenListValuesAreJoinedByTheirCondition()
+        {
+            Assert.Equal(Operator.OR, SecondValueOperator(QueryFilterConditionType.Equals));
+            Assert.Equal(Operator.AND, SecondValueOperator(QueryFilterConditionType.NotEquals));
+        }
+
+        private static Operator SecondValueOperator(QueryFilterConditionType conditionType)
+        {
+            var values = new[] { "High", "Low" }.Select(v => new QueryEnumPropertyValueViewData { Key = v, Value = v, IsValueSelected = true }).ToList();
+            var data = Component.Loaded<QueryPropertiesViewModel>(new QueryPropertiesViewData
+            {
+                Properties = new ViewDataCollection<QueryPropertyViewData>(),
+                EnumProperties = new ViewDataCollection<QueryEnumPropertyViewData>(new List<QueryEnumPropertyViewData>
+                {
+                    new QueryEnumPropertyViewData { Key = "Priority", FilterConditionType = conditionType, AvailableValues = new ViewDataCollection<QueryEnumPropertyValueViewData>(values) },
+                }),
+            });
+            var builder = typeof(FormDialogModel).Assembly.GetType("Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Services.QueryInstanceConditionBuilder");
+            var filters = (IEnumerable<Filter>)builder.GetMethod("CreateQueryCondition", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new FormDialogModel { Data = data } });
+            var enumCondition = (CombinedCondition)((CombinedCondition)filters.Single().Condition).SubConditions.Single();
+
+            return enumCondition.SubConditions.ElementAt(1).CombinationOperatorToPreviousCondition;
         }
     }
 }

@@ -94,12 +94,12 @@ internal static class QueryInstanceConditionBuilder
             var subCondition = CreateCondition(baseNavigationPath, queryEnumProperty, propertyTypeKind, queryEnumProperty.FilterConditionType, item.Value);
             if (subCondition is not null)
             {
-                // NotEqualTo values are joined with Or and the others with And. Example: values A
-                // and B with NotEqualTo give "≠A Or ≠B".
+                // NotEqualTo values are joined with And and the others with Or. Example: values A
+                // and B with NotEqualTo give "≠A And ≠B".
                 subCondition.CombinationOperatorToPreviousCondition =
                     queryEnumProperty.FilterConditionType == QueryFilterConditionType.NotEquals
-                        ? Operator.OR
-                        : Operator.AND;
+                        ? Operator.AND
+                        : Operator.OR;
 
                 combinedCondition.AddSubCondition(subCondition);
             }
