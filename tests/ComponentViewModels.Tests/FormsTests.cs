@@ -7,6 +7,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewDatas;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels;
+using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands;
 using Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Designer;
 using Ixtevo.RiaFramework.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
@@ -68,6 +69,25 @@ namespace ComponentViewModels.Tests
             enumProperty.SelectedValue = value;
 
             Assert.Contains("SelectedValue", changed);
+        }
+
+        // Switching a property that holds an entered value to conditions keeps that value as the
+        // conditions' default.
+        [Fact]
+        public void PropertyItem_SwitchedToConditionsKeepsTheEnteredValueAsTheirDefault()
+        {
+            var pane = new FormDesignerPropertiesPaneModel();
+            pane.InitNew();
+            pane.InitPresenters();
+            var item = pane.PrimaryPresenter.CreateItemInGroups(true).CreateItemInItems(true);
+            item.TypeName = typeof(string).FullName;
+            item.Value = "Ready";
+
+            new FormDesignerPropertiesItemViewSelectConditionCommand().Execute(item, null);
+
+            Assert.Equal("Ready", item.ConditionsDefaultValue);
+            Assert.Null(item.Value);
+            Assert.Single(item.Conditions);
         }
 
         // Two chosen values of a list filter match a row holding either of them (equal, joined by

@@ -49,12 +49,12 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsViewModels.Commands
             // only one source.
             if (contextViewModel.Conditions.Count == 0)
             {
-                // Value is cleared before it is copied, so the default value for conditions always
-                // starts as null.
+                // The entered value becomes the default value for the conditions before it is
+                // cleared, so it is kept rather than lost.
+                contextViewModel.ConditionsDefaultValue = contextViewModel.Value;
                 contextViewModel.Value = null;
                 contextViewModel.ClearBinding();
                 contextViewModel.ClearLocalizations();
-                contextViewModel.ConditionsDefaultValue = contextViewModel.Value;
                 var condition = contextViewModel.CreateItemInConditions(true);
 
                 // The first condition sets the type's default, for example 0 for an int, false for
