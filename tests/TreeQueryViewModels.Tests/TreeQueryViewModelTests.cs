@@ -1,8 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
+using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewModels;
 using Ixtevo.Objectif.Components.CoreComponent.CoreViewServices;
 using Ixtevo.Objectif.Components.CoreComponent.CoreXaml;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewDatas;
 using Ixtevo.Objectif.Components.ProductComponent.ProductViewModels;
@@ -12,6 +14,9 @@ using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Commands;
 using Ixtevo.Objectif.Components.TreeQueryComponent.TreeQueryViewModels.Utils;
 using Ixtevo.Objectif.Components.UserInterfaceComponent.UiLocalization;
+using Ixtevo.RiaFramework.RiaFilter;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServices.RiaFilter;
 using Ixtevo.RiaFramework.RiaViewData;
 using Ixtevo.RiaFramework.RiaViewModel;
 using RiaFramework.Client.Tests;
@@ -158,6 +163,44 @@ namespace TreeQueryViewModels.Tests
 
             Assert.Same(openView, shown);
             Assert.Empty(Client.Server.Operations);
+        }
+
+        private class TargetContextElementsCommand : CustomizedViewTypeDialogAddTargetContextElementsCommand
+        {
+            public IEnumerable<Filter> FiltersFor(CustomizedViewTypeDialogModel dialog, ChildCustomizedViewTypeViewModel viewType) => GetFilters(dialog, viewType);
+        }
+
+        /// <summary>The elements the server shows in the dialog that adds target contexts to an activity view type.</summary>
+        private static IEnumerable<IElement> ShownInTheTargetContextDialog(params IElement[] elements)
+        {
+            var dialog = new CustomizedViewTypeDialogModel();
+            dialog.InitNew();
+            typeof(ViewTypeViewModel).GetProperty("FullyQualifiedName").SetValue(dialog.CreateItemInAvailableViewTypes(true), "Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.OrganizationPlanViewData");
+            var viewType = new ChildCustomizedViewTypeViewModel { SourceEntityTypeFullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity" };
+
+            return FilterService.GetItems(null, elements, "Packages", new TargetContextElementsCommand().FiltersFor(dialog, viewType).ToList());
+        }
+
+        [Fact]
+        public void TheTargetContextDialog_ShowsTheSourceTypeAndTheProjectsAndOrganizationsHoldingIt()
+        {
+            var organization = new Organization { Name = "Plant" };
+            var project = new Project { Name = "Road" };
+            var activity = new Activity { Name = "Build" };
+            ViewModelService.SetSessionInfo(new ObjectifSessionInfo());
+
+            Assert.Equal(new IElement[] { organization, project, activity }, ShownInTheTargetContextDialog(organization, project, activity));
+        }
+    }
+
+    /// <summary>The predicate the element filter names, judged as the server's: by type.</summary>
+    public class IsOfType : PredicateBase<object>
+    {
+        public override bool Invoke(RiaSession session, object element, string propertyName, string param)
+        {
+            for (var type = element.GetType(); type != null; type = type.BaseType)
+                if (type.FullName == param) return true;
+            return false;
         }
     }
 }

@@ -193,11 +193,11 @@ public class CustomizedViewTypeDialogAddTargetContextElementsCommand : SelectFro
         // or Project.
         if (childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization" && childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
         {
-            elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition = Operator.AND });
+            elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Project", CombinationOperatorToPreviousCondition = Operator.OR });
         }
 
         // mainConditionGroup can also be an organization.
-        elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition = Operator.AND });
+        elementOrActivityConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization", CombinationOperatorToPreviousCondition = Operator.OR });
 
         mainConditionGroup.AddSubCondition(elementOrActivityConditions);
 
