@@ -191,9 +191,21 @@ namespace TreeQueryViewModels.Tests
 
             Assert.Equal(new IElement[] { organization, project, activity }, ShownInTheTargetContextDialog(organization, project, activity));
         }
+
+        [Fact]
+        public void TheTargetContextDialog_ShowsOnlyTheSourceTypeWithinTheContextOrganization()
+        {
+            // Each element's name is its owner path, read by the predicates below.
+            var activity = new Activity { Name = "7/3/9" };
+            var package = new IPackage { Name = "7/3/5" };
+            var otherActivity = new Activity { Name = "8/2" };
+            ViewModelService.SetSessionInfo(new ObjectifSessionInfo { ContextEntityId = new EntityId("Organization", "7", 1) });
+
+            Assert.Equal(new IElement[] { activity }, ShownInTheTargetContextDialog(activity, package, otherActivity));
+        }
     }
 
-    /// <summary>The predicate the element filter names, judged as the server's: by type.</summary>
+    /// <summary>The predicates the element filter names, judged as the server's: by type, and by the owner path in the element's name.</summary>
     public class IsOfType : PredicateBase<object>
     {
         public override bool Invoke(RiaSession session, object element, string propertyName, string param)
@@ -202,5 +214,11 @@ namespace TreeQueryViewModels.Tests
                 if (type.FullName == param) return true;
             return false;
         }
+    }
+
+    public class IsParentOrInHierarchyOf : PredicateBase<IElement>
+    {
+        public override bool Invoke(RiaSession session, IElement element, string propertyName, string param)
+            => element.Name.Split('/').Contains(param);
     }
 }

@@ -208,7 +208,7 @@ public class CustomizedViewTypeDialogAddTargetContextElementsCommand : SelectFro
             // hierarchy condition is added under the context organization.
             if (ViewModelService.SessionInfo is ObjectifSessionInfo objectifSessionInfo && objectifSessionInfo.ContextEntityId != null && childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Organization" && childCustomizedViewTypeViewModel.SourceEntityTypeFullName != "Ixtevo.Objectif.Components.EntityComponent.Entities.Project")
             {
-                mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsParentOrInHierarchyOf", Param = objectifSessionInfo.ContextEntityId.Id, CombinationOperatorToPreviousCondition = Operator.OR });
+                mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsParentOrInHierarchyOf", Param = objectifSessionInfo.ContextEntityId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
             }
         }
 
