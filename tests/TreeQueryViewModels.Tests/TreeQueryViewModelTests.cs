@@ -171,10 +171,12 @@ namespace TreeQueryViewModels.Tests
         }
 
         /// <summary>The elements the server shows in the dialog that adds target contexts to an activity view type.</summary>
-        private static IEnumerable<IElement> ShownInTheTargetContextDialog(params IElement[] elements)
+        private static IEnumerable<IElement> ShownInTheTargetContextDialog(EntityId owningPatternId, string owningPatternHierarchicalId, params IElement[] elements)
         {
             var dialog = new CustomizedViewTypeDialogModel();
             dialog.InitNew();
+            dialog.OwningPatternId = owningPatternId;
+            dialog.OwningPatternHierarchicalId = owningPatternHierarchicalId;
             typeof(ViewTypeViewModel).GetProperty("FullyQualifiedName").SetValue(dialog.CreateItemInAvailableViewTypes(true), "Ixtevo.Objectif.Components.ActivityComponent.ActivityViewDatas.OrganizationPlanViewData");
             var viewType = new ChildCustomizedViewTypeViewModel { SourceEntityTypeFullName = "Ixtevo.Objectif.Components.EntityComponent.Entities.Activity" };
 
@@ -189,7 +191,7 @@ namespace TreeQueryViewModels.Tests
             var activity = new Activity { Name = "Build" };
             ViewModelService.SetSessionInfo(new ObjectifSessionInfo());
 
-            Assert.Equal(new IElement[] { organization, project, activity }, ShownInTheTargetContextDialog(organization, project, activity));
+            Assert.Equal(new IElement[] { organization, project, activity }, ShownInTheTargetContextDialog(null, null, organization, project, activity));
         }
 
         [Fact]
@@ -201,7 +203,18 @@ namespace TreeQueryViewModels.Tests
             var otherActivity = new Activity { Name = "8/2" };
             ViewModelService.SetSessionInfo(new ObjectifSessionInfo { ContextEntityId = new EntityId("Organization", "7", 1) });
 
-            Assert.Equal(new IElement[] { activity }, ShownInTheTargetContextDialog(activity, package, otherActivity));
+            Assert.Equal(new IElement[] { activity }, ShownInTheTargetContextDialog(null, null, activity, package, otherActivity));
+        }
+
+        [Fact]
+        public void TheTargetContextDialogOfAPatternsViewType_ShowsTheSourceTypeBelowThePatternAndThePackagesAboveIt()
+        {
+            var package = new IPackage { Name = "1" };
+            var activity = new Activity { Name = "1/5/6" };
+            var otherActivity = new Activity { Name = "2/6" };
+            ViewModelService.SetSessionInfo(new ObjectifSessionInfo());
+
+            Assert.Equal(new IElement[] { package, activity }, ShownInTheTargetContextDialog(new EntityId("Pattern", "5", 1), "1,5", package, activity, otherActivity));
         }
     }
 
@@ -217,6 +230,18 @@ namespace TreeQueryViewModels.Tests
     }
 
     public class IsParentOrInHierarchyOf : PredicateBase<IElement>
+    {
+        public override bool Invoke(RiaSession session, IElement element, string propertyName, string param)
+            => element.Name.Split('/').Contains(param);
+    }
+
+    public class IsInParentHierarchyOf : PredicateBase<IElement>
+    {
+        public override bool Invoke(RiaSession session, IElement element, string propertyName, string param)
+            => param.Split(',').Contains(element.Name.Split('/').Last());
+    }
+
+    public class IsInChildHierarchyOf : PredicateBase<IElement>
     {
         public override bool Invoke(RiaSession session, IElement element, string propertyName, string param)
             => element.Name.Split('/').Contains(param);

@@ -215,17 +215,17 @@ public class CustomizedViewTypeDialogAddTargetContextElementsCommand : SelectFro
         // Mandatory condition, the element being an activity or element should belong to the pattern associated with the active view.
         if (contextViewModel.OwningPatternId != null)
         {
-            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.AND });
+            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern", CombinationOperatorToPreviousCondition = Operator.OR });
 
-            // Either the activity or the element should also be an instance of a pattern included in the active view's context pattern.
-            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", CombinationOperatorToPreviousCondition = Operator.AND });
+            // Patterns and packages are kept as well, so the tree can be browsed down to the elements inside the active view's context pattern.
+            mainConditionGroup.AddSubCondition(new PredicateCondition { PredicateType = "IsOfType", Param = "Ixtevo.Objectif.Components.EntityComponent.Entities.IPackage", CombinationOperatorToPreviousCondition = Operator.OR });
 
-            // This group is OR-ed at the top level, beside the main group, not inside it. It keeps
-            // items that are above the owning pattern's hierarchical id and below its id.
-            var combinedPatternConditions = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.OR };
+            // This group is AND-ed at the top level, beside the main group, not inside it. It keeps
+            // only items that are above the owning pattern's hierarchical id or below its id.
+            var combinedPatternConditions = new CombinedCondition { CombinationOperatorToPreviousCondition = Operator.AND };
 
             combinedPatternConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsInParentHierarchyOf", Param = contextViewModel.OwningPatternHierarchicalId });
-            combinedPatternConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.AND });
+            combinedPatternConditions.AddSubCondition(new PredicateCondition { PredicateType = "IsInChildHierarchyOf", Param = contextViewModel.OwningPatternId.Id, CombinationOperatorToPreviousCondition = Operator.OR });
 
             conditions.AddSubCondition(combinedPatternConditions);
         }
