@@ -1,5 +1,7 @@
+using System;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Contracts;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport.Services;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 {
@@ -12,21 +14,38 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisionsExport
 		/// </summary>
 		private IEntityRevisionCache _revisionExportCache;
 		/// <summary>
+		/// Starts the export run's revision cache, and creates the exporter of each exporter
+		/// property, assigns it and registers it with this context under its revision type, which
+		/// is the type GetExporterInstance is asked for.
+		/// </summary>
+		public RevisionExportContext()
+		{
+			_revisionExportCache = new RevisionExportCache();
+			foreach (var property in typeof(RevisionExportContext).GetProperties())
+			{
+				if (typeof(IEntityExport).IsAssignableFrom(property.PropertyType))
+				{
+					var exporter = Activator.CreateInstance(property.PropertyType);
+					property.SetValue(this, exporter);
+					property.PropertyType.GetMethod("RegisterContext", new[] { typeof(ExportContextBase) }).Invoke(exporter, new object[] { this });
+				}
+			}
+		}
+		/// <summary>
 		/// Every exporter property has a private setter, so only this class, in any of its partial
-		/// files, can assign it. Derived classes and callers can only read it. Until it is
-		/// assigned, each property holds null, so anything read before the context fills it in
-		/// comes back as null.
+		/// files, can assign it. Derived classes and callers can only read it. The constructor
+		/// assigns each one, so it holds its exporter from the start.
 		/// </summary>
 		public AbstractModelActivityGroupRevisionExport AbstractModelActivityGroupRevisionExportInstance { get; private set; }
 		/// <summary>
-		/// Returns the field as it is, with no null check and no lazy creation. Before the field is
-		/// assigned, this returns null.
+		/// Returns the field as it is, with no null check and no lazy creation. The constructor
+		/// assigns the field, so this returns the export run's cache.
 		/// </summary>
 		public IEntityRevisionCache RevisionExportCache { get { return _revisionExportCache; } }
 		/// <summary>
 		/// From here on there is one property per record type, listed alphabetically by type name.
-		/// Adding a record type means adding its property here and assigning it inside this class,
-		/// because the private setter blocks assignment from anywhere else.
+		/// Adding a record type means adding its property here; the constructor creates, assigns and
+		/// registers its exporter, because the private setter blocks assignment from anywhere else.
 		/// </summary>
 		public AcceptedActivityPortStateRevisionExport AcceptedActivityPortStateRevisionExportInstance { get; private set; }
 		public ActivityRevisionExport ActivityRevisionExportInstance { get; private set; }
