@@ -1,6 +1,7 @@
 namespace XmiExportImport.Tests
 {
     using System.IO;
+    using System.Security.Cryptography;
     using System.Text;
 
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Encryption;
@@ -47,6 +48,25 @@ namespace XmiExportImport.Tests
             finally
             {
                 File.Delete(fileName);
+            }
+        }
+
+        [Fact]
+        public void AnEncryptingStreamClosedWithoutFlushingWritesItsFinalBlock()
+        {
+            using (var aes = Aes.Create())
+            {
+                var encrypted = new MemoryStream();
+                using (var stream = new CancellableCryptoStream(encrypted, aes.CreateEncryptor(), CryptoStreamMode.Write))
+                {
+                    var bytes = Encoding.UTF8.GetBytes("<XMI />");
+                    stream.Write(bytes, 0, bytes.Length);
+                }
+
+                using (var stream = new CryptoStream(new MemoryStream(encrypted.ToArray()), aes.CreateDecryptor(), CryptoStreamMode.Read))
+                {
+                    Assert.Equal("<XMI />", ReadAll(stream));
+                }
             }
         }
     }

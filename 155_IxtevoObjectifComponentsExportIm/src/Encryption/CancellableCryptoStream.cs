@@ -34,18 +34,18 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
 
         protected override void Dispose(bool disposing)
         {
-            // The finally block makes sure base disposal runs even if disposing the transform
-            // throws.
+            // Base disposal writes the final block through the transform, so the transform is
+            // disposed after it; the finally block disposes it even if base disposal throws.
             try
+            {
+                base.Dispose(disposing);
+            }
+            finally
             {
                 if (disposing)
                 {
                     _transform.Dispose();
                 }
-            }
-            finally
-            {
-                base.Dispose(disposing);
             }
         }
     }

@@ -168,8 +168,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.E
 
         /// <summary>
         /// Closes the transforms above the file. The encryption's last block is written (or, when
-        /// reading, read to its end) before its stream is closed, as that stream gives up its
-        /// transform first.
+        /// reading, read to its end) before its stream is closed.
         /// </summary>
         private void CloseContent()
         {
