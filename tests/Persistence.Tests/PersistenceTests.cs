@@ -5,6 +5,8 @@ namespace Persistence.Tests
     using System.Linq;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+    using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCleanUp;
+    using Ixtevo.RiaFramework.RiaEntityAttributes;
     using Ixtevo.RiaFramework.RiaServices;
     using Ixtevo.RiaFramework.RiaServicesNHibernate;
     using Ixtevo.RiaFramework.RiaViewData;
@@ -123,6 +125,23 @@ namespace Persistence.Tests
             }
         }
 
+        // A revision the clean-up of a deleted project keeps for a reference from outside it.
+        [DatabaseFact]
+        public void ARevisionKeptAsStubKeepsTheDeletionOfItsEntityButNotItsOtherRevisions()
+        {
+            var created = new CalendarRevisionRow(10, EntityRevisionKind.Create);
+            var updated = new CalendarRevisionRow(11, EntityRevisionKind.Update);
+            var deleted = new CalendarRevisionRow(12, EntityRevisionKind.Delete);
+            var cacheManager = new EntityRevisionsCleanUpCacheManager();
+            cacheManager.AddEntityRevisionsToCache(new List<CalendarRevision> { created, updated, deleted });
+
+            cacheManager.MarkRevisionAsStub<CalendarRevision>(created);
+
+            Assert.True(created.DeletedRevisionStub);
+            Assert.False(updated.DeletedRevisionStub);
+            Assert.True(deleted.DeletedRevisionStub);
+        }
+
         private static long WriteRevisionPoint(string description)
         {
             using (var session = new RiaSession(new SessionInfo()))
@@ -162,6 +181,24 @@ namespace Persistence.Tests
                     row.ExecuteNonQuery();
                 }
             }
+        }
+
+        private sealed class CalendarRevisionRow : CalendarRevision
+        {
+            private readonly long id;
+            private readonly EntityRevisionKind kind;
+
+            public CalendarRevisionRow(long id, EntityRevisionKind kind)
+            {
+                this.id = id;
+                this.kind = kind;
+            }
+
+            public override long Id => id;
+
+            public override long OriginalId => 1;
+
+            public override EntityRevisionKind RevisionKind => kind;
         }
     }
 }

@@ -635,16 +635,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
         }
 
         /// <summary>
-        /// Marks the whole revision chain of one original entity as a stub. The passed instance is
-        /// flagged only if it is a deletion record. Every cached revision with the same OriginalId
-        /// that is not a deletion is then flagged, so cached deletion records other than the one
-        /// passed keep their flag unchanged. Null is ignored.
+        /// Marks the passed revision as a stub together with every cached deletion record of the
+        /// same original entity, so the kept revision's entity still shows as deleted. A passed
+        /// deletion record is flagged with the others; the entity's other revisions keep their
+        /// flag unchanged. Null is ignored.
         /// </summary>
         public void MarkRevisionAsStub<TRevisionType>(TRevisionType contextRevisionInstance) where TRevisionType : class, IRevision
         {
             if (contextRevisionInstance == null) return;
 
-            if (contextRevisionInstance.RevisionKind == EntityRevisionKind.Delete)
+            if (contextRevisionInstance.RevisionKind != EntityRevisionKind.Delete)
             {
                 contextRevisionInstance.DeletedRevisionStub = true;
             }
@@ -654,7 +654,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.RevisionCle
 
             foreach (var rev in revisions)
             {
-                if (rev.RevisionKind != EntityRevisionKind.Delete)
+                if (rev.RevisionKind == EntityRevisionKind.Delete)
                     rev.DeletedRevisionStub = true;
             }
         }
