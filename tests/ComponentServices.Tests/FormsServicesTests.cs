@@ -1,13 +1,18 @@
 namespace ComponentServices.Tests
 {
     using System;
+    using System.Linq;
+    using System.Reflection;
 
     using Ixtevo.Objectif.Components.CoreComponent.ComponentDefinitionGenerator;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreServices.FormExtension;
     using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas;
+    using Ixtevo.Objectif.Components.CoreComponent.CoreViewDatas.Enumerations;
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+    using Ixtevo.Objectif.Components.FormsComponent.FormsCommon.Enums;
     using Ixtevo.Objectif.Components.FormsComponent.FormsServices;
     using Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers;
     using Ixtevo.Objectif.Components.FormsComponent.FormsServices.PostImportServices;
@@ -57,6 +62,19 @@ namespace ComponentServices.Tests
             configuration.ImportType = ImportType.SystemMerge;
             configuration.IsVariantInProject = false;
             Assert.True(service.CanExecutePostSystemMergeOperation(null, context));
+        }
+
+        // A property an extension always requests with a many-to-many relationship is asked for
+        // as a collection.
+        [Fact]
+        public void AnAlwaysRequestedManyToManyPropertyIsRequestedAsACollection()
+        {
+            var requested = new RequestedPropertiesViewData { RequestedProperties = new ViewDataCollection<RequestedPropertyViewData>() };
+            var always = new[] { new RequestedProperty("Members", RelationshipType.ManyToMany, true) };
+
+            typeof(FormExtensionHelper).GetMethod("AddAlwaysRequestedProperties", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { always, requested });
+
+            Assert.Equal(RelationshipPropertyKind.Multiple, requested.RequestedProperties.Items.Single().RelationshipPropertyType);
         }
     }
 

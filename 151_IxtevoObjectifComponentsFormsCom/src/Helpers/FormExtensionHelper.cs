@@ -93,13 +93,13 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
 
                         switch (requestedProperty.RelationshipType)
                         {
-                            // OneToOne, SelfRelationship and ManyToMany all map to NonCollection,
-                            // and only OneToMany is treated as a collection.
+                            // OneToOne and SelfRelationship map to Single, and ManyToMany and
+                            // OneToMany are treated as collections.
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.OneToOne:
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.SelfRelationship:
-                            case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.ManyToMany:
                                 propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.Single;
                                 break;
+                            case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.ManyToMany:
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.OneToMany:
                                 propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.Multiple;
                                 break;
