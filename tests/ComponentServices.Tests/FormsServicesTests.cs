@@ -76,6 +76,20 @@ namespace ComponentServices.Tests
 
             Assert.Equal(RelationshipPropertyKind.Multiple, requested.RequestedProperties.Items.Single().RelationshipPropertyType);
         }
+
+        // Deriving a use case from a goal or a test case from a requirement with a form asks for
+        // the incoming or outgoing link list the template holds, as a collection.
+        [Fact]
+        public void TheLinksOfADerivedElementAreRequestedAsCollections()
+        {
+            var requested = new RequestedPropertiesViewData { RequestedProperties = new ViewDataCollection<RequestedPropertyViewData>() };
+            var always = new[] { new RequestedProperty("GoalDerivedUseCaseRshps", RelationshipType.IncomingRole, true), new RequestedProperty("TestCaseVerifyReqRshps", RelationshipType.Outgoing, true) };
+
+            typeof(FormExtensionHelper).GetMethod("AddAlwaysRequestedProperties", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { always, requested });
+
+            Assert.All(requested.RequestedProperties.Items, property => Assert.Equal(RelationshipPropertyKind.Multiple, property.RelationshipPropertyType));
+            Assert.Equal(2, requested.RequestedProperties.Items.Count);
+        }
     }
 
     /// <summary>151's per-user form settings, saved as a dialog closes.</summary>

@@ -93,14 +93,16 @@ namespace Ixtevo.Objectif.Components.FormsComponent.FormsServices.Helpers
 
                         switch (requestedProperty.RelationshipType)
                         {
-                            // OneToOne and SelfRelationship map to Single, and ManyToMany and
-                            // OneToMany are treated as collections.
+                            // OneToOne and SelfRelationship map to Single. ManyToMany, OneToMany,
+                            // Outgoing and IncomingRole are treated as collections.
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.OneToOne:
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.SelfRelationship:
                                 propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.Single;
                                 break;
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.ManyToMany:
                             case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.OneToMany:
+                            case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.Outgoing:
+                            case CoreComponent.CoreViewDatas.Enumerations.RelationshipType.IncomingRole:
                                 propertyViewData.RelationshipPropertyType = RelationshipPropertyKind.Multiple;
                                 break;
                             // A null relationship type means the property is a plain value rather
