@@ -1,6 +1,7 @@
 namespace ComponentServices.Tests
 {
     using System;
+    using System.Collections.Generic;
     using System.Linq;
     using System.Reflection;
 
@@ -69,12 +70,9 @@ namespace ComponentServices.Tests
         [Fact]
         public void AnAlwaysRequestedManyToManyPropertyIsRequestedAsACollection()
         {
-            var requested = new RequestedPropertiesViewData { RequestedProperties = new ViewDataCollection<RequestedPropertyViewData>() };
-            var always = new[] { new RequestedProperty("Members", RelationshipType.ManyToMany, true) };
+            var requested = AddAlwaysRequested(new RequestedProperty("Members", RelationshipType.ManyToMany, true));
 
-            typeof(FormExtensionHelper).GetMethod("AddAlwaysRequestedProperties", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { always, requested });
-
-            Assert.Equal(RelationshipPropertyKind.Multiple, requested.RequestedProperties.Items.Single().RelationshipPropertyType);
+            Assert.Equal(RelationshipPropertyKind.Multiple, requested.Single().RelationshipPropertyType);
         }
 
         // Deriving a use case from a goal or a test case from a requirement with a form asks for
@@ -82,13 +80,18 @@ namespace ComponentServices.Tests
         [Fact]
         public void TheLinksOfADerivedElementAreRequestedAsCollections()
         {
+            var requested = AddAlwaysRequested(new RequestedProperty("GoalDerivedUseCaseRshps", RelationshipType.IncomingRole, true), new RequestedProperty("TestCaseVerifyReqRshps", RelationshipType.Outgoing, true));
+
+            Assert.All(requested, property => Assert.Equal(RelationshipPropertyKind.Multiple, property.RelationshipPropertyType));
+            Assert.Equal(2, requested.Count);
+        }
+
+        /// <summary>The properties 151's FormExtensionHelper requests for an extension's always requested ones.</summary>
+        private static List<RequestedPropertyViewData> AddAlwaysRequested(params RequestedProperty[] always)
+        {
             var requested = new RequestedPropertiesViewData { RequestedProperties = new ViewDataCollection<RequestedPropertyViewData>() };
-            var always = new[] { new RequestedProperty("GoalDerivedUseCaseRshps", RelationshipType.IncomingRole, true), new RequestedProperty("TestCaseVerifyReqRshps", RelationshipType.Outgoing, true) };
-
             typeof(FormExtensionHelper).GetMethod("AddAlwaysRequestedProperties", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { always, requested });
-
-            Assert.All(requested.RequestedProperties.Items, property => Assert.Equal(RelationshipPropertyKind.Multiple, property.RelationshipPropertyType));
-            Assert.Equal(2, requested.RequestedProperties.Items.Count);
+            return requested.RequestedProperties.Items;
         }
     }
 
